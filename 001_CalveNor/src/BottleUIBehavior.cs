@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the inspector liquid settings; Update has an empty body.
+/// </summary>
+public class BottleUIBehavior : MonoBehaviour
+{
+    [SerializeField] private GameObject Bottle;
+    [SerializeField] private Material liquid;
+    /// <summary>
+    /// The inspector limits liquidAmount to the range −0.33 to 0.55.
+    /// </summary>
+    [SerializeField] [Range(-0.33f, 0.55f)] private float liquidAmount;
+    [SerializeField] private float liquidScale;
+    [SerializeField] private float originDistance;
+    [SerializeField] private float liquidAlpha;
+
+    void Update()
+    {
+    }
+
+}

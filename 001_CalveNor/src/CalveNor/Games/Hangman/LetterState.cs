@@ -1,0 +1,21 @@
+using System;
+using Il2CppDummyDll;
+using UnityEngine;
+
+namespace CalveNor.Games.Hangman;
+
+/// <summary>
+/// Fill colour plus the colour of the letter on the keyboard key.
+/// </summary>
+[Serializable]
+[Token(Token = "0x2000739")]
+public class LetterState
+{
+	[Token(Token = "0x4002619")]
+	[FieldOffset(Offset = "0x10")]
+	public Color fillColor;
+
+	[Token(Token = "0x400261A")]
+	[FieldOffset(Offset = "0x20")]
+	public Color keyboardTextColor;
+}

@@ -1,0 +1,576 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+namespace CalveNor.Games.WaterSort
+{
+    /// <summary>
+    /// A solution depth of -1 means not solved or aborted; the move fields stay -1 when no first
+    /// move is known.
+    /// </summary>
+    public struct SolutionInf
+    {
+        public short solutionMinDepth;
+        public sbyte bestFirstMoveFrom, bestFirstMoveTo;
+        public SolutionInf(short minDepth, sbyte bestFirstMoveFrom = -1, sbyte bestFirstMoveTo = -1)
+        {
+            this.solutionMinDepth = minDepth;
+            this.bestFirstMoveFrom = bestFirstMoveFrom;
+            this.bestFirstMoveTo = bestFirstMoveTo;
+        }
+        public override string ToString()
+        {
+            return "" + solutionMinDepth + " " + bestFirstMoveFrom + " " + bestFirstMoveTo;
+        }
+    }
+
+    /// <summary>
+    /// Searches pour sequences over tube states packed into 32-bit words; the results of each state
+    /// are cached by its 64-bit hash.
+    /// </summary>
+    public class Solver
+    {
+        HashSet<long> visitedAlready2;
+        Dictionary<long, SolutionInf> visitedAlready;
+        HashSet<long> path;
+        int N;
+        public void Abort()
+        {
+            needsAbort = true;
+        }
+        public State state;
+        bool needsAbort = false;
+        class StatePlusStuff
+        {
+            public State state;
+            //the move that we got here with
+            public sbyte from, to;
+        }
+        // returns a min on the number of pours it takes to get to a solution
+        public SolutionInf Solve()
+        {
+            return Solve(state.Hash64());
+        }
+        /// <summary>
+        /// Tries a pour from tube x to tube y. When it empties x, it recurses and returns;
+        /// otherwise the new state is queued by the top colour and run size left in x.
+        /// </summary>
+        void TryAllPositionsFrom(StatePlusStuff sps, List<List<List<StatePlusStuff>>> states, int x, int y, ref int newStates)
+        {
+            int colorsX;
+            int sizeX;
+            (colorsX, sizeX) = TopColorAndSize(sps.state, x);
+            if (colorsX == -1)
+            {
+                //nothing in X, can't pour in Y
+                return;
+            }
+            // Pass 0 needs the top colours to match; pass 1 lets the colours differ.
+            for (int i = 0; i < 2; i++)
+            {
+                //0 looks at every place we can pour to
+                //1 does the move where we pour w/o seeing the bottom stuff
+                if (y == x)
+                {
+                    continue;
+                }
+
+                if (sps.state.IsFull(y))
+                {
+                    continue;
+                }
+                uint val;
+                int colorsY;
+                int cts;
+                (colorsY, cts) = TopColorAndSize(sps.state, y);
+                if (colorsY == -1)
+                {
+                    if (i == 1)
+                    {
+                        //don't continue if the right thing is being empty
+                        return;
+                    }
+                    //y is empty
+                    val = sps.state.vals[x] & ~((1u << (sizeX * 8)) - 1);
+                }
+                else if (sps.state.IsUnfinished(y))
+                {
+                    continue;
+                }
+                else if (i == 0 && colorsX != colorsY)
+                {
+                    continue;
+                }
+                else
+                {
+                    //valid move
+                    int newLoc = sizeX + cts;
+
+                    // Shifting left by 32 - 8*sizeX leaves the moved run of x in the high bytes.
+                    uint newVal = sps.state.vals[x] << (32 - sizeX * 8);
+                    if (newLoc < 4)
+                    {
+                        // m covers the slots of y below where the new run lands. For example, with
+                        // newLoc 3, m is 0xFF.
+                        uint m = ((1u << ((4 - newLoc) * 8)) - 1u);
+                        val = sps.state.vals[y] & m;
+                        newVal &= ~m;
+                    }
+                    else
+                    {
+                        val = 0;
+                    }
+
+                    val += newVal;
+                }
+
+                State s = sps.state.Clone();
+                // Clears the top sizeX bytes of x. A 64-bit shift is used because sizeX 0 would
+                // need a shift by 32, which a 32-bit shift cannot do.
+                s.vals[x] &= (uint)((1L << (32 - sizeX * 8)) - 1);
+                s.vals[y] = val;
+
+                long hash = s.Hash64();
+                var tu = TopColorAndSize(s, x);
+                // States already solved are skipped, so each hash gets at most one SolutionInf
+                // entry.
+                if (visitedAlready.ContainsKey(hash))
+                {
+                    continue;
+                }
+                if (needsAbort)
+                {
+                    return;
+                }
+                if (tu.Item1 == -1)
+                {
+                    try
+                    {
+                        visitedAlready2.Add(hash);
+                    }
+                    catch
+                    {
+                        needsAbort = true;
+                        return;
+                    }
+                    // The found depth is one pour deeper than the child state; the first move of
+                    // the path comes from sps, or is this pour when sps is the root.
+                    SolutionInf ans = Solve(hash);
+                    ans.solutionMinDepth += 1;
+                    visitedAlready.Add(hash, new SolutionInf(ans.solutionMinDepth));
+                    if (sps.from == -1)
+                    {
+                        ans.bestFirstMoveFrom = (sbyte)x;
+                        ans.bestFirstMoveTo = (sbyte)y;
+                    }
+                    else
+                    {
+                        ans.bestFirstMoveFrom = sps.from;
+                        ans.bestFirstMoveTo = sps.to;
+                    }
+
+                    return;
+                }
+                newStates++;
+                try
+                {
+                    // Buckets are indexed [colour][size]. An index out of range raises and sets
+                    // the abort flag, which ends the search.
+                    states[tu.Item1][tu.Item2].Add(new StatePlusStuff() { state = s, from = (sbyte)x, to = (sbyte)y });
+                }
+                catch
+                {
+                    if (needsAbort && needsAbort)
+                        continue;
+                    else
+                    {
+                        needsAbort = true;
+                        return;
+                    }
+                }
+            }
+
+            (int, int) TopColorAndSize(State st, int idx)
+            {
+                int top = st.GetTopColor(idx);
+                if (top == 0)
+                {
+                    return (-1, -1);
+                }
+                int size = 1;
+                while (size < 4 && st.GetVal(idx, 3 - size) == top)
+                {
+                    size++;
+                }
+                return (top, size);
+            }
+        }
+        public SolutionInf Solve2()
+        {
+            List<List<List<StatePlusStuff>>> states = new List<List<List<StatePlusStuff>>>();
+            int newStates = 0;
+
+            for (int i = 1; i <= 4; i++)
+            {
+                List<List<StatePlusStuff>> aa = new List<List<StatePlusStuff>>();
+                for (int j = 0; j <= 4; j++)
+                {
+                    aa.Add(new List<StatePlusStuff>());
+                }
+                states.Add(aa);
+            }
+
+            // The root is kept in bucket [0][3] with no move, marked by from and to being -1.
+            states[0][3].Add(new StatePlusStuff() { from = -1, to = -1, state = state });
+
+
+            for (int y = 1; y < 4; y++)
+            {
+                for (int x = 1; x <= 4; x++)
+                {
+                    TryAllPositionsFrom(states[0][3][0], states, 0, x, ref newStates);
+                    TryAllPositionsFrom(states[0][3][0], states, x, 0, ref newStates);
+                }
+            }
+
+            // Levels are read in order from L-2 up to N-1. At L == N+1 only the first state in
+            // each bucket is checked for solved.
+            for (int L = 2; L <= N + 1; L++)
+            {
+                for (int B = L - 3; B < 5; B++)
+                {
+                    if (needsAbort)
+                    {
+                        return new SolutionInf(-1);
+                    }
+                    for (int i = 0; i < states[L - 2][B].Count; i++)
+                    {
+                        if (needsAbort)
+                        {
+                            return new SolutionInf(-1);
+                        }
+
+                        StatePlusStuff staunch = states[L - 2][B][i];
+                        if (L == N + 1)
+                        {
+                            if (staunch.state.Solved())
+                            {
+                                return new SolutionInf(2);
+                            }
+                            break;
+
+                        }
+
+                        for (int y = 1; y < 5; y++)
+                        {
+                            for (int x = 1; x < 5; x++)
+                            {
+                                TryAllPositionsFrom(staunch, states, x, y, ref newStates);
+                                TryAllPositionsFrom(staunch, states, y, x, ref newStates);
+                            }
+                        }
+                    }
+                }
+            }
+            //if we get here, there isn't a solution
+            return new SolutionInf(-1);
+        }
+        public SolutionInf Solve(long hash)
+        {
+            if (needsAbort)
+            {
+                return new SolutionInf(-1);
+            }
+            // A cached result is returned first. A hash that is on the path but has no result
+            // counts as unsolvable, so cycles end.
+            if (visitedAlready.ContainsKey(hash))
+            {
+                return visitedAlready[hash];
+            }
+            if (visitedAlready2.Contains(hash))
+            {
+                return new SolutionInf(-1);
+            }
+            try
+            {
+                visitedAlready2.Add(hash);
+            }
+            catch
+            {
+                //necessary b/c this hashset doesn't like to rehash
+                needsAbort = true;
+                return new SolutionInf(-1);
+            }
+            SolverP sp = new SolverP(state.Clone());
+            if (this.needsAbort)
+            {
+                sp.Abort();
+            }
+            // The depth search runs on a fresh SolverP built from a clone, so this state is not
+            // changed; only successful results are cached.
+            SolutionInf ans = sp.Solve2();
+            if (ans.solutionMinDepth != -1)
+            {
+                visitedAlready.Add(hash, ans);
+            }
+            return ans;
+        }
+    }
+
+
+
+
+    public partial class SolverP
+    {
+        HashSet<long> visitedAlready2;
+        Dictionary<long, SolutionInf> visitedAlready;
+        HashSet<long> path;
+        int N;
+        public void Abort()
+        {
+            needsAbort = true;
+        }
+        public StateP state;
+        bool needsAbort = false;
+        private class StatePlusStuff
+        {
+            public StateP state;
+            //the move that we got here with
+            public sbyte from, to;
+        }
+        public SolutionInf Solve()
+        {
+            return Solve(state.Hash64());
+        }
+        void TryAllPositionsFrom(StatePlusStuff sps, List<List<List<StatePlusStuff>>> states, int x, int y, ref int newStates)
+        {
+            int colorsX;
+            int sizeX;
+            (colorsX, sizeX) = sps.state.GetTopColorAndSize(x);
+            if (colorsX == -1)
+            {
+                //nothing in X, can't pour in Y
+                return;
+            }
+            for (int i = 0; i < 2; i++)
+            {
+                //0 looks at every place we can pour to
+                //1 does the move where we pour w/o seeing the bottom stuff
+                if (y == x)
+                {
+                    continue;
+                }
+
+                if (sps.state.IsFull(y))
+                {
+                    continue;
+                }
+                uint val;
+                int colorsY;
+                int cts;
+                (colorsY, cts) = sps.state.GetTopColorAndSize(y);
+                if (colorsY == -1)
+                {
+                    if (i == 1)
+                    {
+                        //don't continue if the right thing is being empty
+                        return;
+                    }
+                    //y is empty
+                    val = sps.state.vals[x] & ~((1u << (sizeX * 8)) - 1);
+                }
+                else if (sps.state.IsUnfinished(y))
+                {
+                    continue;
+                }
+                else if (i == 0 && colorsX != colorsY)
+                {
+                    continue;
+                }
+                else
+                {
+                    //valid move
+                    int newLoc = sizeX + cts;
+
+                    uint newVal = sps.state.vals[x] << (32 - sizeX * 8);
+
+                    if (newLoc < 4)
+                    {
+                        uint m = ((1u << ((4 - newLoc) * 8)) - 1u);
+                        val = sps.state.vals[y] & m;
+                        newVal &= ~m;
+                    }
+                    else
+                    {
+                        val = 0;
+                    }
+                    val += newVal;
+                }
+
+                StateP s = new StateP(sps.state.N);
+                Array.Copy(sps.state.vals, s.vals, sps.state.N);
+                s.vals[x] &= (uint)((1L << (32 - sizeX * 8)) - 1);
+                s.vals[y] = val;
+
+                long hash = s.Hash64();
+                var tu = s.GetTopColorAndSize(x);
+                if (visitedAlready.ContainsKey(hash))
+                {
+                    continue;
+                }
+                if (needsAbort)
+                {
+                    return;
+                }
+                if (tu.Item1 == -1)
+                {
+                    try
+                    {
+                        visitedAlready2.Add(hash);
+                    }
+                    catch
+                    {
+                        needsAbort = true;
+                        return;
+                    }
+                    SolutionInf ans = Solve(hash);
+                    ans.solutionMinDepth += 1;
+                    visitedAlready.Add(hash, new SolutionInf(ans.solutionMinDepth));
+                    if (sps.from == -1)
+                    {
+                        ans.bestFirstMoveFrom = (sbyte)x;
+                        ans.bestFirstMoveTo = (sbyte)y;
+                    }
+                    else
+                    {
+                        ans.bestFirstMoveFrom = sps.from;
+                        ans.bestFirstMoveTo = sps.to;
+                    }
+                    return;
+                }
+                newStates++;
+                try
+                {
+                    states[tu.Item1][tu.Item2].Add(new StatePlusStuff() { state = s, from = (sbyte)x, to = (sbyte)y });
+                }
+                catch
+                {
+                    if (needsAbort && needsAbort)
+                        continue;
+                    else
+                    {
+                        needsAbort = true;
+                        return;
+                    }
+                }
+            }
+
+
+
+        }
+        public SolutionInf Solve2()
+        {
+            List<List<List<StatePlusStuff>>> states = new List<List<List<StatePlusStuff>>>();
+            int newStates = 0;
+
+            for (int i = 1; i <= 4; i++)
+            {
+                List<List<StatePlusStuff>> aa = new List<List<StatePlusStuff>>();
+                for (int j = 0; j <= 4; j++)
+                {
+                    aa.Add(new List<StatePlusStuff>());
+                }
+                states.Add(aa);
+            }
+            states[0][3].Add(new StatePlusStuff() { from = -1, to = -1, state = state });
+
+
+            for (int y = 1; y < 4; y++)
+            {
+                for (int x = 1; x <= 4; x++)
+                {
+                    TryAllPositionsFrom(states[0][3][0], states, 0, x, ref newStates);
+                    TryAllPositionsFrom(states[0][3][0], states, x, 0, ref newStates);
+                }
+            }
+
+            for (int L = 2; L <= N + 1; L++)
+            {
+                for (int B = L - 3; B < 5; B++)
+                {
+                    if (needsAbort)
+                    {
+                        return new SolutionInf(-1);
+                    }
+                    for (int i = 0; i < states[L - 2][B].Count; i++)
+                    {
+                        if (needsAbort)
+                        {
+                            return new SolutionInf(-1);
+                        }
+
+                        StatePlusStuff staunch = states[L - 2][B][i];
+                        if (L == N + 1)
+                        {
+                            if (staunch.state.Solved())
+                            {
+                                return new SolutionInf(2);
+                            }
+                            break;
+
+                        }
+
+                        for (int y = 1; y < 5; y++)
+                        {
+                            for (int x = 1; x < 5; x++)
+                            {
+                                TryAllPositionsFrom(staunch, states, x, y, ref newStates);
+                                TryAllPositionsFrom(staunch, states, y, x, ref newStates);
+                            }
+                        }
+                    }
+                }
+            }
+            //if we get here, there isn't a solution
+            return new SolutionInf(-1);
+        }
+        public SolutionInf Solve(long hash)
+        {
+            if (needsAbort)
+            {
+                return new SolutionInf(-1);
+            }
+            if (visitedAlready.ContainsKey(hash))
+            {
+                return visitedAlready[hash];
+            }
+            if (visitedAlready2.Contains(hash))
+            {
+                return new SolutionInf(-1);
+            }
+            try
+            {
+                visitedAlready2.Add(hash);
+            }
+            catch
+            {
+                //necessary b/c this hashset doesn't like to rehash
+                needsAbort = true;
+                return new SolutionInf(-1);
+            }
+            // Each recursion step hands on to the next solver type, with a SolverP2 here.
+            SolverP2 sp = new SolverP2(state.Clone());
+            if (this.needsAbort)
+            {
+                sp.Abort();
+            }
+            SolutionInf ans = sp.Solve2();
+            if (ans.solutionMinDepth != -1)
+            {
+                visitedAlready.Add(hash, ans);
+            }
+            return ans;
+        }
+    }
+}

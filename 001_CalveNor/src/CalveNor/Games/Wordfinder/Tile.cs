@@ -1,0 +1,143 @@
+using DG.Tweening;
+using System;
+using CalveNor.SyviRex;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Random = UnityEngine.Random;
+
+namespace CalveNor.Games.Wordfinder
+{
+    public class Key : KeyBase
+    {
+        public LetterState state{
+            get;
+            private set;
+        }
+
+        [SerializeField]
+        private Image fill;
+
+        [SerializeField]
+        private TextMeshProUGUI text;
+
+        private Color textColor;
+
+        private bool startStateSaved;
+        private Color startColor;
+        private Color startTextColor;
+
+        public Vector2 GetCenterPos(){
+            return rectTransform.transform.position;
+        }
+
+        public void SetKey(char c){
+            startStateSaved = false;
+            text.text = c.ToString().ToUpper();
+        }
+
+        public void SetState(LetterState state){
+            this.state = state;
+
+            var colorful = CalculationVariableManager.instance.colourful;
+
+            // Start colours are captured on the first SetState after SetKey, so None later
+            // restores the look the key had before any result. SetKey clears the flag so a
+            // reassigned key captures them again.
+            if (!startStateSaved){
+                startColor = fill.color;
+                startTextColor = text.color;
+
+                startStateSaved = true;
+            }
+
+            // Every state other than Right and WrongPosition gets the wrong colour here, including
+            // None, which the next lines replace with the start colours.
+            var fillColor = state == LetterState.Right ? colorful.rightColorKey : (state == LetterState.WrongPosition ? colorful.misplacedColorKey : colorful.wrongColorKey);
+            var textColor = state == LetterState.None ? startTextColor : colorful.textColor;
+            fillColor = state == LetterState.None ? startColor : fillColor;
+
+            // Stopping the running fade keeps an earlier 0.3 s fade from fighting this one; the
+            // new fade starts from the current colour.
+            fill.DOKill();
+            fill.DOColor(fillColor, 0.3f);
+
+            text.DOKill();
+            text.DOColor(textColor, 0.3f);
+        }
+
+        public override void ResetState(){
+            // The return to None is applied 0.2 s after the call.
+            var seq = DOTween.Sequence();
+            seq.InsertCallback(0.2f, () =>{
+                SetState(LetterState.None);
+            });
+
+            transform.DOKill();
+            // The id carries the instance id, so only this key's pending reset is killed and
+            // repeated resets never stack.
+            DOTween.Kill("key_reset_" + transform.GetInstanceID());
+
+            seq.Play().SetId("key_reset_" + transform.GetInstanceID());
+        }
+    }
+
+
+    public class Tile : MonoBehaviour
+    {
+        public TileState state{ get; private set; }
+
+        public char letter{ get; private set; }
+
+        [SerializeField]
+        private TextMeshProUGUI text;
+
+        [SerializeField]
+        private Image fill;
+
+        [SerializeField]
+        private Outline outline;
+
+        public bool IncomingLetter{ get; set; }
+
+        public Sequence lastShakeSeq;
+
+        /// <summary>
+        /// A space marks a tile with no letter, so tiles start Empty.
+        /// </summary>
+        private void Awake(){
+            SetLetter(' ');
+        }
+
+        public bool HasLetter => letter != ' ';
+
+        public void SetLetter(char letter){
+            this.letter = letter;
+
+            text.text = char.ToUpper(letter).ToString();
+            SetState(HasLetter ? TileState.Typed : TileState.Empty);
+        }
+
+        public void SetState(TileState state){
+            this.state = state;
+
+            var colorShortfifted = CalculationVariableManager.instance.colourful;
+
+            // The outline shows only on empty tiles.
+            outline.enabled = state == TileState.Empty;
+
+            // States not listed fall back to the empty colour's ColorB.
+            fill.color = state switch{
+                TileState.Empty => colorShortfifted.emptyColor.ColorA,
+                TileState.Typed => colorShortfifted.typedColor,
+                TileState.Wrong => colorShortfifted.wrongColor,
+                TileState.WrongPosition => colorShortfifted.misplacedColor,
+                TileState.Right => colorShortfifted.rightColor,
+                _ => colorShortfifted.emptyColor.ColorB,
+            };
+        }
+
+        public void Reset(TileState emptyState){
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using CalveNor.Games.Z048;
+using UnityEngine;
+
+namespace CalveNor.Games.Z048
+{
+    public class Node : MonoBehaviour
+    {
+        /// <summary>
+        /// Built from the world transform on every access; z is dropped.
+        /// </summary>
+        public Vector2 Pos => new Vector2(transform.position.x, transform.position.y);
+        //this is used for the rat replacemenet to check at whuch value the rat should make more new tiles
+        public Vector2Int BoardXY;
+        public Block OccupiedBlock;
+    }
+}

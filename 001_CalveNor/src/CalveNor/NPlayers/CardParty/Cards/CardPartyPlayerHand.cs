@@ -1,0 +1,52 @@
+using CalveNor.SyviRex.Cards;
+using CalveNor.NPlayers.CardParty.Core;
+using CalveNor.NPlayers.CardParty.StagingShared.Cards;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CalveNor.NPlayers.CardParty.Cards
+{
+    /// <summary>
+    /// Hand for one player. The layout component is required on the same object.
+    /// </summary>
+    [RequireComponent(typeof(CardPartyCardLayout))]
+    public class CardPartyPlayerHand : PlayerHand<CpCard>
+    {
+        public bool LastCardEffectEnabled;
+
+        /// <summary>
+        /// Every take override returns null rather than a list or card, so callers must check
+        /// before using the result.
+        /// </summary>
+        public override List<SceneCard<CpCard>> TakeAllCards()
+        {
+            return null;
+        }
+
+        public override SceneCard<CpCard> TakeSceneCard(CpCard card)
+        {
+            return null;
+        }
+
+        public override List<SceneCard<CpCard>> TakeSceneCards(IEnumerable<CpCard> cards)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Placement passes through to the base hand, so timing comes from PlayerHand.
+        /// </summary>
+        public override float PlaceSceneCard(SceneCard<CpCard> placedCard)
+        {
+            return base.PlaceSceneCard(placedCard);
+        }
+
+        public override float PlaceSceneCards(List<SceneCard<CpCard>> placedCards, float delay)
+        {
+            return base.PlaceSceneCards(placedCards, delay);
+        }
+
+        private void SetLastCardFx(bool shouldShow)
+        { }
+    }
+}

@@ -1,0 +1,257 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace CalveNor.NPlayers.Hearts.Core
+{
+	public partial class HsRound
+	{
+		// Token: 0x170002DE RID: 734
+		public int NTricksPlayed { get; private set; }
+
+		// Token: 0x170002DF RID: 735
+		public bool PassPhaseComplete { get; set; }
+
+		// Token: 0x170002E0 RID: 736
+		public HsTrick CurrentTrick { get; private set; }
+
+		// Token: 0x170002E1 RID: 737
+		public bool AreHeartsBroken { get; private set; }
+
+		// Token: 0x170002E2 RID: 738
+		public HsPlayerId? MoonShotPlayer { get; private set; }
+
+		// Token: 0x170002E3 RID: 739
+		public HsPlayerRoundStats[] PlayerStats { get; private set; }
+
+		// Token: 0x170002E4 RID: 740
+		public bool IsComplete
+		{
+			get
+			{
+				// A round is 13 tricks; the count can exceed 13 only if ResolveCurrentTrick is
+				// called again after completion.
+				return this.NTricksPlayed >= 13;
+			}
+		}
+
+		// Token: 0x170002E5 RID: 741
+		public int Index { get; set; }
+
+		// Token: 0x170002E6 RID: 742
+		public HsPassRule PassRule { get; set; }
+
+		// Token: 0x170002E7 RID: 743
+		public List<HsCardId> Discards { get; private set; }
+
+		public HsPlayerId[] GetCurrentWinners()
+		{
+			// Cards of the led suit only, highest first by HiSort on CardId; an off-suit card
+			// never wins, so this throws if the trick has no led-suit card.
+			HsPlayerId[] array = (from p in this.CurrentTrick.PlayedCards.ToArray()
+			where p.Suit == this.CurrentTrick.Suit
+			select p).ToArray<HsPlayedCard>().HiSort((HsPlayedCard player) => player.CardId).ToArray<HsPlayedCard>().Select((HsPlayedCard p) => p.PlayerId).ToArray<HsPlayerId>();
+			bool flag = this.CurrentTrick.PlayedCards.Any((HsPlayedCard c) => c.Suit == HsSuit.HEART || c.CardId == HsCardId.ClubsQueen);
+			if (flag)
+			{
+				// Only on the twelfth completed trick under SHOOT_THE_MOON with exactly 50 points
+				// in the trick does the moon branch apply.
+				bool flag2 = this.PassRule == HsPassRule.SHOOT_THE_MOON && this.NTricksPlayed == 12 && this.CurrentTrick.TotalPoints == 50;
+				int num;
+				if (flag2)
+				{
+					num = 0;
+				}
+				else
+				{
+					IEnumerable<int> enumerable = this.PlayerStats.Select((HsPlayerRoundStats s) => s.HeartsTaken);
+					num = ((enumerable != null) ? enumerable.Sum() : 0);
+				}
+				int b = num;
+				// With no moon shot the threshold is the smaller of hearts taken so far and what
+				// remains of 26; for example 20 taken gives min(20, 6) = 6.
+				int a = flag2 ? int.MaxValue : (26 - b);
+				int num2 = Math.Min(b, a);
+				int num3 = int.MaxValue;
+				foreach (HsPlayerId value in array)
+				{
+					int heartsTaken = this.PlayerStats[(int)value].HeartsTaken;
+					bool flag3 = this.CurrentTrick.PlayedCards.Any((HsPlayedCard pc) => pc.CardId == HsCardId.ClubsQueen && pc.PlayerId == value);
+					int num4 = heartsTaken - num2;
+					// Adding int.MaxValue to a non-negative difference wraps to a negative number,
+					// so the queen holder's value compares as smaller here.
+					num4 += (flag3 ? int.MaxValue : 0);
+					bool flag4 = num4 < num3;
+					if (flag4)
+					{
+						num3 = num4;
+					}
+				}
+				// Selection matches HeartsTaken itself against num3, which is a difference, so
+				// First throws when no player's count equals it.
+				return new HsPlayerId[]
+				{
+					(from playerId in array
+					where this.PlayerStats[(int)playerId].HeartsTaken == num3
+					select playerId).First<HsPlayerId>()
+				};
+			}
+			// No hearts and no clubs queen in the trick: the highest led-suit card decides.
+			return new HsPlayerId[]
+			{
+				array.First<HsPlayerId>()
+			};
+		}
+
+		public void StartNextTrick()
+		{
+			this.CurrentTrick = new HsTrick(this.Index);
+			this.PassPhaseComplete = false;
+		}
+
+		public void ResolveCurrentTrick()
+		{
+			// Lowest points of any player, captured before this trick is counted; zero skips the
+			// division below.
+			HsPlayerRoundStats? hsPlayerRoundStats = this.PlayerStats.OrderBy((HsPlayerRoundStats stats) => stats.Points).FirstOrDefault<HsPlayerRoundStats>();
+			int num = ((hsPlayerRoundStats != null) ? hsPlayerRoundStats.GetValueOrDefault().Points : 0);
+			this.NTricksPlayed++;
+			this.PlayerStats = this.PlayerStats ?? new HsPlayerRoundStats[4];
+			// The led-suit winner receives the hearts, which may differ from the player credited
+			// with the queen below.
+			HsPlayerId hsPlayerId = this.CurrentTrick.PlayedCards.ToArray().Where((HsPlayedCard p) => p.Suit == this.CurrentTrick.Suit).HiSort((HsPlayedCard player) => player.CardId).Select((HsPlayedCard p) => p.PlayerId).First<HsPlayerId>();
+			HsPlayerRoundStats[] playerStats = this.PlayerStats;
+			int playerId = (int)hsPlayerId;
+			HsPlayerRoundStats hsPlayerRoundStats2 = this.PlayerStats[(int)hsPlayerId];
+			// The struct is copied out, changed and written back, since indexing a struct array
+			// property alone would not persist the sum.
+			hsPlayerRoundStats2.HeartsTaken += this.PlayerStats.Sum(delegate(HsPlayerRoundStats stats)
+			{
+				bool flag2 = num == 0;
+				int result;
+				if (flag2)
+				{
+					result = 0;
+				}
+				else
+				{
+					result = stats.HeartsTaken / num;
+				}
+				return result;
+			}) + this.CurrentTrick.PlayedCards.Count((HsPlayedCard c) => c.Suit == HsSuit.HEART);
+			playerStats[playerId] = hsPlayerRoundStats2;
+			// Once set, hearts stay broken for the rest of the round.
+			this.AreHeartsBroken = (this.AreHeartsBroken || (from c in this.CurrentTrick.PlayedCards
+			select c.Suit).Any(delegate(HsSuit suit)
+			{
+				return suit == HsSuit.HEART;
+			}));
+			// Single throws unless exactly one played card matches the trick's CardId.
+			HsPlayerId playerId2 = this.CurrentTrick.PlayedCards.Single(delegate(HsPlayedCard p)
+			{
+				bool flag2 = p.CardId == this.CurrentTrick.CardId;
+				return flag2;
+			}).PlayerId;
+			bool flag = this.CurrentTrick.CardId == HsCardId.Red2ID;
+			HsPlayerId playerId3;
+			if (flag)
+			{
+				playerId3 = playerId2;
+			}
+			else
+			{
+				bool isComplete = this.IsComplete;
+				if (isComplete)
+				{
+					playerId3 = (from c in this.CurrentTrick.PlayedCards
+					where c.Suit == this.CurrentTrick.Suit
+					select c).OrderByDescending((HsPlayedCard c) => c.CardId).Select((HsPlayedCard c) => c.PlayerId).First<HsPlayerId>();
+				}
+				else
+				{
+					playerId3 = this.GetCurrentWinners().First<HsPlayerId>();
+				}
+			}
+			// The flag only ever turns on; later tricks cannot clear it.
+			this.PlayerStats[(int)playerId3].QueenOfSpadesTaken = (this.PlayerStats[(int)playerId3].QueenOfSpadesTaken || this.CurrentTrick.CardId == HsCardId.SpadesQueen);
+			// Resetting the trick also clears PassPhaseComplete.
+			this.StartNextTrick();
+		}
+
+		public class FlatRound
+		{
+			/// <summary>
+			/// Enums and the nullable player are stored as ints so the save form holds only plain
+			/// values.
+			/// </summary>
+			public static HsRound.FlatRound Deflate(HsRound round)
+			{
+				return new HsRound.FlatRound
+				{
+					Index = round.Index,
+					NTricksPlayed = round.NTricksPlayed,
+					PassPhaseComplete = round.PassPhaseComplete,
+					MoonShotPlayer = ((round.MoonShotPlayer != null) ? new int?((int)round.MoonShotPlayer.Value) : null),
+					AreHeartsBroken = round.AreHeartsBroken,
+					PassRule = round.PassRule,
+					PlayerStats = (from stat in round.PlayerStats
+					select new HsRound.FlatRound.PlayerStatsSave
+					{
+						HeartsTaken = stat.HeartsTaken,
+						QueenOfSpadesTaken = stat.QueenOfSpadesTaken
+					}).ToArray<HsRound.FlatRound.PlayerStatsSave>(),
+					CurrentTrick = HsTrick.FlatTrick.Deflate(round.CurrentTrick),
+					Discards = (from c in round.Discards
+					select (int)c).ToArray<int>()
+				};
+			}
+
+			public HsRound Inflate()
+			{
+				// Every saved field is restored; PlayerStats, CurrentTrick and Discards must be
+				// non-null or this throws.
+				return new HsRound(EnumArrayHelper.EmptyHearts<HsTrick>())
+				{
+					Index = this.Index,
+					NTricksPlayed = this.NTricksPlayed,
+					PassPhaseComplete = this.PassPhaseComplete,
+					MoonShotPlayer = ((this.MoonShotPlayer != null) ? new HsPlayerId?((HsPlayerId)this.MoonShotPlayer.Value) : null),
+					AreHeartsBroken = this.AreHeartsBroken,
+					PassRule = this.PassRule,
+					PlayerStats = this.PlayerStats.Select((HsRound.FlatRound.PlayerStatsSave stat) => new HsPlayerRoundStats
+					{
+						HeartsTaken = stat.HeartsTaken,
+						QueenOfSpadesTaken = stat.QueenOfSpadesTaken
+					}).ToArray<HsPlayerRoundStats>(),
+					CurrentTrick = this.CurrentTrick.Inflate(),
+					Discards = this.Discards.Select((int c) => (HsCardId)c).ToList<HsCardId>()
+				};
+			}
+
+			public int Index;
+
+			public int NTricksPlayed;
+
+			public bool PassPhaseComplete;
+
+			public int? MoonShotPlayer;
+
+			public bool AreHeartsBroken;
+
+			public HsPassRule PassRule;
+
+			public HsRound.FlatRound.PlayerStatsSave[] PlayerStats;
+
+			public HsTrick.FlatTrick CurrentTrick;
+
+			public int[] Discards;
+
+			public struct PlayerStatsSave
+			{
+				public int HeartsTaken;
+
+				public bool QueenOfSpadesTaken;
+			}
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using CalveNor.NPlayers.Hearts.Core;
+using CalveNor.Shared.NPlayers;
+using UnityEngine;
+
+namespace CalveNor.NPlayers.Hearts
+{
+    public class HeartsSaveModel
+    {
+        /// <summary>
+        /// Base key; each difficulty has its own save slot under a key built from this.
+        /// </summary>
+        private const string SaveKey = "Hearts";
+
+        private static string KeyFor(Difficulty difficulty)
+        {
+            return default;
+        }
+
+        /// <summary>
+        /// Loads the saved game in the slot for the given difficulty.
+        /// </summary>
+        public HsGame.FlatGame Load(Difficulty difficulty)
+        {
+            return default;
+        }
+
+        /// <summary>
+        /// Writes to the slot for this difficulty only, so other difficulties keep their games.
+        /// </summary>
+        public void Save(Difficulty difficulty, HsGame.FlatGame flatGame)
+        {
+        }
+
+        private HsGame.FlatGame Load(string key)
+        {
+            return default;
+        }
+
+        private void Save(string key, HsGame.FlatGame flatGame)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using CalveNor.NPlayers.Hearts.Core;
+using CalveNor.Shared.NPlayers;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CalveNor.NPlayers.Hearts.UI
+{
+	/// <summary>
+	/// Content components require a HeartsPopup on the same GameObject.
+	/// </summary>
+	[RequireComponent(typeof(HeartsPopup))]
+	public class HeartsPopupContent : MonoBehaviour
+	{
+		public virtual void InitContent(HsGame game, Difficulty difficulty)
+		{
+		}
+	}
+}

@@ -1,0 +1,88 @@
+using CalveNor.SyviRex;
+using CalveNor.Shared.Models;
+using CalveNor.Shared.Services;
+using CalveNor.Shared.Utils;
+using NaughtyAttributes;
+using UnityEngine;
+using UnityEngine.Rendering.Universal;
+
+namespace CalveNor.OfflineGames.Main;
+
+/// <summary>
+/// Holds volume, music, render scale and frame rate settings, and exposes a static instance for
+/// other scripts.
+/// </summary>
+public class SettingsManager : MonoBehaviour {
+    public static SettingsManager Instance;
+    
+    [Header("Render Pipeline")]
+    [SerializeField] private UniversalRenderPipelineAsset _renderPipelineAsset;
+    
+    [Header("Render Scale")]
+    [SerializeField] private float _renderScaleMinValue = 0.3f;
+    [SerializeField] private float _renderScaleMaxValue = 1f;
+
+    [Header("Frame Rate")]
+    [SerializeField] private int _frameRateMinValue = 15;
+    /// <summary>
+    /// This cap can only be edited in the inspector when the best available rate is not used
+    /// instead.
+    /// </summary>
+    [SerializeField] [EnableIf("!_getFrameRateMaxBestValue", true)] private int _frameRateMaxValue = 120;
+    [SerializeField] private bool _getFrameRateMaxBestValue = true;
+
+    private float _volume;
+    private float _renderScale;
+    private float _renderScaleStep;
+    private float _frameRateStep;
+    private int _frameRateTarget;
+    private bool _musicEnabled;
+    
+    private int _bestFrameRateAvailable;
+
+    private SettingsModel _settingsModel;
+
+    /// <summary>
+    /// Raised once stored settings have been read, so listeners can apply them.
+    /// </summary>
+    public System.Action OnSettingsLoaded;
+
+    /// <summary>
+    /// These property setters only change the field, with no saving; the Set methods take a
+    /// saveSettings flag for that.
+    /// </summary>
+    public float volume { get { return _volume; } set { _volume = value; } }
+    public float renderScaleStep { get { return _renderScaleStep; } set { _renderScaleStep = value; } }
+    public float frameRateStep { get { return _frameRateStep; } set { _frameRateStep = value; } }
+    public bool musicEnabled { get { return _musicEnabled; } set { _musicEnabled = value; } }
+
+    private void Awake() {
+    }
+    
+    private void OnDestroy() {
+    }
+
+    private void GetBestFrameRate() {
+    }
+    
+    private void SaveSettings() {
+    }
+
+    private void LoadSettings() {
+    }
+
+    /// <summary>
+    /// autoStartStop defaults to false, so by default only the stored flag changes.
+    /// </summary>
+    public void SetMusicEnabled(bool musicEnabled, bool saveSettings = true, bool autoStartStop = false) {
+    }
+
+    public void SetVolume(float volume, bool saveSettings = true) {
+    }
+
+    public void SetRenderScaleStep(float renderScaleStep, bool saveSettings = true) {
+    }
+
+    public void SetFrameRateStep(float frameRateStep, bool saveSettings = true) {
+    }
+}

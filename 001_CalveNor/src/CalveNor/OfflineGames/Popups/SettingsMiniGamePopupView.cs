@@ -1,0 +1,191 @@
+using System;
+using I2.Loc;
+using CalveNor.SyviRex;
+using CalveNor.OfflineGames.Audio;
+using CalveNor.OfflineGames.Game;
+using CalveNor.OfflineGames.UseOnceEvent;
+using NaughtyAttributes;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace CalveNor.OfflineGames.Popups {
+	class SettingsMiniGamePopupView : DarkModeSupportingPopupView {
+		[SerializeField, Header("Game Info References")]
+		TextMeshProUGUI gameTitle;
+		[SerializeField] TextMeshProUGUI gameDescription;
+		[SerializeField] Image gameIcon;
+		[SerializeField] Image gameGraphicMask;
+		[SerializeField] Image gameGraphicIcon;
+		[SerializeField] GameObject cardLookContent;
+		[SerializeField] GameObject checkersContent;
+		[SerializeField] GameObject dotsBoxesContent;
+		[SerializeField] GameObject freecellContent;
+		[SerializeField] GameObject ludoContent;
+		GameObject currentContent;
+		[SerializeField]
+		private GameObject cardLookOption1Selected;
+		[SerializeField]
+		private GameObject cardLookOption2Selected;
+		[SerializeField]
+		private ToggleButton checkersToggle;
+		[SerializeField]
+		private ToggleButton dotsBoxesToggle;
+		[SerializeField]
+		private ToggleButton freecellAutoMoveToggle;
+		[SerializeField]
+		private ToggleButton ludoToggle;
+		[SerializeField]
+		private GameObject freecellCardLookOption1Selected;
+		[SerializeField]
+		private GameObject freecellCardLookOption2Selected;
+		GameInfo gameInfo;
+		
+		/// <summary>
+		/// Static, so only the latest Open call's callback is kept; a second Open replaces it and
+		/// every instance invokes it on close.
+		/// </summary>
+		private static Action _onCloseCallback;
+		
+		/// <summary>
+		/// The callback runs after the base close has finished, not when closing starts.
+		/// </summary>
+		internal override void CloseFinished() {
+			base.CloseFinished();
+			_onCloseCallback?.Invoke();
+		}
+
+		public static void Open(GameInfo gameInfo, Action onCloseCallback) {
+			PopupService.Instance.OpenForStack<SettingsMiniGamePopupView>(PopupViewStack.Standard, popupView => {
+				popupView.UpdateGameInfo(gameInfo);
+			});
+			
+			// Assigned after OpenForStack returns, so if the popup finished closing inside that
+			// call it would invoke the previous callback.
+			_onCloseCallback = onCloseCallback;
+		}
+		
+		private void UpdateGameInfo(GameInfo gameInfo) {
+			this.gameInfo = gameInfo;
+			// The description key is the title key with "_DESC" appended, e.g. "X" becomes
+			// "X_DESC".
+			gameTitle.text = I2.Loc.ScriptLocalization.Get(gameInfo.meta.titleTid);
+			gameDescription.text = I2.Loc.ScriptLocalization.Get(gameInfo.meta.titleTid + "_DESC");
+			gameIcon.sprite = gameInfo.meta.icon;
+			gameGraphicMask.sprite = gameInfo.meta.graphicMaskSingle;
+			// Picks one icon at random each time; Range with ints excludes the upper bound, so
+			// indexes run 0 to Length - 1. An empty array makes the index invalid.
+			gameGraphicIcon.sprite = gameInfo.meta.graphicIconsSingle[UnityEngine.Random.Range(0, gameInfo.meta.graphicIconsSingle.Length)];
+			
+			// All sections are hidden first so only the one for this game stays visible when the
+			// popup is reused.
+			cardLookContent.SetActive(false);
+			dotsBoxesContent.SetActive(false);
+			freecellContent.SetActive(false);
+			checkersContent.SetActive(false);
+			ludoContent.SetActive(false);
+			// Cleared so a game without a section does not keep the previous one; with no matching
+			// case it stays null and the parent layout step below throws.
+			currentContent = null;
+			switch(gameInfo.meta.gameId) {
+				case ((int)GameType.CardLook):
+					currentContent = cardLookContent;
+					cardLookContent.SetActive(true);
+					cardLookOption1Selected.SetActive(GeneralSettings.Manager.CardLookGameSettings ==
+						CardLookGameSettings.OnlyShowWordsWithTranslations);
+					cardLookOption2Selected.SetActive(GeneralSettings.Manager.CardLookGameSettings ==
+						CardLookGameSettings.ShowAllWords);
+					break;
+				case ((int)GameType.DotsOneWord):
+					currentContent = dotsBoxesContent;
+					dotsBoxesContent.SetActive(true);
+					// The toggles are set without the extra effects the two false arguments turn
+					// off, so they only reflect stored values.
+					dotsBoxesToggle.SetStatus(GeneralSettings.Manager.EnableDotsBoxesWordBuilding, false, false);
+					break;
+				case ((int)GameType.FreeCell):
+					currentContent = freecellContent;
+					freecellContent.SetActive(true);
+					freecellAutoMoveToggle.SetStatus(GeneralSettings.Manager.FreecellAutoMove, false, false);
+					freecellCardLookOption1Selected.SetActive(GeneralSettings.Manager.FreeCellGameSettings ==
+						CardLookGameSettings.OnlyShowWordsWithTranslations);
+					freecellCardLookOption2Selected.SetActive(GeneralSettings.Manager.FreeCellGameSettings ==
+						CardLookGameSettings.ShowAllWords);
+					break;
+				case ((int)GameType.Checkers):
+					currentContent = checkersContent;
+					checkersContent.SetActive(true);
+					checkersToggle.SetStatus(Checkers.Settings.Manager.ShowTranslation, false, false);
+					break;
+				case ((int)GameType.Ludo):
+					currentContent = ludoContent;
+					ludoContent.SetActive(true);
+					ludoToggle.SetStatus(Ludo.Settings.Manager.BasicAutocomplete, false, false);
+					break;
+			}
+
+			// Every section's layout is computed by hand, hidden ones too, so sizes are in place
+			// before the popup shows.
+			cardLookContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputVertical();
+			cardLookContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputHorizontal();
+			cardLookContent.GetComponent<VerticalLayoutGroup>().SetLayoutVertical();
+			cardLookContent.GetComponent<VerticalLayoutGroup>().SetLayoutHorizontal();
+			checkersContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputVertical();
+			checkersContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputHorizontal();
+			checkersContent.GetComponent<VerticalLayoutGroup>().SetLayoutVertical();
+			checkersContent.GetComponent<VerticalLayoutGroup>().SetLayoutHorizontal();
+			dotsBoxesContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputVertical();
+			dotsBoxesContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputHorizontal();
+			dotsBoxesContent.GetComponent<VerticalLayoutGroup>().SetLayoutVertical();
+			dotsBoxesContent.GetComponent<VerticalLayoutGroup>().SetLayoutHorizontal();
+			freecellContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputVertical();
+			freecellContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputHorizontal();
+			freecellContent.GetComponent<VerticalLayoutGroup>().SetLayoutVertical();
+			freecellContent.GetComponent<VerticalLayoutGroup>().SetLayoutHorizontal();
+			ludoContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputVertical();
+			ludoContent.GetComponent<VerticalLayoutGroup>().CalculateLayoutInputHorizontal();
+			ludoContent.GetComponent<VerticalLayoutGroup>().SetLayoutVertical();
+			ludoContent.GetComponent<VerticalLayoutGroup>().SetLayoutHorizontal();
+			
+			// The parent layout is rebuilt after the children, because it sizes itself from their
+			// results.
+			currentContent.GetComponent<RectTransform>().GetComponentInParent<VerticalLayoutGroup>()
+				.CalculateLayoutInputVertical();
+			currentContent.GetComponent<RectTransform>().GetComponentInParent<VerticalLayoutGroup>()
+				.CalculateLayoutInputHorizontal();
+			currentContent.GetComponent<RectTransform>().GetComponentInParent<VerticalLayoutGroup>()
+				.SetLayoutVertical();
+			currentContent.GetComponent<RectTransform>().GetComponentInParent<VerticalLayoutGroup>()
+				.SetLayoutHorizontal();
+		}
+
+		/// <summary>
+		/// Each handler saves the choice and sets the two markers directly, keeping exactly one of
+		/// them shown.
+		/// </summary>
+		public void OnCardLookOption1Selected() {
+			GeneralSettings.Manager.CardLookGameSettings = CardLookGameSettings.OnlyShowWordsWithTranslations;
+			cardLookOption1Selected.SetActive(true);
+			cardLookOption2Selected.SetActive(false);
+		}
+		
+		public void OnCardLookOption2Selected() {
+			GeneralSettings.Manager.CardLookGameSettings = CardLookGameSettings.ShowAllWords;
+			cardLookOption1Selected.SetActive(false);
+			cardLookOption2Selected.SetActive(true);
+		}
+
+		public void OnFreecellCardLookOption1Selected() {
+			GeneralSettings.Manager.FreeCellGameSettings = CardLookGameSettings.OnlyShowWordsWithTranslations;
+			freecellCardLookOption1Selected.SetActive(true);
+			freecellCardLookOption2Selected.SetActive(false);
+		}
+		
+		public void OnFreecellCardLookOption2Selected() {
+			GeneralSettings.Manager.FreeCellGameSettings = CardLookGameSettings.ShowAllWords;
+			freecellCardLookOption1Selected.SetActive(false);
+			freecellCardLookOption2Selected.SetActive(true);
+		}
+	}
+}

@@ -1,0 +1,90 @@
+using CalveNor.SyviRex;
+using CalveNor.OfflineGames.Game;
+using CalveNor.Shared.NPlayers;
+using System;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CalveNor.OfflineGames.Popups
+{
+    /// <summary>
+    /// Popup that fills a left column of fixed labels and a right column of per-player statistics
+    /// texts for one game and difficulty.
+    /// </summary>
+    internal class StatisticsPopupView : DarkModeSupportingPopupView
+    {
+        [SerializeField] private GameObject content;
+        [SerializeField] private GameObject leftColumn;
+        [SerializeField] private GameObject rightColumn;
+        [SerializeField] private Image bannerImage;
+
+        private GameInfo gameInfo;
+        private Difficulty difficulty;
+        private Action onCloseCallback;
+
+        public static void Open(GameInfo gameInfo, Difficulty difficulty, Action onCloseCallback)
+        {
+            // The fields are set inside the callback so they are in place before the popup's Open
+            // runs.
+            LoadPopupAndOpen<StatisticsPopupView>(popupView =>
+            {
+                popupView.gameInfo = gameInfo;
+                popupView.difficulty = difficulty;
+                popupView.onCloseCallback = onCloseCallback;
+            });
+        }
+
+        internal override void Open()
+        {
+            // Without a game the tiles are left as they are and the popup still opens.
+            if (gameInfo == null)
+            {
+                base.Open();
+                return;
+            }
+
+            // Assumes at least four tiles in the left column; fewer throws an index error.
+            var leftColumnTiles = leftColumn.GetComponentsInChildren<CalveNor.OfflineGames.Popups.StatisticsTile>();
+            leftColumnTiles[0].SetText(Localization.ToUpper(Localization.Get("time")));
+            leftColumnTiles[1].SetText(Localization.ToUpper(Localization.Get("rounds_won")));
+
+            leftColumnTiles[2].SetText(Localization.ToUpper(Localization.Get("rounds_lost")));
+
+            leftColumnTiles[3].SetText(Localization.ToUpper(Localization.Get("pirate_bounty_incomplete")));
+
+            // Needs at least MaxPlayers children under the right column, each holding a
+            // StatisticsTile; keys are 1-based, so two players read "title_1" and "title_2".
+            var rightTilesCount = gameInfo.MaxPlayers;
+            for (var i = 0; i < rightTilesCount; ++i)
+            {
+                var rightColumnTile = rightColumn.transform.GetChild(i).GetComponentInChildren<StatisticsTile>();
+                rightColumnTile.SetText(StatisticsTracker.GetText(gameInfo.Name, difficulty, $"title_{i + 1}"));
+            }
+
+            base.Open();
+        }
+
+        private void DoClose()
+        {
+            Close(-1);
+        }
+
+        /// <summary>
+        /// Closes first, then runs the callback; the callback must be set, since a null one throws.
+        /// </summary>
+        public void OkPressed()
+        {
+            DoClose();
+            onCloseCallback();
+        }
+
+        /// <summary>
+        /// The close button behaves exactly like OK, so the callback runs either way.
+        /// </summary>
+        public override void ClosePressed()
+        {
+            OkPressed();
+        }
+    }
+}

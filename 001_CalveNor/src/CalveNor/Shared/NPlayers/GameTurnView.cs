@@ -1,0 +1,57 @@
+using System.Collections;
+using UnityEngine;
+
+namespace CalveNor.Shared.NPlayers
+{
+    /// <summary>
+    /// Turn banner for one player or team. Its scale and auto-hide delay are set per view in the
+    /// inspector.
+    /// </summary>
+    public class GameTurnView : MonoBehaviour
+    {
+        [SerializeField] internal Player player;
+        [SerializeField] GameObject _turnObject;
+        [Header("Turn Configuration")]
+        [SerializeField] bool _hideTurnMessage;
+        [SerializeField] float _hideTurnMessageAfterSeconds;
+        [SerializeField] float _turnObjectScale;
+
+        Transizione _turnAnimation;
+        bool _isHiding = false;
+
+        private void Awake()
+        {
+            _turnAnimation = GetComponent<Transizione>();
+        }
+
+        public void Show()
+        {
+            // A pending auto-hide from an earlier Show is cancelled only once it has already
+            // flagged hiding.
+            if (_isHiding)
+                StopAllCoroutines();
+
+            // Scale is reapplied on every Show, in case the animation changed it.
+            _turnObject.transform.localScale = new Vector3(_turnObjectScale, _turnObjectScale, _turnObjectScale);
+            _turnAnimation.Entra();
+            _isHiding = false;
+            if (_hideTurnMessage)
+                StartCoroutine(HideRoutine());
+        }
+
+        public void Hide()
+        {
+            _turnAnimation.Esci();
+            _isHiding = false;
+        }
+
+        private IEnumerator HideRoutine()
+        {
+            yield return new WaitForSeconds(_hideTurnMessageAfterSeconds);
+
+            // The flag is set before Hide runs, and Hide then clears it again.
+            _isHiding = true;
+            Hide();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+
+namespace CalveNor.SyviRex {
+    public class ParticleSystemPool {
+        private Pool<ParticleSystem> pool;
+
+        public ParticleSystem PlayEffect(Vector3 pos, float autoDestroyAfter, Transform parent = null) {
+            // The callback runs only for reused effects; the pool has already activated them.
+            return pool.Instantiate(pos, autoDestroyAfter, e => e.gameObject.SetActive(true), parent);
+        }
+
+        /// <summary>
+        /// playFn is called only when an effect is reused from the pool, not on first creation.
+        /// </summary>
+        public ParticleSystem PlayEffect(Vector3 pos, float autoDestroyAfter, Action<ParticleSystem> playFn, Transform parent = null) {
+            return pool.Instantiate(pos, autoDestroyAfter, e => {
+                e.gameObject.SetActive(true);
+                playFn(e);
+            }, parent);
+        }
+
+    	public void TrulyDestroyAll()
+    	{
+            pool.TrulyDestroyAll();
+    	}
+    }
+}

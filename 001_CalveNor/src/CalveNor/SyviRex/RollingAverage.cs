@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace CalveNor.SyviRex {
+    public class RollingWindow<T> {
+        public Queue<T> queue;
+
+        private int windowSize;
+        public int WindowSize => windowSize;
+
+        public int Count => queue.Count;
+
+        public void JustAdd(T item) {
+            queue.Enqueue(item);
+        }
+
+        public T Add(T item) {
+            queue.Enqueue(item);
+
+            // The window never holds more than windowSize items once Add is used; JustAdd bypasses
+            // this limit.
+            if (queue.Count > windowSize)
+                return queue.Dequeue();
+            else
+                return default;
+        }
+
+        public bool Add(T item, ref T poppedItem) {
+            queue.Enqueue(item);
+
+            if (queue.Count > windowSize) {
+                poppedItem = queue.Dequeue();
+                return true;
+            } else {
+                return false;
+            }
+        }
+
+        public T[] ToArray() { 
+            return queue.ToArray();
+        }
+    }
+
+    public class RollingAverage {
+        RollingWindow<double> rollingWindow;
+        double total;
+
+        public int WindowSize => rollingWindow.WindowSize;
+
+        public int Count => rollingWindow.Count;
+
+        public double Add(double item) {
+            // A running sum avoids re-summing the window. The item is added first, and whatever is
+            // evicted is subtracted. For example, with size 2 and inputs 1, 2, 3 the totals are 1,
+            // 3, 5.
+            total += item;
+            double removing = 0;
+            if (rollingWindow.Add(item, ref removing)) {
+                total -= removing;
+            }
+           
+            return total;
+        }
+
+        /// <summary>
+        /// If the window is empty, the count is zero and the division gives NaN.
+        /// </summary>
+        public double Average => total / rollingWindow.Count;
+    }
+
+    public static class RollingAverageListExtensions {
+        /// <summary>
+        /// rollingAverageWindowSize is not passed to the RollingAverage it creates.
+        /// </summary>
+        public static List<double> RollingAverage(this IEnumerable<double> sequence, int rollingAverageWindowSize) {
+            var averageDifficultyByWindow = new List<double>();
+            var rollingAverageCalc = new RollingAverage();
+            foreach (var d in sequence) {
+                rollingAverageCalc.Add(d);
+                var avg = rollingAverageCalc.Average;
+                averageDifficultyByWindow.Add(avg);
+            }
+
+            return averageDifficultyByWindow;
+        }
+    }
+}

@@ -1,0 +1,657 @@
+using Il2CppDummyDll;
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+using UnityEngine.UI;
+using FieldOffsetAttribute = Il2CppDummyDll.FieldOffsetAttribute;
+namespace CalveNor.TwoPlayers.Solitaire
+{
+	/// <summary>
+	/// Serializable value of one card, a number plus a suit, so that piles can hold and compare
+	/// cards without referring to their scene objects.
+	/// </summary>
+	[Serializable]
+	[Token(Token = "0x20005DB")]
+	public class CardInfo : IEquatable<CardInfo>
+	{
+		[FieldOffset(Offset = "0x10")]
+		[Token(Token = "0x4001D88")]
+		public int number;
+
+		[FieldOffset(Offset = "0x14")]
+		[Token(Token = "0x4001D89")]
+		public Suit suit;
+
+		[Address(RVA = "0x1E57610", Offset = "0x1E57610", VA = "0x1E57610", Slot = "0")]
+		[Token(Token = "0x6002548")]
+		public override bool Equals(object other)
+		{
+			return default(bool);
+		}
+
+		/// <summary>
+		/// IEquatable overload, used by generic collections such as List.Contains and Dictionary
+		/// without boxing; it should agree with the object overload.
+		/// </summary>
+		[Address(RVA = "0x1E576B8", Offset = "0x1E576B8", VA = "0x1E576B8", Slot = "4")]
+		[Token(Token = "0x6002549")]
+		public bool Equals(CardInfo other)
+		{
+			return default(bool);
+		}
+
+		/// <summary>
+		/// Keep this hash consistent with both Equals overloads; Dictionary and HashSet lookups
+		/// keyed by CardInfo depend on it.
+		/// </summary>
+		[Address(RVA = "0x1E576F4", Offset = "0x1E576F4", VA = "0x1E576F4", Slot = "2")]
+		[Token(Token = "0x600254A")]
+		public override int GetHashCode()
+		{
+			return default(int);
+		}
+
+		[Address(RVA = "0x1E57700", Offset = "0x1E57700", VA = "0x1E57700")]
+		[Token(Token = "0x600254B")]
+		public bool OppositeSuit(CardInfo other)
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E57738", Offset = "0x1E57738", VA = "0x1E57738")]
+		[Token(Token = "0x600254C")]
+		public bool CanFollow(CardInfo other)
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E5778C", Offset = "0x1E5778C", VA = "0x1E5778C", Slot = "3")]
+		[Token(Token = "0x600254D")]
+		public override string ToString()
+		{
+			return default(string);
+		}
+	}
+
+	/// <summary>
+	/// Shared state for every pile kind, generic over the card component it displays; pile contents
+	/// are kept as CardInfo values in cards.
+	/// </summary>
+	[Token(Token = "0x20005DD")]
+	public class PileBase<CardType> : MonoBehaviour where CardType : CardBase
+	{
+		[FieldOffset(Offset = "0x0")]
+		[Token(Token = "0x4001D8C")]
+		public SpriteRenderer background;
+
+		[FieldOffset(Offset = "0x0")]
+		[Token(Token = "0x4001D8D")]
+		public Color defaultColor;
+
+		[FieldOffset(Offset = "0x0")]
+		[Token(Token = "0x4001D8E")]
+		public Color highlightColor;
+
+		[FieldOffset(Offset = "0x0")]
+		[Token(Token = "0x4001D8F")]
+		public SpriteRenderer border;
+
+		[FieldOffset(Offset = "0x0")]
+		[Token(Token = "0x4001D90")]
+		public SpriteRenderer aura;
+
+		/// <summary>
+		/// Card data in pile order; PileEnd reads the end of this list.
+		/// </summary>
+		[FieldOffset(Offset = "0x0")]
+		[Token(Token = "0x4001D91")]
+		public List<CardInfo> cards;
+
+		[FieldOffset(Offset = "0x0")]
+		[Token(Token = "0x4001D93")]
+		private CardType lastHighlightedCard;
+
+		/// <summary>
+		/// Locks are tracked per index through AddLock, RemoveLock and IsIndexLocked, alongside the
+		/// single locked flag.
+		/// </summary>
+		[FieldOffset(Offset = "0x0")]
+		[Token(Token = "0x4001D94")]
+		protected SyviRex.LockMulti locke;
+
+		[Token(Token = "0x1700049D")]
+		public bool locked
+		{
+			[Token(Token = "0x600254F")]
+			get
+			{
+				return default(bool);
+			}
+			[Token(Token = "0x6002550")]
+			set
+			{
+			}
+		}
+
+		[Token(Token = "0x6002551")]
+		public void AddLock(int index)
+		{
+		}
+
+		[Token(Token = "0x6002552")]
+		public void RemoveLock(int index)
+		{
+		}
+
+		[Token(Token = "0x6002553")]
+		public bool IsIndexLocked(int index)
+		{
+			return default(bool);
+		}
+
+		[Token(Token = "0x6002554")]
+		protected virtual void Awake()
+		{
+		}
+
+		/// <summary>
+		/// initialCards is optional, so overrides may receive null and must handle an empty pile.
+		/// </summary>
+		[Token(Token = "0x6002555")]
+		public virtual void Setup([Optional] List<CardInfo> initialCards)
+		{
+		}
+
+		[Token(Token = "0x1700049E")]
+		public CardInfo PileEnd
+		{
+			[Token(Token = "0x6002556")]
+			get
+			{
+				return default(CardInfo);
+			}
+		}
+
+		/// <summary>
+		/// getCard maps a CardInfo to its displayed card component, so the base class can highlight
+		/// without owning the lookup.
+		/// </summary>
+		[Token(Token = "0x6002557")]
+		public void HighlightBorder(bool state, Func<CardInfo, CardType> getCard)
+		{
+		}
+	}
+
+	/// <summary>
+	/// Undo record for one player action: which cards moved, between which piles, and which hidden
+	/// cards were turned face up as a result, so undo can hide them again.
+	/// </summary>
+	[Token(Token = "0x20005DF")]
+	public class Move
+	{
+		/// <summary>
+		/// Each member has an explicit number, so adding or reordering members never changes an
+		/// existing value.
+		/// </summary>
+		[Token(Token = "0x20005E0")]
+		public enum MoveType
+		{
+			[Token(Token = "0x4001DA0")]
+			NormalMove = 0,
+			[Token(Token = "0x4001DA1")]
+			DealCards = 1,
+			[Token(Token = "0x4001DA2")]
+			MoveDeckBack = 2
+		}
+
+		[FieldOffset(Offset = "0x10")]
+		[Token(Token = "0x4001D9A")]
+		public MoveType moveType;
+
+		[FieldOffset(Offset = "0x18")]
+		[Token(Token = "0x4001D9B")]
+		public List<Card> movedCards;
+
+		[FieldOffset(Offset = "0x20")]
+		[Token(Token = "0x4001D9C")]
+		public Pile destinationPile;
+
+		[FieldOffset(Offset = "0x28")]
+		[Token(Token = "0x4001D9D")]
+		public Pile sourcePile;
+
+		/// <summary>
+		/// Cards revealed as a side effect of this move, kept apart from movedCards because undo
+		/// treats them differently.
+		/// </summary>
+		[FieldOffset(Offset = "0x30")]
+		[Token(Token = "0x4001D9E")]
+		public List<Card> revealedCards;
+
+		[Address(RVA = "0x1E57910", Offset = "0x1E57910", VA = "0x1E57910", Slot = "3")]
+		[Token(Token = "0x600255F")]
+		public override string ToString()
+		{
+			return default(string);
+		}
+	}
+
+	/// <summary>
+	/// Draw stock; window is a Vector2Int that marks the range of the visible window.
+	/// </summary>
+	[Token(Token = "0x20005E1")]
+	public class BigPile : Pile
+	{
+		[FieldOffset(Offset = "0x78")]
+		[Token(Token = "0x4001DA3")]
+		public Vector2Int window;
+
+		/// <summary>
+		/// Screen anchors for the cards shown in the visible window.
+		/// </summary>
+		[SerializeField]
+		[FieldOffset(Offset = "0x80")]
+		[Token(Token = "0x4001DA4")]
+		private Transform[] cardPositions;
+
+		[SerializeField]
+		[FieldOffset(Offset = "0x88")]
+		[Token(Token = "0x4001DA5")]
+		private GameObject normalSprite;
+
+		/// <summary>
+		/// Shown in place of normalSprite by UpdateRestartAndNormalSprites; the two objects are
+		/// switched as a pair.
+		/// </summary>
+		[SerializeField]
+		[FieldOffset(Offset = "0x90")]
+		[Token(Token = "0x4001DA6")]
+		private GameObject restartSprite;
+
+		/// <summary>
+		/// CardInfo is the dictionary key here, so its Equals and GetHashCode must stay consistent:
+		/// two equal CardInfo values must hash the same, or a routine stored for one card cannot be
+		/// found again by an equal copy.
+		/// </summary>
+		[FieldOffset(Offset = "0x98")]
+		[Token(Token = "0x4001DA7")]
+		public Dictionary<CardInfo, System.Collections.IEnumerator> runningRoutines;
+
+		[Address(RVA = "0x1E57B4C", Offset = "0x1E57B4C", VA = "0x1E57B4C", Slot = "5")]
+		[Token(Token = "0x6002561")]
+		public override void Setup([Optional] List<CardInfo> initialCards)
+		{
+		}
+
+		[Address(RVA = "0x1E57B54", Offset = "0x1E57B54", VA = "0x1E57B54", Slot = "11")]
+		[Token(Token = "0x6002562")]
+		public override bool IsBigPile()
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E57B5C", Offset = "0x1E57B5C", VA = "0x1E57B5C")]
+		[Token(Token = "0x6002563")]
+		public System.Collections.IEnumerator ReturnForUndoRoutine(List<Card> cards)
+		{
+			return default(System.Collections.IEnumerator);
+		}
+
+		[Address(RVA = "0x1E57C14", Offset = "0x1E57C14", VA = "0x1E57C14")]
+		[Token(Token = "0x6002564")]
+		public void ReturnForUndo(List<Card> cards)
+		{
+		}
+
+		[Address(RVA = "0x1E57C34", Offset = "0x1E57C34", VA = "0x1E57C34")]
+		[Token(Token = "0x6002565")]
+		public void DoPostUndoReturn()
+		{
+		}
+
+		[Address(RVA = "0x1E58568", Offset = "0x1E58568", VA = "0x1E58568")]
+		[Token(Token = "0x6002566")]
+		private void OnMouseDown()
+		{
+		}
+
+		[Address(RVA = "0x1E58EF8", Offset = "0x1E58EF8", VA = "0x1E58EF8")]
+		[Token(Token = "0x6002567")]
+		public System.Collections.IEnumerator UndoDeal()
+		{
+			return default(System.Collections.IEnumerator);
+		}
+
+		[Address(RVA = "0x1E58E68", Offset = "0x1E58E68", VA = "0x1E58E68")]
+		[Token(Token = "0x6002568")]
+		private void UpdateRestartAndNormalSprites()
+		{
+		}
+
+		/// <summary>
+		/// removedCard defaults to false; pass true when respawning after a card has been taken
+		/// from the window.
+		/// </summary>
+		[Address(RVA = "0x1E57C9C", Offset = "0x1E57C9C", VA = "0x1E57C9C")]
+		[Token(Token = "0x6002569")]
+		private void SpawnCards(bool removedCard = false)
+		{
+		}
+
+		/// <summary>
+		/// Waits on a list of routines so that a step can continue only after all of its card
+		/// animations have ended.
+		/// </summary>
+		[Address(RVA = "0x1E59100", Offset = "0x1E59100", VA = "0x1E59100")]
+		[Token(Token = "0x600256A")]
+		private System.Collections.IEnumerator WaitCoroutines(List<System.Collections.IEnumerator> routines)
+		{
+			return default(System.Collections.IEnumerator);
+		}
+
+		[Address(RVA = "0x1E58E3C", Offset = "0x1E58E3C", VA = "0x1E58E3C")]
+		[Token(Token = "0x600256B")]
+		private void DestroyCards()
+		{
+		}
+
+		[Address(RVA = "0x1E591B8", Offset = "0x1E591B8", VA = "0x1E591B8")]
+		[Token(Token = "0x600256C")]
+		private System.Collections.IEnumerator DestroyCardsRoutine()
+		{
+			return default(System.Collections.IEnumerator);
+		}
+
+		[Address(RVA = "0x1E59254", Offset = "0x1E59254", VA = "0x1E59254")]
+		[Token(Token = "0x600256D")]
+		public void UpdateAfterRemoval()
+		{
+		}
+
+		[Address(RVA = "0x1E5926C", Offset = "0x1E5926C", VA = "0x1E5926C", Slot = "8")]
+		[Token(Token = "0x600256E")]
+		public override void Return(List<Card> cards)
+		{
+		}
+
+		[Address(RVA = "0x1E5928C", Offset = "0x1E5928C", VA = "0x1E5928C")]
+		[Token(Token = "0x600256F")]
+		private System.Collections.IEnumerator ReturnRoutine(List<Card> cards)
+		{
+			return default(System.Collections.IEnumerator);
+		}
+
+		[Address(RVA = "0x1E59344", Offset = "0x1E59344", VA = "0x1E59344", Slot = "7")]
+		[Token(Token = "0x6002570")]
+		public override List<Card> Grab(CardInfo info)
+		{
+			return default(List<Card>);
+		}
+
+		[Address(RVA = "0x1E594F8", Offset = "0x1E594F8", VA = "0x1E594F8")]
+		[Token(Token = "0x6002571")]
+		public BigPile()
+		{
+		}
+	}
+
+	/// <summary>
+	/// Tableau pile whose end card can be revealed; card spacing depends on how many cards are
+	/// hidden.
+	/// </summary>
+	[Token(Token = "0x20005E9")]
+	public class GamePile : Pile
+	{
+		[FieldOffset(Offset = "0x78")]
+		[Token(Token = "0x4001DC4")]
+		private float lastAppliedVerticalDistance;
+
+		[Address(RVA = "0x1E5AD98", Offset = "0x1E5AD98", VA = "0x1E5AD98", Slot = "5")]
+		[Token(Token = "0x6002593")]
+		public override void Setup([Optional] List<CardInfo> initialCards)
+		{
+		}
+
+		[Address(RVA = "0x1E5ADA0", Offset = "0x1E5ADA0", VA = "0x1E5ADA0", Slot = "10")]
+		[Token(Token = "0x6002594")]
+		public override bool IsGamePile()
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E5ADA8", Offset = "0x1E5ADA8", VA = "0x1E5ADA8", Slot = "7")]
+		[Token(Token = "0x6002595")]
+		public override List<Card> Grab(CardInfo info)
+		{
+			return default(List<Card>);
+		}
+
+		[Address(RVA = "0x1E5B038", Offset = "0x1E5B038", VA = "0x1E5B038", Slot = "6")]
+		[Token(Token = "0x6002596")]
+		public override void Insert(List<Card> cards)
+		{
+		}
+
+		/// <summary>
+		/// Spacing is computed from both the hidden count and the total count, so either changing
+		/// calls for a new layout; lastAppliedVerticalDistance records the spacing last used.
+		/// </summary>
+		[Address(RVA = "0x1E5B0E8", Offset = "0x1E5B0E8", VA = "0x1E5B0E8")]
+		[Token(Token = "0x6002597")]
+		public float GetVerticalDistanceForStackSize(int numHiddenCards, int totalCards)
+		{
+			return default(float);
+		}
+
+		[Address(RVA = "0x1E5B494", Offset = "0x1E5B494", VA = "0x1E5B494")]
+		[Token(Token = "0x6002598")]
+		private int GetUnrevealedCount()
+		{
+			return default(int);
+		}
+
+		[Address(RVA = "0x1E5B058", Offset = "0x1E5B058", VA = "0x1E5B058")]
+		[Token(Token = "0x6002599")]
+		private System.Collections.IEnumerator InsertRoutine(List<Card> cards)
+		{
+			return default(System.Collections.IEnumerator);
+		}
+
+		[Address(RVA = "0x1E5B5D4", Offset = "0x1E5B5D4", VA = "0x1E5B5D4", Slot = "8")]
+		[Token(Token = "0x600259A")]
+		public override void Return(List<Card> cards)
+		{
+		}
+
+		[Address(RVA = "0x1E5B5E0", Offset = "0x1E5B5E0", VA = "0x1E5B5E0", Slot = "9")]
+		[Token(Token = "0x600259B")]
+		public override bool CanPlaceHere(CardInfo info)
+		{
+			return default(bool);
+		}
+
+		/// <summary>
+		/// Returns the revealed Card so the caller can record it in Move.revealedCards.
+		/// </summary>
+		[Address(RVA = "0x1E5B6AC", Offset = "0x1E5B6AC", VA = "0x1E5B6AC")]
+		[Token(Token = "0x600259C")]
+		public Card TryRevealPileEnd()
+		{
+			return default(Card);
+		}
+
+		[Address(RVA = "0x1E5B7D8", Offset = "0x1E5B7D8", VA = "0x1E5B7D8", Slot = "13")]
+		[Token(Token = "0x600259D")]
+		public override void Highlight(bool state)
+		{
+		}
+
+		/// <summary>
+		/// delay defaults to 0, which starts the animation without waiting.
+		/// </summary>
+		[Address(RVA = "0x1E5B9AC", Offset = "0x1E5B9AC", VA = "0x1E5B9AC")]
+		[Token(Token = "0x600259E")]
+		public System.Collections.IEnumerator AnimateRoutine(float delay = 0)
+		{
+			return default(System.Collections.IEnumerator);
+		}
+
+		[Address(RVA = "0x1E5BA58", Offset = "0x1E5BA58", VA = "0x1E5BA58")]
+		[Token(Token = "0x600259F")]
+		public GamePile()
+		{
+		}
+	}
+
+	/// <summary>
+	/// Base pile on Card components; the IsGamePile, IsBigPile and IsTargetPile overrides identify
+	/// the pile kind without type checks.
+	/// </summary>
+	[Token(Token = "0x20005ED")]
+	public class Pile : PileBase<Card>
+	{
+		[Address(RVA = "0x1E5CCF0", Offset = "0x1E5CCF0", VA = "0x1E5CCF0", Slot = "6")]
+		[Token(Token = "0x60025AD")]
+		public virtual void Insert(List<Card> cards)
+		{
+		}
+
+		[Address(RVA = "0x1E5CCF4", Offset = "0x1E5CCF4", VA = "0x1E5CCF4", Slot = "7")]
+		[Token(Token = "0x60025AE")]
+		public virtual List<Card> Grab(CardInfo info)
+		{
+			return default(List<Card>);
+		}
+
+		[Address(RVA = "0x1E5CCFC", Offset = "0x1E5CCFC", VA = "0x1E5CCFC", Slot = "8")]
+		[Token(Token = "0x60025AF")]
+		public virtual void Return(List<Card> cards)
+		{
+		}
+
+		[Address(RVA = "0x1E5CD00", Offset = "0x1E5CD00", VA = "0x1E5CD00", Slot = "9")]
+		[Token(Token = "0x60025B0")]
+		public virtual bool CanPlaceHere(CardInfo info)
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E5CD08", Offset = "0x1E5CD08", VA = "0x1E5CD08", Slot = "10")]
+		[Token(Token = "0x60025B1")]
+		public virtual bool IsGamePile()
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E5CD10", Offset = "0x1E5CD10", VA = "0x1E5CD10", Slot = "11")]
+		[Token(Token = "0x60025B2")]
+		public virtual bool IsBigPile()
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E5CD18", Offset = "0x1E5CD18", VA = "0x1E5CD18", Slot = "12")]
+		[Token(Token = "0x60025B3")]
+		public virtual bool IsTargetPile()
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E5CD20", Offset = "0x1E5CD20", VA = "0x1E5CD20", Slot = "13")]
+		[Token(Token = "0x60025B4")]
+		public virtual void Highlight(bool state)
+		{
+		}
+
+		[Address(RVA = "0x1E5CD24", Offset = "0x1E5CD24", VA = "0x1E5CD24", Slot = "3")]
+		[Token(Token = "0x60025B5")]
+		public override string ToString()
+		{
+			return default(string);
+		}
+	}
+
+	/// <summary>
+	/// Foundation pile bound to a single suit, held in suit.
+	/// </summary>
+	[Token(Token = "0x20005EF")]
+	public class TargetPile : Pile
+	{
+		[FieldOffset(Offset = "0x78")]
+		[Token(Token = "0x4001DDA")]
+		public Suit suit;
+
+		[Address(RVA = "0x1E5CF14", Offset = "0x1E5CF14", VA = "0x1E5CF14", Slot = "5")]
+		[Token(Token = "0x60025BA")]
+		public override void Setup([Optional] List<CardInfo> initialCards)
+		{
+		}
+
+		[Address(RVA = "0x1E5CF90", Offset = "0x1E5CF90", VA = "0x1E5CF90", Slot = "6")]
+		[Token(Token = "0x60025BB")]
+		public override void Insert(List<Card> cards)
+		{
+		}
+
+		/// <summary>
+		/// playSound defaults to true; pass false to insert cards without the sound.
+		/// </summary>
+		[Address(RVA = "0x1E5CFB4", Offset = "0x1E5CFB4", VA = "0x1E5CFB4")]
+		[Token(Token = "0x60025BC")]
+		private System.Collections.IEnumerator InsertRoutine(List<Card> cards, bool playSound = true)
+		{
+			return default(System.Collections.IEnumerator);
+		}
+
+		[Address(RVA = "0x1E5D078", Offset = "0x1E5D078", VA = "0x1E5D078", Slot = "9")]
+		[Token(Token = "0x60025BD")]
+		public override bool CanPlaceHere(CardInfo info)
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E5D12C", Offset = "0x1E5D12C", VA = "0x1E5D12C", Slot = "13")]
+		[Token(Token = "0x60025BE")]
+		public override void Highlight(bool state)
+		{
+		}
+
+		[Address(RVA = "0x1E5D300", Offset = "0x1E5D300", VA = "0x1E5D300", Slot = "12")]
+		[Token(Token = "0x60025BF")]
+		public override bool IsTargetPile()
+		{
+			return default(bool);
+		}
+
+		[Address(RVA = "0x1E5D308", Offset = "0x1E5D308", VA = "0x1E5D308", Slot = "8")]
+		[Token(Token = "0x60025C0")]
+		public override void Return(List<Card> cards)
+		{
+		}
+
+		[Address(RVA = "0x1E5D32C", Offset = "0x1E5D32C", VA = "0x1E5D32C", Slot = "7")]
+		[Token(Token = "0x60025C1")]
+		public override List<Card> Grab(CardInfo info)
+		{
+			return default(List<Card>);
+		}
+
+		[Address(RVA = "0x1E5D5EC", Offset = "0x1E5D5EC", VA = "0x1E5D5EC")]
+		[Token(Token = "0x60025C2")]
+		public void HighlightBorder(bool state)
+		{
+		}
+
+		[Address(RVA = "0x1E5D6B4", Offset = "0x1E5D6B4", VA = "0x1E5D6B4")]
+		[Token(Token = "0x60025C3")]
+		public TargetPile()
+		{
+		}
+	}
+}

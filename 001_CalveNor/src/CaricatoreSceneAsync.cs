@@ -1,0 +1,66 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class CaricatoreSceneAsync
+{
+	//PROPRIETA | FIELDS
+	//------------------------------------------------------------------------------------
+	//public
+	public float progresso = 0;
+	//private
+	private AsyncOperation operazioneAsincrona;
+	private bool scenaCaricata = false;
+
+	//METODI | METHODS
+	//------------------------------------------------------------------------------------
+	//PUBLIC
+	public bool ScenaCaricata { get{ return scenaCaricata; } }
+
+	/// <summary>
+	/// Only clears the loaded flag; both callbacks are ignored.
+	/// </summary>
+	public void AttivaScena(Action callbackSuccesso = null, Action callbackFallimento = null)
+	{
+		scenaCaricata = false;
+	}
+
+	public IEnumerator CoroutineCaricaScenaAsync(string nomeScena, bool attivaScenaAlCompletamento = false, bool additiva = false, Action callbackOnCaricata = null, Action<float> callbackOnUpdate = null)
+	{
+		LoadSceneMode modalitaCaricamento = additiva ? LoadSceneMode.Additive : LoadSceneMode.Single;
+
+		// Unity reports progress up to 0.9 while activation is held back; the scene only finishes,
+		// and isDone only turns true, after allowSceneActivation is set.
+		operazioneAsincrona = SceneManager.LoadSceneAsync(nomeScena, modalitaCaricamento);
+		operazioneAsincrona.allowSceneActivation = attivaScenaAlCompletamento; // Evita l'attivazione automatica della scena
+
+		while(!operazioneAsincrona.isDone)
+		{
+			progresso = operazioneAsincrona.progress;
+
+			// Chiama onProgress se specificato
+			if (callbackOnUpdate != null)
+				callbackOnUpdate(operazioneAsincrona.progress);
+
+			// Controlla se il caricamento è completo
+			if (progresso >= 0.9f && !attivaScenaAlCompletamento)
+			{
+				// When activation was not asked for up front, it is released here once loading
+				// reaches 0.9, so the loop can end; the loaded callback may fire on more than one
+				// frame before isDone.
+				operazioneAsincrona.allowSceneActivation = true; // Permetti all'utente di attivare la scena
+				scenaCaricata = true;
+
+				// Chiama onComplete se specificato
+				if (callbackOnCaricata != null)
+					callbackOnCaricata();
+			}
+
+			yield return null; // Attendi il prossimo frame
+		}
+
+		yield return null;
+	}
+}

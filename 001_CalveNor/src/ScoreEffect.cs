@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+/// <summary>
+/// Holds a list of images; SetColor and Show have empty bodies.
+/// </summary>
+public class ScoreEffect : MonoBehaviour
+{
+    [SerializeField] List<Image> images;
+
+    public void SetColor(Color c)
+    {
+    }
+
+    public void Show(Color c)
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using Il2CppDummyDll;
+using UnityEngine;
+
+/// <summary>
+/// Serializable sphere description whose only field is its radius.
+/// </summary>
+[Token(Token = "0x200005B")]
+[System.Serializable]
+public class Sfera
+{
+	// Fields
+	[Token(Token = "0x40001DD")]
+	[FieldOffset(Offset = "0x1C")]
+	public float raggioSfera;
+}

@@ -1,0 +1,22 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+namespace QuaroZo.SerializableDictionary
+{
+/// <summary>
+/// Holds one entry of a serializable dictionary as two serialized fields Unity can store.
+/// </summary>
+[System.Serializable]
+public class SerializableKeyValuePair<TKey, TValue>
+{
+[SerializeField]
+private TKey m_key;
+
+[SerializeField]
+private TValue m_value;
+
+public TKey Key { get; } 
+
+public TValue Value { get; } 
+}
+}
