@@ -13,5 +13,20 @@ public partial class SerializableHashSet<T> : HashSet<T>, ISerializationCallback
 /// </summary>
 [SerializeField]
 private T[] m_keys;
+
+public void OnBeforeSerialize()
+{
+	m_keys = new T[Count];
+	CopyTo(m_keys);
+}
+
+public void OnAfterDeserialize()
+{
+	Clear();
+	if (m_keys == null)
+		return;
+	foreach (T key in m_keys)
+		Add(key);
+}
 }
 }

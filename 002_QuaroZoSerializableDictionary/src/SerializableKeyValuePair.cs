@@ -15,8 +15,18 @@ private TKey m_key;
 [SerializeField]
 private TValue m_value;
 
-public TKey Key { get; } 
+public SerializableKeyValuePair()
+{
+}
 
-public TValue Value { get; } 
+public SerializableKeyValuePair(TKey key, TValue value)
+{
+	m_key = key;
+	m_value = value;
+}
+
+public TKey Key => m_key;
+
+public TValue Value => m_value;
 }
 }

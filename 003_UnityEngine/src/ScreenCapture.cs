@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using UnityEngineInternal;
 using UnityEngine.Bindings;
 using UnityEngine.Scripting;
 
