@@ -2,7 +2,6 @@ using DG.Tweening;
 using NaughtyAttributes;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Timeline;
 
 namespace CalveNor.NPlayers.Ludo
 {

@@ -15,7 +15,6 @@ using UnityEngine.Networking;
 using CalveNor.Shared.Dates;
 using CalveNor.Shared.Common;
 using CalveNor.OfflineGames.Api;
-using Unity.Profiling;
 using CalveNor.Shared.Api;
 using UnityEngine.SceneManagement;
 using CalveNor.OfflineGames.Popups;

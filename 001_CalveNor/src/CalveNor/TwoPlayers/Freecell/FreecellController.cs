@@ -9,7 +9,6 @@ using CalveNor.TwoPlayers.Solitaire;
 using NaughtyAttributes;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Experimental.Rendering.Universal;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 
