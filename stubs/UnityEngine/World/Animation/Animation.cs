@@ -10,7 +10,6 @@ namespace UnityEngine
 	public partial class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public bool legacy { get; set; }
 		public WrapMode wrapMode { get; set; }
 	}
@@ -51,8 +50,6 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
 		public AnimatorUpdateMode updateMode { get; set; }
-		public bool applyRootMotion { get; set; }
-		public bool keepAnimatorStateOnDisable { get; set; }
 		public int layerCount => 1;
 
 		public static int StringToHash(string name)
@@ -77,8 +74,6 @@ namespace UnityEngine
 
 		public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
 		public void SetTrigger(int id) => parameters[id] = true;
-		public void ResetTrigger(string name) => parameters[StringToHash(name)] = false;
-		public void ResetTrigger(int id) => parameters[id] = false;
 		public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
 		public void SetBool(int id, bool value) => parameters[id] = value;
 		public bool GetBool(string name) => GetBool(StringToHash(name));
@@ -139,17 +134,6 @@ namespace UnityEngine
 			AnimationClip clip = Clip;
 			return clip != null ? new[] { new AnimatorClipInfo { clip = clip, weight = 1f } } : new AnimatorClipInfo[0];
 		}
-
-		public void Rebind()
-		{
-			state = "";
-			stateStart = Now;
-		}
-
-		public void Update(float deltaTime)
-		{
-			stateStart -= deltaTime;
-		}
 	}
 
 	public enum AnimatorUpdateMode
@@ -199,7 +183,6 @@ namespace UnityEngine
 		List<AnimationState> states = new List<AnimationState>();
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 
 		public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
@@ -214,11 +197,8 @@ namespace UnityEngine
 
 		public void RemoveClip(AnimationClip clip) => states.RemoveAll(s => s.clip == clip);
 		public void RemoveClip(string clipName) => states.RemoveAll(s => s.name == clipName);
-		public AnimationClip GetClip(string name) => this[name]?.clip;
-		public int GetClipCount() => states.Count;
 
 		public bool isPlaying => states.Any(s => s.Running);
-		public bool IsPlaying(string name) => this[name]?.Running ?? false;
 
 		public bool Play(PlayMode mode = PlayMode.StopSameLayer)
 		{
@@ -257,10 +237,6 @@ namespace UnityEngine
 		{
 			foreach (AnimationState s in states)
 				s.time = 0f;
-		}
-
-		public void Sample()
-		{
 		}
 	}
 

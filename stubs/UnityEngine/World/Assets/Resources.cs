@@ -25,7 +25,6 @@ namespace UnityEngine
 
 		public string text => Encoding.UTF8.GetString(data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? data.AsSpan(3) : data);
 		public byte[] bytes => (byte[])data.Clone();
-		public long dataSize => data.Length;
 		public override string ToString() => text;
 	}
 
@@ -44,13 +43,13 @@ namespace UnityEngine
 
 		internal static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-		/// <summary>Registers the builder of a prefab under its Resources path; it is built once, as a prefab, when first loaded.</summary>
+		// A prefab's builder, by its Resources path: built once, as a prefab, when first loaded.
 		public static void AddPrefab(string path, Func<GameObject> build)
 		{
 			AddAsset(path, () => PlayerLoop.BuildPrefab(build));
 		}
 
-		/// <summary>Registers the builder of any other asset (a placeholder clip, sprite, ScriptableObject) under its Resources path.</summary>
+		// Any other asset's builder (a placeholder clip, sprite, ScriptableObject), by its Resources path.
 		public static void AddAsset(string path, Func<Object> build)
 		{
 			builders[path] = build;

@@ -23,11 +23,7 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public float spatialBlend { get; set; }
-		public int priority { get; set; } = 128;
-		public bool ignoreListenerPause { get; set; }
 
 		float Elapsed => ((paused ? pausedAt : Time.unscaledTime) - startedAt) * Mathf.Abs(pitch);
 
@@ -59,12 +55,6 @@ namespace UnityEngine
 			startedAt = Time.unscaledTime;
 		}
 
-		public void PlayDelayed(float delay)
-		{
-			Play();
-			startedAt += delay;
-		}
-
 		public void Stop()
 		{
 			playing = paused = false;
@@ -87,10 +77,6 @@ namespace UnityEngine
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-		{
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
 		{
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ParticleSystem: no particle is drawn; it keeps its play state and its module settings.
+// Stand-in for UnityEngine.ParticleSystem: no particle is drawn or emitted; it keeps its play state and its module settings.
 using System.Linq;
 
 namespace UnityEngine
@@ -7,36 +7,32 @@ namespace UnityEngine
 	{
 		internal sealed class Settings
 		{
-			internal float duration = 5f, simulationSpeed = 1f;
+			internal float duration = 5f;
 			internal bool loop = true, playOnAwake = true, emissionEnabled = true;
-			internal MinMaxCurve startLifetime = 5f, startSize = 1f, startSpeed = 5f, rateOverTime = 10f;
+			internal MinMaxCurve startLifetime = 5f;
 			internal MinMaxGradient startColor = new MinMaxGradient(Color.white), colorOverTrail = new MinMaxGradient(Color.white);
 		}
 
 		Settings settings = new Settings();
 		bool playing, paused;
 		float startedAt, pausedAt;
-		int emitted;
 
 		public MainModule main => new MainModule(settings);
 		public EmissionModule emission => new EmissionModule(settings);
 		public TrailModule trails => new TrailModule(settings);
 
-		float Elapsed => ((paused ? pausedAt : Time.time) - startedAt) * settings.simulationSpeed;
+		float Elapsed => (paused ? pausedAt : Time.time) - startedAt;
 		bool Alive => settings.loop || Elapsed < settings.duration + settings.startLifetime.constantMax;
 
 		ParticleSystem[] Family(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 
 		public bool isPlaying => playing && !paused && Alive;
 		public bool isPaused => paused;
-		public bool isStopped => !playing || !paused && !Alive;
-		public bool isEmitting => isPlaying && settings.emissionEnabled && (settings.loop || Elapsed < settings.duration);
-		public int particleCount => isPlaying ? emitted : 0;
 
 		public float time
 		{
 			get { return playing ? (settings.loop ? Elapsed % settings.duration : Mathf.Min(Elapsed, settings.duration)) : 0f; }
-			set { startedAt = (paused ? pausedAt : Time.time) - value / Mathf.Max(settings.simulationSpeed, 0.0001f); }
+			set { startedAt = (paused ? pausedAt : Time.time) - value; }
 		}
 
 		public void Play(bool withChildren = true)
@@ -59,10 +55,7 @@ namespace UnityEngine
 		public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
 		{
 			foreach (ParticleSystem ps in Family(withChildren))
-			{
 				ps.playing = ps.paused = false;
-				ps.emitted = 0;
-			}
 		}
 
 		public void Pause(bool withChildren = true)
@@ -76,13 +69,10 @@ namespace UnityEngine
 
 		public void Clear(bool withChildren = true)
 		{
-			foreach (ParticleSystem ps in Family(withChildren))
-				ps.emitted = 0;
 		}
 
 		public void Emit(int count)
 		{
-			emitted += count;
 		}
 
 		public partial struct MainModule
@@ -97,11 +87,8 @@ namespace UnityEngine
 			public float duration { get => s.duration; set => s.duration = value; }
 			public bool loop { get => s.loop; set => s.loop = value; }
 			public bool playOnAwake { get => s.playOnAwake; set => s.playOnAwake = value; }
-			public float simulationSpeed { get => s.simulationSpeed; set => s.simulationSpeed = value; }
 			public MinMaxCurve startLifetime { get => s.startLifetime; set => s.startLifetime = value; }
 			public float startLifetimeMultiplier { get => s.startLifetime.constant; set => s.startLifetime = value; }
-			public MinMaxCurve startSize { get => s.startSize; set => s.startSize = value; }
-			public MinMaxCurve startSpeed { get => s.startSpeed; set => s.startSpeed = value; }
 			public MinMaxGradient startColor { get => s.startColor; set => s.startColor = value; }
 		}
 
@@ -115,7 +102,6 @@ namespace UnityEngine
 			}
 
 			public bool enabled { get => s.emissionEnabled; set => s.emissionEnabled = value; }
-			public MinMaxCurve rateOverTime { get => s.rateOverTime; set => s.rateOverTime = value; }
 		}
 
 		public partial struct TrailModule

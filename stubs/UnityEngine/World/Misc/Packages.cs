@@ -39,10 +39,8 @@ namespace UnityEngine.Video
 		public bool isLooping { get; set; }
 		public long frame { get; set; } = -1;
 		public bool isPlaying => playing;
-		public bool isPrepared { get; private set; }
 
-		public void Prepare() => isPrepared = true;
-		public void Play() => playing = isPrepared = true;
+		public void Play() => playing = true;
 		public void Pause() => playing = false;
 
 		public void Stop()
@@ -112,22 +110,10 @@ namespace UnityEngine.Assertions
 				Fail("Value was False", message);
 		}
 
-		public static void IsFalse(bool condition, string message = null)
-		{
-			if (condition)
-				Fail("Value was True", message);
-		}
-
 		public static void IsNotNull(object value, string message = null)
 		{
 			if (value == null || value is Object o && !o)
 				Fail("Value was Null", message);
-		}
-
-		public static void IsNull(object value, string message = null)
-		{
-			if (!(value == null || value is Object o && !o))
-				Fail("Value was not Null", message);
 		}
 
 		public static void AreEqual<T>(T expected, T actual, string message = null)

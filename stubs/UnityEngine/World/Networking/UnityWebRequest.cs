@@ -95,8 +95,6 @@ namespace UnityEngine.Networking
 		public long responseCode { get; private set; }
 		public bool isDone { get; private set; }
 		public ulong downloadedBytes => (ulong)(downloadHandler?.bytes.Length ?? 0);
-		public float downloadProgress => isDone ? 1f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
 
 		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 
@@ -109,12 +107,9 @@ namespace UnityEngine.Networking
 		}
 
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-		public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
 
 		public void SetRequestHeader(string name, string value) => requestHeaders[name] = value;
-		public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out string v) ? v : null;
 		public string GetResponseHeader(string name) => responseHeaders.FirstOrDefault(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
-		public Dictionary<string, string> GetResponseHeaders() => new Dictionary<string, string>(responseHeaders);
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{

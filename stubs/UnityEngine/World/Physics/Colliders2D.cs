@@ -14,7 +14,6 @@ namespace UnityEngine
 		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
 		public PhysicsMaterial2D sharedMaterial { get; set; }
-		public bool usedByEffector { get; set; }
 
 		public Rigidbody2D attachedRigidbody
 		{
@@ -54,11 +53,6 @@ namespace UnityEngine
 			return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
 		}
 
-		public bool IsTouching(Collider2D collider)
-		{
-			return SimWorld.Overlap(Shape, collider.Shape, 0.01f, out _, out _, out _, true);
-		}
-
 		bool ISimCollider.SimLive
 		{
 			get
@@ -73,15 +67,11 @@ namespace UnityEngine
 		SimShape ISimCollider.SimShape => Shape;
 		ISimBody ISimCollider.SimBody => attachedRigidbody;
 		float ISimCollider.SimBounciness => (sharedMaterial ?? attachedRigidbody?.sharedMaterial)?.bounciness ?? 0f;
-		bool ISimCollider.SimContains(Vector3 point) => OverlapPoint(point);
 	}
 
 	public partial class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = Vector2.one;
-		public float edgeRadius { get; set; }
-		public bool autoTiling { get; set; }
-
 		Vector2[] Corners
 		{
 			get
@@ -91,12 +81,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal override SimShape Shape => BoxOf(Corners, edgeRadius);
+		internal override SimShape Shape => BoxOf(Corners, 0f);
 
 		public override bool OverlapPoint(Vector2 point)
 		{
 			Vector3 local = Local(point);
-			Vector2 h = size * 0.5f + Vector2.one * edgeRadius;
+			Vector2 h = size * 0.5f;
 			return Mathf.Abs(local.x - offset.x) <= h.x && Mathf.Abs(local.y - offset.y) <= h.y;
 		}
 	}
@@ -123,37 +113,18 @@ namespace UnityEngine
 
 	public partial class PolygonCollider2D : Collider2D
 	{
-		Vector2[][] paths = { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
+		public Vector2[] points { get; set; } = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
 
-		public Vector2[] points
-		{
-			get { return (Vector2[])paths[0].Clone(); }
-			set { paths[0] = (Vector2[])value.Clone(); }
-		}
-
-		public int pathCount
-		{
-			get { return paths.Length; }
-			set { Array.Resize(ref paths, value); for (int i = 0; i < value; i++) paths[i] = paths[i] ?? new Vector2[0]; }
-		}
-
-		public Vector2[] GetPath(int index) => (Vector2[])paths[index].Clone();
-
-		public void SetPath(int index, Vector2[] points)
-		{
-			paths[index] = (Vector2[])points.Clone();
-		}
-
-		internal override SimShape Shape => BoxOf(paths.SelectMany(p => p).DefaultIfEmpty(Vector2.zero).ToArray(), 0f);
+		internal override SimShape Shape => BoxOf(points, 0f);
 
 		public override bool OverlapPoint(Vector2 point)
 		{
 			Vector2 p = (Vector2)Local(point) - offset;
 			bool inside = false;
-			foreach (Vector2[] path in paths)
-				for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)
-					if ((path[i].y > p.y) != (path[j].y > p.y) && p.x < (path[j].x - path[i].x) * (p.y - path[i].y) / (path[j].y - path[i].y) + path[i].x)
-						inside = !inside;
+			Vector2[] path = points;
+			for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)
+				if ((path[i].y > p.y) != (path[j].y > p.y) && p.x < (path[j].x - path[i].x) * (p.y - path[i].y) / (path[j].y - path[i].y) + path[i].x)
+					inside = !inside;
 			return inside;
 		}
 	}
@@ -161,9 +132,7 @@ namespace UnityEngine
 	public partial class EdgeCollider2D : Collider2D
 	{
 		public Vector2[] points { get; set; } = new[] { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
-		public float edgeRadius { get; set; }
-		public int pointCount => points.Length;
 
-		internal override SimShape Shape => BoxOf(points, Mathf.Max(edgeRadius, 0.005f));
+		internal override SimShape Shape => BoxOf(points, 0.005f);
 	}
 }

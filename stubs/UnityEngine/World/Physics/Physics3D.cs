@@ -163,23 +163,17 @@ namespace UnityEngine
 
 		internal virtual SimShape Shape => new SimShape { box = new Bounds(transform.position, Vector3.zero) };
 
-		public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
-
 		bool ISimCollider.SimLive
 		{
 			get
 			{
-				if (!enabledFlag || !gameObject.Live)
-					return false;
-				Rigidbody rb = attachedRigidbody;
-				return rb == null || rb.detectCollisions;
+				return enabledFlag && gameObject.Live;
 			}
 		}
 
 		SimShape ISimCollider.SimShape => Shape;
 		ISimBody ISimCollider.SimBody => attachedRigidbody;
 		float ISimCollider.SimBounciness => 0f;
-		bool ISimCollider.SimContains(Vector3 point) => bounds.Contains(point);
 	}
 
 	public partial class BoxCollider : Collider
@@ -220,7 +214,6 @@ namespace UnityEngine
 		Vector3 force;
 		bool moveQueued;
 		Vector3 moveTarget;
-		bool sleeping;
 
 		public Rigidbody()
 		{
@@ -234,7 +227,6 @@ namespace UnityEngine
 		public float angularDrag { get; set; } = 0.05f;
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
-		public bool detectCollisions { get; set; } = true;
 		public bool freezeRotation { get; set; }
 		public RigidbodyConstraints constraints { get; set; }
 
@@ -261,7 +253,6 @@ namespace UnityEngine
 				case ForceMode.Acceleration: this.force += force * mass; break;
 				default: this.force += force; break;
 			}
-			sleeping = false;
 		}
 
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
@@ -274,23 +265,6 @@ namespace UnityEngine
 			moveQueued = true;
 			moveTarget = position;
 		}
-
-		public void MoveRotation(Quaternion rot)
-		{
-			rotation = rot;
-		}
-
-		public void Sleep()
-		{
-			sleeping = true;
-		}
-
-		public void WakeUp()
-		{
-			sleeping = false;
-		}
-
-		public bool IsSleeping() => sleeping;
 
 		Vector3 ISimBody.SimVelocity
 		{
@@ -323,8 +297,6 @@ namespace UnityEngine
 				position = moveTarget;
 				return;
 			}
-			if (sleeping)
-				return;
 			if (!isKinematic)
 			{
 				velocity += ((useGravity ? Physics.gravity : Vector3.zero) + force / mass) * dt;

@@ -7,10 +7,8 @@ namespace UnityEngine
 		float angular;
 		Vector2 force;
 		float torque;
-		bool moveQueued, rotateQueued;
+		bool moveQueued;
 		Vector2 moveTarget;
-		float rotateTarget;
-		bool sleeping;
 
 		public Rigidbody2D()
 		{
@@ -24,13 +22,7 @@ namespace UnityEngine
 		public float angularDrag { get; set; } = 0.05f;
 		public bool simulated { get; set; } = true;
 		public RigidbodyConstraints2D constraints { get; set; }
-		public RigidbodyInterpolation2D interpolation { get; set; }
-		public CollisionDetectionMode2D collisionDetectionMode { get; set; }
-		public RigidbodySleepMode2D sleepMode { get; set; } = RigidbodySleepMode2D.StartAwake;
 		public PhysicsMaterial2D sharedMaterial { get; set; }
-		public bool useAutoMass { get; set; }
-		public Vector2 centerOfMass { get; set; }
-		public float inertia { get; set; } = 1f;
 
 		public bool isKinematic
 		{
@@ -47,7 +39,7 @@ namespace UnityEngine
 		public Vector2 velocity
 		{
 			get { return linear; }
-			set { linear = bodyType == RigidbodyType2D.Static ? Vector2.zero : value; sleeping = false; }
+			set { linear = bodyType == RigidbodyType2D.Static ? Vector2.zero : value; }
 		}
 
 		public Vector2 linearVelocity
@@ -59,7 +51,7 @@ namespace UnityEngine
 		public float angularVelocity
 		{
 			get { return angular; }
-			set { angular = bodyType == RigidbodyType2D.Static ? 0f : value; sleeping = false; }
+			set { angular = bodyType == RigidbodyType2D.Static ? 0f : value; }
 		}
 
 		public Vector2 position
@@ -74,8 +66,6 @@ namespace UnityEngine
 			set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
 		}
 
-		public Vector2 worldCenterOfMass => position + centerOfMass;
-
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
 		{
 			if (bodyType != RigidbodyType2D.Dynamic)
@@ -84,7 +74,6 @@ namespace UnityEngine
 				linear += force / mass;
 			else
 				this.force += force;
-			sleeping = false;
 		}
 
 		public void AddForceY(float force, ForceMode2D mode = ForceMode2D.Force) => AddForce(new Vector2(0f, force), mode);
@@ -92,7 +81,7 @@ namespace UnityEngine
 		public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force)
 		{
 			AddForce(force, mode);
-			Vector2 arm = position - worldCenterOfMass;
+			Vector2 arm = position - this.position;
 			AddTorque(arm.x * force.y - arm.y * force.x, mode);
 		}
 
@@ -101,10 +90,9 @@ namespace UnityEngine
 			if (bodyType != RigidbodyType2D.Dynamic)
 				return;
 			if (mode == ForceMode2D.Impulse)
-				angular += torque / inertia * Mathf.Rad2Deg;
+				angular += torque * Mathf.Rad2Deg;
 			else
 				this.torque += torque;
-			sleeping = false;
 		}
 
 		public void MovePosition(Vector2 position)
@@ -112,25 +100,6 @@ namespace UnityEngine
 			moveQueued = true;
 			moveTarget = position;
 		}
-
-		public void MoveRotation(float angle)
-		{
-			rotateQueued = true;
-			rotateTarget = angle;
-		}
-
-		public void Sleep()
-		{
-			sleeping = true;
-		}
-
-		public void WakeUp()
-		{
-			sleeping = false;
-		}
-
-		public bool IsSleeping() => sleeping;
-		public bool IsAwake() => !sleeping;
 
 		Vector3 ISimBody.SimVelocity
 		{
@@ -153,24 +122,17 @@ namespace UnityEngine
 		{
 			if (bodyType == RigidbodyType2D.Static)
 				return;
-			if (rotateQueued)
-			{
-				rotateQueued = false;
-				rotation = rotateTarget;
-			}
 			if (moveQueued)
 			{
 				moveQueued = false;
 				position = moveTarget;
 				return;
 			}
-			if (sleeping)
-				return;
 			if (bodyType == RigidbodyType2D.Dynamic)
 			{
 				linear += (Physics2D.gravity * gravityScale + force / mass) * dt;
 				linear *= 1f / (1f + drag * dt);
-				angular += torque / inertia * Mathf.Rad2Deg * dt;
+				angular += torque * Mathf.Rad2Deg * dt;
 				angular *= 1f / (1f + angularDrag * dt);
 				force = Vector2.zero;
 				torque = 0f;
@@ -201,25 +163,5 @@ namespace UnityEngine
 		FreezePosition = 3,
 		FreezeRotation = 4,
 		FreezeAll = 7
-	}
-
-	public enum RigidbodyInterpolation2D
-	{
-		None,
-		Interpolate,
-		Extrapolate
-	}
-
-	public enum CollisionDetectionMode2D
-	{
-		Discrete,
-		Continuous
-	}
-
-	public enum RigidbodySleepMode2D
-	{
-		NeverSleep,
-		StartAwake,
-		StartAsleep
 	}
 }

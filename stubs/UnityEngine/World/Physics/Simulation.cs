@@ -23,7 +23,6 @@ namespace UnityEngine
 		SimShape SimShape { get; }
 		ISimBody SimBody { get; }
 		float SimBounciness { get; }
-		bool SimContains(Vector3 point);
 	}
 
 	internal interface ISimBody

@@ -7,27 +7,19 @@ namespace UnityEngine
 	{
 		public static Camera main => allCameras.FirstOrDefault(c => c.CompareTag("MainCamera"));
 		public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled && c.gameObject.Live).ToArray();
-		public static int allCamerasCount => allCameras.Length;
-		public static Camera current => main;
 
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public int cullingMask { get; set; } = -1;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
-		public bool allowHDR { get; set; }
-		public bool allowMSAA { get; set; }
 
 		public float aspect => (float)pixelWidth / pixelHeight;
 		public int pixelWidth => (int)(Screen.width * rect.width);
 		public int pixelHeight => (int)(Screen.height * rect.height);
-		public Rect pixelRect => new Rect(Screen.width * rect.x, Screen.height * rect.y, pixelWidth, pixelHeight);
 
 		float Z => transform.position.z;
 
@@ -38,19 +30,9 @@ namespace UnityEngine
 		public Vector3 ViewportToWorldPoint(Vector3 position) => ScreenToWorldPoint(ViewportToScreenPoint(position));
 		public Vector3 WorldToViewportPoint(Vector3 position) => ScreenToViewportPoint(WorldToScreenPoint(position));
 		public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, Z), Vector3.forward);
-		public Ray ViewportPointToRay(Vector3 position) => ScreenPointToRay(ViewportToScreenPoint(position));
 
 		public void Render()
 		{
 		}
-	}
-
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
 	}
 }

@@ -11,10 +11,6 @@ namespace UnityEngine
 		public static Rect safeArea => new Rect(0f, 0f, width, height);
 		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static bool autorotateToPortrait { get; set; } = true;
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; }
-		public static bool autorotateToLandscapeRight { get; set; }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static bool fullScreen { get; set; } = true;
 
@@ -59,9 +55,6 @@ namespace UnityEngine
 	public static partial class SystemInfo
 	{
 		public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
-		public static string deviceModel => "Stand-in";
-		public static string deviceName => Environment.MachineName;
-		public static string operatingSystem => Environment.OSVersion.ToString();
 		public static int systemMemorySize => 4096;
 		public static string processorType => "Stand-in CPU";
 		public static int processorCount => Environment.ProcessorCount;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Material, Shader, Sprite and Mesh: blank assets that hold their values, nothing is drawn.
+// Stand-in for UnityEngine.Material, Shader and Sprite: blank assets that hold their values, nothing is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -44,22 +44,14 @@ namespace UnityEngine
 			name = source.name;
 			keys = new List<string>(source.keys);
 			values = new List<object>(source.values);
-			renderQueue = source.renderQueue;
 		}
 
 		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = 2000;
 
 		public Color color
 		{
 			get { return GetColor("_Color"); }
 			set { SetColor("_Color", value); }
-		}
-
-		public Texture mainTexture
-		{
-			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
 		}
 
 		T Get<T>(string name, T fallback) => keys.IndexOf(name) is int i && i >= 0 && values[i] is T t ? t : fallback;
@@ -89,8 +81,6 @@ namespace UnityEngine
 		public void SetColor(int nameID, Color value) => SetColor(Shader.NameOf(nameID), value);
 		public Color GetColor(string name) => Get(name, name == "_Color" ? Color.white : default(Color));
 		public Color GetColor(int nameID) => GetColor(Shader.NameOf(nameID) ?? "");
-		public void SetVector(string name, Vector4 value) => Set(name, value);
-		public Vector4 GetVector(string name) => Get(name, default(Vector4));
 		public void SetTexture(string name, Texture value) => Set(name, value);
 		public Texture GetTexture(string name) => Get<Texture>(name, null);
 	}
@@ -134,43 +124,4 @@ namespace UnityEngine
 		Tight
 	}
 
-	public partial class Mesh : Object
-	{
-		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public int[] triangles { get; set; } = new int[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Color[] colors { get; set; } = new Color[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
-		public int vertexCount => vertices.Length;
-
-		public Bounds bounds
-		{
-			get
-			{
-				if (vertices.Length == 0)
-					return default;
-				Bounds b = new Bounds(vertices[0], Vector3.zero);
-				foreach (Vector3 v in vertices)
-					b.Encapsulate(v);
-				return b;
-			}
-		}
-
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			triangles = new int[0];
-			uv = new Vector2[0];
-			colors = new Color[0];
-			normals = new Vector3[0];
-		}
-
-		public void RecalculateNormals()
-		{
-		}
-
-		public void RecalculateBounds()
-		{
-		}
-	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's renderers (Sprite, Line, Trail, Mesh), MeshFilter, TextMesh and SortingLayer: they hold what they would draw.
+// Stand-in for UnityEngine's renderers (Sprite, Line, Trail, Mesh), TextMesh and SortingLayer: they hold what they would draw.
 using System;
 using System.Linq;
 
@@ -60,17 +60,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
-		public SpriteDrawMode drawMode { get; set; }
-		public SpriteMaskInteraction maskInteraction { get; set; }
-
-		Vector2 drawSize;
-		public Vector2 size
-		{
-			get { return drawMode == SpriteDrawMode.Simple && sprite != null ? (Vector2)sprite.bounds.size : drawSize; }
-			set { drawSize = value; }
-		}
 
 		public override Bounds bounds
 		{
@@ -79,8 +68,6 @@ namespace UnityEngine
 				if (sprite == null)
 					return new Bounds(transform.position, Vector3.zero);
 				Bounds local = sprite.bounds;
-				if (drawMode != SpriteDrawMode.Simple)
-					local.size = new Vector3(drawSize.x, drawSize.y, 0f);
 				Bounds b = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
 				b.Encapsulate(transform.TransformPoint(local.max));
 				b.Encapsulate(transform.TransformPoint(new Vector3(local.min.x, local.max.y, 0f)));
@@ -88,20 +75,6 @@ namespace UnityEngine
 				return b;
 			}
 		}
-	}
-
-	public enum SpriteDrawMode
-	{
-		Simple,
-		Sliced,
-		Tiled
-	}
-
-	public enum SpriteMaskInteraction
-	{
-		None,
-		VisibleInsideMask,
-		VisibleOutsideMask
 	}
 
 	public partial class LineRenderer : Renderer
@@ -119,12 +92,9 @@ namespace UnityEngine
 		public float startWidth { get; set; } = 1f;
 		public float endWidth { get; set; } = 1f;
 		public float widthMultiplier { get; set; } = 1f;
-		public AnimationCurve widthCurve { get; set; } = AnimationCurve.Constant(0f, 1f, 1f);
 		public Color startColor { get; set; } = Color.white;
 		public Color endColor { get; set; } = Color.white;
 		public Gradient colorGradient { get; set; } = new Gradient();
-		public int numCapVertices { get; set; }
-		public int numCornerVertices { get; set; }
 
 		public void SetPosition(int index, Vector3 position) => points[index] = position;
 		public Vector3 GetPosition(int index) => points[index];
@@ -132,13 +102,6 @@ namespace UnityEngine
 		public void SetPositions(Vector3[] positions)
 		{
 			Array.Copy(positions, points, Math.Min(positions.Length, points.Length));
-		}
-
-		public int GetPositions(Vector3[] positions)
-		{
-			int n = Math.Min(positions.Length, points.Length);
-			Array.Copy(points, positions, n);
-			return n;
 		}
 	}
 
@@ -159,17 +122,6 @@ namespace UnityEngine
 
 	public partial class MeshRenderer : Renderer
 	{
-	}
-
-	public partial class MeshFilter : Component
-	{
-		public Mesh sharedMesh { get; set; }
-
-		public Mesh mesh
-		{
-			get { return sharedMesh ?? (sharedMesh = new Mesh()); }
-			set { sharedMesh = value; }
-		}
 	}
 
 	public partial class TextMesh : Component

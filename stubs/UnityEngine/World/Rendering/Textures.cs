@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's textures, render textures, Graphics.Blit and GL.Clear: pixels live in a plain Color array.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Experimental.Rendering;
 
@@ -12,7 +11,6 @@ namespace UnityEngine
 
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
 
 		internal Color[] Pixels
 		{
@@ -47,22 +45,12 @@ namespace UnityEngine
 
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 
-		public Color GetPixel(int x, int y) => Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-		public void SetPixel(int x, int y, Color color) => Pixels[y * width + x] = color;
 		public Color[] GetPixels() => (Color[])Pixels.Clone();
 		public Color32[] GetPixels32() => Pixels.Select(c => (Color32)c).ToArray();
 		public void SetPixels(Color[] colors) => Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length));
-		public void SetPixels32(Color32[] colors) => SetPixels(colors.Select(c => (Color)c).ToArray());
 
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
 		{
-		}
-
-		public bool Reinitialize(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-			return true;
 		}
 
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -82,8 +70,6 @@ namespace UnityEngine
 
 	public partial class RenderTexture : Texture
 	{
-		static readonly List<RenderTexture> pool = new List<RenderTexture>();
-
 		public static RenderTexture active { get; set; }
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default)
@@ -104,12 +90,8 @@ namespace UnityEngine
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
 		public GraphicsFormat graphicsFormat { get; set; }
-		public bool useMipMap { get; set; }
-		public bool autoGenerateMips { get; set; } = true;
-		public int antiAliasing { get; set; } = 1;
 
 		public bool Create() => true;
-		public bool IsCreated() => true;
 
 		public void Release()
 		{
@@ -117,16 +99,7 @@ namespace UnityEngine
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default)
 		{
-			RenderTexture rt = pool.FirstOrDefault(t => t.width == width && t.height == height && t.format == format);
-			if (rt == null)
-				return new RenderTexture(width, height, depthBuffer, format, readWrite);
-			pool.Remove(rt);
-			return rt;
-		}
-
-		public static void ReleaseTemporary(RenderTexture temp)
-		{
-			pool.Add(temp);
+			return new RenderTexture(width, height, depthBuffer, format, readWrite);
 		}
 	}
 
