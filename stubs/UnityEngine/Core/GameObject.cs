@@ -39,6 +39,7 @@ namespace UnityEngine
 			RectTransform rt = new RectTransform();
 			rt.gameObject = this;
 			rt.CopyFrom(old);
+			rt.TakePlaceOf(old);
 			components[0] = rt;
 		}
 
@@ -95,7 +96,9 @@ namespace UnityEngine
 			components.Add(c);
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && GetComponent(t) == null)
+					if (t == typeof(RectTransform))
+						ReplaceTransformWithRect();
+					else if (t != null && GetComponent(t) == null)
 						AddComponentInternal(t, notify);
 			if (notify)
 				PlayerLoop.Refresh(this);

@@ -23,6 +23,19 @@ namespace UnityEngine
 			localScl = other.localScl;
 		}
 
+		// A RectTransform replacing this Transform takes over its parent and children.
+		internal void TakePlaceOf(Transform old)
+		{
+			parentTransform = old.parentTransform;
+			if (parentTransform != null)
+				parentTransform.children[parentTransform.children.IndexOf(old)] = this;
+			children.AddRange(old.children);
+			foreach (Transform c in children)
+				c.parentTransform = this;
+			old.children.Clear();
+			old.parentTransform = null;
+		}
+
 		public Vector3 localPosition
 		{
 			get { return localPos; }
