@@ -3,8 +3,10 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 static class Program
 {
@@ -24,13 +26,29 @@ static class Program
 			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 				continue;
+			// A path is the rest of the line (names may hold spaces); drag's last two words are X Y.
+			string path = string.Join(" ", words.Skip(1).Take(words[0] == "drag" ? words.Length - 3 : words.Length));
+			GameObject target = words[0] == "tap" || words[0] == "drag" ? HostPath.Find(path) : null;
 			switch (words[0])
 			{
 				case "wait":
 					PlayerLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture), Frame);
 					break;
 				case "show":
-					Console.Write(Show(words.Length > 1 ? words[1] : null));
+					Console.Write(Show(path.Length > 0 ? path : null));
+					break;
+				case "tap" when target != null:
+					HostInput.Tap(target);
+					break;
+				case "drag" when target != null:
+					HostInput.Drag(target, new Vector3(float.Parse(words[^2], CultureInfo.InvariantCulture), float.Parse(words[^1], CultureInfo.InvariantCulture)));
+					break;
+				case "tap":
+				case "drag":
+					Console.WriteLine("not found: " + path);
+					continue;
+				case "key" when words.Length > 1 && Enum.TryParse(words[1], true, out KeyCode key):
+					HostInput.Key(key);
 					break;
 				case "quit":
 					return;
@@ -73,6 +91,12 @@ static class Program
 		Vector3 p = t.localPosition;
 		if (p != Vector3.zero)
 			sb.Append(string.Format(CultureInfo.InvariantCulture, " @({0:0.##},{1:0.##})", p.x, p.y));
+		string text = t.GetComponent<Text>()?.text ?? t.GetComponent<TMP_Text>()?.text;
+		if (text != null)
+			sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+		Image image = t.GetComponent<Image>();
+		if (image != null)
+			sb.Append(" [image ").Append(image.sprite != null ? image.sprite.name : "none").Append(" #").Append(ColorUtility.ToHtmlStringRGBA(image.color)).Append(']');
 		sb.Append('\n');
 		foreach (Transform child in t)
 			Show(child, depth + 1, sb);
