@@ -114,6 +114,31 @@ namespace UnityEngine
 			return fieldCache[type] = list.ToArray();
 		}
 
+		/// <summary>Gives null serialized fields the values Unity's serializer gives them: "", empty arrays and lists, new serializable objects.</summary>
+		internal static void FillDefaults(object o, int depth = 0)
+		{
+			foreach (FieldInfo f in Fields(o.GetType()))
+			{
+				Type t = f.FieldType;
+				if (f.DeclaringType.Assembly == engine || f.GetValue(o) != null || depth > 6)
+					continue;
+				if (t == typeof(string))
+					f.SetValue(o, "");
+				else if (t.IsArray && t.GetArrayRank() == 1)
+					f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+					f.SetValue(o, Activator.CreateInstance(t));
+				else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+					&& (t.IsSerializable || t.Assembly == engine) && !t.ContainsGenericParameters && t.GetConstructor(Type.EmptyTypes) != null)
+				{
+					object value = Activator.CreateInstance(t);
+					f.SetValue(o, value);
+					if (t.Assembly != engine)
+						FillDefaults(value, depth + 1);
+				}
+			}
+		}
+
 		static bool IsCollection(Type t) => typeof(IEnumerable).IsAssignableFrom(t);
 
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)

@@ -92,6 +92,7 @@ namespace UnityEngine
 		internal Component AddComponentInternal(Type type, bool notify)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Cloner.FillDefaults(c);
 			c.gameObject = this;
 			components.Add(c);
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))

@@ -14,6 +14,7 @@ namespace UnityEngine
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
 			so.name = "";
+			Cloner.FillDefaults(so);
 			MonoBehaviourMessages.Call(so, "Awake");
 			MonoBehaviourMessages.Call(so, "OnEnable");
 			return so;
