@@ -50,11 +50,6 @@ namespace DG.Tweening
 			return Make(getter, setter, endValue, duration, Lerp.Vector2, null);
 		}
 
-		public static TweenerCore<Vector3, Vector3, NoOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-		{
-			return Make(getter, setter, endValue, duration, Lerp.Vector3, null);
-		}
-
 		// A virtual tween: runs a value from startValue to endValue through the setter.
 		public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
 		{
