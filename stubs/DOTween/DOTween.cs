@@ -133,29 +133,16 @@ namespace DG.Tweening
 	{
 		static readonly List<Tween> tweens = new List<Tween>();
 		static bool hooked;
-		static int seenFrame;
 
 		internal static void Add(Tween t)
 		{
-			Sync();
 			if (!hooked)
 			{
 				hooked = true;
 				PlayerLoop.BeforeLateUpdate += Update;
+				PlayerLoop.Resetting += () => { foreach (Tween x in tweens) x.active = false; tweens.Clear(); };
 			}
 			tweens.Add(t);
-		}
-
-		// PlayerLoop.Reset starts the frame count again: the tweens of the run before are dropped.
-		static void Sync()
-		{
-			if (Time.frameCount < seenFrame)
-			{
-				foreach (Tween t in tweens)
-					t.active = false;
-				tweens.Clear();
-			}
-			seenFrame = Time.frameCount;
 		}
 
 		internal static List<Tween> Live(object targetOrId)
@@ -189,7 +176,6 @@ namespace DG.Tweening
 
 		static void Update()
 		{
-			Sync();
 			tweens.RemoveAll(t => !t.active || t.parent != null);
 			foreach (Tween t in tweens.ToArray())
 			{

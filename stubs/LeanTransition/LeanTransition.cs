@@ -16,31 +16,21 @@ namespace Lean.Transition
 
 		static readonly List<Pending> pending = new List<Pending>();
 		static bool hooked;
-		static int seenFrame;
 
 		// Runs the action once the delay has passed, unless the target was destroyed first.
 		public static void DelayThenInvoke(Component target, float delay, Action action)
 		{
-			Sync();
 			if (!hooked)
 			{
 				hooked = true;
 				PlayerLoop.BeforeLateUpdate += Update;
+				PlayerLoop.Resetting += pending.Clear;
 			}
 			pending.Add(new Pending { target = target, left = delay, action = action });
 		}
 
-		// PlayerLoop.Reset starts the frame count again: what the run before left waiting is dropped.
-		static void Sync()
-		{
-			if (Time.frameCount < seenFrame)
-				pending.Clear();
-			seenFrame = Time.frameCount;
-		}
-
 		static void Update()
 		{
-			Sync();
 			foreach (Pending p in pending.ToArray())
 			{
 				p.left -= Time.deltaTime;

@@ -66,7 +66,6 @@ public static class LeanTween
 {
 	static readonly List<LTDescr> tweens = new List<LTDescr>();
 	static bool hooked;
-	static int seenFrame;
 
 	public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time)
 	{
@@ -108,28 +107,19 @@ public static class LeanTween
 
 	static LTDescr Add(GameObject gameObject, float time, Action<LTDescr> startup)
 	{
-		Sync();
 		if (!hooked)
 		{
 			hooked = true;
 			PlayerLoop.BeforeLateUpdate += Update;
+			PlayerLoop.Resetting += tweens.Clear;
 		}
 		LTDescr d = new LTDescr { gameObject = gameObject, time = time, startup = startup };
 		tweens.Add(d);
 		return d;
 	}
 
-	// PlayerLoop.Reset starts the frame count again: the tweens of the run before are dropped.
-	static void Sync()
-	{
-		if (Time.frameCount < seenFrame)
-			tweens.Clear();
-		seenFrame = Time.frameCount;
-	}
-
 	static void Update()
 	{
-		Sync();
 		foreach (LTDescr d in tweens.ToArray())
 		{
 			if (d.done)

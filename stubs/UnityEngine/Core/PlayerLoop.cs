@@ -28,6 +28,8 @@ namespace UnityEngine
 		public static event Action PhysicsStep;
 		/// <summary>Runs at the start of each frame, before any message (input stand-ins hook here).</summary>
 		public static event Action FrameStart;
+		/// <summary>Runs when PlayerLoop.Reset forgets everything (tween engines drop their tweens here).</summary>
+		public static event Action Resetting;
 		/// <summary>Runs when a frame has ended (input stand-ins clear the frame's events here).</summary>
 		public static event Action FrameEnd;
 
@@ -222,6 +224,7 @@ namespace UnityEngine
 			pending.Clear();
 			SceneManager.ResetAll();
 			Time.ResetAll();
+			Resetting?.Invoke();
 		}
 	}
 
