@@ -133,7 +133,7 @@ namespace CalveNor.Games.ChessPuzzles
 			casella.occupante = instance.GetComponent<Chess2Piece>();
 			casella.occupante.square = casella;
 			casella.occupante.Create(tipoPezzo, player);
-			if (showBlackPerspective ? player == Player.P1 : player == Player.P0)
+			if (showBlackPerspective ? player == Player.Blue : player == Player.Red)
 				instance.transform.Rotate(0, 180, 0);
 		}
 
@@ -198,7 +198,7 @@ namespace CalveNor.Games.ChessPuzzles
 		{
 			if (piece == null)
 				return playerMoveHighlight1;
-			if (piece.player == Player.P0)
+			if (piece.player == Player.Red)
 				return playerMoveHighlight1;
 			return opponentMoveHighlight1;
 		}
@@ -212,7 +212,7 @@ namespace CalveNor.Games.ChessPuzzles
 		{
 			if (piece == null)
 				return playerMoveHighlight2;
-			if (piece.player == Player.P0)
+			if (piece.player == Player.Red)
 				return playerMoveHighlight2;
 			return opponentMoveHighlight2;
 		}
@@ -344,50 +344,50 @@ namespace CalveNor.Games.ChessPuzzles
 					square.occupante = null;
 				}
 
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 0) : new Vector2Int(7, 7)), Chess2Piece.TipoPezzo.TORRE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 1) : new Vector2Int(7, 6)), Chess2Piece.TipoPezzo.ALFIERE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 2) : new Vector2Int(7, 5)), Chess2Piece.TipoPezzo.CAVALLO, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 3) : new Vector2Int(7, 4)), Chess2Piece.TipoPezzo.REGINA, Player.P0);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 0) : new Vector2Int(7, 7)), Chess2Piece.TipoPezzo.TORRE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 1) : new Vector2Int(7, 6)), Chess2Piece.TipoPezzo.ALFIERE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 2) : new Vector2Int(7, 5)), Chess2Piece.TipoPezzo.CAVALLO, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 3) : new Vector2Int(7, 4)), Chess2Piece.TipoPezzo.REGINA, Player.Red);
 			if (showBlackPerspective)
-				GeneratePiece(GetSquare(new Vector2Int(0, 4)), Chess2Piece.TipoPezzo.RE, Player.P0);
+				GeneratePiece(GetSquare(new Vector2Int(0, 4)), Chess2Piece.TipoPezzo.RE, Player.Red);
 			else
-				GeneratePiece(GetSquare(new Vector2Int(7, 3)), Chess2Piece.TipoPezzo.RE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 5) : new Vector2Int(7, 2)), Chess2Piece.TipoPezzo.CAVALLO, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 6) : new Vector2Int(7, 1)), Chess2Piece.TipoPezzo.ALFIERE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 7) : new Vector2Int(7, 0)), Chess2Piece.TipoPezzo.TORRE, Player.P0);
+				GeneratePiece(GetSquare(new Vector2Int(7, 3)), Chess2Piece.TipoPezzo.RE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 5) : new Vector2Int(7, 2)), Chess2Piece.TipoPezzo.CAVALLO, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 6) : new Vector2Int(7, 1)), Chess2Piece.TipoPezzo.ALFIERE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 7) : new Vector2Int(7, 0)), Chess2Piece.TipoPezzo.TORRE, Player.Red);
 
 			// Blue side pieces
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 0) : new Vector2Int(0, 7)), Chess2Piece.TipoPezzo.TORRE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 1) : new Vector2Int(0, 6)), Chess2Piece.TipoPezzo.ALFIERE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 2) : new Vector2Int(0, 5)), Chess2Piece.TipoPezzo.CAVALLO, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 3) : new Vector2Int(0, 4)), Chess2Piece.TipoPezzo.REGINA, Player.P1);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 0) : new Vector2Int(0, 7)), Chess2Piece.TipoPezzo.TORRE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 1) : new Vector2Int(0, 6)), Chess2Piece.TipoPezzo.ALFIERE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 2) : new Vector2Int(0, 5)), Chess2Piece.TipoPezzo.CAVALLO, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 3) : new Vector2Int(0, 4)), Chess2Piece.TipoPezzo.REGINA, Player.Blue);
 			if (showBlackPerspective)
-				GeneratePiece(GetSquare(new Vector2Int(7, 4)), Chess2Piece.TipoPezzo.RE, Player.P1);
+				GeneratePiece(GetSquare(new Vector2Int(7, 4)), Chess2Piece.TipoPezzo.RE, Player.Blue);
 			else
-				GeneratePiece(GetSquare(new Vector2Int(0, 3)), Chess2Piece.TipoPezzo.RE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 5) : new Vector2Int(0, 2)), Chess2Piece.TipoPezzo.CAVALLO, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 6) : new Vector2Int(0, 1)), Chess2Piece.TipoPezzo.ALFIERE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 7) : new Vector2Int(0, 0)), Chess2Piece.TipoPezzo.TORRE, Player.P1);
+				GeneratePiece(GetSquare(new Vector2Int(0, 3)), Chess2Piece.TipoPezzo.RE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 5) : new Vector2Int(0, 2)), Chess2Piece.TipoPezzo.CAVALLO, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 6) : new Vector2Int(0, 1)), Chess2Piece.TipoPezzo.ALFIERE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 7) : new Vector2Int(0, 0)), Chess2Piece.TipoPezzo.TORRE, Player.Blue);
 
 			// Red side pawns
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 0) : new Vector2Int(6, 7)), Chess2Piece.TipoPezzo.PEDONE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 1) : new Vector2Int(6, 6)), Chess2Piece.TipoPezzo.PEDONE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 2) : new Vector2Int(6, 5)), Chess2Piece.TipoPezzo.PEDONE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 3) : new Vector2Int(6, 4)), Chess2Piece.TipoPezzo.PEDONE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 4) : new Vector2Int(6, 3)), Chess2Piece.TipoPezzo.PEDONE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 5) : new Vector2Int(6, 2)), Chess2Piece.TipoPezzo.PEDONE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 6) : new Vector2Int(6, 1)), Chess2Piece.TipoPezzo.PEDONE, Player.P0);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 7) : new Vector2Int(6, 0)), Chess2Piece.TipoPezzo.PEDONE, Player.P0);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 0) : new Vector2Int(6, 7)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 1) : new Vector2Int(6, 6)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 2) : new Vector2Int(6, 5)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 3) : new Vector2Int(6, 4)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 4) : new Vector2Int(6, 3)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 5) : new Vector2Int(6, 2)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 6) : new Vector2Int(6, 1)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 7) : new Vector2Int(6, 0)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
 
 			// Blue side pawns
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 0) : new Vector2Int(1, 7)), Chess2Piece.TipoPezzo.PEDONE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 1) : new Vector2Int(1, 6)), Chess2Piece.TipoPezzo.PEDONE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 2) : new Vector2Int(1, 5)), Chess2Piece.TipoPezzo.PEDONE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 3) : new Vector2Int(1, 4)), Chess2Piece.TipoPezzo.PEDONE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 4) : new Vector2Int(1, 3)), Chess2Piece.TipoPezzo.PEDONE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 5) : new Vector2Int(1, 2)), Chess2Piece.TipoPezzo.PEDONE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 6) : new Vector2Int(1, 1)), Chess2Piece.TipoPezzo.PEDONE, Player.P1);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 7) : new Vector2Int(1, 0)), Chess2Piece.TipoPezzo.PEDONE, Player.P1);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 0) : new Vector2Int(1, 7)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 1) : new Vector2Int(1, 6)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 2) : new Vector2Int(1, 5)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 3) : new Vector2Int(1, 4)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 4) : new Vector2Int(1, 3)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 5) : new Vector2Int(1, 2)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 6) : new Vector2Int(1, 1)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 7) : new Vector2Int(1, 0)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
 		}
 
 		public void HighlightSquare(Vector2Int sq, GameObject highlight, bool bulgePiece=false)
@@ -512,6 +512,6 @@ namespace CalveNor.Games.ChessPuzzles
 
 		public bool IsInCheck { set => isInCheck = value; }
 
-		public Color GetPieceColor(Player player) => player == Player.P0 ? redPieceColor : bluePieceColor;
+		public Color GetPieceColor(Player player) => player == Player.Red ? redPieceColor : bluePieceColor;
 	}
 }

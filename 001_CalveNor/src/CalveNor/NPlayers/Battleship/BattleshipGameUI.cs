@@ -115,7 +115,7 @@ namespace CalveNor.NPlayers.Battleship
 			{
 				// In 1v1, P1 ship indices past the first container's count continue in the second
 				// container, e.g. with 5 ships there, index 6 is entry 1 of container 1.
-				if (player == Player.P1 && shipIndex >= _1v1uiShipsContainer[0].uiShips.Count)
+				if (player == Player.Blue && shipIndex >= _1v1uiShipsContainer[0].uiShips.Count)
 				{
 					_1v1uiShipsContainer[1].uiShips[shipIndex - _1v1uiShipsContainer[0].uiShips.Count].SetShipEnabled(enabled);
 				}

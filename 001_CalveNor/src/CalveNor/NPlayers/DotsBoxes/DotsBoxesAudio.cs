@@ -28,10 +28,10 @@ namespace CalveNor.NPlayers.DotsBoxes
         {
             switch (player)
             {
-                case Player.RED_PLAYER:
+                case Player.Red:
                     _lineCompletedSFX.pitch = _redLineSoundPitch;
                     break;
-                case Player.BLUE_PLAYER:
+                case Player.Blue:
                     _lineCompletedSFX.pitch = _blueLineSoundPitch;
                     break;
             }
@@ -46,10 +46,10 @@ namespace CalveNor.NPlayers.DotsBoxes
         {
             switch (player)
             {
-                case Player.RED_PLAYER:
+                case Player.Red:
                     _boxCompletedSFX.pitch = _redBoxSoundPitch;
                     break;
-                case Player.BLUE_PLAYER:
+                case Player.Blue:
                     _boxCompletedSFX.pitch = _blueBoxSoundPitch;
                     break;
             }

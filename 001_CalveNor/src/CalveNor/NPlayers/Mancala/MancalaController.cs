@@ -121,9 +121,9 @@ namespace CalveNor.NPlayers.Mancala
         {
             switch (player)
             {
-                case Player.RED_PLAYER:
+                case Player.Red:
                     return redMancala;
-                case Player.BLUE_PLAYER:
+                case Player.Blue:
                     return blueMancala;
             }
 
@@ -155,11 +155,11 @@ namespace CalveNor.NPlayers.Mancala
                 {
                     switch (player)
                     {
-                        case Player.RED_PLAYER:
+                        case Player.Red:
                             hole = instance.holes[iteratingIndex];
                             i--;
                             break;
-                        case Player.BLUE_PLAYER:
+                        case Player.Blue:
                             hole = instance.holes[iteratingIndex];
                             break;
                         default:
@@ -258,10 +258,10 @@ namespace CalveNor.NPlayers.Mancala
             switch (playerTurn)
             {
                 case 0:
-                    currentPlayer = Player.RED_PLAYER;
+                    currentPlayer = Player.Red;
                     break;
                 case 1:
-                    currentPlayer = Player.BLUE_PLAYER;
+                    currentPlayer = Player.Blue;
                     break;
             }
         }

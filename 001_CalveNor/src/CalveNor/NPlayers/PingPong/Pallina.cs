@@ -118,8 +118,8 @@ namespace CalveNor.NPlayers.PingPong
             // Punto
             bool puntoColpiSud = tipoCollisione == TipoCollisore.CampoCentroNord || tipoCollisione == TipoCollisore.RetinaFacciataNord || tipoCollisione == TipoCollisore.CampoBloccoNord || tipoCollisione == TipoCollisore.CampoSbagliatoNord || tipoCollisione == TipoCollisore.RetinaToccanteNord;
             bool puntoColpiNord = tipoCollisione == TipoCollisore.CampoCentroSud || tipoCollisione == TipoCollisore.RetinaFacciataSud || tipoCollisione == TipoCollisore.CampoBloccoSud || tipoCollisione == TipoCollisore.CampoSbagliatoSud || tipoCollisione == TipoCollisore.RetinaToccanteSud;
-            if (puntoColpiSud) Punto(Player.GiocatoreSud);
-            if (puntoColpiNord) Punto(Player.GiocatoreNord);
+            if (puntoColpiSud) Punto(Player.Red);
+            if (puntoColpiNord) Punto(Player.Blue);
 
 
             // The new path starts from the ball's current position, so the arc always continues
@@ -188,19 +188,19 @@ namespace CalveNor.NPlayers.PingPong
             // floor hit.
             ultimoCollisoreToccato = tipoCollisione;
 
-            Player giocatore = raccehttaVicina == racchettaSud ? Player.GiocatoreSud : Player.GiocatoreNord;
+            Player giocatore = raccehttaVicina == racchettaSud ? Player.Red : Player.Blue;
             bool deboleI = false;
             // A null parameter set makes this comparison false, so the hit counts as normal.
             if (parametri?.potenza <= 0.3f)
             {
-                if (giocatore == Player.GiocatoreSud)
+                if (giocatore == Player.Red)
                 {
                     // A weak hit by the south player plays the north side's voice clip, and the
                     // reverse for north.
                     controller.NORD.suoneria.PlayAudioOneShot(controller.NORD.suoniG[1]);
                 }
 
-                if (giocatore == Player.GiocatoreNord)
+                if (giocatore == Player.Blue)
                 {
                     controller.SUD.suoneria.PlayAudioOneShot(controller.SUD.suoniG[1]);
                 }
@@ -233,7 +233,7 @@ namespace CalveNor.NPlayers.PingPong
                     // point to south, otherwise to north.
                     if (racchettaCheHaColpito == null)
                     {
-                        Punto(Player.GiocatoreSud);
+                        Punto(Player.Red);
                         PulisciTrail();
                         return;
                     }
@@ -242,11 +242,11 @@ namespace CalveNor.NPlayers.PingPong
                     // last.
                     if (racchettaCheHaColpito == racchettaSud)
                     {
-                        Punto(Player.GiocatoreSud);
+                        Punto(Player.Red);
                     }
                     else
                     {
-                        Punto(Player.GiocatoreNord);
+                        Punto(Player.Blue);
                     }
                     PulisciTrail();
                 }
@@ -254,18 +254,18 @@ namespace CalveNor.NPlayers.PingPong
                 {
                     if (racchettaCheHaColpito == null)
                     {
-                        Punto(Player.GiocatoreNord);
+                        Punto(Player.Blue);
                         PulisciTrail();
                         return;
                     }
                     
                     if (racchettaCheHaColpito == racchettaSud)
                     {
-                        Punto(Player.GiocatoreSud);
+                        Punto(Player.Red);
                     }
                     else
                     {
-                        Punto(Player.GiocatoreNord);
+                        Punto(Player.Blue);
                     }
                     PulisciTrail();
                 }
@@ -292,12 +292,12 @@ namespace CalveNor.NPlayers.PingPong
                 {
                     if (ultimoCollisoreToccato == TipoCollisore.CampoSbagliatoSud)
                     {
-                        Punto(Player.GiocatoreNord);
+                        Punto(Player.Blue);
                         PulisciTrail();
                     }
                     else
                     {
-                        Punto(Player.GiocatoreSud);
+                        Punto(Player.Red);
                         PulisciTrail();
                     }
 
@@ -309,22 +309,22 @@ namespace CalveNor.NPlayers.PingPong
                 {
                     if (zHit > 0)
                     {
-                        Punto(Player.GiocatoreNord);
+                        Punto(Player.Blue);
                     }
                     else
                     {
-                        Punto(Player.GiocatoreSud);  
+                        Punto(Player.Red);  
                     }
                 }
                 else
                 {
                     if (zHit > 0)
                     {
-                        Punto(Player.GiocatoreNord);
+                        Punto(Player.Blue);
                     }
                     else
                     {
-                        Punto(Player.GiocatoreSud);
+                        Punto(Player.Red);
                     }
 
                 }
@@ -335,10 +335,10 @@ namespace CalveNor.NPlayers.PingPong
 
         void Servizio(Player player)
         {
-            Vector3 direzioneServizio = player == Player.GiocatoreSud ? Vector3.forward : -Vector3.forward;
+            Vector3 direzioneServizio = player == Player.Red ? Vector3.forward : -Vector3.forward;
             direzioneServizio.Normalize();
 
-            if (player == Player.GiocatoreNord)
+            if (player == Player.Blue)
             {
                 // The start is lowered by 0.035 below the serve point, and the end lies 3.5 units
                 // toward the opponent from where the ball was before it moved.
@@ -356,7 +356,7 @@ namespace CalveNor.NPlayers.PingPong
             // The ball is placed before Restart so the tween starts from the serve position.
             tweenPallina.Restart();
 
-            if (player == Player.GiocatoreSud)
+            if (player == Player.Red)
             {
                 // Only the serving racket recomputes its shot parameters.
                 racchettaSud.CalcolaParametri();
@@ -403,7 +403,7 @@ namespace CalveNor.NPlayers.PingPong
             transform.position = Vector3.zero;
 
             // The player who did not score serves next.
-            giocatoreCheServe = player == Player.GiocatoreNord ? Player.GiocatoreSud : Player.GiocatoreNord;
+            giocatoreCheServe = player == Player.Blue ? Player.Red : Player.Blue;
 
             tweenPallina.Pause();
             tweenPallina.Rewind(false);

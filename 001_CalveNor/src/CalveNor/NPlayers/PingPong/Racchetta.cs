@@ -136,7 +136,7 @@ namespace CalveNor.NPlayers.PingPong
         {
             #region CPU
             Vector3 direzione = Vector3.zero;
-            Player giocatoreGiusto = Player.GiocatoreNord;
+            Player giocatoreGiusto = Player.Blue;
             // giocatoreGiusto is fixed to north, so the north racket always exits here and only
             // the south racket computes parameters.
             if (giocatoreGiusto == giocatore)
@@ -165,12 +165,12 @@ namespace CalveNor.NPlayers.PingPong
                 float giocatoreNord = 1;
                 float giocatoreSud = -1;
 
-                if (giocatoreGiusto == Player.GiocatoreSud)
+                if (giocatoreGiusto == Player.Red)
                 {
                     direzioneRaw.z = giocatoreSud;
                 }
 
-                if (giocatoreGiusto == Player.GiocatoreNord)
+                if (giocatoreGiusto == Player.Blue)
                 {
                     direzioneRaw.z = giocatoreNord;
                 }
@@ -196,8 +196,8 @@ namespace CalveNor.NPlayers.PingPong
                 Finger main = FingerManager.GetFirstFinger();
                 if (main != null)
                 {
-                    Vector3 direzionePallina = giocatore == Player.GiocatoreNord ? transform.position - pallina.transform.position : pallina.transform.position - transform.position;
-                    Vector3 direzioneFinger = giocatore == Player.GiocatoreNord ? main.gestureTargetPosition - main.gestureStartPosition : main.gestureStartPosition - main.gestureTargetPosition;
+                    Vector3 direzionePallina = giocatore == Player.Blue ? transform.position - pallina.transform.position : pallina.transform.position - transform.position;
+                    Vector3 direzioneFinger = giocatore == Player.Blue ? main.gestureTargetPosition - main.gestureStartPosition : main.gestureStartPosition - main.gestureTargetPosition;
 
                     // Inside the sampling window the finger's x movement counts directly; 100
                     // pixels give 1, capped at ±10.
@@ -236,7 +236,7 @@ namespace CalveNor.NPlayers.PingPong
             if (CPU)
                 segno = Vector3.Dot(direzione, Vector3.forward);
             else
-                segno = giocatore == Player.GiocatoreNord ? 1f : -1f;
+                segno = giocatore == Player.Blue ? 1f : -1f;
 
             parametri.direzione = segno * direzione.x;
         }

@@ -30,12 +30,12 @@ namespace CalveNor.OfflineGames.Game
 
         public void SetScoreYou(double score)
         {
-            SetScore(score, Player.You);
+            SetScore(score, Player.Red);
         }
 
         public void SetScoreBot(double score)
         {
-            SetScore(score, Player.Two);
+            SetScore(score, Player.Blue);
         }
 
         /// <summary>
@@ -46,10 +46,10 @@ namespace CalveNor.OfflineGames.Game
         {
             switch (player)
             {
-                case Player.You:
+                case Player.Red:
                     scoreYouText.text = score.ToString();
                     break;
-                case Player.Two:
+                case Player.Blue:
                     scoreBotText.text = score.ToString();
                     break;
             }

@@ -229,19 +229,19 @@ namespace CalveNor.Shared.NPlayers
 
             switch (player)
             {
-                case Player.Cpu:
+                case Player.Blue:
                     Scores.singleton.CpuScore = scoreChange;
                     break;
-                case Player.Player:
+                case Player.Red:
                     Scores.singleton.PlayerScore = scoreChange;
                     break;
-                case Player.Player2:
+                case Player.Green:
                     Scores.singleton.Player2Score = scoreChange;
                     break;
-                case Player.Player3:
+                case Player.Yellow:
                     Scores.singleton.Player3Score = scoreChange;
                     break;
-                case Player.Player4:
+                case Player.Red2:
                     Scores.singleton.Player4Score = scoreChange;
                     break;
             }
@@ -349,10 +349,10 @@ namespace CalveNor.Shared.NPlayers
 #pragma warning disable CS0168 // The variable 'e' is declared but never used
             switch (winner)
             {
-                case Player.Player:
-                case Player.Player2:
-                case Player.Player3:
-                case Player.Player4:
+                case Player.Red:
+                case Player.Green:
+                case Player.Yellow:
+                case Player.Red2:
                 {
                     var vector3 = gameView.playerStatus.icons[winner].transform.position;
                     StartCoroutine(

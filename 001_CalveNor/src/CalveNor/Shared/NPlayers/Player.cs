@@ -2,24 +2,25 @@ namespace CalveNor.Shared.NPlayers
 {
     /// <summary>
     /// Numbering starts at one, so zero matches no member and is what an uninitialized field holds.
+    /// Roles: Red is the player (first side), Blue the CPU or second side, Green/Yellow/Red2 players 2-4.
     /// </summary>
     [Il2CppDummyDll.Token(Token = "0x2000324")]
     public enum Player
     {
         [Il2CppDummyDll.Token(Token = "0x4000F2B")]
-        RED = 1,
+        Red = 1,
         [Il2CppDummyDll.Token(Token = "0x4000F2C")]
-        BLUE,
+        Blue,
         [Il2CppDummyDll.Token(Token = "0x4000F2D")]
-        GREEN,
+        Green,
         [Il2CppDummyDll.Token(Token = "0x4000F2E")]
-        YELLOW,
+        Yellow,
         /// <summary>
-        /// RED2 is five and BLUE2 six, following the implicit sequence from RED.
+        /// Red2 is five and Blue2 six, following the implicit sequence from Red.
         /// </summary>
         [Il2CppDummyDll.Token(Token = "0x4000F2F")]
-        RED2,
+        Red2,
         [Il2CppDummyDll.Token(Token = "0x4000F30")]
-        BLUE2,
+        Blue2,
     }
 }

@@ -7,7 +7,7 @@ namespace CalveNor.Shared.NPlayers
         public static Player Normalize(this Player player)
         {
             // Cpu and Players 2 to 4 all collapse to Player2, and only Player maps to Player.
-            return player.IsSecond() ? Player.Player2 : Player.Player;
+            return player.IsSecond() ? Player.Green : Player.Red;
         }
         
         public static Player Invert(this Player player)
@@ -16,10 +16,10 @@ namespace CalveNor.Shared.NPlayers
             // own inverse.
             switch (player)
             {
-                case Player.Cpu:
-                    return Player.Player;
-                case Player.Player:
-                    return Player.Cpu;
+                case Player.Blue:
+                    return Player.Red;
+                case Player.Red:
+                    return Player.Blue;
             }
             
             return player;
@@ -27,7 +27,7 @@ namespace CalveNor.Shared.NPlayers
 
         public static bool IsSecond(this Player player)
         {
-            return player == Player.Cpu || player == Player.Player2 || player == Player.Player3 || player == Player.Player4;
+            return player == Player.Blue || player == Player.Green || player == Player.Yellow || player == Player.Red2;
         }
         
         public static Color GetColor(this Player player)
@@ -36,9 +36,9 @@ namespace CalveNor.Shared.NPlayers
             // SetStartColor treats as untinted.
             switch (player)
             {
-                case Player.Cpu:
+                case Player.Blue:
                     return new Color(199f / 255f,239f / 255f,243f / 255f);
-                case Player.Player:
+                case Player.Red:
                     return new Color(192f / 255f,193f / 255f,243f / 255f);
             }
             
@@ -53,9 +53,9 @@ namespace CalveNor.Shared.NPlayers
         {
             switch (player)
             {
-                case Player.Cpu:
+                case Player.Blue:
                     return new Color32(199,239,243, 255);
-                case Player.Player:
+                case Player.Red:
                     return new Color32(192,193,243, 255);
                 default:
                     return Color.white;
@@ -66,9 +66,9 @@ namespace CalveNor.Shared.NPlayers
         {
             switch (player)
             {
-                case Player.Cpu:
+                case Player.Blue:
                     return new Color(95f / 255f,237f / 255f,237f / 255f);
-                case Player.Player:
+                case Player.Red:
                     return new Color(222f / 255f,107f / 255f,239f / 255f);
             }
             
@@ -83,9 +83,9 @@ namespace CalveNor.Shared.NPlayers
         {
             switch (player)
             {
-                case Player.Cpu:
+                case Player.Blue:
                     return new Color32(95,237,237, 255);
-                case Player.Player:
+                case Player.Red:
                     return new Color32(222,107,239, 255);
                 default:
                     return Color.white;

@@ -106,7 +106,7 @@ namespace CalveNor.TwoPlayers.Chess2
         internal void SetSideToMove(Player player)
         {
             // PlayerTwo maps to White and PlayerOne to Black.
-            SetSideToMove(player == Player.PlayerTwo ? PieceColor.White : PieceColor.Black);
+            SetSideToMove(player == Player.Blue ? PieceColor.White : PieceColor.Black);
         }
 
 
@@ -194,7 +194,7 @@ namespace CalveNor.TwoPlayers.Chess2
         public void UpdateState()
         {
             if (IsCheckmated())
-                controller.IsEnd = new[]{Player.PlayerOne, Player.PlayerTwo};
+                controller.IsEnd = new[]{Player.Red, Player.Blue};
             else
             if (IsStalemated())
                 controller.IsEnd = new Player[0];

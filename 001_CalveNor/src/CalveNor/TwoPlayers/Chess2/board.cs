@@ -92,7 +92,7 @@ namespace CalveNor.TwoPlayers.Chess2
         /// </summary>
         public void Promote()
         {
-            if (player == Player.PlayerOne)
+            if (player == Player.Red)
                 square.piece = controller.instantiateq.InstatiateQUpper(controller.blackTextureMode).GetComponent<Chess2Piece>();
             else
                 square.piece = controller.instantiateq.InstatiateQLower(controller.whiteTextureMode).GetComponent<Chess2Piece>();
