@@ -52,8 +52,8 @@ namespace CalveNor.Shared.Models
         /// <summary>
         /// True only after values were retrieved; Failed and every earlier state read as false.
         /// </summary>
-        internal bool initialized { get { return stateMachine.isInState(State.Initialized); } }
-        internal bool retryingInitialize { get { return stateMachine.isInState(State.FetchRetry); } }
+        internal bool initialized { get { return stateMachine.IsIn(State.Initialized); } }
+        internal bool retryingInitialize { get { return stateMachine.IsIn(State.FetchRetry); } }
 
         /// <summary>
         /// Always the default Firebase instance, looked up on each access.

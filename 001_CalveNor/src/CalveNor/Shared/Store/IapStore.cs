@@ -85,7 +85,7 @@ namespace CalveNor.Shared.Store
                 return;
             }
 
-            stateMachine.SetState(State.PostInitialize);
+            stateMachine.ChangeState(State.PostInitialize);
         }
         #endregion
 

@@ -24,10 +24,15 @@ namespace CalveNor.Shared.Views
 
         internal virtual void Awake()
         {
+            instance = (T)this;
         }
 
         internal virtual void OnDestroy()
         {
+            if (instance == this)
+            {
+                instance = null;
+            }
         }
     }
 }
