@@ -70,7 +70,15 @@ namespace CalveNor.Shared {
             });
         }
 
+        /// <summary>
+        /// Off the main thread the callback waits for ThreadUtil's next Update.
+        /// </summary>
         private static void RunOnMainThread(Action callback) {
+            if (!isPlaying || Utils.ThreadUtil.mainThread == null || Utils.ThreadUtil.runningOnMainThread) {
+                callback();
+            } else {
+                Utils.ThreadUtil.RunOnMainThread(callback);
+            }
         }
 
         public static void Initialize() {

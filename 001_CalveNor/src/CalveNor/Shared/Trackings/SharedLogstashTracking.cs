@@ -8,7 +8,6 @@ using CalveNor.Shared.Services;
 using CalveNor.Shared.Store;
 using CalveNor.Shared.Utilities;
 using Newtonsoft.Json;
-using Purchasing.Domain;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -35,23 +34,23 @@ namespace CalveNor.Shared.Trackings
 					.AddComponent<Sender>();
 
 			Application.logMessageReceived += HandleUnityLog;
-			ConsentService.onStartConsent += OnStartConsent;
-			AppStateModel.onStartSession += OnStartSession;
-			AppStateModel.onTargetedAdsOnInstall += OnTargetedAdsOnInstall;
-			NotificationManager.onNotificationClick += OnNotificationClick;
-			MaxSdkManager.onAdRequest += OnAdRequest;
-			MaxSdkManager.onAdNotReady += OnAdNotReady;
-			MaxSdkManager.onAdOpenDelay += OnAdOpenDelay;
-			MaxSdkManager.onAdLoaded += OnAdLoaded;
-			MaxSdkManager.onAdImpression += OnAdImpression;
-			MaxSdkManager.onAdFailedToLoad += OnAdFailedToLoad;
-			MaxSdkManager.onAdFailedToShow += OnAdFailedToShow;
-			FirebaseRemoteConfig.onFirebaseInstallState += OnFirebaseInstallState;
-			RatingModel.onRating += OnRating;
-			RemoteConfigModel.onRemoteConfigDelay += OnRemoteConfigDelay;
-			PurchaseModel.onTrackPurchase += OnTrackPurchase;
-			ShareModel.onShare += OnShare;
-			ToastModel.onToastShow += OnToastShow;
+			SharedTracking.OnStartConsent += OnStartConsent;
+			SharedTracking.OnStartSession += OnStartSession;
+			SharedTracking.OnTargetedAdsOnInstall += OnTargetedAdsOnInstall;
+			SharedTracking.OnNotificationClick += OnNotificationClick;
+			SharedTracking.OnAdRequest += OnAdRequest;
+			SharedTracking.OnAdNotReady += OnAdNotReady;
+			SharedTracking.OnAdOpenDelay += OnAdOpenDelay;
+			SharedTracking.OnAdLoaded += OnAdLoaded;
+			SharedTracking.OnAdImpression += OnAdImpression;
+			SharedTracking.OnAdFailedToLoad += OnAdFailedToLoad;
+			SharedTracking.OnAdFailedToShow += OnAdFailedToShow;
+			SharedTracking.OnFirebaseInstallState += OnFirebaseInstallState;
+			SharedTracking.OnRating += OnRating;
+			SharedTracking.OnRemoteConfigDelay += OnRemoteConfigDelay;
+			SharedTracking.OnTrackPurchase += OnTrackPurchase;
+			SharedTracking.OnShare += OnShare;
+			SharedTracking.OnToastShow += OnToastShow;
 		}
 
 		/// <summary>

@@ -40,8 +40,18 @@ namespace CalveNor.Shared.Trackings
         internal static event Action<bool> OnTargetedAdsOnInstall = delegate { };
         internal static event Action<string, string, int> OnToastShow = delegate { };
 
+        /// <summary>
+        /// Creates the hub and one tracker of each given ITracking type, which subscribes itself
+        /// to the events above.
+        /// </summary>
         internal static void Initialize(IEnumerable<Type> trackingTypes)
         {
+            _instance = new SharedTracking();
+            foreach (Type trackingType in trackingTypes)
+            {
+                ((ITracking)Activator.CreateInstance(trackingType, true)).Initialize();
+            }
+            initialized = true;
         }
 
         /// <summary>

@@ -40,8 +40,14 @@ namespace CalveNor.Shared.Utils
 			}
 		}
 
+		/// <summary>
+		/// Must run on the main thread: it records that thread and creates the host whose Update
+		/// runs the queued actions.
+		/// </summary>
 		public static void Initialize()
 		{
+			ThreadUtil.mainThread = Thread.CurrentThread;
+			_ = ThreadUtil.monoBehaviour;
 		}
 
 		/// <summary>
