@@ -26,6 +26,20 @@ namespace CalveNor.Shared.NPlayers
         /// </summary>
         private static Player[] DEFAULT_PLAYERS_ORDER = new Player[] { Player.Green, Player.Blue, Player.Yellow, Player.Red };
 
+        /// <summary>
+        /// The view of each player in the game, set by InitializeGame.
+        /// </summary>
+        internal static Dictionary<Player, GameView> instances = new Dictionary<Player, GameView>();
+
+        /// <summary>
+        /// Raised by InitializeGame; level controllers start their game on it.
+        /// </summary>
+        internal static event System.Action OnGameInitialized;
+
+        [SerializeField] internal AimingView aimingView;
+        [SerializeField] internal PlayerStatusView playerStatus;
+        [SerializeField] internal TransitionViewController transitionViewController;
+
         [Header("Global Player Colors")]
         public Color blueColor;
         public Color blueBackgroundColor;
@@ -65,6 +79,18 @@ namespace CalveNor.Shared.NPlayers
         protected virtual void Awake()
         {
             instance = this;
+            _scores = new Scores();
+        }
+
+        /// <summary>
+        /// Makes this the view of every player playing, then raises OnGameInitialized.
+        /// </summary>
+        internal void InitializeGame()
+        {
+            instances.Clear();
+            foreach (Player player in GetPlayersPlaying())
+                instances[player] = this;
+            OnGameInitialized?.Invoke();
         }
 
         private void OnDestroy()

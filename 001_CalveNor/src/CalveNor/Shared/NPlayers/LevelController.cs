@@ -1,22 +1,13 @@
 using System;
-using Com.LuisPedroFonseca.ProCamera2D.TopDownShooter;
 using DG.Tweening;
 using CalveNor.Shared;
-using CalveNor.Shared.NPlayers.Casella;
-using CalveNor.Shared.NPlayers.EndGameMenu;
-using CalveNor.Shared.NPlayers.GameControl.Controllori;
 using Lean.Transition;
 using NaughtyAttributes;
 using QuaroZo;
 using TMPro;
-using UltimateClean;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
-using Firebase.RemoteConfig;
-using CalveNor.Shared.AdvertisingSystem;
-using QuaroZo.EventSystems;
 
 #pragma warning disable CS0618 // Type or member is obsolete
 #pragma warning disable CS0252 // Possible unintended reference comparison; left hand side needs cast
@@ -58,6 +49,13 @@ namespace CalveNor.Shared.NPlayers
         public int differenceOfScoreForExtremeDifficulty;
 
         private protected GameView gameView => GameView.instances[playerScores[0].player];
+
+        /// <summary>
+        /// The players in the game (those of GameView.instances) with their scores.
+        /// </summary>
+        internal PlayerScores playerScores => new PlayerScores(GameView.instances.Keys);
+
+        internal GameCoordinator coordinator = new GameCoordinator();
 
         public bool gameWon { get; set; }
 
@@ -117,14 +115,14 @@ namespace CalveNor.Shared.NPlayers
                 difficultyValue < 0.5f
                     ? Mathf.Clamp(
                         difficultyValue -
-                        (Math.Abs(Mathf.Min(Scores.singleton.CpuScore - Scores.singleton.PlayerScore - 1, 0)) * 0.1f /
+                        (Math.Abs(Mathf.Min((float)(Scores.singleton.CpuScore - Scores.singleton.PlayerScore - 1), 0)) * 0.1f /
                          differenceOfScoreForExtremeDifficulty), 0, difficultyValue)
-                    : Mathf.Clamp(difficultyValue + (Mathf.Max(Scores.singleton.PlayerScore - Scores.singleton.CpuScore + 1, 0) * 0.1f / differenceOfScoreForExtremeDifficulty), difficultyValue, 1),
+                    : Mathf.Clamp(difficultyValue + (Mathf.Max((float)(Scores.singleton.PlayerScore - Scores.singleton.CpuScore + 1), 0) * 0.1f / differenceOfScoreForExtremeDifficulty), difficultyValue, 1),
                 difficultyValue < 0.5f
                     ? Mathf.Clamp(
-                        difficultyValue + (Mathf.Max(Scores.singleton.CpuScore - Scores.singleton.PlayerScore + 1, 0) * 0.1f / differenceOfScoreForExtremeDifficulty), difficultyValue, 1)
+                        difficultyValue + (Mathf.Max((float)(Scores.singleton.CpuScore - Scores.singleton.PlayerScore + 1), 0) * 0.1f / differenceOfScoreForExtremeDifficulty), difficultyValue, 1)
                     : Mathf.Clamp(difficultyValue -
-                                  (Math.Abs(Mathf.Min(Scores.singleton.PlayerScore - Scores.singleton.CpuScore - 1, 0)) * 0.1f / differenceOfScoreForExtremeDifficulty), 0, difficultyValue));
+                                  (Math.Abs(Mathf.Min((float)(Scores.singleton.PlayerScore - Scores.singleton.CpuScore - 1), 0)) * 0.1f / differenceOfScoreForExtremeDifficulty), 0, difficultyValue));
         }
 
         public void CalculateDifficulty(DifficultyCalculationType difficultyCalculationType = DifficultyCalculationType.Variable)
@@ -176,7 +174,7 @@ namespace CalveNor.Shared.NPlayers
         {
             playerControlsOpponent = AtmosRef.singleton.playerControls;
             
-            Difficulty difficulty = Difficulty.Medium;
+            Difficulty difficulty = gameView.difficulty;
              difficultySetting = difficulty;
             
             switch (difficulty)
@@ -219,8 +217,13 @@ namespace CalveNor.Shared.NPlayers
             SetControlliCPU(false);
         }
 
+        /// <summary>
+        /// With valore set the CPU plays the opponent, so the opponent's controls are hidden.
+        /// </summary>
         public void SetControlliCPU(bool valore)
         {
+            if (playerControlsOpponent != null)
+                playerControlsOpponent.SetActive(!valore);
         }
 
         private bool UpdatePlayerScoreHelper(Player player, Func<double> updateScore, bool callVictoryCallbackAutomatically, Action<Player> victoryCallback, float victoryScreenDelay, DifficultyCalculationType difficultyCalculationType)
@@ -338,8 +341,13 @@ namespace CalveNor.Shared.NPlayers
         }
 
 
+        /// <summary>
+        /// A game that ends with no winner: the victory screen shows after the delay.
+        /// </summary>
         public virtual void GameFinished(float victoryScreenDelay = 0.0f)
         {
+            gameWon = true;
+            GameFinishedCommon(victoryScreenDelay, gameView.ShowVictoryScreen);
 		}
 
         public virtual void GameFinished(Player winner, float victoryScreenDelay = 0.0f)

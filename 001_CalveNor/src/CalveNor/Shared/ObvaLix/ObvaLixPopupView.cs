@@ -11,8 +11,14 @@ namespace CalveNor.Shared.ObvaLix {
 		
 		private Transizione transizione;
 
+		/// <summary>
+		/// The popup's type, whose name keys GameManager.popupAperti.
+		/// </summary>
+		internal System.Type popupType => GetType();
+
 		internal override void Awake() {
 			base.Awake();
+			transizione = GetComponent<Transizione>();
 			// Every popup begins recorded as closed under its popupType name.
 			GameManager.popupAperti[popupType.ToString()] = false;
 		}

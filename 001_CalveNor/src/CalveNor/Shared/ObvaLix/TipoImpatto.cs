@@ -14,6 +14,10 @@ namespace CalveNor.Shared.ObvaLix
         /// Explicit values are absent, so order defines stored numbers.
         /// </summary>
         [Il2CppDummyDll.Token(Token = "0x4000FB0")]
-        RadialePiccolo
+        RadialePiccolo,
+        verde,
+        gelatinaVerde,
+        Benefico,
+        Nocivo
     }
 }

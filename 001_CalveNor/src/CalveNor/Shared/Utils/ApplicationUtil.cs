@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CalveNor.Shared.Defs;
+using System.Globalization;
 using CalveNor.Shared.Utils.URLOpener;
 using UnityEngine;
 
@@ -56,12 +56,21 @@ namespace CalveNor.Shared.Utils
                 return;
             }
             countryCodeCallbacks = new List<Action<string>> { callback };
-            countryCodeCoroutine = CoroutineHost.Instance!.StartCoroutine(DetectCountryCodeCo());
+            countryCodeCoroutine = ThreadUtil.StartCoroutine(DetectCountryCodeCo());
         }
 
+        /// <summary>
+        /// Takes the code of the device's region, then answers every queued caller.
+        /// </summary>
         private static IEnumerator DetectCountryCodeCo()
         {
-            yield break;
+            yield return null;
+            countryCode = RegionInfo.CurrentRegion.TwoLetterISORegionName;
+            countryCodeCoroutine = null;
+            foreach (Action<string> callback in countryCodeCallbacks)
+            {
+                callback(countryCode);
+            }
         }
 
         internal static void OpenURL(string url)

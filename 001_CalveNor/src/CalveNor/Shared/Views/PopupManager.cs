@@ -73,7 +73,7 @@ namespace CalveNor.Shared.Views {
 
         private Dictionary<Type, PopupView> popupViewsByType;
         private List<PopupView> openPopupViews;
-        private RawImage screenshotRawImage;
+        internal RawImage screenshotRawImage;
         private Queue<IEnumerator> coroutinesAfterAllClosed;
         private HashSet<PopupView> closingPopupViews;
 
@@ -90,6 +90,7 @@ namespace CalveNor.Shared.Views {
             DontDestroyOnLoad(gameObject);
 
             instance = this;
+            Initialize();
         }
 
         /// <summary>
@@ -119,7 +120,7 @@ namespace CalveNor.Shared.Views {
                 var popupViewType = popupView.GetType();
 
                 if (!popupViewsByType.TryAdd(popupViewType, popupView)) {
-                    DebugLogger.LogError($"PopupView {popupViewType} is already added!");
+                    Log.Error($"PopupView {popupViewType} is already added!");
                 }
             }
 
@@ -218,13 +219,13 @@ namespace CalveNor.Shared.Views {
             }
 
             if (openPopupViews.Contains(popupView)) {
-                DebugLogger.LogWarning($"The {popupView.name} {popupView.GetType()} is already open!");
+                Log.Warning($"The {popupView.name} {popupView.GetType()} is already open!");
 
                 return;
             }
 
             if (queuedPopupViews.Contains(popupView)) {
-                DebugLogger.LogWarning($"The {popupView.name} {popupView.GetType()} is already queued!");
+                Log.Warning($"The {popupView.name} {popupView.GetType()} is already queued!");
 
                 return;
             }
@@ -347,7 +348,7 @@ namespace CalveNor.Shared.Views {
             }
 
             if (closingPopupViews.Contains(popupView)) {
-                DebugLogger.LogError($"The {popupView.name} {popupView.GetType()} is already closing. Did you click too fast?");
+                Log.Error($"The {popupView.name} {popupView.GetType()} is already closing. Did you click too fast?");
                 return;
             }
 

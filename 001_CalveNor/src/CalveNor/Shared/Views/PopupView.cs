@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using CalveNor.Shared.Audio;
-using CalveNor.Shared.Defs;
 using CalveNor.Shared.Hubs;
 using CalveNor.Shared.Utils;
 using UnityEngine;
@@ -24,6 +23,18 @@ namespace CalveNor.Shared.Views
         [SerializeField]
         internal string closeAnimationStateName;
 
+        /// <summary>
+        /// Makes PopupManager wait for the whole open or close before its next queued step.
+        /// </summary>
+        [SerializeField]
+        internal bool wait;
+
+        /// <summary>
+        /// A camera the popup shows with; PopupManager pushes it while the popup is open.
+        /// </summary>
+        [SerializeField]
+        internal Camera camera;
+
         internal bool opening { get; private set; }
 
         internal HashSet<Type> visibleCurrencyViewTypes { get; private set; }
@@ -41,6 +52,16 @@ namespace CalveNor.Shared.Views
         internal bool isClosing => closing;
 
         internal string popupName => transform.name;
+
+        /// <summary>
+        /// PopupManager lists the popup as open, from its OpenPopup until its ClosePopup.
+        /// </summary>
+        internal bool open => PopupManager.instance != null && PopupManager.instance.initialized && PopupManager.instance.IsPopupOpen(this);
+
+        /// <summary>
+        /// PopupManager is closing the popup, until its close has finished.
+        /// </summary>
+        internal bool close => PopupManager.instance != null && PopupManager.instance.initialized && PopupManager.instance.IsPopupClosing(this);
 
         private protected Transform wrapperChild;
         private protected Animator wrapperAnimator;
@@ -103,15 +124,16 @@ namespace CalveNor.Shared.Views
         internal virtual void Open()
         {
             opening = true;
+            SetVisible(true);
             // The animation is wrapped in CoroutineUtil.Try so an exception inside it is logged
             // and stops only this coroutine.
-            StartCoroutine(CoroutineUtil.Try(AnimateOpenCo()));
+            StartCoroutine(RunThenCo(CoroutineUtil.Try(AnimateOpenCo()), OpenFinished));
             // Layout is rebuilt now so sizes are correct on the first frame rather than after the
             // next layout pass.
             LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform)transform);
             // Assumes PopupsManager exists and has its blur screenshot assigned; opening fails
             // with an exception otherwise.
-            PopupsManager.Instance!.originalScreenshotForBlur!.gameObject.SetActive(true);
+            PopupManager.instance!.screenshotRawImage!.gameObject.SetActive(true);
             AudioManager.Instance!.Play(OtherSfxs.POPUP_OPEN_NAME);
         }
 
@@ -120,14 +142,66 @@ namespace CalveNor.Shared.Views
             opening = false;
         }
 
+        /// <summary>
+        /// A popup PopupManager lists as open is closed through it, which runs CloseCo.
+        /// </summary>
         internal virtual void Close()
         {
+            if (open)
+            {
+                PopupManager.instance.ClosePopup(this);
+                return;
+            }
+            StartClose();
+        }
+
+        private void StartClose()
+        {
+            closing = true;
             // Without a custom animation the close-started hook runs at once.
             if (!hasCustomOpenOrCloseAnimation)
             {
                 CloseStarted();
             }
-            StartCoroutine(CoroutineUtil.Try(AnimateCloseCo()));
+            StartCoroutine(RunThenCo(CoroutineUtil.Try(AnimateCloseCo()), CloseImmediate));
+        }
+
+        /// <summary>
+        /// PopupManager's open: runs Open and ends when the open has finished.
+        /// </summary>
+        internal IEnumerator OpenCo()
+        {
+            Open();
+            yield return new WaitWhile(() => opening);
+        }
+
+        /// <summary>
+        /// PopupManager's close: ends when the popup is hidden.
+        /// </summary>
+        internal IEnumerator CloseCo()
+        {
+            StartClose();
+            yield return new WaitWhile(() => closing);
+        }
+
+        /// <summary>
+        /// Ends a close at once, cutting its animation short: hides the popup and finishes it.
+        /// </summary>
+        internal void CloseImmediate()
+        {
+            if (!closing)
+            {
+                return;
+            }
+            closing = false;
+            SetVisible(false);
+            CloseFinished();
+        }
+
+        private IEnumerator RunThenCo(IEnumerator animation, Action finished)
+        {
+            yield return animation;
+            finished();
         }
 
         internal virtual void CloseStarted()
