@@ -18,6 +18,12 @@ namespace CalveNor.Shared.Store
         [Il2CppDummyDll.Token(Token = "0x4000E83")]
         SignatureInvalid,
         [Il2CppDummyDll.Token(Token = "0x4000E84")]
-        UserCancelled
+        UserCancelled,
+        CONTROLLER_NULL,
+        VERIFY_ERROR,
+        NOT_INITIALIZED,
+        INVALID_PRODUCT_ID,
+        UN_AVAILABLE_PRODUCT,
+        RECEIPT_ERROR
     }
 }

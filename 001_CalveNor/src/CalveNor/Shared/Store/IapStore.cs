@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 
+using CalveNor.SyviRex;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -41,6 +42,10 @@ namespace CalveNor.Shared.Store
         {
             get
             {
+                if (_instance == null)
+                {
+                    _instance = new IapStore();
+                }
                 return _instance;
             }
         }
@@ -48,6 +53,8 @@ namespace CalveNor.Shared.Store
         #region One time initialization
         internal void Initialize(IEnumerable<IapProduct> iapProducts)
         {
+            iapProductsById = new Dictionary<string, IapProduct>();
+            stateMachine = new StateMachine<State>(State.None);
             InitializeUnityServices(iapProducts);
         }
 
@@ -146,11 +153,11 @@ namespace CalveNor.Shared.Store
         {
             Debug.Log("[IapStore] Purchase faild. " + product.definition.id + " " + purchaseFailureReason);
 
-            IapFailure iapFailure = IapFailure.TODO;
+            IapFailure iapFailure = IapFailure.Other;
 
             if (purchaseFailureReason == UnityEngine.Purchasing.PurchaseFailureReason.UserCancelled)
             {
-                iapFailure = IapFailure.USER_CANCELLED;
+                iapFailure = IapFailure.UserCancelled;
                 TrackIAP("cancelled", iapFailure);
                 FirePurchaseFailed(new IapProduct(product, salesAPICall: false), iapFailure);
                 return;
