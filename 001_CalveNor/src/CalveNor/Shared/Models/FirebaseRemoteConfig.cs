@@ -10,6 +10,11 @@ namespace CalveNor.Shared.Models
 {
     internal class RemoteConfigBase : ModelBase
     {
+        /// <summary>
+        /// The remote config last initialized.
+        /// </summary>
+        internal static RemoteConfigBase instance { get; private set; }
+
         // preferences
         private const string ADS_BANNERS_INTERVAL_PREF = "adsBannersInterval";
         private const string ADS_INTERSTITIALS_INTERVAL_PREF = "adsInterstitialsInterval";
@@ -49,6 +54,10 @@ namespace CalveNor.Shared.Models
         internal string testGroup { get; private set; }
         internal int trackingsLogstashSampling { get; private set; }
 
+        // ads agreements: no setting asks for them
+        internal bool ApplovinAgreementNeeded { get; private set; }
+        internal bool YandexrtbAgreementNeeded { get; private set; }
+
         /// <summary>
         /// True only after values were retrieved; Failed and every earlier state read as false.
         /// </summary>
@@ -82,6 +91,8 @@ namespace CalveNor.Shared.Models
 
         internal void Initialize()
         {
+            instance = this;
+
             // States run in order WaitForFirebase, SetDefaults, EnsureInit, Fetch,
             // CheckFetchResult, RetrieveValues, Initialized; most handlers use Once so their step
             // runs a single time.
@@ -298,6 +309,16 @@ namespace CalveNor.Shared.Models
             {
                 Debug.LogError("Error retrieving remote config '" + key + "': " + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Reads a number setting; a missing key leaves 0.
+        /// </summary>
+        private protected void Retrieve(string key, out float value)
+        {
+            float retrieved = 0f;
+            GetConfigValue(key, configValue => retrieved = (float)configValue.DoubleValue);
+            value = retrieved;
         }
 
         void AdsBannersIntervalRetrieved(ConfigValue value)

@@ -22,7 +22,15 @@ namespace CalveNor.Shared.Trackings
 		public bool trackIfSandboxBroken => true;
 		
 		private Sender sender;
-		private string targetUrl;
+		/// <summary>
+		/// The endpoint comes from the remote config's pingUrl setting; none is set by default.
+		/// </summary>
+		private string targetUrl => Models.RemoteConfigBase.instance?.pingUrl;
+
+		/// <summary>
+		/// When the last event was built, in seconds since startup.
+		/// </summary>
+		private protected float lastRealtime;
 
 		/// <summary>
 		/// Creates the sender object and subscribes every handler; each call adds another set of
@@ -301,6 +309,22 @@ namespace CalveNor.Shared.Trackings
 
 		private protected virtual void PopulateFields(Dictionary<string, object> fields)
 		{
+		}
+
+		/// <summary>
+		/// Sends a subclass's event: the common fields, then the given ones, named by name.
+		/// </summary>
+		private protected void SendLogstash(string name, int levelNumber, bool debugBuild, Dictionary<string, object> fields)
+		{
+			var allFields = GetFields(name);
+			foreach (var field in fields)
+			{
+				allFields[field.Key] = field.Value;
+			}
+			allFields["level_number"] = levelNumber;
+			allFields["debugBuild"] = debugBuild;
+
+			Track(allFields);
 		}
         
         /// <summary>
