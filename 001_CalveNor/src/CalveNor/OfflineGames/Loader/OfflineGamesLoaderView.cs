@@ -70,7 +70,7 @@ namespace CalveNor.OfflineGames.Loader
         {
             var sceneName = OfflineGamesSceneLoader.SceneName.Main.ToString();
             // Loaded additively so the loader scene stays loaded alongside Main.
-            yield return OfflineGamesSceneLoader.instance.LoadAsync(sceneName, LoadSceneMode.Additive);
+            yield return OfflineGamesSceneLoader.instance.LoadSceneCo(sceneName);
         }
 
         private protected override void OnLoadCoComplete()
