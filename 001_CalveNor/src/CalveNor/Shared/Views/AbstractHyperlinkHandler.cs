@@ -13,7 +13,15 @@ namespace CalveNor.Shared.Views {
         /// </summary>
         internal abstract void OnLinkIDClick(string linkID);
 
+        /// <summary>
+        /// A click on a link of the text passes that link's ID on; a click elsewhere does nothing.
+        /// </summary>
         public void OnPointerClick(PointerEventData eventData) {
+            TMP_Text text = GetComponent<TMP_Text>();
+            int linkIndex = TMP_TextUtilities.FindIntersectingLink(text, eventData.position, null);
+            if (linkIndex != -1) {
+                OnLinkIDClick(text.textInfo.linkInfo[linkIndex].GetLinkID());
+            }
         }
     }
 }
