@@ -7,6 +7,30 @@ namespace CalveNor.Shared.Views
         private GameObject webViewGameObject;
         private WebViewObject webViewObject;
 
+        private Traduzione_UI title;
+        private string url;
+        private RectTransform contentRectTransform;
+
+        /// <summary>
+        /// A helper for one page: the url shown over the content rect, under the given title.
+        /// </summary>
+        internal WebViewHelper(Traduzione_UI title, string url, RectTransform contentRectTransform)
+        {
+            this.title = title;
+            this.url = url;
+            this.contentRectTransform = contentRectTransform;
+        }
+
+        internal void StartFetchingDataFromURL()
+        {
+            OpenWebView(contentRectTransform, url);
+        }
+
+        internal void StopFetchingDataFromURL()
+        {
+            Close();
+        }
+
         internal void OpenWebView(RectTransform contentRectTransform, string url)
         {
             // Only one web view is kept; a second open destroys the first.
