@@ -150,7 +150,7 @@ namespace CalveNor.Shared.Loader {
 
 			var sceneLoader = SceneLoader.instance;
 			string countryCode = null;
-			StartCoroutine(GetCountryCodeCo(detectedCountryCode => countryCode = detectedCountryCode));
+			Utils.ApplicationUtil.DetectCountryCode(detectedCountryCode => countryCode = detectedCountryCode);
 			yield return new WaitUntil(() => countryCode != null);
 			if (sceneLoader) { sceneLoader.name = $"SceneLoader-{countryCode}"; }
 
@@ -446,7 +446,7 @@ namespace CalveNor.Shared.Loader {
 			loaderCover.SetActive(true);
 			loaderCoverCanvasGroup.alpha = 0f;
 			loaderCoverCanvasGroup.blocksRaycasts = true;
-			Tween loaderCovering = DOTween.To(value => loaderCoverCanvasGroup.alpha = value, loaderCoverCanvasGroup.alpha, 1f, fadeDuration);
+			DG.Tweening.Tween loaderCovering = DOTween.To(value => loaderCoverCanvasGroup.alpha = value, loaderCoverCanvasGroup.alpha, 1f, fadeDuration);
 			yield return loaderCovering.WaitForCompletion();
 		}
 
@@ -460,7 +460,7 @@ namespace CalveNor.Shared.Loader {
 			loaderCover.SetActive(true);
 			loaderCoverCanvasGroup.alpha = 1f;
 			loaderCoverCanvasGroup.blocksRaycasts = false;
-			Tween loaderCovering = DOTween.To(value => loaderCoverCanvasGroup.alpha = value, loaderCoverCanvasGroup.alpha, 0f, fadeDuration);
+			DG.Tweening.Tween loaderCovering = DOTween.To(value => loaderCoverCanvasGroup.alpha = value, loaderCoverCanvasGroup.alpha, 0f, fadeDuration);
 			yield return loaderCovering.WaitForCompletion();
 		}
 
