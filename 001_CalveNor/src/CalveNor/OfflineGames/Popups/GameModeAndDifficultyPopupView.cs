@@ -44,7 +44,7 @@ namespace CalveNor.OfflineGames.Popups
         {
             HideAll();
             // Play hides this view and then closes every popup that is open.
-            popupManagerRenvevik.CloseAll(true, true, true, true);
+            Shared.Views.PopupManager.instance.CloseAllPopups();
         }
     }
 }

@@ -36,8 +36,7 @@ namespace CalveNor.OfflineGames.Popups
         /// </summary>
         public static void Open(Product product, [System.Runtime.InteropServices.Optional] Action callback)
         {
-            var popup = PopupManagerRenvevik.instance.houseAdPopupView;
-            PopupManagerRenvevik.instance.ShowPopup(popup, popupView =>
+            Shared.Views.PopupManager.instance.OpenPopup<HouseAdPopupView>(popupView =>
             {
                 popupView.callback = callback;
                 popupView.product = product;
@@ -49,8 +48,7 @@ namespace CalveNor.OfflineGames.Popups
         /// </summary>
         public static void Open(int counter, Action callback, Product product = Product.Random)
         {
-            var popup = PopupManagerRenvevik.instance.houseAdPopupView;
-            PopupManagerRenvevik.instance.ShowPopup(popup, popupView =>
+            Shared.Views.PopupManager.instance.OpenPopup<HouseAdPopupView>(popupView =>
             {
                 popupView.counter = counter;
                 popupView.callback = callback;

@@ -22,7 +22,7 @@ namespace CalveNor.OfflineGames.Popups {
 		/// passed here.
 		/// </summary>
 		public static void Open(string badWord, string gameId, string lang, Action onReportedCallback) {
-			PopupService.Instance.OpenForStack<ReportWordPopupView>(PopupViewStack.Standard, popupView => {
+			Shared.Views.PopupManager.instance.OpenPopup<ReportWordPopupView>(popupView => {
 				popupView.badWord = badWord;
 				popupView.gameId = gameId;
 				popupView.lang = lang;

@@ -57,7 +57,7 @@ namespace CalveNor.OfflineGames.Popups {
 		}
 
 		public static void Open(GameInfo gameInfo, Action onCloseCallback) {
-			PopupService.Instance.OpenForStack<SettingsMiniGamePopupView>(PopupViewStack.Standard, popupView => {
+			Shared.Views.PopupManager.instance.OpenPopup<SettingsMiniGamePopupView>(popupView => {
 				popupView.UpdateGameInfo(gameInfo);
 			});
 			

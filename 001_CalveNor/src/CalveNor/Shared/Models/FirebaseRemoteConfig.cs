@@ -20,6 +20,7 @@ namespace CalveNor.Shared.Models
         private const string ADS_INTERSTITIALS_INTERVAL_PREF = "adsInterstitialsInterval";
         private const string ADS_MIN_FREE_RAM_PREF = "adsMinFreeRam";
         private const string EXPIRED_VERSIONS_PREF = "expiredVersions";
+        private const string FEEDBACK_FORM_URL_PREF = "feedbackFormUrl";
         private const string PING_URL_PREF = "pingUrl";
         private const string SHOW_UMP_PREF = "showUMP";
         private const string TEST_GROUP_PREF = "testGroup";
@@ -50,6 +51,7 @@ namespace CalveNor.Shared.Models
 
         // misc
         internal string pingUrl { get; private set; }
+        internal string feedbackFormUrl { get; private set; }
         internal bool showUMP { get; private set; }
         internal string testGroup { get; private set; }
         internal int trackingsLogstashSampling { get; private set; }
@@ -82,6 +84,7 @@ namespace CalveNor.Shared.Models
             GetConfigValue(ADS_MIN_FREE_RAM_PREF, AdsMinFreeRamRetrieved);
             GetConfigValue(EXPIRED_VERSIONS_PREF, ExpiredVersionsRetrieved);
             GetConfigValue(PING_URL_PREF, PingUrlRetrieved);
+            GetConfigValue(FEEDBACK_FORM_URL_PREF, value => feedbackFormUrl = value.StringValue);
             GetConfigValue(SHOW_UMP_PREF, ShowUMPRetrieved);
             GetConfigValue(TEST_GROUP_PREF, TestGroupRetrieved);
             GetConfigValue(TRACKINGS_LOGSTASH_SAMPLING_PREF, TrackingsLogstashSamplingRetrieved);
@@ -114,6 +117,7 @@ namespace CalveNor.Shared.Models
                     { ADS_MIN_FREE_RAM_PREF, 392 },
                     { EXPIRED_VERSIONS_PREF, "" },
                     { PING_URL_PREF, "" },
+                    { FEEDBACK_FORM_URL_PREF, "" },
                     { SHOW_UMP_PREF, false },
                     { TEST_GROUP_PREF, "" },
                     { TRACKINGS_LOGSTASH_SAMPLING_PREF, 10 }

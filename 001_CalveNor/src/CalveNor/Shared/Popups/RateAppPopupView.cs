@@ -1,6 +1,7 @@
 namespace CalveNor.Shared.Popups
 {
     using ObvaLix;
+    using Utils;
     using System.Collections;
     using UnityEngine;
 
@@ -32,13 +33,14 @@ namespace CalveNor.Shared.Popups
         public void YesPressed()
         {
             Close();
-            Application.GetPlatform().RequestAppReview();
+            ApplicationUtil.RequestStoreReview();
         }
 
         public void DislikePressed()
         {
             LaterPressed();
-            UIManager.Instance.OpenFeedbackForm();
+            // The feedback form is a web page set in the remote config.
+            ApplicationUtil.OpenURL(Models.RemoteConfigBase.instance.feedbackFormUrl);
         }
 
         public void StarPressed(int number)

@@ -2,6 +2,7 @@ namespace CalveNor.Shared.Popups
 {
     using System.Collections;
     using ObvaLix;
+    using Views;
     using TMPro;
     using UnityEngine;
 
@@ -29,7 +30,7 @@ namespace CalveNor.Shared.Popups
 
         internal static void ShowToast(string message)
         {
-            UIManager.Instance.ShowGenericPopup<ToastPopupView>(popup => popup.text.text = message);
+            PopupManager.instance.OpenPopup<ToastPopupView>(popup => popup.text.text = message);
         }
     }
 }
