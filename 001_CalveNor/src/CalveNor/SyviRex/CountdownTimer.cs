@@ -8,15 +8,25 @@ namespace CalveNor.SyviRex
         private T timer;
         private int timeLimitMs;
 
-        public int Limit => 0;
+        public CountdownTimer(int timeLimitMs)
+        {
+            timer = new T();
+            this.timeLimitMs = timeLimitMs;
+        }
+
+        public int Limit => timeLimitMs;
 
         /// <summary>
         /// The default value for newLimit is -1.
         /// </summary>
         public void Reset(int newLimit = -1)
         {
+            // A negative limit keeps the current one.
+            if (newLimit >= 0)
+                timeLimitMs = newLimit;
+            timer.Reset();
         }
 
-        public bool Finished => false;
+        public bool Finished => timer.Ms >= timeLimitMs;
     }
 }

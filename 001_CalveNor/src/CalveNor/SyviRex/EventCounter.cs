@@ -10,12 +10,28 @@ namespace CalveNor.SyviRex
 
     private RollingWindow<Timer> lastTimes;
 
-    public void AddEvent() {
+    public EventCounter(int numRecentTimesKept = 10) {
+      lastTimes = new RollingWindow<Timer>(numRecentTimesKept);
+    }
+
+    // Events per key since the app started; nothing here is saved.
+    private readonly System.Collections.Generic.Dictionary<string, int> keyCountsInSession = new();
+
+    public void AddEvent(string key = null) {
+      Count++;
+      LastTime = new Timer();
+      lastTimes.Add(LastTime);
+      if (key != null)
+        keyCountsInSession[key] = KeyCounterInSession(key) + 1;
+    }
+
+    public int KeyCounterInSession(string key) {
+      return keyCountsInSession.TryGetValue(key, out int n) ? n : 0;
     }
 
     public long LastTimeMsOrMax {
       get {
-        return 0;
+        return LastTime?.Ms ?? long.MaxValue;
       }
     }
 
@@ -23,7 +39,9 @@ namespace CalveNor.SyviRex
     /// n counts back from the latest recorded event.
     /// </summary>
     public long TimeMsOrMaxForNBack(int n) {
-      return 0;
+      // n = 0 is the latest event; events older than the kept window read as never.
+      Timer[] times = lastTimes.ToArray();
+      return n < times.Length ? times[times.Length - 1 - n].Ms : long.MaxValue;
     }
   }
 }

@@ -77,7 +77,23 @@ namespace CalveNor.SyviRex {
         }
         
     }
+    public static class JsonExtensions {
+        public static string ToJsonUnIndented<T>(this T obj) => Newtonsoft.Json.JsonConvert.SerializeObject(obj, Newtonsoft.Json.Formatting.None);
+    }
+
     public static class CanvasExtensions {  
+        /// <summary>
+        /// Camera.main when no camera is given.
+        /// </summary>
+        public static Vector3 ToViewportForCamera(this Vector3 worldPosition, Camera camera) =>
+            (camera != null ? camera : Camera.main).WorldToViewportPoint(worldPosition);
+
+        /// <summary>
+        /// Screen pixels as fractions of the screen size.
+        /// </summary>
+        public static Vector3 ToScreenRatioPosition(this Vector3 screenPosition) =>
+            new Vector3(screenPosition.x / Screen.width, screenPosition.y / Screen.height, screenPosition.z);
+
         #region WorldToCanvasPosition
         /// <summary>
         /// Converts a point in world position to a local position in the given canvas.
@@ -296,6 +312,51 @@ namespace CalveNor.SyviRex {
         Func<Difficulty, Language, StateForDiff> createDefaultDL;
         Model model;
 
+        /// <summary>
+        /// Saved in "{name}.json", one entry per difficulty; with no name the state type's full
+        /// name is used, so each game keeps its own file.
+        /// </summary>
+        public GameState(Func<Difficulty, StateForDiff> createDefault, string name = null) {
+            model = new Model(name ?? typeof(StateForDiff).FullName);
+            createDefaultD = createDefault;
+        }
+
+        public GameState() : this(_ => Activator.CreateInstance<StateForDiff>()) {
+        }
+
+        /// <summary>
+        /// One entry per difficulty and language.
+        /// </summary>
+        public GameState(MonoBehaviour owner, Func<Difficulty, Language, StateForDiff> createDefault) {
+            model = new Model(owner.GetType().Name);
+            createDefaultDL = createDefault;
+        }
+
+        public GameState(Language language) : this(_ => Activator.CreateInstance<StateForDiff>()) {
+            Language = language;
+        }
+
+        public Language Language { get; private set; }
+
+        /// <summary>
+        /// The state for the difficulty (and the current language), loaded or made on first use;
+        /// switching saves the one held before.
+        /// </summary>
+        public StateForDiff GetStateForDiff(Difficulty difficulty) {
+            var wanted = createDefaultDL != null ? GetKey(difficulty, Language) : GetKey(difficulty);
+            if (curState == null || key != wanted) {
+                if (createDefaultDL != null)
+                    UpdateDifficultyAndLang(difficulty, Language);
+                else
+                    UpdateDifficulty(difficulty);
+            }
+            return curState;
+        }
+
+        public StateForDiff this[Difficulty difficulty] => GetStateForDiff(difficulty);
+
+        public void Save() => SaveState();
+
         public StateForDiff CurState {
              get {
                 Assert.IsNotNull(curState, $"Please load the state with a {nameof(Difficulty)} parameter.");
@@ -316,6 +377,7 @@ namespace CalveNor.SyviRex {
         }
         public void UpdateDifficultyAndLang(Difficulty newDifficulty, Language newLang) {
             SaveState();
+            Language = newLang;
             key = GetKey(newDifficulty, newLang);
             LoadState(() => curState = createDefaultDL(newDifficulty, newLang));
         }
@@ -366,6 +428,9 @@ namespace CalveNor.SyviRex {
         }
         
         public void SaveState() {
+            // Nothing is held before the first difficulty is chosen.
+            if (key == null)
+                return;
             var log = new PrefixedLogWithTimer(nameof(SaveState));
             log.Add($"saving state {curState.ToJsonUnIndented()} to {key} with model {model}");
             ES3.Save(key, curState, $"{model.Name}.json");

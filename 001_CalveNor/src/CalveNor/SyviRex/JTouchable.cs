@@ -111,8 +111,8 @@ namespace CalveNor.SyviRex
 		/// </summary>
 		private Gesture activeGesture;
 
-		public int NumTouches { get; }
-		public int NumGestures { get; }
+		public int NumTouches => touchesList.Count;
+		public int NumGestures => gesturesList.Count;
 
 		[Header("Callback")]
 		public TouchEvents touchEvents;
@@ -132,39 +132,136 @@ namespace CalveNor.SyviRex
 		[HideInInspector]
 		public EventSystem		eventSystem;               // Current event system.
 
-		private void Start() { }
-		private void GetReference() { }
-		private void Update() { }
-		private void FixedUpdate() { }
-		private void UpdateLoop(){ }
+		private void Start() { GetReference(); }
+		private void GetReference()
+		{
+			myTrans = transform;
+			if (telecamera == null) telecamera = Camera.main;
+			is2dCollider = GetComponent<Collider2D>() != null;
+			eventSystem = EventSystem.current;
+			touchesList ??= new List<JTouch>();
+			gesturesList ??= new List<Gesture>();
+			tapInstancesList ??= new List<TapInstance>();
+			touchEvents ??= new TouchEvents();
+			gestureEvents ??= new GestureEvents();
+		}
+		private void Update() { if (!runOnFixedUpdate) { deltaTime = Time.deltaTime; UpdateLoop(); } }
+		private void FixedUpdate() { if (runOnFixedUpdate) { deltaTime = Time.fixedDeltaTime; UpdateLoop(); } }
+		// Lists are walked over copies because touches and taps remove themselves.
+		private void UpdateLoop()
+		{
+			if (myTrans == null) GetReference();
+			UpdateTouches();
+			foreach (JTouch touch in touchesList.ToArray()) touch.Update();
+			foreach (Gesture gesture in gesturesList.ToArray()) gesture.Update();
+			foreach (TapInstance tap in tapInstancesList.ToArray()) tap.Update();
+		}
 
 
-		private void UpdateTouches() { }
-		private void CreateGesture(JTouch touch_1, JTouch touch_2) { }
-		private void DestroyGesture() { }
-		private void CancelGesture() { }
+		/// <summary>
+		/// New fingers (or the mouse button) make touches, within both limits; two touches make a
+		/// gesture and losing one ends it.
+		/// </summary>
+		private void UpdateTouches()
+		{
+			if (!allowOnlyVirtualTouches)
+			{
+				if (CheckMouseInput())
+				{
+					if (Input.GetMouseButtonDown(0) && FindTouchWithFingerId(-1) == null && touchesList.Count < maximumTouchesAllowedOnThisTouchable)
+						CreateTouch(-1, JTouch.TouchType.Mouse);
+				}
+				else
+				{
+					for (int i = 0; i < Input.touchCount; i++)
+					{
+						Touch touch = Input.GetTouch(i);
+						if (touch.phase != TouchPhase.Began || FindTouchWithFingerId(touch.fingerId) != null)
+							continue;
+						if (Input.touchCount > maximumTouchesAllowed || touchesList.Count >= maximumTouchesAllowedOnThisTouchable)
+							continue;
+						CreateTouch(touch.fingerId, JTouch.TouchType.Touch);
+					}
+				}
+			}
+
+			if (activeGesture == null && touchesList.Count >= 2)
+				CreateGesture(touchesList[0], touchesList[1]);
+			else if (activeGesture != null && (!touchesList.Contains(activeGesture.touch_1) || !touchesList.Contains(activeGesture.touch_2)))
+				DestroyGesture();
+		}
+		private void CreateGesture(JTouch touch_1, JTouch touch_2)
+		{
+			activeGesture = new Gesture(this, touch_1, touch_2);
+			gesturesList.Add(activeGesture);
+		}
+		private void DestroyGesture()
+		{
+			activeGesture.Destroy();
+			gesturesList.Remove(activeGesture);
+			activeGesture = null;
+		}
+		private void CancelGesture()
+		{
+			activeGesture.Cancel();
+			gesturesList.Remove(activeGesture);
+			activeGesture = null;
+		}
 		/// <summary>
 		/// When the caller omits the start position, it is Vector3.zero.
 		/// </summary>
-		private JTouch CreateTouch(int fingerId, JTouch.TouchType touchType, Vector3 posizioneVirtualeIniziale = default(Vector3)) { return default(JTouch); }
+		private JTouch CreateTouch(int fingerId, JTouch.TouchType touchType, Vector3 posizioneVirtualeIniziale = default(Vector3))
+		{
+			JTouch touch = new JTouch(this, fingerId, touchType);
+			if (touchType == JTouch.TouchType.Virtuale)
+				touch.SetPosizioneVirtuale(posizioneVirtualeIniziale);
+			touchesList.Add(touch);
+			// The press happens now, so a touch created this frame is not a frame late.
+			touch.Update();
+			return touch;
+		}
 		/// <summary>
 		/// usaPosizioneWorld defaults to false, so the given position is taken as pixels unless it
 		/// is set.
 		/// </summary>
-		public JTouch CreateVirtualTouch(Vector3 posizioneVirtualePixelIniziale, bool usaPosizioneWorld = false) { return default(JTouch); }
-		private int FindFingerIdForVirtualTouch() { return default(int); }
-		public void DestroyTouch(JTouch touch) { }
-		public void DestroyAllTouches() { }
-		public void CancelTouch(JTouch touch) { }
-		public void CancelAllTouches() { }
-		private void OnDisable() { }
+		public JTouch CreateVirtualTouch(Vector3 posizioneVirtualePixelIniziale, bool usaPosizioneWorld = false)
+		{
+			if (myTrans == null) GetReference();
+			Vector3 pixel = usaPosizioneWorld ? telecamera.WorldToScreenPoint(posizioneVirtualePixelIniziale) : posizioneVirtualePixelIniziale;
+			return CreateTouch(FindFingerIdForVirtualTouch(), JTouch.TouchType.Virtuale, pixel);
+		}
+		// Virtual fingers take ids from 100 up, clear of real fingers and the mouse (-1).
+		private int FindFingerIdForVirtualTouch()
+		{
+			int id = 100;
+			while (FindTouchWithFingerId(id) != null) id++;
+			return id;
+		}
+		public void DestroyTouch(JTouch touch)
+		{
+			touch.Destroy();
+			touchesList.Remove(touch);
+			if (activeGesture != null && (activeGesture.touch_1 == touch || activeGesture.touch_2 == touch))
+				DestroyGesture();
+		}
+		public void DestroyAllTouches() { foreach (JTouch touch in touchesList.ToArray()) DestroyTouch(touch); }
+		public void CancelTouch(JTouch touch)
+		{
+			touch.Cancel();
+			touchesList.Remove(touch);
+			if (activeGesture != null && (activeGesture.touch_1 == touch || activeGesture.touch_2 == touch))
+				CancelGesture();
+		}
+		public void CancelAllTouches() { foreach (JTouch touch in touchesList.ToArray()) CancelTouch(touch); }
+		private void OnDisable() { if (touchesList != null) CancelAllTouches(); }
 
-		public JTouch FindTouchWithFingerId(int fingerId) { return default(JTouch); }
-		public void CreateTapInstance(TapInstance tap) { }
-		public void DestroyTapInstance(TapInstance tap) { }
-		public bool CheckMouseInput() { return default(bool); }
+		public JTouch FindTouchWithFingerId(int fingerId) { return touchesList.Find(t => t.fingerId == fingerId); }
+		public void CreateTapInstance(TapInstance tap) { tapInstancesList.Add(tap); }
+		public void DestroyTapInstance(TapInstance tap) { tapInstancesList.Remove(tap); }
+		// The mouse stands in for a finger when there are no touches.
+		public bool CheckMouseInput() { return Input.touchCount == 0; }
 
 		public void
-		DebugPrint(object mess) { }
+		DebugPrint(object mess) { if (debug_log) Debug.Log(mess); }
 	}
 }

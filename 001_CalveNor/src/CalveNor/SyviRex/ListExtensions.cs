@@ -15,6 +15,16 @@ namespace CalveNor.SyviRex
         /// <summary>
         /// Returns -1 when no element matches, the same convention as IList.IndexOf.
         /// </summary>
+        /// <summary>
+        /// Any, over a sequence walked once.
+        /// </summary>
+        public static bool AnyM<T>(this IEnumerable<T> l, Func<T, bool> predicate) => l.Any(predicate);
+
+        /// <summary>
+        /// The element at i, with i held inside the list's bounds.
+        /// </summary>
+        public static T BoundIndex<T>(this IList<T> l, int i) => l[Math.Clamp(i, 0, l.Count - 1)];
+
         public static int IndexOf<T>(this IList<T> list, Func<T, bool> predicate)
         {
             for (var i = 0; i < list.Count; i++)

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
+using CalveNor.Shared;
 
 namespace CalveNor.SyviRex {
     public struct PrefixedLog {
@@ -70,6 +71,27 @@ namespace CalveNor.SyviRex {
         }
     }
 
+    // Extensions, since a member named Log would hide the Log class inside PrefixedLog.
+    public static class PrefixedLogExtensions {
+        /// <summary>
+        /// An info line, or with always false only a debug line.
+        /// </summary>
+        public static void Log(this PrefixedLog log, string message, bool always = true) {
+            if (always)
+                log.Info(message);
+            else
+                log.Debug(message);
+        }
+
+        public static void LogError(this PrefixedLog log, string message) {
+            log.Error(message);
+        }
+
+        public static void PrefixedDebugLog(this PrefixedLog log, string message) {
+            log.Debug(message);
+        }
+    }
+
     public class PrefixedLogWithTimer : IDisposable {
         PrefixedLog log;
         TimerExcludingAppPausesS timer;
@@ -80,6 +102,26 @@ namespace CalveNor.SyviRex {
         readonly bool logTimeTakenAlways;
         readonly bool logTimeTakenAsInfo;
 
+        /// <summary>
+        /// keepWithinSessionOnly marks logs that are not worth keeping past this session; nothing is kept here.
+        /// </summary>
+        public PrefixedLogWithTimer(string prefix, bool logTimeTakenAsInfo = false, bool logTimeTakenAlways = true, int limitForError = 600, int limitForWarning = 200, bool keepWithinSessionOnly = false) {
+            log = new PrefixedLog(prefix);
+            timer.Reset();
+            this.logTimeTakenAsInfo = logTimeTakenAsInfo;
+            this.logTimeTakenAlways = logTimeTakenAlways;
+            this.limitForError = limitForError;
+            this.limitForWarning = limitForWarning;
+        }
+
+        public void Add(string message) {
+            log.Debug(message);
+        }
+
+        [Conditional("UNITY_EDITOR")]
+        public void AddIfUnityEditor(string message) {
+            log.Debug(message);
+        }
 
         public static PrefixedLogWithTimer DoStartupProfiling(string prefix) {
             // Startup profiling errors at 100ms or more and warns at 50ms or more. Faster runs are

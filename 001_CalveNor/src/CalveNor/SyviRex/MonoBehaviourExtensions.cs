@@ -32,6 +32,26 @@ namespace CalveNor.SyviRex
             }
         }
 
+        public static Coroutine StartCoroutine(this MonoBehaviour me, Action action, float delayInSeconds)
+        {
+            return me.StartCoroutine(Routine());
+            IEnumerator Routine()
+            {
+                yield return new WaitForSeconds(delayInSeconds);
+                action();
+            }
+        }
+
+        /// <summary>
+        /// Stops the coroutine held in the ref, if any, and keeps the new one there.
+        /// </summary>
+        public static void StopAndStartCoroutine(this MonoBehaviour me, ref Coroutine coroutine, IEnumerator routine)
+        {
+            if (coroutine != null)
+                me.StopCoroutine(coroutine);
+            coroutine = me.StartCoroutine(routine);
+        }
+
         public static Vector3 GetLocalPos(this MonoBehaviour me) => me.transform.localPosition;
 
         public static Vector3 GetWorldPos(this MonoBehaviour me) => me.transform.position;

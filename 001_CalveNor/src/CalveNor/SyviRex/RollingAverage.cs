@@ -10,6 +10,26 @@ namespace CalveNor.SyviRex {
 
         public int Count => queue.Count;
 
+        public RollingWindow(int windowSize) {
+            this.windowSize = windowSize;
+            queue = new Queue<T>();
+        }
+
+        /// <summary>
+        /// newestFirst is in the order Snapshot gives; only the newest windowSize items are kept.
+        /// </summary>
+        public RollingWindow(int windowSize, IEnumerable<T> newestFirst) : this(windowSize) {
+            foreach (var item in newestFirst.Take(windowSize).Reverse())
+                queue.Enqueue(item);
+        }
+
+        public T Enqueue(T item) => Add(item);
+
+        /// <summary>
+        /// The items from the newest to the oldest.
+        /// </summary>
+        public T[] Snapshot => queue.Reverse().ToArray();
+
         public void JustAdd(T item) {
             queue.Enqueue(item);
         }
@@ -44,6 +64,13 @@ namespace CalveNor.SyviRex {
     public class RollingAverage {
         RollingWindow<double> rollingWindow;
         double total;
+
+        /// <summary>
+        /// Without a size the window holds every value added.
+        /// </summary>
+        public RollingAverage(int windowSize = int.MaxValue) {
+            rollingWindow = new RollingWindow<double>(windowSize);
+        }
 
         public int WindowSize => rollingWindow.WindowSize;
 

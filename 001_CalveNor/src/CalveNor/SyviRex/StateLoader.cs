@@ -7,13 +7,29 @@ namespace CalveNor.SyviRex
 {
     public partial class StateLoader
     {
-		private Model state;
+		private OldModel state;
 
 		private string modelKey;
 
 		private const string STATE_KEY = "state";
 
 		private const string EXTRA_INFO_KEY = "state_extra";
+
+		private Func<string> serialize;
+		private Func<string, bool> deserialize;
+
+		/// <summary>
+		/// Gets the saved text split at ';' just before it is handed to the deserializer.
+		/// </summary>
+		public Action<string[]> SerializedPartTokensHandler;
+
+		/// <summary>
+		/// The saved game lives in PlayerPrefs under modelKey, its extra info under modelKey + "_state_extra".
+		/// </summary>
+		public StateLoader(string modelKey = STATE_KEY)
+		{
+			this.modelKey = modelKey;
+		}
 
 		private void InitModel()
 		{
@@ -27,7 +43,7 @@ namespace CalveNor.SyviRex
 				{
 					try
 					{
-						state = new OldModel();
+						state = JsonConvert.DeserializeObject<OldModel>(@string);
 					}
 					catch (Exception exception)
 					{
@@ -60,11 +76,27 @@ namespace CalveNor.SyviRex
 
 		public void SaveState<T>(Func<string> SerializeState, bool gameIsFinished, T extraPersistentInfo)
         {
+			SaveState(SerializeState, gameIsFinished);
+			SaveJustExtraInfo(extraPersistentInfo);
         }
 
 		public void SaveJustExtraInfo<T>(T extraPersistentInfo)
         {
+			PlayerPrefs.SetString(modelKey + "_" + EXTRA_INFO_KEY, JsonConvert.SerializeObject(extraPersistentInfo));
+			PlayerPrefs.Save();
         }
+
+		public void SaveState(string serializedState)
+		{
+			SaveState(() => serializedState, false);
+		}
+
+		// Writes the model as it stands.
+		private void SaveState()
+		{
+			PlayerPrefs.SetString(modelKey, JsonConvert.SerializeObject(state));
+			PlayerPrefs.Save();
+		}
 
 		public void SaveState(Func<string> SerializeState, bool gameIsFinished)
 		{
@@ -81,13 +113,95 @@ namespace CalveNor.SyviRex
 		/// </summary>
 		public bool LoadState<T>(Func<string, bool> DeserializeState, out T extraPersistentInfo) where T : new()
         {
-			extraPersistentInfo = default(T);
-			return false;
+			string extra = PlayerPrefs.GetString(modelKey + "_" + EXTRA_INFO_KEY, "");
+			extraPersistentInfo = extra == "" ? new T() : JsonConvert.DeserializeObject<T>(extra);
+			return LoadState(DeserializeState);
         }
 
+		/// <summary>
+		/// False when nothing is saved or the saved game was finished; otherwise what the
+		/// deserializer answers.
+		/// </summary>
 		public bool LoadState(Func<string, bool> DeserializeState)
         {
-			return false;
+			InitModel();
+			if (state.spGameFinished || string.IsNullOrEmpty(state.currentState))
+				return false;
+			SerializedPartTokensHandler?.Invoke(state.currentState.Split(';'));
+			return DeserializeState(state.currentState);
         }
+
+		/// <summary>
+		/// The saved text, empty when there is none.
+		/// </summary>
+		public string LoadState()
+		{
+			InitModel();
+			return state.currentState ?? "";
+		}
+
+		/// <summary>
+		/// isModifiable: the game goes on changing after a load, so it is saved again on Save.
+		/// </summary>
+		public void SetSerialize(Func<string> serialize, bool isModifiable = true)
+		{
+			this.serialize = isModifiable ? serialize : null;
+		}
+
+		public void SetDeserialize(Func<string, bool> deserialize)
+		{
+			this.deserialize = deserialize;
+		}
+
+		/// <summary>
+		/// Restores the saved game through the deserializer set with SetDeserialize.
+		/// </summary>
+		public bool Init()
+		{
+			return LoadState(deserialize);
+		}
+
+		/// <summary>
+		/// Saves through the serializer set with SetSerialize.
+		/// </summary>
+		public void Save(bool gameIsFinished = false)
+		{
+			if (serialize != null)
+				SaveState(serialize, gameIsFinished);
+		}
+
+		/// <summary>
+		/// A saved game belongs to one level: loading another level drops it.
+		/// </summary>
+		public void OnLoadLevel(int level)
+		{
+			InitModel();
+			string levelInfo = Convert.ToBase64String(BitConverter.GetBytes(level));
+			if (state.spGameInfoBase64 == levelInfo)
+				return;
+			ClearState();
+			state.spGameInfoBase64 = levelInfo;
+			SaveState();
+		}
+	}
+
+	/// <summary>
+	/// The saved game: its text, what it belongs to, and whether it was finished.
+	/// </summary>
+	public class OldModel
+	{
+		public string currentState = "";
+		public string spGameInfoBase64 = "";
+		public bool spGameFinished;
+	}
+
+	/// <summary>
+	/// A StateLoader keyed by the controller's game and difficulty.
+	/// </summary>
+	public class LevelControllerExtStateLoader : StateLoader
+	{
+		public LevelControllerExtStateLoader(LevelControllerExt controller) : base(controller.GetType().Name + "_" + controller.difficultySetting + "_state")
+		{
+		}
 	}
 }

@@ -14,7 +14,7 @@ namespace CalveNor.SyviRex
 
         public override string ToString()
         {
-            return null;
+            return key + ": " + value;
         }
     }
 }

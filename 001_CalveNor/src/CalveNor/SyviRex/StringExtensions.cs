@@ -189,6 +189,22 @@ namespace CalveNor.SyviRex
         => source.TruncateAtFirstOfAnyOf(separators.ToCharArray(), includeFinalCharacter);
 
 
+        /// <summary>
+        /// The string repeated n times, e.g. "#".Extend(3) gives "###".
+        /// </summary>
+        public static string Extend(this string s, int n) => string.Concat(Enumerable.Repeat(s, Math.Max(n, 0)));
+
+        /// <summary>
+        /// Non-overlapping occurrences of sub.
+        /// </summary>
+        public static int CountSubstr(this string s, string sub)
+        {
+            int count = 0;
+            for (int i = s.IndexOf(sub, StringComparison.Ordinal); i >= 0; i = s.IndexOf(sub, i + sub.Length, StringComparison.Ordinal))
+                count++;
+            return count;
+        }
+
         public static int GetFirstInteger(this string s)
         {
             // Parses only the first run of digits, with no sign. Text without a digit makes Parse

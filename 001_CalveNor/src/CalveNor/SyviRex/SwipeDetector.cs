@@ -26,7 +26,8 @@ namespace CalveNor.SyviRex {
             touchEnd;
 
         private DateTime fingerDownTime, fingerUpTime;
-        private bool alreadySwiped;
+        // Starts set so the first press begins a gesture.
+        private bool alreadySwiped = true;
         /// <summary>
         /// Counts the swipes in the current gesture for the debug log, starting at 1.
         /// </summary>
@@ -38,7 +39,7 @@ namespace CalveNor.SyviRex {
         [NaughtyAttributes.ReadOnly] private WeightedAverage recentSwipeRatio;
 
         private DebugOptions debugOptions;
-        private List<PosAndTime> touchPositions;
+        private List<PosAndTime> touchPositions = new();
         private Vector2Int? incThreshDir1, incThreshDir2;
         private Action onDiagonalSwipe;
 

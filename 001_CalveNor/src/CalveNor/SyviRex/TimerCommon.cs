@@ -1,10 +1,16 @@
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
+using System.Text;
 using UnityEngine;
 
 namespace CalveNor.SyviRex
 {
     public static class TimerCommon
     {
+        // Total milliseconds and count per prefix, filled by Track.
+        private static readonly Dictionary<string, (long totalMs, int count)> times = new Dictionary<string, (long, int)>();
+        private static float lastDumpTime;
 
         /// <summary>
         /// Calls to this are removed entirely from builds that define none of these symbols, so
@@ -15,6 +21,10 @@ namespace CalveNor.SyviRex
         [Conditional("DEVELOPMENT_BUILD")]
         public static void DumpAllTimes()
         {
+            StringBuilder sb = new StringBuilder("Tracked times:\n");
+            foreach (KeyValuePair<string, (long totalMs, int count)> kvp in times.OrderByDescending(p => p.Value.totalMs))
+                sb.AppendLine($"{kvp.Key}: {kvp.Value.totalMs}ms in {kvp.Value.count} ({kvp.Value.totalMs / kvp.Value.count}ms each)");
+            UnityEngine.Debug.Log(sb.ToString());
         }
 
         /// <summary>
@@ -26,6 +36,10 @@ namespace CalveNor.SyviRex
         [Conditional("DEVELOPMENT_BUILD")]
         public static void DumpAllTimesEvery(int ms)
         {
+            if ((Time.unscaledTime - lastDumpTime) * 1000f < ms)
+                return;
+            lastDumpTime = Time.unscaledTime;
+            DumpAllTimes();
         }
 
         /// <summary>
@@ -37,6 +51,8 @@ namespace CalveNor.SyviRex
         [Conditional("DEVELOPMENT_BUILD")]
         public static void Track(string pref, long ms)
         {
+            times.TryGetValue(pref, out (long totalMs, int count) t);
+            times[pref] = (t.totalMs + ms, t.count + 1);
         }
     }
 }

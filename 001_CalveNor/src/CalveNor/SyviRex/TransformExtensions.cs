@@ -57,5 +57,17 @@ namespace CalveNor.SyviRex
             pos.x = x;
             transform.localPosition = pos;
         }
+    
+        /// <summary>
+        /// Components of type T on the transform's children only, not deeper.
+        /// </summary>
+        public static T[] GetComponentsInDirectChildren<T>(this Transform transform, bool includeInactive)
+        {
+            var result = new System.Collections.Generic.List<T>();
+            foreach (Transform child in transform)
+                if ((includeInactive || child.gameObject.activeSelf) && child.TryGetComponent(out T c))
+                    result.Add(c);
+            return result.ToArray();
+        }
     }
 }

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CalveNor.SyviRex
+{
+    /// <summary>
+    /// Runs an action at most once every given milliseconds per key.
+    /// </summary>
+    public static class PerHelper
+    {
+        private static readonly Dictionary<string, TimerExcludingAppPauses> lastDone = new Dictionary<string, TimerExcludingAppPauses>();
+
+        public static void DoEveryMs(int ms, string key, Action action)
+        {
+            if (lastDone.TryGetValue(key, out TimerExcludingAppPauses timer) && timer.Ms < ms)
+                return;
+            lastDone[key] = new TimerExcludingAppPauses();
+            action();
+        }
+    }
+
+    /// <summary>
+    /// Timings go to the global map of TimerCommon; nothing is sent anywhere.
+    /// </summary>
+    public static class Analytics
+    {
+        public static void TrackTime(string key, long ms)
+        {
+            TimerCommon.Track(key, ms);
+        }
+    }
+
+    public static class Deb
+    {
+        public static void Log(string message)
+        {
+            Debug.Log(message);
+        }
+    }
+
+    /// <summary>
+    /// Logs meant for the server are written to the local log.
+    /// </summary>
+    public static class RemoteLog
+    {
+        public static void Internal(string message)
+        {
+            Debug.Log(message);
+        }
+    }
+}
