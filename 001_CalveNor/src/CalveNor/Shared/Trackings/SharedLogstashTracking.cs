@@ -8,7 +8,6 @@ using CalveNor.Shared.Services;
 using CalveNor.Shared.Store;
 using CalveNor.Shared.Utilities;
 using Newtonsoft.Json;
-using Purchasing.Domain;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -23,7 +22,15 @@ namespace CalveNor.Shared.Trackings
 		public bool trackIfSandboxBroken => true;
 		
 		private Sender sender;
-		private string targetUrl;
+		/// <summary>
+		/// The endpoint comes from the remote config's pingUrl setting; none is set by default.
+		/// </summary>
+		private string targetUrl => Models.RemoteConfigBase.instance?.pingUrl;
+
+		/// <summary>
+		/// When the last event was built, in seconds since startup.
+		/// </summary>
+		private protected float lastRealtime;
 
 		/// <summary>
 		/// Creates the sender object and subscribes every handler; each call adds another set of
@@ -35,23 +42,23 @@ namespace CalveNor.Shared.Trackings
 					.AddComponent<Sender>();
 
 			Application.logMessageReceived += HandleUnityLog;
-			ConsentService.onStartConsent += OnStartConsent;
-			AppStateModel.onStartSession += OnStartSession;
-			AppStateModel.onTargetedAdsOnInstall += OnTargetedAdsOnInstall;
-			NotificationManager.onNotificationClick += OnNotificationClick;
-			MaxSdkManager.onAdRequest += OnAdRequest;
-			MaxSdkManager.onAdNotReady += OnAdNotReady;
-			MaxSdkManager.onAdOpenDelay += OnAdOpenDelay;
-			MaxSdkManager.onAdLoaded += OnAdLoaded;
-			MaxSdkManager.onAdImpression += OnAdImpression;
-			MaxSdkManager.onAdFailedToLoad += OnAdFailedToLoad;
-			MaxSdkManager.onAdFailedToShow += OnAdFailedToShow;
-			FirebaseRemoteConfig.onFirebaseInstallState += OnFirebaseInstallState;
-			RatingModel.onRating += OnRating;
-			RemoteConfigModel.onRemoteConfigDelay += OnRemoteConfigDelay;
-			PurchaseModel.onTrackPurchase += OnTrackPurchase;
-			ShareModel.onShare += OnShare;
-			ToastModel.onToastShow += OnToastShow;
+			SharedTracking.OnStartConsent += OnStartConsent;
+			SharedTracking.OnStartSession += OnStartSession;
+			SharedTracking.OnTargetedAdsOnInstall += OnTargetedAdsOnInstall;
+			SharedTracking.OnNotificationClick += OnNotificationClick;
+			SharedTracking.OnAdRequest += OnAdRequest;
+			SharedTracking.OnAdNotReady += OnAdNotReady;
+			SharedTracking.OnAdOpenDelay += OnAdOpenDelay;
+			SharedTracking.OnAdLoaded += OnAdLoaded;
+			SharedTracking.OnAdImpression += OnAdImpression;
+			SharedTracking.OnAdFailedToLoad += OnAdFailedToLoad;
+			SharedTracking.OnAdFailedToShow += OnAdFailedToShow;
+			SharedTracking.OnFirebaseInstallState += OnFirebaseInstallState;
+			SharedTracking.OnRating += OnRating;
+			SharedTracking.OnRemoteConfigDelay += OnRemoteConfigDelay;
+			SharedTracking.OnTrackPurchase += OnTrackPurchase;
+			SharedTracking.OnShare += OnShare;
+			SharedTracking.OnToastShow += OnToastShow;
 		}
 
 		/// <summary>
@@ -302,6 +309,22 @@ namespace CalveNor.Shared.Trackings
 
 		private protected virtual void PopulateFields(Dictionary<string, object> fields)
 		{
+		}
+
+		/// <summary>
+		/// Sends a subclass's event: the common fields, then the given ones, named by name.
+		/// </summary>
+		private protected void SendLogstash(string name, int levelNumber, bool debugBuild, Dictionary<string, object> fields)
+		{
+			var allFields = GetFields(name);
+			foreach (var field in fields)
+			{
+				allFields[field.Key] = field.Value;
+			}
+			allFields["level_number"] = levelNumber;
+			allFields["debugBuild"] = debugBuild;
+
+			Track(allFields);
 		}
         
         /// <summary>
