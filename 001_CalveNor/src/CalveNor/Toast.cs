@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using Debug = UnityEngine.Debug;
 using UnityAssert = UnityEngine.Assertions;
-using BIZ.CloudSaving2;
 using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

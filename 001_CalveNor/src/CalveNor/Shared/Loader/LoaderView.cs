@@ -17,7 +17,6 @@ using CalveNor.Shared.Models.PluginProviders.Firebase.PrivacyOptions;
 using CalveNor.Shared.Views;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using com.adjust.sdk;
 
 namespace CalveNor.Shared.Loader {
 	[RequireComponent(typeof(CoroutineQueueComponent))]

@@ -1,5 +1,4 @@
 using System;
-using Com.LuisPedroFonseca.ProCamera2D.TopDownShooter;
 using DG.Tweening;
 using CalveNor.Shared;
 using CalveNor.Shared.NPlayers.Casella;
@@ -9,7 +8,6 @@ using Lean.Transition;
 using NaughtyAttributes;
 using QuaroZo;
 using TMPro;
-using UltimateClean;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ using CalveNor.Shared.Services;
 using CalveNor.Shared.Store;
 using CalveNor.Shared.Utilities;
 using Newtonsoft.Json;
-using Purchasing.Domain;
 using UnityEngine;
 using UnityEngine.Networking;
 

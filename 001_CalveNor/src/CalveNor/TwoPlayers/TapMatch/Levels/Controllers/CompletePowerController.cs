@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Com.LuisPedroFonseca.ProCamera2D;
 using CalveNor.Puzzler.Achievement;
 using CalveNor.Puzzler.Utilities;
 using CalveNor.Shared.Controllers.Languages;

@@ -8,7 +8,6 @@ using CalveNor.TwoPlayers.TapMatch.Shared.View;
 using CalveNor.TwoPlayers.TapMatch.Shared.View.UI;
 using TMPro;
 using System.Collections;
-using DarkTonic.MasterAudio;
 using CalveNor.Shared.Controller;
 using CalveNor.Shared.Model;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model;
