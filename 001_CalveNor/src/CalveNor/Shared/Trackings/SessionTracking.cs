@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using CalveNor.Shared.Analytics;
 using CalveNor.Shared.Backends;
-using CalveNor.Shared.Enums;
 using CalveNor.Shared.Models;
 using UnityEngine;
 
