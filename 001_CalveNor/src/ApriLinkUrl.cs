@@ -1,4 +1,3 @@
-using SKCore;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -3,7 +3,6 @@ using DG.Tweening;
 using UnityEngine.Events;
 using System.Collections;
 using NaughtyAttributes;
-using Plugins.Common.GameUtils;
 using CalveNor.Utility.EventSystem;
 
 

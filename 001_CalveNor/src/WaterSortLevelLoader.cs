@@ -1,5 +1,4 @@
 using CalveNor.Games.WaterSort;
-using SKUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

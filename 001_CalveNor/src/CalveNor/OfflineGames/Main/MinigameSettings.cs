@@ -1,6 +1,5 @@
 using CalveNor.SyviRex;
 using NaughtyAttributes;
-using SKTUtils;
 using UnityEngine;
 
 namespace CalveNor.OfflineGames.Main;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using static CalveNor.Shared.ObvaLix.ObvaLixUtils;
-using TackLiquids;
 using NaughtyAttributes;
 
 

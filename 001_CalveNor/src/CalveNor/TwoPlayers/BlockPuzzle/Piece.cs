@@ -1,4 +1,5 @@
 using DG.Tweening;
+using I2.Loc;
 using System;
 using System.Collections;
 using System.Collections.Generic;
