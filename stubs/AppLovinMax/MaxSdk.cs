@@ -23,13 +23,11 @@ public class MaxSdkBase
 
 	public class AdInfo
 	{
-		public string AdUnitIdentifier { get; }
 		public string NetworkName { get; } = "";
 		public double Revenue { get; }
 
-		internal AdInfo(string adUnitIdentifier)
+		internal AdInfo()
 		{
-			AdUnitIdentifier = adUnitIdentifier;
 		}
 	}
 
@@ -62,7 +60,7 @@ public class MaxSdk : MaxSdkBase
 
 	public static void ShowInterstitial(string adUnitIdentifier)
 	{
-		MaxSdkCallbacks.Interstitial.FireDisplayFailed(adUnitIdentifier, NoFillError(), new AdInfo(adUnitIdentifier));
+		MaxSdkCallbacks.Interstitial.FireDisplayFailed(adUnitIdentifier, NoFillError(), new AdInfo());
 	}
 
 	public static void LoadRewardedAd(string adUnitIdentifier)
@@ -77,7 +75,7 @@ public class MaxSdk : MaxSdkBase
 
 	public static void ShowRewardedAd(string adUnitIdentifier)
 	{
-		MaxSdkCallbacks.Rewarded.FireDisplayFailed(adUnitIdentifier, NoFillError(), new AdInfo(adUnitIdentifier));
+		MaxSdkCallbacks.Rewarded.FireDisplayFailed(adUnitIdentifier, NoFillError(), new AdInfo());
 	}
 
 	// Banners are never filled, so they take no height.
