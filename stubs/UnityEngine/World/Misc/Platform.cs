@@ -63,21 +63,3 @@ namespace UnityEngine
 		}
 	}
 }
-
-namespace Unity.Mathematics
-{
-	public partial struct half
-	{
-		public ushort value;
-
-		public static implicit operator float(half d) => math.f16tof32(d.value);
-		public static implicit operator double(half d) => math.f16tof32(d.value);
-		public static explicit operator half(float v) => new half { value = (ushort)math.f32tof16(v) };
-	}
-
-	public static partial class math
-	{
-		public static uint f32tof16(float x) => BitConverter.HalfToUInt16Bits((Half)x);
-		public static float f16tof32(uint x) => (float)BitConverter.UInt16BitsToHalf((ushort)x);
-	}
-}
