@@ -76,6 +76,14 @@ public class JoystickMobile : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     public UnityEvent eventoOnRelease; //OnRelease dell'evento Joystick
 
+    // Player one's direction handlers, copied between joysticks by GameJoystickView.
+    public ButtonDelegates.EventSimpleDelegate onDirectionUpP1;
+    public ButtonDelegates.EventSimpleDelegate onDirectionDownP1;
+    public ButtonDelegates.EventSimpleDelegate onDirectionLeftP1;
+    public ButtonDelegates.EventSimpleDelegate onDirectionRightP1;
+    public ButtonDelegates.EventSimpleDelegate onDirectionUpDownReleaseP1;
+    public ButtonDelegates.EventSimpleDelegate onDirectionLeftRightReleaseP1;
+
     [SerializeField, ButtonInspector("AttivaCompletamente"), EnableIf(nameof(IsPlaying), false)] bool inspector_bottone_584;
     [SerializeField, ButtonInspector("DisattivaCompletamente"), EnableIf(nameof(IsPlaying), false)] bool inspector_bottone_583;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using CalveNor.Shared.Audio;
 using CalveNor.Shared.Hubs;
 using CalveNor.Shared.Utils;
 using UnityEngine;
@@ -134,7 +133,7 @@ namespace CalveNor.Shared.Views
             // Assumes PopupsManager exists and has its blur screenshot assigned; opening fails
             // with an exception otherwise.
             PopupManager.instance!.screenshotRawImage!.gameObject.SetActive(true);
-            AudioManager.Instance!.Play(OtherSfxs.POPUP_OPEN_NAME);
+            AudioManager.Instance!.Play(PopupManager.instance.openAudioClip, volume: PopupManager.instance.openVolume);
         }
 
         internal virtual void OpenFinished()

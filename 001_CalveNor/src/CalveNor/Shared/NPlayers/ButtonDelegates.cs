@@ -1,0 +1,4 @@
+public static class ButtonDelegates
+{
+    public delegate void EventSimpleDelegate();
+}
