@@ -33,7 +33,7 @@ namespace CalveNor.Shared.NPlayers
 
             // Scale is reapplied on every Show, in case the animation changed it.
             _turnObject.transform.localScale = new Vector3(_turnObjectScale, _turnObjectScale, _turnObjectScale);
-            _turnAnimation.Entra();
+            _turnAnimation.Appari();
             _isHiding = false;
             if (_hideTurnMessage)
                 StartCoroutine(HideRoutine());
@@ -41,7 +41,7 @@ namespace CalveNor.Shared.NPlayers
 
         public void Hide()
         {
-            _turnAnimation.Esci();
+            _turnAnimation.Scompari(false);
             _isHiding = false;
         }
 

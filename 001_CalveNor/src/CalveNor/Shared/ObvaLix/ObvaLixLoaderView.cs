@@ -16,13 +16,13 @@ namespace CalveNor.Shared.ObvaLix {
 		internal override IEnumerator FadeInCoverCo() {
 			// Cleared before the transition starts, as in FadeOutCoverCo.
 			Intensity.EJECTION_SEAT = false;
-			StartCoroutine(loaderCoverTransizione.AttivaRoutine(() => false));
+			loaderCoverTransizione.Appari();
 			yield return null;
 		}
 
 		internal override IEnumerator FadeOutCoverCo() {
 			Intensity.EJECTION_SEAT = false;
-			StartCoroutine(loaderCoverTransizione.DisattivaRoutine(() => false));
+			loaderCoverTransizione.Scompari();
 			yield return null;
 		}
 	}

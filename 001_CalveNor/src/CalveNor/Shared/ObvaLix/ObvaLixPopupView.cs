@@ -28,13 +28,14 @@ namespace CalveNor.Shared.ObvaLix {
 			// animation finishes, so the popup counts as open throughout both transitions.
 			GameManager.popupAperti[popupType.ToString()] = true;
 			bool done = false;
-			StartCoroutine(transizione.AttivaRoutine(() => { done = true; }));
+			transizione.Appari(() => { done = true; });
 			yield return new WaitUntil(() => done);
 		}
 
 		internal override IEnumerator AnimateCloseCo() {
 			bool done = false;
-			StartCoroutine(transizione.DisattivaRoutine(() => { done = true; }));
+			// The popup stays active: its CanvasGroup hides it once the close has finished.
+			transizione.Scompari(false, () => { done = true; });
 			yield return new WaitUntil(() => done);
 			GameManager.popupAperti[popupType.ToString()] = false;
 		}
