@@ -19,9 +19,9 @@ namespace CalveNor.Shared.ObvaLix {
         /// </summary>
         public void ResettaEsplosioni()
         {
-            for (int i = 0; i < pool.size; i++)
+            for (int i = 0; i < pool.numeroOggetti; i++)
             {		
-			    GameObject currobj = pool.gameObjects[i];
+			    GameObject currobj = pool.oggettiPool[i];
 			    currobj.transform.position = new Vector3(0,0,0);
 			    currobj.GetComponent<SpriteRenderer>().color = new Color(1,1,1,0);
             }
@@ -58,7 +58,7 @@ namespace CalveNor.Shared.ObvaLix {
             {
                 yield break;
             }
-		    GameObject currobj = pool.GetPooledGameObject();
+		    GameObject currobj = pool.GetItemDisponibile();
 		    // Returns quietly when the pool has no object to hand out.
 		    if (currobj == null)
             {
