@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CalveNor.Shared.NPlayers;
 using CalveNor.SyviRex;
+using UnityEngine;
 using Xunit;
 
 namespace CalveNor.Tests
@@ -55,6 +56,95 @@ namespace CalveNor.Tests
 			Assert.Equal(new[] { "streak: 1", "played: 2", "won: 1" }, easy.Select(s => s.ToString()));
 			Assert.Equal("7", Statistics.GetStatistics("flow", Difficulty.Hard).Single().value);
 			Assert.Empty(Statistics.GetStatistics("sudoku", Difficulty.Easy));
+		}
+	
+		static void Frames(int n)
+		{
+			for (int i = 0; i < n; i++)
+				PlayerLoop.Frame(1f / 60f);
+		}
+
+		[Fact]
+		public void TimerCountsOnlyTimeThatRunsAndNotItsOwnPauses()
+		{
+			var timer = new TimerExcludingAppPauses();
+			Frames(60);
+			System.Threading.Thread.Sleep(100); // the app is away: no frames run
+			Assert.InRange(timer.Ms, 995, 1005);
+
+			timer.Pause();
+			Frames(120);
+			Assert.InRange(timer.Ms, 995, 1005);
+			timer.Unpause();
+			Frames(30);
+			Assert.InRange(timer.Ms, 1495, 1505);
+
+			timer.SetTimeNoBroadcast(200);
+			Assert.InRange(timer.Ms, 1495, 1505);
+			timer.SetTimeNoBroadcast(200, always: true);
+			Assert.InRange(timer.GetMsAndReset(), 199, 201);
+			Assert.Equal(0, timer.Ms);
+		}
+
+		[Fact]
+		public void Grid2DKeepsValuesInOrderAndGrowsToWritesOutsideIt()
+		{
+			// A Flow level: a square read row by row and written back in the same order.
+			var values = new List<int> { 1, 0, 2, 0, 3, 0, 2, 0, 1 };
+			var level = new Grid2D<int>(values);
+			Assert.Equal(3, level.Width);
+			Assert.Equal(2, level[new Vector2Int(2, 0)]);
+			Assert.Equal(values, level.Enumerate1().Select(c => c.val));
+			Assert.Equal(new Vector2Int(1, 2), level.CellIndexToCellPos(7));
+
+			// A crossword: letters land left of the grid, then Crop moves them to start at 1.
+			var words = new Grid2D<char>();
+			words[0, 0] = 'a';
+			words[-2, 0] = 'c';
+			words[-1, 0] = 'b';
+			Assert.Equal(-2, words.MinX);
+			Assert.Equal(Grid2D<char>.Empty, words[5, 5]);
+			words.Crop();
+			Assert.Equal("abc", new string(new[] { words[3, 1], words[2, 1], words[1, 1] }));
+			Assert.Equal(1, words.MinX);
+		}
+
+		[Fact]
+		public void TouchManagerRecognisesATapAndASwipeFromFedTouches()
+		{
+			Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
+			cam.tag = "MainCamera";
+			cam.transform.position = new Vector3(0f, 0f, -10f);
+			var pad = new GameObject("pad");
+			pad.transform.position = new Vector3(540f, 960f, 0f);
+			pad.AddComponent<BoxCollider2D>().size = new Vector2(400f, 400f);
+			JTouchable touchable = pad.AddComponent<JTouchable>();
+			touchable.raycastLength = 100f;
+			touchable.layerMask = -1;
+			touchable.maximumTouchesAllowed = touchable.maximumTouchesAllowedOnThisTouchable = 1;
+			touchable.dragDistanceThreshold = 0.02f;
+			touchable.tapTimeThreshold = 0.3f;
+			touchable.longPressTimeThreshold = 1f;
+			touchable.swipeTimeThreshold = 0.5f;
+			touchable.swipeDistanceThreshold = 0.05f;
+			touchable.swipeSpeedThreshold = 0.5f;
+			touchable.doubleTapTimeThreshold = 0.3f;
+			var taps = new List<Vector3>();
+			var swipes = new List<Vector3>();
+			touchable.touchEvents = new TouchEvents { onTap = new TouchEvent(), onSwipe = new TouchEvent() };
+			touchable.touchEvents.onTap.AddListener(t => taps.Add(t.ScreenPos));
+			touchable.touchEvents.onSwipe.AddListener(t => swipes.Add(t.ScreenPos));
+			PlayerLoop.Frame();
+
+			HostInput.Tap(pad);
+			Assert.Equal(new[] { new Vector3(540f, 960f, 0f) }, taps);
+			Assert.Empty(swipes);
+
+			Frames(60);
+			HostInput.Drag(pad, new Vector3(840f, 960f, 0f));
+			Assert.Single(taps);
+			Assert.Equal(new[] { new Vector3(840f, 960f, 0f) }, swipes);
+			Assert.Equal(0, touchable.NumTouches);
 		}
 	}
 }

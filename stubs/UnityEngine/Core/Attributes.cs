@@ -23,6 +23,7 @@ namespace UnityEngine
 		public int order { get; set; }
 	}
 
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : PropertyAttribute
 	{
 		public readonly string header;

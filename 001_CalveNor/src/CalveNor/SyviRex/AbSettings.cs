@@ -54,6 +54,15 @@ namespace CalveNor.SyviRex
         public List<int> Values { get; private set; } = new List<int>();
 
         /// <summary>
+        /// Loads the saved values; a user with none gets random ones.
+        /// </summary>
+        public AbSettings(string gameId, bool randomizeIfNothingSaved = true)
+        {
+            this.gameId = gameId;
+            Init(randomizeIfNothingSaved);
+        }
+
+        /// <summary>
         /// Did the last known server overrides (either the updated or the value from the last app session) succeed when the settings were loaded on init?
         /// </summary>
         public bool ServerOverridesSucceededOnInit { get; private set; }
@@ -856,7 +865,21 @@ namespace CalveNor.SyviRex
             throw new Exception("User does not have a valid ab setting " + index + ": check TryGetAbSetting()");
         }
 
-        public void AddToDebugOptions(DebugOptions.Category commonCat) { }
+        /// <summary>
+        /// One option per index, set within its range.
+        /// </summary>
+        public void AddToDebugOptions(DebugOptions.Category commonCat)
+        {
+            for (var i = 0; i < Values.Count; i++)
+            {
+                var index = i;
+                DebugOptions.RegisterOptionsFloat(x =>
+                {
+                    OverrideValue(index, (int)x);
+                    return Values[index].ToString();
+                }, "AB " + index, Values[index], ranges[index] - 1, cat: commonCat, interval: 1);
+            }
+        }
 
         /// <summary>
         /// Only variation 0 applies a hard limit. Setting 1027 set to 1 turns that limit into -1,
@@ -901,5 +924,13 @@ namespace CalveNor.SyviRex
             stringBuilder.Append("]");
             return stringBuilder.ToString();
         }
+    }
+
+    /// <summary>
+    /// A component that sets A/B values before random ones are chosen for a new user.
+    /// </summary>
+    public interface IApplyAbTestsOnInit
+    {
+        void ApplyAbTests();
     }
 }

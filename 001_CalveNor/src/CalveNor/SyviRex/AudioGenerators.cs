@@ -17,16 +17,32 @@ public class AudioGenerators : MonoBehaviour {
     /// id of -1 means none was given.
     /// </summary>
     public DualOscillator GetOscillatorWithLowerHarmonic(double freq, float clip, float gain, float lowerHarmonicVolumeDivisor = 2, int id = -1) {
-        return default;
+        // The lower harmonic is an octave down.
+        var dual = new DualOscillator {
+            osc1 = new Oscillator(freq, clip, gain),
+            osc2 = new Oscillator(freq / 2, clip, gain / lowerHarmonicVolumeDivisor),
+            id = id
+        };
+        Add(dual);
+        return dual;
     }
     public DualOscillator GetDualOscillator() {
-        return default;
+        return GetOscillatorWithLowerHarmonic(440, 1f, 0.5f);
     }
     public Oscillator GetOscillator(double freq, float clip, float gain) {
-        return default;
+        var oscillator = new Oscillator(freq, clip, gain);
+        Add(oscillator);
+        return oscillator;
     }
     public Oscillator GetOscillator() {
-        return default;
+        return GetOscillator(440, 1f, 0.5f);
+    }
+
+    // The audio thread reads the list, so changes are made under its lock.
+    private void Add(GeneratorI generator) {
+        generators ??= new List<GeneratorI>();
+        lock (generators)
+            generators.Add(generator);
     }
 
     /// <summary>
@@ -34,11 +50,21 @@ public class AudioGenerators : MonoBehaviour {
     /// frame.
     /// </summary>
     private void OnAudioFilterRead(float[] data, int channels) {
+        if (!isGeneratingAudio || generators == null)
+            return;
+        lock (generators) {
+            foreach (var generator in generators)
+                generator.OnAudioFilterRead(data, channels);
+            // Faded-out generators are done.
+            generators.RemoveAll(g => g.IsStopped);
+        }
     }
 
     private void OnDisable() {
+        isGeneratingAudio = false;
     }
 
     private void OnEnable() {
+        isGeneratingAudio = true;
     }
 }

@@ -270,7 +270,7 @@ namespace CalveNor.SyviRex {
     }
     public static class BinaryWriterExtensions {
         public static half ReadHalf(this BinaryReader r) => new() { value = r.ReadUInt16() };
-        public static float ReadFloatUsingTwoBytes(this BinaryReader r) => math.f16tof32(r.ReadHalf().value);
+        public static float ReadFloatUsingTwoBytes(this BinaryReader r) => math.f16tof32(BinaryWriterExtensions.ReadHalf(r).value);
     }
 
     /// <summary>

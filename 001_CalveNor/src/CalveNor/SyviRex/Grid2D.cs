@@ -141,7 +141,7 @@ namespace CalveNor.SyviRex {
             // row go left to right.
             for (int y = height - 1; y >= 0; y--)
             for (int x = 0; x < width; x++) {
-                yield return new CellInf(grid[x, y], x, y);
+                yield return new CellInf(grid[x, y], x + originX, y + originY);
             }
         }
 
@@ -149,7 +149,7 @@ namespace CalveNor.SyviRex {
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator1();
 
-        public record CellInf(T cell, int x, int y) {
+        public partial record CellInf(T cell, int x, int y) {
             public T cell = cell;
             public int x = x;
             public int y = y;

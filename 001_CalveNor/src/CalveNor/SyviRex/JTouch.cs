@@ -62,7 +62,7 @@ namespace CalveNor.SyviRex
 
 		private bool valueIsOnGameObjectDaSettare;
 
-		private RaycastHit2D[] hits2D = new RaycastHit2D[8];
+		private RaycastHit2D[] hits2D;
 
 		// Pixel position cached at the last read, the virtual finger's position, and the start.
 		private Vector3 posizionePixelCache;
@@ -247,13 +247,11 @@ namespace CalveNor.SyviRex
 			if (IsOverUI() && !manager.canPassThroughUI)
 				return false;
 			Ray ray = manager.telecamera.ScreenPointToRay(pixel);
+			// The nearest collider the ray meets takes the touch.
 			if (manager.is2dCollider)
 			{
-				int n = Physics2D.GetRayIntersectionNonAlloc(ray, hits2D, manager.raycastLength, manager.layerMask);
-				for (int i = 0; i < n; i++)
-					if (hits2D[i].transform == objectTransform)
-						return true;
-				return false;
+				RaycastHit2D hit = Physics2D.GetRayIntersection(ray, manager.raycastLength, manager.layerMask);
+				return hit && hit.transform == objectTransform;
 			}
 
 			return Physics.Raycast(ray, out raycastInfo, manager.raycastLength, manager.layerMask) && raycastInfo.transform == objectTransform;
@@ -276,7 +274,9 @@ namespace CalveNor.SyviRex
 			EventSystem eventSystem = manager.eventSystem;
 			if (eventSystem == null)
 				return false;
-			return touchType == TouchType.Touch ? eventSystem.IsPointerOverGameObject(fingerId) : eventSystem.IsPointerOverGameObject();
+			var results = new System.Collections.Generic.List<RaycastResult>();
+			eventSystem.RaycastAll(new PointerEventData(eventSystem) { position = GetScreenPosition(true) }, results);
+			return results.Count > 0;
 		}
 
 		public void Cancel()

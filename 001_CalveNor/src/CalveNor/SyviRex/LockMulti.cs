@@ -46,6 +46,14 @@ namespace CalveNor.SyviRex
 		private bool locked;
         private int index;
 
+        public ScopedLockMulti(LockMulti myLock, int index)
+        {
+            this.myLock = myLock;
+            this.index = index;
+            myLock.AddLock(index);
+            locked = true;
+        }
+
         /// <summary>
         /// Idempotent: the lock is released at most once, whether through Unlock or Dispose.
         /// </summary>

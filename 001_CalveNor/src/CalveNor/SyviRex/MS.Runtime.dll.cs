@@ -24,13 +24,13 @@ namespace CalveNor.SyviRex
 	public class CameraColorAdjustment
 	{
 		// Fields
-		public Camera camera; // 0x10
-		public Color lightColor; // 0x18
+		public Camera component; // 0x10
+		public Color lightModeColor; // 0x18
 		/// <summary>
 		/// Each adjustment holds a light and a dark colour so one target can follow the active
 		/// theme.
 		/// </summary>
-		public Color darkColor; // 0x28
+		public Color darkModeColor; // 0x28
 	}
 
 	// Namespace: CalveNor.SyviRex
@@ -73,9 +73,9 @@ namespace CalveNor.SyviRex
 	public class ImageColorAdjustment
 	{
 		// Fields
-		public Image image; // 0x10
-		public Color lightColor; // 0x18
-		public Color darkColor; // 0x28
+		public Image component; // 0x10
+		public Color lightModeColor; // 0x18
+		public Color darkModeColor; // 0x28
 	}
 
 	// Namespace: CalveNor.SyviRex
@@ -93,6 +93,9 @@ namespace CalveNor.SyviRex
 		/// members changes saved selections.
 		/// </summary>
 		Portuguese = 5,
+		Arabic = 6,
+		Hindi = 7,
+		Pirate = 8,
 	}
 
 	// Namespace: CalveNor.SyviRex
@@ -122,14 +125,14 @@ namespace CalveNor.SyviRex
 	public class SpriteColorAdjustment
 	{
 		// Fields
-		public SpriteRenderer sprite; // 0x10
+		public SpriteRenderer component; // 0x10
 		/// <summary>
 		/// Carries both a single renderer and a list, so one entry can recolour many sprites with
 		/// the same light and dark pair.
 		/// </summary>
 		public List<SpriteRenderer> sprites; // 0x18
-		public Color lightColor; // 0x20
-		public Color darkColor; // 0x30
+		public Color lightModeColor; // 0x20
+		public Color darkModeColor; // 0x30
 	}
 
 	// Namespace: CalveNor.SyviRex
@@ -147,8 +150,10 @@ namespace CalveNor.SyviRex
 	{
 		// Fields
 		public List<TextMeshProUGUI> texts; // 0x10
-		public Color lightColor; // 0x18
-		public Color darkColor; // 0x28
+		// A TMP or UI text.
+		public Component component;
+		public Color lightModeColor; // 0x18
+		public Color darkModeColor; // 0x28
 	}
 
 	// Namespace: CalveNor.SyviRex

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Security.Cryptography;
 using UnityEngine;
-using CalveNor.Shared.Controllers;
 using CalveNor.Shared.Models;
 
 namespace CalveNor.SyviRex
@@ -12,6 +11,44 @@ namespace CalveNor.SyviRex
     /// </summary>
     class Model : ModelBase
     {
+        private const string DARK_MODE_PREF = "JF_MD_DARK_MODE";
+
+        public string Name { get; }
+
+        /// <summary>
+        /// Values are kept under "{name}.{key}".
+        /// </summary>
+        public Model(string name)
+        {
+            Name = name;
+        }
+
+        private protected override string storageName => Name;
+
+        /// <summary>
+        /// A setting, saved at once.
+        /// </summary>
+        public void SetPref<T>(string key, T value)
+        {
+            Set(key, value);
+            Save();
+        }
+
+        public T GetPref<T>(string key, T defaultValue)
+        {
+            return Get(key, defaultValue);
+        }
+
+        /// <summary>
+        /// Kept where the user settings read it at start.
+        /// </summary>
+        public void SetDarkMode(bool darkMode)
+        {
+            PlayerPrefs.SetInt(DARK_MODE_PREF, darkMode ? 1 : 0);
+            PlayerPrefs.Save();
+        }
+
+        public override string ToString() => Name;
         public void Save()
         {
             SaveModelFields();

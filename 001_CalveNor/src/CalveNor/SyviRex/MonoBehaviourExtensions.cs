@@ -114,10 +114,10 @@ namespace CalveNor.SyviRex
 
         public static void PlayAudio(this MonoBehaviour obj, AudioClip clip, float pitch = 1, float randomPitch = 0, float volume = 1, int channel = 0, bool waitForComplete = false,
         bool playOnEmptyChannel = true, float delay = 0)
-        => obj.DoAfterDelay(() => AudioPlayer.Instance.PlayAudioClip(clip, pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel), delay, doInstantlyIfNoDelay: true);
+        => obj.DoAfterDelay(() => AudioManager.Instance.Play(clip, pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel), delay, doInstantlyIfNoDelay: true);
 
         public static void PlayAudio(this MonoBehaviour obj, AudioClipWithVolume clip, float pitch = 1, float randomPitch = 0, float volume = 1, int channel = 0, bool waitForComplete = false,
         bool playOnEmptyChannel = true, float delay = 0) 
-        => obj.DoAfterDelay(() => AudioPlayer.Instance.PlayAudioClip(clip, pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel), delay, doInstantlyIfNoDelay: true);
+        => obj.DoAfterDelay(() => AudioManager.Instance.Play(clip.audioClip, pitch, randomPitch, volume * clip.volume, channel, waitForComplete, playOnEmptyChannel), delay, doInstantlyIfNoDelay: true);
     }
 }

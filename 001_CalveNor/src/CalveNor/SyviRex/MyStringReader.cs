@@ -17,6 +17,11 @@ namespace CalveNor.SyviRex
 
         public string? s;
 
+        public MyStringReader(string s)
+        {
+            this.s = s;
+        }
+
         public char ReadChar()
         {
             return s![pos++];

@@ -13,6 +13,17 @@ namespace CalveNor.SyviRex
             this.transform = transform;
         }
 
+        /// <summary>
+        /// x and y of the local scale; z is left as it is.
+        /// </summary>
+        public Vector2 LocalScale
+        {
+            get => transform.localScale;
+            set => transform.localScale = new Vector3(value.x, value.y, transform.localScale.z);
+        }
+
+        public RectTransform rectTransform => transform as RectTransform;
+
         public static implicit operator ObjWithTransform(Transform transform) { return new ObjWithTransform(transform); }
         /// <summary>
         /// A null GameObject or MonoBehaviour throws here, because .transform is read during

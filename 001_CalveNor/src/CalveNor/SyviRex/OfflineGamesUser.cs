@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using CalveNor.Shared.Controllers;
 using CalveNor.Shared.Models;
 
 namespace CalveNor.SyviRex
@@ -12,6 +11,16 @@ namespace CalveNor.SyviRex
         private static OfflineGamesUser inst;
         public bool hapticFeedbackEnabled;
         public static OfflineGamesUser instance { get { return OfflineGamesUser.GetInstance(); } }
+
+        public static OfflineGamesUser GetInstance()
+        {
+            if (inst == null)
+            {
+                inst = new OfflineGamesUser();
+                inst.Load();
+            }
+            return inst;
+        }
 
         /// <summary>
         /// The haptic preference defaults to enabled when it has never been stored.

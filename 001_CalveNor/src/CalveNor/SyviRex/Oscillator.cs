@@ -13,6 +13,17 @@ namespace CalveNor.SyviRex {
         private float targetVolume;
         private float volume;
 
+        /// <summary>
+        /// Starts sounding at once, at the output's sample rate.
+        /// </summary>
+        public Oscillator(double freq, float clip, float gain) {
+            this.freq = freq;
+            this.clip = clip;
+            this.gain = gain;
+            samplingFreq = AudioSettings.outputSampleRate;
+            targetVolume = 1;
+        }
+
         public void OnAudioFilterRead(float[] data, int channels) {
             if (IsStopped)
                 return;

@@ -5,6 +5,22 @@ namespace CalveNor.SyviRex {
     public class ParticleSystemPool {
         private Pool<ParticleSystem> pool;
 
+        public ParticleSystemPool(GameObject prefab) {
+            pool = new Pool<ParticleSystem>(prefab.GetComponent<ParticleSystem>());
+        }
+
+        public ParticleSystemPool(int initialCount, GameObject prefab) {
+            pool = new Pool<ParticleSystem>(initialCount, prefab.GetComponent<ParticleSystem>(), null);
+        }
+
+        public ParticleSystemPool(Transform parent, Func<ParticleSystem> create) {
+            pool = new Pool<ParticleSystem>(parent, create);
+        }
+
+        public ParticleSystem Instantiate(Transform parent = null) {
+            return pool.Instantiate(parent: parent);
+        }
+
         public ParticleSystem PlayEffect(Vector3 pos, float autoDestroyAfter, Transform parent = null) {
             // The callback runs only for reused effects; the pool has already activated them.
             return pool.Instantiate(pos, autoDestroyAfter, e => e.gameObject.SetActive(true), parent);

@@ -27,8 +27,12 @@ namespace CalveNor.SyviRex
         private Color? origLabelColor;
         private int lastNumber;
 
+        // The label greys out while the button is inactive, in the current mode's grey.
         private void Update()
         {
+            origLabelColor ??= label.color;
+            label.color = !inactive.activeSelf ? origLabelColor.Value
+                : MMS_DarkMode.darkMode ? darkModeInactiveLabelColor : inactiveLabelColor;
         }
 
         public void SetProcessing(bool areProcessing)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using CalveNor.SyviRex;
 using UnityEngine;
 
@@ -72,12 +73,33 @@ namespace CalveNor.SyviRex
 		4.0
 	};
 
+		// One ascender per caller type, for Ascend.
+		private static readonly Dictionary<Type, SoundAscender> ascenders = new Dictionary<Type, SoundAscender>();
+
+		/// <summary>
+		/// Plays closer together than thresholdMs climb one note each; a negative maxOctaves
+		/// climbs without end.
+		/// </summary>
+		public SoundAscender(int thresholdMs = 1000, bool chordalAscension = false, bool resetAscensionWhenPitchMultiplierChanges = true, int maxOctaves = 2)
+		{
+			this.thresholdMs = thresholdMs;
+			this.chordalAscension = chordalAscension;
+			this.resetAscensionWhenPitchMultiplierChanges = resetAscensionWhenPitchMultiplierChanges;
+			this.maxOctaves = maxOctaves;
+		}
+
 		/// <summary>
 		/// A maxOctaves of -1 is the default value.
 		/// </summary>
 		public static float GetPitch(int n, bool chordalAscension = false, int maxOctaves = -1)
         {
-			return 0f;
+			// Note 12 ends one table, which is one octave of diatonic steps or two of chordal ones;
+			// past maxOctaves the notes start again from the bottom.
+			double[] pitches = chordalAscension ? chordalPitches : diatonicPitches;
+			double octaveFactor = pitches[12];
+			if (maxOctaves > 0)
+				n %= 12 * maxOctaves;
+			return (float)(pitches[n % 12] * Math.Pow(octaveFactor, n / 12));
         }
 
 		/// <summary>
@@ -85,7 +107,7 @@ namespace CalveNor.SyviRex
 		/// </summary>
 		public int Play(Action<float> playFn, int note = 0, float pitchMultiplier = 1f, bool autoAscend = false, float volume = 1f)
         {
-			return 0;
+			return Play((pitch, v) => playFn(pitch), note, pitchMultiplier, autoAscend, volume);
         }
 
 		/// <summary>
@@ -93,17 +115,42 @@ namespace CalveNor.SyviRex
 		/// </summary>
 		public int Play(Action<float, float> playFn, int note = 0, float pitchMultiplier = 1f, bool autoAscend = false, float volume = 1f)
         {
-			return 0;
+			bool soon = timeSinceLast != null && timeSinceLast.Ms < thresholdMs;
+			bool sameMultiplier = !resetAscensionWhenPitchMultiplierChanges || pitchMultiplier == lastPitchMultiplier;
+			if (autoAscend && soon && sameMultiplier && lastNote >= note)
+				note = lastNote + 1;
+
+			playFn(GetPitch(note, chordalAscension, maxOctaves) * pitchMultiplier, volume);
+
+			lastNote = note;
+			lastPitchMultiplier = pitchMultiplier;
+			timeSinceLast = new Timer();
+			return note;
         }
 
 		public int Play(AudioClip clip, int note = 0, float pitchMultiplier = 1f, bool autoAscend = false, float volume = 1f)
         {
-			return 0;
+			return Play((pitch, v) => AudioManager.Instance.Play(clip, pitch, 0f, v), note, pitchMultiplier, autoAscend, volume);
         }
 
 		public int Play(AudioSource source, int note = 0, float pitchMultiplier = 1f, bool autoAscend = false, float volume = 1f)
         {
-			return 0;
+			return Play((pitch, v) =>
+			{
+				source.pitch = pitch;
+				source.volume = v;
+				source.Play();
+			}, note, pitchMultiplier, autoAscend, volume);
         }
+
+		/// <summary>
+		/// Plays the clip one note higher each time the same caller plays it again soon.
+		/// </summary>
+		public static int Ascend(Type caller, AudioClip clip, float pitchMultiplier = 1f)
+		{
+			if (!ascenders.TryGetValue(caller, out SoundAscender ascender))
+				ascenders[caller] = ascender = new SoundAscender();
+			return ascender.Play(clip, 0, pitchMultiplier, autoAscend: true);
+		}
 	}
 }

@@ -15,12 +15,17 @@ namespace CalveNor.SyviRex
 
     public static SyviRexUserSettings Instance => instance ??= new();
 
+    private SyviRexUserSettings()
+    {
+      model = new Model(nameof(SyviRexUserSettings));
+      Load();
+    }
+
     public bool DarkModeEnabled
     {
       get
       {
-        // The getter returns false regardless of the stored field.
-        return false;
+        return darkModeEnabled;
       }
       set
       {

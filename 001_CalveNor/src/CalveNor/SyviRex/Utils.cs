@@ -15,6 +15,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
 using Logger = CalveNor.SyviRex.Logging.Logger;
+using BrotliStream = BrotliSharpLib.BrotliStream;
 
 namespace CalveNor.SyviRex
 {
@@ -532,14 +533,14 @@ namespace CalveNor.SyviRex
             float randomPitch = 0f, float volume = 1f, int channel = 0, bool waitForComplete = false, bool playOnEmptyChannel = true, 
             [CallerMemberName] string memberName = "")
         {
-            GameHandler.Instance.Audio.Player.PlayAudio(clip, pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel, memberName);
+            AudioManager.Instance.Play(clip, pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel);
         }
 
         public static void PlayAudio(AudioClipWithVolume clip, float pitch = 1f,
             float randomPitch = 0f, float volume = 1f, int channel = 0, bool waitForComplete = false, bool playOnEmptyChannel = true, 
             [CallerMemberName] string memberName = "") 
         {
-            GameHandler.Instance.Audio.Player.PlayAudio(clip, pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel);
+            AudioManager.Instance.Play(clip.audioClip, pitch, randomPitch, volume * clip.volume, channel, waitForComplete, playOnEmptyChannel);
         }
 
         public static void PlayAudio(AudioClip[] arrayClip, float pitch = 1f,
@@ -548,7 +549,7 @@ namespace CalveNor.SyviRex
             // Range with int arguments excludes the maximum, so the index is always valid; an
             // empty array still throws.
             var clip = UnityEngine.Random.Range(0, arrayClip.Length);
-            GameHandler.Instance.Audio.Player.PlayAudio(arrayClip[clip], pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel);
+            AudioManager.Instance.Play(arrayClip[clip], pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel);
         }
 
         /// <summary>
@@ -556,5 +557,13 @@ namespace CalveNor.SyviRex
         /// </summary>
         public static T GetCachedValue<T>(ref T? cachedValue, Func<T> getter) where T : struct 
             => cachedValue ??= getter();
+    }
+
+    /// <summary>
+    /// F# types need formatters of their own; this code has none, so the standard ones serve.
+    /// </summary>
+    internal static class FSharpResolver
+    {
+        public static readonly IFormatterResolver Instance = StandardResolver.Instance;
     }
 }

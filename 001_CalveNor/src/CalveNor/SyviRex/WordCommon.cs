@@ -46,7 +46,7 @@ namespace CalveNor.SyviRex
         {
             // On EASY only the first 3 solutions (or fewer) pass freely; other rows are accepted
             // with chance 0.5 + 0.1 * extraEasiness.
-            int upToRow = diff == Difficulty.EASY ? Mathf.Min(3, solutions.Length) : solutions.Length;
+            int upToRow = diff == Difficulty.Easy ? Mathf.Min(3, solutions.Length) : solutions.Length;
             // Count of solutions not in history; it can be negative or zero, and then the
             // look-back falls back to at least 3.
             var ct = solutions.Length - recentWords.Length;

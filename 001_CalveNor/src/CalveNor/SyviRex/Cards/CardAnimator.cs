@@ -22,6 +22,14 @@ namespace CalveNor.SyviRex.Cards
         private float tOfHalfMoveByDistance;
 
         /// <summary>
+        /// Timings shared by the hands and piles this animator moves cards for.
+        /// </summary>
+        public CardSettings CardSettings;
+
+        // The move running for each card, by card id.
+        private readonly Dictionary<int, Sequence> running = new Dictionary<int, Sequence>();
+
+        /// <summary>
         /// Plays the full move with the default curve; it is not instant.
         /// </summary>
         public void TeleportCard(CardTransition<TCard> transition)
@@ -112,6 +120,11 @@ namespace CalveNor.SyviRex.Cards
 
         public void CancelAnimations(int cardId)
         {
+            if (running.TryGetValue(cardId, out Sequence s))
+            {
+                s.Kill();
+                running.Remove(cardId);
+            }
         }
 
         private void Awake()
@@ -129,7 +142,7 @@ namespace CalveNor.SyviRex.Cards
         private IEnumerator SetSortingOrderIn(SceneCard<TCard> sceneCard, int sortingOrder, float delay)
         {
             yield return new WaitForSeconds(delay);
-            sceneCard.sortingOrder = sortingOrder;
+            sceneCard.SortingOrder = sortingOrder;
         }
 
         private float MoveRotateScaleReveal(SceneCard<TCard> card, Vector3 position, Quaternion rotation, float scale, 
@@ -146,6 +159,8 @@ namespace CalveNor.SyviRex.Cards
             s.Insert(delay + this.moveDuration - t - .05f, card.Reveal(revealed));
             s.Insert(delay, MoveCard(card, position, this.moveDuration, curve));
             s.SetAutoKill(true);
+            CancelAnimations(card.CardId);
+            running[card.CardId] = s;
             // Returns the end time of the sequence relative to now, not the tween's own duration.
             return moveDuration + delay;
         }

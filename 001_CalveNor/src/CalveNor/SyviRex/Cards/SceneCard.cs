@@ -1,4 +1,5 @@
 using System.Collections;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Serialization;
 
@@ -86,6 +87,14 @@ namespace CalveNor.SyviRex.Cards
 		}
 
 		public float BaseScale => baseScale;
+
+		/// <summary>
+		/// Shows the front or the back when the tween gets to it.
+		/// </summary>
+		public Tween Reveal(bool revealed)
+		{
+			return DOTween.Sequence().AppendCallback(() => IsRevealed = revealed);
+		}
 
 		public virtual void Initialize(TCard card, ScriptableObject settings)
 		{

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using CalveNor.SyviRex.Logging;
 using CalveNor.SyviRex.SaveGame;
 
 namespace CalveNor.SyviRex.SaveGame
@@ -8,6 +7,11 @@ namespace CalveNor.SyviRex.SaveGame
     public partial class BinaryCheckPoint
     {
         private readonly byte[] checkpointData;
+
+        public BinaryCheckPoint(byte[] checkpointData)
+        {
+            this.checkpointData = checkpointData;
+        }
         
         /// <summary>
         /// The writer is flushed before ToArray so buffered bytes are included in the checkpoint.

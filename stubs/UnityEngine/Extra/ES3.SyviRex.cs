@@ -1,0 +1,46 @@
+// Stand-in for Easy Save 3 (ES3): keyed values kept as JSON objects in files of the persistent data folder.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using UnityEngine;
+
+public static class ES3
+{
+	static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+	// Files read or written so far, by full path; Save writes through, so this only saves reads.
+	static readonly Dictionary<string, JsonObject> cache = new Dictionary<string, JsonObject>();
+
+	static string PathOf(string file) => Path.Combine(Application.persistentDataPath, file);
+
+	static JsonObject Read(string file)
+	{
+		string path = PathOf(file);
+		if (!cache.TryGetValue(path, out JsonObject data))
+			cache[path] = data = File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)).AsObject() : new JsonObject();
+		return data;
+	}
+
+	public static bool FileExists(string file) => File.Exists(PathOf(file));
+
+	public static bool KeyExists(string key, string file) => Read(file).ContainsKey(key);
+
+	public static T Load<T>(string key, string file)
+	{
+		JsonNode node = Read(file)[key];
+		if (node == null)
+			throw new KeyNotFoundException($"Key \"{key}\" was not found in file \"{file}\"");
+		return node.Deserialize<T>(options);
+	}
+
+	public static void Save<T>(string key, T value, string file)
+	{
+		Read(file)[key] = JsonSerializer.SerializeToNode(value, options);
+		StoreCachedFile(file);
+	}
+
+	public static void StoreCachedFile(string file)
+	{
+		File.WriteAllText(PathOf(file), Read(file).ToJsonString());
+	}
+}
