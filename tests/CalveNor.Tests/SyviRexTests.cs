@@ -146,5 +146,27 @@ namespace CalveNor.Tests
 			Assert.Equal(new[] { new Vector3(840f, 960f, 0f) }, swipes);
 			Assert.Equal(0, touchable.NumTouches);
 		}
+	
+		public class Progress
+		{
+			public int level;
+			public List<string> words = new List<string>();
+		}
+
+		[Fact]
+		public void GameStateKeepsOneSavedStatePerDifficulty()
+		{
+			var state = new GameState<Progress>(d => new Progress { level = d == Difficulty.Hard ? 10 : 1 }, "progress");
+			state[Difficulty.Easy].level = 3;
+			state[Difficulty.Easy].words.Add("cat");
+			state[Difficulty.Hard].level++; // switching difficulty saves the easy state
+			state.Save();
+
+			var reloaded = new GameState<Progress>(d => new Progress(), "progress");
+			Assert.Equal(11, reloaded.GetStateForDiff(Difficulty.Hard).level);
+			Assert.Equal(3, reloaded[Difficulty.Easy].level);
+			Assert.Equal(new[] { "cat" }, reloaded[Difficulty.Easy].words);
+			Assert.Equal(0, reloaded[Difficulty.Medium].level);
+		}
 	}
 }
