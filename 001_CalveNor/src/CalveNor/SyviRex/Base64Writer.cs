@@ -90,6 +90,7 @@ namespace CalveNor.SyviRex
         public byte ReadByte() => (byte)GetBlock(8);
         public ushort ReadUshort() => (ushort)GetBlock(16);
         public int ReadInt() => GetBlock(32);
+        public int NextInt() => ReadInt();
         public bool NextBool() => GetBlock(8) != 0;
         public long NextLong() => ((long)GetBlock(32) << 32) | (uint)GetBlock(32);
 

@@ -356,6 +356,25 @@ namespace CalveNor.SyviRex {
         public StateForDiff this[Difficulty difficulty] => GetStateForDiff(difficulty);
 
         public void Save() => SaveState();
+        public void PersistState() => SaveState();
+
+        /// <summary>
+        /// The state held now, settable; the same as CurState.
+        /// </summary>
+        public StateForDiff state {
+            get => curState;
+            set => curState = value;
+        }
+
+        public StateForDiff GetState() => curState;
+
+        /// <summary>
+        /// Reads the held difficulty's state back from the save, dropping changes since.
+        /// </summary>
+        public void RestoreState() {
+            if (key != null && !TryLoadState(new PrefixedLogWithTimer(nameof(RestoreState))))
+                curState = default;
+        }
 
         public StateForDiff CurState {
              get {

@@ -21,13 +21,20 @@ namespace CalveNor.SyviRex
     }
 
     /// <summary>
-    /// Timings go to the global map of TimerCommon; nothing is sent anywhere.
+    /// Timings go to the global map of TimerCommon; events are logged; nothing is sent anywhere.
     /// </summary>
-    public static class Analytics
+    public class Analytics
     {
+        public static Analytics Instance { get; } = new Analytics();
+
         public static void TrackTime(string key, long ms)
         {
             TimerCommon.Track(key, ms);
+        }
+
+        public void LogEvent(string eventType, Dictionary<string, object> properties)
+        {
+            Debug.Log("Analytics " + eventType + ": " + string.Join(", ", properties));
         }
     }
 

@@ -24,6 +24,12 @@ namespace CalveNor.SyviRex
 
         public RectTransform rectTransform => transform as RectTransform;
 
+        public Vector3 localScale
+        {
+            get => transform.localScale;
+            set => transform.localScale = value;
+        }
+
         public static implicit operator ObjWithTransform(Transform transform) { return new ObjWithTransform(transform); }
         /// <summary>
         /// A null GameObject or MonoBehaviour throws here, because .transform is read during

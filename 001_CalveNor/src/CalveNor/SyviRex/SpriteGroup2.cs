@@ -38,6 +38,8 @@ namespace CalveNor.SyviRex
 		[SerializeField]
 		private bool inspector_bottone_192;
 
+		public SpriteRenderer[] items => spriteRendererList;
+
 		public void FetchChildren() { spriteRendererList = GetComponentsInChildren<SpriteRenderer>(); }
 		// Colours are matched to renderers by index, so FetchChildren comes first.
 		public void SaveInitialValues()

@@ -13,6 +13,11 @@ namespace CalveNor.SyviRex
         private RollingWindow<string> recentWords;
          private Model model;
         private const string RECENT_WORDS_PREF = "recentWords";
+
+        // The language words are picked in; keys that delete and submit.
+        public Language language;
+        public readonly char backspaceChar = '<';
+        public readonly char submitChar = '>';
         /// <summary>
         /// Zero until the first SelectWord call creates the window.
         /// </summary>

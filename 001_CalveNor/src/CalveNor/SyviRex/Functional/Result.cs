@@ -12,6 +12,20 @@ namespace CalveNor.SyviRex.Functional
         public bool IsSuccess => this.Error == null;
 
         public Exception Error => this.error;
+        public bool IsFailure => IsError;
+
+        /// <summary>
+        /// The value; throws on the error case like the implicit conversion.
+        /// </summary>
+        public TValue Data => this;
+
+        public static Result<TValue> Success(TValue value) => new Result<TValue>(value);
+        public static Result<TValue> Failure(Exception error) => new Result<TValue>(error);
+
+        /// <summary>
+        /// This result's error as a result of another type.
+        /// </summary>
+        public Result<U> ForwardFailure<U>() => this.error;
         private readonly TValue value;
         private readonly Exception error;
     
@@ -48,5 +62,10 @@ namespace CalveNor.SyviRex.Functional
             this.error = error ?? throw new ArgumentException("Null is an invalid 'Error' case value");
             this.value = default;
         }
+    }
+
+    public static class Result
+    {
+        public static Exception Error(string message) => new Exception(message);
     }
 }

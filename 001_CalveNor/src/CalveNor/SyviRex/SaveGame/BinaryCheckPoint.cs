@@ -12,6 +12,25 @@ namespace CalveNor.SyviRex.SaveGame
         {
             this.checkpointData = checkpointData;
         }
+
+        /// <summary>
+        /// version names the writer of the data, kept beside it.
+        /// </summary>
+        public BinaryCheckPoint(string version, byte[] checkpointData) : this(checkpointData)
+        {
+            Version = version;
+        }
+
+        public BinaryCheckPoint(string version, byte[] buffer, int offset, int count) : this(version, buffer.AsSpan(offset, count).ToArray())
+        {
+        }
+
+        public string Version { get; }
+
+        /// <summary>
+        /// The saved bytes, read from the start.
+        /// </summary>
+        public MemoryStream Data => new MemoryStream(checkpointData, false);
         
         /// <summary>
         /// The writer is flushed before ToArray so buffered bytes are included in the checkpoint.
