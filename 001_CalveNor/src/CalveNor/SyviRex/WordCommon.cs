@@ -13,6 +13,11 @@ namespace CalveNor.SyviRex
         private RollingWindow<string> recentWords;
          private Model model;
         private const string RECENT_WORDS_PREF = "recentWords";
+
+        // The language words are picked in; keys that delete and submit.
+        public Language language;
+        public readonly char backspaceChar = '<';
+        public readonly char submitChar = '>';
         /// <summary>
         /// Zero until the first SelectWord call creates the window.
         /// </summary>
@@ -46,7 +51,7 @@ namespace CalveNor.SyviRex
         {
             // On EASY only the first 3 solutions (or fewer) pass freely; other rows are accepted
             // with chance 0.5 + 0.1 * extraEasiness.
-            int upToRow = diff == Difficulty.EASY ? Mathf.Min(3, solutions.Length) : solutions.Length;
+            int upToRow = diff == Difficulty.Easy ? Mathf.Min(3, solutions.Length) : solutions.Length;
             // Count of solutions not in history; it can be negative or zero, and then the
             // look-back falls back to at least 3.
             var ct = solutions.Length - recentWords.Length;
