@@ -29,17 +29,46 @@ public class AncoraAiBordi : MonoBehaviour
 
     void  Awake()
     {
+        if (telecamera == null)
+            telecamera = Camera.main;
+        if (onStart)
+        {
+            Posiziona();
+            if (callbackPosizionato != null)
+                callbackPosizionato.Invoke(transform);
+        }
     }
 
     void Update ()
     {
+        if (onUpdate)
+            Posiziona();
     }
 
     public void Posiziona()
     {
+        if (telecamera == null)
+            return;
+        // The chosen screen edges, brought to the object's depth in front of the camera.
+        float profondita = Vector3.Dot(transform.position - telecamera.transform.position, telecamera.transform.forward);
+        Vector3 bordoMin = telecamera.ViewportToWorldPoint(new Vector3(0f, 0f, profondita));
+        Vector3 bordoMax = telecamera.ViewportToWorldPoint(new Vector3(1f, 1f, profondita));
+        Vector3 posizione = transform.position;
+        if (up)
+            posizione.y = bordoMax.y;
+        else if (down)
+            posizione.y = bordoMin.y;
+        if (right)
+            posizione.x = bordoMax.x;
+        else if (left)
+            posizione.x = bordoMin.x;
+        transform.position = posizione;
     }
 
     private void Reset()
     {
+        telecamera = Camera.main;
+        onStart = true;
+        onUpdate = false;
     }
 }

@@ -14,31 +14,43 @@ public class ApplicaForzaCostante : MonoBehaviour
     /// </summary>
     private Rigidbody myRigid;
 
+    [Tooltip("Forza costante aggiunta alla gravità")]
+    public Vector3 forzaDaAggiungere;
+
     private void Start()
     {
+        myRigid = GetComponent<Rigidbody>();
     }
 
     public void GravitaNormale()
     {
+        SetGravita(Vector3.zero);
     }
 
     public void GravitaDoppia()
     {
+        SetGravita(Physics.gravity);
     }
 
     public void GravitaTripla()
     {
+        SetGravita(Physics.gravity * 2f);
     }
 
     public void SetGravita(Vector3 forzaDaAggiungere)
     {
+        this.forzaDaAggiungere = forzaDaAggiungere;
     }
 
     void FixedUpdate()
     {
+        // The extra force on top of gravity, as an acceleration.
+        if (myRigid != null && forzaDaAggiungere != Vector3.zero)
+            myRigid.AddForce(forzaDaAggiungere, ForceMode.Acceleration);
     }
 
     void Reset()
     {
+        forzaDaAggiungere = Vector3.zero;
     }
 }

@@ -18,6 +18,10 @@ public class ApriLinkUrl : MonoBehaviour
 
     public void ApriLink()
     {
+        if (!diversificaUrl)
+            OpenUrl(url);
+        else
+            OpenUrl(Application.platform == RuntimePlatform.IPhonePlayer ? urlIOS : urlAndroid);
     }
 
     /// <summary>

@@ -14,6 +14,10 @@ public class AspectRatioScala : MonoBehaviour
 
 	public void Scala()
 	{
+		// The object covers the camera's view at distanzaDaNearClipPlane: twice the half-sizes.
+		this.aspectRatio = this.telecamera.aspect;
+		this.Aggiorna();
+		base.transform.localScale = new Vector3(2f * this.larghezza, 2f * this.altezza, base.transform.localScale.z);
 	}
 
 	private void LateUpdate()

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Shared sound player with a fixed set of audio sources created on this object at startup.
 /// </summary>
-public class AudioManager : Singleton<AudioManager>
+public partial class AudioManager : Singleton<AudioManager>
 {
 	public override void Awake()
 	{

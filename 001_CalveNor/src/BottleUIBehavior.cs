@@ -17,6 +17,12 @@ public class BottleUIBehavior : MonoBehaviour
 
     void Update()
     {
+        // The liquid's look follows the settings, measured from the bottle.
+        liquid.SetFloat("_LiquidAmount", liquidAmount);
+        liquid.SetFloat("_LiquidScale", liquidScale);
+        liquid.SetFloat("_LiquidAlpha", liquidAlpha);
+        if (Bottle != null)
+            liquid.SetVector("_Origin", Bottle.transform.position + Vector3.up * originDistance);
     }
 
 }

@@ -61,6 +61,7 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
         
         [System.Serializable]
         public class Animazione {
+            [System.NonSerialized] public Elemento elemento; //l'elemento che anima
             [NoLabel]
             public TipoAnimazione animazioneDaModificare;
             [Tooltip("Press: tocco sul bottone")][Unfold][EnableIf("IsEditingPress", false)]
@@ -166,6 +167,7 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
         /// in order, so each one can capture its starting state.
         /// </summary>
         public void PrendiValoriIniziali(bool isAttivo = false) { //All'inizio prendo i valori degli elementi attaccati al bottone (scala, movimento, rotazione, colore)
+            this.scala.elemento = this.movimento.elemento = this.rotazione.elemento = this.colore.elemento = this;
             if (this.SCALA) {
                 
                 // With usaRectTransform, width or height counts as set; otherwise only the uniform

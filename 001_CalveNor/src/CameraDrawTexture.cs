@@ -195,13 +195,29 @@ public partial class CameraDrawTexture : MonoBehaviour {
 
 	public float PercentualeColore(Color colore, float tolleranza = .1f, bool ancheAlfa = false)
 	{
-		return 0;
+		// The share of pixels within tolleranza of colore on each channel (and alpha, if asked).
+		Color[] pixel = CopiaRenderTextureInTextureControllo().GetPixels();
+		if (pixel.Length == 0)
+			return 0;
+		int uguali = 0;
+		foreach (Color p in pixel)
+		{
+			if (Mathf.Abs(p.r - colore.r) <= tolleranza && Mathf.Abs(p.g - colore.g) <= tolleranza && Mathf.Abs(p.b - colore.b) <= tolleranza
+				&& (!ancheAlfa || Mathf.Abs(p.a - colore.a) <= tolleranza))
+				uguali++;
+		}
+		return (float)uguali / pixel.Length;
 	}
 
 	public Color PercentualeCanaleRGBA()
 	{
-		return Color.black;
-    }
+		// The mean of each channel over the image.
+		Color[] pixel = CopiaRenderTextureInTextureControllo().GetPixels();
+		Color somma = Color.clear;
+		foreach (Color p in pixel)
+			somma += p;
+		return pixel.Length > 0 ? somma / pixel.Length : Color.black;
+	}
 
     /// <summary>
     /// Only the red channel is averaged, so coverage is measured as 1 minus mean red over 255. An

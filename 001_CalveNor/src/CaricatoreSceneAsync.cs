@@ -20,6 +20,14 @@ public class CaricatoreSceneAsync
 	public bool ScenaCaricata { get{ return scenaCaricata; } }
 
 	/// <summary>
+	/// Starts loading the scene at once, on chiamante's coroutines.
+	/// </summary>
+	public CaricatoreSceneAsync(string nomeScena, MonoBehaviour chiamante, bool attivaScenaAlCompletamento = false, bool additiva = false, Action callbackOnCaricata = null, Action<float> callbackOnUpdate = null)
+	{
+		chiamante.StartCoroutine(CoroutineCaricaScenaAsync(nomeScena, attivaScenaAlCompletamento, additiva, callbackOnCaricata, callbackOnUpdate));
+	}
+
+	/// <summary>
 	/// Only clears the loaded flag; both callbacks are ignored.
 	/// </summary>
 	public void AttivaScena(Action callbackSuccesso = null, Action callbackFallimento = null)

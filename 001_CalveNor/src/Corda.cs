@@ -58,7 +58,8 @@ public class Corda : MonoBehaviour {
 
     void Start()
     {
-	}
+		InizializzaCorda();
+    }
 
 	void InizializzaCorda()
     {

@@ -72,6 +72,47 @@ public class CurvaBezier
             Mathf.Pow(percentuale, 3) * puntoFinale;
     }
 
+    public Vector3 GetPosizioneAttuale(float percentuale) => GetPosizione(percentuale);
+
+    /// <summary>
+    /// risoluzione points along the curve, from start to end.
+    /// </summary>
+    public Vector3[] GetPoints(int risoluzione)
+    {
+        Vector3[] punti = new Vector3[risoluzione];
+        for (int i = 0; i < risoluzione; i++)
+            punti[i] = GetPosizione(risoluzione > 1 ? i / (float)(risoluzione - 1) : 0f);
+        return punti;
+    }
+
+    /// <summary>
+    /// A point passed by, with its two handles.
+    /// </summary>
+    [System.Serializable]
+    public class Punto
+    {
+        public Vector3 posizione;
+        public Vector3 manigliaIniziale;
+        public Vector3 manigliaFinale;
+
+        public Punto(Vector3 posizione, Vector3 manigliaIniziale, Vector3 manigliaFinale)
+        {
+            this.posizione = posizione;
+            this.manigliaIniziale = manigliaIniziale;
+            this.manigliaFinale = manigliaFinale;
+        }
+    }
+
+    /// <summary>
+    /// The points recorded along the way (a tween following the curve adds where it is).
+    /// </summary>
+    [System.NonSerialized] public System.Collections.Generic.List<Punto> punti = new System.Collections.Generic.List<Punto>();
+
+    public void AddPunto(Punto punto)
+    {
+        punti.Add(punto);
+    }
+
     /// <summary>
     /// Assegna dei transform come referenza per disegnare la curva
     /// </summary>

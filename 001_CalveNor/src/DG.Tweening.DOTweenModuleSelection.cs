@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class AnimationParameters
+public partial class AnimationParameters
 {
     public float delay;
     public float duration;

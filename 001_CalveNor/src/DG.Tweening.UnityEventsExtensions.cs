@@ -51,6 +51,16 @@ public class WrappedEvent
             runtimeListenerCount--;
     }
 
+    public bool HasEvents()
+    {
+        return evento != null && GetEventCount() > 0;
+    }
+
+    public void InvokeUnityEvent()
+    {
+        evento.Invoke();
+    }
+
     public void ClearRuntimeListeners()
     {
         // RemoveAllListeners drops only the listeners added from code; the ones set in the editor

@@ -21,9 +21,23 @@ public class DiceUIBehavior : MonoBehaviour
 
     void Update()
     {
+        // While rolling, a new face every rollDiceSpeed seconds; otherwise the chosen face.
+        if (!animateDiceRoll)
+        {
+            dice.SetFloat("_DiceNumber", diceNumber);
+            return;
+        }
+        timer += Time.deltaTime;
+        if (timer >= rollDiceSpeed)
+        {
+            timer = 0f;
+            RollDice();
+        }
     }
 
     private void RollDice()
     {
+        randomDiceNumber = Random.Range(0, 6);
+        dice.SetFloat("_DiceNumber", randomDiceNumber);
     }
 }

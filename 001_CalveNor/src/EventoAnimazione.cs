@@ -19,4 +19,46 @@ public class EventoAnimazione
 	[Token(Token = "0x40001C7")]
 	[FieldOffset(Offset = "0x18")]
 	public UnityEvent evento;
+
+	/// <summary>
+	/// Set once the event has been called in this cycle of the animation.
+	/// </summary>
+	[NonSerialized] public bool hasChiamato;
+
+	public UnityEvent eventoAnimazione => evento;
+	public float percentualeAttivazione => percentualeProgresso;
+	public float progressoVolume => percentualeProgresso;
+	public float evaluate => percentualeProgresso;
+
+	/// <summary>
+	/// The progress from which the event may be called again: the end of the cycle.
+	/// </summary>
+	public float time => 1f;
+
+	/// <summary>
+	/// Keeps the progress within the animation.
+	/// </summary>
+	public void OnValueChanged()
+	{
+		percentualeProgresso = Mathf.Clamp01(percentualeProgresso);
+	}
+}
+
+public static class EventoAnimazioneExtensionMethod
+{
+	/// <summary>
+	/// A copy of the array with elemento added at the end.
+	/// </summary>
+	public static T[] AddToArray<T>(this T[] array, T elemento)
+	{
+		T[] nuovo = new T[array.Length + 1];
+		Array.Copy(array, nuovo, array.Length);
+		nuovo[array.Length] = elemento;
+		return nuovo;
+	}
+
+	public static float ToFloat(this Enum valore)
+	{
+		return Convert.ToSingle(valore);
+	}
 }

@@ -88,5 +88,12 @@ public class FpsCounter : MonoBehaviour {
 
     void OnGUI()
     {
+        // The figures in the top left corner, their size a share of the screen height.
+        if (!mostraFPS && !mostraMillisecondi)
+            return;
+        string testo = mostraFPS && mostraMillisecondi ? stringaFps + "\n" + stringaMillisecondi : mostraFPS ? stringaFps : stringaMillisecondi;
+        GUIStyle stile = new GUIStyle();
+        stile.fontSize = Mathf.RoundToInt(Screen.height * percentualeGrandezzaFont);
+        GUI.Label(new Rect(10, 10, Screen.width, stile.fontSize * 3), testo, stile);
     }
 }

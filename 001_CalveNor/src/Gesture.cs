@@ -17,7 +17,7 @@ public class Gesture
 	[Address(RVA = "0x24F47C4", Offset = "0x24F47C4", VA = "0x24F47C4")]
 	public Touchable GetTouchable()
 	{
-		return null;
+		return manager;
 	}
 
 	/// <summary>
@@ -28,6 +28,16 @@ public class Gesture
 	[Address(RVA = "0x24F4858", Offset = "0x24F4858", VA = "0x24F4858")]
 	private void Start()
 	{
+		tempoInizioGesture = Time.time;
+		distanzaTocchiInizialeScreen = manager.Normalizza(Vector3.Distance(tocco_1.posizioneDelCursore, tocco_2.posizioneDelCursore));
+		distanzaTocchiScreen = distanzaTocchiInizialeScreen;
+		distanzaTocchiInizialeWorld = Vector3.Distance(tocco_1.trackedPosition, tocco_2.trackedPosition);
+		distanzaTocchiWorld = distanzaTocchiInizialeWorld;
+		rotazioneIniziale = GetRotation();
+		rotazione = rotazioneIniziale;
+		centroIniziale = (tocco_1.posizioneDelCursore + tocco_2.posizioneDelCursore) / 2f;
+		iniziata = true;
+		OnGestureBegin();
 	}
 
 	/// <summary>
@@ -37,6 +47,49 @@ public class Gesture
 	[Address(RVA = "0x24F4D14", Offset = "0x24F4D14", VA = "0x24F4D14")]
 	public void Update()
 	{
+		if (isDistrutta)
+			return;
+		if (!iniziata)
+		{
+			Start();
+			return;
+		}
+
+		tempoGesture += manager.deltaTime;
+		float distanzaScreen = manager.Normalizza(Vector3.Distance(tocco_1.posizioneDelCursore, tocco_2.posizioneDelCursore));
+		deltaDistanzaTocchiScreen = distanzaScreen - distanzaTocchiScreen;
+		distanzaTocchiScreen = distanzaScreen;
+		float distanzaWorld = Vector3.Distance(tocco_1.trackedPosition, tocco_2.trackedPosition);
+		deltaDistanzaTocchiWorld = distanzaWorld - distanzaTocchiWorld;
+		distanzaTocchiWorld = distanzaWorld;
+		float rotazioneAttuale = GetRotation();
+		deltaRotazione = Mathf.DeltaAngle(rotazione, rotazioneAttuale);
+		rotazione = rotazioneAttuale;
+
+		// With allowOnlyOneGestureAtATime the first kind recognised is the only one.
+		bool libera = !manager.allowOnlyOneGestureAtATime || !(hasPinched || hasPanned || hasRotated);
+		float spostamentoCentro = manager.Normalizza(Vector3.Distance((tocco_1.posizioneDelCursore + tocco_2.posizioneDelCursore) / 2f, centroIniziale));
+		float variazioneDistanza = Mathf.Abs(distanzaTocchiScreen - distanzaTocchiInizialeScreen);
+
+		if (hasPinched)
+			OnPinchChanged();
+		else if (libera && variazioneDistanza > manager.pinchDistanceThreshold)
+			OnPinchBegin();
+
+		if (hasPanned)
+			OnPanChanged();
+		else if ((libera || hasPanned) && !hasPinched && spostamentoCentro > manager.panDistanceThreshold && variazioneDistanza <= manager.touchesDistanceThresholdForPan)
+			OnPanBegin();
+
+		if (hasRotated)
+			OnRotateChanged();
+		else if (!manager.allowOnlyOneGestureAtATime || !(hasPinched || hasPanned))
+		{
+			if (Mathf.Abs(Mathf.DeltaAngle(rotazioneIniziale, rotazione)) > manager.rotationThreshold)
+				OnRotateBegin();
+		}
+
+		OnGestureKeep();
 	}
 
 	/// <summary>
@@ -46,7 +99,8 @@ public class Gesture
 	[Address(RVA = "0x24F49C0", Offset = "0x24F49C0", VA = "0x24F49C0")]
 	private float GetRotation()
 	{
-		return 0f;
+		Vector3 direzione = tocco_2.posizioneDelCursore - tocco_1.posizioneDelCursore;
+		return Mathf.Atan2(direzione.y, direzione.x) * Mathf.Rad2Deg;
 	}
 
 	/// <summary>
@@ -57,73 +111,123 @@ public class Gesture
 	[Address(RVA = "0x24F5824", Offset = "0x24F5824", VA = "0x24F5824")]
 	public void Distruggi()
 	{
+		if (isDistrutta)
+			return;
+		tempoFineGesture = Time.time;
+		OnGestureEnd();
+		isDistrutta = true;
 	}
 
 	[Address(RVA = "0x24F5908", Offset = "0x24F5908", VA = "0x24F5908")]
 	[Token(Token = "0x6000512")]
 	public void Cancella()
 	{
+		if (isDistrutta)
+			return;
+		tempoFineGesture = Time.time;
+		OnGestureCancel();
+		isDistrutta = true;
 	}
 
 	[Token(Token = "0x6000513")]
 	[Address(RVA = "0x24F4C50", Offset = "0x24F4C50", VA = "0x24F4C50")]
 	private void OnGestureBegin()
 	{
+		Invoca(manager.eventiGesture.onGestureBegin);
 	}
 
 	[Token(Token = "0x6000514")]
 	[Address(RVA = "0x24F538C", Offset = "0x24F538C", VA = "0x24F538C")]
 	private void OnPinchBegin()
 	{
+		hasPinched = true;
+		Invoca(manager.eventiGesture.onPinchBegin);
 	}
 
 	[Address(RVA = "0x24F5450", Offset = "0x24F5450", VA = "0x24F5450")]
 	[Token(Token = "0x6000515")]
 	private void OnPinchChanged()
 	{
+		Invoca(manager.eventiGesture.onPinchChanged);
 	}
 
 	[Token(Token = "0x6000516")]
 	[Address(RVA = "0x24F5514", Offset = "0x24F5514", VA = "0x24F5514")]
 	private void OnPanBegin()
 	{
+		hasPanned = true;
+		Invoca(manager.eventiGesture.onPanBegin);
 	}
 
 	[Token(Token = "0x6000517")]
 	[Address(RVA = "0x24F55D8", Offset = "0x24F55D8", VA = "0x24F55D8")]
 	private void OnPanChanged()
 	{
+		Invoca(manager.eventiGesture.onPanChanged);
 	}
 
 	[Address(RVA = "0x24F569C", Offset = "0x24F569C", VA = "0x24F569C")]
 	[Token(Token = "0x6000518")]
 	private void OnRotateBegin()
 	{
+		hasRotated = true;
+		Invoca(manager.eventiGesture.onRotateBegin);
 	}
 
 	[Address(RVA = "0x24F5760", Offset = "0x24F5760", VA = "0x24F5760")]
 	[Token(Token = "0x6000519")]
 	private void OnRotateChanged()
 	{
+		Invoca(manager.eventiGesture.onRotateChanged);
 	}
 
 	[Address(RVA = "0x24F52C8", Offset = "0x24F52C8", VA = "0x24F52C8")]
 	[Token(Token = "0x600051A")]
 	private void OnGestureKeep()
 	{
+		Invoca(manager.eventiGesture.onGestureKeep);
 	}
 
 	[Address(RVA = "0x24F5844", Offset = "0x24F5844", VA = "0x24F5844")]
 	[Token(Token = "0x600051B")]
 	private void OnGestureEnd()
 	{
+		Invoca(manager.eventiGesture.onGestureEnd);
 	}
 
 	[Token(Token = "0x600051C")]
 	[Address(RVA = "0x24F5928", Offset = "0x24F5928", VA = "0x24F5928")]
 	private void OnGestureCancel()
 	{
+		Invoca(manager.eventiGesture.onGestureCancel);
 	}
+
+	public Gesture()
+	{
+	}
+
+	/// <summary>
+	/// Two touches of manager's object; the gesture begins on its first Update.
+	/// </summary>
+	public Gesture(Touchable manager, Tocco tocco_1, Tocco tocco_2)
+	{
+		this.manager = manager;
+		this.tocco_1 = tocco_1;
+		this.tocco_2 = tocco_2;
+		gameObject = manager.gameObject;
+	}
+
+	private void Invoca(EventoGesture evento)
+	{
+		if (evento != null)
+			evento.Invoke(this);
+	}
+
+	private bool iniziata;
+
+	private Vector3 centroIniziale;
+
+	public bool isDistrutta;
 
 	/// <summary>
 	/// The Touchable this gesture reports to. GetTouchable is the public way to read it.

@@ -21,7 +21,7 @@ public partial class JButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 	bool active;
 
 	[SerializeField][Header("Interaction")][Tooltip("Can you interact? Check it if you want to avoid being able to click before the pop-up animation is over")]
-	bool interactable;
+	internal bool interactable;
 
 	public bool lockButtonAfterInteraction;
 
@@ -181,6 +181,7 @@ public partial class JButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 	/// Sets the touchable from the inspector
 	/// </summary>
 	public void SetTouchable() {
+		touchable = GetComponent<Touchable>();
 	}
 
 	#endregion

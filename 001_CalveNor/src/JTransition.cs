@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class JTransition : MonoBehaviour
+public partial class JTransition : MonoBehaviour
 {
 	[Header("Options")]
 	[Tooltip("Independent of Time.timeScale")]

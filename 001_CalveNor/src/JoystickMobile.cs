@@ -93,7 +93,17 @@ public class JoystickMobile : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     void Start()
     {
-
+        if (canvas == null)
+            PrendiCanvas();
+        triggerJoystickRectTransform = triggerJoystick.GetComponent<RectTransform>();
+        rectTransformGraficaJoystick = graficaJoystick.GetComponent<RectTransform>();
+        pointer = new PointerEventData(EventSystem.current);
+        CalcolaRisoluzione();
+        CalcolaDistanzaMassimaWorld();
+        // A dynamic joystick shows only while touched.
+        if (IsDinamico())
+            graficaJoystick.SetActive(false);
+        isVisibile = graficaJoystick.activeSelf;
     }
 
     public void PrendiCanvas()
@@ -108,6 +118,8 @@ public class JoystickMobile : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     }
     void CalcolaDistanzaMassimaWorld()
     {
+        // The knob's reach in world units: the canvas scales UI units to the world.
+        distanzaMassimaWorld = distanzaMassima * (canvas != null ? canvas.transform.lossyScale.x : 1f);
     }
 
     /// <summary>

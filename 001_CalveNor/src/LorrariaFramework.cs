@@ -10,7 +10,7 @@ using System.Text;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 
-public static class LorrariaFramework
+public static partial class LorrariaFramework
 {
     /// <summary>
     /// Property names that the shader-colour lookups try, in this order: "_Color" first, then
@@ -1654,7 +1654,7 @@ public static class LorrariaFramework
     /// <param name="color"> Colore desiderato </param>
     /// <param name="istanziaNuovoMaterial"> Se true crea un materiale nuovo </param>
     /// <param name="nomeProprietaColore"> Se non si presenta nessun nome, Automaticamente il framework prova che sia _Color se non è quella crea errore che non esiste e quindi di inserirla </param>
-    public static void SetColore(this Renderer renderer, Color colore, bool istanziaNuovoMaterial = true, [Optional] string nomeProprietaColore)
+    public static void SetColore(this Renderer renderer, Color colore, bool istanziaNuovoMaterial = true, string nomeProprietaColore = null)
     {
         if (colore == Color.clear)
             return;
@@ -1812,7 +1812,7 @@ public static class LorrariaFramework
     /// Each material's current colour is read, and only its alpha is replaced. The same property
     /// name is used to read and to write.
     /// </summary>
-    public static void SetAlpha(this Renderer renderer, float alfa, bool istanziaNuovoMaterial = true, [Optional] string nomeProprietaColore)
+    public static void SetAlpha(this Renderer renderer, float alfa, bool istanziaNuovoMaterial = true, string nomeProprietaColore = null)
     {
         if (istanziaNuovoMaterial)
         {
@@ -2232,7 +2232,7 @@ public static class LorrariaFramework
     /// Callback da eseguire ad ogni update della barra di caricamento, si riferisce sempre all'asynconcrona
     /// </param>
     /// <returns> Ritorna un <see cref="CaricatoreSceneAsync"/>, contenente la scena Async, il progresso di caricamento, e la attiva scena se clamorosamente necessari. </returns>
-    public static CaricatoreSceneAsync CaricaScenaAsync(string nomeScena, MonoBehaviour chiamante, bool attivaScenaAlCompletamento = false, bool additiva = false, [Optional] Action callbackOnCaricata, [Optional] Action<float> callbackOnUpdate) => new CaricatoreSceneAsync(nomeScena, chiamante, attivaScenaAlCompletamento, additiva, callbackOnCaricata, callbackOnUpdate);
+    public static CaricatoreSceneAsync CaricaScenaAsync(string nomeScena, MonoBehaviour chiamante, bool attivaScenaAlCompletamento = false, bool additiva = false, Action callbackOnCaricata = null, Action<float> callbackOnUpdate = null) => new CaricatoreSceneAsync(nomeScena, chiamante, attivaScenaAlCompletamento, additiva, callbackOnCaricata, callbackOnUpdate);
 
     #endregion
 

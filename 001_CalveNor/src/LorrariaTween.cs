@@ -4,6 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using NaughtyAttributes;
 
+namespace Lorraria;
+
 [DefaultExecutionOrder(-1)]
 public partial class LorrariaTween : SingletonIstanziabile<LorrariaTween> {
     [ReadOnly] public int
@@ -12,7 +14,7 @@ public partial class LorrariaTween : SingletonIstanziabile<LorrariaTween> {
     ;
     [SerializeField, EnableInPlayMode(true), ButtonInspector(nameof(StampaTweenAttivi))]
     bool inspector_bottone_95;
-    public List<Tween> listaTween;
+    public List<Tween> listaTween = new List<Tween>();
     [HideInInspector]
     public float deltaTime, unscaledDeltaTime;
     [ReadOnly]

@@ -12,9 +12,17 @@ public class MinesweeperTimelineActions : MonoBehaviour
 
     private void Awake()
     {
+        if (playableDirector == null)
+            playableDirector = GetComponent<PlayableDirector>();
     }
     public void loop(int tutorialStep)
     {
+        // At the tutorial's waiting steps the timeline plays its part again.
+        if (this.tutorialStep.Contains(tutorialStep))
+        {
+            playableDirector.time = 0;
+            playableDirector.Play();
+        }
     }
 
 

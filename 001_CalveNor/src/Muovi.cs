@@ -31,6 +31,37 @@ public class Muovi : MonoBehaviour
 
 	private void Update()
 	{
+		this.deltaTime = this.timeIndipendent ? Time.unscaledDeltaTime : Time.deltaTime;
+		if (!this.isPlaying || this.trans == null)
+			return;
+		if (!this.partenzaPresa)
+		{
+			this.partenza = this.hasRectTrans ? (Vector3)this.rectTrans.anchoredPosition : (this.isLocale ? this.trans.localPosition : this.trans.position);
+			this.partenzaPresa = true;
+		}
+
+		// t runs from 0 to 1 while a PlayOneShot plays; the offset shifts it along the curve.
+		float k = this.offsetAnimazione > 0f ? Mathf.Repeat(this.t + this.offsetAnimazione, 1f) : this.t;
+		this.percentualeProgresso = this.curva.Evaluate(k);
+
+		if (this.IsMovimentoTransform())
+			this.trans.position = Vector3.LerpUnclamped(this.posizioneIniziale.position, this.posizioneFinale.position, this.percentualeProgresso);
+		else if (this.hasRectTrans)
+			this.rectTrans.anchoredPosition = this.partenza + this.vettore * this.percentualeProgresso;
+		else if (this.isLocale)
+			this.trans.localPosition = this.partenza + this.vettore * this.percentualeProgresso;
+		else
+			this.trans.position = this.partenza + this.vettore * this.percentualeProgresso;
+
+		if (this.eventiAnimazione != null)
+		{
+			foreach (EventoAnimazione evento in this.eventiAnimazione)
+			{
+				if (evento != null && evento.evento != null && this.oldPercentualeProgresso < evento.percentualeProgresso && this.percentualeProgresso >= evento.percentualeProgresso)
+					evento.evento.Invoke();
+			}
+		}
+		this.oldPercentualeProgresso = this.percentualeProgresso;
 	}
 
 	private void BottonePlayOneShot()
@@ -120,6 +151,10 @@ public class Muovi : MonoBehaviour
 	[EnableIf("!IsMovimentoTransform", false)]
 	public bool isLocale;
 
+	[EnableIf("!IsMovimentoTransform", false)]
+	[Tooltip("Spostamento dalla posizione iniziale")]
+	public Vector3 vettore;
+
 	[EnableIf("IsMovimentoTransform", false)]
 	[Tooltip("Posizione iniziale")]
 	public Transform posizioneIniziale;
@@ -185,6 +220,10 @@ public class Muovi : MonoBehaviour
 	private RectTransform rectTrans;
 
 	private bool hasRectTrans;
+
+	private Vector3 partenza;
+
+	private bool partenzaPresa;
 
 	public enum TipoMovimento
 	{

@@ -10,7 +10,7 @@ using UnityEngine.Networking;
 /// non-coroutine method is called. The bool flags report whether an operation of each kind is in
 /// flight.
 /// </summary>
-public class NetworkManager {
+public partial class NetworkManager {
 
 	private MonoBehaviour scriptPadre;
     

@@ -11,6 +11,34 @@ public class OneShotShake
     float intensitaCorrente = 0;
     float timerLifeTime;
     bool terminato;
+    /// <summary>
+    /// Set while a Shaker holds this burst in its list.
+    /// </summary>
+    [System.NonSerialized] public bool inseritoInListaOneShot;
+
+    public OneShotShake()
+    {
+    }
+
+    /// <summary>
+    /// A burst of intensita fading over tempo seconds, along curva (by default from full to nothing).
+    /// </summary>
+    public OneShotShake(float intensita, float tempo, AnimationCurve curva)
+    {
+        this.intensita = intensita;
+        this.tempo = tempo;
+        this.curva = curva ?? AnimationCurve.Linear(0f, 1f, tempo, 0f);
+    }
+
+    /// <summary>
+    /// Starts the burst again, at parametro times the shaker's own intensity.
+    /// </summary>
+    public void OneShot(float parametro)
+    {
+        timerLifeTime = 0;
+        terminato = false;
+        intensitaCorrente = parametro;
+    }
 
     public void Update()
     {

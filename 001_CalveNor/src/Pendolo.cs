@@ -18,10 +18,55 @@ public class Pendolo : MonoBehaviour
 
 	private void Start()
 	{
+		this.trans = base.transform;
+		this.rotazioneIniziale = this.trans.localEulerAngles;
+		this.ultimeAttivazioni = new float[this.eventiAnimazione != null ? this.eventiAnimazione.Length : 0];
 	}
 
 	private void Update()
 	{
+		this.deltaTime = this.timeIndipendent ? Time.unscaledDeltaTime : Time.deltaTime;
+		if (!this.isPlaying || this.trans == null)
+			return;
+		if (this.timerPausaTraAnimazioni > 0f)
+		{
+			this.timerPausaTraAnimazioni -= this.deltaTime;
+			return;
+		}
+
+		// One swing goes from one side to the other and back (tempo 0 to 2); the pause comes after
+		// each swing.
+		float tempoPrecedente = this.tempo;
+		this.tempo += this.deltaTime * this.velocita;
+		if (Mathf.Floor(this.tempo / 2f) > Mathf.Floor(tempoPrecedente / 2f))
+		{
+			this.timerPausaTraAnimazioni = this.pausaTraAnimazioni;
+			this.animazioneOneShotConclusa = true;
+		}
+		this.tempoNormalizzato = Mathf.PingPong(this.tempo + this.offsetAnimazione * 2f, 1f);
+		this.oldPercentualeProgresso = this.percentualeProgresso;
+		this.percentualeProgresso = this.curva.Evaluate(this.tempoNormalizzato);
+		this.valoreParametro = Mathf.LerpUnclamped(-this.angolo, this.angolo, this.percentualeProgresso);
+		this.trans.localEulerAngles = this.rotazioneIniziale + this.asseRotazione.ottieniValori() * this.valoreParametro;
+
+		if (this.eventiAnimazione == null)
+			return;
+		if (this.ultimeAttivazioni == null || this.ultimeAttivazioni.Length != this.eventiAnimazione.Length)
+			this.ultimeAttivazioni = new float[this.eventiAnimazione.Length];
+		for (int i = 0; i < this.eventiAnimazione.Length; i++)
+		{
+			Pendolo.EventoAnimazione evento = this.eventiAnimazione[i];
+			float soglia = evento.posizioneNellAnimazione;
+			bool passato = (this.oldPercentualeProgresso < soglia && this.percentualeProgresso >= soglia) || (this.oldPercentualeProgresso > soglia && this.percentualeProgresso <= soglia);
+			if (!passato || Time.time - this.ultimeAttivazioni[i] < evento.tempoMinimoTraLeAttivazioni)
+				continue;
+			this.ultimeAttivazioni[i] = Time.time;
+			evento.oggettiDaAttivare?.ForEach(o => o.SetActive(true));
+			evento.oggettiDaDisattivare?.ForEach(o => o.SetActive(false));
+			evento.componentiDaAttivare?.ForEach(c => c.enabled = true);
+			evento.componentiDaDisattivare?.ForEach(c => c.enabled = false);
+			evento.eventoDaRichiamare?.Invoke();
+		}
 	}
 
 	/// <summary>
@@ -35,23 +80,47 @@ public class Pendolo : MonoBehaviour
 
 	private void BottonePlayOneShot()
 	{
+		if (Application.isPlaying)
+			this.PlayOneShot();
 	}
 
 	public void PlayOneShot()
 	{
+		base.StopAllCoroutines();
+		base.StartCoroutine(this.PlayOneShotCoroutine());
 	}
 
 	private IEnumerator PlayOneShotCoroutine()
 	{
-		return default(IEnumerator);
+		// One swing, then the object stops back where it started.
+		this.tempo = 0f;
+		this.timerPausaTraAnimazioni = 0f;
+		this.animazioneOneShotConclusa = false;
+		this.isPlaying = true;
+		while (!this.animazioneOneShotConclusa)
+			yield return null;
+		this.isPlaying = false;
+		this.trans.localEulerAngles = this.rotazioneIniziale;
 	}
 
 	private void Reset()
 	{
+		this.isPlaying = true;
+		this.asseRotazione = Asse.Z;
+		this.angolo = 30f;
+		this.velocita = 1f;
+		this.timeIndipendent = false;
+		this.curva = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+		this.pausaTraAnimazioni = 0f;
+		this.offsetAnimazione = 0f;
+		this.eventiAnimazione = new Pendolo.EventoAnimazione[0];
 	}
 
 	private void OnValidate()
 	{
+		this.offsetAnimazione = Mathf.Clamp01(this.offsetAnimazione);
+		if (this.velocita < 0f)
+			this.velocita = 0f;
 	}
 
 	[Tooltip("Per bloccare l'animazione o per non farla partire onStart()")]
@@ -117,6 +186,10 @@ public class Pendolo : MonoBehaviour
 	private float timerPausaTraAnimazioni;
 
 	private bool animazioneOneShotConclusa;
+
+	private Vector3 rotazioneIniziale;
+
+	private float[] ultimeAttivazioni;
 
 	/// <summary>
 	/// One trigger point in the animation with the objects and components to switch and the event

@@ -9,45 +9,103 @@ public class PoolSystem : MonoBehaviour
 {
 	private void Start()
 	{
+		if (onStart)
+			Inizializza();
 	}
 
 	public void Inizializza(Action callbackInizializzazioneRuntime = null)
 	{
+		if (!inizializzato)
+			StartCoroutine(InizializzaCoroutine(callbackInizializzazioneRuntime));
 	}
 
 	private IEnumerator InizializzaCoroutine(Action callbackInizializzazioneRuntime = null)
 	{
-		return default(IEnumerator);
+		if (delay > 0)
+			yield return new WaitForSeconds(delay);
+
+		// Objects put in by hand count towards numeroOggetti.
+		List<GameObject> oggetti = new List<GameObject>();
+		if (oggettiPool != null)
+			oggetti.AddRange(oggettiPool);
+		while (oggetti.Count < numeroOggetti)
+		{
+			oggetti.Add(CreaOggetto());
+			if (tempoYieldCiclo > 0)
+				yield return new WaitForSeconds(tempoYieldCiclo);
+		}
+		oggettiPool = oggetti.ToArray();
+
+		if (disattivaPrefab && prefab != null)
+			prefab.SetActive(false);
+		inizializzato = true;
+
+		if (callbackInizializzazione != null)
+			callbackInizializzazione.Invoke();
+		if (callbackInizializzazioneRuntime != null)
+			callbackInizializzazioneRuntime();
 	}
 
 	public GameObject GetItemDisponibile()
 	{
-		return default(GameObject);
+		if (!inizializzato)
+			Inizializza();
+
+		if (oggettiPool != null)
+		{
+			foreach (GameObject oggetto in oggettiPool)
+			{
+				if (oggetto != null && !oggetto.activeSelf)
+					return oggetto;
+			}
+		}
+
+		if (!canExpand)
+			return null;
+		GameObject nuovo = CreaOggetto();
+		LorrariaFramework.AggiungiAllArray(ref oggettiPool, nuovo);
+		return nuovo;
 	}
 
 	public GameObject Istanzia(Vector3 posizione)
 	{
-		return default(GameObject);
+		return Instantiate(posizione);
 	}
 
 	public GameObject Istanzia(Vector3 posizione, Vector3 rotazioneLocale)
 	{
-		return default(GameObject);
+		return Instantiate(posizione, rotazioneLocale);
 	}
 
 	public GameObject Instantiate(Vector3 posizione)
 	{
-		return default(GameObject);
+		GameObject oggetto = GetItemDisponibile();
+		if (oggetto == null)
+			return null;
+		oggetto.transform.position = posizione;
+		oggetto.SetActive(true);
+		return oggetto;
 	}
 
 	public GameObject Instantiate(Vector3 posizione, Vector3 rotazioneLocale)
 	{
-		return default(GameObject);
+		GameObject oggetto = GetItemDisponibile();
+		if (oggetto == null)
+			return null;
+		oggetto.transform.position = posizione;
+		oggetto.transform.localEulerAngles = rotazioneLocale;
+		oggetto.SetActive(true);
+		return oggetto;
 	}
 
 	public GameObject Instantiate(Vector3 posizione, Quaternion rotazione, [Optional] [DefaultParameterValue(false)] bool usaRotazioneInEulerAngles, [Optional] Vector3 rotazioneEuler)
 	{
-		return default(GameObject);
+		GameObject oggetto = GetItemDisponibile();
+		if (oggetto == null)
+			return null;
+		oggetto.transform.SetPositionAndRotation(posizione, usaRotazioneInEulerAngles ? Quaternion.Euler(rotazioneEuler) : rotazione);
+		oggetto.SetActive(true);
+		return oggetto;
 	}
 
 	/// <summary>
@@ -69,7 +127,46 @@ public class PoolSystem : MonoBehaviour
 
 	private void Reset()
 	{
+		numeroOggetti = 10;
+		container = transform;
+		onStart = true;
+		disattivaOggettiPool = true;
 	}
+
+	/// <summary>
+	/// A new object of the pool, under container and enabled or not as the pool asks.
+	/// </summary>
+	private GameObject CreaOggetto()
+	{
+		GameObject oggetto = UnityEngine.Object.Instantiate(prefab, container != null ? container : transform);
+		oggetto.SetActive(!disattivaOggettiPool);
+		return oggetto;
+	}
+
+	// The names other scripts give the same calls and fields.
+	public GameObject Ottieni()
+	{
+		GameObject oggetto = GetItemDisponibile();
+		if (oggetto != null)
+			oggetto.SetActive(true);
+		return oggetto;
+	}
+
+	public GameObject GetPooledGameObject() => GetItemDisponibile();
+
+	/// <summary>
+	/// Gives an object back to the pool.
+	/// </summary>
+	public void Recupera(GameObject itemToFree)
+	{
+		itemToFree.SetActive(false);
+	}
+
+	public int size => numeroOggetti;
+
+	public GameObject[] gameObjects => oggettiPool;
+
+	public GameObject cubePrefab => prefab;
 
 	[Tooltip("Oggetto da spawnare")]
 	public GameObject prefab;

@@ -5,14 +5,23 @@ public class Punch : MonoBehaviour
 {
 	private void Start()
 	{
+		scalaIniziale = transform.localScale.x;
+		if (onStart)
+			Play();
 	}
 
 	public void Play()
 	{
+		// From the initial scale to scalaDaRaggiungere and back, as the curve draws it.
+		tweenPunch?.Kill();
+		transform.localScale = Vector3.one * scalaIniziale;
+		tweenPunch = DOVirtual.Float(0f, 1f, tempo, k => transform.localScale = Vector3.one * Mathf.LerpUnclamped(scalaIniziale, scalaDaRaggiungere, k)).SetEase(curvaAnimazione);
 	}
 
 	private void OnEnable()
 	{
+		if (onEnable && scalaIniziale != 0f)
+			Play();
 	}
 
 	[Tooltip("Esegue il punch all'inizio")]

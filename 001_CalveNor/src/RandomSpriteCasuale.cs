@@ -10,22 +10,35 @@ public class RandomSpriteCasuale : MonoBehaviour
 
 	private void OnStart()
 	{
+		if (onStart)
+			Cambia(specificaInizio ? indiceIniziale : Random.Range(0, listaSprite.Length));
 	}
 
 	private void OnEnable()
 	{
+		if (onEnable)
+			Cambia(specificaInizio && cambiEffettuati == 0 ? indiceIniziale : Random.Range(0, listaSprite.Length));
 	}
 
 	public void CambiaSprite()
 	{
+		// In a cycle the next sprite, otherwise one at random.
+		Cambia(ciclo ? (indiceAttuale + 1) % listaSprite.Length : Random.Range(0, listaSprite.Length));
 	}
 
 	private void Cambia(int indice)
 	{
+		if (spriteRenderer == null || listaSprite == null || listaSprite.Length == 0)
+			return;
+		indiceAttuale = indice;
+		spriteRenderer.sprite = listaSprite[indice];
+		cambiEffettuati++;
 	}
 
 	private void Reset()
 	{
+		spriteRenderer = GetComponent<SpriteRenderer>();
+		onStart = true;
 	}
 
 	[Header("Impostazioni")]

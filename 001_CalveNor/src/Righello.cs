@@ -10,18 +10,43 @@ public class Righello : MonoBehaviour
 {
 	private void Inizializza()
 	{
+		// The two ends, as children to move around.
+		if (uno == null)
+		{
+			uno = new GameObject("Uno").transform;
+			uno.SetParent(transform, false);
+		}
+		if (due == null)
+		{
+			due = new GameObject("Due").transform;
+			due.SetParent(transform, false);
+			due.localPosition = Vector3.right;
+		}
+		AggiornaScritta();
 	}
 
 	private void Update()
 	{
+		if (uno == null || due == null)
+			return;
+		misura = Vector3.Distance(uno.position, due.position) * modificatore;
+		if (misura != oldMisura)
+			AggiornaScritta();
+		oldMisura = misura;
 	}
 
 	private void AggiornaScritta()
 	{
+		testoMisura = Math.Round(misura, cifreDecimali).ToString("F" + cifreDecimali);
+		if (mostraCoordinate && uno != null && due != null)
+			testoMisura += " " + uno.position + " - " + due.position;
 	}
 
 	private void OnValidate()
 	{
+		if (modificatore == 0f)
+			modificatore = 1f;
+		cifreDecimali = Mathf.Clamp(cifreDecimali, 0, 6);
 	}
 
 	[ReadOnly]

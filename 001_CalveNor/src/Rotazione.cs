@@ -3,7 +3,6 @@ using DG.Tweening;
 using UnityEngine.Events;
 using System.Collections;
 using NaughtyAttributes;
-using CalveNor.Utility.EventSystem;
 
 
 /// <summary>
@@ -256,7 +255,7 @@ public class Rotazione : MonoBehaviour
         timeIndipendent = false;
         tipoRotazione = TipoRotazione.Lineare;
         velocita = 100;
-        asseRotazione = new Asse(false, true, false);
+        asseRotazione = Asse.Y;
         curva = new AnimationCurve();
         pausaTraAnimazioni = 0f;
         coordinateLocali = Space.Self;

@@ -16,6 +16,9 @@ public class Scala : MonoBehaviour
     [Tooltip("Assoluta o relativa? Se RELATIVA e se scalaFinale=(2,2,2) > raddoppia")]
     public TipoScala tipoScala;
 
+    [Tooltip("La scala da raggiungere: se RELATIVA moltiplica quella iniziale")]
+    public Vector3 scalaFinale = Vector3.one;
+
     [Tooltip("Velocita dell'animazione. Più è alte, più è veloce")]
     public float velocita;
 
@@ -67,6 +70,8 @@ public class Scala : MonoBehaviour
     float timerPausaTraAnimazioni;
     float valoreParametro;
     float timerAggiornamento;
+    Vector3 scalaIniziale;
+    bool scalaInizialePresa;
     #endregion
 
 
@@ -155,7 +160,51 @@ public class Scala : MonoBehaviour
 
     public void CalcolaScalaFinale()
     {
+        deltaTime = timeIndipendent ? Time.unscaledDeltaTime : Time.deltaTime;
+        if (!isPlaying || trans == null)
+            return;
+        if (dontRunEveryFrame)
+        {
+            timerAggiornamento += deltaTime;
+            if (timerAggiornamento < frequenzaAggiornamento)
+                return;
+            deltaTime = timerAggiornamento;
+            timerAggiornamento = 0;
+        }
+        if (timerPausaTraAnimazioni > 0)
+        {
+            timerPausaTraAnimazioni -= deltaTime;
+            return;
+        }
+        if (!scalaInizialePresa)
+        {
+            scalaIniziale = trans.localScale;
+            scalaInizialePresa = true;
+        }
 
+        // One pass along the curve per cycle, at velocita cycles a second; the pause follows it.
+        valoreParametro += deltaTime * velocita;
+        if (valoreParametro >= 1f)
+        {
+            valoreParametro -= Mathf.Floor(valoreParametro);
+            timerPausaTraAnimazioni = pausaTraAnimazioni;
+            animazioneOneShotConclusa = true;
+        }
+        oldKeyframe = currentKeyframe;
+        currentKeyframe = Mathf.Repeat(valoreParametro + offsetAnimazione, 1f);
+        oldPercentualeProgresso = percentualeProgresso;
+        percentualeProgresso = curva.Evaluate(currentKeyframe);
+
+        Vector3 destinazione = tipoScala == TipoScala.Relativa ? Vector3.Scale(scalaIniziale, scalaFinale) : scalaFinale;
+        trans.localScale = Vector3.LerpUnclamped(scalaIniziale, destinazione, percentualeProgresso);
+
+        if (eventiAnimazione == null)
+            return;
+        foreach (EventoAnimazione eventoAnimazione in eventiAnimazione)
+        {
+            if (eventoAnimazione != null && eventoAnimazione.evento != null && oldPercentualeProgresso < eventoAnimazione.percentualeProgresso && percentualeProgresso >= eventoAnimazione.percentualeProgresso)
+                eventoAnimazione.evento.Invoke();
+        }
     }
 
 
@@ -169,7 +218,9 @@ public static class ScalaExtensionMethod
 
     public static void ScalaOneShot(this GameObject oggetto)
     {
-
+        Scala scala = oggetto.GetComponent<Scala>();
+        if (scala != null)
+            scala.PlayOneShot();
     }
 
 }

@@ -11,9 +11,13 @@ public class ScoreEffect : MonoBehaviour
 
     public void SetColor(Color c)
     {
+        foreach (Image image in images)
+            image.color = c;
     }
 
     public void Show(Color c)
     {
+        SetColor(c);
+        gameObject.SetActive(true);
     }
 }

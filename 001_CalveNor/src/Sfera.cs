@@ -10,7 +10,10 @@ using UnityEngine;
 public class Sfera
 {
 	// Fields
+	public Vector3 origine;
 	[Token(Token = "0x40001DD")]
 	[FieldOffset(Offset = "0x1C")]
 	public float raggioSfera;
+
+	public float raggio => raggioSfera;
 }

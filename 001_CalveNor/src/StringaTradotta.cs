@@ -15,4 +15,36 @@ public class StringaTradotta : ScriptableObject
     [Header("Lista traduzioni")]
 	[Reordable]
     public Traduzione[] listaTraduzioni;
+
+	/// <summary>
+	/// The text in the player's language (the chosen one with debug), else in English, else the
+	/// first there is.
+	/// </summary>
+	public string GetValutaAppropriata()
+	{
+		Traduzione traduzione = Trova(listaTraduzioni, debug ? lingua : Application.systemLanguage);
+		return traduzione != null ? traduzione.testo : "";
+	}
+
+	public override string ToString()
+	{
+		return GetValutaAppropriata();
+	}
+
+	public static Traduzione Trova(Traduzione[] traduzioni, SystemLanguage lingua)
+	{
+		if (traduzioni == null || traduzioni.Length == 0)
+			return null;
+		foreach (Traduzione traduzione in traduzioni)
+		{
+			if (traduzione.lingua == lingua)
+				return traduzione;
+		}
+		foreach (Traduzione traduzione in traduzioni)
+		{
+			if (traduzione.lingua == SystemLanguage.English)
+				return traduzione;
+		}
+		return traduzioni[0];
+	}
 }

@@ -42,6 +42,14 @@ public class Box
 	public float width { get { return Mathf.Abs(xMinima - xMassima); } }//"Mathf.Abs" annulla i valori negativi così che il risultato sia sempre un numero positivo
 	public float height { get { return Mathf.Abs(yMinima - yMassima); } }
 	public float depth { get { return Mathf.Abs(zMinima - zMassima); } }
+	public float valoreMinimoX => xMinima;
+	public float valoreMassimoX => xMassima;
+	public float valoreMinimoY => yMinima;
+	public float valoreMassimoY => yMassima;
+	public float valoreMinimoZ => zMinima;
+	public float valoreMassimoZ => zMassima;
+	public float valoreMaxMinX => width;
+	public float valoreMaxMinY => height;
 	/// <summary>
 	/// Picks the smaller end on each axis only by comparing x; if y or z are swapped differently
 	/// the centre is off.
@@ -353,7 +361,7 @@ public class Scritta
 }
 
 [Serializable]
-public class ElementoGrafico
+public partial class ElementoGrafico
 {
 	//FIELDS | CAMPI
 	public GameObject gameObject;
@@ -666,7 +674,7 @@ public class ElementoGrafico
 }
 
 [Serializable]
-public class ParametriAnimazione
+public partial class ParametriAnimazione
 {
 	public float delay;
 	public float durata = 0.5f;

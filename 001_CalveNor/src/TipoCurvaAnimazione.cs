@@ -30,5 +30,21 @@ public enum TipoCurvaAnimazione
 	[Token(Token = "0x4000247")]
 	BackIn,
 	[Token(Token = "0x4000248")]
-	Pulse
+	Pulse,
+
+	// The names Tween and CurvaAnimazione use
+	Dritta,
+	ConEntrata = Esponenziale,
+	ConUscita = Logaritmica,
+	ConEntrataEdUscita = Smooth,
+	ConEntrataFineMolto = BackIn,
+	SpecialeZoomImmagine = BackOut,
+	lineare = Lineare,
+	lineareInverso = LineareInversa,
+	smooth = Smooth,
+	esponenziale = Esponenziale,
+	logaritmico = Logaritmica,
+	logaritmicoInverso = LogaritmicaInversa,
+	backOut = BackOut,
+	backIn = BackIn
 }

@@ -13,5 +13,8 @@ public enum TipoPercorsoSalvataggio
 	[Token(Token = "0x4000401")]
 	Portable,
 	[Token(Token = "0x4000402")]
-	Manuale
+	Manuale,
+	AppDataLocal,
+	LocalLow,
+	Documents
 }

@@ -14,5 +14,8 @@ public enum TipoPosizioneRandom
 	[Token(Token = "0x40001CA")]
 	InsideSphere,
 	[Token(Token = "0x40001CB")]
-	OnSphere
+	OnSphere,
+	Box = InsideBox,
+	Sfera = InsideSphere,
+	Circonferenza = OnSphere
 }

@@ -21,6 +21,9 @@ public class ToccoVirtuale : MonoBehaviour
 	[Address(RVA = "0x24F396C", Offset = "0x24F396C", VA = "0x24F396C")]
 	private void Start()
 	{
+		listaTocchiCreati = new List<Tocco>();
+		if (!specificaTouchable && !cercaTouchablesAdOgniTocco)
+			PrendiTouchables();
 	}
 
 	/// <summary>
@@ -31,6 +34,7 @@ public class ToccoVirtuale : MonoBehaviour
 	[Address(RVA = "0x24F397C", Offset = "0x24F397C", VA = "0x24F397C")]
 	public void PrendiTouchables()
 	{
+		touchables = FindObjectsOfType<Touchable>();
 	}
 
 	/// <summary>
@@ -41,12 +45,27 @@ public class ToccoVirtuale : MonoBehaviour
 	[Address(RVA = "0x24F3A00", Offset = "0x24F3A00", VA = "0x24F3A00")]
 	public void SetPosizione(Vector3 posizione)
 	{
+		transform.position = posizione;
+		foreach (Tocco tocco in listaTocchiCreati)
+			tocco.SetPosizioneVirtuale(posizione, true);
 	}
 
 	[Token(Token = "0x60004F4")]
 	[Address(RVA = "0x24F3A48", Offset = "0x24F3A48", VA = "0x24F3A48")]
 	private void Update()
 	{
+		if (Input.GetKeyDown(tastoAssociato))
+			Press();
+		else if (Input.GetKeyUp(tastoAssociato))
+			Release();
+
+		Vector3 movimento = new Vector3(Input.GetAxis("Horizontal"), 0f, 0f);
+		if (usaPianoOrizzontale)
+			movimento.z = Input.GetAxis("Vertical");
+		else
+			movimento.y = Input.GetAxis("Vertical");
+		if (movimento != Vector3.zero)
+			SetPosizione(transform.position + movimento * velocitaSpostamento * Time.deltaTime);
 	}
 
 	/// <summary>
@@ -57,30 +76,59 @@ public class ToccoVirtuale : MonoBehaviour
 	[Address(RVA = "0x24F3B54", Offset = "0x24F3B54", VA = "0x24F3B54")]
 	public void Press()
 	{
+		if (haPremuto)
+			return;
+		if (!specificaTouchable && cercaTouchablesAdOgniTocco)
+			PrendiTouchables();
+
+		// One virtual touch on each touchable, at this object's position.
+		foreach (Touchable touchable in specificaTouchable ? listaTouchable.lista : touchables)
+		{
+			Tocco tocco = touchable != null ? touchable.CreaToccoVirtuale(transform.position, true) : null;
+			if (tocco != null)
+				listaTocchiCreati.Add(tocco);
+		}
+		haPremuto = true;
+		if (debug)
+			Debug.Log("ToccoVirtuale: Press (" + listaTocchiCreati.Count + ")");
 	}
 
 	[Token(Token = "0x60004F6")]
 	[Address(RVA = "0x24F3D3C", Offset = "0x24F3D3C", VA = "0x24F3D3C")]
 	public void Release()
 	{
+		foreach (Tocco tocco in listaTocchiCreati)
+			tocco.Distruggi();
+		listaTocchiCreati.Clear();
+		haPremuto = false;
+		if (debug)
+			Debug.Log("ToccoVirtuale: Release");
 	}
 
 	[Token(Token = "0x60004F7")]
 	[Address(RVA = "0x24F3F0C", Offset = "0x24F3F0C", VA = "0x24F3F0C")]
 	public void Cancel()
 	{
+		foreach (Tocco tocco in listaTocchiCreati)
+			tocco.Cancella();
+		listaTocchiCreati.Clear();
+		haPremuto = false;
 	}
 
 	[Token(Token = "0x60004F8")]
 	[Address(RVA = "0x24F40E8", Offset = "0x24F40E8", VA = "0x24F40E8")]
 	public void Tap()
 	{
+		if (!isTapping)
+			StartCoroutine(TapCoroutine());
 	}
 
 	[Token(Token = "0x60004F9")]
 	[Address(RVA = "0x24F4198", Offset = "0x24F4198", VA = "0x24F4198")]
 	public void DoubleTap()
 	{
+		if (!isTapping)
+			StartCoroutine(DoubleTapCoroutine());
 	}
 
 	/// <summary>
@@ -91,14 +139,26 @@ public class ToccoVirtuale : MonoBehaviour
 	[Address(RVA = "0x24F4124", Offset = "0x24F4124", VA = "0x24F4124")]
 	private IEnumerator TapCoroutine()
 	{
-		return null;
+		isTapping = true;
+		Press();
+		yield return null;
+		Release();
+		isTapping = false;
 	}
 
 	[Token(Token = "0x60004FB")]
 	[Address(RVA = "0x24F41D4", Offset = "0x24F41D4", VA = "0x24F41D4")]
 	private IEnumerator DoubleTapCoroutine()
 	{
-		return null;
+		isTapping = true;
+		Press();
+		yield return null;
+		Release();
+		yield return null;
+		Press();
+		yield return null;
+		Release();
+		isTapping = false;
 	}
 
 	[Token(Token = "0x60004FC")]
@@ -235,6 +295,8 @@ public class ToccoVirtuale : MonoBehaviour
 	[FieldOffset(Offset = "0x50")]
 	private bool isTapping;
 
+	private Touchable[] touchables = new Touchable[0];
+
 	/// <summary>
 	/// Serializable so that Unity can show and save it as a nested field of the component.
 	/// </summary>
@@ -246,6 +308,7 @@ public class ToccoVirtuale : MonoBehaviour
 		[Address(RVA = "0x24F43D8", Offset = "0x24F43D8", VA = "0x24F43D8")]
 		public void AggiungiTouchable()
 		{
+			Array.Resize(ref lista, lista == null ? 1 : lista.Length + 1);
 		}
 
 		[Reordable]

@@ -6,14 +6,26 @@ public class Traduzione_UI : MonoBehaviour
 {
 	private void Start()
 	{
+		PrendiReferences();
+		Traduci();
 	}
 
 	private void PrendiReferences()
 	{
+		scritta = new Scritta();
+		scritta.gameObject = gameObject;
+		scritta.componenti = new Scritta.Componenti();
+		scritta.AggiornaComponenti();
 	}
 
 	private void SetText(SystemLanguage language, string text, int resize)
 	{
+		if (scritta == null)
+			PrendiReferences();
+		scritta.text = toUpperCase ? text.ToUpper() : text;
+		// A size of 0 keeps the text's own size.
+		if (resize > 0)
+			scritta.SetSize(resize);
 	}
 
 	/// <summary>
@@ -22,10 +34,20 @@ public class Traduzione_UI : MonoBehaviour
 	[ContextMenu("Traduci")]
 	public void Traduci()
 	{
+		SystemLanguage linguaScelta = debug ? lingua : Application.systemLanguage;
+		Traduzione traduzione = usaStringaGlobale
+			? (assetTraduzione != null ? StringaTradotta.Trova(assetTraduzione.listaTraduzioni, assetTraduzione.debug ? assetTraduzione.lingua : linguaScelta) : null)
+			: StringaTradotta.Trova(listaTraduzioni != null ? listaTraduzioni.listaElementi : null, linguaScelta);
+		if (traduzione != null)
+			SetText(traduzione.lingua, traduzione.testo, traduzione.resize);
 	}
 
 	private void CaricalistaTraduzioniDaAsset()
 	{
+		if (assetTraduzione == null)
+			return;
+		listaTraduzioni = new Traduzione_UI.ListaTraduzioni();
+		listaTraduzioni.listaElementi = (Traduzione[])assetTraduzione.listaTraduzioni.Clone();
 	}
 
 	/// <summary>
@@ -33,14 +55,23 @@ public class Traduzione_UI : MonoBehaviour
 	/// </summary>
 	private void Reset()
 	{
+		PopolaLista();
 	}
 
 	private void PopolaLista()
 	{
+		// One entry, in English, with the text the object shows now.
+		PrendiReferences();
+		Traduzione traduzione = new Traduzione();
+		traduzione.lingua = SystemLanguage.English;
+		traduzione.testo = scritta.text;
+		listaTraduzioni = new Traduzione_UI.ListaTraduzioni();
+		listaTraduzioni.listaElementi = new Traduzione[] { traduzione };
 	}
 
 	private void CambiaValoreDebug()
 	{
+		Traduci();
 	}
 
 	[Header("Text transformations")]
@@ -76,6 +107,20 @@ public class Traduzione_UI : MonoBehaviour
 	public Traduzione_UI.ListaTraduzioni listaTraduzioni;
 
 	private Scritta scritta;
+
+	/// <summary>
+	/// The global string the text shows; setting one makes the text use it.
+	/// </summary>
+	public StringaTradotta StringaTradotta
+	{
+		get { return assetTraduzione; }
+		set
+		{
+			assetTraduzione = value;
+			usaStringaGlobale = value != null;
+			Traduci();
+		}
+	}
 
 	[Serializable]
 	public class ListaTraduzioni

@@ -518,7 +518,7 @@ public class Transizione : MonoBehaviour
     }
     float GetOpacity(AnimazioneOpacita animazioneOpacita)
     {
-        return -999;
+        return elementoGrafico != null ? elementoGrafico.GetAlpha(animazioneOpacita.nomeProprietaColore) : 1f;
     }
     #endregion
 

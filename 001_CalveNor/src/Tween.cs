@@ -2,7 +2,8 @@ using DG.Tweening;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
+
+namespace Lorraria;
 
 [Serializable]
 public partial class Tween
@@ -22,7 +23,30 @@ public partial class Tween
         ValoreVector3,
         ValoreVector2,
         Salto,
-        Audio
+        Audio,
+
+        // The names LorrariaTween gives them, and the kinds it adds
+        NONE = Default,
+        POSIZIONE = Muovi,
+        BEZIER = Muovi,
+        SCALA = Scala,
+        ROTAZIONE = Ruota,
+        ROTQUATERNION = Ruota,
+        ALPHA = Alfa,
+        SCALAPUNCH = Punch,
+        COLORE = Colore,
+        SALTA = Salto,
+        VOLUME = Audio,
+        POSIZIONEX,
+        POSIZIONEY,
+        POSIZIONEZ,
+        SCALAX,
+        SCALAY,
+        SCALAZ,
+        ROTAZIONEX,
+        ROTAZIONEY,
+        ROTAZIONEZ,
+        POSIZIONELOCALESHAKE
     }
 
 
@@ -52,6 +76,12 @@ public partial class Tween
 
     public void Reset()
     {
+        percentualeProgresso = 0;
+        delayTrascorso = delay;
+        completato = false;
+        inizializzato = false;
+        prontoPerEssereEliminato = false;
+        inPausa = false;
     }
 
 
@@ -145,7 +175,7 @@ public partial class Tween
 
     private bool eventoOnStartInvocato = false;
 
-    private LorrariaTween lorrariaTween;
+    private LorrariaTween.Animazione lorrariaTween;
 
 
     private bool isChildren = false;
@@ -464,7 +494,7 @@ public partial class Tween
 
         // Delay and DelayedCall tweens count their delay down without returning, so they reach the
         // start event and the progress logic while the delay is still running.
-        if (lorrariaTween == LorrariaTween.Delay || lorrariaTween == LorrariaTween.DelayedCall)
+        if (lorrariaTween == LorrariaTween.Delay || lorrariaTween == LorrariaTween.Animazione.DelayedCall)
         {
             delayTrascorso -= deltaTime;
         }

@@ -13,6 +13,8 @@ namespace CalveNor.Tutorials.Ludo
 
         void Start()
         {
+            // The step's long text fits its box.
+            step6Text.enableAutoSizing = true;
         }
     }
 }

@@ -1,0 +1,5 @@
+public enum Dimensioni
+{
+	me2D,
+	me3D
+}

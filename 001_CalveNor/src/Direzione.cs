@@ -1,0 +1,9 @@
+public enum Direzione
+{
+	Su,
+	Giu,
+	SuSinistra,
+	SuDestra,
+	GiuSinistra,
+	GiuDestra
+}
