@@ -1,5 +1,4 @@
 using CalveNor.OfflineGames.Loader;
-using CalveNor.Shared.DataTypes;
 using UnityEngine;
 using UnityEngine.Serialization;
 

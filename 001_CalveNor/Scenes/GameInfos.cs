@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CalveNor.OfflineGames.Game;
+using UnityEngine;
+
+namespace CalveNor.Scenes
+{
+	/// <summary>
+	/// The GameInfo asset of every game, in the menu's order: one row per game with its id (the name of its folder and
+	/// prefab), English title and the flags its code reads. A game's helper adjusts its own row.
+	/// </summary>
+	internal static class GameInfos
+	{
+		static readonly (string id, string title, Action<GameInfo> set)[] rows =
+		{
+			("connect4", "Connect 4", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("z248", "2248", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
+			("z048", "2048", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
+			("solitaire", "Solitaire", g => { g.hasStreakAsScore = true; }),
+			("tris", "Tic Tac Toe", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("freecell", "FreeCell", g => { g.hasStreakAsScore = true; }),
+			("blockPuzzle", "Block Puzzle", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
+			("cardParty", "Card Party", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("ludo", "Ludo", g => { g.isTwoPlayer = true; }),
+			("waterSort", "Water Sort", g => { g.isLevelBased = true; }),
+			("battleship", "Battleship", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("dotsBoxes", "Dots and Boxes", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("hearts", "Hearts", g => { g.hasStreakAsScore = true; }),
+			("mancala", "Mancala", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("pingPong", "Ping Pong", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("pool", "Pool", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("slidingPuzzle", "Sliding Puzzle", g => { g.isLevelBased = true; }),
+			("chessPuzzles", "Chess Puzzles", g => { g.isLevelBased = true; }),
+			("flow", "Flow", g => { g.isLevelBased = true; }),
+			("hangman", "Hangman", g => { g.hasLanguage = true; g.hasStreakAsScore = true; }),
+			("minesweeper", "Minesweeper", g => { g.hasStreakAsScore = true; }),
+			("simon", "Simon", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
+			("snake2", "Snake", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
+			("watermelon", "Watermelon", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
+			("wordfinder", "Word Finder", g => { g.hasLanguage = true; g.isLevelBased = true; }),
+			("wordle", "Wordle", g => { g.hasLanguage = true; g.hasStreakAsScore = true; }),
+			("chess2", "Chess", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("dama", "Checkers", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("flappyDunk", "Flappy Dunk", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("memory", "Memory", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("sudoku", "Sudoku", g => { g.hasStreakAsScore = true; }),
+			("tapMatch", "Tap Match", g => { g.isLevelBased = true; }),
+		};
+
+		/// <summary>Every game id, in the menu's order.</summary>
+		internal static IEnumerable<string> Ids => rows.Select(r => r.id);
+
+		/// <summary>A new GameInfo asset for the game, as its row sets it.</summary>
+		internal static GameInfo Make(string id)
+		{
+			(string id, string title, Action<GameInfo> set) row = rows.First(r => r.id == id);
+			GameInfo info = ScriptableObject.CreateInstance<GameInfo>();
+			info.name = id;
+			info.id = id;
+			info.includeInRelease = true;
+			info.title = Text(row.title);
+			info.description = Text(row.title);
+			row.set(info);
+			return info;
+		}
+
+		static StringaTradotta Text(string english)
+		{
+			StringaTradotta text = ScriptableObject.CreateInstance<StringaTradotta>();
+			text.listaTraduzioni = new[] { new Traduzione { lingua = SystemLanguage.English, testo = english } };
+			return text;
+		}
+	}
+}
