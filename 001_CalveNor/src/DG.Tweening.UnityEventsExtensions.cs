@@ -43,6 +43,8 @@ public class WrappedEvent
         runtimeListenerCount++;
     }
 
+    public void AddListener(UnityAction function) => AddRuntimeListener(function);
+
     public void RemoveRuntimeListener(UnityAction function)
     {
         evento.RemoveListener(function);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace CalveNor.SyviRex;
@@ -11,6 +12,26 @@ public class AudioGenerators : MonoBehaviour {
     private bool isGeneratingAudio;
 
     public List<GeneratorI> generators;
+
+    // The voices: one per frequency in adsrFrequencies, a click and oneShotCount one-shots, made on
+    // Awake and silent until played.
+    public double[] adsrFrequencies;
+    public int oneShotCount = 1;
+    public DualOscillator[] adsrs;
+    public DualOscillator clickOsc;
+    public DualOscillator[] oneShot;
+
+    private void Awake() {
+        adsrs = adsrFrequencies.Select(Voice).ToArray();
+        clickOsc = Voice(440);
+        oneShot = Enumerable.Range(0, oneShotCount).Select(i => Voice(440)).ToArray();
+    }
+
+    private static DualOscillator Voice(double freq) {
+        var voice = new DualOscillator { osc1 = new Oscillator(freq, 1f, 0.5f), osc2 = new Oscillator(freq / 2, 1f, 0.25f) };
+        voice.Kill();
+        return voice;
+    }
 
     /// <summary>
     /// The lower harmonic's volume is the gain divided by the divisor, so 2 gives half volume; an
@@ -55,6 +76,9 @@ public class AudioGenerators : MonoBehaviour {
         lock (generators) {
             foreach (var generator in generators)
                 generator.OnAudioFilterRead(data, channels);
+            // The voices stay for the object's life, so they are not in generators.
+            foreach (var voice in adsrs.Append(clickOsc).Concat(oneShot))
+                voice.OnAudioFilterRead(data, channels);
             // Faded-out generators are done.
             generators.RemoveAll(g => g.IsStopped);
         }

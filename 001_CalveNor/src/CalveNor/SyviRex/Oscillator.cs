@@ -51,6 +51,18 @@ namespace CalveNor.SyviRex {
             targetVolume = 0;
         }
 
+        public void Start() {
+            targetVolume = 1;
+        }
+
+        /// <summary>
+        /// Silent at once, with no fade.
+        /// </summary>
+        public void Kill() {
+            targetVolume = 0;
+            volume = 0;
+        }
+
         /// <summary>
         /// Only true once the fade has fully reached zero, not as soon as Stop is called.
         /// </summary>
