@@ -8,6 +8,8 @@ using UnityAssert = UnityEngine.Assertions;
 using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using TMPro;
 using Random = UnityEngine.Random;
 
 namespace CalveNor
@@ -18,7 +20,7 @@ namespace CalveNor
         /// One hint, identified by its key. The show count lives in the model under "Toast:"+key,
         /// so two toasts with the same key share one count.
         /// </summary>
-        public class Toast
+        public partial class Toast
         {
             readonly ToastModel model;
             readonly string key;
@@ -28,6 +30,22 @@ namespace CalveNor
             readonly float yOffset;
             readonly bool landscape;
             readonly float opacity;
+            Timer lastShow;
+
+            /// <summary>
+            /// A hint with its key and message, shown for duration seconds.
+            /// </summary>
+            public Toast(ToastModel model, string key, string message, float duration = 3f, float extendHeight = 0f, float yOffset = 0f, bool landscape = false, float opacity = 1f)
+            {
+                this.model = model;
+                this.key = key;
+                this.message = message;
+                this.duration = duration;
+                this.extendHeight = extendHeight;
+                this.yOffset = yOffset;
+                this.landscape = landscape;
+                this.opacity = opacity;
+            }
 
             /// <summary>
             /// A null message throws inside Count, before any formatting.
@@ -70,28 +88,101 @@ namespace CalveNor
             
             public bool Show(string reasonForDebugLog="", string textOverride="", GameObject pointAt=null, PointDir pointAtDir = PointDir.DownRight, Action onHide = null, bool userHidingDisabled = false, float? yOffsetOverride = null)
             {
-                return false;
+                // One toast at a time: while one is up, another is not shown.
+                if (VistaToast.attuale != null)
+                    return false;
+                string testo = FormatToastMessage(string.IsNullOrEmpty(textOverride) ? message : textOverride);
+                VistaToast.Mostra(testo, duration, yOffsetOverride ?? yOffset, extendHeight, landscape, opacity, pointAt, pointAtDir, userHidingDisabled, onHide);
+                model.numShows.SetToken("Toast:" + key);
+                model.numShows.AddOrSubtractCount(1);
+                ShowsThisGame++;
+                lastShow = new Timer();
+                if (!string.IsNullOrEmpty(reasonForDebugLog))
+                    Debug.Log("Toast " + key + ": " + reasonForDebugLog);
+                return true;
             }
             
             public int GetNumShows()
             {
-                return 0;
+                model.numShows.SetToken("Toast:" + key);
+                return model.numShows.Count;
             }
             
             public Timer GetLastShow()
             {
-                return null;
+                return lastShow;
             }
 
             public int ShowsThisGame { get; private set; }
-            public long LastShowMsOrMax => 0;
+            public long LastShowMsOrMax => lastShow != null ? lastShow.Ms : long.MaxValue;
+
+            /// <summary>
+            /// The toast on screen: its text in a box under the canvas, near the object it points
+            /// at or low in the middle; it goes after its time, or when tapped unless that is off.
+            /// </summary>
+            public class VistaToast : MonoBehaviour, IPointerClickHandler
+            {
+                public static VistaToast attuale;
+                public TextMeshProUGUI testo;
+                float tempoRimasto;
+                bool hidingDisabilitato;
+                Action onHide;
+
+                public static void Mostra(string messaggio, float durata, float yOffset, float extendHeight, bool landscape, float opacita, GameObject pointAt, PointDir pointAtDir, bool userHidingDisabled, Action onHide)
+                {
+                    GameObject oggetto = new GameObject("Toast", typeof(RectTransform));
+                    Canvas canvas = FindObjectOfType<Canvas>();
+                    if (canvas != null)
+                        oggetto.transform.SetParent(canvas.transform, false);
+                    RectTransform rect = (RectTransform)oggetto.transform;
+                    rect.sizeDelta = new Vector2(Screen.width * (landscape ? 0.5f : 0.8f), 150f + extendHeight);
+                    if (pointAt != null)
+                    {
+                        Vector2 verso = pointAtDir == PointDir.DownRight ? new Vector2(1, -1) : pointAtDir == PointDir.UpLeft ? new Vector2(-1, 1) : pointAtDir == PointDir.UpRight ? new Vector2(1, 1) : new Vector2(-1, -1);
+                        rect.position = (Vector2)pointAt.transform.position + verso * 150f + Vector2.up * yOffset;
+                    }
+                    else
+                    {
+                        rect.position = new Vector2(Screen.width / 2f, Screen.height * 0.2f + yOffset);
+                    }
+                    oggetto.AddComponent<CanvasGroup>().alpha = opacita;
+                    attuale = oggetto.AddComponent<VistaToast>();
+                    attuale.testo = oggetto.AddComponent<TextMeshProUGUI>();
+                    attuale.testo.text = messaggio;
+                    attuale.tempoRimasto = durata;
+                    attuale.hidingDisabilitato = userHidingDisabled;
+                    attuale.onHide = onHide;
+                }
+
+                void Update()
+                {
+                    tempoRimasto -= Time.unscaledDeltaTime;
+                    if (tempoRimasto <= 0f)
+                        Nascondi();
+                }
+
+                public void OnPointerClick(PointerEventData eventData)
+                {
+                    if (!hidingDisabilitato)
+                        Nascondi();
+                }
+
+                public void Nascondi()
+                {
+                    if (attuale == this)
+                        attuale = null;
+                    Destroy(gameObject);
+                    onHide?.Invoke();
+                    onHide = null;
+                }
+            }
         }
         
         /// <summary>
         /// Wraps a Toast and decides when to show it from counts of correct and confused events,
         /// plus timers for stuck detection.
         /// </summary>
-        public class SmartToast
+        public partial class SmartToast
         {
             Toast toast;
             EventCounter correctEvents;
@@ -107,6 +198,27 @@ namespace CalveNor
             TimerExcludingAppPauses timeSinceLevelStart;
             bool stuckShownAlreadySinceLastInput;
 
+            /// <summary>
+            /// Seconds without input (times the stuckness factor) after which the player counts
+            /// as stuck.
+            /// </summary>
+            const float secondiPerBloccato = 20f;
+
+            /// <summary>
+            /// Decides when to show toast; parent runs its delayed calls.
+            /// </summary>
+            public SmartToast(Toast toast, MonoBehaviour parent = null)
+            {
+                this.toast = toast;
+                this.parent = parent;
+                correctEvents = new EventCounter();
+                confusedEvents = new EventCounter();
+                lastCorrectEvent = null;
+                timeSinceLastTap = new TimerExcludingAppPauses();
+                timeSinceLastGoodTap = new TimerExcludingAppPauses();
+                timeSinceLevelStart = new TimerExcludingAppPauses();
+            }
+
             public int NumCorrectThisSession => correctEvents.KeyCounterInSession(toast.Key);
             public int NumConfusedThisSession => confusedEvents.KeyCounterInSession(toast.Key);
             public Toast Toast => toast;
@@ -114,12 +226,16 @@ namespace CalveNor
 
             public void PointAt(GameObject obj, PointDir dir = PointDir.DownRight)
             {
+                pointAt = obj;
+                pointAtDir = dir;
             }
             public void PointAt(MonoBehaviour obj, PointDir dir = PointDir.DownRight)
             {
+                PointAt(obj != null ? obj.gameObject : null, dir);
             }
             public void DontPointAtAnything()
             {
+                pointAt = null;
             }
             
             /// <summary>
@@ -133,39 +249,100 @@ namespace CalveNor
 
             public void OnCorrectInputForStuckConsideration()
             {
+                timeSinceLastTap.Reset();
+                timeSinceLastGoodTap.Reset();
+                stuckShownAlreadySinceLastInput = false;
             }
             
             public void OnLevelStartForStuckConsideration()
             {
+                timeSinceLevelStart.Reset();
+                timeSinceLastTap.Reset();
+                timeSinceLastGoodTap.Reset();
+                stuckShownAlreadySinceLastInput = false;
             }
             
             public void OnTickForStuckConsideration(float stucknessFactor)
             {
+                // Stuck: no good input for a while (longer for a small factor); shown once until the
+                // next input.
+                if (stuckShownAlreadySinceLastInput || stucknessFactor <= 0f)
+                    return;
+                if (timeSinceLastGoodTap.Seconds >= secondiPerBloccato / stucknessFactor && timeSinceLevelStart.Seconds >= secondiPerBloccato / stucknessFactor)
+                {
+                    stuckShownAlreadySinceLastInput = true;
+                    JustShowToast();
+                }
             }
             
             public void OnCorrectEvent()
             {
+                correctEvents.AddEvent(toast.Key);
+                nConfusedSinceCorrect = 0;
+                nTimesSinceCorrect = 0;
+                lastCorrectEvent = new Timer();
+                OnCorrectInputForStuckConsideration();
             }
 
             public void OnConfusedInputEventConsideringLevel(int level, bool considerLevel = true, int minN = -1, int minNBetweenShows = 3, string textOverride="", bool allowFinalCaseAfterCorrectEvents = false, int limitForSecondCase = 4, int limitForSecondCasePerGame = 2, Action onChoseToShow = null, Action onChoseNotToShow = null)
             {
+                // Only on the early levels (up to minN, when set) the confusion counts.
+                if (considerLevel && minN >= 0 && level > minN)
+                {
+                    onChoseNotToShow?.Invoke();
+                    return;
+                }
+                if (nTimesSinceCorrect > 0 && nTimesSinceCorrect < minNBetweenShows)
+                {
+                    nTimesSinceCorrect++;
+                    onChoseNotToShow?.Invoke();
+                    return;
+                }
+                OnConfusedInputEvent(textOverride, allowFinalCaseAfterCorrectEvents, limitForSecondCase, limitForSecondCasePerGame, onChoseToShow, onChoseNotToShow);
             }
             
             public void CallOnConfusedAfter(float n, int minNBetweenShows = 3, string textOverride="", bool allowFinalCaseAfterCorrectEvents = false, int limitForSecondCase = 4, int limitForSecondCasePerGame = 2, Action onChoseToShow = null, Action onChoseNotToShow = null)
             {
+                parent.StartCoroutine(DopoSecondi(n, () => OnConfusedInputEventConsideringLevel(0, false, -1, minNBetweenShows, textOverride, allowFinalCaseAfterCorrectEvents, limitForSecondCase, limitForSecondCasePerGame, onChoseToShow, onChoseNotToShow)));
             }
             
             public void OnConfusedInputEvent(string textOverride="", bool allowFinalCaseAfterCorrectEvents = false, int limitForSecondCase = 4, int limitForSecondCasePerGame = 2, Action onChoseToShow = null, Action onChoseNotToShow = null, Action onHide = null, int maxShowsPerGame = 9999, int waitExtraNEventsBeforeConsider = 0)
             {
+                if (OnConfusedInputEventInternal(textOverride, allowFinalCaseAfterCorrectEvents, limitForSecondCase, limitForSecondCasePerGame, onHide, maxShowsPerGame, waitExtraNEventsBeforeConsider))
+                    onChoseToShow?.Invoke();
+                else
+                    onChoseNotToShow?.Invoke();
             }
             
             bool OnConfusedInputEventInternal(string textOverride="", bool allowFinalCaseAfterCorrectEvents = false, int limitForSecondCase = 4, int limitForSecondCasePerGame = 2, Action onHide = null, int maxShowsPerGame = 9999, int waitExtraNEventsBeforeConsider = 0)
             {
-                return false;
+                confusedEvents.AddEvent(toast.Key);
+                nConfusedSinceCorrect++;
+                timeSinceLastTap.Reset();
+                stuckShownAlreadySinceLastInput = false;
+                if (nConfusedSinceCorrect <= waitExtraNEventsBeforeConsider || toast.ShowsThisGame >= maxShowsPerGame)
+                    return false;
+
+                // Before any correct input the hint always helps; after some, only a few more times
+                // (limitForSecondCase in all, limitForSecondCasePerGame per game) and when allowed.
+                bool haFattoGiusto = correctEvents.Count > 0;
+                if (haFattoGiusto && (!allowFinalCaseAfterCorrectEvents || toast.GetNumShows() >= limitForSecondCase || toast.ShowsThisGame >= limitForSecondCasePerGame))
+                    return false;
+                if (!toast.Show("confused", textOverride, pointAt, pointAtDir, onHide))
+                    return false;
+                nTimesSinceCorrect = 1;
+                return true;
+            }
+
+            static System.Collections.IEnumerator DopoSecondi(float secondi, Action azione)
+            {
+                yield return new WaitForSeconds(secondi);
+                azione();
             }
 
             public void JustShowToast(string textOverride = "", Action onHide = null)
             {
+                toast.Show("just show", textOverride, pointAt, pointAtDir, onHide);
             }
         }
         
@@ -178,10 +355,37 @@ namespace CalveNor
             TimerExAppPauses timeSinceLastShow;
             Model model;
             int numShowsThisSession;
+            readonly string key;
+            static readonly System.Collections.Generic.Dictionary<string, CustomToastCounter> perChiave = new System.Collections.Generic.Dictionary<string, CustomToastCounter>();
 
-            string NumShowsKey => null;
+            /// <summary>
+            /// The counts of the prompt with this key, kept in the model.
+            /// </summary>
+            internal CustomToastCounter(string key, Model model)
+            {
+                this.key = key;
+                this.model = model;
+                NumShows = model.GetInt(NumShowsKey, 0);
+                NumTimesSinceLastShow = model.GetInt(NumTimesSinceLastShowKey, 0);
+            }
 
-            string NumTimesSinceLastShowKey => null;
+            static CustomToastCounter PerChiave(string key)
+            {
+                if (!perChiave.TryGetValue(key, out CustomToastCounter counter))
+                    perChiave[key] = counter = new CustomToastCounter(key, new Model("CustomToastCounter"));
+                return counter;
+            }
+
+            void Salva()
+            {
+                model.SetInt(NumShowsKey, NumShows);
+                model.SetInt(NumTimesSinceLastShowKey, NumTimesSinceLastShow);
+                model.Save();
+            }
+
+            string NumShowsKey => "CustomToast:" + key + ":numShows";
+
+            string NumTimesSinceLastShowKey => "CustomToast:" + key + ":numTimesSinceLastShow";
 
             int NumShows { get; set; }
 
@@ -189,20 +393,40 @@ namespace CalveNor
 
             public bool ShouldShow(int minTimesBeforeFirstShow = 0, int minFurtherTimesBeforeSecondShow = 3, int maxPerSession = 1, int maxShows = 2, float minSecondsBetweenInSameSession = 2 * 60)
             {
-                return false;
+                // This occasion counts; it shows after enough of them, within the per-session and
+                // lifetime caps and the gap between shows in the session.
+                NumTimesSinceLastShow++;
+                bool mostra = NumShows < maxShows && numShowsThisSession < maxPerSession
+                    && NumTimesSinceLastShow > (NumShows == 0 ? minTimesBeforeFirstShow : minFurtherTimesBeforeSecondShow)
+                    && (timeSinceLastShow == null || timeSinceLastShow.Seconds >= minSecondsBetweenInSameSession);
+                if (mostra)
+                {
+                    NumShows++;
+                    numShowsThisSession++;
+                    NumTimesSinceLastShow = 0;
+                    timeSinceLastShow = new TimerExAppPauses();
+                }
+                Salva();
+                return mostra;
             }
 
             public static bool ShouldShowForKey(string key, int minTimesBeforeFirstShow = 0, int minFurtherTimesBeforeSecondShow = 3, int maxPerSession = 1, int maxShows = 2, float minSecondsBetweenInSameSession = 2 * 60)
             {
-                return false;
+                return PerChiave(key).ShouldShow(minTimesBeforeFirstShow, minFurtherTimesBeforeSecondShow, maxPerSession, maxShows, minSecondsBetweenInSameSession);
             }
             
             public void ResetCounts()
             {
+                NumShows = 0;
+                NumTimesSinceLastShow = 0;
+                numShowsThisSession = 0;
+                timeSinceLastShow = null;
+                Salva();
             }
             
             public static void ResetCountsForKey(string key)
             {
+                PerChiave(key).ResetCounts();
             }
         }
         
@@ -218,9 +442,24 @@ namespace CalveNor
             int activityThresholdMs;
             bool hadAnyTouch;
 
+            public UserActiveChecker(int activityThresholdMs)
+            {
+                this.activityThresholdMs = activityThresholdMs;
+                timeSinceLastTouch = new TimerExcludingAppPauses();
+            }
+
             public bool IsActive()
             {
-                return false;
+                // A finger down, or one lifted less than activityThresholdMs ago.
+                if (Input.touchCount > 0)
+                {
+                    Touch touch = Input.GetTouch(0);
+                    hadAnyTouch = true;
+                    lastTouchWasTouchEnded = touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled;
+                    timeSinceLastTouch.Reset();
+                    return true;
+                }
+                return hadAnyTouch && (!lastTouchWasTouchEnded || timeSinceLastTouch.Ms < activityThresholdMs);
             }
         }
     }
