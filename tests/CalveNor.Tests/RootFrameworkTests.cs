@@ -184,6 +184,23 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void APausedLorrariaTweenWaitsUntilResumed()
+		{
+			GameObject go = new GameObject("Pedina");
+			Tween tween = LorrariaTween.Scala(go, 3f, 1f);
+			PlayerLoop.Run(0.25f);
+			LorrariaTween.Pausa(go);
+			float scalaInPausa = go.transform.localScale.x;
+
+			PlayerLoop.Run(1f);
+			Assert.Equal(scalaInPausa, go.transform.localScale.x);
+
+			LorrariaTween.Riprendi(tween);
+			PlayerLoop.Run(1.5f);
+			Assert.Equal(3f, go.transform.localScale.x, 3);
+		}
+
+		[Fact]
 		public void APooledObjectIsReused()
 		{
 			GameObject prefab = new GameObject("Pezzo");
@@ -238,7 +255,14 @@ namespace CalveNor.Tests
 			Assert.DoesNotContain("Lorraria", file);
 			Assert.True(SaveManager.Esiste("record", false));
 			Assert.Null(SaveManager.Carica<Record>("assente"));
+
+			// Under an encrypted file name the key still finds, reads and deletes it.
+			Assert.NotEqual("opzioni", SaveManager.Salva("opzioni", new Record { nome = "audio" }, nomeFileCriptato: true));
+			Assert.Equal("audio", SaveManager.Carica<Record>("opzioni", nomeFileCriptato: true).nome);
+			Assert.True(SaveManager.Cancella("opzioni"));
+			Assert.False(SaveManager.Esiste("opzioni"));
 		}
+
 #pragma warning restore CS0618
 	}
 }
