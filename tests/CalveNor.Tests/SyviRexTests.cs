@@ -168,5 +168,26 @@ namespace CalveNor.Tests
 			Assert.Equal(new[] { "cat" }, reloaded[Difficulty.Easy].words);
 			Assert.Equal(0, reloaded[Difficulty.Medium].level);
 		}
+	
+		[Fact]
+		public void SwipeDetectorTurnsATapIntoTheDirectionOfItsSide()
+		{
+			SwipeDetector detector = new GameObject("swipes").AddComponent<SwipeDetector>();
+			detector.tapControlsAlwaysLeadToChangeInDirection = true;
+			PlayerLoop.Frame();
+
+			var right = new GameObject("right");
+			right.transform.position = new Vector3(1000f, 900f, 0f);
+			HostInput.Tap(right);
+			Assert.Equal(Vector2Int.right, detector.GetDirection());
+			Assert.True(detector.Swiped);
+			Assert.Null(detector.GetDirection());
+
+			var top = new GameObject("top");
+			top.transform.position = new Vector3(600f, 1800f, 0f);
+			HostInput.Tap(top);
+			Assert.Equal(Vector2Int.up, detector.GetDirection());
+			Assert.Equal(Vector2.up, detector.snappedSwipeDir);
+		}
 	}
 }
