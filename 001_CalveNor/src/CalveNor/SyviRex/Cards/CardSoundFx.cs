@@ -21,6 +21,9 @@ namespace CalveNor.SyviRex.Cards
         private int nQueuedMoveSfx;
         private Coroutine moveSfxCoroutine;
 
+        // One of the move sounds, picked at random.
+        private AudioClip MoveClip => cardMoveSfx.sound[Random.Range(0, cardMoveSfx.sound.Length)];
+
         public void PlayCardMoveSfx(int nCards)
         {
             // Sounds still waiting in the queue count against the cap, so a burst never queues
@@ -29,7 +32,7 @@ namespace CalveNor.SyviRex.Cards
             if (nClipsToUse <= 0)
                 return;
 
-            var clip = cardMoveSfx.clip;
+            var clip = MoveClip;
             AudioSource source = GetComponent<AudioSource>();
                 
             source.volume = cardMoveSfx.volume;
@@ -59,7 +62,7 @@ namespace CalveNor.SyviRex.Cards
             {
                 // Realtime wait, so the stagger is unaffected by the time scale.
                 yield return new WaitForSecondsRealtime(concurrentSoundDelay);
-                source.PlayOneShot(cardMoveSfx.clip);
+                source.PlayOneShot(MoveClip);
                 --nQueuedMoveSfx;
             }
         }
