@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CalveNor.Shared.NPlayers;
 using CalveNor.SyviRex;
+using CalveNor.SyviRex.Cards;
 using UnityEngine;
 using Xunit;
 
@@ -188,6 +189,55 @@ namespace CalveNor.Tests
 			HostInput.Tap(top);
 			Assert.Equal(Vector2Int.up, detector.GetDirection());
 			Assert.Equal(Vector2.up, detector.snappedSwipeDir);
+		}
+	
+		static SceneCard<int> MakeCard(int n)
+		{
+			var go = new GameObject("card" + n);
+			new GameObject("front").transform.SetParent(go.transform);
+			new GameObject("back").transform.SetParent(go.transform);
+			SceneCard<int> card = go.AddComponent<SceneCard<int>>();
+			card.front = go.transform.GetChild(0).gameObject;
+			card.back = go.transform.GetChild(1).gameObject;
+			card.cardCollider = go.AddComponent<BoxCollider2D>();
+			card.Initialize(n, null);
+			return card;
+		}
+
+		[Fact]
+		public void CardTakenFromTheHandIsPlacedOnThePileAndTakenBack()
+		{
+			var handObject = new GameObject("hand");
+			handObject.AddComponent<CardLayout<int>>().kind = CardLayout<int>.LayoutKind.Horizontal;
+			PlayerHand<int> hand = handObject.AddComponent<PlayerHand<int>>();
+			var pileObject = new GameObject("pile");
+			CardLayout<int> pileLayout = pileObject.AddComponent<CardLayout<int>>();
+			pileLayout.kind = CardLayout<int>.LayoutKind.DiscardStack;
+			pileLayout.revealed = true;
+			PooledCardPile<int> pile = pileObject.AddComponent<PooledCardPile<int>>();
+			CardAnimator<int> animator = new GameObject("animator").AddComponent<CardAnimator<int>>();
+			animator.CardSettings = ScriptableObject.CreateInstance<CardSettings>();
+			PlayerLoop.Frame();
+			hand.Initialize(animator);
+			pile.Initialize(null, animator.CardSettings, animator);
+
+			var cards = new List<SceneCard<int>> { MakeCard(7), MakeCard(8), MakeCard(9) };
+			hand.PlaceSceneCards(cards, 0f);
+			Assert.All(cards, c => Assert.Same(handObject.transform, c.transform.parent));
+
+			SceneCard<int> taken = hand.TakeSceneCard(8);
+			Assert.Same(cards[1], taken);
+			Assert.False(hand.HasSceneCard(8));
+			Assert.Equal(new[] { 7, 9 }, hand.SceneCards.Select(c => c.Card));
+			Assert.Null(hand.TakeSceneCard(8));
+
+			taken.SortingOrder = 3;
+			float delay = pile.PlaceSceneCard(taken);
+			Assert.Equal(2f * Mathf.Max(pile.dealStaggerSeconds, animator.CardSettings.MoveHalfTime), delay);
+			Assert.Same(pileObject.transform, taken.transform.parent);
+			Assert.True(taken.IsRevealed);
+			Assert.Same(taken, pile.TakeSceneCard(8));
+			Assert.Null(taken.transform.parent);
 		}
 	}
 }
