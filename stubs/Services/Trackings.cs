@@ -1,12 +1,11 @@
-// Stand-in for the services the trackers listen to and read (Shared/Trackings): their events are SharedTracking's events
-// under the names the trackers use; analytics calls are dropped; the tracking store keeps rows in memory and models in PlayerPrefs.
+// Stand-in for the services the trackers read (Shared/Trackings): analytics calls are dropped; the tracking store keeps rows
+// in memory and models in PlayerPrefs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using CalveNor.Shared.Store;
 using CalveNor.Shared.Trackings;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -18,16 +17,11 @@ namespace CalveNor.Shared.Services
 	{
 		// App tracking transparency exists on iOS only.
 		internal static bool attAuthorized;
-
-		internal static event Action<bool> onStartConsent { add => SharedTracking.OnStartConsent += value; remove => SharedTracking.OnStartConsent -= value; }
 	}
 
 	internal class AppStateModel
 	{
 		internal static AppStateModel instance { get; } = new AppStateModel();
-
-		internal static event Action onStartSession { add => SharedTracking.OnStartSession += value; remove => SharedTracking.OnStartSession -= value; }
-		internal static event Action<bool> onTargetedAdsOnInstall { add => SharedTracking.OnTargetedAdsOnInstall += value; remove => SharedTracking.OnTargetedAdsOnInstall -= value; }
 
 		// No time server is asked: the device clock is the network time.
 		internal int serverTimeOffset => 0;
@@ -41,47 +35,6 @@ namespace CalveNor.Shared.Services
 		{
 			return true;
 		}
-	}
-
-	internal static class NotificationManager
-	{
-		internal static event Action<string> onNotificationClick { add => SharedTracking.OnNotificationClick += value; remove => SharedTracking.OnNotificationClick -= value; }
-	}
-
-	internal static class MaxSdkManager
-	{
-		internal static event Action<string, string, string> onAdRequest { add => SharedTracking.OnAdRequest += value; remove => SharedTracking.OnAdRequest -= value; }
-		internal static event Action<string, string, string> onAdNotReady { add => SharedTracking.OnAdNotReady += value; remove => SharedTracking.OnAdNotReady -= value; }
-		internal static event Action<string, string, string, float> onAdOpenDelay { add => SharedTracking.OnAdOpenDelay += value; remove => SharedTracking.OnAdOpenDelay -= value; }
-		internal static event Action<string, string, string, float, float> onAdLoaded { add => SharedTracking.OnAdLoaded += value; remove => SharedTracking.OnAdLoaded -= value; }
-		internal static event Action<string, string, string> onAdImpression { add => SharedTracking.OnAdImpression += value; remove => SharedTracking.OnAdImpression -= value; }
-		internal static event Action<string, string, string, string> onAdFailedToLoad { add => SharedTracking.OnAdFailedToLoad += value; remove => SharedTracking.OnAdFailedToLoad -= value; }
-		internal static event Action<string, string, string, string> onAdFailedToShow { add => SharedTracking.OnAdFailedToShow += value; remove => SharedTracking.OnAdFailedToShow -= value; }
-	}
-
-	internal static class FirebaseRemoteConfig
-	{
-		internal static event Action<string, int> onFirebaseInstallState { add => SharedTracking.OnFirebaseInstallState += value; remove => SharedTracking.OnFirebaseInstallState -= value; }
-	}
-
-	internal static class RatingModel
-	{
-		internal static event Action<int> onRating { add => SharedTracking.OnRating += value; remove => SharedTracking.OnRating -= value; }
-	}
-
-	internal static class RemoteConfigModel
-	{
-		internal static event Action<float> onRemoteConfigDelay { add => SharedTracking.OnRemoteConfigDelay += value; remove => SharedTracking.OnRemoteConfigDelay -= value; }
-	}
-
-	internal static class PurchaseModel
-	{
-		internal static event Action<IapProduct, string, string, string, string> onTrackPurchase { add => SharedTracking.OnTrackPurchase += value; remove => SharedTracking.OnTrackPurchase -= value; }
-	}
-
-	internal static class ShareModel
-	{
-		internal static event Action onShare { add => SharedTracking.OnShare += value; remove => SharedTracking.OnShare -= value; }
 	}
 
 	internal static class Localizer

@@ -1,3 +1,5 @@
+using UnityEngine.Purchasing;
+
 namespace CalveNor.Shared.Store
 {
     /// <summary>
@@ -39,5 +41,32 @@ namespace CalveNor.Shared.Store
         [Il2CppDummyDll.FieldOffset(Offset = "0x40")]
         [Il2CppDummyDll.Token(Token = "0x4000E8A")]
         public string currencyCode;
+
+        internal ProductType productType => isConsumable ? ProductType.Consumable : ProductType.NonConsumable;
+
+        internal long priceAmountMicros => (long)(price * 1000000m);
+
+        internal string priceCurrencyCode => currencyCode;
+
+        public IapProduct()
+        {
+        }
+
+        /// <summary>
+        /// A product as the store describes it.
+        /// </summary>
+        internal IapProduct(Product product, bool salesAPICall)
+        {
+            id = product.definition.id;
+            title = product.metadata.localizedTitle;
+            price = product.metadata.localizedPrice;
+            currencyCode = product.metadata.isoCurrencyCode;
+            formattedPrice = price + " " + currencyCode;
+        }
+
+        internal string Log()
+        {
+            return $"{id} \"{title}\" {formattedPrice} consumable={isConsumable}";
+        }
     }
 }
