@@ -23,6 +23,24 @@ namespace CalveNor.Shared.Ads.Applovin
 
 		public bool blocksLoading => state == State.Loading;
 
+		// The placements asked for so far.
+		private readonly HashSet<string> requestedPlacements = new HashSet<string>();
+
+		public IEnumerable<string> placements => requestedPlacements;
+		public bool canLoad => state != State.Loading;
+		public CalveNorUnity.ADS.ConnectionState connectionState => Application.internetReachability == NetworkReachability.NotReachable
+			? CalveNorUnity.ADS.ConnectionState.Disconnected : CalveNorUnity.ADS.ConnectionState.Connected;
+
+		public void Schedule(Action action, float delay)
+		{
+			CalveNor.Shared.Utils.ThreadUtil.CallLater(delay, action);
+		}
+
+		public void Load(string placement)
+		{
+			Load(placement, null);
+		}
+
 		// The subclasses subscribe their MAX callbacks here.
 		public virtual void Initialize()
 		{
@@ -31,6 +49,7 @@ namespace CalveNor.Shared.Ads.Applovin
 		internal void Load(string placement, Action<bool, string> callback)
 		{
 			placementToLoad = placement;
+			requestedPlacements.Add(placement);
 			Callbacks = new ApplovinAds.AdCallbacks(callback);
 			LoadAd();
 		}

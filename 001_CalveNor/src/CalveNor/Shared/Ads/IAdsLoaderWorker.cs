@@ -1,10 +1,14 @@
+using System;
+using System.Collections.Generic;
+using CalveNorUnity.ADS;
+
 namespace CalveNor.Shared.Ads
 {
     /// <summary>
     /// Implementations expose a check separate from the load itself.
     /// </summary>
     [Il2CppDummyDll.Token(Token = "0x200036E")]
-    public interface IAdsLoaderWorker
+    internal interface IAdsLoaderWorker
     {
         [Il2CppDummyDll.Token(Token = "0x60014C7")]
         bool WillLoadAd();
@@ -14,5 +18,16 @@ namespace CalveNor.Shared.Ads
         /// </summary>
         [Il2CppDummyDll.Token(Token = "0x60014C8")]
         string LoadAd();
+
+        // What AdsLoader polls: when to look again, whether and where it may load, and the load.
+        void Schedule(Action action, float delay);
+
+        ConnectionState connectionState { get; }
+
+        IEnumerable<string> placements { get; }
+
+        bool canLoad { get; }
+
+        void Load(string placement);
     }
 }
