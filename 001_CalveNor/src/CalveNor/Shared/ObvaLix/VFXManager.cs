@@ -19,9 +19,9 @@ namespace CalveNor.Shared.ObvaLix {
         /// </summary>
         public void ResettaEsplosioni()
         {
-            for (int i = 0; i < pool.numeroOggetti; i++)
+            for (int i = 0; i < pool.size; i++)
             {		
-			    GameObject currobj = pool.oggettiPool[i];
+			    GameObject currobj = pool.gameObjects[i];
 			    currobj.transform.position = new Vector3(0,0,0);
 			    currobj.GetComponent<SpriteRenderer>().color = new Color(1,1,1,0);
             }
@@ -58,7 +58,7 @@ namespace CalveNor.Shared.ObvaLix {
             {
                 yield break;
             }
-		    GameObject currobj = pool.GetItemDisponibile();
+		    GameObject currobj = pool.GetPooledGameObject();
 		    // Returns quietly when the pool has no object to hand out.
 		    if (currobj == null)
             {
