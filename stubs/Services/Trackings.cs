@@ -77,9 +77,9 @@ namespace CalveNor.Shared.Common
 		internal const string C_DEVICE_ID = "c_device_id";
 		internal const string NETWORK_TIME = "network_time";
 		internal const string BUILD_VERSION = "build_version";
-		internal const string PLATFORM = "platform";
+		internal const string PLATFORM = "c_platform"; // GetFields also sends "platform"
 		internal const string CONTENT_VERSION = "content_version";
-		internal const string ACTION = "action";
+		internal const string ACTION = "name"; // the event's name, which the tracker logs
 		internal const string COUNTRY = "country";
 	}
 }
