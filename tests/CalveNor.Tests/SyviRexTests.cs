@@ -239,5 +239,44 @@ namespace CalveNor.Tests
 			Assert.Same(taken, pile.TakeSceneCard(8));
 			Assert.Null(taken.transform.parent);
 		}
+	
+		// A game that ends when told to, as Simon and Minesweeper do.
+		public class EndingGame : LevelControllerExt
+		{
+			public int restarts;
+			public void Finish(bool won) { if (won) Victory(); else Loser(); }
+			protected override void Restart() { restarts++; base.Restart(); }
+		}
+
+		[Fact]
+		public void LevelControllerExtStartsEndsAndRestarts()
+		{
+			EndingGame game = new GameObject("game").AddComponent<EndingGame>();
+			game.difficultySetting = Difficulty.Hard;
+			PlayerLoop.Frame();
+			Assert.True(game.canTap);
+			game.SetCanTap(LevelControllerExt.CanTapIndex.Popup, false);
+			Assert.False(game.canTap);
+			game.SetCanTap(LevelControllerExt.CanTapIndex.Popup, true);
+			Assert.True(game.canTap);
+
+			game.score = 4;
+			Frames(60);
+			game.Finish(false);
+			Assert.True(game.ended);
+			Assert.True(game.inputBlocked);
+			Assert.False(game.gameWon);
+			Dictionary<string, object> inf = game.GetTrackingInf();
+			Assert.Equal("Hard", inf["difficulty"]);
+			Assert.Equal(4, inf["score"]);
+			Assert.InRange((long)inf["timeMs"], 1010, 1020); // 61 frames since it was made
+
+			Assert.False(game.TryRestart()); // input is blocked until the view lets the game go on
+			game.inputBlocked = false;
+			Assert.True(game.TryRestart());
+			Assert.Equal(1, game.restarts);
+			Assert.False(game.ended);
+			Assert.Equal(0L, game.GetTrackingInf()["timeMs"]);
+		}
 	}
 }
