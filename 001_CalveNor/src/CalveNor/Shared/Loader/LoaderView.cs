@@ -83,7 +83,7 @@ namespace CalveNor.Shared.Loader {
 
 		#region Loading
 		public Dictionary<string, long> GetStartupTimes() {
-			return null;
+			return timer.times;
 		}
 
 		private IEnumerator LoadCo() {
