@@ -37,14 +37,14 @@ namespace CalveNor.OfflineGames.Popups {
 		
 		public override void ClosePressed() {
 			// Ignores presses while closed or closing, so a repeated tap cannot close twice.
-			if(!IsOpen) return;
+			if(!open) return;
 
             base.ClosePressed();
 		}
 		
 		public void OnReportNowPressed() {
 			// The guard keeps a double tap from invoking the report callback twice.
-			if(!IsOpen) return;
+			if(!open) return;
 
             onReportedCallback?.Invoke();
 			Close();

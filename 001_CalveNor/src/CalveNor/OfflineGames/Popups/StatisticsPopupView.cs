@@ -27,7 +27,7 @@ namespace CalveNor.OfflineGames.Popups
         {
             // The fields are set inside the callback so they are in place before the popup's Open
             // runs.
-            LoadPopupAndOpen<StatisticsPopupView>(popupView =>
+            Shared.Views.PopupManager.instance.OpenPopup<StatisticsPopupView>(popupView =>
             {
                 popupView.gameInfo = gameInfo;
                 popupView.difficulty = difficulty;
