@@ -32,6 +32,26 @@ namespace CalveNor.SyviRex
             }
         }
 
+        public static Coroutine StartCoroutine(this MonoBehaviour me, Action action, float delayInSeconds)
+        {
+            return me.StartCoroutine(Routine());
+            IEnumerator Routine()
+            {
+                yield return new WaitForSeconds(delayInSeconds);
+                action();
+            }
+        }
+
+        /// <summary>
+        /// Stops the coroutine held in the ref, if any, and keeps the new one there.
+        /// </summary>
+        public static void StopAndStartCoroutine(this MonoBehaviour me, ref Coroutine coroutine, IEnumerator routine)
+        {
+            if (coroutine != null)
+                me.StopCoroutine(coroutine);
+            coroutine = me.StartCoroutine(routine);
+        }
+
         public static Vector3 GetLocalPos(this MonoBehaviour me) => me.transform.localPosition;
 
         public static Vector3 GetWorldPos(this MonoBehaviour me) => me.transform.position;
@@ -94,10 +114,10 @@ namespace CalveNor.SyviRex
 
         public static void PlayAudio(this MonoBehaviour obj, AudioClip clip, float pitch = 1, float randomPitch = 0, float volume = 1, int channel = 0, bool waitForComplete = false,
         bool playOnEmptyChannel = true, float delay = 0)
-        => obj.DoAfterDelay(() => AudioPlayer.Instance.PlayAudioClip(clip, pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel), delay, doInstantlyIfNoDelay: true);
+        => obj.DoAfterDelay(() => AudioManager.Instance.Play(clip, pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel), delay, doInstantlyIfNoDelay: true);
 
         public static void PlayAudio(this MonoBehaviour obj, AudioClipWithVolume clip, float pitch = 1, float randomPitch = 0, float volume = 1, int channel = 0, bool waitForComplete = false,
         bool playOnEmptyChannel = true, float delay = 0) 
-        => obj.DoAfterDelay(() => AudioPlayer.Instance.PlayAudioClip(clip, pitch, randomPitch, volume, channel, waitForComplete, playOnEmptyChannel), delay, doInstantlyIfNoDelay: true);
+        => obj.DoAfterDelay(() => AudioManager.Instance.Play(clip.audioClip, pitch, randomPitch, volume * clip.volume, channel, waitForComplete, playOnEmptyChannel), delay, doInstantlyIfNoDelay: true);
     }
 }
