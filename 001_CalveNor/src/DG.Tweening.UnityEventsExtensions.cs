@@ -43,8 +43,6 @@ public class WrappedEvent
         runtimeListenerCount++;
     }
 
-    public void AddListener(UnityAction function) => AddRuntimeListener(function);
-
     public void RemoveRuntimeListener(UnityAction function)
     {
         evento.RemoveListener(function);

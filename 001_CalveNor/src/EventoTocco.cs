@@ -31,3 +31,17 @@ public class OutputEventTocco
 
 	public static implicit operator Tocco(OutputEventTocco output) => output.tocco;
 }
+
+namespace CalveNor.SyviRex
+{
+	// The English twins, used by JTouchable's TouchEvents and GestureEvents.
+	[Serializable]
+	public class TouchEvent : UnityEvent<JTouch>
+	{
+	}
+
+	[Serializable]
+	public class GestureEvent : UnityEvent<Gesture>
+	{
+	}
+}

@@ -11,6 +11,7 @@ public partial class JButton
 	public WrappedEvent onClick => callback.onTap;
 	public WrappedEvent onPressedDown => callback.onPress;
 	public WrappedEvent onPressedUp => callback.onRelease;
+	public WrappedEvent onReleased => callback.onRelease;
 
 	/// <summary>
 	/// Whether the button's graphic takes pointer hits.

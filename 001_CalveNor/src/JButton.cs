@@ -73,9 +73,6 @@ public partial class JButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
 	public JButton.Callback callback;
 
-	public WrappedEvent onClick => callback.onTap;
-	public WrappedEvent onReleased => callback.onRelease;
-
 	[SpaceStackable][SerializeField]
 	bool inspector_spaceAttribute_2636;
 
