@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using CalveNor.Shared.NPlayers;
+using Core;
 using UnityEngine;
 
 namespace CalveNor.SyviRex
@@ -74,6 +75,13 @@ namespace CalveNor.SyviRex
                     GameView.instance.UpdateScoreSingle(value);
             }
         }
+
+        protected LevelCompleteController levelCompleteController;
+
+        /// <summary>
+        /// The best gain the level-complete screen holds.
+        /// </summary>
+        protected int BetterScore => levelCompleteController != null ? levelCompleteController.betterScore : 0;
 
         // Time on this level, leaving out pauses; restarts with the level.
         protected readonly TimerExcludingAppPauses levelTimer = new TimerExcludingAppPauses();

@@ -8,6 +8,7 @@ using DG.Tweening;
 using Core;
 using Random = UnityEngine.Random;
 using CalveNor.SyviRex;
+using CalveNor.Shared.NPlayers;
 using TMPro;
 namespace CalveNor.Games.Simon
 {
@@ -318,6 +319,7 @@ namespace CalveNor.Games.Simon
             AddToSequence(0);
             AddToSequence(0);
             base.Restart();
+            PlaySequence();
         }
 
 
