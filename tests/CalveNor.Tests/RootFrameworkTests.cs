@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using CalveNor.SyviRex;
 using Lorraria;
 using UnityEngine;
 using Xunit;
@@ -237,6 +238,26 @@ namespace CalveNor.Tests
 			poolSystem.Istanzia(Vector3.one);
 
 			Assert.Equal(2, poolSystem.oggettiPool.Length);
+		}
+
+		[Fact]
+		public void AToastShowsAndHides()
+		{
+			Toast toast = new Toast(new ToastModel(), "undo", "Tap *here*", 2f);
+			bool nascosto = false;
+
+			Assert.True(toast.Show(onHide: () => nascosto = true));
+			Assert.False(toast.Show());
+			PlayerLoop.Frame();
+			Toast.VistaToast vista = UnityEngine.Object.FindObjectOfType<Toast.VistaToast>();
+			Assert.Equal("Tap he <color=#ffefc4>*</color>re", vista.testo.text);
+			Assert.Equal(1, toast.GetNumShows());
+
+			PlayerLoop.Run(2.5f);
+			Assert.True(nascosto);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<Toast.VistaToast>());
+			Assert.True(toast.Show());
+			Assert.Equal(2, toast.GetNumShows());
 		}
 
 #pragma warning disable CS0618
