@@ -120,19 +120,23 @@ namespace UnityEngine
 			foreach (FieldInfo f in Fields(o.GetType()))
 			{
 				Type t = f.FieldType;
-				if (f.DeclaringType.Assembly == engine || f.GetValue(o) != null || depth > 6)
+				object value = f.GetValue(o);
+				if (f.DeclaringType.Assembly == engine || depth > 6)
 					continue;
-				if (t == typeof(string))
+				if (value == null && t == typeof(string))
 					f.SetValue(o, "");
-				else if (t.IsArray && t.GetArrayRank() == 1)
+				else if (value == null && t.IsArray && t.GetArrayRank() == 1)
 					f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
-				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				else if (value == null && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 					f.SetValue(o, Activator.CreateInstance(t));
-				else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+				else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !IsCollection(t)
 					&& (t.IsSerializable || t.Assembly == engine) && !t.ContainsGenericParameters && t.GetConstructor(Type.EmptyTypes) != null)
 				{
-					object value = Activator.CreateInstance(t);
-					f.SetValue(o, value);
+					if (value == null)
+					{
+						value = Activator.CreateInstance(t);
+						f.SetValue(o, value);
+					}
 					if (t.Assembly != engine)
 						FillDefaults(value, depth + 1);
 				}
