@@ -12,6 +12,12 @@ public class AudioGenerators : MonoBehaviour {
 
     public List<GeneratorI> generators;
 
+    // The voices a game plays: one per key or tile, a click, one-shot effects, and two free ones.
+    public DualOscillator[] adsrs;
+    public DualOscillator clickOsc;
+    public DualOscillator[] oneShot;
+    public DualOscillator oscillator1, oscillator2;
+
     /// <summary>
     /// The lower harmonic's volume is the gain divided by the divisor, so 2 gives half volume; an
     /// id of -1 means none was given.

@@ -17,6 +17,15 @@ namespace CalveNor.SyviRex
         public class Category
         {
             public string name;
+            public readonly List<(string label, Func<string> getText, Action<string> onSet, Action<object> onTap)> entries = new List<(string, Func<string>, Action<string>, Action<object>)>();
+
+            /// <summary>
+            /// An entry showing getText(); onSet takes a typed value and onTap a tap on it, either may be null.
+            /// </summary>
+            public void Add(string label, Func<string> getText, Action<string> onSet, Action<object> onTap)
+            {
+                entries.Add((label, getText, onSet, onTap));
+            }
         }
 
         /// <summary>

@@ -51,6 +51,16 @@ namespace CalveNor.SyviRex {
             targetVolume = 0;
         }
 
+        public void Start() {
+            targetVolume = 1;
+        }
+
+        // Stops at once, without the fade.
+        public void Silence() {
+            targetVolume = 0;
+            volume = 0;
+        }
+
         /// <summary>
         /// Only true once the fade has fully reached zero, not as soon as Stop is called.
         /// </summary>

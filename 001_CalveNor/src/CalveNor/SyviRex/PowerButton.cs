@@ -78,5 +78,106 @@ namespace CalveNor.SyviRex
             numberValue.text = number.ToString();
         }
         
+    
+        // --- The names the games use for the same states and effects ---
+
+        public enum State
+        {
+            AN_ENABLED,
+            DISABLED_BUT_BUY_MORE,
+        }
+
+        public WrappedEvent onClick => button.onClick;
+        public WrappedEvent onTap => button.onClick;
+        public JButton buttonScript => button;
+        public TextMeshProUGUI txtNumRemaining => numberValue;
+
+        public int count
+        {
+            get => lastNumber;
+            set => SetNumber(value, false);
+        }
+
+        public bool isGrey
+        {
+            get => inactive.activeSelf;
+            set => SetInactive(value);
+        }
+
+        private bool glowing;
+
+        /// <summary>
+        /// Turning it on plays the increase particles once.
+        /// </summary>
+        public bool shouldGlow
+        {
+            get => glowing;
+            set
+            {
+                if (value && !glowing)
+                    StartAttraction();
+                glowing = value;
+            }
+        }
+
+        /// <summary>
+        /// Enabled shows the badge as the number (none when empty); buy-more shows the add prompt.
+        /// </summary>
+        public void SwitchTo(State state, string labelText, string badge)
+        {
+            SetInactive(false);
+            SetLabel(labelText);
+            addNoVideo.SetActive(false);
+            value.SetActive(state == State.AN_ENABLED && badge != "");
+            add.SetActive(state == State.DISABLED_BUT_BUY_MORE);
+            numberValue.text = badge;
+        }
+
+        public void SetLabel(string text)
+        {
+            label.text = text;
+        }
+
+        private bool isRed;
+        private Color? origNumberColor;
+
+        public void SetIsRed(bool red)
+        {
+            origNumberColor ??= numberValue.color;
+            isRed = red;
+            numberValue.color = red ? Color.red : origNumberColor.Value;
+        }
+
+        public bool IsRed() => isRed;
+
+        public void SetHintAmount(int amount) => SetNumber(amount, true);
+
+        public void SetBadgeValue(int amount, bool doIncreaseAnimation, object source = null) => SetNumber(amount, doIncreaseAnimation);
+
+        public void SetPresent(bool present, bool doIncreaseAnimation)
+        {
+            SetInactive(!present);
+            if (present && doIncreaseAnimation)
+                StartIncreaseEffect();
+        }
+
+        /// <summary>
+        /// Shows the text in place of the number; empty hides it.
+        /// </summary>
+        public void SetInfoText(string text)
+        {
+            numberValue.text = text;
+            value.SetActive(text != "");
+        }
+
+        public void StartIncreaseEffect()
+        {
+            foreach (var particle in powerIncreaseAnimation.GetComponentsInChildren<ParticleSystem>())
+                particle.Play();
+        }
+
+        public void StartAttraction() => StartIncreaseEffect();
+
+        public void StartClickEffect() => AnimUtils.QuickBulge(this);
     }
 }
