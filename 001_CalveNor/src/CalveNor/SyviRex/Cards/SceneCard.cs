@@ -88,6 +88,12 @@ namespace CalveNor.SyviRex.Cards
 
 		public float BaseScale => baseScale;
 
+		public TCard HandledCard => card;
+
+		public void ShowFront() => IsRevealed = true;
+
+		public void ShowBack() => IsRevealed = false;
+
 		/// <summary>
 		/// Shows the front or the back when the tween gets to it.
 		/// </summary>
