@@ -13,13 +13,16 @@ public class AudioGenerators : MonoBehaviour {
 
     public List<GeneratorI> generators;
 
-    // The voices: one per frequency in adsrFrequencies, a click and oneShotCount one-shots, made on
-    // Awake and silent until played.
-    public double[] adsrFrequencies;
-    public int oneShotCount = 1;
+    // The voices a game plays: one per key or tile, a click, one-shot effects, and two free ones.
     public DualOscillator[] adsrs;
     public DualOscillator clickOsc;
     public DualOscillator[] oneShot;
+    public DualOscillator oscillator1, oscillator2;
+
+    // The notes of adsrs and the number of one-shots: Awake makes those voices and the click, silent
+    // until played.
+    public double[] adsrFrequencies;
+    public int oneShotCount = 1;
 
     private void Awake() {
         adsrs = adsrFrequencies.Select(Voice).ToArray();

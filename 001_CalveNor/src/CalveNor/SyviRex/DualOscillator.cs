@@ -1,85 +1,92 @@
-using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace CalveNor.SyviRex {
+    public enum EPitchClass {
+        Chromatic,
+        Diatonic,
+    }
+
     public class DualOscillator : GeneratorI {
         public Oscillator osc1;
         public Oscillator osc2;
         public int id;
 
+        public enum State {
+            Off,
+            On,
+        }
+
+        public State state;
+
         /// <summary>
-        /// A value of the voice that LFOs move.
+        /// A value an LFO can move; node and gain name the parameter itself.
         /// </summary>
         public class Param {
-            public readonly List<(double rate, float depth, string shape, EPitchClass pitchClass, int pitchOffset)> lfos = new();
+            public double value;
+            public Param node => this;
+            public Param gain => this;
         }
 
-        public class Frequency {
-            public readonly Param node = new Param();
+        public readonly Param frequency = new Param();
+        public readonly Param masterGain = new Param();
+
+        // Slow modulations: the parameter, how far, how fast (Hz) and the wave shape.
+        public readonly List<(Param target, double depth, float rate, string waveform)> lfos = new List<(Param, double, float, string)>();
+
+        // Samples left before an envelope releases; negative when none runs.
+        private int envelopeSamples = -1;
+
+        /// <summary>
+        /// Sounds for the given seconds, then fades out.
+        /// </summary>
+        public void StartEnvelope(float seconds) {
+            state = State.On;
+            osc1.Start();
+            envelopeSamples = (int)(seconds * AudioSettings.outputSampleRate);
         }
 
-        public class Gain {
-            public readonly Param gain = new Param();
+        public void StartOneShot(double freq, float gain, string waveform, float duration, double attack, float decay, float sustain, float release, float detune, double delay) {
+            osc1.freq = freq;
+            osc1.gain = gain;
+            frequency.value = freq;
+            masterGain.value = gain;
+            StartEnvelope(duration);
         }
 
-        public readonly Frequency frequency = new Frequency();
-        public readonly Gain masterGain = new Gain();
+        public void AddToLFO(Param target, double depth, float rate, string waveform, EPitchClass pitchClass = EPitchClass.Chromatic, int pitchOffset = 0) {
+            lfos.Add((target, depth, rate, waveform));
+        }
 
-        // When an enveloped note fades; a held note has none.
-        private DateTime releaseAt = DateTime.MaxValue;
+        // Release, as the key is let go: the note fades out.
+        public void Relase() {
+            Stop();
+        }
+
+        public void Kill() {
+            state = State.Off;
+            envelopeSamples = -1;
+            osc1.Silence();
+        }
 
         /// <summary>
         /// Only osc1 is rendered; osc2 takes no part in output or stopping here.
         /// </summary>
         public void OnAudioFilterRead(float[] data, int channels) {
-            if (DateTime.Now >= releaseAt)
-                osc1.Stop();
             osc1.OnAudioFilterRead(data, channels);
+            if (envelopeSamples < 0)
+                return;
+            envelopeSamples -= data.Length / channels;
+            if (envelopeSamples <= 0)
+                Stop();
         }
 
         public void Stop() {
+            state = State.Off;
+            envelopeSamples = -1;
             osc1.Stop();
         }
 
         public bool IsStopped => osc1.IsStopped;
-
-        /// <summary>
-        /// Sounds the note for length seconds, then lets it fade.
-        /// </summary>
-        public void StartEnvelope(float length) {
-            osc1.Start();
-            releaseAt = DateTime.Now.AddSeconds(length);
-        }
-
-        /// <summary>
-        /// Sounds the note held, until Kill.
-        /// </summary>
-        public void Relase() {
-            osc1.Start();
-            releaseAt = DateTime.MaxValue;
-        }
-
-        /// <summary>
-        /// Silences the note at once, with no fade.
-        /// </summary>
-        public void Kill() {
-            osc1.Kill();
-        }
-
-        /// <summary>
-        /// A note of freq at gain for length seconds, without the LFOs of the last one. osc1's plain
-        /// sine renders neither the wave shape nor the envelope's times.
-        /// </summary>
-        public void StartOneShot(int freq, float gain, string shape, float length, double attack, float decay, float sustain, float release, float detune, double delay) {
-            osc1.freq = freq;
-            osc1.gain = gain;
-            frequency.node.lfos.Clear();
-            masterGain.gain.lfos.Clear();
-            StartEnvelope(length);
-        }
-
-        public void AddToLFO(Param param, double rate, float depth, string shape, EPitchClass pitchClass, int pitchOffset) {
-            param.lfos.Add((rate, depth, shape, pitchClass, pitchOffset));
-        }
     }
 }

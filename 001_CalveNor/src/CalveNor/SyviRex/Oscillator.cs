@@ -55,10 +55,8 @@ namespace CalveNor.SyviRex {
             targetVolume = 1;
         }
 
-        /// <summary>
-        /// Silent at once, with no fade.
-        /// </summary>
-        public void Kill() {
+        // Stops at once, without the fade.
+        public void Silence() {
             targetVolume = 0;
             volume = 0;
         }
