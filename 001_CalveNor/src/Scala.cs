@@ -158,6 +158,14 @@ public class Scala : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// Places the object (a slider's handle) at a local position.
+    /// </summary>
+    public void SetPosition(Vector3 position)
+    {
+        transform.localPosition = position;
+    }
+
     public void CalcolaScalaFinale()
     {
         deltaTime = timeIndipendent ? Time.unscaledDeltaTime : Time.deltaTime;

@@ -48,6 +48,10 @@ namespace CalveNor.OfflineGames.Game
         public string restartYesText;
         [Tooltip("If set, override the resume pop-up's title with the given string.")]
         public string resumeTitle;
+        /// <summary>
+        /// The key the chosen difficulty is kept under; empty for a game with no difficulty to choose.
+        /// </summary>
+        public string difficultyKey;
 
         #region Tutorial
 

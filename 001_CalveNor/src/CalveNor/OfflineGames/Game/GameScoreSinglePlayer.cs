@@ -63,13 +63,13 @@ namespace CalveNor.OfflineGames.Game
             switch (diff)
             {
                 case Difficulty.Easy:
-                    difficultyText.text = G.L10n.Trad_UIBE.StringaTradotta.GetValutaAppropriata();
+                    difficultyText.text = G.L10n.Trad_UIBE.assetTraduzione.GetValutaAppropriata();
                     break;
                 case Difficulty.Medium:
-                    difficultyText.text = G.L10n.Trad_UIBT.StringaTradotta.GetValutaAppropriata();
+                    difficultyText.text = G.L10n.Trad_UIBT.assetTraduzione.GetValutaAppropriata();
                     break;
                 case Difficulty.Hard:
-                    difficultyText.text = G.L10n.Trad_UIBA.StringaTradotta.GetValutaAppropriata();
+                    difficultyText.text = G.L10n.Trad_UIBA.assetTraduzione.GetValutaAppropriata();
                     break;
             }
         }

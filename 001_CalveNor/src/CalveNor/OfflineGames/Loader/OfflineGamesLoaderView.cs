@@ -1,10 +1,15 @@
 using System.Collections;
 using CalveNor.SyviRex;
+using CalveNor.OfflineGames.FlowControl;
+using CalveNor.OfflineGames.Loader.WelcomePopup;
+using CalveNor.OfflineGames.Main;
 using CalveNor.OfflineGames.Popups;
+using CalveNor.OfflineGames.Trackings;
 using CalveNor.Shared;
 using CalveNor.Shared.ObvaLix;
 using CalveNor.Shared.Models;
 using CalveNor.Shared.Popups;
+using CalveNor.Shared.Views;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -50,20 +55,29 @@ namespace CalveNor.OfflineGames.Loader
             yield return TermsPopupView.OpenByTwisterAndWaitForClosedCo(twisterState);
         }
 
+        /// <summary>
+        /// The answer of the consent popup decides whether ads may be targeted.
+        /// </summary>
+        private void OnTwisterConsentResponse(bool accepted)
+        {
+            UserPreferences.SetBool(UserPreferences.PROP_TARGETED_ADS, accepted);
+            UserPreferences.Save();
+        }
+
         private protected override IEnumerator OpenAndWaitForTargetedAdsPopupCo()
         {
-            yield return TargetedAdsDisclaimerPopupView.OpenByTwisterAndWaitForClosedCo();
+            yield return PopupManager.instance.OpenAndWaitForPopupCo<TargetedAdsPopupView>();
         }
         private protected override void InitializeTracking()
         {
-            base.InitializeTracking();
             // Reading the instance creates the tracker now, after base tracking has been set up.
-            _ = Tracker.instance;
+            _ = Tracking.instance;
         }
 
         private protected override void InitializeAdsManager()
         {
-            base.InitializeAdsManager();
+            // The ads manager makes itself on first use.
+            _ = AdsManager.instance;
         }
 
         private protected override IEnumerator WaitForMainViewCo()
@@ -76,6 +90,8 @@ namespace CalveNor.OfflineGames.Loader
         private protected override void OnLoadCoComplete()
         {
             base.OnLoadCoComplete();
+            // Loading is over: the menu shows.
+            GamesListPopupView.instance.Open();
         }
 
         /// <summary>
@@ -89,7 +105,7 @@ namespace CalveNor.OfflineGames.Loader
         #region Unity Editor
         public void ReapplyDarkModeSetting()
         {
-            darkModeReapplier.Reapply(DarkModeManager.isEnabled);
+            darkModeReapplier.Reapply(this);
         }
         #endregion
     }

@@ -23,7 +23,7 @@ namespace CalveNor.OfflineGames.Loader
         /// </summary>
         public void Apply()
         {
-            image.sprite = DarkModeManager.isEnabled ? darkModeSprite : lightModeSprite;
+            image.sprite = MMS_DarkMode.darkMode ? darkModeSprite : lightModeSprite;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CalveNor.Firebase.Prefs;
 using CalveNor.SyviRex;
 
 namespace CalveNor.OfflineGames.Main
@@ -13,7 +12,7 @@ namespace CalveNor.OfflineGames.Main
         /// </summary>
         private const string FAVOURITES_KEY = "favourites";
 
-        private Model model;
+        private Model model = new Model("Favourites");
         private static Favourites inst;
         private List<string> favourites;
 
@@ -33,7 +32,7 @@ namespace CalveNor.OfflineGames.Main
 
         private void SaveFavourites()
         {
-            Plugin.Instance.SharedPrefs.SetStrings(FAVOURITES_KEY, favourites.ToArray());
+            model.SetPref(FAVOURITES_KEY, favourites.ToArray());
 
             // Instance points to inst, so this assignment usually copies the list back onto
             // itself.
@@ -43,7 +42,7 @@ namespace CalveNor.OfflineGames.Main
         private void EnsureFavouritesLoaded()
         {
             // Loads once and caches the list; a missing key gives an empty list.
-            favourites ??= new List<string>(Plugin.Instance.SharedPrefs.GetStrings(FAVOURITES_KEY, new string[0]));
+            favourites ??= new List<string>(model.GetPref(FAVOURITES_KEY, new string[0]));
         }
 
         #endregion

@@ -3,13 +3,14 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Newtonsoft.Json.Serialization;
 using CalveNor.OfflineGames;
 using CalveNor.OfflineGames.Game;
 using CalveNor.OfflineGames.Popups;
 using UnityEngine.SceneManagement;
 using CalveNor.Shared.Models;
 using CalveNor.SyviRex;
+using CalveNor.Interop;
+using CalveNor.Shared.Views;
 
 namespace CalveNor.OfflineGames.Main
 {
@@ -78,7 +79,7 @@ namespace CalveNor.OfflineGames.Main
         /// The tween is kept in a field so a scroll that is still running can be reached again
         /// later.
         /// </summary>
-        private Tween movingToTopTween;
+        private DG.Tweening.Tween movingToTopTween;
 
         private bool hadFavouritePreviously;
 
@@ -103,33 +104,88 @@ namespace CalveNor.OfflineGames.Main
 
         internal override void Awake()
         {
-            
+            base.Awake();
+            instance = this;
+            // Banners from firstNonGameButton on are not games (house ads); the rest are, one per id.
+            allButtons = GetComponentsInChildren<GameBannerButton>(true);
+            int firstNonGameIndex = firstNonGameButton != null ? firstNonGameButton.transform.GetSiblingIndex() : int.MaxValue;
+            foreach (GameBannerButton button in allButtons)
+            {
+                button.originalIndex = button.transform.GetSiblingIndex();
+                if (button.originalIndex >= firstNonGameIndex)
+                {
+                    allNonGameButtons.Add(button);
+                }
+                else
+                {
+                    allGameButtons.Add(button);
+                    allButtonsByGameId.Add(button.gameInfo.id, button);
+                }
+            }
         }
 
         internal override void Open()
         {
-            
+            base.Open();
+            PlaceFavouritesFirst();
+            ShowRemoveAdsButton(!RemoveAds.instance.purchased);
         }
 
+        /// <summary>
+        /// Favourites come first, in the order they were added; the other games keep their own
+        /// order, and the non-game banners stay after them.
+        /// </summary>
+        internal void PlaceFavouritesFirst()
+        {
+            List<string> favourites = Favourites.Instance.Favorites;
+            int index = 0;
+            foreach (string gameId in favourites)
+            {
+                if (allButtonsByGameId.TryGetValue(gameId, out GameBannerButton button))
+                    button.transform.SetSiblingIndex(index++);
+            }
+            allGameButtons.Sort((a, b) => a.originalIndex.CompareTo(b.originalIndex));
+            foreach (GameBannerButton button in allGameButtons)
+            {
+                if (!favourites.Contains(button.gameInfo.id))
+                    button.transform.SetSiblingIndex(index++);
+            }
+            // The first time there are favourites the list shows them from the top.
+            if (favourites.Count > prevNFavourites && !hadFavouritePreviously)
+            {
+                hadFavouritePreviously = true;
+                MoveToTop();
+            }
+            prevNFavourites = favourites.Count;
+        }
+
+        /// <summary>
+        /// The menu hides while the game plays.
+        /// </summary>
         public void StartGame(GameInfo gameInfo)
         {
-            
+            Close();
+            OfflineGamesGameView gameView = OfflineGamesGameView.instance;
+            gameView.StartCoroutine(gameView.StartGameCo(gameInfo, false, false));
         }
 
         public void OpenGameDifficultyPopup(GameInfo gameInfo)
         {
-            
+            PopupManager.instance.OpenPopup<GameDifficultyPopupView>(popupView => popupView.UpdateGameInfo(gameInfo));
         }
 
+        /// <summary>
+        /// Against the computer, with its difficulty, or against a friend.
+        /// </summary>
         public void OpenGameModePopup(GameInfo gameInfo)
         {
-            
+            PopupManager.instance.OpenPopup<GameModeAndDifficultyPopupView>(popupView => popupView.UpdateGameInfo(gameInfo));
         }
 
 
         internal void ShowRemoveAdsButton(bool show)
         {
-            
+            removeAdsButton.SetActive(show);
         }
 
         public void Share()
@@ -137,30 +193,41 @@ namespace CalveNor.OfflineGames.Main
             
         }
 
+        /// <summary>
+        /// A touch on the list stops its scroll to the top.
+        /// </summary>
         public void OnViewportPressed()
         {
-            
+            if (!movingToTop)
+                return;
+            movingToTopTween.Kill();
+            movingToTop = false;
         }
 
         // Used by the scroll-to-top button
         public void MoveToTop()
         {
-            
+            RectTransform content = scrollRect.content;
+            movingToTopTween?.Kill();
+            movingToTop = true;
+            float duration = Mathf.Abs(content.anchoredPosition.y) / 1000f * scrollToTopTempo / 50f;
+            movingToTopTween = DOTween.To(() => content.anchoredPosition, position => content.anchoredPosition = position, new Vector2(content.anchoredPosition.x, 0f), duration)
+                .OnComplete(() => movingToTop = false);
         }
 
         private void ShowHouseAdForProduct(HouseAdPopupView.Product product)
         {
-            
+            HouseAdPopupView.Open(product);
         }
 
         public void ShowHouseAdFor2p()
         {
-            
+            ShowHouseAdForProduct(HouseAdPopupView.Product.TwoPlayers);
         }
 
         public void ShowHouseAdFor4p()
         {
-            
+            ShowHouseAdForProduct(HouseAdPopupView.Product.FourPlayers);
         }
     }
 }

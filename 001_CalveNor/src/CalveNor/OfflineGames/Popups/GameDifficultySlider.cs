@@ -7,8 +7,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using System;
 
-using CalveNor.SyviRex.Views;
-using CalveNor.Shared.Quirks;
 using CalveNor.OfflineGames.Game;
 using CalveNor.Shared.ObvaLix;
 using NaughtyAttributes;
@@ -478,7 +476,7 @@ namespace CalveNor.OfflineGames.Popups
                 }
             }
 
-            private string emojiAnimationName;
+            private string emojiAnimationName = "emojiAnimation";
 
             /// <summary>
             /// Removes the first clip whose name starts with "emojiAnimation", then adds an empty

@@ -1,22 +1,13 @@
 using CalveNor.SyviRex;
-using CalveNor.SyviRex.Views;
 using CalveNor.OfflineGames.Game;
-using CalveNor.Shared.Api;
 using CalveNor.Shared.ObvaLix;
 using CalveNor.Shared.NPlayers;
-using CalveNor.Shared.Quirks;
-using CalveNor.Shared.Popup;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
 
-using CalveNor.Shared.Cache;
 using CalveNor.Shared.Common;
-using CalveNor.Shared.IntEnums;
-using CalveNor.Shared.MListExt;
-using CalveNor.Shared.ScriptableObjects;
-using CalveNor.Shared.Webview;
 
 namespace CalveNor.OfflineGames.Popups
 {

@@ -6,19 +6,13 @@ using UnityEngine.Video;
 using CalveNor.Shared.ObvaLix;
 using System.Collections;
 using System;
-using CalveNor.Shared.ScriptableObjects;
-using CalveNor.Shared.Cache;
 using DG.Tweening;
-using CalveNor.Shared.IndexedDB;
 using UnityEngine.Events;
 using UnityEngine.Networking;
-using CalveNor.Shared.Dates;
 using CalveNor.Shared.Common;
 using CalveNor.OfflineGames.Api;
-using CalveNor.Shared.Api;
 using UnityEngine.SceneManagement;
 using CalveNor.OfflineGames.Popups;
-using CalveNor.Shared.Popup;
 
 namespace CalveNor.OfflineGames.Popups
 {
@@ -61,6 +55,11 @@ namespace CalveNor.OfflineGames.Popups
         public GameObject closeButton;
 
         public GameObject[] crossPromoteGames;
+        [SerializeField] private VideoClip[] videoClips;
+        /// <summary>
+        /// The store ids of the promoted apps, by product.
+        /// </summary>
+        [SerializeField] private string[] storeAppIds;
 
         private int counter;
         private Action callback;
@@ -69,6 +68,7 @@ namespace CalveNor.OfflineGames.Popups
         private int currentIndex;
         private GameObject crossPromoteGame;
         private Product product;
+        private bool blocked;
 
         internal override void Open()
         {
@@ -96,7 +96,7 @@ namespace CalveNor.OfflineGames.Popups
             UpdateCounter();
             // If the user already closed the popup, it is not closed again, so the callback runs
             // only once.
-            if (closed) yield break;
+            if (!open) yield break;
 
             ClosePressed();
         }
@@ -158,6 +158,45 @@ namespace CalveNor.OfflineGames.Popups
                     );
                     break;
             }
+        }
+
+        /// <summary>
+        /// Random picks one of the promoted products.
+        /// </summary>
+        private int ProductEnumToInt(Product product)
+        {
+            return product == Product.Random ? UnityEngine.Random.Range(0, crossPromoteGames.Length) : (int)product;
+        }
+
+        private VideoClip getVideoClip(Product product)
+        {
+            return videoClips[ProductEnumToInt(product)];
+        }
+
+        private VideoPlayer startVideo(Product product)
+        {
+            VideoPlayer player = GetComponentInChildren<VideoPlayer>(true);
+            player.source = VideoSource.VideoClip;
+            player.clip = getVideoClip(product);
+            return player;
+        }
+
+        /// <summary>
+        /// The popup opens the promoted apps' store pages itself.
+        /// </summary>
+        private HouseAdPopupView windowManager()
+        {
+            return this;
+        }
+
+        private void OpenIPhonePlusTwoPlayerUrl()
+        {
+            Application.OpenURL(Shared.Dict.STORE_REVIEW_URL + storeAppIds[(int)Product.TwoPlayers]);
+        }
+
+        private void OpenIPhonePlusFourPlayerUrl()
+        {
+            Application.OpenURL(Shared.Dict.STORE_REVIEW_URL + storeAppIds[(int)Product.FourPlayers]);
         }
     }
 }

@@ -1,5 +1,6 @@
 using CalveNor.OfflineGames.FlowControl;
 using CalveNor.Shared.ObvaLix;
+using CalveNor.Shared.Views;
 
 namespace CalveNor.OfflineGames.Loader.WelcomePopup
 {
@@ -50,11 +51,11 @@ namespace CalveNor.OfflineGames.Loader.WelcomePopup
             UserPreferences.SetBool(UserPreferences.PROP_TARGETED_ADS, targetedAds);
             UserPreferences.Save();
 
-            GameManager.Instance.menu.targetedAdsPopupView.Close();
+            Close();
 
             // The welcome popup opens only when HideAll returns true.
             if (WelcomePopupUtils.HideAll())
-                GameManager.Instance.menu.welcomePopupView.Open();
+                PopupManager.instance.OpenPopup<WelcomePopupView>();
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using CalveNor.OfflineGames.FlowControl;
 using CalveNor.Shared.ObvaLix;
+using CalveNor.Shared.Views;
 
 namespace CalveNor.OfflineGames.Loader.WelcomePopup
 {
@@ -50,7 +51,7 @@ namespace CalveNor.OfflineGames.Loader.WelcomePopup
             // Mirrors the targeted-ads flow: the welcome popup is reopened only when HideAll
             // returns true.
             if (WelcomePopupUtils.HideAll())
-                GameManager.Instance.menu.welcomePopupView.Open();
+                PopupManager.instance.OpenPopup<WelcomePopupView>();
         }
 
         #endregion

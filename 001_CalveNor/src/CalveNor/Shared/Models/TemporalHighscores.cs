@@ -1,0 +1,53 @@
+using System;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace CalveNor.Shared.Models
+{
+    /// <summary>
+    /// A game's best scores of today, of this week and of all time, kept in PlayerPrefs under its key.
+    /// </summary>
+    internal class TemporalHighscores
+    {
+        [JsonProperty] internal double today;
+        [JsonProperty] internal double thisWeek;
+        [JsonProperty] internal double allTime;
+        [JsonProperty] private DateTime day;
+
+        private string key;
+
+        /// <summary>
+        /// A new day clears today's best, a new week (from Monday) this week's.
+        /// </summary>
+        internal static TemporalHighscores Load(string key)
+        {
+            TemporalHighscores highscores = JsonConvert.DeserializeObject<TemporalHighscores>(PlayerPrefs.GetString(key, "{}"));
+            highscores.key = key;
+            DateTime now = DateTime.Now.Date;
+            if (highscores.day != now)
+            {
+                highscores.today = 0;
+                if (WeekStart(highscores.day) != WeekStart(now))
+                    highscores.thisWeek = 0;
+                highscores.day = now;
+            }
+            return highscores;
+        }
+
+        /// <summary>
+        /// Takes a score into every best it beats, and saves.
+        /// </summary>
+        internal void Update(double score)
+        {
+            today = Math.Max(today, score);
+            thisWeek = Math.Max(thisWeek, score);
+            allTime = Math.Max(allTime, score);
+            PlayerPrefs.SetString(key, JsonConvert.SerializeObject(this));
+        }
+
+        private static DateTime WeekStart(DateTime date)
+        {
+            return date.AddDays(-(((int)date.DayOfWeek + 6) % 7));
+        }
+    }
+}
