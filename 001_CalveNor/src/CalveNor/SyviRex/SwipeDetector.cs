@@ -139,7 +139,7 @@ namespace CalveNor.SyviRex {
         private Vector2Int GetSwipeInternal(AllowedPlanes allowedPlanes, bool lowerThreshold) {
             if (detectSwipeOnlyAfterRelease) {
                 Profiler.BeginSample("detectSwipeOnlyAfterRelease");
-                if (Input.GetMouseButton(0)) {
+                if (Input.GetMouseButtonDown(0)) {
                     touchStart = Input.mousePosition;
                 } else if (Input.GetMouseButtonUp(0)) {
                     touchEnd = Input.mousePosition;

@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Linq;
+using CalveNor.Shared.NPlayers;
 using CalveNor.SyviRex;
 using UnityEngine;
 using UnityEngine.Rendering;
+using Random = UnityEngine.Random;
 
 namespace CalveNor.Games.Snake2
 {
@@ -71,7 +74,7 @@ namespace CalveNor.Games.Snake2
         {
             get
             {
-                return null;
+                return MMS_DarkMode.darkMode ? darkModeBoard : lightModeBoard;
             }
         }
 
@@ -86,7 +89,13 @@ namespace CalveNor.Games.Snake2
 
         private Settings GetSettings()
         {
-            return null;
+            switch (difficultySetting)
+            {
+                case Difficulty.Easy:   return easySettings;
+                case Difficulty.Hard:   return hardSettings;
+            }
+
+            return mediumSettings;
         }
 
         [SerializeField]
@@ -132,17 +141,30 @@ namespace CalveNor.Games.Snake2
         private bool gameFinished;
         private float lastUsedMovesPerSecond;
         private bool inResetState;
+        private ResultEnum result = new ResultEnum();
+        private Frog frog = new Frog();
 
         public void OnPauseButtonClicked()
         {
+            paused = !paused;
         }
 
         protected override void Awake()
         {
+            base.Awake();
+            segments = new List<SnakeSegment>();
+            allFood = new List<Food>();
+            segmentsPool = new Pool<SnakeSegment>(segmentPrefab, snakeParent.transform);
+            foodPool = new Pool<Food>(food, snakeParent.transform);
+            eatEffectPool = new ParticleSystemPool(eatEffect.gameObject);
+            soundAscender = new SoundAscender(soundAscenderTimeThreshold);
         }
 
         public override void Start()
         {
+            base.Start();
+            snakeHeadCollider.onCollision += OnSnakeCollision;
+            ResetState();
         }
 
         /// <summary>
@@ -177,6 +199,23 @@ namespace CalveNor.Games.Snake2
 
         void Update()
         {
+            if (paused || gameFinished)
+                return;
+
+            // A difficulty the view sets after Start lays the grid out again.
+            Settings settings = GetSettings();
+            if (settings.nSquaresAdjX != lastNSquaresAdjX || settings.nSquaresAdjY != lastNSquaresAdjY)
+                ResetState();
+            lastUsedMovesPerSecond = settings.movesPerSecond;
+
+            if (swipeDetector.GetDirection() != null)
+                Utils.PlayAudio(turnSound, turnSoundPitch, 0f, turnSoundVolume);
+
+            // The snake waits for the first swipe, then moves movesPerSecond cells a second.
+            if (swipeDetector.snappedSwipeDir == Vector2.zero || Time.time - lastMovementTime < 1f / lastUsedMovesPerSecond)
+                return;
+            lastMovementTime = Time.time;
+            MoveOne();
         }
 
 
@@ -433,8 +472,45 @@ namespace CalveNor.Games.Snake2
             snakeHeadCollider.transform.position += (Vector3)dir * progress;
         }
 
+        /// <summary>
+        /// The head steps one cell along the swipe and each segment takes the cell of the one
+        /// before it; a wall or the body in that cell ends the run instead.
+        /// </summary>
         void MoveOne()
         {
+            Vector2 dir = swipeDetector.snappedSwipeDir;
+            Vector3 next = snakeHeadSegment.Pos + (Vector3)dir;
+            if (!gridAreaCollider.OverlapPoint(snakeParent.transform.TransformPoint(next)) || CheckAboutToDie(dir))
+            {
+                Die();
+                return;
+            }
+
+            // A new segment starts on the last one's cell and stays there as the others move on.
+            if (pendingGrows > 0)
+            {
+                pendingGrows--;
+                Grow();
+            }
+
+            Vector3 prev = snakeHeadSegment.Pos;
+            snakeHeadSegment.Pos = next;
+            foreach (SnakeSegment seg in segments)
+            {
+                Vector3 pos = seg.Pos;
+                seg.Pos = prev;
+                prev = pos;
+            }
+            moveN++;
+        }
+
+        private void Die()
+        {
+            gameFinished = true;
+            Utils.PlayAudio(dieSound);
+            crashEffect.transform.position = snakeHeadCollider.transform.position;
+            crashEffect.SetActive(true);
+            Ended(false);
         }
 
         private UnityEngine.Vector3 GetRotation(Transform seg, int i)
@@ -442,6 +518,7 @@ namespace CalveNor.Games.Snake2
             // The last segment turns at half the rate of the others. With deltaTime 0.016, the
             // factors are 16 and 32, so LerpAngle's t clamps to 1 and both effectively snap.
             int lengPers = (i == segments.Count - 1) ? (2000 / 2) : (2000);
+            Vector2 posHead = snakeHeadSegment.Pos;
 
             Vector2 targetVec = swipeDetector.snappedSwipeDir;
             Vector3 prevRotation = seg.eulerAngles;
@@ -505,10 +582,16 @@ namespace CalveNor.Games.Snake2
 
         private void Grow()
         {
+            SnakeSegment last = segments.Count > 0 ? segments[segments.Count - 1] : snakeHeadSegment;
+            SnakeSegment seg = GetTail(last.transform.position);
+            seg.transform.SetParent(snakeParent.transform, true);
+            segments.Add(seg);
+            Order(seg, -segments.Count);
         }
 
         private void Order(SnakeSegment segment, int orderValue)
         {
+            segment.sortingGroup.sortingOrder = baseSnakeSortingOrderValue + orderValue;
         }
 
         public override bool CanRestart()
@@ -518,18 +601,113 @@ namespace CalveNor.Games.Snake2
 
         protected override void Restart()
         {
+            base.Restart();
+            ResetState();
         }
 
+        /// <summary>
+        /// A new run on the grid of the current settings: the head in the middle with initialSize
+        /// segments below it, waiting for a swipe, and numFood pieces of food.
+        /// </summary>
         private void ResetState()
         {
+            inResetState = true;
+            Settings settings = GetSettings();
+            nSquaresAdjX = lastNSquaresAdjX = settings.nSquaresAdjX;
+            nSquaresAdjY = lastNSquaresAdjY = settings.nSquaresAdjY;
+            lastUsedMovesPerSecond = settings.movesPerSecond;
+            camera.orthographicSize = settings.cameraSize;
+            gridArea.transform.localScale = new Vector3(nSquaresAdjX, nSquaresAdjY, 1f);
+            foreach (Board b in new[] { lightModeBoard, darkModeBoard })
+            {
+                for (int i = 0; i < b.verticalLines.Count; i++)
+                {
+                    b.verticalLines[i].gameObject.SetActive(b == board && i <= nSquaresAdjX);
+                    b.verticalLines[i].transform.localPosition = new Vector3(i - nSquaresAdjX / 2f, 0f);
+                }
+                for (int i = 0; i < b.horizontalLines.Count; i++)
+                {
+                    b.horizontalLines[i].gameObject.SetActive(b == board && i <= nSquaresAdjY);
+                    b.horizontalLines[i].transform.localPosition = new Vector3(0f, i - nSquaresAdjY / 2f);
+                }
+                b.cover.gameObject.SetActive(b == board);
+                b.cover.transform.localScale = gridArea.transform.localScale;
+            }
+
+            segmentsPool.ReturnAll(segments);
+            segments.Clear();
+            foodPool.ReturnAll(allFood);
+            allFood.Clear();
+
+            snakeHeadSegment.Pos = new Vector3(nSquaresAdjX / 2 - (nSquaresAdjX - 1) / 2f, nSquaresAdjY / 2 - (nSquaresAdjY - 1) / 2f);
+            for (int i = 1; i <= initialSize; i++)
+            {
+                Grow();
+                segments[i - 1].Pos = snakeHeadSegment.Pos + Vector3.down * i;
+            }
+            swipeDetector.snappedSwipeDir = Vector2.zero;
+            pendingGrows = 0;
+            moveN = 0;
+            lastMovementTime = Time.time;
+            gameFinished = false;
+            crashEffect.SetActive(false);
+            score = 0;
+
+            for (int i = 0; i < settings.numFood; i++)
+            {
+                Food piece = foodPool.Get(snakeParent.transform);
+                allFood.Add(piece);
+                PlaceFood(piece.gameObject);
+            }
+            inResetState = false;
         }
 
+        /// <summary>
+        /// Puts the food on a random cell that holds no snake and no other food; with
+        /// avoidFoodOnEdgesProb the cells along the walls are left out while others are free.
+        /// </summary>
         private void PlaceFood(GameObject obj)
         {
+            List<Vector3> free = new List<Vector3>();
+            for (int x = 0; x < nSquaresAdjX; x++)
+            {
+                for (int y = 0; y < nSquaresAdjY; y++)
+                {
+                    Vector3 cell = new Vector3(x - (nSquaresAdjX - 1) / 2f, y - (nSquaresAdjY - 1) / 2f);
+                    if (cell != snakeHeadSegment.Pos && segments.All(s => s.Pos != cell) && allFood.All(f => f.gameObject == obj || f.transform.localPosition != cell))
+                        free.Add(cell);
+                }
+            }
+
+            List<Vector3> inner = free.Where(c => Mathf.Abs(c.x) < (nSquaresAdjX - 1) / 2f && Mathf.Abs(c.y) < (nSquaresAdjY - 1) / 2f).ToList();
+            if (inner.Count > 0 && Random.value < GetSettings().avoidFoodOnEdgesProb)
+                free = inner;
+            if (free.Count > 0)
+                obj.transform.localPosition = free[Random.Range(0, free.Count)];
         }
 
+        /// <summary>
+        /// Food is eaten: a point, the snake grows by sizeIncreasePerEat, and the food moves to a
+        /// free cell. The body ends the run.
+        /// </summary>
         private void OnSnakeCollision(Collider2D other)
         {
+            if (gameFinished || inResetState)
+                return;
+
+            Food eaten = other.GetComponent<Food>();
+            if (eaten != null)
+            {
+                score++;
+                pendingGrows += GetSettings().sizeIncreasePerEat;
+                soundAscender.Play(eatSound, autoAscend: true);
+                eatEffectPool.PlayEffect(eaten.transform.position, 1f, transform);
+                PlaceFood(eaten.gameObject);
+            }
+            else if (other.GetComponent<SnakeSegment>() != null)
+            {
+                Die();
+            }
         }
     }
 }

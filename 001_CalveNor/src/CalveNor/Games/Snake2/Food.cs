@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace CalveNor.Games.Snake2
+{
+    public class Food : MonoBehaviour
+    {
+    }
+}
