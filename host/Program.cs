@@ -88,6 +88,8 @@ static class Program
 		sb.Append(' ', depth * 2).Append(t.name);
 		if (!t.gameObject.activeSelf)
 			sb.Append(" [inactive]");
+		else if (t.GetComponent<CanvasGroup>()?.alpha == 0f)
+			sb.Append(" [hidden]");
 		Vector3 p = t.localPosition;
 		if (p != Vector3.zero)
 			sb.Append(string.Format(CultureInfo.InvariantCulture, " @({0:0.##},{1:0.##})", p.x, p.y));

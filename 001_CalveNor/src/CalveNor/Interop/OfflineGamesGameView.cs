@@ -5,6 +5,8 @@ using System.Text;
 using CalveNor.SyviRex;
 using CalveNor.OfflineGames.Game;
 using CalveNor.OfflineGames.Main;
+using CalveNor.OfflineGames.Popups;
+using CalveNor.OfflineGames.Trackings;
 using CalveNor.Shared.Models;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
@@ -108,7 +110,7 @@ namespace CalveNor.Interop {
         /// <summary>
         /// Expression-bodied, so the expression is evaluated on every access; no value is stored.
         /// </summary>
-        internal static OfflineGamesGameView instance => null;
+        internal static OfflineGamesGameView instance => GameView.instance as OfflineGamesGameView;
 
         SmartToast needToHoldToQuit;
 
@@ -117,12 +119,12 @@ namespace CalveNor.Interop {
         /// <summary>
         /// Computed on every read; no value is stored.
         /// </summary>
-        GameScoreTwoPlayer gameScoreTwoPlayer => null;
+        GameScoreTwoPlayer gameScoreTwoPlayer => UsingPvPLayout ? gameScoreTwoPlayerPvP : gameScoreTwoPlayerPvE;
 
-        internal override string gameId => null;
+        internal override string gameId => gameInfo != null ? gameInfo.id : null;
 
-        public bool JustShowedBetweenLevelAd => false;
-        public GameLevel GameLevel => null;
+        public bool JustShowedBetweenLevelAd => justShowedBetweenLevelAd;
+        public GameLevel GameLevel => gameLevel;
 
         string lastLoadedStreakKey;
 
@@ -148,25 +150,51 @@ namespace CalveNor.Interop {
         readonly RollingWindow<Timer> recentExitTapsT;
 
         public void ResetToastCounts() {
+            needToHoldToQuit?.ResetCount();
         }
 
         public void AddToastCountsToStringBuilder(StringBuilder sb) {
+            if (needToHoldToQuit != null) {
+                sb.Append("needToHoldToQuit: ").Append(needToHoldToQuit.NumShows).AppendLine();
+            }
         }
 
         LevelController GetLevelController(bool okForControllerToBeNull = false) {
-            return null;
+            if (!gotLevelControllerBase && game != null) {
+                levelControllerBase = game.GetComponentInChildren<LevelController>(true);
+                gotLevelControllerBase = true;
+            }
+            if (levelControllerBase == null && !okForControllerToBeNull) {
+                Debug.LogError($"The game {gameId} has no LevelController");
+            }
+            return levelControllerBase;
         }
 
         LevelControllerExt GetLevelControllerExt(bool okForGameToBeNull = false) {
-            return null;
+            if (!gotLevelController && game != null) {
+                levelControllerExt = GetLevelController(true) as LevelControllerExt;
+                gotLevelController = true;
+            }
+            if (game == null && !okForGameToBeNull) {
+                Debug.LogError("No game is playing");
+            }
+            return levelControllerExt;
         }
 
         bool GameHasDoneSomething(bool okForControllerToBeNull = false) {
-            return false;
+            // There is something to lose once the game has started and until it has finished.
+            LevelController levelController = GetLevelController(okForControllerToBeNull);
+            return levelController != null && levelController.inited && !finished;
         }
 
 
         void CheckHaveGameScore() {
+            if ((gameInfo.hasSinglePlayerScoreWithHighScore || gameInfo.hasStreakAsScore) && gameScore == null) {
+                Debug.LogError($"The game {gameId} shows a score, but the view has no single-player score");
+            }
+            if (gameInfo.hasTwoPlayerScore && gameScoreTwoPlayer == null) {
+                Debug.LogError($"The game {gameId} shows two scores, but the view has no two-player score");
+            }
         }
 
 
@@ -175,6 +203,8 @@ namespace CalveNor.Interop {
         /// the call.
         /// </summary>
         void Start() {
+            // Hidden until a game starts.
+            Show(false);
         }
 
 
@@ -183,6 +213,13 @@ namespace CalveNor.Interop {
         /// depends on whether this version calls base.Awake.
         /// </summary>
         protected override void Awake() {
+            base.Awake();
+            model = new Model(nameof(OfflineGamesGameView));
+            gameTimeSinceLastReported = new TimerExcludingAppPauses();
+            timeSinceClosedInBetweenLevelsAd = new TimerExcludingAppPauses();
+            timeSinceLastExitButtonTap = new TimerExcludingAppPauses();
+            darkModeReapplier = new DarkModeReapplier();
+            darkModeReapplier.OnAwake();
         }
 
 
@@ -190,32 +227,47 @@ namespace CalveNor.Interop {
         public void AddDebugOptions(DebugOptions.Category category) {
         }
 
-        public Language GetLanguage() => default;
+        public Language GetLanguage() => languageSelect != null ? languageSelect.language : default;
 
         string GetStreakKey() {
-            return null;
+            return "streak_" + gameInfo.id + "_" + difficulty;
         }
 
         string GetPendingLevelFailedKey() {
-            return null;
+            return "pendingLevelFailed_" + gameInfo.id;
         }
 
         void SaveStreak(bool saveToLastLoadedStreakKey = false) {
+            model.SetPref(saveToLastLoadedStreakKey ? lastLoadedStreakKey : GetStreakKey(), currentStreak);
         }
 
         void LoadStreak() {
+            lastLoadedStreakKey = GetStreakKey();
+            currentStreak = model.GetPref(lastLoadedStreakKey, 0);
+            // A game left unfinished when the app went away counts as lost.
+            if (model.GetPref(GetPendingLevelFailedKey(), false)) {
+                currentStreak = 0;
+                SaveStreak();
+                SetPendingLevelFailed(false);
+            }
         }
 
         public void ResetStreak() {
+            currentStreak = 0;
+            SaveStreak();
         }
 
         void SetPendingLevelFailed(bool pending) {
+            model.SetPref(GetPendingLevelFailedKey(), pending);
         }
 
         public void ShowGameOverExtraLifePopup(Action<bool> callbackOnCompletion) {
+            gameOverExtraLife.Show(gameInfo.hasSinglePlayerScoreWithHighScore, callbackOnCompletion);
         }
 
         void Show(bool show) {
+            container.SetActive(show);
+            uiCanvas.gameObject.SetActive(show);
         }
 
         /// <summary>
@@ -223,78 +275,211 @@ namespace CalveNor.Interop {
         /// StartCoroutine, not called for a direct result.
         /// </summary>
         public IEnumerator StartGameCo(GameInfo gameInfo, bool justShowedInGameInterstitial, bool justShowedBetweenLevelAd) {
-            return null;
+            DoMinimalCleanup();
+            this.gameInfo = gameInfo;
+            lastGameInfo = gameInfo;
+            this.justShowedInGameInterstitial = justShowedInGameInterstitial;
+            this.justShowedBetweenLevelAd = justShowedBetweenLevelAd;
+            closingAlready = false;
+            alreadyTrackedGameEnd = false;
+            playersCount = gameInfo.isTwoPlayer ? 2 : 1;
+            foreach (Player player in Enum.GetValues(typeof(Player))) {
+                scores[player] = 0;
+            }
+            Show(true);
+
+            // The game's prefab is named by its id; a tutorial prefab comes with it when it has one.
+            game = Instantiate(Resources.Load<GameObject>("Games/" + gameInfo.id), container.transform);
+            if (gameInfo.HasTutorial) {
+                Instantiate(Resources.Load<GameObject>(gameInfo.id + "_TUTORIAL"), container.transform);
+            }
+            LevelController levelController = GetLevelController(true);
+            if (levelController != null) {
+                levelController.isVsComputer = gameInfo.isTwoPlayer && playingAgainstBot;
+            }
+            CheckHaveGameScore();
+
+            // The game's own Start runs before it hears that the game is initialized.
+            yield return null;
+            LoadStreak();
+            LoadTemporalHighScores();
+            OnGameStartCommon();
+            InitializeGame();
+            UpdateScorePostStart();
+            TrackGameStart();
         }
 
         void UpdateScorePostStart() {
+            gameScore.gameObject.SetActive(!gameInfo.hasTwoPlayerScore && (gameInfo.hasSinglePlayerScoreWithHighScore || gameInfo.hasStreakAsScore));
+            gameScoreTwoPlayerPvE.gameObject.SetActive(false);
+            gameScoreTwoPlayerPvP.gameObject.SetActive(false);
+            if (gameInfo.hasTwoPlayerScore) {
+                gameScoreTwoPlayer.gameObject.SetActive(true);
+                gameScoreTwoPlayer.Setup(gameInfo);
+                gameScoreTwoPlayer.ShowScore(true);
+                gameScoreTwoPlayer.SetScoreYou(0);
+                gameScoreTwoPlayer.SetScoreBot(0);
+            } else if (gameScore.gameObject.activeSelf) {
+                gameScore.SetIsStreak(gameInfo.hasStreakAsScore);
+                gameScore.SetDifficulty(difficulty);
+                UpdateScoreUI(gameInfo.hasStreakAsScore ? currentStreak : 0, true);
+            }
+            gameLevel.gameObject.SetActive(gameInfo.isLevelBased);
+            if (gameInfo.isLevelBased) {
+                gameLevel.SetLevel(levelNumberOnGameStart, false);
+            }
         }
 
 
         void SetBaseCamera(Camera baseCamera) {
+            // The loader's camera shows while no game brings a camera of its own.
+            baseCamera.enabled = game == null || game.GetComponentInChildren<Camera>(true) == null;
         }
 
 
         void LoadTemporalHighScores() {
+            temporalHighScores = TemporalHighscores.Load("highscores_" + gameInfo.id + "_" + difficulty);
+            if (gameInfo.hasSinglePlayerScoreWithHighScore) {
+                gameScore.InitHighScores(ApplyOverride(temporalHighScores.today, dailyHighScoreOverride),
+                    ApplyOverride(temporalHighScores.thisWeek, weeklyHighScoreOverride),
+                    ApplyOverride(temporalHighScores.allTime, allTimeHighScoreOverride));
+            }
         }
 
         internal override Player GetNextStartingPlayer() {
-            return default;
+            // The players take turns to start.
+            Player player = nextStartingPlayer;
+            nextStartingPlayer = GetNextPlayerInTurnCycle(player);
+            return player;
         }
 
         internal override void ShowCountdown(float gameRotation, Action callback) {
+            // The view has no countdown to show: the game goes on at once.
+            callback();
         }
 
         internal override void ChangeTurn(Player player) {
+            currentPlayer = player;
+            bool bot = IsPlayerBot(player);
+            turnRed.canvasGroup.alpha = player == Player.Red ? 1f : 0f;
+            turnBlue.canvasGroup.alpha = player == Player.Blue && !bot ? 1f : 0f;
+            turnBot.canvasGroup.alpha = bot ? 1f : 0f;
         }
 
         internal void MakeChangeTurnNotBlockInput() {
+            turnRed.canvasGroup.blocksRaycasts = false;
+            turnBlue.canvasGroup.blocksRaycasts = false;
+            turnBot.canvasGroup.blocksRaycasts = false;
         }
 
         internal override void StopTurnTimer() {
+            turnRed.canvasGroup.alpha = 0f;
+            turnBlue.canvasGroup.alpha = 0f;
+            turnBot.canvasGroup.alpha = 0f;
         }
 
         public float CloseButtonWorldPosBottomY {
-            get { return 0f; }
+            get { return closeButtonRect.TransformPoint(closeButtonRect.rect.min).y; }
         }
 
         internal override void ShowCloseButton(bool show) {
+            closeButton.SetActive(show);
         }
 
         internal override void ShowUIScore(bool show) {
+            if (gameInfo.hasTwoPlayerScore) {
+                gameScoreTwoPlayer.ShowScore(show);
+            } else {
+                gameScore.gameObject.SetActive(show);
+            }
         }
 
         internal override void ShowVictoryScreen() {
+            // The winner has the best score; two best scores alike are a draw.
+            Player? winner = null;
+            double best = double.MinValue;
+            bool tie = false;
+            foreach (Player player in GetPlayersPlaying()) {
+                double score = scores[player];
+                if (score > best) {
+                    best = score;
+                    winner = player;
+                    tie = false;
+                } else if (score == best) {
+                    tie = true;
+                }
+            }
+            Victory(tie ? null : winner);
         }
 
         void Victory(Player? player) {
+            StartCoroutine(VictoryCo(player));
         }
 
-        bool PlayingVsHuman => false;
-        bool UsingPvPLayout => false;
+        bool PlayingVsHuman => gameInfo.isTwoPlayer && !playingAgainstBot;
+        bool UsingPvPLayout => PlayingVsHuman || gameInfo.usePvpLayoutEvenWhenPve;
 
         public void SetPlayerPosition(int pos) {
+            playerPosition = pos;
         }
 
         IEnumerator VictoryCo(Player? player) {
-            return null;
+            animatingGameFinished = true;
+            finished = true;
+            lastGameWon = player != null && !IsPlayerBot(player.Value);
+            if (player == null) {
+                draw.SetActive(true);
+            } else if (PlayingVsHuman) {
+                (player == Player.Red ? victoryScreenRed : victoryScreenBlue).SetActive(true);
+            } else if (lastGameWon) {
+                victory.gameObject.SetActive(true);
+                victory.SetPosition(playerPosition);
+            } else {
+                defeat.SetActive(true);
+            }
+            // Against the computer, wins in a row make the streak.
+            if (!PlayingVsHuman) {
+                currentStreak = lastGameWon ? currentStreak + 1 : 0;
+                SaveStreak();
+            }
+            PutStreakInStats();
+            TrackGameEnd();
+            yield return new WaitForSeconds(2f);
+            animatingGameFinished = false;
+            (lastGameWon || PlayingVsHuman ? gameOverSuccess : gameOverFail).Show(gameInfo, difficulty, OnCompletion);
         }
 
         public void OnLanguageChange() {
+            // A game plays in the language it started with: a new one starts it again.
+            if (game != null && GetLanguage() != gameStartedWithLanguage) {
+                EndGame(false, true);
+            }
         }
 
         internal override void ShowVictoryScreenSinglePlayer(GameFinishedState gameFinishedState) {
+            StartCoroutine(GameOverCo(gameFinishedState));
         }
 
         void DoEndOrRestart(bool playAgain, bool restartFirst = false, bool won = true) {
+            if (restartFirst) {
+                TrackGameRestart();
+            }
+            EndGame(won && !playAgain, playAgain);
         }
 
         void OnCompletion(bool playAgain) {
+            DoEndOrRestart(playAgain, false, lastGameWon);
         }
 
         public void NoteEndReason(string reason) {
+            extraTrackingInf ??= new Dictionary<string, object>();
+            extraTrackingInf["endReason"] = reason;
         }
 
         public void CheckHaveEndReason() {
+            if (extraTrackingInf == null || !extraTrackingInf.ContainsKey("endReason")) {
+                Debug.LogWarning($"No end reason noted for {gameId}");
+            }
         }
 
         public void OnLevelComplete(Action doIfContinuing, Action doIfNotQuittingPriorToAd) {
@@ -304,24 +489,32 @@ namespace CalveNor.Interop {
         }
 
         public void ShowAdBreakPopup() {
+            adBreakPopup.SetActive(true);
         }
 
         public void HideAdBreakPopup() {
+            adBreakPopup.SetActive(false);
         }
 
         void PutStreakInStats() {
+            if (gameInfo.hasStatistics) {
+                Statistics.UpdateStatistics(gameInfo.id, difficulty, new Statistic { key = "streak", value = currentStreak.ToString() }, false);
+            }
         }
 
         public void SetGameOverFailWord(string word, string lang, bool showReportButton) {
+            gameOverFail.SetCorrectWord(word, lang, showReportButton);
         }
 
         public void SetGameOverSuccessWord(string word, string lang, bool showReportButton) {
+            gameOverSuccess.SetLastWord(word, lang, showReportButton);
         }
 
         /// <summary>
         /// Unity message called by name when the application quits; renaming it stops the call.
         /// </summary>
         void OnApplicationQuit() {
+            OnApplicationPause(true);
         }
 
         /// <summary>
@@ -329,64 +522,152 @@ namespace CalveNor.Interop {
         /// when it returns.
         /// </summary>
         void OnApplicationPause(bool paused) {
+            if (game == null || finished) {
+                return;
+            }
+            // A streak game left while playing is lost unless the player comes back to it.
+            if (gameInfo.hasStreakAsScore) {
+                SetPendingLevelFailed(paused);
+            }
+            if (paused) {
+                TrackGameSuspend();
+            }
         }
 
         IEnumerator GameOverCo(GameFinishedState gameFinishedState = GameFinishedState.SINGLE_GAME_OVER) {
-            return null;
+            animatingGameFinished = true;
+            finished = true;
+            lastGameWon = gameFinishedState == GameFinishedState.SINGLE_WIN;
+            LevelControllerExt levelController = GetLevelControllerExt(true);
+            double score = levelController != null ? levelController.score : 0;
+            if (gameInfo.hasStreakAsScore) {
+                currentStreak = lastGameWon ? currentStreak + 1 : 0;
+                SaveStreak();
+                score = currentStreak;
+                UpdateScoreUI(currentStreak, false);
+            }
+            if (gameInfo.hasSinglePlayerScoreWithHighScore) {
+                temporalHighScores.Update(score);
+                gameScore.GameEnding();
+            }
+            PutStreakInStats();
+            TrackGameEnd();
+            yield return new WaitForSeconds(1f);
+            animatingGameFinished = false;
+            GameOver gameOver = gameInfo.hasSinglePlayerScoreWithHighScore ? gameOverWithScore : lastGameWon ? gameOverSuccess : gameOverFail;
+            if (gameInfo.hasSinglePlayerScoreWithHighScore) {
+                gameOver.FillScores(score, temporalHighScores, difficulty);
+            }
+            gameOver.Show(gameInfo, difficulty, OnCompletion);
         }
 
         internal override bool IsPlayerBot(Player player) {
-            return false;
+            return gameInfo.isTwoPlayer && playingAgainstBot && player == Player.Blue;
         }
 
         internal override bool IsPlayerPlaying(Player player) {
-            return false;
+            return player == Player.Red || (gameInfo.isTwoPlayer && player == Player.Blue);
         }
 
         internal override Player GetNextPlayerInTurnCycle(Player player){
-            return default;
+            return gameInfo.isTwoPlayer && player == Player.Red ? Player.Blue : Player.Red;
         }
 
-        internal override void PlaceUIExitAtTop(){}
+        internal override void PlaceUIExitAtTop(){
+            closeButtonRect.anchorMin = closeButtonRect.anchorMax = new Vector2(closeButtonRect.anchorMin.x, 1f);
+        }
 
-        internal override void PlaceUIExitAtBottom(){}
+        internal override void PlaceUIExitAtBottom(){
+            closeButtonRect.anchorMin = closeButtonRect.anchorMax = new Vector2(closeButtonRect.anchorMin.x, 0f);
+        }
 
-        internal override void PlaceUIScoreAtTop(){}
+        internal override void PlaceUIScoreAtTop(){
+            RectTransform score = (RectTransform)gameScoreTwoPlayer.transform;
+            score.anchorMin = score.anchorMax = new Vector2(score.anchorMin.x, 1f);
+        }
 
-        internal override void PlaceUIScoreAtBottom(){}
+        internal override void PlaceUIScoreAtBottom(){
+            RectTransform score = (RectTransform)gameScoreTwoPlayer.transform;
+            score.anchorMin = score.anchorMax = new Vector2(score.anchorMin.x, 0f);
+        }
 
         internal override void Exit(){
+            OnCloseButtonTapped();
         }
 
         void EndGame(bool triggerRateApp, bool playAgain = false, Action doOnCompletion = null) {
+            StartCoroutine(EndGameRoutine(triggerRateApp, playAgain, false, doOnCompletion));
         }
 
         public void SetExtraTrackingInf(Dictionary<string, object> inf) {
+            extraTrackingInf = inf;
         }
 
         public void TrackGameRestart() {
+            // A restart quits this game and begins the next.
+            NoteCloseForTracking();
+            alreadyTrackedGameEnd = false;
+            TrackGameStart();
         }
 
         void NoteWhetherPvp() {
+            extraTrackingInf ??= new Dictionary<string, object>();
+            extraTrackingInf["pvp"] = PlayingVsHuman;
         }
 
         void TrackGameStart() {
+            NoteWhetherPvp();
+            gameTimeSinceLastReported.Reset();
+            Tracking.instance.TrackLevelBegin(gameId, difficulty.ToString(), levelNumberOnGameStart, extraTrackingInf);
         }
 
         void TrackGameSuspend() {
+            Tracking.instance.TrackLevelSuspend(gameId, difficulty.ToString(), Time.time - gameStartedAt, gameTimeSinceLastReported.Seconds, extraTrackingInf);
+            gameTimeSinceLastReported.Reset();
         }
 
         void TrackGameEnd() {
+            if (alreadyTrackedGameEnd) {
+                return;
+            }
+            alreadyTrackedGameEnd = true;
+            lastExtraTrackingInf = extraTrackingInf;
+            Tracking.instance.TrackLevelFinished(gameId, difficulty.ToString(), levelNumberOnGameStart, Time.time - gameStartedAt, gameTimeSinceLastReported.Seconds, extraTrackingInf);
         }
 
         void DoMinimalCleanup() {
+            foreach (Transform child in container.transform) {
+                Destroy(child.gameObject);
+            }
+            game = null;
+            gotLevelController = false;
+            gotLevelControllerBase = false;
+            levelControllerExt = null;
+            levelControllerBase = null;
+            victory.gameObject.SetActive(false);
+            defeat.SetActive(false);
+            draw.SetActive(false);
+            victoryScreenBlue.SetActive(false);
+            victoryScreenRed.SetActive(false);
+            gameOverSuccess.gameObject.SetActive(false);
+            gameOverFail.gameObject.SetActive(false);
+            gameOverWithScore.gameObject.SetActive(false);
+            toastHint.Hide();
         }
 
         void OnGameStartCommon() {
+            gameStartedAt = Time.time;
+            gameStartedWithLanguage = GetLanguage();
+            finished = false;
+            LevelControllerExt levelController = GetLevelControllerExt(true);
+            levelNumberOnGameStart = levelController != null ? levelController.levelNumber : 0;
+            ShowCloseButton(true);
+            ActivateRestartButton();
+            statisticsButton.gameObject.SetActive(false);
         }
 
         IEnumerator DoUnloadUnusedAssets() {
-            return null;
+            yield return Resources.UnloadUnusedAssets();
         }
 
         /// <summary>
@@ -394,7 +675,21 @@ namespace CalveNor.Interop {
         /// options they need.
         /// </summary>
         IEnumerator EndGameRoutine(bool triggerRateApp, bool playAgain = false, bool onlyEndIfNeeded = false, Action doIfContinuing = null, Action doIfNotQuittingPriorToAd = null, bool doingInGameInterstitial = false, bool doingInBetweenLevelsAd = false) {
-            return null;
+            if (closingAlready || (onlyEndIfNeeded && game == null)) {
+                yield break;
+            }
+            closingAlready = true;
+            doIfNotQuittingPriorToAd?.Invoke();
+            DoMinimalCleanup();
+            yield return DoUnloadUnusedAssets();
+            if (playAgain) {
+                yield return StartGameCo(lastGameInfo, doingInGameInterstitial, doingInBetweenLevelsAd);
+            } else {
+                // Back to the menu.
+                Show(false);
+                GamesListPopupView.instance.Open();
+            }
+            doIfContinuing?.Invoke();
         }
 
         internal override void ShowBannerAd() {
@@ -414,29 +709,48 @@ namespace CalveNor.Interop {
         }
 
         internal override void ShowHouseAd(int countdownSeconds, Action callback) {
+            HouseAdPopupView.Open(countdownSeconds, callback);
         }
 
         internal void ShowRewardedAd(Action<bool, string> callback, RewardedAdReason reason) {
         }
 
         void UpdateScoreUI(double score, bool isOnStart) {
+            gameScore.SetScore(score);
+            // A score past a best shows in that best's row and the wider ones.
+            if (gameInfo.hasSinglePlayerScoreWithHighScore && score > previousScore && !isOnStart) {
+                if (score > temporalHighScores.allTime) {
+                    gameScore.SetHighScore(score, GameScoreSinglePlayer.Period.AllTime, isOnStart, false);
+                } else if (score > temporalHighScores.thisWeek) {
+                    gameScore.SetHighScore(score, GameScoreSinglePlayer.Period.ThisWeek, isOnStart, false);
+                } else if (score > temporalHighScores.today) {
+                    gameScore.SetHighScore(score, GameScoreSinglePlayer.Period.Today, isOnStart, false);
+                }
+            }
+            previousScore = score;
         }
 
         void DoPostUpdateScoreStuff(Player player, double score) {
+            if (gameInfo.hasTwoPlayerScore) {
+                gameScoreTwoPlayer.SetScore(score, player);
+            }
         }
 
         internal override void UpdateScore(Player player, double score) {
+            scores[player] = score;
+            DoPostUpdateScoreStuff(player, score);
         }
 
         internal override void UpdateScoreSingle(double score) {
+            UpdateScoreUI(score, false);
         }
 
         public bool ShowToast(string message, float autoHideAfter, ToastOptions opts) {
-            return false;
+            return ShowToastCommon(null, message, autoHideAfter, opts);
         }
 
         public bool ToastIsShowing() {
-            return false;
+            return toastHint.isShowing;
         }
 
         public TimerExcludingAppPauses LastHidToastTimer() {
@@ -444,9 +758,12 @@ namespace CalveNor.Interop {
         }
 
         public void HideToast(bool instant = false) {
+            toastHint.Hide();
         }
 
         public void SetRestartButtonGreyed(bool greyed) {
+            restartButton.gameObject.SetActive(!greyed);
+            inactiveRestartButton.gameObject.SetActive(greyed);
         }
 
         /// <summary>
@@ -454,73 +771,154 @@ namespace CalveNor.Interop {
         /// the button with no callbacks attached.
         /// </summary>
         public void ActivateRestartButton(Action onRestartDeclined = null, Action onRestartTappedOverride = null, bool showRestartButton = true, Action onInactiveRestartTapped = null) {
+            this.onRestartDeclined = onRestartDeclined;
+            this.onRestartTappedOverride = onRestartTappedOverride;
+            this.onInactiveRestartTapped = onInactiveRestartTapped;
+            restartButton.gameObject.SetActive(showRestartButton);
+            inactiveRestartButton.gameObject.SetActive(false);
         }
 
         public void ActivateStatisticsButton(Action onStatisticsButtonTapped) {
+            this.onStatisticsButtonTapped = onStatisticsButtonTapped;
+            statisticsButton.gameObject.SetActive(true);
         }
 
         public void OnStatisticsButtonTapped() {
+            onStatisticsButtonTapped?.Invoke();
         }
 
         void UpdateCanTap(LevelControllerExt.CanTapIndex index, bool newValue, bool withDelay) {
+            GetLevelControllerExt(true)?.SetCanTap(index, newValue);
         }
 
         public void ShowResumePopup() {
+            DisableTapping();
+            resumePopup.Open(gameInfo.resumeTitle, null, null);
         }
 
         public void OnResumeYes() {
+            resumePopup.Close();
+            PermitTapping();
+            GetLevelControllerExt(true)?.OnResumeYes();
         }
 
         public void OnResumeNo() {
+            resumePopup.Close();
+            PermitTapping();
+            GetLevelControllerExt(true)?.TryRestart();
         }
 
         public void OnInactiveRestartButtonTapped() {
+            onInactiveRestartTapped?.Invoke();
         }
 
         public void OnRestartButtonTapped() {
+            if (onRestartTappedOverride != null) {
+                onRestartTappedOverride();
+                return;
+            }
+            if (!GameHasDoneSomething(true)) {
+                OnRestartYes();
+                return;
+            }
+            DisableTapping();
+            bool endsStreak = gameInfo.hasStreakAsScore && currentStreak > 0;
+            restartPopup.Open(gameInfo.restartTitle, endsStreak ? gameInfo.restartDescriptionWhenWillEndStreak : gameInfo.restartDescription, gameInfo.restartYesText);
         }
 
         public void OnRestartYes() {
+            if (restartPopup.isOpen) {
+                restartPopup.Close();
+            }
+            PermitTapping();
+            if (gameInfo.hasStreakAsScore && !finished) {
+                ResetStreak();
+            }
+            // The game restarts in place when it can, else it starts again from its prefab.
+            LevelControllerExt levelController = GetLevelControllerExt(true);
+            if (levelController != null && levelController.TryRestart()) {
+                TrackGameRestart();
+                return;
+            }
+            DoEndOrRestart(true, true);
         }
 
         public void OnRestartNo() {
+            restartPopup.Close();
+            PermitTapping();
+            onRestartDeclined?.Invoke();
         }
 
         public void OnExitButtonTappedNotHeld() {
+            timeSinceLastExitButtonTap.Reset();
+            OnCloseButtonTapped();
         }
 
         public void OnCloseButtonTapped() {
+            if (closingAlready || confirmClosePopup.isOpen) {
+                return;
+            }
+            // A game under way asks first.
+            if (gameInfo.closeNeedsConfirmation && GameHasDoneSomething(true)) {
+                DisableTapping();
+                confirmClosePopup.Open();
+                return;
+            }
+            NoteCloseForTracking();
+            EndGame(false);
         }
 
         void NoteCloseForTracking() {
+            if (alreadyTrackedGameEnd) {
+                return;
+            }
+            alreadyTrackedGameEnd = true;
+            Tracking.instance.TrackLevelQuit(gameId, difficulty.ToString(), levelNumberOnGameStart, Time.time - gameStartedAt, gameTimeSinceLastReported.Seconds, extraTrackingInf);
         }
 
         public void OnConfirmCloseYes() {
+            confirmClosePopup.Close();
+            // Leaving a streak game before its end loses the streak.
+            if (gameInfo.hasStreakAsScore && !finished) {
+                ResetStreak();
+            }
+            NoteCloseForTracking();
+            EndGame(false);
         }
 
         public void OnConfirmCloseNo() {
+            confirmClosePopup.Close();
+            PermitTapping();
         }
 
         bool ShowToastCommon(string tag, string message, float autoHideAfter, ToastOptions opts) {
-            return false;
+            if (toastHint.isShowing) {
+                return false;
+            }
+            toastHint.Show(message, autoHideAfter);
+            return true;
         }
 
         void DisableTapping() {
+            UpdateCanTap(LevelControllerExt.CanTapIndex.Popup, false, false);
         }
 
         void PermitTapping() {
+            UpdateCanTap(LevelControllerExt.CanTapIndex.Popup, true, false);
         }
 
         string HideToastWithStatus() {
-            return null;
+            string status = ToastIsShowing() ? "hidden" : "none";
+            HideToast();
+            return status;
         }
 
         IEnumerator EndGameAndMaybeGoHomeCo(bool goHome) {
-            return null;
+            yield return EndGameRoutine(false, !goHome);
         }
 
         internal static double ApplyOverride(double real, double overriden) {
-            return 0;
+            return overriden > 0 ? overriden : real;
         }
     }
 }

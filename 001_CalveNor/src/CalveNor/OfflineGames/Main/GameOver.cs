@@ -80,32 +80,47 @@ namespace CalveNor.OfflineGames.Main
 
         public void Show(GameInfo gameInfo, Difficulty difficulty, Action<bool> onCompletion)
         {
-            
+            this.gameInfo = gameInfo;
+            this.difficulty = difficulty;
+            onCompletionCallback = onCompletion;
+            easy.SetActive(difficulty == Difficulty.Easy);
+            medium.SetActive(difficulty == Difficulty.Medium);
+            hard.SetActive(difficulty == Difficulty.Hard);
+            statsButton.SetActive(gameInfo.hasStatistics);
+            gameObject.SetActive(true);
         }
 
         public void HideCorrectWord()
         {
-            
+            correctWord.SetActive(false);
         }
 
         public void SetLastWord(string word, string lang, bool showReportButton)
         {
-            
+            lastSetCorrectWord = word;
+            lastSetLang = lang;
+            lastSetShowReportButton = showReportButton;
         }
 
         public void SetCorrectWord(string word, string lang, bool showReportButton)
         {
-            
+            SetLastWord(word, lang, showReportButton);
+            correctWord.GetComponentInChildren<TextMeshProUGUI>(true).text = word;
+            correctWord.SetActive(true);
+            buttonReport.SetActive(showReportButton);
+            reportDone.SetActive(false);
         }
 
         public void OnPlayAgainClick()
         {
-            
+            gameObject.SetActive(false);
+            onCompletionCallback?.Invoke(true);
         }
 
         public void OnCloseClick()
         {
-            
+            gameObject.SetActive(false);
+            onCompletionCallback?.Invoke(false);
         }
 
         /// <summary>
@@ -113,12 +128,15 @@ namespace CalveNor.OfflineGames.Main
         /// </summary>
         private string ScoreToString(double score)
         {
-            return null;
+            return Math.Floor(score).ToString("0");
         }
 
         internal void FillScores(double score, TemporalHighscores temporalHighScores, Difficulty difficulty)
         {
-            
+            scoreText.text = ScoreToString(score);
+            highTodayText.text = ScoreToString(temporalHighScores.today);
+            highThisWeekText.text = ScoreToString(temporalHighScores.thisWeek);
+            highAllTimeText.text = ScoreToString(temporalHighScores.allTime);
         }
 
         public void OnStatisticsButtonClicked()

@@ -10,5 +10,7 @@ public class Victory : MonoBehaviour {
     [SerializeField] GameObject[] places;
     
     public void SetPosition(int position) {
+        for (int i = 0; i < places.Length; i++)
+            places[i].SetActive(i == position);
     }
 }
