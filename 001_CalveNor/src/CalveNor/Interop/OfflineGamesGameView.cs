@@ -679,6 +679,8 @@ namespace CalveNor.Interop {
                 yield break;
             }
             closingAlready = true;
+            // The question that led here closes first.
+            yield return new WaitWhile(() => confirmClosePopup.isClosing || restartPopup.isClosing);
             doIfNotQuittingPriorToAd?.Invoke();
             DoMinimalCleanup();
             yield return DoUnloadUnusedAssets();

@@ -26,6 +26,8 @@ namespace CalveNor.OfflineGames.Popups
                 twisterState.onResponse(true);
                 yield break;
             }
+            // The popup opens once its container has handed it to the manager.
+            yield return new WaitUntil(() => PopupManager.instance.GetPopupView<TermsPopupView>(true) != null);
             yield return PopupManager.instance.OpenAndWaitForPopupCo<TermsPopupView>(popupView => popupView.twisterState = twisterState);
         }
 
