@@ -344,6 +344,39 @@ namespace CalveNor
             {
                 toast.Show("just show", textOverride, pointAt, pointAtDir, onHide);
             }
+
+            Func<string> text;
+            Toast.VistaToast shown;
+
+            /// <summary>
+            /// A toast whose text is worked out each time it shows; the text is also its key.
+            /// </summary>
+            public SmartToast(Func<string> text) : this(new Toast(new ToastModel(), text(), text()))
+            {
+                this.text = text;
+            }
+
+            public SmartToast(string text) : this(() => text)
+            {
+            }
+
+            public bool IsShown => shown != null && shown == Toast.VistaToast.attuale;
+
+            /// <summary>
+            /// Shows the text, filled with args where it has {0}-style places.
+            /// </summary>
+            public void Show(params object[] args)
+            {
+                string message = text != null ? text() : "";
+                if (toast.Show(textOverride: args.Length == 0 ? message : string.Format(message, args)))
+                    shown = Toast.VistaToast.attuale;
+            }
+
+            public void Hide()
+            {
+                if (IsShown)
+                    shown.Nascondi();
+            }
         }
         
         /// <summary>

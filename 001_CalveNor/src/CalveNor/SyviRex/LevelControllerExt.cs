@@ -54,6 +54,8 @@ namespace CalveNor.SyviRex
 
         protected PrefixedLog log;
 
+        // Whether the last statistics update counted as a win.
+        protected bool logUpdatesToWinCount;
         public bool inputBlocked;
         public bool ended;
         public int level;

@@ -8,6 +8,12 @@ namespace CalveNor.SyviRex.Logging
     /// </summary>
     public static class Logger
     {
+        public static void Assert(bool condition, string message = "")
+        {
+            if (!condition)
+                Debug.LogError("Assertion failed " + message);
+        }
+
         public static void Log(Func<string> createMessage)
         {
             Debug.Log(createMessage());

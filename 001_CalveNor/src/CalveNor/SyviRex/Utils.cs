@@ -79,6 +79,16 @@ namespace CalveNor.SyviRex
             return new string(list);
         }
 
+        /// <summary>
+        /// The screen in pixels, from (0,0) to (width,height).
+        /// </summary>
+        public static Bounds GetScreenBounds()
+        {
+            Bounds b = new Bounds();
+            b.SetMinMax(Vector3.zero, new Vector3(Screen.width, Screen.height, 0));
+            return b;
+        }
+
         public static string AsString(Vector2 v)
         {
             return $"Vector2({v.x}, {v.y})";

@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using CalveNor.Shared.NPlayers;
 using Debug = UnityEngine.Debug;
+using Logger = CalveNor.SyviRex.Logging.Logger;
 
 namespace CalveNor.Games.Minesweeper
 {
@@ -36,6 +37,7 @@ namespace CalveNor.Games.Minesweeper
 		[SerializeField] private float floodDelayStep;
 		[SerializeField] private bool digNumberSquaresToo;
 
+		[SerializeField] private Grid grid;
 		[NonSerialized] private int width, height, mineCount;
 		[NonSerialized] private Board board;
 		[NonSerialized] [ReadOnly] private bool gameover;
@@ -114,9 +116,9 @@ namespace CalveNor.Games.Minesweeper
 		{
 			switch (diff)
 			{
-				case Difficulty.DifficultyEasy: return easySettings;
-				case Difficulty.DifficultyMedium: return mediumSettings;
-				case Difficulty.DifficultyHard: return hardSettings;
+				case Difficulty.Easy: return easySettings;
+				case Difficulty.Medium: return mediumSettings;
+				case Difficulty.Hard: return hardSettings;
 				default: return extraHardSettings;
 			}
 		}
@@ -212,7 +214,7 @@ namespace CalveNor.Games.Minesweeper
 			
 			var solver = new Solver(state, nodes, knownType);
 			var fp = solver.Solve1();
-			return new Turn(fp.covereds, NodeOperation.DIG);
+			return new Turn(fp.covereds, NodeOperation.Reveal);
 		}
 
 		public override void Start()
@@ -293,14 +295,14 @@ namespace CalveNor.Games.Minesweeper
 			(Cell cell, NodeOperation? op) = GiveHintInternal();
 			if (op != null)
 			{
-				if (op == NodeOperation.DIG)
+				if (op == NodeOperation.Reveal)
 				{
 					var boardState = BoardState;
-					var cellInf = boardState[cell.x, cell.y];
+					var cellInf = new Grid2D<Cell>.CellInf(boardState[cell.x, cell.y], cell.x, cell.y);
 					LogNotice($"clicked on hint! (and it's dig) {cell.x},{cell.y} {cellInf.data.type}");
 					Tap(boardState, cellInf);
 				}
-				else if (op == NodeOperation.FLAG)
+				else if (op == NodeOperation.Flag)
 				{
 					LogNotice($"clicked on hint! (and it's flag) {cell.x},{cell.y}");
 					Flag(cell, cell.x, cell.y);
@@ -368,7 +370,7 @@ namespace CalveNor.Games.Minesweeper
 
 		private Cell GetCell(int x, int y)
 		{
-			return BoardState[x, y].data;
+			return BoardState[x, y];
 		}
 
 		private void SaveCell(Cell cell) => BoardState.SetCell(cell.x, cell.y, cell);
@@ -548,7 +550,7 @@ namespace CalveNor.Games.Minesweeper
 
 		private void Update()
 		{
-			var rightWin = Camera.main.ScreenToWorldPoint(new Vector3ExceptZ(Utilities.GetScreenBounds().max));
+			var rightWin = Camera.main.ScreenToWorldPoint(new Vector3ExceptZ(Utils.GetScreenBounds().max));
 			transform.localPosition = new Vector3(width/2 + (int)(rightWin.x-width)+10, transform.localPosition.y, transform.localPosition.z);
 		}
 
@@ -596,7 +598,7 @@ namespace CalveNor.Games.Minesweeper
 		private void ShowChordPreviews(Cell cell, int x, int y)
 		{
 			if (!showingChordPreviews && HapticOnChordingReadyToApply)
-				SFXManager.PlayHaptics(GameplayHapticFeedback.MediumImpact);
+				this.DoMediumHaptic();
 			showingChordPreviews = true;
 			cellToChordPos = new Vector3Int(x, y, 0);
 		}
@@ -638,7 +640,7 @@ namespace CalveNor.Games.Minesweeper
 				return;
 
 			if (HapticOnAnyDig && !cellInf.data.digged && !cellInf.data.flagged)
-				SFXManager.PlayHaptics(GameplayHapticFeedback.LightImpact);
+				this.DoLightHaptic();
 
 			Tap(BoardState, cellInf);
 		}
@@ -669,7 +671,7 @@ namespace CalveNor.Games.Minesweeper
 			{
 				if (digNumberSquaresToo)
 				{
-					SFXManager.PlayHaptics(GameplayHapticFeedback.MediumImpact);//light impact is too subtle
+					this.DoMediumHaptic();//light impact is too subtle
 					DoDigEffect(cell);
 				}
 				return;
@@ -821,10 +823,10 @@ namespace CalveNor.Games.Minesweeper
 			switch (cell.type)
 			{
 				case CellType.MINE:
-					SFXManager.PlaySoundEffect(mineSound);
+					this.PlayAudio(mineSound);
 					break;
 				case CellType.EMPTY:
-					SFXManager.PlaySoundEffect(clearSound);
+					this.PlayAudio(clearSound);
 					break;
 				default:
 					numberSound.Play();
@@ -858,9 +860,9 @@ namespace CalveNor.Games.Minesweeper
 						if (HapticOnRevealOfEmpty)
 						{
 							if (HapticOnRevealOfEmptyIsMedium)
-								SFXManager.PlayHaptics(GameplayHapticFeedback.MediumImpact, false);
+								this.DoMediumHaptic();
 							else
-								SFXManager.PlayHaptics(GameplayHapticFeedback.HeavyImpact, false);
+								this.DoHeavyHaptic();
 						}
 
 						Reveal(current, c.x, c.y);
@@ -903,7 +905,7 @@ namespace CalveNor.Games.Minesweeper
 
 			LogNotice($"exploded: {cell.x},{cell.y}");
 
-			SFXManager.PlaySoundEffect(mineSound);
+			this.PlayAudio(mineSound);
 			ExplodeOne(cell);
 
 			var log = new PrefixedLog();
@@ -1022,7 +1024,7 @@ namespace CalveNor.Games.Minesweeper
 			/// Win!
 			if (digged + numMines >= width * height)
 			{
-				SFXManager.PlaySoundEffect(winSound);
+				this.PlayAudio(winSound);
 				gameover = true;
 				Victory();
 				UpdateStats(true);
@@ -1113,7 +1115,7 @@ namespace CalveNor.Games.Minesweeper
 
 		private void PlayFlagSound()
 		{
-			SFXManager.PlaySoundEffect(flagSound);
+			this.PlayAudio(flagSound);
 		}
 
 		/// When flag button is tapped, toggle flagging

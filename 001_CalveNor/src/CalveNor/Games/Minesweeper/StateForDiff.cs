@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Text;
 using Newtonsoft.Json;
 using CalveNor.SyviRex;
 
@@ -27,16 +30,36 @@ namespace CalveNor.Games.Minesweeper
 
         public string AllCells64
         {
-            get => null;
-            set { }
+            get
+            {
+                if (boardState == null)
+                    return null;
+                var sg = new SerializableGrid { cells = boardState.All.Select(ci => ci.data).ToList(), width = boardState.width, height = boardState.height };
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(sg)));
+            }
+            set
+            {
+                if (value == null)
+                {
+                    boardState = null;
+                    return;
+                }
+                var sg = JsonConvert.DeserializeObject<SerializableGrid>(Encoding.UTF8.GetString(Convert.FromBase64String(value)));
+                boardState = new Grid2D<Cell>(sg.width, sg.height);
+                foreach (var cell in sg.cells)
+                    boardState.SetCell(cell.x, cell.y, cell);
+            }
         }
 
         public StateForDiff()
         {
         }
 
-        public StateForDiff(Settings settings)
+        public StateForDiff(Minesweeper.Settings settings)
         {
+            numHintsRemaining = settings.startNumHints;
+            currentExtraHintEvery = settings.extraHintEveryInitial;
+            moveN = -1;
         }
 
         [JsonObject(MemberSerialization.OptOut)]
