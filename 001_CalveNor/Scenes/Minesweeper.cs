@@ -1,0 +1,151 @@
+using System.Reflection;
+using CalveNor.SyviRex;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using MinesweeperGame = CalveNor.Games.Minesweeper.Minesweeper;
+
+namespace CalveNor.Scenes
+{
+	/// <summary>
+	/// The Minesweeper prefab: the game on a Grid of unit cells (scaled by the difficulty's tilemapScale) with a
+	/// JTouchable over the board, a tap target per cell (Minesweeper/Cells/X_Y, up to the largest board), the mines
+	/// text, the flag, shovel and hint buttons (Minesweeper/UI/...), sounds and effect prefabs.
+	/// </summary>
+	static class Minesweeper
+	{
+		const int MaxWidth = 16, MaxHeight = 30;
+
+		static void Register()
+		{
+			Resources.AddPrefab("Games/minesweeper", Build);
+		}
+
+		static GameObject Build()
+		{
+			GameObject root = new GameObject("Minesweeper");
+			root.transform.position = new Vector3(0f, 200f);
+			MinesweeperGame game = root.AddComponent<MinesweeperGame>();
+			Set(game, "grid", root.AddComponent<Grid>());
+
+			GameObject camera = Child(root, "Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>().orthographic = true;
+
+			// The board's touches: the collider covers the largest board, the game finds the cell under the pointer.
+			BoxCollider2D area = root.AddComponent<BoxCollider2D>();
+			area.size = new Vector2(MaxWidth, MaxHeight);
+			area.offset = new Vector2(MaxWidth / 2f, MaxHeight / 2f);
+			JTouchable touchable = root.AddComponent<JTouchable>();
+			touchable.raycastLength = 1000f;
+			touchable.layerMask = ~0;
+			touchable.maximumTouchesAllowed = 1;
+			touchable.maximumTouchesAllowedOnThisTouchable = 1;
+			touchable.dragDistanceThreshold = 0.02f;
+			touchable.tapTimeThreshold = 0.5f;
+			touchable.longPressTimeThreshold = 0.6f;
+			touchable.touchEvents = new TouchEvents { onTap = new TouchEvent(), onLongPress = new TouchEvent(), onCancel = new TouchEvent(), onRelease = new TouchEvent(), onDrag = new TouchEvent() };
+			touchable.touchEvents.onTap.AddPersistentListener(game, "OnTap");
+			touchable.touchEvents.onLongPress.AddPersistentListener(game, "OnLongTap");
+			touchable.touchEvents.onCancel.AddPersistentListener(game, "OnCancel");
+			touchable.touchEvents.onRelease.AddPersistentListener(game, "OnRelease");
+			touchable.touchEvents.onDrag.AddPersistentListener(game, "OnDrag");
+
+			GameObject cells = Child(root, "Cells");
+			for (int x = 0; x < MaxWidth; x++)
+				for (int y = 0; y < MaxHeight; y++)
+					Child(cells, x + "_" + y).transform.localPosition = new Vector3(x + 0.5f, y + 0.5f);
+
+			// The UI sits left of and below the board, clear of it.
+			GameObject ui = Child(root, "UI");
+			ui.AddComponent<Canvas>();
+			ui.transform.localPosition = new Vector3(-8f, -1f);
+			Set(game, "minesRemainingText", Text(ui, "MinesRemaining", new Vector3(0f, 4f)));
+			game.flagButton = UiButton(ui, "Flag", new Vector3(0f, 0f), game, "OnFlagTapped");
+			game.shovelButton = UiButton(ui, "Shovel", new Vector3(0f, 1f), game, "OnShovelTapped");
+			game.flagButtonColorWhenFlagging = Color.red;
+			game.shovelButtonColorWhenNotFlagging = Color.green;
+			game.unselectedButtonsBackgroundColor = Color.grey;
+			Set(game, "hintButton", HintButton(ui, game));
+
+			GameObject audio = Child(root, "Audio");
+			Set(game, "numberSound", audio.AddComponent<AudioSource>());
+			foreach (string clip in new[] { "flagSound", "clearSound", "mineSound", "winSound" })
+				Set(game, clip, AudioClip.Create(clip, 4410, 1, 44100, false));
+
+			Set(game, "digEffect", new GameObject("DigEffect").AddComponent<ParticleSystem>());
+			Set(game, "setFlagEffect", new GameObject("SetFlagEffect").AddComponent<ParticleSystem>());
+			Set(game, "explodeEffect", new GameObject("ExplodeEffect"));
+			Set(game, "hintEffect", new GameObject("HintEffect"));
+			Set(game, "explodeDelayStep", 0.1f);
+			Set(game, "floodDelayStep", 0.02f);
+
+			Set(game, "easySettings", Settings(9, 9, 10, 100f, 3));
+			Set(game, "mediumSettings", Settings(16, 16, 40, 60f, 3));
+			Set(game, "hardSettings", Settings(16, 30, 99, 50f, 2));
+			Set(game, "extraHardSettings", Settings(16, 30, 120, 50f, 1));
+			return root;
+		}
+
+		static MinesweeperGame.Settings Settings(int width, int height, int mines, float scale, int hints)
+		{
+			return new MinesweeperGame.Settings { width = width, height = height, mineCount = mines, tilemapScale = scale, startNumHints = hints, extraHintEveryInitial = 20, extraHintEveryMax = 40 };
+		}
+
+		static TextMeshProUGUI Text(GameObject parent, string name, Vector3 position)
+		{
+			GameObject go = Child(parent, name);
+			go.transform.localPosition = position;
+			return go.AddComponent<TextMeshProUGUI>();
+		}
+
+		static Button UiButton(GameObject parent, string name, Vector3 position, MinesweeperGame game, string method)
+		{
+			GameObject go = Child(parent, name);
+			go.transform.localPosition = position;
+			Image image = go.AddComponent<Image>();
+			Button button = go.AddComponent<Button>();
+			button.image = image;
+			button.onClick.AddPersistentListener(game, method);
+			return button;
+		}
+
+		static PowerButton HintButton(GameObject parent, MinesweeperGame game)
+		{
+			GameObject go = Child(parent, "Hint");
+			go.transform.localPosition = new Vector3(0f, 2f);
+			go.AddComponent<Canvas>();
+			go.AddComponent<Image>();
+			PowerButton hint = go.AddComponent<PowerButton>();
+			hint.button = go.AddComponent<JButton>();
+			hint.button.callback.onTap.evento = new UnityEvent();
+			hint.button.callback.onRelease.evento = new UnityEvent();
+			hint.button.callback.onTap.evento.AddPersistentListener(game, "OnHintClick");
+			hint.button.Activate(true);
+			hint.button.ActivateInteraction();
+			hint.label = Text(go, "Label", Vector3.zero);
+			hint.numberValue = Text(go, "Number", Vector3.zero);
+			hint.add = Child(go, "Add");
+			hint.addNoVideo = Child(go, "AddNoVideo");
+			hint.value = Child(go, "Value");
+			hint.inactive = Child(go, "Inactive");
+			Set(hint, "powerIncreaseAnimation", Child(go, "IncreaseAnimation"));
+			Set(hint, "processing", Child(go, "Processing").AddComponent<JTransition>());
+			return hint;
+		}
+
+		// Private serialized fields, set as the inspector would.
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+	}
+}

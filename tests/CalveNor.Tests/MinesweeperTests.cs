@@ -1,0 +1,120 @@
+using System.Linq;
+using System.Reflection;
+using CalveNor.Games.Minesweeper;
+using CalveNor.SyviRex;
+using Newtonsoft.Json;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace CalveNor.Tests
+{
+	/// <summary>Minesweeper from its prefab, played by taps on the cells and the buttons (easy: 9x9, 10 mines).</summary>
+	public class MinesweeperTests : Sandbox
+	{
+		readonly GameObject game;
+		readonly Minesweeper minesweeper;
+
+		public MinesweeperTests()
+		{
+			// The app's sound player, which the shell's scene holds.
+			PlayerLoop.Build(() => new GameObject("Audio").AddComponent<AudioManager>().numeroCanali = 4);
+			game = Object.Instantiate(Resources.Load<GameObject>("Games/minesweeper"));
+			minesweeper = game.GetComponent<Minesweeper>();
+			PlayerLoop.Frame();
+		}
+
+		void Tap(int x, int y) => HostInput.Tap(game.transform.Find("Cells/" + x + "_" + y).gameObject);
+
+		void TapButton(string name) => HostInput.Tap(game.transform.Find("UI/" + name).gameObject);
+
+		// Where the mines lie: the game's own board (the player can't see it; the test needs it to play).
+		bool IsMine(int x, int y)
+		{
+			Board board = (Board)typeof(Minesweeper).GetField("board", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(minesweeper);
+			return board.CellAt(x, y).type == CellType.MINE;
+		}
+
+		string MinesText => game.transform.Find("UI/MinesRemaining").GetComponent<TextMeshProUGUI>().text;
+
+		[Fact]
+		public void DiggingEveryCellButTheMinesWins()
+		{
+			Tap(4, 4);
+			Assert.False(IsMine(4, 4));
+			for (int x = 0; x < 9 && !minesweeper.ended; x++)
+				for (int y = 0; y < 9 && !minesweeper.ended; y++)
+					if (!IsMine(x, y))
+						Tap(x, y);
+			PlayerLoop.Run(1f);
+
+			Assert.True(minesweeper.ended);
+			Assert.True(minesweeper.gameWon);
+			Assert.Equal("1", PlayerPrefs.GetString("leaderboard_" + Leaderboards.GENERIC_ID_NUM_MINESWEEPER_DIFF_WINS(minesweeper.diff)));
+		}
+
+		[Fact]
+		public void DiggingAMineAfterTheFirstMoveLoses()
+		{
+			Tap(0, 0);
+			for (int x = 0; x < 9; x++)
+				for (int y = 0; y < 9; y++)
+					if (IsMine(x, y) && !minesweeper.ended)
+						Tap(x, y);
+			PlayerLoop.Run(2f);
+
+			Assert.True(minesweeper.ended);
+			Assert.False(minesweeper.gameWon);
+		}
+
+		[Fact]
+		public void FlagModeFlagsAndUnflagsAndAFlaggedCellIsNotDug()
+		{
+			Assert.Equal("10/10", MinesText);
+			TapButton("Flag");
+			Tap(2, 3);
+			Assert.Equal("9/10", MinesText);
+			TapButton("Shovel");
+			Tap(2, 3);
+			Assert.False(minesweeper.ended);
+			TapButton("Flag");
+			Tap(2, 3);
+			Assert.Equal("10/10", MinesText);
+		}
+
+		int Dug()
+		{
+			StateForDiff state = (StateForDiff)typeof(Minesweeper).GetProperty("State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(minesweeper);
+			return state.boardState.AllWhere(ci => ci.data.digged).Count();
+		}
+
+		[Fact]
+		public void HintWaitsForTheFirstMoveThenDigsACell()
+		{
+			TapButton("Hint");
+			Assert.Equal("Please make a move before using a hint", Toast.VistaToast.attuale.testo.text);
+			Assert.Equal(0, Dug());
+
+			Tap(4, 4);
+			PlayerLoop.Run(1f);
+			int dug = Dug();
+			TapButton("Hint");
+			PlayerLoop.Run(1f);
+			Assert.True(Dug() > dug);
+		}
+
+		[Fact]
+		public void SavedStateKeepsTheBoard()
+		{
+			StateForDiff state = new StateForDiff { boardState = new Grid2D<Cell>(2, 1) };
+			state.boardState.SetCell(1, 0, new Cell(1, 0) { digged = true, type = CellType.THREE });
+
+			StateForDiff loaded = JsonConvert.DeserializeObject<StateForDiff>(JsonConvert.SerializeObject(state));
+
+			Assert.Equal(2, loaded.boardState.width);
+			Assert.True(loaded.boardState[1, 0].digged);
+			Assert.Equal(CellType.THREE, loaded.boardState[1, 0].type);
+			Assert.False(loaded.boardState[0, 0].digged);
+		}
+	}
+}
