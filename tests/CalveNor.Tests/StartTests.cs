@@ -1,0 +1,79 @@
+using System.Linq;
+using CalveNor.OfflineGames.Main;
+using CalveNor.Scenes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace CalveNor.Tests
+{
+	/// <summary>The start as a user goes through it: Loader, consent, the menu, a game and back.</summary>
+	public class StartTests : Sandbox
+	{
+		const string Accept = "Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept";
+		const string Banners = "Main/Canvas/GamesList/Window/List/Content/";
+
+		// An object by its path from a scene root, as the host finds it.
+		static GameObject Find(string path)
+		{
+			string[] parts = path.Split('/', 2);
+			for (int i = 0; i < SceneManager.sceneCount; i++)
+				foreach (GameObject root in SceneManager.GetSceneAt(i).GetRootGameObjects().Where(r => r.name == parts[0]))
+				{
+					Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+					if (t != null)
+						return t.gameObject;
+				}
+			return null;
+		}
+
+		static void Tap(string path)
+		{
+			HostInput.Tap(Find(path));
+			PlayerLoop.Run(0.5f);
+		}
+
+		// The app starts as a built one does.
+		static void Launch()
+		{
+			SceneManager.LoadScene("Loader");
+			PlayerLoop.Run(2f);
+		}
+
+		[Fact]
+		public void ANewUserAcceptsTheTermsAndPlaysAGameFromTheMenu()
+		{
+			Launch();
+			Assert.Null(GamesListPopupView.instance);
+			Tap(Accept);
+			Assert.True(GamesListPopupView.instance.isOpen);
+			Assert.Equal(GameInfos.Ids.Count() + 2, Find(Banners.TrimEnd('/')).transform.childCount);
+
+			Tap(Banners + "minesweeper");
+			Assert.False(GamesListPopupView.instance.isOpen);
+			Assert.NotNull(Find("Main/Game/Container/minesweeper(Clone)"));
+
+			Tap("Main/Game/UI/TopBar/Close");
+			Assert.True(Find("Main/Game/UI/ConfirmClose").GetComponent<CanvasGroup>().alpha == 1f);
+			Tap("Main/Game/UI/ConfirmClose/Window/Yes");
+			Assert.Equal(0, Find("Main/Game/Container").transform.childCount);
+			Assert.True(GamesListPopupView.instance.isOpen);
+		}
+
+		[Fact]
+		public void ASecondRunStartsWithConsentGivenAndFavouritesFirst()
+		{
+			Launch();
+			Tap(Accept);
+			Tap(Banners + "sudoku/Favourite");
+
+			PlayerLoop.Reset();
+			Launch();
+			Assert.Null(Find(Accept));
+			Assert.True(GamesListPopupView.instance.isOpen);
+			Transform first = Find(Banners.TrimEnd('/')).transform.GetChild(0);
+			Assert.Equal("sudoku", first.name);
+			Assert.True(first.Find("Favourite/Badge").gameObject.activeSelf);
+		}
+	}
+}
