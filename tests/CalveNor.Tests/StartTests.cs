@@ -50,6 +50,7 @@ namespace CalveNor.Tests
 			Assert.Equal(GameInfos.Ids.Count() + 2, Find(Banners.TrimEnd('/')).transform.childCount);
 
 			Tap(Banners + "minesweeper");
+			Tap("Main/Canvas/SafeArea/Popups/[Spawned] GameDifficultyPopupView/Window/Play");
 			Assert.False(GamesListPopupView.instance.isOpen);
 			Assert.NotNull(Find("Main/Game/Container/minesweeper(Clone)"));
 

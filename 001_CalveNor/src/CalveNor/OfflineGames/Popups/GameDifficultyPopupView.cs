@@ -1,8 +1,10 @@
 using CalveNor.Interop;
 using CalveNor.OfflineGames.Game;
 using CalveNor.OfflineGames.Main;
+using CalveNor.Shared.NPlayers;
 using CalveNor.Shared.ObvaLix;
 using CalveNor.Shared.Views;
+using CalveNor.SyviRex;
 using UnityEngine;
 
 namespace CalveNor.OfflineGames.Popups
@@ -19,6 +21,7 @@ namespace CalveNor.OfflineGames.Popups
         /// </summary>
         protected bool blocked;
 
+        private readonly Model model = new Model(nameof(GameDifficultyPopupView));
         private GameInfo gameInfo;
         private bool vsFriend;
 
@@ -33,6 +36,11 @@ namespace CalveNor.OfflineGames.Popups
             blocked = false;
             vsFriend = false;
             difficultyPopupSlider.UpdateGameInfo(gameInfo, false);
+            // The slider starts at the difficulty the game was played at last.
+            if (!string.IsNullOrEmpty(gameInfo.difficultyKey))
+            {
+                difficultyPopupSlider.OnSliderChangedInternal(model.GetPref(gameInfo.difficultyKey, (int)Difficulty.Medium), false);
+            }
         }
 
         public virtual void OnPlayButtonClicked()
@@ -65,6 +73,10 @@ namespace CalveNor.OfflineGames.Popups
         protected void HideAll()
         {
             PopupManager.instance.CloseAllPopups();
+            if (!string.IsNullOrEmpty(gameInfo.difficultyKey))
+            {
+                model.SetPref(gameInfo.difficultyKey, (int)difficultyPopupSlider.DifficultySelected);
+            }
             OfflineGamesGameView gameView = OfflineGamesGameView.instance;
             gameView.difficulty = difficultyPopupSlider.DifficultySelected;
             gameView.playingAgainstBot = !vsFriend;
