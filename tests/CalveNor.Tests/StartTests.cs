@@ -41,7 +41,7 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
-		public void ANewUserAcceptsTheTermsAndPlaysAGameFromTheMenu()
+		public void ANewUserAcceptsTheTermsPlaysAGameFromTheMenuAndComesBack()
 		{
 			Launch();
 			Assert.Null(GamesListPopupView.instance);
@@ -54,9 +54,8 @@ namespace CalveNor.Tests
 			Assert.False(GamesListPopupView.instance.isOpen);
 			Assert.NotNull(Find("Main/Game/Container/minesweeper(Clone)"));
 
+			// Minesweeper keeps its board, so closing it loses nothing and asks nothing.
 			Tap("Main/Game/UI/TopBar/Close");
-			Assert.True(Find("Main/Game/UI/ConfirmClose").GetComponent<CanvasGroup>().alpha == 1f);
-			Tap("Main/Game/UI/ConfirmClose/Window/Yes");
 			Assert.Equal(0, Find("Main/Game/Container").transform.childCount);
 			Assert.True(GamesListPopupView.instance.isOpen);
 		}

@@ -182,9 +182,9 @@ namespace CalveNor.Interop {
         }
 
         bool GameHasDoneSomething(bool okForControllerToBeNull = false) {
-            // There is something to lose once the game has started and until it has finished.
+            // The game says whether there is something to lose, until it has finished.
             LevelController levelController = GetLevelController(okForControllerToBeNull);
-            return levelController != null && levelController.inited && !finished;
+            return levelController != null && !finished && levelController.GameHasDoneSomething();
         }
 
 
@@ -294,8 +294,10 @@ namespace CalveNor.Interop {
                 Instantiate(Resources.Load<GameObject>(gameInfo.id + "_TUTORIAL"), container.transform);
             }
             LevelController levelController = GetLevelController(true);
+            // What the game reads from its start on.
             if (levelController != null) {
                 levelController.isVsComputer = gameInfo.isTwoPlayer && playingAgainstBot;
+                levelController.difficultySetting = difficulty;
             }
             CheckHaveGameScore();
 
