@@ -190,7 +190,8 @@ namespace CalveNor
             int nConfusedSinceCorrect;
             Timer lastCorrectEvent;
             int nTimesSinceCorrect;
-            MonoBehaviour parent;
+            // Runs the delayed calls; a hint toast sets the transform it shows under.
+            public Component parent;
             GameObject pointAt;
             PointDir pointAtDir;
             TimerExcludingAppPauses timeSinceLastTap;
@@ -303,7 +304,7 @@ namespace CalveNor
             
             public void CallOnConfusedAfter(float n, int minNBetweenShows = 3, string textOverride="", bool allowFinalCaseAfterCorrectEvents = false, int limitForSecondCase = 4, int limitForSecondCasePerGame = 2, Action onChoseToShow = null, Action onChoseNotToShow = null)
             {
-                parent.StartCoroutine(DopoSecondi(n, () => OnConfusedInputEventConsideringLevel(0, false, -1, minNBetweenShows, textOverride, allowFinalCaseAfterCorrectEvents, limitForSecondCase, limitForSecondCasePerGame, onChoseToShow, onChoseNotToShow)));
+                ((MonoBehaviour)parent).StartCoroutine(DopoSecondi(n, () => OnConfusedInputEventConsideringLevel(0, false, -1, minNBetweenShows, textOverride, allowFinalCaseAfterCorrectEvents, limitForSecondCase, limitForSecondCasePerGame, onChoseToShow, onChoseNotToShow)));
             }
             
             public void OnConfusedInputEvent(string textOverride="", bool allowFinalCaseAfterCorrectEvents = false, int limitForSecondCase = 4, int limitForSecondCasePerGame = 2, Action onChoseToShow = null, Action onChoseNotToShow = null, Action onHide = null, int maxShowsPerGame = 9999, int waitExtraNEventsBeforeConsider = 0)
@@ -343,6 +344,30 @@ namespace CalveNor
             public void JustShowToast(string textOverride = "", Action onHide = null)
             {
                 toast.Show("just show", textOverride, pointAt, pointAtDir, onHide);
+            }
+
+            // A hint toast set up by its fields: the text (or the phrase of msgKey), whether it
+            // is enabled, and the condition an enabled toast needs to be shown.
+            public SmartToast() : this(null)
+            {
+            }
+
+            public string txt, txtOver, msgKey;
+            public Toast instance;
+            public bool delayed, swipeToast, shareSpot;
+            public bool enabled = true;
+            public Func<bool> condition;
+            public int priority;
+
+            /// <summary>
+            /// Shows the hint: an enabled toast only while its condition holds.
+            /// </summary>
+            public void STShow()
+            {
+                if (enabled && condition != null && !condition())
+                    return;
+                string message = txt ?? I2.Loc.ScriptLocalization.Get(msgKey) ?? msgKey;
+                Toast.VistaToast.Mostra(message, 3f, 0f, 0f, false, 1f, null, PointDir.DownRight, false, null);
             }
         }
         

@@ -73,6 +73,8 @@ namespace CalveNor.SyviRex {
 
         public Vector2Int CellIndexToCellPos(int i) => new Vector2Int(i % width + originX, i / width + originY);
 
+        public void ForEach(Action<T> action) { foreach (var ci in AllCells) action(ci.cell); }
+
         public T GetCell(int x, int y) => this[x, y];
         public void SetCell(int x, int y, T v) => this[x, y] = v;
 

@@ -13,7 +13,7 @@ public struct BlockType
 {
 	[Token(Token = "0x4002732")]
 	[FieldOffset(Offset = "0x0")]
-	public int Value;
+	public int value;
 
 	[Token(Token = "0x4002733")]
 	[FieldOffset(Offset = "0x4")]

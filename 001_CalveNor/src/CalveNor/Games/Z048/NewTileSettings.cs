@@ -1,5 +1,3 @@
-using CalveNor.Games.Z048;
-using CalveNor.Shared;
 using System;
 using UnityEngine;
 
@@ -17,6 +15,10 @@ namespace CalveNor.Games.Z048
         public bool doubleLookahead;
 
         public override string ToString() => difficulty.ToString();
+
+        public double GetWeightProb4() => fourProb;
+
+        public double GetWeightProb8() => eightProb;
 
         public bool GetDiffMoreExtreme(System.Random rand)
         {

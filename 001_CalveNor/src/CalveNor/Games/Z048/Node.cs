@@ -1,4 +1,3 @@
-using CalveNor.Games.Z048;
 using UnityEngine;
 
 namespace CalveNor.Games.Z048
@@ -10,7 +9,18 @@ namespace CalveNor.Games.Z048
         /// </summary>
         public Vector2 Pos => new Vector2(transform.position.x, transform.position.y);
         //this is used for the rat replacemenet to check at whuch value the rat should make more new tiles
-        public Vector2Int BoardXY;
-        public Block OccupiedBlock;
+        public Vector2Int boardXY;
+        /// <summary>
+        /// The active block standing on this node.
+        /// </summary>
+        public Block block
+        {
+            get => GetComponentInChildren<Block>();
+            set
+            {
+                if (value != null)
+                    value.node = this;
+            }
+        }
     }
 }

@@ -154,7 +154,7 @@ namespace CalveNor.Games.Z048 {
         private int[,] previousBoardState;
         private long previousScore;
         private bool canUndo;
-        private GameState<StateForDiff> gameState;
+        private Z048GameModel gameState;
         private bool isFirstRun;
         public int numUndosRemaining;
         private bool showingSwipeAnotherDirToast;
@@ -221,6 +221,7 @@ namespace CalveNor.Games.Z048 {
 
             // Starts the high-number marker at size squared, so a 4-by-4 board starts at 16.
             previousHigh = gameState.size * gameState.size;
+            if (nodes == null) CreateGrid(gameState.size);
             ApplyGameState(gameState.field);
 
             // The undo snapshot is a copy, so later moves on gameState.field do not change it.
@@ -243,7 +244,7 @@ namespace CalveNor.Games.Z048 {
             foreach (var block in blocks) {
                 DestroyBlock(block);
             }
-            foreach (var node in nodes) {
+            foreach (var node in nodes.values) {
                 Destroy(node.gameObject);  
             }
             blocks.Clear();
@@ -260,7 +261,7 @@ namespace CalveNor.Games.Z048 {
             this._undoButton.SetPresent(canUndo, doIncreaseAnimation);
         }
         private void ResetValues() {
-            foreach (var nodeRenderer in nodes) {
+            foreach (var nodeRenderer in nodes.values) {
                 nodeRenderer.block = null;
                 Destroy(nodeRenderer.gameObject);
             }
@@ -305,7 +306,7 @@ namespace CalveNor.Games.Z048 {
         /// </summary>
         private void SpawnBlocks(int amount, Sequence sequence) {
             var freeNodes =
-                from n in nodes 
+                from n in nodes.values 
                 where n.block == null
                 select n;
             
@@ -318,6 +319,10 @@ namespace CalveNor.Games.Z048 {
                 int blockValue = comparer <= 0.7f ? 2 : 4;
                 Block block = SpawnBlock(node, blockValue, sequence, false);
             }
+            // The board shown is the model's: the spawns settle on the tile the model placed.
+            ApplyGameState(gameState.field);
+            animationRunner = CreateSequence();
+            ChangeState(GameState.WaitingInput);
         }
         private Z048GameLogic CreateGameLogic() {
             return new Z048GameLogic(gameState.Copy().field);
@@ -867,6 +872,7 @@ namespace CalveNor.Games.Z048 {
         private void DoUndo() {
             log.Log($"undoing board {gameState.ABPhrasKey}");
             ApplyGameState(previousBoardState);
+            gameState.field = (int[,])previousBoardState.Clone();
 
             gameState.SetScore(previousScore);
 
@@ -885,7 +891,7 @@ namespace CalveNor.Games.Z048 {
                 bool shouldRemove = true;
                 for (int x = 0; x < state.GetLength(0) && shouldRemove; x++) {
                     for (int y = 0; y < state.GetLength(1) && shouldRemove; y++) {
-                        if (state[x,y] == b.value) {
+                        if (state[x,y] == b.value && b.node == nodes[x, y]) {
                             shouldRemove = false;
                             break;                            
                         }
@@ -899,7 +905,7 @@ namespace CalveNor.Games.Z048 {
                     log.Log($"node {x}, {y} contains {nodes[x, y].block} "
                             + $"at {nodes[x, y].block?.transform.position.xy()} (exp={nodes[x, y].transform.position.xy()})");
                     Block find = GameObject.FindObjectsOfType(typeof(Block)).Select(b => (Block) b)
-                        .FirstOrDefault(b => b.value == state[x,y]);
+                        .FirstOrDefault(b => b.value == state[x,y] && b.node == nodes[x, y]);
                     if (find == null) {
                         if(state[x,y] != 0)
                             blocks.Add(CreateBlock(nodes[x, y], state[x, y]));
@@ -947,7 +953,7 @@ namespace CalveNor.Games.Z048 {
         private void SaveState() {
             SaveGame.Save("score", gameState.Score);
             SaveGame.Save("undo", numUndosRemaining);            
-            SaveGame.Save("grid", nodes.ToArray());
+            SaveGame.Save("grid", gameState.field);
         }
         protected override void GameIsAboutToExit() {
             SaveState();
@@ -966,7 +972,7 @@ namespace CalveNor.Games.Z048 {
             base.Awake();
         }
         public override void Start() {
-            Debug.Log("PANAPANA THE AB NUMBER IS " + gameState.AB1XP);
+            Debug.Log("PANAPANA THE AB NUMBER IS " + gameState?.AB1XP);
             // Without a GameManager, the pools parent under this object. Blocks render with
             // sorting order 130.
             blockPool = new Pool<Block>(GameManager.i?.blocksRootPool ?? this.transform, ()=> {
@@ -1000,7 +1006,7 @@ namespace CalveNor.Games.Z048 {
                 enabled = false
             };
             notDiagonalSwipeToast = new SmartToast {
-                msgKey = gameState.ABPhrasUX,
+                msgKey = gameState?.ABPhrasUX,
                 parent = GameManager.i.uiPool.transform,
                 instance = null,
                 delayed = false,
@@ -1009,7 +1015,7 @@ namespace CalveNor.Games.Z048 {
                 enabled = false
             };
             swipeAnotherDirToast = new SmartToast {
-                msgKey = gameState.ABPhrasUX,
+                msgKey = gameState?.ABPhrasUX,
                 parent = GameManager.i.uiPool.transform,
                 instance = null,
                 delayed = false,
@@ -1025,6 +1031,117 @@ namespace CalveNor.Games.Z048 {
             // Resuming after a restart follows the remote flag and defaults to true.
             a.shouldResume = JF.RemoteFlags.GetOrDefault(JF.RemoteFlag.WorkingUndo, defaultValue: true);
         }
+        private Sequence animationRunner = CreateSequence();
+        private bool whileMoving;
+
+        /// <summary>
+        /// Lays out the size-by-size nodes, (0, 0) at the bottom left, each a block's width apart.
+        /// </summary>
+        private void CreateGrid(int size) {
+            nodes = new Grid2D<Node>(size, size);
+            float step = _blockPrefab.GetComponent<RectTransform>().sizeDelta.x;
+            for (int x = 0; x < size; x++) {
+                for (int y = 0; y < size; y++) {
+                    Node node = Instantiate(_nodePrefab, transform);
+                    node.name = $"Node {x},{y}";
+                    node.boardXY = new Vector2Int(x, y);
+                    node.transform.localPosition = new Vector3((x - (size - 1) / 2f) * step, (y - (size - 1) / 2f) * step);
+                    nodes[x, y] = node;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The model for a new game: two tiles of 2 or 4 on an empty board, with the undo allowance
+        /// of the difficulty; its score and its end reach the level.
+        /// </summary>
+        private Z048GameModel GetGameState() {
+            int[,] field = new int[4, 4];
+            for (int i = 0; i < 2; i++) {
+                List<int> free = Enumerable.Range(0, 16).Where(c => field[c % 4, c / 4] == 0).ToList();
+                int cell = free[Random.Range(0, free.Count)];
+                field[cell % 4, cell / 4] = Random.value <= 0.7f ? 2 : 4;
+            }
+            Z048GameModel model = new Z048GameModel(field) { AB1XP = GetSettings().numUndos };
+            model.onScore = s => score = (int)s;
+            model.onEnd = won => {
+                SaveCurrentState();
+                Ended(won);
+            };
+            return model;
+        }
+
+        private readonly HashSet<ulong> playedBoards = new HashSet<ulong>();
+
+        /// <summary>
+        /// Draws aa candidate boards and picks one by the weight diff gives its difficulty (0 for
+        /// the plainest board, 1 for the hardest), leaving out boards played already.
+        /// </summary>
+        private Z048GameModel GetGameState(string player, bool firstRun, int aa, Func<double, double> diff,
+            Func<Z048GameModel, ulong> preventRepeat) {
+            List<(Z048GameModel model, double weight)> candidates = new List<(Z048GameModel, double)>();
+            for (int i = 0; i < aa; i++) {
+                Z048GameModel candidate = GetGameState();
+                if (playedBoards.Contains(preventRepeat(candidate))) continue;
+                double d = (Z048GameLogic.CalcGridQuality(candidate.field) - 16) / 12.0;
+                candidates.Add((candidate, diff(d)));
+            }
+            if (candidates.Count == 0) return GetGameState();
+            double pick = Random.value * candidates.Sum(c => c.weight);
+            Z048GameModel chosen = candidates.Last().model;
+            foreach (var c in candidates) {
+                if ((pick -= c.weight) <= 0) { chosen = c.model; break; }
+            }
+            playedBoards.Add(preventRepeat(chosen));
+            return chosen;
+        }
+
+        /// <summary>
+        /// The blocks on the board by x, then y; with a positive direction the order is reversed,
+        /// so blocks nearest the far edge come first.
+        /// </summary>
+        private List<Block> GetBlocksInOrder(int positiveComponent) {
+            List<Block> ordered = nodes.values.Where(n => n.block != null).Select(n => n.block)
+                .OrderBy(b => b.node.boardXY.x).ThenBy(b => b.node.boardXY.y).ToList();
+            if (positiveComponent > 0) ordered.Reverse();
+            return ordered;
+        }
+
+        /// <summary>
+        /// Keeps the board and score before the move about to be made, so one undo can restore
+        /// them; a committed move is a round.
+        /// </summary>
+        private void CommitUndo() {
+            previousBoardState = gameState.Copy().field;
+            previousScore = gameState.Score;
+            round++;
+            canUndo = numUndosRemaining > 0;
+            UpdateUndoButton(true);
+        }
+
+        private void PlayNewHighNumberParticle() {
+            newHighPool.PlayEffect(transform.position, 1f);
+        }
+
+        /// <summary>
+        /// Saves the game as the state for its difficulty: tiles, score, finished flag, highest
+        /// marker and undos left.
+        /// </summary>
+        private void SaveCurrentState() {
+            StateForDiff saved = new StateForDiff {
+                score = gameState.Score,
+                blocks = new List<StateForDiff.BlockInf>(),
+                gameIsFinished = ended,
+                previousHigh = previousHigh,
+                numUndosRemaining = numUndosRemaining
+            };
+            for (int x = 0; x < gameState.size; x++)
+                for (int y = 0; y < gameState.size; y++)
+                    if (gameState.field[x, y] != 0)
+                        saved.blocks.Add(new StateForDiff.BlockInf { value = gameState.field[x, y], x = x, y = y });
+            SaveGame.Save("state_" + difficultySetting, saved);
+        }
+
         public Z048Controller() {
             lastMoveAnimations = new List<AnimationInf>();
         }

@@ -19,6 +19,41 @@ namespace CalveNor.Games.Z048
         System.Random rand;
         public int[,] _values;
         public static List<Vector2Int> allDirections;
+        HashSet<Vector2Int> mergedThisMove = new HashSet<Vector2Int>();
+
+        public Z048GameLogic(int[,] values)
+        {
+          _values = values;
+          rand = new System.Random();
+        }
+
+        /// <summary>
+        /// Where the tile at pos ends when the board slides along dir, with tiles nearer the far
+        /// edge asked first. The tile is moved on _values, so the next query sees it there; a
+        /// cell merges once per move.
+        /// </summary>
+        public Vector2Int CalcDestinationOf(Vector2Int pos, Vector2Int dir)
+        {
+          int v = _values[pos.x, pos.y];
+          Vector2Int dest = pos;
+          while (InBoard(dest + dir) && _values[(dest + dir).x, (dest + dir).y] == 0)
+            dest += dir;
+          Vector2Int next = dest + dir;
+          if (InBoard(next) && _values[next.x, next.y] == v && !mergedThisMove.Contains(next))
+          {
+            mergedThisMove.Add(next);
+            dest = next;
+          }
+          _values[pos.x, pos.y] = 0;
+          _values[dest.x, dest.y] = dest == pos || !mergedThisMove.Contains(dest) ? v : v * 2;
+          return dest;
+        }
+
+        static bool InBoard(Vector2Int p) => p.x >= 0 && p.y >= 0 && p.x < 4 && p.y < 4;
+
+        public bool MatchesOf(Vector2Int pos, Vector2Int dest) => pos != dest && mergedThisMove.Contains(dest);
+
+        public int DiffnOf(Vector2Int pos, Vector2Int dest) => Mathf.Abs(dest.x - pos.x) + Mathf.Abs(dest.y - pos.y);
 
         /// <summary>
         /// Row-major by y, then x, with no separators. Multi-digit values run together, so the
@@ -313,7 +348,7 @@ namespace CalveNor.Games.Z048
               if (UnityEngine.Random.Range(0.0f, 1f) <= eightProb)
                 num9 = 8;
               return (num4 + num9) * (num5 + num3 + num8 + num6 + num7);
-            case Difficulty.Normal:
+            case Difficulty.Medium:
               Z048GameLogic.CopyBoard(state, ref state1);
               int num11 = 16;
               for (int index = 0; index < 4; ++index)
@@ -447,7 +482,7 @@ namespace CalveNor.Games.Z048
                 Z048GameLogic.CopyBoard(state, ref state1);
               }
               return num1 / num2;
-            case Difficulty.VeryHard:
+            case Difficulty.ExtraHard:
               Z048GameLogic.CopyBoard(state, ref state1);
               Vector2Int vector2Int1 = new Vector2Int(0, 1);
               for (int index = 0; index < 4; ++index)
@@ -587,6 +622,8 @@ namespace CalveNor.Games.Z048
         /// </summary>
         public static (bool, int) DoMove(Vector2Int dir, int[,] state)
         {
+          // _values is [x, y]: a move along x runs along the first index.
+          dir = new Vector2Int(dir.y, dir.x);
           int num1 = 0;
           if (dir.y < 0)
           {
@@ -594,29 +631,31 @@ namespace CalveNor.Games.Z048
             bool flag = false;
             for (int index9 = 0; index9 < 4; ++index9)
             {
-              // Each check shifts a value by only one cell. For example, [0, 0, 0, 2] becomes [0,
-              // 0, 2, 0] after the three checks.
-              if (ary[index9, 0] == 0)
+              // Three passes slide a tile across the whole row.
+              for (int pass = 0; pass < 3; ++pass)
               {
-                ary[index9, 0] = ary[index9, 1];
-                ary[index9, 1] = 0;
-                flag = true;
-              }
-              if (ary[index9, 1] == 0)
-              {
-                ary[index9, 1] = ary[index9, 2];
-                ary[index9, 2] = 0;
-                flag = true;
-              }
-              if (ary[index9, 2] == 0)
-              {
-                ary[index9, 2] = ary[index9, 3];
-                ary[index9, 3] = 0;
-                flag = true;
+                if (ary[index9, 0] == 0 && ary[index9, 1] != 0)
+                {
+                  ary[index9, 0] = ary[index9, 1];
+                  ary[index9, 1] = 0;
+                  flag = true;
+                }
+                if (ary[index9, 1] == 0 && ary[index9, 2] != 0)
+                {
+                  ary[index9, 1] = ary[index9, 2];
+                  ary[index9, 2] = 0;
+                  flag = true;
+                }
+                if (ary[index9, 2] == 0 && ary[index9, 3] != 0)
+                {
+                  ary[index9, 2] = ary[index9, 3];
+                  ary[index9, 3] = 0;
+                  flag = true;
+                }
               }
               // A merge doubles the lower cell and pulls the rest of the row down one. A later
               // check can then merge again within the same row.
-              if (ary[index9, 0] == ary[index9, 1])
+              if (ary[index9, 0] != 0 && ary[index9, 0] == ary[index9, 1])
               {
                 num1 += ary[index9, 0] + ary[index9, 1];
                 ary[index9, 0] *= 2;
@@ -625,7 +664,7 @@ namespace CalveNor.Games.Z048
                 ary[index9, 3] = 0;
                 flag = true;
               }
-              if (ary[index9, 1] == ary[index9, 2])
+              if (ary[index9, 1] != 0 && ary[index9, 1] == ary[index9, 2])
               {
                 num1 += ary[index9, 1] + ary[index9, 2];
                 ary[index9, 1] *= 2;
@@ -633,7 +672,7 @@ namespace CalveNor.Games.Z048
                 ary[index9, 3] = 0;
                 flag = true;
               }
-              if (ary[index9, 2] == ary[index9, 3])
+              if (ary[index9, 2] != 0 && ary[index9, 2] == ary[index9, 3])
               {
                 num1 += ary[index9, 2] + ary[index9, 3];
                 ary[index9, 2] *= 2;
@@ -656,25 +695,29 @@ namespace CalveNor.Games.Z048
             bool flag = false;
             for (int index12 = 0; index12 < 4; ++index12)
             {
-              if (ary[index12, 0] == 0)
+              // Three passes slide a tile across the whole row.
+              for (int pass = 0; pass < 3; ++pass)
               {
-                ary[index12, 0] = ary[index12, 1];
-                ary[index12, 1] = 0;
-                flag = true;
+                if (ary[index12, 0] == 0 && ary[index12, 1] != 0)
+                {
+                  ary[index12, 0] = ary[index12, 1];
+                  ary[index12, 1] = 0;
+                  flag = true;
+                }
+                if (ary[index12, 1] == 0 && ary[index12, 2] != 0)
+                {
+                  ary[index12, 1] = ary[index12, 2];
+                  ary[index12, 2] = 0;
+                  flag = true;
+                }
+                if (ary[index12, 2] == 0 && ary[index12, 3] != 0)
+                {
+                  ary[index12, 2] = ary[index12, 3];
+                  ary[index12, 3] = 0;
+                  flag = true;
+                }
               }
-              if (ary[index12, 1] == 0)
-              {
-                ary[index12, 1] = ary[index12, 2];
-                ary[index12, 2] = 0;
-                flag = true;
-              }
-              if (ary[index12, 2] == 0)
-              {
-                ary[index12, 2] = ary[index12, 3];
-                ary[index12, 3] = 0;
-                flag = true;
-              }
-              if (ary[index12, 0] == ary[index12, 1])
+              if (ary[index12, 0] != 0 && ary[index12, 0] == ary[index12, 1])
               {
                 num1 += ary[index12, 0] + ary[index12, 1];
                 ary[index12, 0] *= 2;
@@ -683,7 +726,7 @@ namespace CalveNor.Games.Z048
                 ary[index12, 3] = 0;
                 flag = true;
               }
-              if (ary[index12, 1] == ary[index12, 2])
+              if (ary[index12, 1] != 0 && ary[index12, 1] == ary[index12, 2])
               {
                 num1 += ary[index12, 1] + ary[index12, 2];
                 ary[index12, 1] *= 2;
@@ -691,7 +734,7 @@ namespace CalveNor.Games.Z048
                 ary[index12, 3] = 0;
                 flag = true;
               }
-              if (ary[index12, 2] == ary[index12, 3])
+              if (ary[index12, 2] != 0 && ary[index12, 2] == ary[index12, 3])
               {
                 num1 += ary[index12, 2] + ary[index12, 3];
                 ary[index12, 2] *= 2;
@@ -714,25 +757,29 @@ namespace CalveNor.Games.Z048
           bool flag1 = false;
           for (int index15 = 0; index15 < 4; ++index15)
           {
-            if (ary1[index15, 0] == 0)
+            // Three passes slide a tile across the whole row.
+            for (int pass = 0; pass < 3; ++pass)
             {
-              ary1[index15, 0] = ary1[index15, 1];
-              ary1[index15, 1] = 0;
-              flag1 = true;
+              if (ary1[index15, 0] == 0 && ary1[index15, 1] != 0)
+              {
+                ary1[index15, 0] = ary1[index15, 1];
+                ary1[index15, 1] = 0;
+                flag1 = true;
+              }
+              if (ary1[index15, 1] == 0 && ary1[index15, 2] != 0)
+              {
+                ary1[index15, 1] = ary1[index15, 2];
+                ary1[index15, 2] = 0;
+                flag1 = true;
+              }
+              if (ary1[index15, 2] == 0 && ary1[index15, 3] != 0)
+              {
+                ary1[index15, 2] = ary1[index15, 3];
+                ary1[index15, 3] = 0;
+                flag1 = true;
+              }
             }
-            if (ary1[index15, 1] == 0)
-            {
-              ary1[index15, 1] = ary1[index15, 2];
-              ary1[index15, 2] = 0;
-              flag1 = true;
-            }
-            if (ary1[index15, 2] == 0)
-            {
-              ary1[index15, 2] = ary1[index15, 3];
-              ary1[index15, 3] = 0;
-              flag1 = true;
-            }
-            if (ary1[index15, 0] == ary1[index15, 1])
+            if (ary1[index15, 0] != 0 && ary1[index15, 0] == ary1[index15, 1])
             {
               num1 += ary1[index15, 0] + ary1[index15, 1];
               ary1[index15, 0] *= 2;
@@ -741,7 +788,7 @@ namespace CalveNor.Games.Z048
               ary1[index15, 3] = 0;
               flag1 = true;
             }
-            if (ary1[index15, 1] == ary1[index15, 2])
+            if (ary1[index15, 1] != 0 && ary1[index15, 1] == ary1[index15, 2])
             {
               num1 += ary1[index15, 1] + ary1[index15, 2];
               ary1[index15, 1] *= 2;
@@ -749,7 +796,7 @@ namespace CalveNor.Games.Z048
               ary1[index15, 3] = 0;
               flag1 = true;
             }
-            if (ary1[index15, 2] == ary1[index15, 3])
+            if (ary1[index15, 2] != 0 && ary1[index15, 2] == ary1[index15, 3])
             {
               num1 += ary1[index15, 2] + ary1[index15, 3];
               ary1[index15, 2] *= 2;
@@ -772,6 +819,8 @@ namespace CalveNor.Games.Z048
         /// </summary>
         public int[,] GenBoardForMove(Vector2Int dir)
         {
+          // _values is [x, y]: a move along x runs along the first index.
+          dir = new Vector2Int(dir.y, dir.x);
           int[,] state = new int[4, 4];
           for (int index1 = 0; index1 < 4; ++index1)
           {
@@ -784,22 +833,26 @@ namespace CalveNor.Games.Z048
             int[,] ary = Z048GameLogic.FlipArrXY(state);
             for (int index11 = 0; index11 < 4; ++index11)
             {
-              if (ary[index11, 0] == 0)
+              // Three passes slide a tile across the whole row.
+              for (int pass = 0; pass < 3; ++pass)
               {
-                ary[index11, 0] = ary[index11, 1];
-                ary[index11, 1] = 0;
+                if (ary[index11, 0] == 0 && ary[index11, 1] != 0)
+                {
+                  ary[index11, 0] = ary[index11, 1];
+                  ary[index11, 1] = 0;
+                }
+                if (ary[index11, 1] == 0 && ary[index11, 2] != 0)
+                {
+                  ary[index11, 1] = ary[index11, 2];
+                  ary[index11, 2] = 0;
+                }
+                if (ary[index11, 2] == 0 && ary[index11, 3] != 0)
+                {
+                  ary[index11, 2] = ary[index11, 3];
+                  ary[index11, 3] = 0;
+                }
               }
-              if (ary[index11, 1] == 0)
-              {
-                ary[index11, 1] = ary[index11, 2];
-                ary[index11, 2] = 0;
-              }
-              if (ary[index11, 2] == 0)
-              {
-                ary[index11, 2] = ary[index11, 3];
-                ary[index11, 3] = 0;
-              }
-              if (ary[index11, 0] == ary[index11, 1])
+              if (ary[index11, 0] != 0 && ary[index11, 0] == ary[index11, 1])
               {
                 num1 += ary[index11, 0] + ary[index11, 1];
                 ary[index11, 0] *= 2;
@@ -807,14 +860,14 @@ namespace CalveNor.Games.Z048
                 ary[index11, 2] = ary[index11, 3];
                 ary[index11, 3] = 0;
               }
-              if (ary[index11, 1] == ary[index11, 2])
+              if (ary[index11, 1] != 0 && ary[index11, 1] == ary[index11, 2])
               {
                 num1 += ary[index11, 1] + ary[index11, 2];
                 ary[index11, 1] *= 2;
                 ary[index11, 2] = ary[index11, 3];
                 ary[index11, 3] = 0;
               }
-              if (ary[index11, 2] == ary[index11, 3])
+              if (ary[index11, 2] != 0 && ary[index11, 2] == ary[index11, 3])
               {
                 num1 += ary[index11, 2] + ary[index11, 3];
                 ary[index11, 2] *= 2;
@@ -832,22 +885,26 @@ namespace CalveNor.Games.Z048
             int[,] ary = Z048GameLogic.ReverseArrX(Z048GameLogic.FlipArrXY(state));
             for (int index14 = 0; index14 < 4; ++index14)
             {
-              if (ary[index14, 0] == 0)
+              // Three passes slide a tile across the whole row.
+              for (int pass = 0; pass < 3; ++pass)
               {
-                ary[index14, 0] = ary[index14, 1];
-                ary[index14, 1] = 0;
+                if (ary[index14, 0] == 0 && ary[index14, 1] != 0)
+                {
+                  ary[index14, 0] = ary[index14, 1];
+                  ary[index14, 1] = 0;
+                }
+                if (ary[index14, 1] == 0 && ary[index14, 2] != 0)
+                {
+                  ary[index14, 1] = ary[index14, 2];
+                  ary[index14, 2] = 0;
+                }
+                if (ary[index14, 2] == 0 && ary[index14, 3] != 0)
+                {
+                  ary[index14, 2] = ary[index14, 3];
+                  ary[index14, 3] = 0;
+                }
               }
-              if (ary[index14, 1] == 0)
-              {
-                ary[index14, 1] = ary[index14, 2];
-                ary[index14, 2] = 0;
-              }
-              if (ary[index14, 2] == 0)
-              {
-                ary[index14, 2] = ary[index14, 3];
-                ary[index14, 3] = 0;
-              }
-              if (ary[index14, 0] == ary[index14, 1])
+              if (ary[index14, 0] != 0 && ary[index14, 0] == ary[index14, 1])
               {
                 num1 += ary[index14, 0] + ary[index14, 1];
                 ary[index14, 0] *= 2;
@@ -855,14 +912,14 @@ namespace CalveNor.Games.Z048
                 ary[index14, 2] = ary[index14, 3];
                 ary[index14, 3] = 0;
               }
-              if (ary[index14, 1] == ary[index14, 2])
+              if (ary[index14, 1] != 0 && ary[index14, 1] == ary[index14, 2])
               {
                 num1 += ary[index14, 1] + ary[index14, 2];
                 ary[index14, 1] *= 2;
                 ary[index14, 2] = ary[index14, 3];
                 ary[index14, 3] = 0;
               }
-              if (ary[index14, 2] == ary[index14, 3])
+              if (ary[index14, 2] != 0 && ary[index14, 2] == ary[index14, 3])
               {
                 num1 += ary[index14, 2] + ary[index14, 3];
                 ary[index14, 2] *= 2;
@@ -883,22 +940,26 @@ namespace CalveNor.Games.Z048
             int[,] ary = dir.x > 0 ? Z048GameLogic.ReverseArrX(arr) : arr;
             for (int index17 = 0; index17 < 4; ++index17)
             {
-              if (ary[index17, 0] == 0)
+              // Three passes slide a tile across the whole row.
+              for (int pass = 0; pass < 3; ++pass)
               {
-                ary[index17, 0] = ary[index17, 1];
-                ary[index17, 1] = 0;
+                if (ary[index17, 0] == 0 && ary[index17, 1] != 0)
+                {
+                  ary[index17, 0] = ary[index17, 1];
+                  ary[index17, 1] = 0;
+                }
+                if (ary[index17, 1] == 0 && ary[index17, 2] != 0)
+                {
+                  ary[index17, 1] = ary[index17, 2];
+                  ary[index17, 2] = 0;
+                }
+                if (ary[index17, 2] == 0 && ary[index17, 3] != 0)
+                {
+                  ary[index17, 2] = ary[index17, 3];
+                  ary[index17, 3] = 0;
+                }
               }
-              if (ary[index17, 1] == 0)
-              {
-                ary[index17, 1] = ary[index17, 2];
-                ary[index17, 2] = 0;
-              }
-              if (ary[index17, 2] == 0)
-              {
-                ary[index17, 2] = ary[index17, 3];
-                ary[index17, 3] = 0;
-              }
-              if (ary[index17, 0] == ary[index17, 1])
+              if (ary[index17, 0] != 0 && ary[index17, 0] == ary[index17, 1])
               {
                 num1 += ary[index17, 0] + ary[index17, 1];
                 ary[index17, 0] *= 2;
@@ -906,14 +967,14 @@ namespace CalveNor.Games.Z048
                 ary[index17, 2] = ary[index17, 3];
                 ary[index17, 3] = 0;
               }
-              if (ary[index17, 1] == ary[index17, 2])
+              if (ary[index17, 1] != 0 && ary[index17, 1] == ary[index17, 2])
               {
                 num1 += ary[index17, 1] + ary[index17, 2];
                 ary[index17, 1] *= 2;
                 ary[index17, 2] = ary[index17, 3];
                 ary[index17, 3] = 0;
               }
-              if (ary[index17, 2] == ary[index17, 3])
+              if (ary[index17, 2] != 0 && ary[index17, 2] == ary[index17, 3])
               {
                 num1 += ary[index17, 2] + ary[index17, 3];
                 ary[index17, 2] *= 2;
