@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.Reflection;
+using CalveNor.Games.Z048;
+using CalveNor.SyviRex;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CalveNor.Scenes
+{
+	/// <summary>
+	/// The 2048 prefab: the controller with its tile colours, difficulty settings and prefabs (node, block), the win and
+	/// lose screens, the undo button, the swipe detector and the scene's game manager.
+	/// </summary>
+	static class Z048
+	{
+		static void Register()
+		{
+			Resources.AddPrefab("Games/z048", Build);
+			Resources.AddPrefab("Games/z048/Node", BuildNode);
+			Resources.AddPrefab("Games/z048/Block", BuildBlock);
+		}
+
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		static GameObject Child(GameObject parent, string name, bool active = true)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			go.SetActive(active);
+			return go;
+		}
+
+		static GameObject BuildNode()
+		{
+			GameObject node = new GameObject("Node");
+			node.AddComponent<Node>();
+			node.AddComponent<Image>();
+			return node;
+		}
+
+		static GameObject BuildBlock()
+		{
+			GameObject block = new GameObject("Block");
+			block.AddComponent<RectTransform>().sizeDelta = new Vector2(200, 200);
+			block.AddComponent<Canvas>();
+			Block b = block.AddComponent<Block>();
+			b.image = block.AddComponent<Image>();
+			b.text = Child(block, "Value").AddComponent<TextMeshProUGUI>();
+			return block;
+		}
+
+		static GameObject Build()
+		{
+			GameObject root = new GameObject("z048");
+			root.AddComponent<RectTransform>();
+
+			GameManager manager = root.AddComponent<GameManager>();
+			manager.soundSource = root.AddComponent<AudioSource>();
+			manager.uiPool = Child(root, "UI").transform;
+
+			Node nodePrefab = Resources.Load<GameObject>("Games/z048/Node").GetComponent<Node>();
+			Block blockPrefab = Resources.Load<GameObject>("Games/z048/Block").GetComponent<Block>();
+
+			GameObject undo = Child(root, "Undo");
+			undo.AddComponent<Canvas>();
+			PowerButton undoButton = undo.AddComponent<PowerButton>();
+			undoButton.button = undo.AddComponent<JButton>();
+			undoButton.numberValue = Child(undo, "Number").AddComponent<TextMeshProUGUI>();
+			undoButton.label = Child(undo, "Label").AddComponent<TextMeshProUGUI>();
+			undoButton.label.text = "Undo";
+			undoButton.add = Child(undo, "Add");
+			undoButton.addNoVideo = Child(undo, "AddNoVideo", false);
+			undoButton.value = Child(undo, "Value");
+			undoButton.inactive = Child(undo, "Inactive", false);
+			Set(undoButton, "powerIncreaseAnimation", Child(undo, "IncreaseAnimation"));
+			Set(undoButton, "processing", Child(undo, "Processing").AddComponent<JTransition>());
+
+			GameObject particles = Child(root, "NewHighNumber");
+			ParticleSystem newHigh = particles.AddComponent<ParticleSystem>();
+			particles.SetActive(false);
+
+			Z048Controller controller = root.AddComponent<Z048Controller>();
+			controller.swipeDetector = root.AddComponent<SwipeDetector>();
+			controller.swipeDetector.tapControlsAlwaysLeadToChangeInDirection = false;
+			List<BlockType> types = new List<BlockType>();
+			for (int v = 2; v <= 4096; v *= 2)
+				types.Add(new BlockType { value = v, Color = Color.Lerp(new Color(0.93f, 0.89f, 0.85f), new Color(0.93f, 0.2f, 0.1f), Mathf.Log(v, 2) / 12f), TextColor = v <= 4 ? new Color(0.47f, 0.43f, 0.4f) : Color.white });
+			Set(controller, "_types", types);
+			Set(controller, "difficultyAggressiveness", DifficultyAggressiveness.Normal);
+			Set(controller, "easySettings", new Z048Controller.Settings { numUndos = 5, winScore = 2000 });
+			Set(controller, "mediumSettings", new Z048Controller.Settings { numUndos = 3, winScore = 5000 });
+			Set(controller, "hardSettings", new Z048Controller.Settings { numUndos = 1, winScore = 10000 });
+			Set(controller, "_nodePrefab", nodePrefab);
+			Set(controller, "_blockPrefab", blockPrefab);
+			Set(controller, "_winScreen", Child(root, "WinScreen", false));
+			Set(controller, "_loseScreen", Child(root, "LoseScreen", false));
+			Set(controller, "_undoButton", undoButton);
+			Set(controller, "_travelTime", 0.05f);
+			Set(controller, "_newPiecePopInTime", 0.05f);
+			Set(controller, "_bulgeOnMergeTime", 0.05f);
+			Set(controller, "_newHighNumber", newHigh);
+			Set(controller, "mergeSound", AudioClip.Create("merge", 4410, 1, 44100, false));
+			return root;
+		}
+	}
+}
