@@ -69,6 +69,9 @@ namespace CalveNor.Scenes
 			undo.AddComponent<Canvas>();
 			PowerButton undoButton = undo.AddComponent<PowerButton>();
 			undoButton.button = undo.AddComponent<JButton>();
+			undoButton.button.callback.onTap.evento = new UnityEngine.Events.UnityEvent();
+			undoButton.button.Activate(true);
+			undoButton.button.ActivateInteraction();
 			undoButton.numberValue = Child(undo, "Number").AddComponent<TextMeshProUGUI>();
 			undoButton.label = Child(undo, "Label").AddComponent<TextMeshProUGUI>();
 			undoButton.label.text = "Undo";

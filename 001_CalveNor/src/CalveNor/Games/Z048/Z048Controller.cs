@@ -1065,6 +1065,7 @@ namespace CalveNor.Games.Z048 {
             Z048GameModel model = new Z048GameModel(field) { AB1XP = GetSettings().numUndos };
             model.onScore = s => score = (int)s;
             model.onEnd = won => {
+                ApplyGameState(gameState.field);
                 SaveCurrentState();
                 Ended(won);
             };

@@ -102,6 +102,6 @@ namespace CalveNor.Games.Z048
         public static Vector2 xy(this Vector3 v) => new Vector2(v.x, v.y);
 
         public static int ToAggressiveness(this DifficultyAggressiveness aggressiveness) =>
-            Mathf.Clamp((int)aggressiveness, 1, 3);
+            Mathf.Clamp((int)aggressiveness + 1, 1, 3);
     }
 }
