@@ -36,7 +36,7 @@ namespace CalveNor.Scenes
 			("hangman", "Hangman", g => { g.hasLanguage = true; g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("minesweeper", "Minesweeper", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("simon", "Simon", g => { g.hasSinglePlayerScoreWithHighScore = true; g.difficultyKey = g.id + "_difficulty"; }),
-			("snake2", "Snake", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
+			("snake2", "Snake", g => { g.hasSinglePlayerScoreWithHighScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("watermelon", "Watermelon", g => { g.hasSinglePlayerScoreWithHighScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("wordfinder", "Word Finder", g => { g.hasLanguage = true; g.isLevelBased = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("wordle", "Wordle", g => { g.hasLanguage = true; g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),

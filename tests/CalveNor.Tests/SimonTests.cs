@@ -12,13 +12,18 @@ namespace CalveNor.Tests
 	/// <summary>Simon from its prefab: watch the tiles flash, tap them back.</summary>
 	public class SimonTests : Sandbox
 	{
-		readonly GameObject game;
-		readonly Simon simon;
-		readonly Image[] tiles;
+		GameObject game;
+		Simon simon;
+		Image[] tiles;
 
 		public SimonTests()
 		{
-			game = Object.Instantiate(Resources.Load<GameObject>("Games/simon"));
+			Load(Object.Instantiate(Resources.Load<GameObject>("Games/simon")));
+		}
+
+		void Load(GameObject simonObject)
+		{
+			game = simonObject;
 			simon = game.GetComponent<Simon>();
 			tiles = Enumerable.Range(0, 6).Select(i => game.transform.Find("Layout/Tile" + i).GetComponent<Image>()).ToArray();
 		}
@@ -54,8 +59,10 @@ namespace CalveNor.Tests
 		string Score => game.transform.Find("Score").GetComponent<TextMeshProUGUI>().text;
 
 		[Fact]
-		public void ThreeRoundsRepeatedScoreThreeThenAWrongTileEndsTheGame()
+		public void StartedFromTheMenuThreeRoundsScoreThreeThenAWrongTileEndsTheGameWithTheScoreShown()
 		{
+			Object.Destroy(game);
+			Load(GamesFromMenu.Start("simon"));
 			for (int round = 1; round <= 3; round++)
 			{
 				List<int[]> steps = Watch();
@@ -63,12 +70,15 @@ namespace CalveNor.Tests
 				Repeat(steps);
 				Assert.Equal(round.ToString(), Score);
 			}
+			Assert.Equal("3 pts", GamesFromMenu.Text("Main/Game/UI/TopBar/Score/Score"));
 			List<int[]> last = Watch();
 			Tap(Enumerable.Range(0, 6).First(t => !last[0].Contains(t)));
+			PlayerLoop.Run(2f);
 
 			Assert.True(simon.ended);
 			Assert.False(simon.gameWon);
-			Assert.Equal("3", Score);
+			Assert.True(GamesFromMenu.Find("Main/Game/UI/GameOverWithScore").activeSelf);
+			Assert.Equal("3", GamesFromMenu.Text("Main/Game/UI/GameOverWithScore/Score"));
 		}
 
 		[Fact]

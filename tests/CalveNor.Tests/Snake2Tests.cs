@@ -5,19 +5,24 @@ using Xunit;
 
 namespace CalveNor.Tests
 {
-	/// <summary>Snake from its prefab, steered by swipes on its swipe area.</summary>
+	/// <summary>Snake from the menu or its prefab (Easy: 3 cells a second on 11 by 15), steered by swipes on its swipe area.</summary>
 	public class Snake2Tests : Sandbox
 	{
-		readonly GameObject game;
-		readonly SnakeGame snake;
-		readonly Transform head;
+		GameObject game;
+		SnakeGame snake;
+		Transform head;
 
 		public Snake2Tests()
 		{
-			game = Object.Instantiate(Resources.Load<GameObject>("Games/snake2"));
+			Load(Object.Instantiate(Resources.Load<GameObject>("Games/snake2")));
+			PlayerLoop.Frame();
+		}
+
+		void Load(GameObject snakeObject)
+		{
+			game = snakeObject;
 			snake = game.GetComponent<SnakeGame>();
 			head = game.transform.Find("Grid/Head");
-			PlayerLoop.Frame();
 		}
 
 		void Swipe(Vector2 dir) => HostInput.Drag(game.transform.Find("Swipe").gameObject, new Vector3(540f, 960f) + (Vector3)(dir * 300f));
@@ -30,9 +35,9 @@ namespace CalveNor.Tests
 
 		Vector2 Food => FoodObject.localPosition;
 
-		// Runs frames until the head has moved to another cell (and a physics step more, for what it ran into) or the run is over.
 		int Steps;
 
+		// Runs frames until the head has moved to another cell (and a physics step more, for what it ran into) or the run is over.
 		void Step()
 		{
 			Steps++;
@@ -43,8 +48,11 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
-		public void SwipesSteerTheSnakeToTheFoodItGrowsThenAWallEndsTheRun()
+		public void StartedFromTheMenuSwipesSteerTheSnakeToTheFoodItGrowsThenAWallEndsTheRunWithTheScoreShown()
 		{
+			Object.Destroy(game);
+			Load(GamesFromMenu.Start("snake2"));
+			PlayerLoop.Frame();
 			Assert.Equal(Vector2.zero, Head);
 			Assert.Equal(new[] { new Vector2(0, -1), new Vector2(0, -2) }, Body);
 			Vector2 food = Food;
@@ -73,7 +81,9 @@ namespace CalveNor.Tests
 				Step();
 			Assert.True(snake.ended);
 			Assert.False(snake.gameWon);
-			Assert.True(Mathf.Abs(Head.x) == 5 || Mathf.Abs(Head.y) == 7);
+			Assert.True(Mathf.Abs(Head.x) == 6 || Mathf.Abs(Head.y) == 9); // Medium's grid is 13 by 19
+			PlayerLoop.Run(2f);
+			Assert.Equal(snake.score.ToString(), GamesFromMenu.Text("Main/Game/UI/GameOverWithScore/Score"));
 		}
 
 		[Fact]

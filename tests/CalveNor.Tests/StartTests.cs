@@ -44,7 +44,7 @@ namespace CalveNor.Tests
 		public void ANewUserAcceptsTheTermsPlaysAGameFromTheMenuAndComesBack()
 		{
 			Launch();
-			Assert.Null(GamesListPopupView.instance);
+			Assert.True(GamesListPopupView.instance == null); // an earlier test's menu is gone
 			Tap(Accept);
 			Assert.True(GamesListPopupView.instance.isOpen);
 			Assert.Equal(GameInfos.Ids.Count() + 2, Find(Banners.TrimEnd('/')).transform.childCount);

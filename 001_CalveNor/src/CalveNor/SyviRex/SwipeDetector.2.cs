@@ -21,8 +21,8 @@ namespace CalveNor.SyviRex {
         private void Update() {
             var dir = GetSwipe();
             // Without waiting for release a press is judged when it lands, so the next press
-            // starts a new gesture.
-            if (!detectSwipeOnlyAfterRelease && Input.GetMouseButtonDown(0))
+            // starts a new gesture; waiting for release, the release ends the gesture.
+            if (detectSwipeOnlyAfterRelease ? Input.GetMouseButtonUp(0) : Input.GetMouseButtonDown(0))
                 alreadySwiped = true;
             if (dir == Vector2Int.zero)
                 return;

@@ -98,6 +98,7 @@ namespace CalveNor.SyviRex {
                 touchPositions = new() {
                     new(anyMouseDown ? (Vector2) Input.mousePosition : Input.touches[startTouch].position, now)
                 };
+                touchStart = touchPositions[0].pos;
                 Profiler.EndSample();
             } else if (Input.GetMouseButton(0)) {
                 Profiler.BeginSample("regular tap");
