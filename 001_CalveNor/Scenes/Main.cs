@@ -164,6 +164,14 @@ namespace CalveNor.Scenes
 
 			Canvas ui = Make.Ui("UI", go.transform, 1080f, 1920f).AddComponent<Canvas>();
 			Make.Set(view, "uiCanvas", ui);
+			// The players' icons, where a won game's transition starts; the transition then shows the victory.
+			PlayerStatusView status = Make.Ui("PlayerStatus", ui.transform).AddComponent<PlayerStatusView>();
+			status.icons = new QuaroZo.SerializableDictionary.SerializableDictionary<Player, GameObject>();
+			foreach (Player player in new[] { Player.Red, Player.Blue, Player.Green, Player.Yellow })
+				status.icons[player] = Make.Ui(player.ToString(), status.transform);
+			view.playerStatus = status;
+			view.transitionViewController = Make.Ui("Transition", ui.transform).AddComponent<TransitionViewController>();
+			view.transitionViewController.gameObject.SetActive(false);
 			Transform topBar = Make.Ui("TopBar", ui.transform, 1080f, 150f).transform;
 			topBar.localPosition = new Vector3(0f, 880f);
 			Make.Set(view, "topBarParent", topBar.gameObject);

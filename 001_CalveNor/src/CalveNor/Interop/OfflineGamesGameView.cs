@@ -283,6 +283,7 @@ namespace CalveNor.Interop {
             closingAlready = false;
             alreadyTrackedGameEnd = false;
             playersCount = gameInfo.isTwoPlayer ? 2 : 1;
+            nextStartingPlayer = Player.Red;
             foreach (Player player in Enum.GetValues(typeof(Player))) {
                 scores[player] = 0;
             }
@@ -654,6 +655,7 @@ namespace CalveNor.Interop {
             gameOverSuccess.gameObject.SetActive(false);
             gameOverFail.gameObject.SetActive(false);
             gameOverWithScore.gameObject.SetActive(false);
+            transitionViewController.gameObject.SetActive(false);
             toastHint.Hide();
         }
 
