@@ -10,11 +10,17 @@ namespace CalveNor.Shared.Models
 {
     internal class RemoteConfigBase : ModelBase
     {
+        /// <summary>
+        /// The remote config last initialized.
+        /// </summary>
+        internal static RemoteConfigBase instance { get; private set; }
+
         // preferences
         private const string ADS_BANNERS_INTERVAL_PREF = "adsBannersInterval";
         private const string ADS_INTERSTITIALS_INTERVAL_PREF = "adsInterstitialsInterval";
         private const string ADS_MIN_FREE_RAM_PREF = "adsMinFreeRam";
         private const string EXPIRED_VERSIONS_PREF = "expiredVersions";
+        private const string FEEDBACK_FORM_URL_PREF = "feedbackFormUrl";
         private const string PING_URL_PREF = "pingUrl";
         private const string SHOW_UMP_PREF = "showUMP";
         private const string TEST_GROUP_PREF = "testGroup";
@@ -45,15 +51,20 @@ namespace CalveNor.Shared.Models
 
         // misc
         internal string pingUrl { get; private set; }
+        internal string feedbackFormUrl { get; private set; }
         internal bool showUMP { get; private set; }
         internal string testGroup { get; private set; }
         internal int trackingsLogstashSampling { get; private set; }
 
+        // ads agreements: no setting asks for them
+        internal bool ApplovinAgreementNeeded { get; private set; }
+        internal bool YandexrtbAgreementNeeded { get; private set; }
+
         /// <summary>
         /// True only after values were retrieved; Failed and every earlier state read as false.
         /// </summary>
-        internal bool initialized { get { return stateMachine.isInState(State.Initialized); } }
-        internal bool retryingInitialize { get { return stateMachine.isInState(State.FetchRetry); } }
+        internal bool initialized { get { return stateMachine.IsIn(State.Initialized); } }
+        internal bool retryingInitialize { get { return stateMachine.IsIn(State.FetchRetry); } }
 
         /// <summary>
         /// Always the default Firebase instance, looked up on each access.
@@ -73,6 +84,7 @@ namespace CalveNor.Shared.Models
             GetConfigValue(ADS_MIN_FREE_RAM_PREF, AdsMinFreeRamRetrieved);
             GetConfigValue(EXPIRED_VERSIONS_PREF, ExpiredVersionsRetrieved);
             GetConfigValue(PING_URL_PREF, PingUrlRetrieved);
+            GetConfigValue(FEEDBACK_FORM_URL_PREF, value => feedbackFormUrl = value.StringValue);
             GetConfigValue(SHOW_UMP_PREF, ShowUMPRetrieved);
             GetConfigValue(TEST_GROUP_PREF, TestGroupRetrieved);
             GetConfigValue(TRACKINGS_LOGSTASH_SAMPLING_PREF, TrackingsLogstashSamplingRetrieved);
@@ -82,6 +94,8 @@ namespace CalveNor.Shared.Models
 
         internal void Initialize()
         {
+            instance = this;
+
             // States run in order WaitForFirebase, SetDefaults, EnsureInit, Fetch,
             // CheckFetchResult, RetrieveValues, Initialized; most handlers use Once so their step
             // runs a single time.
@@ -103,6 +117,7 @@ namespace CalveNor.Shared.Models
                     { ADS_MIN_FREE_RAM_PREF, 392 },
                     { EXPIRED_VERSIONS_PREF, "" },
                     { PING_URL_PREF, "" },
+                    { FEEDBACK_FORM_URL_PREF, "" },
                     { SHOW_UMP_PREF, false },
                     { TEST_GROUP_PREF, "" },
                     { TRACKINGS_LOGSTASH_SAMPLING_PREF, 10 }
@@ -298,6 +313,16 @@ namespace CalveNor.Shared.Models
             {
                 Debug.LogError("Error retrieving remote config '" + key + "': " + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Reads a number setting; a missing key leaves 0.
+        /// </summary>
+        private protected void Retrieve(string key, out float value)
+        {
+            float retrieved = 0f;
+            GetConfigValue(key, configValue => retrieved = (float)configValue.DoubleValue);
+            value = retrieved;
         }
 
         void AdsBannersIntervalRetrieved(ConfigValue value)
