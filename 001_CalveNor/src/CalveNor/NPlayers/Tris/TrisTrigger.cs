@@ -12,6 +12,8 @@ namespace CalveNor.NPlayers.Tris
 		/// </summary>
 		public void OnTap()
 		{
+			if (controllerTris.canTap && controllerTris.griglia[numeroCella].contenuto == ControllerTris.TipoTris.VUOTO)
+				controllerTris.RiempiCella(numeroCella, ControllerTris.Segno(controllerTris.turno));
 		}
 	}
 }

@@ -248,9 +248,13 @@ namespace CalveNor.Shared.NPlayers
                     Scores.singleton.Player4Score = scoreChange;
                     break;
             }
+            gameView.UpdateScore(player, scoreChange);
 
+            // A winner only once the highest score has reached scoreToWin.
             Player? winner = GetPlayerWithHighestScore();
-            if (callVictoryCallbackAutomatically)
+            if (GetPlayerScoreAsDouble(winner.Value) < scoreToWin)
+                winner = null;
+            if (callVictoryCallbackAutomatically && winner != null)
             {
                 if (victoryCallback == null)
                 {
