@@ -5,6 +5,7 @@ using System.Linq;
 using CalveNor.SyviRex;
 using CalveNor.NPlayers.Connect4;
 using CalveNor.Shared.Models;
+using CalveNor.Shared.NPlayers;
 using DG.Tweening;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -75,8 +76,8 @@ namespace CalveNor.NPlayers.Connect4 {
 			_gameCamera.backgroundColor = Color.white;
 			_triggerLayer = LayerMask.NameToLayer("InputTrigger");
 			// Random.Range(int, int) excludes the upper bound, so outside the tutorial the
-			// starting turn is -1 or 0, never 1.
-			this._currentTurn = this.tutorialEnabled && this.currentDifficulty == LevelDifficulty.Tutorial ? 0 : UnityEngine.Random.Range(-1, 1);
+			// starting turn is 0 or 1.
+			this._currentTurn = this.tutorialEnabled && this.currentDifficulty == LevelDifficulty.Tutorial ? 0 : UnityEngine.Random.Range(0, 2);
 			lastTurnChangedTo = this._currentTurn; 
 			
 
@@ -104,10 +105,10 @@ namespace CalveNor.NPlayers.Connect4 {
 			}
 			else
 			{
-				this._isVsAi = false;
+				this._isVsAi = isVsComputer;
 			}
 
-			this._board = new Connect4Board();
+			this._board = new Connect4Board(_currentTurn);
 			this._placedPinsList = new List<Connect4Pin>();
 			// One list of placed pieces per column; each list is created on the first drop into
 			// that column.
@@ -156,10 +157,10 @@ namespace CalveNor.NPlayers.Connect4 {
 			}
 
 			SetInputEnabled(false);
-			// Input comes back only when the tween finishes and only on turn 0, so a human cannot
-			// drop a piece mid-animation or during the other turn.
+			// Input comes back only when the tween finishes and, against the computer, only on turn 0,
+			// so a human cannot drop a piece mid-animation or during the computer's turn.
 			_cameraColorTween.OnComplete(() => {
-				SetInputEnabled(turn == 0);
+				SetInputEnabled(turn == 0 || !_isVsAi);
 				MoveFloatingPieceToMouse();
 			});
 		}
@@ -209,6 +210,7 @@ namespace CalveNor.NPlayers.Connect4 {
             {
 				recordPunchHole(Input.mousePosition);
 			}
+			PlayColumnUnderPointer();
 		}
 
 		public void PinRelease() {
@@ -362,6 +364,8 @@ namespace CalveNor.NPlayers.Connect4 {
 			pin.transform.position = 
 				new Vector3(_triggerLayer == 0 ? _board.InputColumn().Item1 - 0.5f : index + 0.5f, _pieceStartPosition);
 			pin.Initialize(GetPositionFromColumn(index));
+			pin.HitEffectSize = _pinHitEffectSize;
+			pin.AudioPlayAction = PinRelease;
 			
 			if(_placedPinMatrix[index] == null)
 				_placedPinMatrix[index] = new List<GameObject>();
@@ -407,6 +411,121 @@ namespace CalveNor.NPlayers.Connect4 {
 			// Time scale is reset when the controller is destroyed so the slowed or stopped time
 			// of this level does not carry into the next scene.
 			Time.timeScale = 1f;
+		}
+
+		// Members of the level base this game was written on.
+		public bool tutorialEnabled;
+		public LevelDifficulty currentDifficulty;
+		public int autoFinishTutorialAtSteps;
+		public string songsMusic;
+		public AudioSource sfxSource;
+		public LevelResult playerWon;
+		public bool IsEndOfLevel;
+		public bool GoldBonusOnEndLevel;
+		public bool needToShowRateUsResult;
+		public bool playedFirstMove;
+		protected bool _needToEndLevel;
+		protected bool resetChange;
+
+		// The difficulty the view started the game with (Easy to ExtraHard: five levels).
+		private Difficulty _currentDifficulty => difficultySetting;
+
+		// There is no tour overlay to show in this app; the request is logged.
+		protected void TriggerTourOverlay(string id, bool show)
+		{
+			LogNotice("Tour overlay " + id + ": " + show);
+		}
+
+		// The tutorial's pages come with the tutorial prefab the view loads (GameInfo.HasTutorial); the level
+		// has none of its own.
+		protected void LoadTutorialPages()
+		{
+		}
+
+		// A touch on the game, for the game's statistics.
+		protected void recordPunchHole(Vector3 position)
+		{
+			LogNotice("Touch at " + position);
+		}
+
+		// The camera back on the board after a pin lands.
+		protected void PanAndZoom()
+		{
+			November19MathUtilities.SetCenterCameraInstructions(new Vector3(6.5f, 4, -10f), _cameraSize, _gameCamera);
+		}
+
+		// After a pin lands the next turn goes on: the computer plays its own, until the game has ended.
+		private void TurnContinued()
+		{
+			if (_board.CheckGameEnd() != -1)
+				return;
+			if (_isVsAi && _currentTurn == 1)
+				PlayMinMaxAi(ref _board);
+		}
+
+		// Once the last pin has landed: the winner line and the win, or the draw.
+		private IEnumerator Wait()
+		{
+			Connect4Pin pin = _placedPinsList[_placedPinsList.Count - 1];
+			yield return new WaitUntil(() => pin.HasCollided);
+			if (playerWon == LevelResult.Draw)
+			{
+				PlayWipeAnimation();
+				yield return ShowWinAnimation();
+			}
+			else
+			{
+				yield return SetInputActiveAfterPinHitBottom();
+			}
+		}
+
+		// After the wipe the result goes to the view: red (turn 0) is the player, blue the computer or the friend.
+		private IEnumerator ShowWinAnimation()
+		{
+			yield return new WaitForSeconds(_changeTurnAnimationDuration);
+			if (playerWon == LevelResult.Draw)
+				GameFinished();
+			else
+				IncreasePlayerScore(_board.Winner() == 0 ? Player.Red : Player.Blue);
+		}
+
+		// The pin over the board follows the finger to the column under it.
+		private void MoveFloatingPieceToMouse()
+		{
+			if (!_floatingPiece.activeSelf || !Input.GetMouseButton(0) && !Input.GetMouseButtonUp(0))
+				return;
+			_floatingPiece.transform.position = new Vector3(ColumnUnderPointer() + 0.5f, _pieceStartPosition);
+		}
+
+		// The floating pin ready for the first turn, input for a human's turn; the computer plays when it starts.
+		private void InstantiateRedPiece()
+		{
+			ResetFloatingPiece();
+			SetInputEnabled(_currentTurn == 0 || !_isVsAi);
+			TurnContinued();
+		}
+
+		// Where a pin dropped into the column comes to rest: one unit a cell, the bottom left corner at 0,0.
+		private Vector3 GetPositionFromColumn(int column)
+		{
+			return new Vector3(column + 0.5f, (_placedPinMatrix[column] == null ? 0 : _placedPinMatrix[column].Count) + 0.5f);
+		}
+
+		private int ColumnUnderPointer()
+		{
+			return Mathf.Clamp(Mathf.FloorToInt(_gameCamera.ScreenToWorldPoint(Input.mousePosition).x), 0, 6);
+		}
+
+		// A touch lifted over the input board drops the current turn's pin into the column under it.
+		private void PlayColumnUnderPointer()
+		{
+			if (!canTap || !InputBoard.activeSelf || !Input.GetMouseButtonUp(0))
+				return;
+			if (Physics2D.OverlapPoint(_gameCamera.ScreenToWorldPoint(Input.mousePosition), LayerMask.GetMask("InputTrigger")) == null || !_board.CanPlay(ColumnUnderPointer()))
+				return;
+			playedFirstMove = true;
+			SetInputEnabled(false);
+			PlayColumnPlayer(ColumnUnderPointer(), ref _currentTurn);
 		}
 	}
 }

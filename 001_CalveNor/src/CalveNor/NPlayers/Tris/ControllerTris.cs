@@ -131,7 +131,6 @@ namespace CalveNor.NPlayers.Tris
 		public override void Initialize()
 		{
 			base.Initialize();
-			isVsComputer = gameView.playingAgainstBot;
 			SetControlliCPU(isVsComputer);
 			CalculateDifficulty();
 			foreach (Tripletta tripletta in tripletteDaControllare)

@@ -176,6 +176,7 @@ namespace CalveNor.Shared.NPlayers
             
             Difficulty difficulty = gameView.difficulty;
              difficultySetting = difficulty;
+            isVsComputer = gameView.playingAgainstBot;
             
             switch (difficulty)
             {
