@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace CalveNor.SyviRex;
@@ -17,6 +18,23 @@ public class AudioGenerators : MonoBehaviour {
     public DualOscillator clickOsc;
     public DualOscillator[] oneShot;
     public DualOscillator oscillator1, oscillator2;
+
+    // The notes of adsrs and the number of one-shots: Awake makes those voices and the click, silent
+    // until played.
+    public double[] adsrFrequencies;
+    public int oneShotCount = 1;
+
+    private void Awake() {
+        adsrs = adsrFrequencies.Select(Voice).ToArray();
+        clickOsc = Voice(440);
+        oneShot = Enumerable.Range(0, oneShotCount).Select(i => Voice(440)).ToArray();
+    }
+
+    private static DualOscillator Voice(double freq) {
+        var voice = new DualOscillator { osc1 = new Oscillator(freq, 1f, 0.5f), osc2 = new Oscillator(freq / 2, 1f, 0.25f) };
+        voice.Kill();
+        return voice;
+    }
 
     /// <summary>
     /// The lower harmonic's volume is the gain divided by the divisor, so 2 gives half volume; an
@@ -61,6 +79,9 @@ public class AudioGenerators : MonoBehaviour {
         lock (generators) {
             foreach (var generator in generators)
                 generator.OnAudioFilterRead(data, channels);
+            // The voices stay for the object's life, so they are not in generators.
+            foreach (var voice in adsrs.Append(clickOsc).Concat(oneShot))
+                voice.OnAudioFilterRead(data, channels);
             // Faded-out generators are done.
             generators.RemoveAll(g => g.IsStopped);
         }

@@ -428,7 +428,7 @@ namespace CalveNor.NPlayers.Connect4 {
 		protected bool resetChange;
 
 		// The difficulty the view started the game with (Easy to ExtraHard: five levels).
-		private Difficulty _currentDifficulty => difficultySetting;
+		private CalveNor.Shared.NPlayers.Difficulty _currentDifficulty => difficultySetting;
 
 		// There is no tour overlay to show in this app; the request is logged.
 		protected void TriggerTourOverlay(string id, bool show)
