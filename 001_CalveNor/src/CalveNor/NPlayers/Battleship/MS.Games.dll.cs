@@ -144,19 +144,6 @@ namespace CalveNor.NPlayers.CardParty.Core
 	}
 }
 
-namespace CalveNor.NPlayers.DotsBoxes
-{
-	// Namespace: CalveNor.NPlayers.DotsBoxes
-	public interface ITouchable
-	{
-		// Methods
-
-		void OnTouchBegin();
-
-		void OnTouchEnd();
-	}
-}
-
 namespace CalveNor.NPlayers.Hearts
 {
 	// Namespace: CalveNor.NPlayers.Hearts

@@ -1,0 +1,12 @@
+namespace CalveNor.NPlayers.DotsBoxes
+{
+	// Namespace: CalveNor.NPlayers.DotsBoxes
+	public interface ITouchable
+	{
+		// Methods
+
+		void OnTouchBegin();
+
+		void OnTouchEnd();
+	}
+}
