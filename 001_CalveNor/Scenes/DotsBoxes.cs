@@ -1,7 +1,7 @@
-using System.Reflection;
 using CalveNor.NPlayers.DotsBoxes;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
+using static CalveNor.Scenes.Make;
 
 namespace CalveNor.Scenes
 {
@@ -34,9 +34,9 @@ namespace CalveNor.Scenes
 
 			GameObject templates = Child(root, "Templates", Vector3.zero);
 			templates.SetActive(false);
-			Set(controller, "dotPrefab", Sprite(templates, "Dot"));
+			Set(controller, "dotPrefab", Piece(templates, "Dot"));
 
-			GameObject line = Sprite(templates, "Line");
+			GameObject line = Piece(templates, "Line");
 			BoardLine boardLine = line.AddComponent<BoardLine>();
 			Set(boardLine, "_componentSprite", line.GetComponent<SpriteRenderer>());
 			GameObject trigger = Child(line, "Trigger", Vector3.zero);
@@ -44,7 +44,7 @@ namespace CalveNor.Scenes
 			Set(boardLine, "_lineTrigger", trigger.AddComponent<BoardLineTrigger>());
 			Set(controller, "linePrefab", boardLine);
 
-			GameObject box = Sprite(templates, "Box");
+			GameObject box = Piece(templates, "Box");
 			BoardBox boardBox = box.AddComponent<BoardBox>();
 			Set(boardBox, "_componentSprite", box.GetComponent<SpriteRenderer>());
 			Set(controller, "boxPrefab", boardBox);
@@ -66,10 +66,10 @@ namespace CalveNor.Scenes
 			return root;
 		}
 
-		static GameObject Sprite(GameObject parent, string name)
+		static GameObject Piece(GameObject parent, string name)
 		{
 			GameObject go = Child(parent, name, Vector3.zero);
-			go.AddComponent<SpriteRenderer>().sprite = UnityEngine.Sprite.Create(new Texture2D(64, 64) { name = "dotsBoxes_" + name }, new Rect(0f, 0f, 64f, 64f), new Vector2(0.5f, 0.5f));
+			go.AddComponent<SpriteRenderer>().sprite = Sprite("dotsBoxes_" + name);
 			return go;
 		}
 
@@ -84,11 +84,6 @@ namespace CalveNor.Scenes
 			go.transform.SetParent(parent.transform, false);
 			go.transform.position = position;
 			return go;
-		}
-
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 		}
 	}
 }

@@ -7,6 +7,7 @@ using CalveNor.Shared.Views;
 using CalveNor.SyviRex;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -26,6 +27,7 @@ namespace CalveNor.Scenes
 		static void Build()
 		{
 			GameObject root = new GameObject("Main");
+			root.AddComponent<EventSystem>();
 			Canvas canvas = Make.Ui("Canvas", root.transform, 1080f, 1920f).AddComponent<Canvas>();
 			canvas.gameObject.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080f, 1920f);
 			GamesList(canvas.transform);
@@ -158,6 +160,18 @@ namespace CalveNor.Scenes
 			aiming.transform.SetParent(go.transform, false);
 			Make.Set(aiming, "indicators", new[] { new GameObject("Indicator1"), new GameObject("Indicator2") });
 			view.aimingView = aiming;
+			view.redColor = new Color(0.9f, 0.2f, 0.2f);
+			view.redBackgroundColor = new Color(1f, 0.85f, 0.85f);
+			view.blueColor = new Color(0.2f, 0.4f, 0.9f);
+			view.blueBackgroundColor = new Color(0.85f, 0.9f, 1f);
+			// Where a two-player game's winner is shown, and the transition from there to the end screens.
+			view.playerStatus = new GameObject("PlayerStatus").AddComponent<PlayerStatusView>();
+			view.playerStatus.transform.SetParent(go.transform, false);
+			view.playerStatus.icons = new QuaroZo.SerializableDictionary.SerializableDictionary<Player, GameObject> { [Player.Red] = new GameObject("Red"), [Player.Blue] = new GameObject("Blue") };
+			foreach (GameObject icon in view.playerStatus.icons.Values)
+				icon.transform.SetParent(view.playerStatus.transform, false);
+			view.transitionViewController = new GameObject("Transition").AddComponent<TransitionViewController>();
+			view.transitionViewController.transform.SetParent(go.transform, false);
 			GameObject container = new GameObject("Container");
 			container.transform.SetParent(go.transform, false);
 			Make.Set(view, "container", container);

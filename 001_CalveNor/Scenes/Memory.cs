@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CalveNor.Shared.NPlayers;
 using CalveNor.TwoPlayers.Memory;
 using UnityEngine;
 using UnityEngine.Rendering;
+using static CalveNor.Scenes.Make;
 
 namespace CalveNor.Scenes
 {
@@ -36,7 +36,7 @@ namespace CalveNor.Scenes
 
 			List<Sprite> pictures = new List<Sprite>();
 			for (int i = 0; i < Pictures; i++)
-				pictures.Add(Placeholder("memory_picture_" + i));
+				pictures.Add(Sprite("memory_picture_" + i));
 			Set(controller, "pictures", pictures);
 
 			GameObject table = Child(root, "Cards", Vector3.zero);
@@ -52,7 +52,7 @@ namespace CalveNor.Scenes
 			controller.cardFlipScale = 1.15f;
 			Set(controller, "timeBetweenCards", 0.05f);
 			Set(controller, "cardEnterCurve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
-			Set(controller, "timeLookingFlippedCards", 1f);
+			Set(controller, "timeLookingFlippedCards", 2.5f);
 			Set(controller, "timeToAllowTapAfterYourTurn", 0.3f);
 			Set(controller, "timeBetweenFlipAndFly", 0.3f);
 			Set(controller, "delayForBotToFlipCards", 0.6f);
@@ -77,13 +77,13 @@ namespace CalveNor.Scenes
 			MemoryCard card = go.AddComponent<MemoryCard>();
 			card.sortingGroup = go.AddComponent<SortingGroup>();
 			GameObject shadow = Child(go, "Shadow", position + new Vector3(8f, -8f));
-			shadow.AddComponent<SpriteRenderer>().sprite = Placeholder("memory_shadow");
+			shadow.AddComponent<SpriteRenderer>().sprite = Sprite("memory_shadow");
 			GameObject face = Child(go, "Face", position);
 			GameObject front = Child(face, "Front", position);
-			front.AddComponent<SpriteRenderer>().sprite = Placeholder("memory_front");
+			front.AddComponent<SpriteRenderer>().sprite = Sprite("memory_front");
 			GameObject picture = Child(front, "Picture", position);
 			GameObject back = Child(face, "Back", position);
-			back.AddComponent<SpriteRenderer>().sprite = Placeholder("memory_back");
+			back.AddComponent<SpriteRenderer>().sprite = Sprite("memory_back");
 			front.SetActive(false);
 			Set(card, "shadow", shadow.transform);
 			Set(card, "picture", picture.AddComponent<SpriteRenderer>());
@@ -99,16 +99,6 @@ namespace CalveNor.Scenes
 			go.transform.SetParent(parent.transform, false);
 			go.transform.position = position;
 			return go;
-		}
-
-		static Sprite Placeholder(string name)
-		{
-			return Sprite.Create(new Texture2D(200, 230) { name = name }, new Rect(0f, 0f, 200f, 230f), new Vector2(0.5f, 0.5f));
-		}
-
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace CalveNor.Tests
 		{
 			HostInput.Tap(a.gameObject);
 			HostInput.Tap(b.gameObject);
-			PlayerLoop.Run(2f);
+			PlayerLoop.Run(4f);
 		}
 
 		static bool FaceUp(MemoryCard card) => card.transform.Find("Face/Front").gameObject.activeSelf;
@@ -84,7 +84,7 @@ namespace CalveNor.Tests
 			HostInput.Tap(c.gameObject);
 			Assert.True(FaceUp(a) && FaceUp(b));
 			Assert.False(FaceUp(c));
-			PlayerLoop.Run(2f);
+			PlayerLoop.Run(4f);
 
 			Assert.False(FaceUp(a) || FaceUp(b));
 			Assert.Equal(0L, game.GetPlayerScore(Player.Red));
