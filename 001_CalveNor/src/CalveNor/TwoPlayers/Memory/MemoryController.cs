@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CalveNor.NPlayers;
+using SFXController = CalveNor.NPlayers.SFXController;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
 using Random = System.Random;
