@@ -1,9 +1,14 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace CalveNor.NPlayers.Mancala
 {
-    public class Bot : MonoBehaviour
+    /// <summary>
+    /// The Mancala bot: a minimax over a board of 14 counts (holes[0..12] of the controller, red's mancala at 6, blue's
+    /// mancala at 13). The bot plays Blue and maximises Blue's lead.
+    /// </summary>
+    public class MancalaAi : MonoBehaviour
     {
         /// <summary>
         /// Board is a struct wrapping an array. Copying it copies only the reference, so copies
@@ -20,23 +25,23 @@ namespace CalveNor.NPlayers.Mancala
 
             public int this[int index]
             {
-                get { return default; }
-                set { }
+                get { return holes[index]; }
+                set { holes[index] = value; }
             }
 
             public Board Clone()
             {
-                return default;
+                return new Board((int[])holes.Clone());
             }
 
             public int GetOpposite(int index)
             {
-                return default;
+                return 12 - index;
             }
 
             public override string ToString()
             {
-                return default;
+                return string.Join(" ", holes);
             }
         }
 
@@ -47,22 +52,57 @@ namespace CalveNor.NPlayers.Mancala
 
         public bool InSameSide(int index, Shared.NPlayers.Player player)
         {
-            return default;
+            return player == Shared.NPlayers.Player.Red ? index < 6 : index > 6 && index < 13;
         }
 
+        /// <summary>
+        /// Sows the seeds of the hole at index (skipping the other side's mancala) on a copy of the board; a last seed
+        /// in an empty hole of the own side takes it and the facing seeds; a last seed in the own mancala plays again.
+        /// </summary>
         public (Board, Shared.NPlayers.Player) Move(int index, Shared.NPlayers.Player player, Board board)
         {
-            return default;
+            Board next = board.Clone();
+            int mancala = player == Shared.NPlayers.Player.Red ? 6 : 13;
+            int seeds = next[index];
+            next[index] = 0;
+            while (seeds > 0)
+            {
+                index = (index + 1) % 14;
+                // The other side's mancala (6 + 13 = 19) is skipped.
+                if (index == 19 - mancala)
+                    continue;
+                next[index]++;
+                seeds--;
+            }
+
+            if (index == mancala)
+                return (next, player);
+
+            int opposite = next.GetOpposite(index);
+            if (InSameSide(index, player) && next[index] == 1 && next[opposite] > 0)
+            {
+                next[mancala] += next[opposite] + 1;
+                next[index] = 0;
+                next[opposite] = 0;
+            }
+            return (next, player == Shared.NPlayers.Player.Red ? Shared.NPlayers.Player.Blue : Shared.NPlayers.Player.Red);
         }
 
+        /// <summary>
+        /// Blue's lead; at the end each side's pits count for their owner.
+        /// </summary>
         public int Score(Board board, bool isGameOver)
         {
-            return default;
+            int score = board[13] - board[6];
+            if (isGameOver)
+                for (int i = 0; i < 6; i++)
+                    score += board[12 - i] - board[i];
+            return score;
         }
 
         public bool IsGameOver(Board board)
         {
-            return default;
+            return board.holes.Take(6).Sum() == 0 || board.holes.Skip(7).Take(6).Sum() == 0;
         }
 
         /// <summary>
@@ -71,7 +111,11 @@ namespace CalveNor.NPlayers.Mancala
         /// </summary>
         private List<int> GetMoves(ref Board board, Shared.NPlayers.Player player)
         {
-            return default;
+            List<int> moves = new List<int>();
+            for (int i = 0; i < 13; i++)
+                if (InSameSide(i, player) && board[i] > 0)
+                    moves.Add(i);
+            return moves;
         }
 
         /// <summary>
@@ -80,7 +124,21 @@ namespace CalveNor.NPlayers.Mancala
         /// </summary>
         public (int, int) MiniMax(Board board, Shared.NPlayers.Player player, int depth = 0, int maxDepth = 5)
         {
-            return default;
+            recursiveCalls++;
+            bool isGameOver = IsGameOver(board);
+            if (isGameOver || depth >= maxDepth)
+                return (-1, Score(board, isGameOver));
+
+            bool maximising = player == Shared.NPlayers.Player.Blue;
+            (int, int) best = (-1, maximising ? int.MinValue : int.MaxValue);
+            foreach (int move in GetMoves(ref board, player))
+            {
+                (Board next, Shared.NPlayers.Player nextPlayer) = Move(move, player, board);
+                int score = MiniMax(next, nextPlayer, depth + 1, maxDepth).Item2;
+                if (maximising ? score > best.Item2 : score < best.Item2)
+                    best = (move, score);
+            }
+            return best;
         }
 
         /// <summary>
@@ -88,12 +146,35 @@ namespace CalveNor.NPlayers.Mancala
         /// </summary>
         public static List<(int, int)> MiniMax(int[] balls, int maxDepth = 5)
         {
-            return default;
+            MancalaAi ai = new MancalaAi();
+            Board board = new Board(balls);
+            List<(int, int)> moves = new List<(int, int)>();
+            foreach (int move in ai.GetMoves(ref board, Shared.NPlayers.Player.Blue))
+            {
+                (Board next, Shared.NPlayers.Player nextPlayer) = ai.Move(move, Shared.NPlayers.Player.Blue, board);
+                moves.Add((move, ai.MiniMax(next, nextPlayer, 1, maxDepth).Item2));
+            }
+            return moves;
         }
 
+        /// <summary>
+        /// The moves with the best score.
+        /// </summary>
         public static List<int> MiniMaxIndexes(int[] balls)
         {
-            return default;
+            List<(int, int)> moves = MiniMax(balls);
+            int best = moves.Max(move => move.Item2);
+            return moves.Where(move => move.Item2 == best).Select(move => move.Item1).ToList();
+        }
+
+        /// <summary>
+        /// Blue's best move on the controller's board, searched depth moves ahead.
+        /// </summary>
+        public static (int bestMoveIndex, int score) CalculateBestMove(MancalaController controller, int depth)
+        {
+            int[] balls = controller.holes.Select(hole => hole.itemCount.Value).Append(controller.blueMancala.itemCount.Value).ToArray();
+            (int, int) best = MiniMax(balls, depth).OrderByDescending(move => move.Item2).First();
+            return (best.Item1, best.Item2);
         }
     }
 }

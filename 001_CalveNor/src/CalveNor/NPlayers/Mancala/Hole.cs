@@ -82,6 +82,14 @@ namespace CalveNor.NPlayers.Mancala
 
         private MancalaController mancalaController;
 
+        /// <summary>
+        /// The hole's seeds: ballsInsideCount, shown on countText when set.
+        /// </summary>
+        public ItemCount itemCount
+        {
+            get { return new ItemCount(this); }
+        }
+
         private void Start()
         {
             mancalaController = GameObject.FindObjectOfType<MancalaController>();
@@ -138,6 +146,13 @@ namespace CalveNor.NPlayers.Mancala
 
         private void FixedUpdate()
         {
+            // While the force is on, a ball that left the hole is put back on its rim.
+            if (!applyingForce)
+                return;
+
+            foreach (Ball ball in balls)
+                if (Vector2.Distance(ball.transform.position, border.transform.position) > collisionRadius)
+                    ball.transform.position = GetClosestPoint(ball.transform.position);
         }
 
         private void OnMouseDown()
@@ -148,6 +163,25 @@ namespace CalveNor.NPlayers.Mancala
                 return;
 
             mancalaController.SelectHole(this);
+        }
+
+        /// <summary>
+        /// The bot's tap: the controller's own checks, without the player's.
+        /// </summary>
+        public void OnClick()
+        {
+            MancalaController.instance.SelectHole(this);
+        }
+
+        /// <summary>
+        /// Shows the count, and the border's own colour unless a capture is being shown.
+        /// </summary>
+        public void UpdateBackgroundVisual()
+        {
+            if (countText != null)
+                countText.text = ballsInsideCount.ToString();
+            if (currentTime <= 0)
+                border.color = mancalaController.definedBorderColor;
         }
 
         public void SelectHole()

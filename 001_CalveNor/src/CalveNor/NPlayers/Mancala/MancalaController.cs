@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using CalveNor.NPlayers;
+using CalveNor.Shared.Behaviors;
 using CalveNor.Shared.NPlayers;
 using NaughtyAttributes;
 using TMPro;
@@ -50,6 +51,13 @@ namespace CalveNor.NPlayers.Mancala
 
         [Foldout("Sounds")]
         public AudioClip clickOnHoleSound, ballDropOnHoleSound, ballDropOnMancalaSound, lastBallDropOnMancalaSound, captureSound;
+        [Foldout("Sounds")]
+        public AudioClip catchBall;
+
+        [BoxGroup("Background")]
+        public Color definedBorderColor;
+        [BoxGroup("Background")]
+        public Color definedCaptureColor;
 
         [BoxGroup("Test")]
         public int[] testBoard;
@@ -61,6 +69,27 @@ namespace CalveNor.NPlayers.Mancala
         [HideInInspector] public Player currentPlayer;
 
         public bool doneSomething = false;
+
+        /// <summary>
+        /// 0 when Red plays, 1 when Blue plays.
+        /// </summary>
+        public int playerTurn;
+
+        MancalaGameState gameState;
+
+        public bool GameStarted => inited;
+
+        /// <summary>
+        /// Both sides play on this device (a friend or the bot), not online.
+        /// </summary>
+        public bool GameIsLocal => !playingOnlineMode;
+
+        public int botDifficulty => (int)difficultySetting;
+
+        /// <summary>
+        /// The holes run their effects, sounds and state changes through the controller.
+        /// </summary>
+        public MancalaController managmentSystem => this;
 
         //game controller
         public override bool GameHasDoneSomething()
@@ -90,6 +119,111 @@ namespace CalveNor.NPlayers.Mancala
             base.Initialize();
 
             isGameOver = false;
+            gameState = MancalaGameState.WaitingForPlayer;
+            SetPlayerTurn(gameView.GetNextStartingPlayer() == Player.Blue ? 1 : 0);
+            if (gameView.IsPlayerBot(currentPlayer))
+                BotMove();
+        }
+
+        public void SetPlayerTurn(int turn)
+        {
+            playerTurn = turn;
+            currentPlayer = turn == 0 ? Player.Red : Player.Blue;
+            gameView.ChangeTurn(currentPlayer);
+        }
+
+        public void DispatchEvent(StateChangedEvent<MancalaGameState> stateChangedEvent)
+        {
+            gameState = stateChangedEvent.NewState;
+        }
+
+        public void PlaySound(AudioClip clip, float pitch = 1f, bool loop = false)
+        {
+            SFXController.PlaySound(clip);
+        }
+
+        /// <summary>
+        /// A player may tap a hole while the game waits for a player who is not the bot.
+        /// </summary>
+        public bool CanSelectHole()
+        {
+            return GameStarted && !isGameOver && gameState == MancalaGameState.WaitingForPlayer && !gameView.IsPlayerBot(currentPlayer);
+        }
+
+        /// <summary>
+        /// A hole of the player in turn that holds seeds is played.
+        /// </summary>
+        public void SelectHole(Hole hole)
+        {
+            if (isGameOver || gameState != MancalaGameState.WaitingForPlayer || hole.isMancala || hole.player != currentPlayer || hole.itemCount == 0)
+                return;
+
+            doneSomething = true;
+            SFXController.PlaySound(clickOnHoleSound);
+            hole.SelectHole();
+        }
+
+        /// <summary>
+        /// Sows the hole's seeds one by one into the holes after it, then applies the rules; the turn passes unless the
+        /// last seed fell in the player's own mancala. The bot plays when its turn comes.
+        /// </summary>
+        public IEnumerator Move(Hole hole)
+        {
+            Player player = currentPlayer;
+            List<Hole> nextHoles = GetNextHoles(hole.index, hole.itemCount.Value, player);
+            hole.itemCount.Value = 0;
+            foreach (Hole nextHole in nextHoles)
+            {
+                nextHole.itemCount.Value++;
+                PlaceBalls();
+                SFXController.PlaySound(nextHole.isMancala ? ballDropOnMancalaSound : ballDropOnHoleSound);
+                yield return new WaitForSeconds(delayBetweenBalls);
+            }
+
+            Hole lastHole = nextHoles[nextHoles.Count - 1];
+            ApplyRuleAfterMove(player, lastHole);
+            ApplyRuleAfterCapture();
+            PlaceBalls();
+            if (isGameOver)
+                yield break;
+
+            if (lastHole != GetMancala(player))
+                ChangeTurn();
+            if (gameView.IsPlayerBot(currentPlayer))
+                BotMove();
+        }
+
+        /// <summary>
+        /// Balls follow the counts: a hole holding more balls than seeds gives them to holes holding fewer.
+        /// </summary>
+        void PlaceBalls()
+        {
+            List<Hole> all = holes.Append(blueMancala).ToList();
+            foreach (Hole hole in all)
+                while (hole.balls.Count < hole.itemCount)
+                {
+                    Hole from = all.FirstOrDefault(other => other.balls.Count > other.itemCount);
+                    if (from == null)
+                        break;
+                    Ball ball = from.balls[from.balls.Count - 1];
+                    from.balls.RemoveAt(from.balls.Count - 1);
+                    hole.AddBall(ball);
+                    ball.SetCurrentHole(hole);
+                    ball.GoToCenter();
+                }
+        }
+
+        /// <summary>
+        /// The larger mancala wins; equal mancalas are a draw.
+        /// </summary>
+        void EndGame()
+        {
+            UpdatePlayerScore(Player.Red, (long)redMancala.itemCount.Value, false);
+            UpdatePlayerScore(Player.Blue, (long)blueMancala.itemCount.Value, false);
+            if (redMancala.itemCount.Value == blueMancala.itemCount.Value)
+                GameFinished();
+            else
+                GameFinished(GetPlayerWithHighestScore());
         }
 
         void Update()
@@ -132,10 +266,9 @@ namespace CalveNor.NPlayers.Mancala
         }
 
         /// <summary>
-        /// Returns the count holes sown after startIndex. Index 6 is the red mancala, so when red
-        /// sows past it the counter is stepped back and the hole is not counted. Past the end,
-        /// sowing wraps to holes[6], and the index is reset to 0 so the next step resumes at
-        /// holes[1].
+        /// Returns the count holes sown after startIndex. Index 6 is the red mancala, which blue
+        /// skips. Past the end comes blue's mancala, which red skips, and sowing resumes at
+        /// holes[0].
         /// </summary>
         public List<Hole> GetNextHoles(int startIndex, int count, Player player)
         {
@@ -148,8 +281,9 @@ namespace CalveNor.NPlayers.Mancala
 
                 if (iteratingIndex >= instance.holes.Length)
                 {
-                    iteratingIndex = 0;
-                    hole = instance.holes[iteratingIndex + 6];
+                    // Past blue's last pit comes blue's mancala (red skips it), then red's first pit.
+                    iteratingIndex = -1;
+                    hole = player == Player.Blue ? blueMancala : null;
                 }
                 else if (iteratingIndex == 6)
                 {
@@ -157,10 +291,9 @@ namespace CalveNor.NPlayers.Mancala
                     {
                         case Player.Red:
                             hole = instance.holes[iteratingIndex];
-                            i--;
                             break;
                         case Player.Blue:
-                            hole = instance.holes[iteratingIndex];
+                            hole = null;
                             break;
                         default:
                             hole = null;
@@ -176,7 +309,11 @@ namespace CalveNor.NPlayers.Mancala
                     hole = instance.holes[iteratingIndex];
                 }
 
-                resultList.Add(hole);
+                // A skipped mancala takes no seed.
+                if (hole == null)
+                    i--;
+                else
+                    resultList.Add(hole);
                 iteratingIndex++;
             }
 
@@ -185,13 +322,12 @@ namespace CalveNor.NPlayers.Mancala
 
         public void ApplyRuleAfterMove(Player player, Hole lastHole)
         {
-            // A last seed landing in the player's own mancala ends the game here.
+            // A last seed landing in the player's own mancala gives the player another turn (see Move).
             if (lastHole == GetMancala(player))
             {
                 SFXController.PlaySound(lastBallDropOnMancalaSound);
-                GameOver();
             }
-            else if (lastHole.itemCount.Value == 1)
+            else if (lastHole.itemCount.Value == 1 && lastHole.player == player)
             {
                 // Holes mirror across the array: with 13 holes, index 2 faces index 10.
                 int oppIndex = (holes.Length - 1) - lastHole.index;
@@ -217,7 +353,7 @@ namespace CalveNor.NPlayers.Mancala
 
         /// <summary>
         /// Red's pits are indices below 6 and blue's are above 6. When one side is empty, the other
-        /// side's seeds set its mancala total and the empty side's mancala is set to 0.
+        /// side's seeds go to its own mancala.
         /// </summary>
         public bool CheckGameOver()
         {
@@ -228,8 +364,9 @@ namespace CalveNor.NPlayers.Mancala
             {
                 int blueAmount = holes.Where(hole => hole.itemCount >= 1 && hole.index > 6).Sum(hole => hole.itemCount.Value);
 
-                redMancala.itemCount.Value = 0;
-                blueMancala.itemCount.Value = blueAmount;
+                foreach (Hole hole in holes.Where(hole => hole.index > 6))
+                    hole.itemCount.Value = 0;
+                blueMancala.itemCount.Value += blueAmount;
 
                 GameOver();
                 return true;
@@ -239,8 +376,9 @@ namespace CalveNor.NPlayers.Mancala
             {
                 int redAmount = holes.Where(hole => hole.itemCount >= 1 && hole.index < 6).Sum(hole => hole.itemCount.Value);
 
-                redMancala.itemCount.Value = redAmount;
-                blueMancala.itemCount.Value = 0;
+                foreach (Hole hole in holes.Where(hole => hole.index < 6))
+                    hole.itemCount.Value = 0;
+                redMancala.itemCount.Value += redAmount;
 
                 GameOver();
                 return true;
