@@ -59,6 +59,7 @@ namespace CalveNor.FourPlayers.SlidingPuzzle
         /// </summary>
         protected override void Awake()
         {
+            base.Awake();
             if (Instance == null) Instance = this;
             GameHolder = transform.Find("GameHolder");
             ImageContainer = transform.Find("ImageContainer");
@@ -72,11 +73,33 @@ namespace CalveNor.FourPlayers.SlidingPuzzle
         public override void OnDestroy()
         {
             if (Instance == this) Instance = null;
+            base.OnDestroy();
         }
 
         public override void Start()
         {
+            base.Start();
+        }
 
+        /// <summary>
+        /// The game starts with the puzzle of the difficulty the view gave.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+
+            switch (TargetDifficulty)
+            {
+                case Shared.NPlayers.Difficulty.Easy:
+                    InstantiateGame(EasyGameImages, EasyGame);
+                    break;
+                case Shared.NPlayers.Difficulty.Medium:
+                    InstantiateGame(MediumGameImages, MediumGame);
+                    break;
+                default:
+                    InstantiateGame(HardGameImages, HardGame);
+                    break;
+            }
         }
 
         /// <summary>
@@ -98,6 +121,8 @@ namespace CalveNor.FourPlayers.SlidingPuzzle
                     particle.Play();
                 }
             }
+
+            Victory();
         }
 
         public void AddPunto()

@@ -19,6 +19,13 @@ namespace CalveNor.FourPlayers.SlidingPuzzle
         [Range(0, 4), Tooltip("The time it takes shuffling")]
         public float ShuffleTime = 2f;
 
+        [SerializeField] private Camera mainCamera;
+        private int counter;
+        private float offset;
+        private int yPos;
+
+        public GameObject Blank => pieces.Find(piece => piece.name.Contains("Blank"));
+
         void Awake()
         {
             if (Instance == null) Instance = this;

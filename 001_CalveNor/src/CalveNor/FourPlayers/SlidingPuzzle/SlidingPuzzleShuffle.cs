@@ -19,21 +19,23 @@ namespace CalveNor.FourPlayers.SlidingPuzzle
 
         SlidingPuzzleButton[] LastButtons;
 
-        void Start()
+        public bool Shuffling => !stopShuffle;
+
+        /// <summary>
+        /// The settings are read here, when the organizer starts the shuffle: its Start may run before this
+        /// component's.
+        /// </summary>
+        public void Shuffle()
         {
             ShuffleDelay = SlidingPuzzleLayoutOrganizer.Instance.ShuffleDelay;
             ShuffleTime = SlidingPuzzleLayoutOrganizer.Instance.ShuffleTime;
-        }
-
-        public void Shuffle()
-        {
             StartCoroutine(ShufflePieces());
             StartCoroutine(StopShufflePieces());
         }
 
         /// <summary>
         /// Each pass makes two moves and then starts a new coroutine instead of looping; this
-        /// continues until stopShuffle is set.
+        /// continues until stopShuffle is set. A delay of 0 waits a frame.
         /// </summary>
         IEnumerator ShufflePieces()
         {
@@ -42,13 +44,33 @@ namespace CalveNor.FourPlayers.SlidingPuzzle
 
             Invoke("SendRaycast", 0f);
 
-            if (ShuffleDelay != 0 && stopShuffle == false) yield return new WaitForSeconds(ShuffleDelay);
+            if (stopShuffle == false) yield return new WaitForSeconds(ShuffleDelay);
 
             Invoke("SendRaycast", 0f);
 
-            if (ShuffleDelay != 0 && stopShuffle == false) yield return new WaitForSeconds(ShuffleDelay);
+            if (stopShuffle == false) yield return new WaitForSeconds(ShuffleDelay);
 
             if (stopShuffle == false) StartCoroutine(ShufflePieces());
+        }
+
+        /// <summary>
+        /// A ray from the blank, one piece long, in a random direction: the piece it hits moves into the blank
+        /// unless it is one of the last moved.
+        /// </summary>
+        void SendRaycast()
+        {
+            Transform blank = SlidingPuzzleLayoutOrganizer.Instance.Blank.transform;
+            Vector2[] directions = { Vector2.up, Vector2.down, Vector2.left, Vector2.right };
+            hit = Physics2D.Raycast(blank.position, directions[Random.Range(0, directions.Length)], ((RectTransform)blank).sizeDelta.x);
+            if (hit.collider == null)
+                return;
+
+            button = hit.collider.GetComponent<SlidingPuzzleButton>();
+            if (button == null || !CheckIfInLastButtons(button))
+                return;
+
+            button.Move(false);
+            InsertIntoLastButtons(button);
         }
 
         void InsertIntoLastButtons(SlidingPuzzleButton button)
