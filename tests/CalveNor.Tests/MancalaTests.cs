@@ -15,9 +15,9 @@ namespace CalveNor.Tests
 		void StartGame(bool blueIsBot)
 		{
 			view = TwoPlayerView.Create(Difficulty.Hard, blueIsBot);
-			view.InitializeGame();
 			board = Object.Instantiate(Resources.Load<GameObject>("Games/mancala")).transform.Find("Board");
 			PlayerLoop.Frame();
+			view.InitializeGame();
 			game = MancalaController.instance;
 		}
 

@@ -108,10 +108,13 @@ namespace CalveNor.NPlayers.Mancala
             base.OnDestroy();
         }
 
+        /// <summary>
+        /// The game starts when the view says it is initialized (base.Start listens for it); starting it here too
+        /// would run it twice, the first time before the view has its players.
+        /// </summary>
         public override void Start()
         {
             base.Start();
-            Initialize();
         }
 
         public override void Initialize()
