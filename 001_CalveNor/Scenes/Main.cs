@@ -158,6 +158,12 @@ namespace CalveNor.Scenes
 			aiming.transform.SetParent(go.transform, false);
 			Make.Set(aiming, "indicators", new[] { new GameObject("Indicator1"), new GameObject("Indicator2") });
 			view.aimingView = aiming;
+			// The winner's icon and the win transition that two-player games end through.
+			view.playerStatus = go.AddComponent<PlayerStatusView>();
+			view.playerStatus.icons = new QuaroZo.SerializableDictionary.SerializableDictionary<Player, GameObject>();
+			foreach (Player player in new[] { Player.Red, Player.Blue, Player.Green, Player.Yellow, Player.Red2 })
+				view.playerStatus.icons[player] = Make.Ui(player + "Icon", go.transform);
+			view.transitionViewController = Make.Ui("Transition", go.transform).AddComponent<TransitionViewController>();
 			GameObject container = new GameObject("Container");
 			container.transform.SetParent(go.transform, false);
 			Make.Set(view, "container", container);

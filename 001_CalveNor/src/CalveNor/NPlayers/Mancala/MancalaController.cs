@@ -187,6 +187,8 @@ namespace CalveNor.NPlayers.Mancala
             ApplyRuleAfterMove(player, lastHole);
             ApplyRuleAfterCapture();
             PlaceBalls();
+            gameView.UpdateScore(Player.Red, (long)redMancala.itemCount.Value);
+            gameView.UpdateScore(Player.Blue, (long)blueMancala.itemCount.Value);
             if (isGameOver)
                 yield break;
 
