@@ -75,7 +75,7 @@ namespace CalveNor.Scenes
 			puzzle.AddComponent<RectTransform>();
 			SlidingPuzzleLayoutOrganizer organizer = puzzle.AddComponent<SlidingPuzzleLayoutOrganizer>();
 			organizer.ShuffleDelay = 0f;
-			organizer.ShuffleTime = 1f;
+			organizer.ShuffleTime = 2f;
 			puzzle.AddComponent<SlidingPuzzleShuffle>().layoutOrganizer = organizer;
 
 			float side = PuzzleSize / size;

@@ -30,7 +30,7 @@ namespace CalveNor.Tests
 			view.aimingView = view.gameObject.AddComponent<AimingView>();
 			PlayerLoop.Frame();
 			view.InitializeGame();
-			PlayerLoop.Run(2f);
+			PlayerLoop.Run(3f);
 			game = SlidingPuzzleGameController.Instance;
 			pieces = go.transform.Find("ImageContainer/Puzzle(Clone)").GetComponentsInChildren<SlidingPuzzleButton>(true).ToDictionary(piece => piece.name);
 		}
