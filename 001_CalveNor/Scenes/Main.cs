@@ -164,14 +164,12 @@ namespace CalveNor.Scenes
 			view.redBackgroundColor = new Color(1f, 0.85f, 0.85f);
 			view.blueColor = new Color(0.2f, 0.4f, 0.9f);
 			view.blueBackgroundColor = new Color(0.85f, 0.9f, 1f);
-			// Where a two-player game's winner is shown, and the transition from there to the end screens.
-			view.playerStatus = new GameObject("PlayerStatus").AddComponent<PlayerStatusView>();
-			view.playerStatus.transform.SetParent(go.transform, false);
-			view.playerStatus.icons = new QuaroZo.SerializableDictionary.SerializableDictionary<Player, GameObject> { [Player.Red] = new GameObject("Red"), [Player.Blue] = new GameObject("Blue") };
-			foreach (GameObject icon in view.playerStatus.icons.Values)
-				icon.transform.SetParent(view.playerStatus.transform, false);
-			view.transitionViewController = new GameObject("Transition").AddComponent<TransitionViewController>();
-			view.transitionViewController.transform.SetParent(go.transform, false);
+			// The winner's icon and the win transition that two-player games end through.
+			view.playerStatus = go.AddComponent<PlayerStatusView>();
+			view.playerStatus.icons = new QuaroZo.SerializableDictionary.SerializableDictionary<Player, GameObject>();
+			foreach (Player player in new[] { Player.Red, Player.Blue, Player.Green, Player.Yellow, Player.Red2 })
+				view.playerStatus.icons[player] = Make.Ui(player + "Icon", go.transform);
+			view.transitionViewController = Make.Ui("Transition", go.transform).AddComponent<TransitionViewController>();
 			GameObject container = new GameObject("Container");
 			container.transform.SetParent(go.transform, false);
 			Make.Set(view, "container", container);

@@ -18,5 +18,14 @@ namespace CalveNor.NPlayers
             }
             source.PlayOneShot(clip);
         }
+
+        /// <summary>
+        /// Stops the background music, fading it out over a second when fade is set.
+        /// </summary>
+        public static void StopBGM(bool fade)
+        {
+            if (MusicManager.IsCreato)
+                MusicManager.Instance.Stop(fade ? 1f : 0f);
+        }
     }
 }
