@@ -306,6 +306,9 @@ namespace CalveNor.SyviRex {
     
     public class GameState<StateForDiff> {
         StateForDiff curState;
+        // When the current attempt began (ms since the epoch), and the coins held when it did.
+        public long startTimeThisAttempt;
+        public int earliestMonkeyCoins;
         string key;
         
         Func<Difficulty, StateForDiff> createDefaultD;

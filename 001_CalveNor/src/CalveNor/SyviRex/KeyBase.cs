@@ -15,8 +15,8 @@ namespace CalveNor.SyviRex
         public Action<KeyBase> Tapped;
         public Action<KeyBase> TappedWhenDisabled;
         
-        public KeyCode KeyCode { get; private set; }
-        public string Text { get; private set; }
+        [field: SerializeField] public KeyCode KeyCode { get; private set; }
+        [field: SerializeField] public string Text { get; private set; }
         /// <summary>
         /// Only gates which events fire; SetInteractable changes the JButton itself instead.
         /// </summary>

@@ -13,7 +13,11 @@ namespace CalveNor.SyviRex {
             pool = new Pool<ParticleSystem>(initialCount, prefab.GetComponent<ParticleSystem>(), null);
         }
 
+        // Where the pool's effects live.
+        public Transform transform;
+
         public ParticleSystemPool(Transform parent, Func<ParticleSystem> create) {
+            transform = parent;
             pool = new Pool<ParticleSystem>(parent, create);
         }
 
@@ -34,6 +38,15 @@ namespace CalveNor.SyviRex {
                 e.gameObject.SetActive(true);
                 playFn(e);
             }, parent);
+        }
+
+        /// <summary>
+        /// Puts an effect made for this pool at the position and plays it.
+        /// </summary>
+        public void Allocate(ParticleSystem effect, Vector3 pos) {
+            effect.transform.position = pos;
+            effect.gameObject.SetActive(true);
+            effect.Play();
         }
 
     	public void TrulyDestroyAll()

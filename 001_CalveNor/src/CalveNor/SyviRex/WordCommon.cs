@@ -18,6 +18,12 @@ namespace CalveNor.SyviRex
         public Language language;
         public readonly char backspaceChar = '<';
         public readonly char submitChar = '>';
+        // The words guesses are checked against, and what to call once a word is loaded.
+        public string[] wordLexicon = new string[0];
+        public Action loadedWordCallback;
+        public bool HasLoadedWord { get; private set; }
+
+        public void NowHasLoadedWord() => HasLoadedWord = true;
         /// <summary>
         /// Zero until the first SelectWord call creates the window.
         /// </summary>

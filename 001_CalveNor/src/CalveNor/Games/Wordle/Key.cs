@@ -14,6 +14,7 @@ namespace CalveNor.Games.Wordle
     {
         public LetterState State { get; private set; }
         public bool StateIsSet { get; private set; }
+        public KeyState state;
 
         [SerializeField] private Image fill;
         [SerializeField] private TextMeshProUGUI text;
@@ -86,16 +87,21 @@ namespace CalveNor.Games.Wordle
             StateIsSet = false;
         }
 
+        public void SetLetter(char c)
+        {
+            SetKey(KeyCode, c.ToString());
+            text.text = c.ToString();
+        }
+
         public void Bulge()
         {
-            // The coroutine runs on Cursor.self, not on this key. The key grows to 1.2 times its
-            // size for 0.05 s and then returns to 1.
-            Cursor.self.StartCoroutine(Corofev());
+            // The key grows to 1.2 times its size for 0.05 s and then returns to 1.
+            StartCoroutine(Corofev());
             IEnumerator Corofev()
             {
-                rectTransform.localScale = new Vector3(1.2f, 1.2f, 1);
+                transform.localScale = new Vector3(1.2f, 1.2f, 1);
                 yield return new WaitForSeconds(0.05f);
-                rectTransform.localScale = new Vector3(1f, 1f, 1);
+                transform.localScale = new Vector3(1f, 1f, 1);
             }
         }
     }

@@ -34,4 +34,24 @@ public class LetterState
 	[Token(Token = "0x40026C4")]
 	[FieldOffset(Offset = "0x50")]
 	public Color keyboardBackgroundColor;
+
+	// The three results of a guessed letter, best first.
+	public static readonly LetterState Correct = new LetterState { fillColor = Style.Correct, outlineColor = Style.Correct, tileTextColor = Color.white, keyboardTextColor = Color.white, keyboardBackgroundColor = Style.Correct };
+	public static readonly LetterState PartiallyCorrect = new LetterState { fillColor = Style.PartiallyCorrect, outlineColor = Style.PartiallyCorrect, tileTextColor = Color.white, keyboardTextColor = Color.white, keyboardBackgroundColor = Style.PartiallyCorrect };
+	public static readonly LetterState Incorrect = new LetterState { fillColor = Style.Incorrect, outlineColor = Style.Incorrect, tileTextColor = Color.white, keyboardTextColor = Color.white, keyboardBackgroundColor = Style.Incorrect };
+
+	private int Rank => this == Correct ? 2 : this == PartiallyCorrect ? 1 : 0;
+
+	public bool IsBetterThan(LetterState other) => other == null || Rank > other.Rank;
+
+	public bool Contains(LetterState other) => this == other;
+
+	// States are the same when their colours are: copies made with a prefab still match.
+	public override bool Equals(object obj) => obj is LetterState s && s.fillColor == fillColor && s.outlineColor == outlineColor && s.tileTextColor == tileTextColor;
+
+	public override int GetHashCode() => fillColor.GetHashCode();
+
+	public static bool operator ==(LetterState a, LetterState b) => ReferenceEquals(a, b) || (a is not null && a.Equals(b));
+
+	public static bool operator !=(LetterState a, LetterState b) => !(a == b);
 }

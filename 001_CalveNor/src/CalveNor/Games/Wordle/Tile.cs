@@ -11,6 +11,10 @@ namespace CalveNor.Games.Wordle
     {
         public LetterState state { get; private set; }
         public char letter { get; private set; }
+        public LetterState State { get => state; set => SetState(value); }
+        // The tile's place in its row.
+        public int i => System.Array.IndexOf(GetComponentInParent<Row>().tiles, this);
+        private bool canTap = true;
         [SerializeField] TextMeshProUGUI text;
         [SerializeField] Image fill;
         [SerializeField] Outline outline;
@@ -68,10 +72,15 @@ namespace CalveNor.Games.Wordle
             else
             {
                 outline.enabled = false;
-                fill.color = Style.Incorrect;
-                string hex = ColorUtility.ToHtmlStringRGB(Color.white);
-                text.text = $"<color=#{hex}>{letter.ToString().ToUpper()}</color>";
+                fill.color = state.fillColor;
+                text.color = state.tileTextColor;
             }
+        }
+
+        // Whether tapping the tile moves the typing there.
+        public void SetCanTap(bool canTap)
+        {
+            this.canTap = canTap;
         }
     }
 }

@@ -9,7 +9,7 @@ using TMPro;
 using System.Collections;
 namespace CalveNor.Games.Wordle
 {
-    public class Wordle : LevelControllerExt
+    public partial class Wordle : LevelControllerExt
     {
         [System.Serializable]
         public class ColorScheme
@@ -100,7 +100,7 @@ namespace CalveNor.Games.Wordle
 
         private GameState <StateForDiff>              state;
         // keeps track of how long the player has actually been solving the puzzle, excluding times where app was closed or with this puzzle not open.
-        private TimerExcludingAppPauses               puzzleTimer                                     = null;
+        private TimerExcludingAppPauses               puzzleTimer                                     = new TimerExcludingAppPauses();
         // keeps track of how long it's been since we've showed the invalid word popup or incorrect letters
         private TimerExcludingAppPauses               timeWaitingToSubmit                             = null;
         private CountdownTimer <TimerExcludingAppPauses>
@@ -183,7 +183,7 @@ namespace CalveNor.Games.Wordle
 
         public override void Start()
         {
-            base.Restart(LevelInfo.LEVEL_STARTED, null);
+            Restart(LevelInfo.LEVEL_STARTED, null);
             LoadData();
 
             wordCommon = Page.GetInstance <WordCommon>();
@@ -206,6 +206,12 @@ namespace CalveNor.Games.Wordle
         protected override void Awake()
         {
             base.Awake();
+            wordCommon = Page.GetInstance <WordCommon>();
+            rows = GetComponentsInChildren <Row>(true);
+            correctLetterEffectPool = new ParticleSystemPool(transform, () => Instantiate(correctLetterEffect));
+            correctPositionEffectPool = new ParticleSystemPool(transform, () => Instantiate(correctPositionEffect));
+            incorrectLetterEffectPool = new ParticleSystemPool(transform, () => Instantiate(incorrectLetterEffect));
+            recentSubmitTimes = new RollingWindow <Timer>(10);
 
             submitNoLettersToast               = GetComponent <ToastFactory>().CreateToast(key: "Submit Field Blank",                     durationSeconds: 1.0f);
             submitNotFiveLettersToast          = GetComponent <ToastFactory>().CreateToast(key: "Need Five Letters",                      durationSeconds: 1.0f);
@@ -315,6 +321,7 @@ namespace CalveNor.Games.Wordle
             submitNoLettersToast.gameObject.SetActive(true);
 
             if(Word == null) { SetupRandomNewWord(); }
+            ClearBoard();
 
             GameManager.CloudLoad();
 
@@ -340,34 +347,7 @@ namespace CalveNor.Games.Wordle
 
         void OnKeyTapped(KeyBase key)
         {
-            rows[rowIndex].tiles[columnIndex].SetState(scheme.occupiedState);
-            rows[rowIndex].tiles[columnIndex].SetCanTap(false);
-            if(GetKey(CurrentTile.letter) == null) {
-                Key newKey = Instantiate(key.gameObject, keyboard.fixedContainer).GetComponent <Key>();
-                // Same key scale rule as for hints: 0.94 to the power of the level factor, floored
-                // at 0.9.
-                int levelFactor = Mathf.CeilToInt(GetLevel() / (float)Consts.X_LEVELS_TO_MAD);
-                if(GetDiff() == Shared.NPlayers.Difficulty.Easy && levelFactor == 0)     level = Consts.NUM_LEVELS_WITHOUT_PROGRESS_TRACKER;
-                if(GetDiff() == Shared.NPlayers.Difficulty.Medium && levelFactor == 0)   level = Consts.NUM_LEVELS_WITHOUT_PROGRESS_TRACKER + Consts.Y_LEVELS_UNTIL_MEDIUM;
-                if(levelFactor >= 1)     levelFactor += Math.Min(3, GetLevel() - Consts.X_LEVELS_TO_MAD * levelFactor) - 1;
-                if(GetDiff() == Shared.NPlayers.Difficulty.Medium)       levelFactor++;
-                if(GetDiff() == Shared.NPlayers.Difficulty.Hard)         levelFactor *= 2;
-                if(GetDiff() >= Shared.NPlayers.Difficulty.Hard)     {
-                    if(Application.isMobilePlatform)                         levelFactor = levelFactor * 2 - 2;
-                    else                                                     levelFactor = levelFactor * 4 - 4;
-                }
-                newKey.transform.localScale *= Mathf.Max(Mathf.Pow(0.94f, levelFactor), 0.9f);
-                newKey.GetComponent <Key>().SetLetter(CurrentTile.letter);
-                liveKeys.Add(newKey);
-            }
-
-            if(IsKeyBufferedOrRight(GetKey(CurrentTile.letter))) {
-                SetCanSubmit(null);
-            }
-
-            else if(CanSubmit()) {
-                SetCanSubmit(true);
-            }
+            ParseInput(key.Text);
         }
 
         void Update()
@@ -463,7 +443,7 @@ namespace CalveNor.Games.Wordle
                 Tile tile             = remainingTiles[index];
                 // A random tile that isn't correct yet gets its letter from the word at that
                 // tile's own position.
-                tile.letter           = Word[tile.i];
+                tile.SetLetter(Word[tile.i]);
 
                 // Key scale factor: the level is grouped in blocks of X_LEVELS_TO_MAD, then raised
                 // by difficulty and more on desktop; the scale is 0.94 to that power, never below
@@ -527,78 +507,12 @@ namespace CalveNor.Games.Wordle
             keyboard.SetCanSubmit(can);
         }
 
-        private void ShowAdInfoMenu()
-        {
-            // This menu needs at least 4 live keys and the build-info menu below needs at least 8;
-            // with fewer, both return without showing anything.
-            if(liveKeys.Count < 4)     return;
-            if(GameManager.DebugLogEnabled() == false && (GameManager.IsCurrentVersionEarlierThan("2023.06.22") || GameManager.IsCurrentVersionEarlierThan("2023.06.24"))) return;
-            string text = "Country: " + GameManager.GetCurrentCountry() + " (";
-            text += BuildOnlyDate().ToString("yyyy.MM.dd") + ")"
-                + " base KEY:  " + GameManager.baseKeyBuild + (GameManager.baseKeyBuildIsInappropriate ? " (LOW CPM)" : "") + "\n";
-            text += "Mem";
-            text += (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Teldedor_TikTok" ? (", v" + GameManager.CurrentVersionString()) : "");
-            text += " / HW: " + GameManager.LowHardwareHint();
-            GetComponent <Menu>().Restart(Menu.Info <string>(
-                                              label: text + "\n\n"
-                                              + (GamePlatform.GAME_NAME == PlatformName.PROD_NPLAYERS ||
-                                                 GamePlatform.GAME_NAME == PlatformName.PROD_NPLAYERS_UAT
-                                                 ? ""
-                                                 : ("Campaign:\n    " + GameManager.GetCampaign() + " (" + GameManager.GetCampaignSource() + ")\n"))
-                                              + "App ID:\n    " + Application.identifier
-                                              + ((GamePlatform.GAME_NAME == PlatformName.PROD_TELDEDOR_STA ||
-                                                  GameManager.platformPrev == PlatformName.PROD_TELDEDOR_STA) &&
-                                                 PlayerPrefs.GetString(Consts.PLAYER_HAS_TAPPED_THIS_SESSION) == Consts.TRUE
-                                                 ? ""
-                                                 : ("\nSDK Version:\n    " + GameManager.GetCurrentSdkVersion() +
-                                                    "\n    " + GameManager.GetPrefSdkVersion() +
-                                                    "\nApp Version:\n    " + Application.version))
-                                              + "\nRevive Button:\n    " + false + "\n    " + MaxManager.IsCMPEnabled() + "\n    " + MaxManager.IsCMPEnabled30() + "\nRate(App) My App:\n    " +
-                                              (Consts.USE_REMOTE_CONFIG ? RemoteConfigListener.IsReviewEnabled() : Consts.AUTO_REVIEW_AFTER_ADS)
-                                              + "\nGame Debug/Release:\n    " + Debug.isDebugBuild
-                                              + (DebugLogs.GetPerfectAd() == false || GameManager.IsDarkMode() == false || PlayerPrefs.GetString(Consts.PLAYED_ADS_AT_ALL, Consts.FALSE) == Consts.FALSE ? "" : ("\nGuid:\n    " + MaxManager.Guid())), action: v => v + ""));
-        }
-
-        private void ShowBuildInfoMenu(bool copyToClipboard)
-        {
-            if(liveKeys.Count < 8)     return;
-            string text = "BUILD INFO:\nRelease Notes:\n    " +
-                          "Mini allowed until:                " + PlayerPrefs.GetString(Consts.MINI_GAME_NO_RETURN_DATE, "(unknown)") +
-                          "Day of general freeze:            " + PlayerPrefs.GetString(Consts.GENERAL_FREEZE_DATE, Consts.GENERAL_FREEZE_DATE) +
-                          "Day of true general freeze  " + Consts.TRUE_GENERAL_FREEZE_DATE +
-                          "Day of release freeze:            " + PlayerPrefs.GetString(Consts.RELEASE_FREEZE_DATE) +
-                          "Date of real release:                " + PlayerPrefs.GetString(Consts.RELEASE_AFTER_FREEZE_DATE, "") +
-                          "All packages:                            " + (GameManager.mainPackageFilePath != null ? "yes" : "no") +
-                          "Remote images of type default cloud downloaded for at least one package?  " + BuildActionController.imagesDownloaded +
-                          "My App Inbox ID:\n\n   " + GameManager.myApp.inboxId + "\n" +
-                          "Expiration:\n   (if null, app is expired) " + GameManager.myApp.expirationInMillisecondsFromEpoch + "\n" +
-                          "Time Ends:  (null most times, seems like testing related\n" + GameManager.myApp.queueTimeEnd + "\n" +
-                          "Queue Position:\n" + ("    " + GameManager.myApp.queuePosition) + "\n" +
-                          "Downloaded MyApps:\n" +
-                          String.Join("\n", GameManager.AllMyAppNonComboPackages().Select(myApp => "    " + myApp.displayName + " / guid: " + myApp.inboxId)) + "\n" +
-                          "Cloud interstitial:\n    " + (MaxManager.GetCloudData() == null ? "null" : "found") + "\n" +
-                          "CL: " + GamePlatform.PLATFORM_CHANGELIST + "\n";
-            text += "\n\nLow Memory Consumer?\n";
-            text += "    " + (Consts.CONSERVE_MEMORY ? "yes" : "no");
-            text += "\nUnity:\n";
-            text += "    " + (Algorithms.AllClassesInAssemblyFromBaseClass <LevelController>().Length - 1) + " tagged mini-games";
-            text += "\nPrimary colors:\n";
-            text += "    background:  " + Color.red + "\n";
-            text += "    button outline:  " + Color.magenta + "\n";
-            text += "    puzzle outline:  " + Color.black + "\n";
-            text += "You'll never guess what challenges are in this level. \nHave to be through it to find out!";
-            if(PlayerPrefs.GetString(Consts.TEST_MODE) == Consts.TRUE) text += "\n";
-            text = "TEST BUILD, NOT FOR PLAYERS\n\n" + text;
-            GetComponent <Menu>().Restart(Menu.Info <string>(label: text, action: v => v + ""));
-            if(copyToClipboard) TextEditor.systemCopyBuffer = text + "\n\n\n<end>";
-        }
-
         private void SubmitRow(bool areLoadingSavedState = false)
         {
             string row                = "";
             // Only the tiles up to the current column are read, so the row string can be shorter
             // than the row when it isn't full.
-            for(int i = 0; i < State.columnIndex; i++)     row += rows[State.rowIndex].tiles[i].letter;
+            for(int i = 0; i < columnIndex; i++)     row += rows[rowIndex].tiles[i].letter;
 
             Action introFn           = () => {
                 FillTrackingInf(TrackingInfForUpdate(I("Action", I("WordComplete", row)), reachedData: true, level: level));
@@ -611,15 +525,21 @@ namespace CalveNor.Games.Wordle
                 }
             };
 
-            Tile[] tiles              = rows[State.rowIndex].tiles;
+            if(IsValidWord(row) == false) {
+                introFn();
+                return;
+            }
+
+            Tile[] tiles              = rows[rowIndex].tiles;
+            LetterState[] states      = ScoreGuess(row);
 
             if(areLoadingSavedState) {
                 // When reloading a saved state, a stored complete word at least as long as the row
                 // is written back into the tiles and every tile is marked green.
-                if(State.wordIfComplete != null && State.wordIfComplete.Length >= rows[State.rowIndex].tiles.Length) {
-                    for(int i = 0; i < rows[State.rowIndex].tiles.Length; i++) {
-                        rows[State.rowIndex].tiles[i].letter = State.wordIfComplete[i];
-                        rows[State.rowIndex].tiles[i].State  = TileState.GREEN;
+                if(State.wordIfComplete != null && State.wordIfComplete.Length >= rows[rowIndex].tiles.Length) {
+                    for(int i = 0; i < rows[rowIndex].tiles.Length; i++) {
+                        rows[rowIndex].tiles[i].SetLetter(State.wordIfComplete[i]);
+                        rows[rowIndex].tiles[i].State  = TileState.GREEN;
                     }
                 }
             }
@@ -632,9 +552,6 @@ namespace CalveNor.Games.Wordle
             for(int i = 0; i < tiles.Length; i++) {
                 Tile tile = tiles[i];
                 char l = tile.letter;
-                // The letter is saved in l before the tile is cleared, because the delayed effect
-                // callback below still needs it.
-                tile.letter = '\0';
 
                 bool lastTile = i == tiles.Length - 1;
                 bool secondLastTile = i == tiles.Length - 2;
@@ -670,6 +587,21 @@ namespace CalveNor.Games.Wordle
                     }
 
                     SetCanSubmit(false);
+                    tile.SetState(states[tile.i]);
+                    GetKey(l)?.SetState(states[tile.i]);
+                    if(lastTile == false) {
+                        return;
+                    }
+                    // A wrong guess moves on to the next row; after the last row the game is lost.
+                    if(row != Word) {
+                        rowIndex += 1;
+                        columnIndex = 0;
+                        SetCanTap(true);
+                        if(rowIndex == rows.Length && areLoadingSavedState == false) {
+                            Lose();
+                        }
+                        return;
+                    }
 
                     if(areLoadingSavedState == false) {
                         Action dashLevelDone = () => {
@@ -751,6 +683,7 @@ namespace CalveNor.Games.Wordle
                                                maxNumPings: 8 + 7 + 1, trackPingTimes5MinMult: 1.25f,
                                                slowPingEvery: trackPingTimes * 3, slowPingUntil: pingsForSlowPingUntil,
                                                givenState: state.state, oldMonkeyCoins: state.earliestMonkeyCoins));
+                            StartCoroutine(pauseForAbit.ThenAfterTime(3.3f - popupDelay).ToIE());
                         };
 
                         // M-squared tracking is only sent after more than five successes, and only
@@ -766,7 +699,6 @@ namespace CalveNor.Games.Wordle
                         // runs at once, and the win menu starts after 3.3 s plus another 0.7 s.
                         StartCoroutine(levelDoneButStillWaitingToShowWinPage.ThenAfterTime(warnIfLagAboveMs: 8, delay: popupDelay).ToIE());
                         StartCoroutine(dashLevelDone.ThenAfterTime(warnIfLagAboveMs: 11, delay: 0).ToIE());
-                        StartCoroutine(pauseForAbit.ThenAfterTime(3.3f).ToIE());
                     }
                 }
 
@@ -805,7 +737,7 @@ namespace CalveNor.Games.Wordle
         {
             if(columnIndex == 0) return;
             columnIndex -= 1;
-            CurrentTile.letter = '\0';
+            CurrentTile.SetLetter('\0');
             SetCanSubmit(CanSubmit());
         }
 
@@ -817,7 +749,7 @@ namespace CalveNor.Games.Wordle
 
         private void UpdateSubmitButton()
         {
-            submitButton.SetActive(CanSubmit());
+            submitButton.gameObject.SetActive(CanSubmit());
         }
 
         private bool EnterLetter(char c)
@@ -827,7 +759,7 @@ namespace CalveNor.Games.Wordle
                 return false;
             }
 
-            CurrentTile.letter = c;
+            CurrentTile.SetLetter(c);
             // full now
             if(columnIndex == Word.Length - 1) {
                 SetCanSubmit(true);
@@ -967,7 +899,7 @@ namespace CalveNor.Games.Wordle
 
         private void MarkKeyCorrect(KeyBase k)
         {
-            k.SetState(scheme.correctState);
+            ((Key)k).SetState(scheme.correctState);
         }
 
         private void ResetQueuedActions()
