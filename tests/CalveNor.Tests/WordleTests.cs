@@ -54,6 +54,7 @@ namespace CalveNor.Tests
 
 			Assert.Equal(1, State.succeeded);
 			Assert.True(State.gameIsFinished);
+			Assert.True(wordle.gameWon);
 			for (int c = 0; c < 5; c++)
 				Assert.Equal(Style.Correct, Fill(1, c));
 			Assert.Contains(word[0].ToString(), Letter(1, 0));

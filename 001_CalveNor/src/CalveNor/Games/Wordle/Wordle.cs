@@ -641,6 +641,7 @@ namespace CalveNor.Games.Wordle
 
                             Action pauseForAbit = () => {
                                 FnAfterTime showWinMenu = new FnAfterTime(0.7f,() => {
+                                    Victory();
                                     new MenuDefaultVerticalMini <NoneSelected, Action>(
                                         context: this,
                                         promptWords: I("ToWin", TimerExcludingAppPauses.FormatMsDuration(TimeSoFarOnThisPuzzle)),

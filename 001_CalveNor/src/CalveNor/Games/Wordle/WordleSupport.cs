@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CalveNor.Shared.NPlayers;
 using CalveNor.SyviRex;
 using UnityEngine;
 
@@ -163,7 +162,7 @@ namespace CalveNor.Games.Wordle
 	}
 
 	/// <summary>
-	/// The small end-of-level menu: the prompt and the result go to the game view; Then runs when the player goes on.
+	/// The small end-of-level menu over the game view's end screen: its prompt is logged; Then runs when the player goes on.
 	/// </summary>
 	public class MenuDefaultVerticalMini<TSelected, TAction>
 	{
@@ -173,8 +172,6 @@ namespace CalveNor.Games.Wordle
 			bool cannotChangeName, bool cannotCoverBanner, bool cannotPlayAgain, bool cannotChangePackage, int levelJustFinished, bool causedMadness, bool cannotGiveFullEps)
 		{
 			Debug.Log(promptWords);
-			if (GameView.instance != null)
-				GameView.instance.ShowVictoryScreenSinglePlayer(GameFinishedState.SINGLE_WIN);
 		}
 
 		public MenuDefaultVerticalMini<TSelected, TAction> Then(Action<TSelected> next)
