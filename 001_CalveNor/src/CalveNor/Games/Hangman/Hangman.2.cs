@@ -1,4 +1,5 @@
 using System;
+using CalveNor.SyviRex;
 using UnityEngine;
 
 namespace CalveNor.Games.Hangman

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CalveNor.Interop;
 using CalveNor.SyviRex;
 using CalveNor.Shared.NPlayers;
 using Newtonsoft.Json;
@@ -133,143 +136,271 @@ namespace CalveNor.Games.Hangman
         }
         private Settings GetSettings()
         {
-            return null;
+            return GetSettings(GetDiff());
         }
         private Settings GetSettings(Difficulty diff)
         {
-            return null;
+            switch(diff) {
+                case Difficulty.Easy: return easySettings;
+                case Difficulty.Medium: return mediumSettings;
+                default: return hardSettings;
+            }
         }
         private StateForDiff State
         {
             get
             {
-                return null;
+                return state.GetStateForDiff(GetDiff());
             }
         }
 
         private int NumHintsRemaining
         {
-            get { return 0; }
-            set { }
+            get { return State.numHintsRemaining; }
+            set { State.numHintsRemaining = value; }
         }
 
 
         public override void Start()
         {
+            base.Start();
+            LoadData();
+            scheme = MMS_DarkMode.darkMode ? darkScheme : lightScheme;
+            keyboard.onKeyTapped.AddListener(OnKeyTapped);
+            foreach(KeyBase k in keyboard.GetComponentsInChildren<KeyBase>(true))
+                k.TappedWhenDisabled += OnDisabledKeyTapped;
+            hintButton.onTap.AddListener(OnHintButtonClick);
+            SetupNewWord();
         }
 
         override protected void Awake()
         {
+            base.Awake();
+            wordCommon = Page.GetInstance<WordCommon>();
+            row = GetComponentInChildren<Row>(true);
+            correctLetterEffectPool = new ParticleSystemPool(transform, () => Instantiate(correctLetterEffect));
+            correctLetterEffectWhenWonPool = new ParticleSystemPool(transform, () => Instantiate(correctLetterEffectWhenWon));
+            soundAscender = new SoundAscender();
+            tappingDisabledLetterToast = new SmartToast(Loc["That letter has already been tried"]);
+            state = new GameState<StateForDiff>(d => new StateForDiff(GetSettings(d)), nameof(Hangman));
         }
 
         void UpdateHintButton(bool justGotAHint=false)
         {
+            hintButton.SetNumber(NumHintsRemaining, justGotAHint);
         }
 
-        public override bool CanRestart(){ return false; }
+        public override bool CanRestart(){ return true; }
         protected override void Restart()
         {
+            base.Restart();
+            SetupNewWord();
         }
 
         void SetupNewWord()
         {
+            correctGuesses.Clear();
+            incorrectGuesses.Clear();
+            nRealGuesses = 0;
+            hintsUsed = 0;
+            stageN = GetSettings().startStage;
+            foreach(Key k in keyboard.GetComponentsInChildren<Key>(true)) {
+                k.ResetState();
+                SetKeyDisabled(k, false);
+            }
+            for(int i = 0; i < stages.Length; i++)
+                stages[i].SetActive(i <= stageN);
+            popupWin.gameObject.SetActive(false);
+            popupLose.gameObject.SetActive(false);
+
+            SetRandomWord();
+            row.SetNumTiles(word.Length);
+            foreach(Tile t in row.tiles)
+                t.SetState(scheme.defaultState);
+            RefreshWord();
+
+            // The difficulty's given letters: wrong ones struck out, right ones shown.
+            List<char> wrongLetters = Enumerable.Range('A', 26).Select(c => (char)c).Where(c => !word.Contains(c)).ToList();
+            for(int i = 0; i < GetSettings().numWrongLettersToGiveAtStartOfEachLevel && wrongLetters.Count > 0; i++) {
+                char c = wrongLetters[Random.Range(0, wrongLetters.Count)];
+                wrongLetters.Remove(c);
+                AddGuess(c, GetKey(c), 0, isRealGuess: false);
+            }
+            float delay = 0;
+            for(int i = 0; i < GetSettings().startShowCorrectLetters; i++)
+                delay = ShowOneCorrectLetter(delay);
+            stillShowingStartHints = GetSettings().startShowCorrectLetters > 0;
+            UpdateHintButton();
         }
 
         private void OnDisabledKeyTapped(KeyBase key)
         {
+            // The tap reset the key; it keeps its result.
+            Key k = (Key)key;
+            char c = k.Text[0];
+            k.SetState(correctGuesses.Contains(c) ? LetterState.Correct : LetterState.Absent);
+            SetKeyDisabled(k, true);
+            tappingDisabledLetterToast.JustShowToast();
         }
 
         private void OnKeyTapped(KeyBase key)
         {
+            HandleKey(key);
         }
 
+        // Letters typed on a physical keyboard.
         private void Update()
         {
+            for(KeyCode code = KeyCode.A; code <= KeyCode.Z; code++) {
+                if(Input.GetKeyDown(code))
+                    ParseInput(code.ToString());
+            }
         }
 
         static private string[] LoadFile(string filename)
         {
-            return null;
+            // One word per line; Resources names have no extension.
+            return Resources.Load<TextAsset>(Path.GetFileNameWithoutExtension(filename)).text
+                .Split('\n', System.StringSplitOptions.RemoveEmptyEntries)
+                .Select(w => w.Trim().ToUpperInvariant())
+                .Where(w => w.Length > 0)
+                .ToArray();
         }
 
         static public string[] LoadSolutions(Language lang)
         {
-            return null;
+            return LoadFile(langMap[lang]);
         }
 
         void LoadData()
         {
+            solutions = LoadSolutions(langMap.ContainsKey(wordCommon.language) ? wordCommon.language : Language.English);
         }
 
         void SetKeyDisabled(Key k, bool disabled)
         {
+            if(k == null) return;
+            k.SetDisabled(disabled);
+            k.SetJBInteractable(!disabled);
+            k.strike.SetActive(disabled && incorrectGuesses.Contains(k.Text[0]));
         }
 
         void SetRandomWord()
         {
+            word = wordCommon.SelectWord(solutions, GetDiff(), IsWordUsable, GetSettings().extraEasiness);
         }
 
         void IncHintsAndGiveHint()
         {
+            hintsUsed++;
+            GiveHint();
         }
 
         void GiveHint()
         {
+            NumHintsRemaining--;
+            ShowOneCorrectLetter(0);
+            UpdateHintButton();
+            state.SaveState();
         }
 
         public void OnHintButtonClick()
         {
+            if(NumHintsRemaining > 0 && !ended)
+                IncHintsAndGiveHint();
         }
 
         public override void OnDestroy()
         {
+            base.OnDestroy();
+            correctLetterEffectPool?.TrulyDestroyAll();
+            correctLetterEffectWhenWonPool?.TrulyDestroyAll();
         }
 
         float ShowOneCorrectLetter(float delay)
         {
-            return 0f;
+            char[] hidden = word.Where(c => !correctGuesses.Contains(c)).Distinct().ToArray();
+            if(hidden.Length == 0) return delay;
+            char letter = hidden[Random.Range(0, hidden.Length)];
+            AddGuess(letter, GetKey(letter), delay, isRealGuess: false);
+            return delay + correctLetterDelayPerLetter;
         }
 
         Key GetKey(char c)
         {
-            return null;
+            return keyboard.GetKey(c) as Key;
         }
 
         void ShowPopup(JTransition popup)
         {
+            popup.gameObject.SetActive(true);
+            popup.Appear();
         }
 
         public void OnWinPopupComplete()
         {
+            popupWin.gameObject.SetActive(false);
+            Restart();
         }
 
         public void OnLosePopupComplete()
         {
+            popupLose.gameObject.SetActive(false);
+            Restart();
         }
 
         void ColorWord(bool won)
         {
+            for(int i = 0; i < word.Length; i++) {
+                row.tiles[i].SetLetter(word[i]);
+                row.tiles[i].SetState(won ? scheme.wonState : scheme.lostState);
+            }
         }
 
 
 
         private void ParseInput(string value, Key key=null)
         {
+            if(ended || string.IsNullOrEmpty(value)) return;
+            char c = char.ToUpperInvariant(value[0]);
+            if(!char.IsLetter(c)) return;
+            lastValidKeyTapped = value;
+            AddGuess(c, key ?? GetKey(c));
         }
 
         void ReportStats()
         {
+            LogNotice("Stats: succeeded " + State.succeeded + ", failed " + State.failed + ", hints left " + NumHintsRemaining);
         }
 
-        private int NumWrongGuesses => 0;
+        private int NumWrongGuesses => incorrectGuesses.Count;
 
         void UndoStatsFail()
         {
+            State.failed--;
+            state.SaveState();
         }
 
 
         private void UpdateStats(bool succeeded)
         {
+            if(succeeded) {
+                State.succeeded++;
+                State.numSolved++;
+                State.wordIfComplete = word;
+                // Every extraHintEvery solved words earn a hint; 0 turns this off.
+                if(GetSettings().extraHintEvery > 0 && --State.puzzlesTillNextHint <= 0) {
+                    NumHintsRemaining++;
+                    State.puzzlesTillNextHint = GetSettings().extraHintEvery;
+                    UpdateHintButton(true);
+                }
+            }
+            else {
+                State.failed++;
+            }
+            State.wordsUsed.Add(word);
+            state.SaveState();
+            ReportStats();
         }
 
         /// <summary>
@@ -278,42 +409,100 @@ namespace CalveNor.Games.Hangman
         /// </summary>
         private void AddGuess(char _c, Key key=null, float delay=0, bool isRealGuess=true) 
         {
+            char c = char.ToUpperInvariant(_c);
+            if(correctGuesses.Contains(c) || incorrectGuesses.Contains(c)) return;
+            if(isRealGuess) nRealGuesses++;
+
+            if(word.Contains(c)) {
+                correctGuesses.Add(c);
+                key?.SetState(LetterState.Correct);
+                SetKeyDisabled(key, true);
+                soundAscender.Play(letterSound, autoAscend: true);
+                for(int i = 0; i < word.Length; i++) {
+                    if(word[i] == c)
+                        correctLetterEffectPool.PlayEffect(row.tiles[i].transform.position, 1f + delay);
+                }
+                RefreshWord();
+                if(word.All(correctGuesses.Contains)) {
+                    ColorWord(true);
+                    foreach(Tile t in row.tiles.Take(word.Length))
+                        correctLetterEffectWhenWonPool.PlayEffect(t.transform.position, 1f);
+                    winSound.Play();
+                    UpdateStats(true);
+                    ShowPopup(popupWin);
+                    Victory();
+                }
+            }
+            else {
+                incorrectGuesses.Add(c);
+                key?.SetState(LetterState.Absent);
+                SetKeyDisabled(key, true);
+                // Only the player's own wrong letters move the drawing on.
+                if(isRealGuess) {
+                    stageN++;
+                    stages[stageN].SetActive(true);
+                    if(stageN >= stages.Length - 1)
+                        DoGameOverFail();
+                }
+            }
         }
 
 
 
         void DoGameOverFail()
         {
+            ColorWord(false);
+            loseSound.Play();
+            ShowPopup(popupLose);
+            UpdateStats(false);
+            if(GameView.instance is OfflineGamesGameView view)
+                view.SetGameOverFailWord(word, wordCommon.language.ToString(), showReportButton);
+            Loser();
         }
 
         void ResetStreakIfMadeGuesses()
         {
+            if(GameHasDoneSomething() && GameView.instance is OfflineGamesGameView view)
+                view.ResetStreak();
         }
 
         #region non hangman stuff
-        override public bool GameHasDoneSomething() { return false; }
-        override protected void GameIsAboutToExit() { }
+        override public bool GameHasDoneSomething() { return nRealGuesses > 0; }
+        override protected void GameIsAboutToExit()
+        {
+            // Leaving a word half guessed breaks the streak.
+            if(!ended) ResetStreakIfMadeGuesses();
+            state.SaveState();
+        }
         #endregion
 
         override protected void FillTrackingInf(Dictionary<string, object> inf)
         {
-            return;
+            base.FillTrackingInf(inf);
+            inf["word"] = word;
+            inf["wrongGuesses"] = NumWrongGuesses;
+            inf["hintsUsed"] = hintsUsed;
         }
 
 
 
         #region Hangman newest version
+        // A word fits when the row has a tile per letter and every character is a letter.
         bool IsWordUsable(string candidateWord)
         {
-            return false;
+            return candidateWord.Length <= row.tiles.Length && candidateWord.All(char.IsLetter);
         }
         
         void HandleKey(KeyBase k)
         {
+            ParseInput(k.Text, k as Key);
         }
 
+        // Found letters show, the others stay blank.
         void RefreshWord()
         {
+            for(int i = 0; i < word.Length; i++)
+                row.tiles[i].SetLetter(correctGuesses.Contains(word[i]) ? word[i] : ' ');
         }
         #endregion
     }

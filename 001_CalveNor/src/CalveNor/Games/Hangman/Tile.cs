@@ -27,6 +27,7 @@ namespace CalveNor.Games.Hangman
 
 		public void SetState(TileState state)
 		{
+			text.color = state.textColor;
 		}
 	}
 }

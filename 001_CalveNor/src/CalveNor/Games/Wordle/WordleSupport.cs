@@ -59,21 +59,6 @@ namespace CalveNor.Games.Wordle
 		public const KeyCode CONTROL_KEY = KeyCode.LeftControl;
 	}
 
-	/// <summary>
-	/// One shared instance per type for the page.
-	/// </summary>
-	public static class Page
-	{
-		static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
-
-		public static T GetInstance<T>() where T : new()
-		{
-			if (!instances.TryGetValue(typeof(T), out object instance))
-				instances[typeof(T)] = instance = new T();
-			return (T)instance;
-		}
-	}
-
 	public static class UndoController
 	{
 		static bool undoing;
@@ -245,6 +230,21 @@ namespace CalveNor.Games.Wordle
 
 namespace CalveNor.SyviRex
 {
+	/// <summary>
+	/// One shared instance per type for the page.
+	/// </summary>
+	public static class Page
+	{
+		static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
+
+		public static T GetInstance<T>() where T : new()
+		{
+			if (!instances.TryGetValue(typeof(T), out object instance))
+				instances[typeof(T)] = instance = new T();
+			return (T)instance;
+		}
+	}
+
 	public partial class SmartToast
 	{
 		// The object that shows this toast while active, and its text.
