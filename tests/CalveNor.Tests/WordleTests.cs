@@ -87,6 +87,24 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void LeavingSavesTheBoardAndComingBackRestoresIt()
+		{
+			State.word = "CRANE";
+			Type("ABOUT");
+			HostInput.Tap(game.transform.Find("Keyboard/C").gameObject);
+			wordle.OnAboutToExit();
+			Object.Destroy(game);
+			PlayerLoop.Frame();
+
+			GameObject again = Object.Instantiate(Resources.Load<GameObject>("Games/wordle"));
+			PlayerLoop.Run(3f);
+
+			Assert.Equal("A", again.transform.Find("Rows/Row0/Tile0/Text").GetComponent<TextMeshProUGUI>().text.Replace("<color=#FFFFFF>", "").Replace("</color>", ""));
+			Assert.Equal(Style.PartiallyCorrect, again.transform.Find("Rows/Row0/Tile0").GetComponent<Image>().color);
+			Assert.Equal("C", again.transform.Find("Rows/Row1/Tile0/Text").GetComponent<TextMeshProUGUI>().text);
+		}
+
+		[Fact]
 		public void SixWrongRowsLose()
 		{
 			State.word = "CRANE";

@@ -342,6 +342,11 @@ namespace CalveNor.SyviRex {
         public Language Language { get; private set; }
 
         /// <summary>
+        /// Keys the state by the difficulty and this language, without loading it.
+        /// </summary>
+        public void SetDifficulty(Difficulty difficulty) => key = GetKey(difficulty, Language);
+
+        /// <summary>
         /// The state for the difficulty (and the current language), loaded or made on first use;
         /// switching saves the one held before.
         /// </summary>

@@ -177,6 +177,9 @@ namespace CalveNor.Games.Hangman
         {
             base.Awake();
             wordCommon = Page.GetInstance<WordCommon>();
+            // Words come in the language the game view started the game with.
+            if(GameView.instance is OfflineGamesGameView view)
+                wordCommon.language = view.GetLanguage();
             row = GetComponentInChildren<Row>(true);
             correctLetterEffectPool = new ParticleSystemPool(transform, () => Instantiate(correctLetterEffect));
             correctLetterEffectWhenWonPool = new ParticleSystemPool(transform, () => Instantiate(correctLetterEffectWhenWon));

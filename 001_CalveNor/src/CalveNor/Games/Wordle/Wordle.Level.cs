@@ -152,6 +152,12 @@ namespace CalveNor.Games.Wordle
 			SetCanSubmit(null);
 		}
 
+		// The language the game view started the game with; English outside it.
+		private Language ShellLanguage()
+		{
+			return GameView.instance is OfflineGamesGameView view ? view.GetLanguage() : Language.English;
+		}
+
 		private static bool LegallyUpperCase(char c) => c >= 'A' && c <= 'Z';
 
 		/// <summary>

@@ -207,6 +207,7 @@ namespace CalveNor.Games.Wordle
         {
             base.Awake();
             wordCommon = Page.GetInstance <WordCommon>();
+            wordCommon.language = ShellLanguage();
             rows = GetComponentsInChildren <Row>(true);
             correctLetterEffectPool = new ParticleSystemPool(transform, () => Instantiate(correctLetterEffect));
             correctPositionEffectPool = new ParticleSystemPool(transform, () => Instantiate(correctPositionEffect));
@@ -286,6 +287,7 @@ namespace CalveNor.Games.Wordle
         private void Restart(bool loadStateIfAvailable)
         {
             state = new GameState <StateForDiff>(wordCommon.language);
+            state.SetDifficulty(GetDiff());
             state.state = null;
 
             if(loadStateIfAvailable) {
@@ -827,10 +829,12 @@ namespace CalveNor.Games.Wordle
 
         protected override void GameIsAboutToExit()
         {
+            SaveState();
         }
 
         protected override void GameIsAboutToPause()
         {
+            SaveState();
         }
 
         private void RestoreState()
@@ -855,9 +859,7 @@ namespace CalveNor.Games.Wordle
                 }
                 State.rows[i] = row;
             }
-            // The saved row index is the number of rows holding at least one correct tile, not the
-            // live rowIndex.
-            State.rowIndex = rows.Count(row => row.tiles.Any(t => scheme.correctState.Contains(t.state)));
+            State.rowIndex = rowIndex;
             State.columnIndex = HasLevelBeenBegan() ? columnIndex : 0;
             State.timeSoFarOnThisPuzzleMs = TimeSoFarOnThisPuzzle;
             state.SaveState();
