@@ -176,6 +176,7 @@ namespace CalveNor.Shared.NPlayers
             
             Difficulty difficulty = gameView.difficulty;
              difficultySetting = difficulty;
+            isVsComputer = gameView.playingAgainstBot;
             
             switch (difficulty)
             {
@@ -248,9 +249,13 @@ namespace CalveNor.Shared.NPlayers
                     Scores.singleton.Player4Score = scoreChange;
                     break;
             }
+            gameView.UpdateScore(player, scoreChange);
 
+            // A winner only once the highest score has reached scoreToWin.
             Player? winner = GetPlayerWithHighestScore();
-            if (callVictoryCallbackAutomatically)
+            if (GetPlayerScoreAsDouble(winner.Value) < scoreToWin)
+                winner = null;
+            if (callVictoryCallbackAutomatically && winner != null)
             {
                 if (victoryCallback == null)
                 {
