@@ -306,6 +306,9 @@ namespace CalveNor.SyviRex {
     
     public class GameState<StateForDiff> {
         StateForDiff curState;
+        // When the current attempt began (ms since the epoch), and the coins held when it did.
+        public long startTimeThisAttempt;
+        public int earliestMonkeyCoins;
         string key;
         
         Func<Difficulty, StateForDiff> createDefaultD;
@@ -337,6 +340,11 @@ namespace CalveNor.SyviRex {
         }
 
         public Language Language { get; private set; }
+
+        /// <summary>
+        /// Keys the state by the difficulty and this language, without loading it.
+        /// </summary>
+        public void SetDifficulty(Difficulty difficulty) => key = GetKey(difficulty, Language);
 
         /// <summary>
         /// The state for the difficulty (and the current language), loaded or made on first use;
