@@ -44,18 +44,21 @@ namespace CalveNor.Tests
 		public void ANewUserAcceptsTheTermsPlaysAGameFromTheMenuAndComesBack()
 		{
 			Launch();
-			Assert.Null(GamesListPopupView.instance);
+			Assert.Null(Find("Main"));
 			Tap(Accept);
 			Assert.True(GamesListPopupView.instance.isOpen);
 			Assert.Equal(GameInfos.Ids.Count() + 2, Find(Banners.TrimEnd('/')).transform.childCount);
 
-			Tap(Banners + "minesweeper");
-			Tap("Main/Canvas/SafeArea/Popups/[Spawned] GameDifficultyPopupView/Window/Play");
+			// A two-player game asks who plays: a friend, on this device.
+			Tap(Banners + "connect4");
+			Tap("Main/Canvas/SafeArea/Popups/[Spawned] GameModeAndDifficultyPopupView/Window/VsFriend");
 			Assert.False(GamesListPopupView.instance.isOpen);
-			Assert.NotNull(Find("Main/Game/Container/minesweeper(Clone)"));
+			Tap("Main/Game/Container/connect4(Clone)/InputBoard/Column3");
 
-			// Minesweeper keeps its board, so closing it loses nothing and asks nothing.
+			// The game under way, closing asks first.
 			Tap("Main/Game/UI/TopBar/Close");
+			Assert.Equal(1f, Find("Main/Game/UI/ConfirmClose").GetComponent<CanvasGroup>().alpha);
+			Tap("Main/Game/UI/ConfirmClose/Window/Yes");
 			Assert.Equal(0, Find("Main/Game/Container").transform.childCount);
 			Assert.True(GamesListPopupView.instance.isOpen);
 		}
