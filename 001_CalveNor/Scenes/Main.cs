@@ -5,6 +5,7 @@ using CalveNor.OfflineGames.Popups;
 using CalveNor.Shared.NPlayers;
 using CalveNor.Shared.Views;
 using CalveNor.SyviRex;
+using QuaroZo.SerializableDictionary;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -158,6 +159,17 @@ namespace CalveNor.Scenes
 			aiming.transform.SetParent(go.transform, false);
 			Make.Set(aiming, "indicators", new[] { new GameObject("Indicator1"), new GameObject("Indicator2") });
 			view.aimingView = aiming;
+			// Where a two-player game's winner is shown from, and the transition to the end screens.
+			view.playerStatus = new GameObject("PlayerStatus").AddComponent<PlayerStatusView>();
+			view.playerStatus.transform.SetParent(go.transform, false);
+			view.playerStatus.icons = new SerializableDictionary<Player, GameObject>();
+			foreach (Player player in new[] { Player.Red, Player.Blue })
+			{
+				view.playerStatus.icons[player] = new GameObject(player.ToString());
+				view.playerStatus.icons[player].transform.SetParent(view.playerStatus.transform, false);
+			}
+			view.transitionViewController = new GameObject("Transition").AddComponent<TransitionViewController>();
+			view.transitionViewController.transform.SetParent(go.transform, false);
 			GameObject container = new GameObject("Container");
 			container.transform.SetParent(go.transform, false);
 			Make.Set(view, "container", container);

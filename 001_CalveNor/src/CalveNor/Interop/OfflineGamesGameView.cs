@@ -105,7 +105,7 @@ namespace CalveNor.Interop {
         bool closingAlready;
         bool showingBannerAlready;
         Player currentPlayer;
-        Player nextStartingPlayer;
+        Player nextStartingPlayer = Player.Red;
         ToastModel toastModel;
         /// <summary>
         /// Expression-bodied, so the expression is evaluated on every access; no value is stored.

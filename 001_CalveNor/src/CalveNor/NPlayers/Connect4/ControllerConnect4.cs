@@ -497,12 +497,14 @@ namespace CalveNor.NPlayers.Connect4 {
 			_floatingPiece.transform.position = new Vector3(ColumnUnderPointer() + 0.5f, _pieceStartPosition);
 		}
 
-		// The floating pin ready for the first turn, input for a human's turn; the computer plays when it starts.
+		// The floating pin ready for the first turn, input for a human's turn; the computer plays when it starts
+		// (once the game is initialized with its difficulty).
 		private void InstantiateRedPiece()
 		{
 			ResetFloatingPiece();
 			SetInputEnabled(_currentTurn == 0 || !_isVsAi);
-			TurnContinued();
+			if (inited)
+				TurnContinued();
 		}
 
 		// Where a pin dropped into the column comes to rest: one unit a cell, the bottom left corner at 0,0.
