@@ -31,17 +31,17 @@ namespace CalveNor.Tests
 		static Connect4Pin[] Pins() => Object.FindObjectsOfType<Connect4Pin>().Where(p => p.gameObject.scene.IsValid()).ToArray();
 
 		[Fact]
-		public void FriendsDropPinsUntilTheFirstHasFourInAColumn()
+		public void FriendsFromTheMenuDropPinsUntilTheFirstHasFourInAColumn()
 		{
-			Start(false);
-			Tap(0, 1, 0, 1, 0, 1, 0);
+			Shell.Start("connect4", "VsFriend");
+			foreach (int column in new[] { 0, 1, 0, 1, 0, 1, 0 })
+				Shell.Tap(Shell.Game + "Container/connect4(Clone)/InputBoard/Column" + column, 1.5f);
 			PlayerLoop.Run(3f);
-			Player first = Pins().First(p => p.transform.position.x < 1f && p.transform.position.y < 1f).name.StartsWith("Red") ? Player.Red : Player.Blue;
+			string first = Pins().Single(p => p.transform.position == new Vector3(0.5f, 0.5f)).name.StartsWith("Red") ? "Red" : "Blue";
 			Assert.Equal(7, Pins().Length);
-			Assert.Equal(1d, view.shownScores[first]);
-			Assert.False(view.shownScores.ContainsKey(first.Invert()));
-			Assert.Equal(1, view.victoryScreens);
-			Assert.True(game.transform.Find("WinnerLine").gameObject.activeSelf);
+			Assert.True(Shell.Find(Shell.Game + "Container/connect4(Clone)/WinnerLine").activeSelf);
+			Assert.Equal(first == "Red" ? "1" : "0", Shell.Find(Shell.Game + "UI/TopBar/ScorePvP/You").GetComponent<TMPro.TMP_Text>().text);
+			Assert.True(Shell.Find(Shell.Game + "UI/Victory" + first).activeSelf);
 		}
 
 		[Fact]

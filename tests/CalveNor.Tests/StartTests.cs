@@ -44,7 +44,7 @@ namespace CalveNor.Tests
 		public void ANewUserAcceptsTheTermsAndPlaysAGameFromTheMenu()
 		{
 			Launch();
-			Assert.Null(GamesListPopupView.instance);
+			Assert.True(GamesListPopupView.instance == null);
 			Tap(Accept);
 			Assert.True(GamesListPopupView.instance.isOpen);
 			Assert.Equal(GameInfos.Ids.Count() + 2, Find(Banners.TrimEnd('/')).transform.childCount);

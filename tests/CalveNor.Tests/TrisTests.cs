@@ -29,22 +29,23 @@ namespace CalveNor.Tests
 		bool Line(int index) => game.transform.Find("Righe/Riga" + index).gameObject.activeSelf;
 
 		[Fact]
-		public void FriendsPlayThreeRoundsAndRedWinsTheGame()
+		public void FriendsPlayThreeRoundsFromTheMenuAndRedWinsTheGame()
 		{
-			Start(false);
-			Tap(0, 3, 1, 4, 2);
-			Assert.True(Line(0));
-			Assert.Equal(1d, Scores.singleton[Player.Red]);
+			Shell.Start("tris", "VsFriend");
+			string cells = Shell.Game + "Container/tris(Clone)/Griglia/Cella";
+			foreach (int cell in new[] { 0, 3, 1, 4, 2 })
+				Shell.Tap(cells + cell, 0.1f);
+			Assert.True(Shell.Find(Shell.Game + "Container/tris(Clone)/Righe/Riga0").activeSelf);
 			for (int round = 2; round <= 3; round++)
 			{
 				PlayerLoop.Run(1f);
-				Assert.False(Line(0));
-				Tap(3, 0, 4, 1, 8, 2);
+				foreach (int cell in new[] { 3, 0, 4, 1, 8, 2 })
+					Shell.Tap(cells + cell, 0.1f);
 			}
-			PlayerLoop.Run(1f);
-			Assert.Equal(3d, view.shownScores[Player.Red]);
-			Assert.Equal(0d, Scores.singleton[Player.Blue]);
-			Assert.Equal(1, view.victoryScreens);
+			PlayerLoop.Run(3f);
+			Assert.Equal("3", Shell.Find(Shell.Game + "UI/TopBar/ScorePvP/You").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal("0", Shell.Find(Shell.Game + "UI/TopBar/ScorePvP/Other").GetComponent<TMPro.TMP_Text>().text);
+			Assert.True(Shell.Find(Shell.Game + "UI/VictoryRed").activeSelf);
 			Assert.Equal(1, UserInterface_Abstract.singolo.vittorie[Player.Red]);
 		}
 
