@@ -5,6 +5,7 @@ using CalveNor.OfflineGames.Popups;
 using CalveNor.Shared.NPlayers;
 using CalveNor.Shared.Views;
 using CalveNor.SyviRex;
+using QuaroZo.SerializableDictionary;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
