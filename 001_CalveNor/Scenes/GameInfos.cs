@@ -14,11 +14,11 @@ namespace CalveNor.Scenes
 	{
 		static readonly (string id, string title, Action<GameInfo> set)[] rows =
 		{
-			("connect4", "Connect 4", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("connect4", "Connect 4", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("z248", "2248", g => { g.hasSinglePlayerScoreWithHighScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("z048", "2048", g => { g.hasSinglePlayerScoreWithHighScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("solitaire", "Solitaire", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
-			("tris", "Tic Tac Toe", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("tris", "Tic Tac Toe", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("freecell", "FreeCell", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("blockPuzzle", "Block Puzzle", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
 			("cardParty", "Card Party", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
