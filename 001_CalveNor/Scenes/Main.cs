@@ -8,6 +8,7 @@ using CalveNor.SyviRex;
 using QuaroZo.SerializableDictionary;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -27,6 +28,7 @@ namespace CalveNor.Scenes
 		static void Build()
 		{
 			GameObject root = new GameObject("Main");
+			root.AddComponent<EventSystem>();
 			Canvas canvas = Make.Ui("Canvas", root.transform, 1080f, 1920f).AddComponent<Canvas>();
 			canvas.gameObject.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080f, 1920f);
 			GamesList(canvas.transform);
@@ -159,23 +161,30 @@ namespace CalveNor.Scenes
 			aiming.transform.SetParent(go.transform, false);
 			Make.Set(aiming, "indicators", new[] { new GameObject("Indicator1"), new GameObject("Indicator2") });
 			view.aimingView = aiming;
-			// Where a two-player game's winner is shown from, and the transition to the end screens.
-			view.playerStatus = new GameObject("PlayerStatus").AddComponent<PlayerStatusView>();
-			view.playerStatus.transform.SetParent(go.transform, false);
-			view.playerStatus.icons = new SerializableDictionary<Player, GameObject>();
-			foreach (Player player in new[] { Player.Red, Player.Blue })
-			{
-				view.playerStatus.icons[player] = new GameObject(player.ToString());
-				view.playerStatus.icons[player].transform.SetParent(view.playerStatus.transform, false);
-			}
-			view.transitionViewController = new GameObject("Transition").AddComponent<TransitionViewController>();
-			view.transitionViewController.transform.SetParent(go.transform, false);
+			view.redColor = new Color(0.9f, 0.2f, 0.2f);
+			view.redBackgroundColor = new Color(1f, 0.85f, 0.85f);
+			view.blueColor = new Color(0.2f, 0.4f, 0.9f);
+			view.blueBackgroundColor = new Color(0.85f, 0.9f, 1f);
+			// The winner's icon and the win transition that two-player games end through.
+			view.playerStatus = go.AddComponent<PlayerStatusView>();
+			view.playerStatus.icons = new QuaroZo.SerializableDictionary.SerializableDictionary<Player, GameObject>();
+			foreach (Player player in new[] { Player.Red, Player.Blue, Player.Green, Player.Yellow, Player.Red2 })
+				view.playerStatus.icons[player] = Make.Ui(player + "Icon", go.transform);
+			view.transitionViewController = Make.Ui("Transition", go.transform).AddComponent<TransitionViewController>();
 			GameObject container = new GameObject("Container");
 			container.transform.SetParent(go.transform, false);
 			Make.Set(view, "container", container);
 
 			Canvas ui = Make.Ui("UI", go.transform, 1080f, 1920f).AddComponent<Canvas>();
 			Make.Set(view, "uiCanvas", ui);
+			// The players' icons, where a won game's transition starts; the transition then shows the victory.
+			PlayerStatusView status = Make.Ui("PlayerStatus", ui.transform).AddComponent<PlayerStatusView>();
+			status.icons = new QuaroZo.SerializableDictionary.SerializableDictionary<Player, GameObject>();
+			foreach (Player player in new[] { Player.Red, Player.Blue, Player.Green, Player.Yellow })
+				status.icons[player] = Make.Ui(player.ToString(), status.transform);
+			view.playerStatus = status;
+			view.transitionViewController = Make.Ui("Transition", ui.transform).AddComponent<TransitionViewController>();
+			view.transitionViewController.gameObject.SetActive(false);
 			Transform topBar = Make.Ui("TopBar", ui.transform, 1080f, 150f).transform;
 			topBar.localPosition = new Vector3(0f, 880f);
 			Make.Set(view, "topBarParent", topBar.gameObject);

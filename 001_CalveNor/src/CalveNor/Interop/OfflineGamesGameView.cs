@@ -182,9 +182,9 @@ namespace CalveNor.Interop {
         }
 
         bool GameHasDoneSomething(bool okForControllerToBeNull = false) {
-            // There is something to lose once the game has started and until it has finished.
+            // The game says whether there is something to lose, until it has finished.
             LevelController levelController = GetLevelController(okForControllerToBeNull);
-            return levelController != null && levelController.inited && !finished;
+            return levelController != null && !finished && levelController.GameHasDoneSomething();
         }
 
 
@@ -283,6 +283,7 @@ namespace CalveNor.Interop {
             closingAlready = false;
             alreadyTrackedGameEnd = false;
             playersCount = gameInfo.isTwoPlayer ? 2 : 1;
+            nextStartingPlayer = Player.Red;
             foreach (Player player in Enum.GetValues(typeof(Player))) {
                 scores[player] = 0;
             }
@@ -294,8 +295,10 @@ namespace CalveNor.Interop {
                 Instantiate(Resources.Load<GameObject>(gameInfo.id + "_TUTORIAL"), container.transform);
             }
             LevelController levelController = GetLevelController(true);
+            // What the game reads from its start on.
             if (levelController != null) {
                 levelController.isVsComputer = gameInfo.isTwoPlayer && playingAgainstBot;
+                levelController.difficultySetting = difficulty;
             }
             CheckHaveGameScore();
 
@@ -652,6 +655,7 @@ namespace CalveNor.Interop {
             gameOverSuccess.gameObject.SetActive(false);
             gameOverFail.gameObject.SetActive(false);
             gameOverWithScore.gameObject.SetActive(false);
+            transitionViewController.gameObject.SetActive(false);
             toastHint.Hide();
         }
 
