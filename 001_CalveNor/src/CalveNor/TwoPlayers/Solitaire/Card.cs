@@ -45,13 +45,15 @@ namespace CalveNor.TwoPlayers.Solitaire
 
         public void SetValues(CardInfo info, bool isRevealed, Pile pile)
         {
-            SetValues(info, isRevealed, Skin.animationCurve);
+            SetValues(info, isRevealed, SolitaireController.instance.accelerationCurve);
             SetPile(pile);
         }
 
         public void SetPile(Pile pile)
         {
             currentPile = pile;
+            OnGrab = pile.Grab;
+            OnReturn = pile.Return;
             // The pile position times 10 puts each pile in its own band of ten. Position 3, for
             // example, gives 30.
             properties.SetSortingLayer((int)pile.position * 10);
@@ -95,18 +97,70 @@ namespace CalveNor.TwoPlayers.Solitaire
         /// </summary>
         public void OnClick()
         {
-            // Currently a no-op.
-            return;
+            SolitaireController controller = SolitaireController.instance;
+            if (controller.isEnding || controller.inputBlocked || !controller.canTap || locked || currentPile == null)
+                return;
+            clickTime = Time.time;
+            StartCoroutine(Drag());
+        }
+
+        private void OnMouseDown()
+        {
+            OnClick();
         }
         
         private IEnumerator Drag()
         {
-            yield break;
+            SolitaireController controller = SolitaireController.instance;
+            List<Card> movedCards = OnGrab(info);
+            if (movedCards == null)
+                yield break;
+            Vector3 start = Pointer();
+            Vector3 offset = transform.position - start;
+            Pile highlightedPile = null;
+            // The cards follow the pointer while it is held; the pile they may land on is highlighted.
+            while (Input.GetMouseButton(0))
+            {
+                for (int i = 0; i < movedCards.Count; i++)
+                {
+                    movedCards[i].transform.position = Pointer() + offset + Vector3.down * (i * controller.VerticalDistance);
+                    movedCards[i].SetSortingLayer(SELECTED);
+                }
+                Pile pile = controller.GetPileToHighlight(movedCards, currentPile);
+                if (pile != highlightedPile)
+                {
+                    if (highlightedPile != null)
+                        highlightedPile.Highlight(false);
+                    if (pile != null)
+                        pile.Highlight(true);
+                    highlightedPile = pile;
+                }
+                yield return null;
+            }
+            // A tap moves the cards where they fit best.
+            if (Time.time - clickTime < 0.5f && Vector3.Distance(Pointer(), start) < Height / 4f)
+                highlightedPile = controller.GetBestPile(movedCards, currentPile);
+            EndDrag(movedCards, highlightedPile);
+        }
+
+        private Vector3 Pointer()
+        {
+            Vector3 p = SolitaireController.instance.myCamera.ScreenToWorldPoint(Input.mousePosition);
+            return new Vector3(p.x, p.y, transform.position.z);
         }
 
         //has to be called when dragging ends AND we're supposed to snap back
         public void EndDrag(List<Card> movedCards, Pile highlightedPile, Action callIfDrag = null)
         {
+            if (highlightedPile == null)
+            {
+                SolitaireController.instance.OnMoveRefused(movedCards, currentPile);
+                OnReturn(movedCards);
+                return;
+            }
+            highlightedPile.Highlight(false);
+            SolitaireController.instance.MoveCards(movedCards, currentPile, highlightedPile);
+            callIfDrag?.Invoke();
         }
         
     }

@@ -95,13 +95,13 @@ namespace CalveNor.TwoPlayers.Solitaire
         /// </summary>
         public static bool OppositeSuit(Suit a, Suit b)
         {
-            // hearts are 0 and 3, clubs are 1 and 4
-            return (int)a % 3 != (int)b % 3;
+            // hearts and diamonds are 0 and 1, clubs and spades 2 and 3
+            return (int)a / 2 != (int)b / 2;
         }
 
         public override string ToString()
         {
-            return info.GetString();
+            return info.ToString();
         }
 
         public float Height
@@ -154,7 +154,7 @@ namespace CalveNor.TwoPlayers.Solitaire
                 // Three sprites per suit start at the Jack. For example, suit 2 and number 12
                 // (Queen) give 2 * 3 + 1 = 7. An ace (number 1) gives suit * 3 - 10, which is
                 // negative for suits 0 to 3.
-                suitCharacterSprite.sprite = faceCards[(int)info.suit * 3 + (info.number - 11)]; //J is the first one
+                suitCharacterSprite.sprite = info.number == 1 ? suitSprites[(int)info.suit] : faceCards[(int)info.suit * 3 + (info.number - 11)]; //J is the first one
                 suitCharacterSprite.color = GetColor();
             }
             else // all others
@@ -194,11 +194,37 @@ namespace CalveNor.TwoPlayers.Solitaire
         // acceleration; target = 0
         public void Move(Vector2 endPosition, float duration, bool local = false, Action endCallback = null)
         {
+            if (moving != null)
+                StopCoroutine(moving);
+            moving = StartCoroutine(MoveRoutine(endPosition, duration, local, endCallback));
         }
 
         public IEnumerator MoveRoutine(Vector2 endPosition, float duration, bool local = false, Action endCallback = null)
         {
-            yield break;
+            Vector3 start = local ? transform.localPosition : transform.position;
+            Vector3 end = new Vector3(endPosition.x, endPosition.y, start.z);
+            for (float t = 0f; t < duration; t += Time.deltaTime)
+            {
+                SetPosition(Vector3.LerpUnclamped(start, end, accelerationCurve.Evaluate(t / duration)), local);
+                yield return null;
+            }
+            SetPosition(end, local);
+            endCallback?.Invoke();
+        }
+
+        private Coroutine moving;
+
+        private void SetPosition(Vector3 position, bool local)
+        {
+            if (local)
+                transform.localPosition = position;
+            else
+                transform.position = position;
+        }
+
+        public Color GetColor()
+        {
+            return info.suit == Suit.HEARTS || info.suit == Suit.DIAMONDS ? redColor : blackColor;
         }
     }
 }

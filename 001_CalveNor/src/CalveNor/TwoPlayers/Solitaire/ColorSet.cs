@@ -20,5 +20,7 @@ namespace CalveNor.TwoPlayers.Solitaire
         [Il2CppDummyDll.FieldOffset(Offset = "0x20")]
         [Il2CppDummyDll.Token(Token = "0x4001D8B")]
         public Color blackColor;
+
+        public Color[] colors => new[] { redColor, blackColor };
     }
 }

@@ -31,7 +31,7 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002548")]
 		public override bool Equals(object other)
 		{
-			return default(bool);
+			return Equals(other as CardInfo);
 		}
 
 		/// <summary>
@@ -42,7 +42,7 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002549")]
 		public bool Equals(CardInfo other)
 		{
-			return default(bool);
+			return other != null && number == other.number && suit == other.suit;
 		}
 
 		/// <summary>
@@ -53,28 +53,31 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x600254A")]
 		public override int GetHashCode()
 		{
-			return default(int);
+			return id;
 		}
+
+		// 0..51, thirteen per suit in the Suit order.
+		public int id => (int)suit * 13 + number - 1;
 
 		[Address(RVA = "0x1E57700", Offset = "0x1E57700", VA = "0x1E57700")]
 		[Token(Token = "0x600254B")]
 		public bool OppositeSuit(CardInfo other)
 		{
-			return default(bool);
+			return CardBase.OppositeSuit(suit, other.suit);
 		}
 
 		[Address(RVA = "0x1E57738", Offset = "0x1E57738", VA = "0x1E57738")]
 		[Token(Token = "0x600254C")]
 		public bool CanFollow(CardInfo other)
 		{
-			return default(bool);
+			return number == other.number - 1 && OppositeSuit(other);
 		}
 
 		[Address(RVA = "0x1E5778C", Offset = "0x1E5778C", VA = "0x1E5778C", Slot = "3")]
 		[Token(Token = "0x600254D")]
 		public override string ToString()
 		{
-			return default(string);
+			return number + "" + suit.ToString()[0];
 		}
 	}
 
@@ -110,7 +113,7 @@ namespace CalveNor.TwoPlayers.Solitaire
 		/// </summary>
 		[FieldOffset(Offset = "0x0")]
 		[Token(Token = "0x4001D91")]
-		public List<CardInfo> cards;
+		public List<CardType> cards;
 
 		[FieldOffset(Offset = "0x0")]
 		[Token(Token = "0x4001D93")]
@@ -130,33 +133,41 @@ namespace CalveNor.TwoPlayers.Solitaire
 			[Token(Token = "0x600254F")]
 			get
 			{
-				return default(bool);
+				return locke.Locked;
 			}
 			[Token(Token = "0x6002550")]
 			set
 			{
+				if (value)
+					locke.AddLock(0);
+				else
+					locke.RemoveLock(0);
 			}
 		}
 
 		[Token(Token = "0x6002551")]
 		public void AddLock(int index)
 		{
+			locke.AddLock(index);
 		}
 
 		[Token(Token = "0x6002552")]
 		public void RemoveLock(int index)
 		{
+			locke.RemoveLock(index);
 		}
 
 		[Token(Token = "0x6002553")]
 		public bool IsIndexLocked(int index)
 		{
-			return default(bool);
+			return locke.IsIndexLocked(index);
 		}
 
 		[Token(Token = "0x6002554")]
 		protected virtual void Awake()
 		{
+			locke = new SyviRex.LockMulti();
+			cards = new List<CardType>();
 		}
 
 		/// <summary>
@@ -165,6 +176,7 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002555")]
 		public virtual void Setup([Optional] List<CardInfo> initialCards)
 		{
+			cards.Clear();
 		}
 
 		[Token(Token = "0x1700049E")]
@@ -173,7 +185,7 @@ namespace CalveNor.TwoPlayers.Solitaire
 			[Token(Token = "0x6002556")]
 			get
 			{
-				return default(CardInfo);
+				return cards.Count > 0 ? cards[cards.Count - 1].info : null;
 			}
 		}
 
@@ -184,6 +196,13 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002557")]
 		public void HighlightBorder(bool state, Func<CardInfo, CardType> getCard)
 		{
+			if (lastHighlightedCard != null)
+				lastHighlightedCard.HighlightBorder(false);
+			lastHighlightedCard = state && cards.Count > 0 ? getCard(PileEnd) : null;
+			if (lastHighlightedCard != null)
+				lastHighlightedCard.HighlightBorder(true);
+			if (border != null)
+				border.color = state ? highlightColor : defaultColor;
 		}
 	}
 
@@ -237,7 +256,7 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x600255F")]
 		public override string ToString()
 		{
-			return default(string);
+			return moveType + " " + string.Join(",", movedCards) + " " + sourcePile + " -> " + destinationPile;
 		}
 	}
 
@@ -286,13 +305,25 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002561")]
 		public override void Setup([Optional] List<CardInfo> initialCards)
 		{
+			base.Setup(initialCards);
+			runningRoutines = new Dictionary<CardInfo, System.Collections.IEnumerator>();
+			foreach (CardInfo info in initialCards)
+			{
+				Card card = SolitaireController.instance.cardObjects[info];
+				cards.Add(card);
+				card.SetPile(this);
+				card.Hide(false);
+			}
+			window = Vector2Int.zero;
+			SpawnCards();
+			UpdateRestartAndNormalSprites();
 		}
 
 		[Address(RVA = "0x1E57B54", Offset = "0x1E57B54", VA = "0x1E57B54", Slot = "11")]
 		[Token(Token = "0x6002562")]
 		public override bool IsBigPile()
 		{
-			return default(bool);
+			return true;
 		}
 
 		[Address(RVA = "0x1E57B5C", Offset = "0x1E57B5C", VA = "0x1E57B5C")]
@@ -318,6 +349,28 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002566")]
 		private void OnMouseDown()
 		{
+			SolitaireController controller = SolitaireController.instance;
+			if (locked || controller.isEnding || !controller.canTap || controller.inputBlocked || cards.Count == 0)
+				return;
+			if (window.y < cards.Count)
+			{
+				// Deal the next card face up onto the window.
+				Card card = cards[window.y];
+				window.y++;
+				card.Reveal(true);
+				controller.OnBigPileDealt(card);
+			}
+			else
+			{
+				// Every card is dealt: the deck goes back face down.
+				window.y = 0;
+				foreach (Card card in cards)
+					card.Hide(false);
+				controller.OnBigPileReset();
+			}
+			window.x = Mathf.Max(0, window.y - cardPositions.Length);
+			SpawnCards();
+			UpdateRestartAndNormalSprites();
 		}
 
 		[Address(RVA = "0x1E58EF8", Offset = "0x1E58EF8", VA = "0x1E58EF8")]
@@ -331,6 +384,9 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002568")]
 		private void UpdateRestartAndNormalSprites()
 		{
+			bool restart = window.y >= cards.Count;
+			normalSprite.SetActive(!restart);
+			restartSprite.SetActive(restart);
 		}
 
 		/// <summary>
@@ -341,6 +397,15 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002569")]
 		private void SpawnCards(bool removedCard = false)
 		{
+			// Undealt cards lie on the pile, dealt ones under the window, the window's cards at their anchors.
+			SolitaireController controller = SolitaireController.instance;
+			for (int i = 0; i < cards.Count; i++)
+			{
+				Vector3 position = i >= window.y ? transform.position : cardPositions[Mathf.Max(0, i - window.x)].position;
+				cards[i].SetSortingLayer(this.position * 10);
+				cards[i].properties.OffsetSortingLayer(i);
+				cards[i].Move(position, removedCard ? 0f : controller.bigPileDuration);
+			}
 		}
 
 		/// <summary>
@@ -371,26 +436,47 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x600256D")]
 		public void UpdateAfterRemoval()
 		{
+			window.y--;
+			window.x = Mathf.Max(0, window.y - cardPositions.Length);
+			SpawnCards(true);
+			UpdateRestartAndNormalSprites();
 		}
 
 		[Address(RVA = "0x1E5926C", Offset = "0x1E5926C", VA = "0x1E5926C", Slot = "8")]
 		[Token(Token = "0x600256E")]
 		public override void Return(List<Card> cards)
 		{
+			StartCoroutine(ReturnRoutine(cards));
 		}
 
 		[Address(RVA = "0x1E5928C", Offset = "0x1E5928C", VA = "0x1E5928C")]
 		[Token(Token = "0x600256F")]
 		private System.Collections.IEnumerator ReturnRoutine(List<Card> cards)
 		{
-			return default(System.Collections.IEnumerator);
+			// Back on top of the window.
+			foreach (Card card in cards)
+			{
+				this.cards.Insert(window.y, card);
+				window.y++;
+				card.SetPile(this);
+			}
+			window.x = Mathf.Max(0, window.y - cardPositions.Length);
+			SpawnCards();
+			UpdateRestartAndNormalSprites();
+			yield return new WaitForSeconds(SolitaireController.instance.bigPileReturnDuration);
 		}
 
 		[Address(RVA = "0x1E59344", Offset = "0x1E59344", VA = "0x1E59344", Slot = "7")]
 		[Token(Token = "0x6002570")]
 		public override List<Card> Grab(CardInfo info)
 		{
-			return default(List<Card>);
+			// Only the top card of the window can be taken.
+			if (window.y == 0 || !cards[window.y - 1].info.Equals(info))
+				return null;
+			Card card = cards[window.y - 1];
+			cards.RemoveAt(window.y - 1);
+			UpdateAfterRemoval();
+			return new List<Card> { card };
 		}
 
 		[Address(RVA = "0x1E594F8", Offset = "0x1E594F8", VA = "0x1E594F8")]
@@ -415,26 +501,43 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002593")]
 		public override void Setup([Optional] List<CardInfo> initialCards)
 		{
+			base.Setup(initialCards);
+			// Face down but the last.
+			foreach (CardInfo info in initialCards)
+			{
+				Card card = SolitaireController.instance.cardObjects[info];
+				cards.Add(card);
+				card.SetPile(this);
+				card.Hide(false);
+			}
+			TryRevealPileEnd();
 		}
 
 		[Address(RVA = "0x1E5ADA0", Offset = "0x1E5ADA0", VA = "0x1E5ADA0", Slot = "10")]
 		[Token(Token = "0x6002594")]
 		public override bool IsGamePile()
 		{
-			return default(bool);
+			return true;
 		}
 
 		[Address(RVA = "0x1E5ADA8", Offset = "0x1E5ADA8", VA = "0x1E5ADA8", Slot = "7")]
 		[Token(Token = "0x6002595")]
 		public override List<Card> Grab(CardInfo info)
 		{
-			return default(List<Card>);
+			// The card and all cards on it, if it is face up.
+			int index = cards.FindIndex(card => card.info.Equals(info));
+			if (index < 0 || !cards[index].isRevealed)
+				return null;
+			List<Card> grabbed = cards.GetRange(index, cards.Count - index);
+			cards.RemoveRange(index, grabbed.Count);
+			return grabbed;
 		}
 
 		[Address(RVA = "0x1E5B038", Offset = "0x1E5B038", VA = "0x1E5B038", Slot = "6")]
 		[Token(Token = "0x6002596")]
 		public override void Insert(List<Card> cards)
 		{
+			StartCoroutine(InsertRoutine(cards));
 		}
 
 		/// <summary>
@@ -445,34 +548,49 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002597")]
 		public float GetVerticalDistanceForStackSize(int numHiddenCards, int totalCards)
 		{
-			return default(float);
+			// Face-up cards close up when the column would run below the bottom of the camera.
+			SolitaireController controller = SolitaireController.instance;
+			Camera cam = controller.myCamera;
+			float room = transform.position.y - (cam.transform.position.y - cam.orthographicSize) - controller.cardPrefabAsCard.properties.boxCollider2D.size.y;
+			int faceUpGaps = totalCards - numHiddenCards - 1;
+			lastAppliedVerticalDistance = controller.VerticalDistance;
+			if (faceUpGaps > 0)
+				lastAppliedVerticalDistance = Mathf.Min(lastAppliedVerticalDistance, (room - numHiddenCards * controller.HiddenDistance) / faceUpGaps);
+			return lastAppliedVerticalDistance;
 		}
 
 		[Address(RVA = "0x1E5B494", Offset = "0x1E5B494", VA = "0x1E5B494")]
 		[Token(Token = "0x6002598")]
 		private int GetUnrevealedCount()
 		{
-			return default(int);
+			return cards.FindAll(card => !card.isRevealed).Count;
 		}
 
 		[Address(RVA = "0x1E5B058", Offset = "0x1E5B058", VA = "0x1E5B058")]
 		[Token(Token = "0x6002599")]
 		private System.Collections.IEnumerator InsertRoutine(List<Card> cards)
 		{
-			return default(System.Collections.IEnumerator);
+			foreach (Card card in cards)
+			{
+				this.cards.Add(card);
+				card.SetPile(this);
+			}
+			yield return AnimateRoutine();
 		}
 
 		[Address(RVA = "0x1E5B5D4", Offset = "0x1E5B5D4", VA = "0x1E5B5D4", Slot = "8")]
 		[Token(Token = "0x600259A")]
 		public override void Return(List<Card> cards)
 		{
+			Insert(cards);
 		}
 
 		[Address(RVA = "0x1E5B5E0", Offset = "0x1E5B5E0", VA = "0x1E5B5E0", Slot = "9")]
 		[Token(Token = "0x600259B")]
 		public override bool CanPlaceHere(CardInfo info)
 		{
-			return default(bool);
+			// A king on an empty column, else one lower in the other colour.
+			return cards.Count == 0 ? info.number == 13 : info.CanFollow(PileEnd);
 		}
 
 		/// <summary>
@@ -482,13 +600,20 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x600259C")]
 		public Card TryRevealPileEnd()
 		{
-			return default(Card);
+			Card card = cards.Count > 0 ? cards[cards.Count - 1] : null;
+			if (card == null || card.isRevealed)
+				card = null;
+			else
+				card.Reveal(true);
+			StartCoroutine(AnimateRoutine());
+			return card;
 		}
 
 		[Address(RVA = "0x1E5B7D8", Offset = "0x1E5B7D8", VA = "0x1E5B7D8", Slot = "13")]
 		[Token(Token = "0x600259D")]
 		public override void Highlight(bool state)
 		{
+			HighlightBorder(state, info => SolitaireController.instance.cardObjects[info]);
 		}
 
 		/// <summary>
@@ -498,7 +623,19 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x600259E")]
 		public System.Collections.IEnumerator AnimateRoutine(float delay = 0)
 		{
-			return default(System.Collections.IEnumerator);
+			if (delay > 0)
+				yield return new WaitForSeconds(delay);
+			// Each card below the one before: hidden ones close, face-up ones further apart.
+			SolitaireController controller = SolitaireController.instance;
+			float distance = GetVerticalDistanceForStackSize(GetUnrevealedCount(), cards.Count);
+			float y = 0f;
+			for (int i = 0; i < cards.Count; i++)
+			{
+				cards[i].SetSortingLayer(position * 10);
+				cards[i].properties.OffsetSortingLayer(i);
+				cards[i].Move(transform.position + Vector3.down * y, controller.moveDuration);
+				y += cards[i].isRevealed ? distance : controller.HiddenDistance;
+			}
 		}
 
 		[Address(RVA = "0x1E5BA58", Offset = "0x1E5BA58", VA = "0x1E5BA58")]
@@ -515,6 +652,9 @@ namespace CalveNor.TwoPlayers.Solitaire
 	[Token(Token = "0x20005ED")]
 	public class Pile : PileBase<Card>
 	{
+		// The sorting band of the pile's cards (Card.GAMEPILE, Card.BIGPILE, Card.TARGETPILE).
+		public int position;
+
 		[Address(RVA = "0x1E5CCF0", Offset = "0x1E5CCF0", VA = "0x1E5CCF0", Slot = "6")]
 		[Token(Token = "0x60025AD")]
 		public virtual void Insert(List<Card> cards)
@@ -572,7 +712,7 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x60025B5")]
 		public override string ToString()
 		{
-			return default(string);
+			return name + "[" + cards.Count + "]";
 		}
 	}
 
@@ -590,12 +730,14 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x60025BA")]
 		public override void Setup([Optional] List<CardInfo> initialCards)
 		{
+			base.Setup(initialCards);
 		}
 
 		[Address(RVA = "0x1E5CF90", Offset = "0x1E5CF90", VA = "0x1E5CF90", Slot = "6")]
 		[Token(Token = "0x60025BB")]
 		public override void Insert(List<Card> cards)
 		{
+			StartCoroutine(InsertRoutine(cards));
 		}
 
 		/// <summary>
@@ -605,46 +747,65 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x60025BC")]
 		private System.Collections.IEnumerator InsertRoutine(List<Card> cards, bool playSound = true)
 		{
-			return default(System.Collections.IEnumerator);
+			SolitaireController controller = SolitaireController.instance;
+			foreach (Card card in cards)
+			{
+				this.cards.Add(card);
+				card.SetPile(this);
+				card.properties.OffsetSortingLayer(this.cards.Count);
+				card.Move(transform.position, controller.moveDuration);
+			}
+			if (playSound)
+				controller.PlaySound(controller.moveToTargetSound);
+			yield return new WaitForSeconds(controller.moveDuration);
 		}
 
 		[Address(RVA = "0x1E5D078", Offset = "0x1E5D078", VA = "0x1E5D078", Slot = "9")]
 		[Token(Token = "0x60025BD")]
 		public override bool CanPlaceHere(CardInfo info)
 		{
-			return default(bool);
+			// Its own suit, from the ace up.
+			return info.suit == suit && info.number == cards.Count + 1;
 		}
 
 		[Address(RVA = "0x1E5D12C", Offset = "0x1E5D12C", VA = "0x1E5D12C", Slot = "13")]
 		[Token(Token = "0x60025BE")]
 		public override void Highlight(bool state)
 		{
+			HighlightBorder(state);
 		}
 
 		[Address(RVA = "0x1E5D300", Offset = "0x1E5D300", VA = "0x1E5D300", Slot = "12")]
 		[Token(Token = "0x60025BF")]
 		public override bool IsTargetPile()
 		{
-			return default(bool);
+			return true;
 		}
 
 		[Address(RVA = "0x1E5D308", Offset = "0x1E5D308", VA = "0x1E5D308", Slot = "8")]
 		[Token(Token = "0x60025C0")]
 		public override void Return(List<Card> cards)
 		{
+			StartCoroutine(InsertRoutine(cards, false));
 		}
 
 		[Address(RVA = "0x1E5D32C", Offset = "0x1E5D32C", VA = "0x1E5D32C", Slot = "7")]
 		[Token(Token = "0x60025C1")]
 		public override List<Card> Grab(CardInfo info)
 		{
-			return default(List<Card>);
+			// The top card only.
+			if (cards.Count == 0 || !PileEnd.Equals(info))
+				return null;
+			Card card = cards[cards.Count - 1];
+			cards.RemoveAt(cards.Count - 1);
+			return new List<Card> { card };
 		}
 
 		[Address(RVA = "0x1E5D5EC", Offset = "0x1E5D5EC", VA = "0x1E5D5EC")]
 		[Token(Token = "0x60025C2")]
 		public void HighlightBorder(bool state)
 		{
+			HighlightBorder(state, info => SolitaireController.instance.cardObjects[info]);
 		}
 
 		[Address(RVA = "0x1E5D6B4", Offset = "0x1E5D6B4", VA = "0x1E5D6B4")]

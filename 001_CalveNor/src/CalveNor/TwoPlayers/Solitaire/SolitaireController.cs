@@ -90,5 +90,180 @@ namespace CalveNor.TwoPlayers.Solitaire {
 		System.Nullable<float> initialTopTargetPileY = null;
 		System.Nullable<float> lastCloseBottomY = null;
 		System.Nullable<float> initialLayoutPosY = null;
+		private int bigPileResets;
+
+		public float VerticalDistance => adjustedVerticalDistance < 0 ? verticalDistance : adjustedVerticalDistance;
+		public float HiddenDistance => adjustedHiddenDistance < 0 ? hiddenDistance : adjustedHiddenDistance;
+
+		protected override void Awake() {
+			base.Awake();
+			instance = this;
+			model = new CalveNor.SyviRex.Model("solitaire");
+			cardObjects = new System.Collections.Generic.Dictionary<CardInfo, Card>();
+			onlyAcesToast = new CalveNor.SyviRex.SmartToast(() => Loc["Only an ace can start a foundation"]);
+			onlyKingsToast = new CalveNor.SyviRex.SmartToast(() => Loc["Only a king can go on an empty column"]);
+			cantMoveCard = new CalveNor.SyviRex.SmartToast(() => Loc["This card can't be moved now"]);
+		}
+
+		private void Start() {
+			recentLevels = model.GetPref(recentLevelsKey, recentLevels);
+			levelsSinceSuccess = model.GetPref(levelsSinceSuccessKey, 0);
+			Deal();
+		}
+
+		protected override void Restart() {
+			base.Restart();
+			foreach (Card card in cardObjects.Values)
+				Destroy(card.gameObject);
+			cardObjects.Clear();
+			Deal();
+		}
+
+		// A level not played lately; its number seeds the shuffle. Seven columns of 1 to 7 cards, the rest on the big pile.
+		private void Deal() {
+			System.Collections.Generic.List<int> levels = SolitaireLevels.Load(difficultySetting).levels;
+			loadedLevel = levels.Find(l => !recentLevels.Contains(l));
+			if (!levels.Contains(loadedLevel)) {
+				recentLevels.Clear();
+				loadedLevel = levels[0];
+			}
+			recentLevels.Add(loadedLevel);
+			model.SetPref(recentLevelsKey, recentLevels);
+			model.SetPref(levelsSinceSuccessKey, ++levelsSinceSuccess);
+
+			System.Collections.Generic.List<CardInfo> deck = new System.Collections.Generic.List<CardInfo>();
+			foreach (Suit suit in System.Enum.GetValues(typeof(Suit)))
+				for (int number = 1; number <= 13; number++)
+					deck.Add(new CardInfo { number = number, suit = suit });
+			System.Random random = new System.Random(loadedLevel);
+			for (int i = deck.Count - 1; i > 0; i--) {
+				int j = random.Next(i + 1);
+				(deck[i], deck[j]) = (deck[j], deck[i]);
+			}
+			foreach (CardInfo info in deck) {
+				GameObject go = Instantiate(cardPrefab, layoutParent.transform);
+				go.name = info.ToString();
+				go.transform.position = bigPile.transform.position;
+				Card card = go.GetComponent<Card>();
+				card.SetValues(info, false, accelerationCurve);
+				cardObjects[info] = card;
+			}
+			int next = 0;
+			for (int i = 0; i < gamePiles.Length; i++) {
+				gamePiles[i].Setup(deck.GetRange(next, i + 1));
+				next += i + 1;
+			}
+			foreach (TargetPile pile in targetPiles)
+				pile.Setup();
+			bigPile.Setup(deck.GetRange(next, deck.Count - next));
+			score = 0;
+			AddScore(0);
+			bigPileResets = 0;
+			numMoves = 0;
+			lastMove = null;
+			isEnding = false;
+			winParticle.SetActive(false);
+		}
+
+		// The score also goes to the view.
+		private void AddScore(int points) {
+			score += points;
+			base.score = score;
+		}
+
+		public void PlaySound(AudioClip clip) {
+			CalveNor.SyviRex.MonoBehaviourExtensions.PlayAudio(this, clip, pitches.Length > 0 ? pitches[Random.Range(0, pitches.Length)] : 1f);
+		}
+
+		public void OnBigPileDealt(Card card) {
+			lastMove = new Move { moveType = Move.MoveType.DealCards, movedCards = new System.Collections.Generic.List<Card> { card }, sourcePile = bigPile, destinationPile = bigPile };
+			numMoves++;
+			PlaySound(flipCardSound);
+		}
+
+		// Each reset of the big pile costs its own score, the last one for every further reset.
+		public void OnBigPileReset() {
+			AddScore(resetBigPile[Mathf.Min(bigPileResets, resetBigPile.Length - 1)]);
+			bigPileResets++;
+			lastMove = new Move { moveType = Move.MoveType.MoveDeckBack, movedCards = new System.Collections.Generic.List<Card>(bigPile.cards), sourcePile = bigPile, destinationPile = bigPile };
+			numMoves++;
+			PlaySound(returnToBigPileSound);
+		}
+
+		private bool CanMoveTo(System.Collections.Generic.List<Card> movedCards, Pile pile) {
+			return pile.CanPlaceHere(movedCards[0].info) && (movedCards.Count == 1 || pile.IsGamePile());
+		}
+
+		// The first pile (foundations, then columns) whose end is within reach of the position and that the test allows.
+		private Pile PileNear(Vector3 position, Pile source, System.Func<Pile, bool> allowed) {
+			System.Collections.Generic.List<Pile> piles = new System.Collections.Generic.List<Pile>(targetPiles);
+			piles.AddRange(gamePiles);
+			foreach (Pile pile in piles) {
+				if (pile == source || !allowed(pile))
+					continue;
+				Vector3 end = pile.cards.Count > 0 ? pile.cards[pile.cards.Count - 1].transform.position : pile.transform.position;
+				if (Mathf.Abs(position.x - end.x) < horizontalDistance && Mathf.Abs(position.y - end.y) < verticalOffset)
+					return pile;
+			}
+			return null;
+		}
+
+		public Pile GetPileToHighlight(System.Collections.Generic.List<Card> movedCards, Pile source) {
+			return PileNear(movedCards[0].transform.position, source, pile => CanMoveTo(movedCards, pile));
+		}
+
+		// Where a tapped card goes: a foundation if it can, else a column.
+		public Pile GetBestPile(System.Collections.Generic.List<Card> movedCards, Pile source) {
+			foreach (TargetPile pile in targetPiles)
+				if (pile != source && CanMoveTo(movedCards, pile))
+					return pile;
+			foreach (GamePile pile in gamePiles)
+				if (pile != source && CanMoveTo(movedCards, pile))
+					return pile;
+			return null;
+		}
+
+		// Says why the cards go back: an empty foundation takes an ace, an empty column a king.
+		public void OnMoveRefused(System.Collections.Generic.List<Card> movedCards, Pile source) {
+			Pile empty = PileNear(movedCards[0].transform.position, source, pile => pile.cards.Count == 0);
+			if (empty != null && empty.IsTargetPile())
+				onlyAcesToast.JustShowToast();
+			else if (empty != null && empty.IsGamePile())
+				onlyKingsToast.JustShowToast();
+			else if (PileNear(movedCards[0].transform.position, null, pile => pile == source) != null)
+				cantMoveCard.JustShowToast();
+		}
+
+		public void MoveCards(System.Collections.Generic.List<Card> movedCards, Pile source, Pile destination) {
+			destination.Insert(movedCards);
+			if (destination.IsTargetPile() && !source.IsTargetPile())
+				AddScore(reachTargetPile);
+			else if (destination.IsGamePile() && source.IsBigPile())
+				AddScore(reachGamePile);
+			System.Collections.Generic.List<Card> revealed = new System.Collections.Generic.List<Card>();
+			Card card = source.IsGamePile() ? ((GamePile)source).TryRevealPileEnd() : null;
+			if (card != null) {
+				revealed.Add(card);
+				AddScore(revealCard);
+			}
+			lastMove = new Move { moveType = Move.MoveType.NormalMove, movedCards = movedCards, sourcePile = source, destinationPile = destination, revealedCards = revealed };
+			numMoves++;
+			if (!destination.IsTargetPile())
+				PlaySound(moveCardSound);
+			CheckWin();
+		}
+
+		// Won when every foundation holds its thirteen cards.
+		private void CheckWin() {
+			foreach (TargetPile pile in targetPiles)
+				if (pile.cards.Count < 13)
+					return;
+			isEnding = true;
+			levelsSinceSuccess = 0;
+			model.SetPref(levelsSinceSuccessKey, levelsSinceSuccess);
+			winParticle.SetActive(true);
+			PlaySound(winGameSound);
+			StartCoroutine(AfterSeconds(winAnimationDelay, Victory));
+		}
 	}
 } //end of namespace CalveNor.TwoPlayers.Solitaire

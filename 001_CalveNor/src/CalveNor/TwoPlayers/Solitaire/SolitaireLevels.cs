@@ -17,7 +17,13 @@ namespace CalveNor.TwoPlayers.Solitaire
 		/// </summary>
 		public static SolitaireLevels Load(Difficulty difficultySetting)
 		{
-			return null;
+			// One level number a line, a file per difficulty.
+			TextAsset file = Resources.Load<TextAsset>("data/solitaire_levels/" + difficultySetting.ToString().ToLowerInvariant());
+			SolitaireLevels result = new SolitaireLevels { levels = new List<int>() };
+			foreach (string line in file.text.Split('\n'))
+				if (line.Trim().Length > 0)
+					result.levels.Add(int.Parse(line));
+			return result;
 		}
 	}
 }
