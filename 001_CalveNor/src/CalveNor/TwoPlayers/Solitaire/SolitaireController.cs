@@ -157,7 +157,6 @@ namespace CalveNor.TwoPlayers.Solitaire {
 				pile.Setup();
 			bigPile.Setup(deck.GetRange(next, deck.Count - next));
 			score = 0;
-			AddScore(0);
 			bigPileResets = 0;
 			numMoves = 0;
 			lastMove = null;
@@ -165,10 +164,8 @@ namespace CalveNor.TwoPlayers.Solitaire {
 			winParticle.SetActive(false);
 		}
 
-		// The score also goes to the view.
 		private void AddScore(int points) {
 			score += points;
-			base.score = score;
 		}
 
 		public void PlaySound(AudioClip clip) {

@@ -12,8 +12,7 @@ namespace CalveNor.TwoPlayers.Solitaire
 		public List<int> levels;
 		
 		/// <summary>
-		/// As written this returns null for every difficulty, so callers must null-check before
-		/// reading levels.
+		/// The level numbers of the difficulty, from Resources/data/solitaire_levels.
 		/// </summary>
 		public static SolitaireLevels Load(Difficulty difficultySetting)
 		{
