@@ -1,5 +1,9 @@
+using CalveNor.SyviRex;
 using CalveNor.TwoPlayers.Solitaire;
+using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using static CalveNor.Scenes.Make;
 
 namespace CalveNor.Scenes
@@ -8,7 +12,7 @@ namespace CalveNor.Scenes
 	/// The Klondike prefab, Games/solitaire: the controller with its camera and settings, and under Layout the big pile
 	/// (BigPile, with its three window anchors), the foundations Target0..3 (one per suit) and the columns Pile0..6;
 	/// the dealt cards come under Layout too, named by number and suit (1H is the ace of hearts, 13S the king of
-	/// spades). Positions are screen pixels; a card is 140x200.
+	/// spades), and the undo button UI/Undo. Positions are screen pixels; a card is 140x200.
 	/// </summary>
 	static class Solitaire
 	{
@@ -53,6 +57,9 @@ namespace CalveNor.Scenes
 			for (int i = 0; i < 7; i++)
 				controller.gamePiles[i] = PileObject<GamePile>(layout, "Pile" + i, new Vector3(90f + 150f * i, 1400f), Card.GAMEPILE);
 			controller.winParticle = Child(root, "WinParticle", new Vector3(540f, 960f));
+			GameObject ui = Child(root, "UI", Vector3.zero);
+			ui.AddComponent<Canvas>();
+			controller.undoButton = UndoButton(ui, controller);
 
 			Set(controller, "verticalDistance", 50f);
 			Set(controller, "hiddenDistance", 20f);
@@ -71,6 +78,28 @@ namespace CalveNor.Scenes
 			foreach (string clip in new[] { "moveCardSound", "flipCardSound", "moveToTargetSound", "returnToBigPileSound", "winGameSound", "undoSound" })
 				Set(controller, clip, AudioClip.Create("solitaire_" + clip, 4410, 1, 44100, false));
 			return root;
+		}
+
+		static PowerButton UndoButton(GameObject ui, SolitaireController controller)
+		{
+			GameObject go = Child(ui, "Undo", new Vector3(540f, 150f));
+			go.AddComponent<Image>();
+			PowerButton undo = go.AddComponent<PowerButton>();
+			undo.button = go.AddComponent<JButton>();
+			undo.button.callback.onTap.evento = new UnityEvent();
+			undo.button.callback.onRelease.evento = new UnityEvent();
+			undo.button.callback.onTap.evento.AddPersistentListener(controller, "OnUndoButtonClick");
+			undo.button.Activate(true);
+			undo.button.ActivateInteraction();
+			undo.label = Child(go, "Label", Vector3.zero).AddComponent<TextMeshProUGUI>();
+			undo.numberValue = Child(go, "Number", Vector3.zero).AddComponent<TextMeshProUGUI>();
+			undo.add = Child(go, "Add", Vector3.zero);
+			undo.addNoVideo = Child(go, "AddNoVideo", Vector3.zero);
+			undo.value = Child(go, "Value", Vector3.zero);
+			undo.inactive = Child(go, "Inactive", Vector3.zero);
+			Set(undo, "powerIncreaseAnimation", Child(go, "IncreaseAnimation", Vector3.zero));
+			Set(undo, "processing", Child(go, "Processing", Vector3.zero).AddComponent<JTransition>());
+			return undo;
 		}
 
 		static T PileObject<T>(Transform parent, string name, Vector3 position, int sortingBand) where T : Pile

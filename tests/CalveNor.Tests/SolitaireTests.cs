@@ -84,6 +84,31 @@ namespace CalveNor.Tests
 			Assert.True(under.isRevealed);
 			Assert.Same(under, from.cards.Last());
 			Assert.Equal(score + solitaire.revealCard + (to.IsTargetPile() ? solitaire.reachTargetPile : 0), solitaire.score);
+
+			TapUndo();
+			Assert.Same(from, card.currentPile);
+			Assert.False(under.isRevealed);
+			Assert.Equal(score, solitaire.score);
+		}
+
+		void TapUndo()
+		{
+			HostInput.Tap(game.transform.Find("UI/Undo").gameObject);
+			PlayerLoop.Run(0.5f);
+		}
+
+		[Fact]
+		public void UndoTakesBackADealWhileUndosRemain()
+		{
+			LoadPrefab();
+			for (int i = 0; i < 4; i++)
+			{
+				TapStock();
+				TapUndo();
+				Assert.Equal(i < 3 ? 0 : 1, Stock.window.y);
+			}
+			Assert.True(Stock.cards[0].isRevealed);
+			Assert.False(Stock.cards[1].isRevealed);
 		}
 
 		[Fact]

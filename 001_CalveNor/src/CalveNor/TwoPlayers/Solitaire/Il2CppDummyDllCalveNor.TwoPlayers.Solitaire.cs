@@ -330,19 +330,25 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002563")]
 		public System.Collections.IEnumerator ReturnForUndoRoutine(List<Card> cards)
 		{
-			return default(System.Collections.IEnumerator);
+			yield return ReturnRoutine(cards);
+			DoPostUndoReturn();
 		}
 
 		[Address(RVA = "0x1E57C14", Offset = "0x1E57C14", VA = "0x1E57C14")]
 		[Token(Token = "0x6002564")]
 		public void ReturnForUndo(List<Card> cards)
 		{
+			StartCoroutine(ReturnForUndoRoutine(cards));
 		}
 
 		[Address(RVA = "0x1E57C34", Offset = "0x1E57C34", VA = "0x1E57C34")]
 		[Token(Token = "0x6002565")]
 		public void DoPostUndoReturn()
 		{
+			window.x = Mathf.Max(0, window.y - cardPositions.Length);
+			SpawnCards();
+			UpdateRestartAndNormalSprites();
+			SolitaireController.instance.isUndoing = false;
 		}
 
 		[Address(RVA = "0x1E58568", Offset = "0x1E58568", VA = "0x1E58568")]
@@ -377,7 +383,11 @@ namespace CalveNor.TwoPlayers.Solitaire
 		[Token(Token = "0x6002567")]
 		public System.Collections.IEnumerator UndoDeal()
 		{
-			return default(System.Collections.IEnumerator);
+			// The last dealt card goes back face down.
+			window.y--;
+			cards[window.y].Hide(true);
+			DoPostUndoReturn();
+			yield return new WaitForSeconds(SolitaireController.instance.bigPileDuration);
 		}
 
 		[Address(RVA = "0x1E58E68", Offset = "0x1E58E68", VA = "0x1E58E68")]

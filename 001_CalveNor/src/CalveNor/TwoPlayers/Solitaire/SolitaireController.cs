@@ -91,6 +91,7 @@ namespace CalveNor.TwoPlayers.Solitaire {
 		System.Nullable<float> lastCloseBottomY = null;
 		System.Nullable<float> initialLayoutPosY = null;
 		private int bigPileResets;
+		private const int undosPerDeal = 3;
 
 		public float VerticalDistance => adjustedVerticalDistance < 0 ? verticalDistance : adjustedVerticalDistance;
 		public float HiddenDistance => adjustedHiddenDistance < 0 ? hiddenDistance : adjustedHiddenDistance;
@@ -160,6 +161,8 @@ namespace CalveNor.TwoPlayers.Solitaire {
 			bigPileResets = 0;
 			numMoves = 0;
 			lastMove = null;
+			numUndosRemaining = undosPerDeal;
+			UpdateUndoButton();
 			isEnding = false;
 			winParticle.SetActive(false);
 		}
@@ -231,12 +234,16 @@ namespace CalveNor.TwoPlayers.Solitaire {
 				cantMoveCard.JustShowToast();
 		}
 
+		// A card reaching a foundation scores, and one reaching a column from the big pile.
+		private int MovePoints(Pile source, Pile destination) {
+			if (destination.IsTargetPile() && !source.IsTargetPile())
+				return reachTargetPile;
+			return destination.IsGamePile() && source.IsBigPile() ? reachGamePile : 0;
+		}
+
 		public void MoveCards(System.Collections.Generic.List<Card> movedCards, Pile source, Pile destination) {
 			destination.Insert(movedCards);
-			if (destination.IsTargetPile() && !source.IsTargetPile())
-				AddScore(reachTargetPile);
-			else if (destination.IsGamePile() && source.IsBigPile())
-				AddScore(reachGamePile);
+			AddScore(MovePoints(source, destination));
 			System.Collections.Generic.List<Card> revealed = new System.Collections.Generic.List<Card>();
 			Card card = source.IsGamePile() ? ((GamePile)source).TryRevealPileEnd() : null;
 			if (card != null) {
@@ -248,6 +255,46 @@ namespace CalveNor.TwoPlayers.Solitaire {
 			if (!destination.IsTargetPile())
 				PlaySound(moveCardSound);
 			CheckWin();
+		}
+
+		private void UpdateUndoButton() {
+			if (undoButton != null)
+				undoButton.SetNumber(numUndosRemaining, false);
+		}
+
+		// Takes the last move back with its score, while undos remain.
+		public void OnUndoButtonClick() {
+			if (lastMove == null || isUndoing || isEnding || numUndosRemaining <= 0)
+				return;
+			isUndoing = true;
+			numUndosRemaining--;
+			UpdateUndoButton();
+			PlaySound(undoSound);
+			Move move = lastMove;
+			lastMove = null;
+			numMoves--;
+			if (move.moveType == Move.MoveType.DealCards) {
+				StartCoroutine(bigPile.UndoDeal());
+			} else if (move.moveType == Move.MoveType.MoveDeckBack) {
+				bigPileResets--;
+				AddScore(-resetBigPile[Mathf.Min(bigPileResets, resetBigPile.Length - 1)]);
+				bigPile.window.y = bigPile.cards.Count;
+				foreach (Card card in bigPile.cards)
+					card.Reveal(false);
+				bigPile.DoPostUndoReturn();
+			} else {
+				Pile destination = move.destinationPile;
+				destination.cards.RemoveRange(destination.cards.Count - move.movedCards.Count, move.movedCards.Count);
+				foreach (Card card in move.revealedCards)
+					card.Hide(true);
+				AddScore(-MovePoints(move.sourcePile, destination) - move.revealedCards.Count * revealCard);
+				if (move.sourcePile.IsBigPile()) {
+					bigPile.ReturnForUndo(move.movedCards);
+				} else {
+					move.sourcePile.Return(move.movedCards);
+					isUndoing = false;
+				}
+			}
 		}
 
 		// Won when every foundation holds its thirteen cards.
