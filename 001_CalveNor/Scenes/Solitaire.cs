@@ -32,7 +32,7 @@ namespace CalveNor.Scenes
 			cam.orthographicSize = 960f;
 			controller.myCamera = cam;
 
-			controller.cardPrefab = CardPrefab();
+			controller.cardPrefab = CardPrefab<Card>(CardSize);
 			controller.cardPrefabAsCard = controller.cardPrefab.GetComponent<Card>();
 			controller.layoutParent = Child(root, "Layout", Vector3.zero);
 			Transform layout = controller.layoutParent.transform;
@@ -80,7 +80,7 @@ namespace CalveNor.Scenes
 			return root;
 		}
 
-		static PowerButton UndoButton(GameObject ui, SolitaireController controller)
+		internal static PowerButton UndoButton(GameObject ui, MonoBehaviour controller)
 		{
 			GameObject go = Child(ui, "Undo", new Vector3(540f, 150f));
 			go.AddComponent<Image>();
@@ -116,14 +116,14 @@ namespace CalveNor.Scenes
 		}
 
 		// The card asset: back and front (each with its drawing order), the front's number, suits, picture and border.
-		static GameObject CardPrefab()
+		internal static GameObject CardPrefab<T>(Vector2 size) where T : CardBase
 		{
 			GameObject go = new GameObject("Card");
-			Card card = go.AddComponent<Card>();
+			T card = go.AddComponent<T>();
 			CardBaseProperties p = go.AddComponent<CardBaseProperties>();
 			card.properties = p;
 			p.boxCollider2D = go.AddComponent<BoxCollider2D>();
-			p.boxCollider2D.size = CardSize;
+			p.boxCollider2D.size = size;
 			p.back = Child(go, "Back", Vector3.zero);
 			p.back.AddComponent<SortingLayerEditor>();
 			p.backSprite = p.back.AddComponent<SpriteRenderer>();
@@ -155,7 +155,7 @@ namespace CalveNor.Scenes
 			return sprites;
 		}
 
-		static SpriteRenderer Renderer(GameObject parent, string name, Vector3 localPosition, string sprite)
+		internal static SpriteRenderer Renderer(GameObject parent, string name, Vector3 localPosition, string sprite)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
@@ -166,7 +166,7 @@ namespace CalveNor.Scenes
 			return renderer;
 		}
 
-		static GameObject Child(GameObject parent, string name, Vector3 position)
+		internal static GameObject Child(GameObject parent, string name, Vector3 position)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);

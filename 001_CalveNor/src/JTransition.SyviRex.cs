@@ -9,6 +9,16 @@ public enum DirectionTrs
 
 public partial class JTransition
 {
+	public TransitionEvent onBegin = new TransitionEvent();
+	public TransitionEvent onEnd = new TransitionEvent();
+
+	// Appears: onBegin as it starts, onEnd once it has played.
+	public void StartTransition()
+	{
+		onBegin.Invoke();
+		Appear(() => onEnd.Invoke());
+	}
+
 	/// <summary>
 	/// From the start, true plays the entry (Appear) and false the exit (Disappear); from the end,
 	/// the other way round.
@@ -20,4 +30,9 @@ public partial class JTransition
 		else
 			Disappear();
 	}
+}
+
+public class TransitionEvent : UnityEngine.Events.UnityEvent
+{
+	public void RemoveAll() => RemoveAllListeners();
 }

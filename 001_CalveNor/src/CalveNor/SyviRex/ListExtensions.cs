@@ -222,6 +222,16 @@ namespace CalveNor.SyviRex
         {
             return source.Select(selector);
         }
+
+        public static IEnumerable<TResult> Map<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector)
+        {
+            return source.Select(selector);
+        }
+
+        public static List<TResult> MapToList<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector)
+        {
+            return source.Select(selector).ToList();
+        }
         /// <summary>
         /// The first element with the highest score wins ties. An empty collection returns
         /// default(T). An element whose score is exactly int.MinValue is never chosen.

@@ -8,7 +8,7 @@ namespace CalveNor.TwoPlayers.Freecell
 	/// <summary>
 	/// Card behavior MonoBehaviour.
 	/// </summary>
-	public class Card : CardBase
+	public partial class Card : CardBase
 	{
 		/// <summary>
 		/// Sort weights grow by a factor of ten per level, so a selected card at 1000 outweighs
@@ -60,7 +60,7 @@ namespace CalveNor.TwoPlayers.Freecell
 		{
 			get
 			{
-				return false;
+				return currentPile != null && currentPile.cards.Count > 0 && currentPile.cards[currentPile.cards.Count - 1] == this;
 			}
 		}
 
@@ -73,6 +73,8 @@ namespace CalveNor.TwoPlayers.Freecell
 		/// <param name="pile">Pile where the card is located.</param>
 		public void SetValues(CardInfo info, bool isRevealed, Pile pile)
 		{
+			SetValues(info, isRevealed, FreecellController.instance.accelerationCurve);
+			SetPile(pile);
 		}
 
 		/// <summary>
@@ -80,6 +82,11 @@ namespace CalveNor.TwoPlayers.Freecell
 		/// </summary>
 		public void SetPile(Pile pile)
 		{
+			currentPile = pile;
+			OnGrab = pile.Grab;
+			OnReturn = cards => pile.Return(cards, false);
+			properties.SetSortingLayer(pile.IsGamePile() ? GAMEPILE : TARGETPILE);
+			properties.OffsetSortingLayer(pile.cards.IndexOf(this));
 		}
 
 		/// <summary>
@@ -89,7 +96,7 @@ namespace CalveNor.TwoPlayers.Freecell
 		/// <param name="other">Other.</param>
 		public bool CanFollow(Card other)
 		{
-			return false;
+			return other.info.IsRed != info.IsRed && other.info.number == info.number - 1;
 		}
 
 		/// <summary>
@@ -97,6 +104,16 @@ namespace CalveNor.TwoPlayers.Freecell
 		/// </summary>
 		public void OnClick()
 		{
+			FreecellController controller = FreecellController.instance;
+			if (controller.ended || controller.inputBlocked || !controller.canTap || !canInteract || locked || currentPile == null)
+				return;
+			clickTime = UnityEngine.Time.time;
+			StartCoroutine(Drag());
+		}
+
+		void OnMouseDown()
+		{
+			OnClick();
 		}
 
 		/// <summary>
@@ -104,7 +121,46 @@ namespace CalveNor.TwoPlayers.Freecell
 		/// </summary>
 		IEnumerator Drag()
 		{
-			return null;
+			FreecellController controller = FreecellController.instance;
+			List<Card> movedCards = OnGrab(info);
+			if (movedCards == null || movedCards.Count == 0)
+				yield break;
+			controller.grabbed = movedCards[0];
+			controller.currentlyDraggedCards = movedCards;
+			UnityEngine.Vector3 start = Pointer();
+			UnityEngine.Vector3 offset = movedCards[0].transform.position - start;
+			Pile highlightedPile = null;
+			// The cards follow the pointer while it is held; the pile they may land on is highlighted.
+			while (UnityEngine.Input.GetMouseButton(0))
+			{
+				cardCurrentlyBeingDraggedByTheUsersMouseIfAny = true;
+				for (int i = 0; i < movedCards.Count; i++)
+				{
+					movedCards[i].transform.position = Pointer() + offset + UnityEngine.Vector3.down * (i * controller.VerticalDistance);
+					movedCards[i].SetSortingLayer(SELECTED);
+				}
+				Pile pile = controller.GetPileToHighlight(movedCards, currentPile);
+				if (pile != highlightedPile)
+				{
+					if (highlightedPile != null)
+						highlightedPile.Highlight(false);
+					if (pile != null)
+						pile.Highlight(true);
+					highlightedPile = pile;
+				}
+				yield return null;
+			}
+			cardCurrentlyBeingDraggedByTheUsersMouseIfAny = false;
+			// A tap moves the cards where they fit best.
+			if (UnityEngine.Time.time - clickTime < 0.5f && UnityEngine.Vector3.Distance(Pointer(), start) < Height / 4f)
+				highlightedPile = controller.GetBestPile(movedCards, currentPile);
+			EndDrag(movedCards, highlightedPile);
+		}
+
+		UnityEngine.Vector3 Pointer()
+		{
+			UnityEngine.Vector3 p = FreecellController.instance.myCamera.ScreenToWorldPoint(UnityEngine.Input.mousePosition);
+			return new UnityEngine.Vector3(p.x, p.y, transform.position.z);
 		}
 
 		/// <summary>
@@ -116,6 +172,19 @@ namespace CalveNor.TwoPlayers.Freecell
 		public void EndDrag(List<Card> movedCards, Pile highlightedPile,
 			Action callIfDrag = null)
 		{
+			FreecellController controller = FreecellController.instance;
+			controller.grabbed = null;
+			controller.currentlyDraggedCards = new List<Card>();
+			currentPile.GrabbedCards.Clear();
+			if (highlightedPile == null)
+			{
+				controller.OnMoveRefused(movedCards, currentPile);
+				OnReturn(movedCards);
+				return;
+			}
+			highlightedPile.Highlight(false);
+			controller.MoveCards(movedCards, currentPile, highlightedPile);
+			callIfDrag?.Invoke();
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace CalveNor.TwoPlayers.Freecell
             isAnimatingUnlockAlready = true;
 
             yield return null;
-            Score.Instance.Add(4.0);
+            FreecellController.instance.AddScore(4);
             yield return new WaitForSeconds(0.8f);
 
             lockIconDisappearEffect.onBegin.AddListener(() => SetLockedRequiringRV(newValue, false));
@@ -54,14 +54,14 @@ namespace CalveNor.TwoPlayers.Freecell
             // With animation the lock flag changes only when the coroutine reaches the disappear
             // effect, not on return from this call.
             if (doUnlockAnimation)
-                FreeCellParent.Instance.InstantiateCoroutine(WaitThenSet(newValue, doUnlockAnimation));
+                FreecellController.instance.InstantiateCoroutine(WaitThenSet(newValue, doUnlockAnimation));
             else
                 this.isLockedRequiringRV = newValue;
         }
 
         public override void Insert(List<Card> cards, bool checkAutoMoveAfter)
         {
-            FreeCellParent.Instance.InstantiateCoroutine(InsertRoutine(cards, checkAutoMoveAfter));
+            FreecellController.instance.InstantiateCoroutine(InsertRoutine(cards, checkAutoMoveAfter));
         }
         public void DoPostLoad()
         {
@@ -76,6 +76,8 @@ namespace CalveNor.TwoPlayers.Freecell
         IEnumerator InsertRoutine(List<Card> cards, bool checkAutoMoveAfter, bool playSound = true)
         {
             Card firstCard = cards[0];
+            foreach (Card card in cards)
+                card.Insert(this, true);
 
             // if unlocked, simply animate to the new position
             // if locked, and the RV animation played through already, then simply animate to the new position (without the sparkles)
@@ -108,7 +110,7 @@ namespace CalveNor.TwoPlayers.Freecell
                     ++ctr;
 
                     if (ctr >= sparklesToUse)
-                        FreeCellParent.Instance.gameController.InstantiateSparkles(firstCard.transform.position, firstCard.transform.localScale - (Card.scaleZoomedOut - Card.scaleZoomedIn)); // match zoomed-out card size
+                        FreecellController.instance.gameController.InstantiateSparkles(firstCard.transform.position, firstCard.transform.localScale - (Card.scaleZoomedOut - Card.scaleZoomedIn)); // match zoomed-out card size
                 }
 
                 pile.CardsPlaceToStackAnimation();
@@ -123,12 +125,15 @@ namespace CalveNor.TwoPlayers.Freecell
 
         public override void Highlight(bool state)
         {
-            HighlightBorder(state && FreeCellParent.Instance.grabbed != null);
+            HighlightBorder(state && FreecellController.instance.grabbed != null);
         }
         public override bool IsFreePile() => true;
+        public bool isEmpty => cards.Count == 0;
+        // The cell itself holds its cards.
+        Pile pile => this;
         public override void Return(List<Card> cards, bool checkAutoMoveAfter)
         {
-            FreeCellParent.Instance.InstantiateCoroutine(InsertRoutine(cards, checkAutoMoveAfter, false));
+            FreecellController.instance.InstantiateCoroutine(InsertRoutine(cards, checkAutoMoveAfter, false));
         }
         /// <summary>
         /// Takes every card in the cell, whatever card was picked.

@@ -175,7 +175,7 @@ namespace CalveNor.TwoPlayers.Freecell
         /// <summary>
         /// Stored base plus the running timer, e.g. 5000 ms stored and 2.5 s elapsed gives 7500.
         /// </summary>
-        long TimeSoFarOnThisPuzzle => timeSoFarOnThisPuzzleMs + (long)(puzzleTimer.elapsed*1000);
+        long TimeSoFarOnThisPuzzle => timeSoFarOnThisPuzzleMs + (long)(puzzleTimer.Seconds*1000);
         public void SaveState() {
             PlayerPrefs.SetString("FreecellState", SerializeState());
         }
@@ -216,10 +216,10 @@ namespace CalveNor.TwoPlayers.Freecell
                 else 
                     w.Write('.'*((int)tp.targetCardN.Value.suit + 1) + tp.targetCardN.Value.n);
             } else if (p is FreePile fp) {
-                w.Write('.'*(5+fp.id));
+                w.Write('.'*(5+fp.index));
             } else {
                 var gp = p as GamePile;
-                w.Write('.'*(8+gp.id));
+                w.Write('.'*(8+gp.index));
             }
         }
         /// <summary>
@@ -257,7 +257,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 // - - - - -
 
                 result.Write('l');
-                Run.Log("Serialized LL " + ListToString(lastMoves));
+                Debug.Log("Serialized LL " + ListToString(lastMoves));
                 foreach(var lm in lastMoves) {
                     result.Write((ushort)lm.m);
                     result.Write((ushort)lm.cardInf.lexicographicIndex52());
@@ -275,7 +275,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 // - - - - -
 
                 result.Write('i');
-                result.Write((ushort)specialNoErrorInfGameState);
+                result.Write(specialNoErrorInfGameState.HasValue ? (int)specialNoErrorInfGameState.Value : -1);
                 if (specialNoErrorInfGameState == GameState.CheckingForAutoMoves)
                     result.Write((byte)specialNoErrorInfGamePileId);
 
@@ -305,7 +305,7 @@ namespace CalveNor.TwoPlayers.Freecell
             foreach(var ci in DeserializeCards(r)) {
                 var card = GetCard(ci);
                 if (card == null) return false;
-                Run.Log("Adding " + ci.GetFileName() + " to cards in " + p.name);
+                Debug.Log("Adding " + ci.GetFileName() + " to cards in " + p.name);
                 p.cards.Add(card);
             }
             return true;
@@ -367,7 +367,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 p.cards.Clear();
             while(!r.AtEOF && r.PeekByte() != 'r') {
                 var cardsInPileSoFar = DeserializeCards(r);
-                Run.Log("Cards in pile so far A" + ListToString(cardsInPileSoFar) + " " + r.AtEOF + " " + r.PeekByte() + " " + r.peek);
+                Debug.Log("Cards in pile so far A" + ListToString(cardsInPileSoFar) + " " + r.AtEOF + " " + r.PeekByte() + " " + r.peek);
                 var pile = DeserializePileIndex(r);
                 if (pile == null) {
                     OppErr("Null pile", false);
@@ -375,7 +375,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 }
 
                 var cardsInPileNow = pile.cards.Count;
-                Run.Log("Cards in pile so far B" + cardsInPileNow + " " + r.AtEOF + " " + r.PeekByte() + " " + r.peek);
+                Debug.Log("Cards in pile so far B" + cardsInPileNow + " " + r.AtEOF + " " + r.PeekByte() + " " + r.peek);
 
                 // The saved list is longer than the pile, so the saved cards are appended and
                 // given their stacking offsets.
@@ -384,16 +384,16 @@ namespace CalveNor.TwoPlayers.Freecell
 
                     var nAdded = pile.cards.Count - cardsInPileNow;
                     for(var i = 0; i < nAdded; i++) {
-                        Run.Log("Update card");
+                        Debug.Log("Update card");
                         // nGood counts from this card to the top. If a pile grew from 2 to 5
                         // cards, the card at index 2 gets 3.
                         pile.cards[cardsInPileNow+i].UpdateCardNGoodType(nGood: pile.cards.Count - (cardsInPileNow+i), updateCompress:true);
                     }
-                    expectedPileCardsCount[pile.id] = pile.cards.Count;
+                    expectedPileCardsCount[pile.index] = pile.cards.Count;
                     foreach(var c in pile.cards) {
-                        if (pile.type == Pile.Type.FreePile || pile.type == Pile.Type.TargetPile) {
+                        if (pile.IsFreePile() || pile.IsTargetPile()) {
                             c.posDiffToMainPile = Vector3.zero;
-                        } else if (pile.type == Pile.Type.GamePile) {
+                        } else if (pile.IsGamePile()) {
                             c.posDiffToMainPile = new Vector3(0,verticalOffset,0);
                         }
                     }
@@ -401,16 +401,16 @@ namespace CalveNor.TwoPlayers.Freecell
                     // Otherwise the pile keeps only the listed cards, and any others go back to
                     // the main pile.
                     var cardsFixed = new HashSet<CardInfo>(cardsInPileSoFar);
-                    Run.Log("Cards in pile so far C (1) " + ListToString(cardsInPileSoFar) + ", " + cardsInPileNow);
+                    Debug.Log("Cards in pile so far C (1) " + ListToString(cardsInPileSoFar) + ", " + cardsInPileNow);
                     foreach(var c in pile.cards) {
-                        Run.Log("[valid b4 fixed?] " + c.info.GetFileName());
+                        Debug.Log("[valid b4 fixed?] " + c.info.GetFileName());
                         if (!cardsFixed.Contains(c.info)) {
-                            Run.Log("Bad card being returned to main pile " + c.info.GetFileName());
+                            Debug.Log("Bad card being returned to main pile " + c.info.GetFileName());
                             c.posDiffToMainPile = Vector3.zero;
                             pile.ReturnCardToMainPile(c);
                         }
                     }
-                    Run.Log("Cards in pile so far C (2) " + ListToString(cardsInPileSoFar) + ", " + cardsInPileNow);
+                    Debug.Log("Cards in pile so far C (2) " + ListToString(cardsInPileSoFar) + ", " + cardsInPileNow);
                 }
             }
             {
@@ -418,14 +418,14 @@ namespace CalveNor.TwoPlayers.Freecell
                 // destroyed. CheckAllCardsGood then fails because objects are missing.
                 var badCards = new List<Card>();
                 foreach(var p in AllPiles) {
-                    if (expectedPileCardsCount.TryGetValue(p.id, out var expected) && p.cards.Count != expected) {
-                        Run.Log("[one of expected cards] Bad card size " + expected + " " + p.cards.Count);
+                    if (expectedPileCardsCount.TryGetValue(p.index, out var expected) && p.cards.Count != expected) {
+                        Debug.Log("[one of expected cards] Bad card size " + expected + " " + p.cards.Count);
                         badCards.AddRange(p.cards);
                         p.cards.Clear();
                     }
                 }
                 foreach(var bc in badCards) {
-                    Run.Log("Bad card being destroyed " + bc.info.GetFileName());
+                    Debug.Log("Bad card being destroyed " + bc.info.GetFileName());
                     Destroy(bc.info, onlyReference:false);
                 }
                 if (!CheckAllCardsGood()) return false;
@@ -479,10 +479,10 @@ namespace CalveNor.TwoPlayers.Freecell
                             cardMovedIntoGamePile = cardMovedIntoGamePile,
                         };
                         lastMoves.Add(lastMove);
-                        Run.Log("While undoing, we fill lastMoves list (set) " + lastMove.m + " " + lastMove.cardInf);
+                        Debug.Log("While undoing, we fill lastMoves list (set) " + lastMove.m + " " + lastMove.cardInf);
                     }
                 } else {
-                    Run.Log("End of file");
+                    Debug.Log("End of file");
                 }
             }
 
@@ -576,7 +576,7 @@ namespace CalveNor.TwoPlayers.Freecell
             // Checked before the state change and the undo count, so an empty history never uses
             // up an undo.
             if (lastMoves.Count == 0) {
-                Run.LogWarning("You can't undo at the moment, because the last piles are empty");
+                Debug.LogWarning("You can't undo at the moment, because the last piles are empty");
                 return;
             }
 

@@ -14,9 +14,9 @@ namespace CalveNor.TwoPlayers.Freecell
         {
             // A card that is not found gives -1, which makes remainCount one more than the pile
             // size.
-            int grabLoc = cards.FindIndex(c => c.info.val == info.val && c.info.suit == info.suit);
+            int grabLoc = cards.FindIndex(c => c.info.number == info.number && c.info.suit == info.suit);
             int remainCount = cards.Count - grabLoc;
-            int maxGrab = FreeCellParent.Instance.GetMaximumDragChainLength(remainCount);
+            int maxGrab = FreecellController.instance.GetMaximumDragChainLength(remainCount);
 
             // When the chain below the picked card is longer than allowed, the grab starts lower.
             // Example: 6 cards below, limit 4, so the grab starts 2 cards further down.
@@ -41,12 +41,12 @@ namespace CalveNor.TwoPlayers.Freecell
         float lastAppliedVerticalDistance = 80 - 53;
         public override void Insert(List<Card> cards, bool checkAutoMoveAfter)
         {
-            FreeCellParent.Instance.InstantiateCoroutine(InsertRoutine(cards, checkAutoMoveAfter));
+            FreecellController.instance.InstantiateCoroutine(InsertRoutine(cards, checkAutoMoveAfter));
         }
         public float GetVerticalDistanceForStackSize(int numCards)
         {
-            DebugLogger.LogWarning(new System.Diagnostics.StackTrace());
-            DebugLogger.LogWarning($"ST CALCULATE X: {index} {(numCards == 0 ? 0f : -450f + ((index + 1) * 80f) - ((numCards-1) * lastAppliedVerticalDistance))}");
+            Debug.LogWarning(new System.Diagnostics.StackTrace());
+            Debug.LogWarning($"ST CALCULATE X: {index} {(numCards == 0 ? 0f : -450f + ((index + 1) * 80f) - ((numCards-1) * lastAppliedVerticalDistance))}");
             // Offset of the top card. Example: 3 cards give -387 - 2 * 27 = -441; an empty pile
             // gives 0.
             return numCards == 0 ? 0f : -387f - (numCards - 1) * lastAppliedVerticalDistance;
@@ -54,7 +54,7 @@ namespace CalveNor.TwoPlayers.Freecell
         IEnumerator InsertRoutine(List<Card> cards, bool checkAutoMoveAfter)
         {
             // The 4 points are added when the coroutine starts, before the cards finish moving.
-            Score.Instance.Add(4.0);
+            FreecellController.instance.AddScore(4);
 
             yield return StartCoroutine(MoveCardsToStackPosition(cards));
             CheckWin();
@@ -75,17 +75,17 @@ namespace CalveNor.TwoPlayers.Freecell
             var top = cards.Last();
             // The placed card must be of the other colour and one lower in value, such as a black
             // 6 on a red 7.
-            return top.info.IsRed != info.IsRed && top.info.val - 1 == info.val;
+            return top.info.IsRed != info.IsRed && top.info.number - 1 == info.number;
         }
 
         public override void Highlight(bool state)
         {
             if (H == state)
                 return;
-            DebugLogger.Log($"{this.PileType}{this.index} is highlight {state}");
-            if (state == true || (state == false && !GrabbedCards.Any(g => g.info.Equals(FreeCellParent.Instance.grabbed.info))))
+            Debug.Log($"{this.PileType}{this.index} is highlight {state}");
+            if (state == true || (state == false && !GrabbedCards.Any(g => g.info.Equals(FreecellController.instance.grabbed.info))))
             { // only unhighlight if you are not hovering over a card on the new tableau
-                HighlightBorder(state && FreeCellParent.Instance.grabbed != null);
+                HighlightBorder(state && FreecellController.instance.grabbed != null);
             }
             try
             { // Try to highlight the entire tableau if required

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using CalveNor.TwoPlayers.Solitaire;
-using System.Dynamic;
 
 namespace CalveNor.TwoPlayers.Freecell
 {
@@ -10,6 +9,16 @@ namespace CalveNor.TwoPlayers.Freecell
     /// </summary>
     public class Move
     {
+        // The pile the cards came from (its place in AllPiles), the first card, and what the move did.
+        public int m;
+        public CardInfo cardInf;
+        public Card card;
+        public bool wasCompress;
+        public bool wasUncompress;
+        public bool wasAutoMove;
+        public bool cardMovedIntoFreePile;
+        public bool cardMovedIntoTargetPile;
+        public bool cardMovedIntoGamePile;
         public List<CardInfo> movedCards;
         public Pile destinationPile;
         public Pile sourcePile;
@@ -17,6 +26,6 @@ namespace CalveNor.TwoPlayers.Freecell
         /// <summary>
         /// Cards are printed as value followed by suit, such as "12H".
         /// </summary>
-        public override string ToString() => $"[ {string.Join(", ", movedCards.Select(c => $"{c.val}{c.suit}"))} ] from [ {sourcePile} ] to [ {destinationPile} ]";
+        public override string ToString() => $"[ {string.Join(", ", movedCards.Select(c => $"{c.number}{c.suit}"))} ] from [ {sourcePile} ] to [ {destinationPile} ]";
     }
 }

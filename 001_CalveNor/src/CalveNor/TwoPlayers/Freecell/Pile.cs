@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using CalveNor.TwoPlayers.Solitaire;
@@ -34,7 +35,7 @@ namespace CalveNor.TwoPlayers.Freecell
             // Skips repeated calls with the same state, so Animate runs only on a real change.
             if (H == state)
                 return;
-            DebugLogger.Log($"{this.PileType}{this.index} is highlight {state}");
+            UnityEngine.Debug.Log($"{this.PileType}{this.index} is highlight {state}");
             try
             {
                 if(this.TryGetComponent<Interactable>(out var current))
@@ -46,6 +47,45 @@ namespace CalveNor.TwoPlayers.Freecell
             H = state;
         }
 
-        public override string ToString() => $"{PileType}{index} [ {string.Join(", ", cards.Select(c => $"{c.info.val}{c.info.suit}"))} ]";
+        // Highlighted.
+        public bool H;
+        // This pile's cards that are being dragged away.
+        public List<Card> GrabbedCards = new List<Card>();
+        public bool SelfAnimating;
+
+        protected void CheckWin()
+        {
+            FreecellController.instance.CheckWin();
+        }
+
+        // The cards join the pile, and every card goes to its place: a column steps them down, other piles stack them.
+        public IEnumerator MoveCardsToStackPosition(List<Card> cards)
+        {
+            FreecellController controller = FreecellController.instance;
+            foreach (Card card in cards)
+                card.Insert(this, true);
+            SelfAnimating = true;
+            for (int i = 0; i < this.cards.Count; i++)
+            {
+                this.cards[i].posDiffToMainPile = IsGamePile() ? UnityEngine.Vector3.down * (i * controller.VerticalDistance) : UnityEngine.Vector3.zero;
+                this.cards[i].PlayEntrance(transform, 0f);
+            }
+            yield return new UnityEngine.WaitForSeconds(controller.moveDuration);
+            SelfAnimating = false;
+        }
+
+        public void CardsPlaceToStackAnimation()
+        {
+            StartCoroutine(MoveCardsToStackPosition(new List<Card>()));
+        }
+
+        // Off the pile, back where a deal starts.
+        public void ReturnCardToMainPile(Card card)
+        {
+            cards.Remove(card);
+            card.Move(FreecellLayout.instance.startingPosition1.position, FreecellController.instance.moveDuration);
+        }
+
+        public override string ToString() => $"{PileType}{index} [ {string.Join(", ", cards.Select(c => $"{c.info.number}{c.info.suit}"))} ]";
     }
 }

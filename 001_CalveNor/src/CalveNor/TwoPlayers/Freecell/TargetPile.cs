@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CalveNor.TwoPlayers.SaveSystem;
 using CalveNor.TwoPlayers.Solitaire;
 
 namespace CalveNor.TwoPlayers.Freecell
@@ -9,6 +8,28 @@ namespace CalveNor.TwoPlayers.Freecell
    public class TargetPile : Pile
    {
       public Suit suit;
+      public UnityEngine.GameObject highlight;
+      public CardReference cardReference;
+      bool playSound = true;
+      // The place sound rises with the card: its number picks the sound.
+      static readonly Dictionary<CardValue, int> defaultCardsCountByValue = new Dictionary<CardValue, int>();
+
+      static TargetPile()
+      {
+         foreach (CardValue value in Enum.GetValues(typeof(CardValue)))
+            defaultCardsCountByValue[value] = (int)value;
+      }
+
+      // The top card, if any.
+      public (Suit suit, int n)? targetCardN => cards.Count == 0 ? null : (suit, cards.Count);
+
+      UnityEngine.Transform GetCurrentHolder(Card card) => transform;
+
+      // Cards that fit a foundation go there by themselves.
+      void CheckAutoMove(bool afterMove)
+      {
+         FreecellController.instance.CheckForAutoMoves();
+      }
 
       public override void Insert(List<Card> cards, bool checkAutoMoveAfter)
       {
@@ -19,7 +40,7 @@ namespace CalveNor.TwoPlayers.Freecell
       public void DoPostLoad()
       {
          // The win check runs before the card views are rebuilt from the restored list.
-         DoPerformCheckWin();
+         CheckWin();
          foreach (var cd in cards)
          {
             // Placed without animation, since loaded cards are already in place.
@@ -53,7 +74,7 @@ namespace CalveNor.TwoPlayers.Freecell
 
          if (true)
          {
-            DoPerformCheckWin();
+            CheckWin();
 
             if (checkAutoMoveAfter && SolitaireManager.Setting.GetAutoPlaceAfterMove() == Solitaire.AutoPlace.Automatic)
                CheckAutoMove(true);
@@ -79,7 +100,7 @@ namespace CalveNor.TwoPlayers.Freecell
          }
 
          // While the top card is being dragged away, nothing may land on it.
-         if (grabbedCards.Contains(cards[cards.Count - 1]))
+         if (GrabbedCards.Contains(cards[cards.Count - 1]))
          {
             return false;
          }

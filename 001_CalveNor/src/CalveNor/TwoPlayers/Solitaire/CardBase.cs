@@ -201,6 +201,7 @@ namespace CalveNor.TwoPlayers.Solitaire
 
         public IEnumerator MoveRoutine(Vector2 endPosition, float duration, bool local = false, Action endCallback = null)
         {
+            IsMoving = true;
             Vector3 start = local ? transform.localPosition : transform.position;
             Vector3 end = new Vector3(endPosition.x, endPosition.y, start.z);
             for (float t = 0f; t < duration; t += Time.deltaTime)
@@ -209,10 +210,13 @@ namespace CalveNor.TwoPlayers.Solitaire
                 yield return null;
             }
             SetPosition(end, local);
+            IsMoving = false;
             endCallback?.Invoke();
         }
 
         private Coroutine moving;
+
+        public bool IsMoving { get; private set; }
 
         private void SetPosition(Vector3 position, bool local)
         {

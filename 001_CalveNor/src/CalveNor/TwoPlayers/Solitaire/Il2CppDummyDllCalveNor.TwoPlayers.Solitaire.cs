@@ -59,6 +59,19 @@ namespace CalveNor.TwoPlayers.Solitaire
 		// 0..51, thirteen per suit in the Suit order.
 		public int id => (int)suit * 13 + number - 1;
 
+		public bool IsRed => suit == Suit.HEARTS || suit == Suit.DIAMONDS;
+
+		public CardValue cardValue => (CardValue)number;
+
+		// 1..52, the suits in order, each from the ace up.
+		public ushort lexicographicIndex52() => (ushort)(id + 1);
+
+		public static CardInfo lexicographicReverse52(ushort index) => index52(index);
+
+		public static CardInfo index52(int index) => new CardInfo { number = (index - 1) % 13 + 1, suit = (Suit)((index - 1) / 13) };
+
+		public string GetFileName() => ToString();
+
 		[Address(RVA = "0x1E57700", Offset = "0x1E57700", VA = "0x1E57700")]
 		[Token(Token = "0x600254B")]
 		public bool OppositeSuit(CardInfo other)
