@@ -85,6 +85,26 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void AGameLeftHalfwayResumesWithItsUndo()
+		{
+			LoadPrefab();
+			Tap(CardOf(1, Suit.DIAMONDS));
+			DragTo(CardOf(4, Suit.CLUBS), PileAt<Pile>("Pile1"));
+			DragTo(CardOf(10, Suit.SPADES), PileAt<Pile>("Free0"));
+			Object.Destroy(game);
+			PlayerLoop.Run(0.5f);
+
+			LoadPrefab();
+			Assert.Same(PileAt<Pile>("Target1"), CardOf(1, Suit.DIAMONDS).currentPile);
+			Assert.Same(CardOf(4, Suit.CLUBS), PileAt<Pile>("Pile1").cards.Last());
+			Assert.Same(PileAt<Pile>("Free0"), CardOf(10, Suit.SPADES).currentPile);
+			Assert.Equal(new[] { 4, 8, 7, 7, 6, 6, 6, 6 }, Piles("Pile", 8).Select(p => p.cards.Count));
+			Assert.Equal(PileAt<Pile>("Pile1").transform.position.y - 7 * freecell.VerticalDistance, CardOf(4, Suit.CLUBS).transform.position.y);
+			TapUndo();
+			Assert.Same(CardOf(10, Suit.SPADES), PileAt<Pile>("Pile0").cards.Last());
+		}
+
+		[Fact]
 		public void ACardWhereTheRulesRefuseGoesBack()
 		{
 			LoadPrefab();

@@ -60,7 +60,27 @@ namespace CalveNor.TwoPlayers.Freecell
                 card.SetValues(info, true, accelerationCurve);
                 cardObjects[info] = card;
             }
-            NewDeal();
+            if (LoadState())
+                PlaceLoadedCards();
+            else
+                NewDeal();
+        }
+
+        // A game left halfway: its cards take their places again.
+        void PlaceLoadedCards()
+        {
+            loadedLevel = pInt("level", loadedLevel);
+            foreach (Pile pile in AllPiles)
+            {
+                foreach (Card card in pile.cards)
+                    card.Insert(pile, false);
+                pile.CardsPlaceToStackAnimation();
+            }
+            foreach (FreePile pile in freePiles)
+                pile.DoPostLoad();
+            foreach (TargetPile pile in targetPiles)
+                pile.DoPostLoad();
+            UpdateUndoButton(false);
         }
 
         // A level of the chosen difficulty not played lately: the levels ordered by their difficulty are cut in four, easy the first quarter.
@@ -80,6 +100,7 @@ namespace CalveNor.TwoPlayers.Freecell
             loadedLevelDiff = choice[pick].diff;
             loadedLevelAceExposed = choice[pick].aceExposed;
             recentLevels.Add(choice[pick].index);
+            model.SetPref("level", loadedLevel);
             model.SetPref(recentLevelsKey, recentLevels);
             score = 0;
             numMoves = 0;

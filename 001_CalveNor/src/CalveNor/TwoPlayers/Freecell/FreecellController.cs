@@ -208,19 +208,24 @@ namespace CalveNor.TwoPlayers.Freecell
 
             // free         0-3       '.'*(5..8) + free0N
 
-            // gamePile     0-7       '.'*(8..15) + gamePile0N
+            // gamePile     0-7       '.'*(9..16) + gamePile0N
 
             if (p is TargetPile tp) {
                 if (tp.targetCardN == null) 
-                    w.Write('.'*0);
+                    WriteMarker(w, '.'*0);
                 else 
-                    w.Write('.'*((int)tp.targetCardN.Value.suit + 1) + tp.targetCardN.Value.n);
+                    WriteMarker(w, '.'*((int)tp.targetCardN.Value.suit + 1) + tp.targetCardN.Value.n);
             } else if (p is FreePile fp) {
-                w.Write('.'*(5+fp.index));
+                WriteMarker(w, '.'*(5+fp.index));
             } else {
                 var gp = p as GamePile;
-                w.Write('.'*(8+gp.index));
+                WriteMarker(w, '.'*(9+gp.index));
             }
+        }
+        // A marker starts with '.', which no card's index does, and then holds its number.
+        void WriteMarker(Base64Writer w, int marker) {
+            w.Write('.');
+            w.Write((ushort)marker);
         }
         /// <summary>
         /// Section order is cards, pile markers, 'r' settings, 'l' moves, 'i' state and 't' hints.
@@ -232,17 +237,10 @@ namespace CalveNor.TwoPlayers.Freecell
 
                 // - - - - -
 
-                foreach(var p in AllPiles)
+                foreach(var p in AllPiles) {
                     SerializeCards(result, p);
-
-                // Aligns the writer between sections, matching how the reader expects the stream
-                // to be laid out.
-                result.Align();
-
-                // - - - - -
-
-                foreach(var p in AllPiles)
                     SerializePileIndex(result, p);
+                }
                 
                 result.Align();
 
@@ -311,26 +309,24 @@ namespace CalveNor.TwoPlayers.Freecell
             return true;
         }
         Pile DeserializePileIndex(Base64Reader r) {
-            var pileN = r.PeekByte();
+            r.ExpectAndRead('.');
+            var pileN = r.ReadUshort();
             // Checks thresholds from the largest down, because game markers sit above free markers
             // and free markers sit above target markers.
-            if (pileN >= '.'*(8+0)) {
+            if (pileN >= '.'*(9+0)) {
                 // Clamps out-of-range ids to the last pile instead of indexing past the array.
-                var gamePileId = Math.Min(7, pileN - '.'*(8+0));
-                r.ReadByte();
+                var gamePileId = Math.Min(7, pileN / '.' - 9);
                 return gamePiles[gamePileId];
             } else if (pileN >= '.'*(5+0)) {
-                var freePileId = Math.Min(3, pileN - '.'*(5+0));
-                r.ReadByte();
+                var freePileId = Math.Min(3, pileN / '.' - 5);
                 return freePiles[freePileId];
             } else {
                 // Undoes the target encoding: 97 / 46 = 2 (suit value 1) and 97 % 46 = 5 (card 5).
                 var cardIfAny = pileN / '.';
                 var cardN = pileN % '.';
                 foreach(var tp in targetPiles) {
-                    if ((int)tp.targetCardN.GetValueOrDefault().suit == cardIfAny-1 &&
-                        tp.targetCardN.Value.n == cardN) {
-                        r.ReadByte();
+                    // Each foundation has its suit; an empty one is any still empty.
+                    if ((int)tp.suit == cardIfAny-1 || cardIfAny == 0 && tp.cards.Count == 0) {
                         return tp;
                     }
                 }
@@ -380,7 +376,8 @@ namespace CalveNor.TwoPlayers.Freecell
                 // The saved list is longer than the pile, so the saved cards are appended and
                 // given their stacking offsets.
                 if (cardsInPileSoFar.Count > cardsInPileNow) {
-                    DeserializeCards(r, pile);
+                    foreach (var ci in cardsInPileSoFar)
+                        pile.cards.Add(GetCard(ci));
 
                     var nAdded = pile.cards.Count - cardsInPileNow;
                     for(var i = 0; i < nAdded; i++) {
@@ -389,7 +386,7 @@ namespace CalveNor.TwoPlayers.Freecell
                         // cards, the card at index 2 gets 3.
                         pile.cards[cardsInPileNow+i].UpdateCardNGoodType(nGood: pile.cards.Count - (cardsInPileNow+i), updateCompress:true);
                     }
-                    expectedPileCardsCount[pile.index] = pile.cards.Count;
+                    expectedPileCardsCount[pile.GetInstanceID()] = pile.cards.Count;
                     foreach(var c in pile.cards) {
                         if (pile.IsFreePile() || pile.IsTargetPile()) {
                             c.posDiffToMainPile = Vector3.zero;
@@ -418,7 +415,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 // destroyed. CheckAllCardsGood then fails because objects are missing.
                 var badCards = new List<Card>();
                 foreach(var p in AllPiles) {
-                    if (expectedPileCardsCount.TryGetValue(p.index, out var expected) && p.cards.Count != expected) {
+                    if (expectedPileCardsCount.TryGetValue(p.GetInstanceID(), out var expected) && p.cards.Count != expected) {
                         Debug.Log("[one of expected cards] Bad card size " + expected + " " + p.cards.Count);
                         badCards.AddRange(p.cards);
                         p.cards.Clear();
@@ -455,7 +452,7 @@ namespace CalveNor.TwoPlayers.Freecell
                         return false;
                     }
                     r.ExpectAndRead('l');
-                    while (!r.DidFinish) {
+                    while (!r.DidFinish && r.PeekByte() != 'i') {
                         var m = r.ReadUshort();
                         var cardId = r.ReadUshort();
                         var cardInfo = CardInfo.lexicographicReverse52(cardId);
@@ -491,6 +488,7 @@ namespace CalveNor.TwoPlayers.Freecell
             SetChosenLayout(0);
 
             {
+                r.ExpectAndRead('i');
                 var nextId = r.NextInt();
                 // -1 means no special state.
                 specialNoErrorInfGameState = nextId == -1 ? default(GameState?) : (GameState)nextId;
@@ -500,6 +498,7 @@ namespace CalveNor.TwoPlayers.Freecell
 
             // - - - - -
 
+            r.ExpectAndRead('t');
             suppressGameHints = r.NextBool();
             UpdateSuppressGameHints(suppressGameHints);
             var suppressGameHintsForSuitIntegerOrZero = r.PeekByte();
