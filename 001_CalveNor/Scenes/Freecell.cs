@@ -33,6 +33,8 @@ namespace CalveNor.Scenes
 			controller.myCamera = cam;
 			controller.cardPrefab = CardPrefab<TwoPlayers.Freecell.Card>(CardSize);
 			controller.cardPrefabAsCard = controller.cardPrefab.GetComponent<TwoPlayers.Freecell.Card>();
+			// Every card lies face up.
+			controller.cardPrefab.GetComponent<CardBaseProperties>().back.SetActive(false);
 			root.AddComponent<FreecellLayout>().startingPosition1 = Child(root, "Start", new Vector3(540f, 200f)).transform;
 
 			GameObject layout = Child(root, "Layout", Vector3.zero);
@@ -89,6 +91,7 @@ namespace CalveNor.Scenes
 		{
 			FreePile cell = PileObject<FreePile>(parent, "Free" + index, new Vector3(74f + 133f * index, 1650f));
 			cell.lockIcon = Renderer(cell.gameObject, "Lock", Vector3.zero, "freecell_lock");
+			cell.lockIcon.enabled = false;
 			cell.lockIconDisappearEffect = cell.lockIcon.gameObject.AddComponent<JTransition>();
 			cell.unlockEffect = Child(cell.gameObject, "Unlock", cell.transform.position).AddComponent<JTransition>();
 			cell.lockedContent = Child(cell.gameObject, "Locked", cell.transform.position).AddComponent<SpriteGroup2>();

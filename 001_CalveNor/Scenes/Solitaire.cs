@@ -91,14 +91,15 @@ namespace CalveNor.Scenes
 			undo.button.callback.onTap.evento.AddPersistentListener(controller, "OnUndoButtonClick");
 			undo.button.Activate(true);
 			undo.button.ActivateInteraction();
-			undo.label = Child(go, "Label", Vector3.zero).AddComponent<TextMeshProUGUI>();
-			undo.numberValue = Child(go, "Number", Vector3.zero).AddComponent<TextMeshProUGUI>();
-			undo.add = Child(go, "Add", Vector3.zero);
-			undo.addNoVideo = Child(go, "AddNoVideo", Vector3.zero);
-			undo.value = Child(go, "Value", Vector3.zero);
-			undo.inactive = Child(go, "Inactive", Vector3.zero);
-			Set(undo, "powerIncreaseAnimation", Child(go, "IncreaseAnimation", Vector3.zero));
-			Set(undo, "processing", Child(go, "Processing", Vector3.zero).AddComponent<JTransition>());
+			Vector3 at = go.transform.position;
+			undo.label = Child(go, "Label", at).AddComponent<TextMeshProUGUI>();
+			undo.numberValue = Child(go, "Number", at).AddComponent<TextMeshProUGUI>();
+			undo.add = Child(go, "Add", at);
+			undo.addNoVideo = Child(go, "AddNoVideo", at);
+			undo.value = Child(go, "Value", at);
+			undo.inactive = Child(go, "Inactive", at);
+			Set(undo, "powerIncreaseAnimation", Child(go, "IncreaseAnimation", at));
+			Set(undo, "processing", Child(go, "Processing", at).AddComponent<JTransition>());
 			return undo;
 		}
 

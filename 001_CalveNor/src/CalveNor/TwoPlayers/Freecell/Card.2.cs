@@ -48,9 +48,10 @@ namespace CalveNor.TwoPlayers.Freecell
             Move(holder.position + posDiffToMainPile, FreecellController.instance.moveDuration);
         }
 
+        // Onto a holder that takes one card on another.
         public void Move(Transform holder, CardReference reference)
         {
-            Move(holder.position + posDiffToMainPile, FreecellController.instance.moveDuration);
+            Move(holder.position, FreecellController.instance.moveDuration);
         }
 
         public void JumpBack(Pile pile)

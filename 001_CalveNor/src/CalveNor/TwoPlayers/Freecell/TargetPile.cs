@@ -134,6 +134,8 @@ namespace CalveNor.TwoPlayers.Freecell
          var index = cards.FindIndex(card => card.CardInfo == info);
          var cs = new List<Card>();
          for (int i = index; i < cards.Count; i++) cs.Add(cards[i]);
+         cards.RemoveRange(index, cs.Count);
+         GrabbedCards.AddRange(cs);
 
          if (playSound)
          {
