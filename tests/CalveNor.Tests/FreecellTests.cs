@@ -105,6 +105,18 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void RestartDealsTheLevelAgain()
+		{
+			LoadPrefab();
+			Tap(CardOf(1, Suit.DIAMONDS));
+			Assert.True(freecell.TryRestart());
+			PlayerLoop.Run(2f);
+			Assert.Same(CardOf(1, Suit.DIAMONDS), PileAt<Pile>("Pile0").cards.Last());
+			Assert.Equal(new Vector2(74f, 1420f - 6 * freecell.VerticalDistance), (Vector2)CardOf(1, Suit.DIAMONDS).transform.position);
+			Assert.Empty(PileAt<Pile>("Target1").cards);
+		}
+
+		[Fact]
 		public void ACardWhereTheRulesRefuseGoesBack()
 		{
 			LoadPrefab();

@@ -557,7 +557,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 if (pass == 0) {
                     yield return new WaitForAllMoveCoroutines();
                 } else {
-                    yield return CalveNor.SyviRex.DOTweenShortcuts.DOMove(s.MapToList(s => s.transform), FreecellLayout.instance.startingPosition1.position, moveDuration).SetEase(Ease.OutSine).WaitForCompletion();
+                    yield return CalveNor.SyviRex.DOTweenShortcuts.DOMove(ss.MapToList(c => c.transform), FreecellLayout.instance.startingPosition1.position, moveDuration).SetEase(Ease.OutSine).WaitForCompletion();
                     // Interaction is cleared again after the tween, since the wait allows other
                     // code to run in between.
                     foreach(var c in ss) {
