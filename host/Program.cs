@@ -11,6 +11,8 @@ using UnityEngine.UI;
 static class Program
 {
 	const float Frame = 1f / 60f;
+	// Game time run after each command; `step <seconds>` changes it (a small step lets Simon's sequence or Snake's steering be followed).
+	static float settle = 2f;
 
 	static void Main(string[] args)
 	{
@@ -50,6 +52,9 @@ static class Program
 				case "key" when words.Length > 1 && Enum.TryParse(words[1], true, out KeyCode key):
 					HostInput.Key(key);
 					break;
+				case "step":
+					settle = float.Parse(words[1], CultureInfo.InvariantCulture);
+					continue;
 				case "quit":
 					return;
 				default:
@@ -60,10 +65,10 @@ static class Program
 		}
 	}
 
-	/// <summary>Runs frames until animations and waits settle (at most a few seconds of game time).</summary>
+	/// <summary>Runs frames so that animations and waits settle (the step's game time, at least one frame).</summary>
 	static void RunUntilIdle()
 	{
-		PlayerLoop.Run(2f, Frame);
+		PlayerLoop.Run(Math.Max(settle, Frame), Frame);
 	}
 
 	static string Show(string path)
