@@ -1,4 +1,5 @@
 using System.Reflection;
+using CalveNor.Games.Minesweeper;
 using CalveNor.SyviRex;
 using TMPro;
 using UnityEngine;
@@ -53,11 +54,18 @@ namespace CalveNor.Scenes
 			touchable.touchEvents.onDrag.AddPersistentListener(game, "OnDrag");
 
 			GameObject cells = Child(root, "Cells");
+			CellsView view = cells.AddComponent<CellsView>();
+			view.game = game;
+			view.texts = new TextMeshPro[MaxWidth * MaxHeight];
 			for (int x = 0; x < MaxWidth; x++)
 				for (int y = 0; y < MaxHeight; y++)
-					Child(cells, x + "_" + y).transform.localPosition = new Vector3(x + 0.5f, y + 0.5f);
+				{
+					GameObject cell = Child(cells, x + "_" + y);
+					cell.transform.localPosition = new Vector3(x + 0.5f, y + 0.5f);
+					view.texts[x * MaxHeight + y] = cell.AddComponent<TextMeshPro>();
+				}
 
-			// The UI sits left of and below the board, clear of it.
+			// The UI sits left of and below the board, clear of it; its rects are a cell in size, since the game scales the board.
 			GameObject ui = Child(root, "UI");
 			ui.AddComponent<Canvas>();
 			ui.transform.localPosition = new Vector3(-8f, -1f);
@@ -97,7 +105,9 @@ namespace CalveNor.Scenes
 		{
 			GameObject go = Child(parent, name);
 			go.transform.localPosition = position;
-			return go.AddComponent<TextMeshProUGUI>();
+			TextMeshProUGUI text = go.AddComponent<TextMeshProUGUI>();
+			text.rectTransform.sizeDelta = Vector2.one;
+			return text;
 		}
 
 		static Button UiButton(GameObject parent, string name, Vector3 position, MinesweeperGame game, string method)
@@ -105,6 +115,7 @@ namespace CalveNor.Scenes
 			GameObject go = Child(parent, name);
 			go.transform.localPosition = position;
 			Image image = go.AddComponent<Image>();
+			image.rectTransform.sizeDelta = Vector2.one;
 			Button button = go.AddComponent<Button>();
 			button.image = image;
 			button.onClick.AddPersistentListener(game, method);
@@ -116,7 +127,7 @@ namespace CalveNor.Scenes
 			GameObject go = Child(parent, "Hint");
 			go.transform.localPosition = new Vector3(0f, 2f);
 			go.AddComponent<Canvas>();
-			go.AddComponent<Image>();
+			go.AddComponent<Image>().rectTransform.sizeDelta = Vector2.one;
 			PowerButton hint = go.AddComponent<PowerButton>();
 			hint.button = go.AddComponent<JButton>();
 			hint.button.callback.onTap.evento = new UnityEvent();
@@ -133,6 +144,24 @@ namespace CalveNor.Scenes
 			Set(hint, "powerIncreaseAnimation", Child(go, "IncreaseAnimation"));
 			Set(hint, "processing", Child(go, "Processing").AddComponent<JTransition>());
 			return hint;
+		}
+
+		/// <summary>
+		/// The board's plain view (the game's code draws no cells): each cell's text shows the game's board state, blank
+		/// while covered, F for a flag, . for a dug empty cell, its number, * for a mine.
+		/// </summary>
+		public class CellsView : MonoBehaviour
+		{
+			static readonly PropertyInfo BoardState = typeof(MinesweeperGame).GetProperty("BoardState", BindingFlags.Instance | BindingFlags.NonPublic);
+			public MinesweeperGame game;
+			public TextMeshPro[] texts;
+
+			void LateUpdate()
+			{
+				if (BoardState.GetValue(game) is Grid2D<Cell> board)
+					foreach (Grid2D<Cell>.CellInf ci in board.All)
+						texts[ci.x * MaxHeight + ci.y].text = ci.data.digged ? ci.data.type == CellType.MINE ? "*" : ci.data.type == CellType.EMPTY ? "." : ((int)ci.data.type).ToString() : ci.data.flagged ? "F" : "";
+			}
 		}
 
 		// Private serialized fields, set as the inspector would.

@@ -82,10 +82,27 @@ namespace CalveNor.Tests
 			Assert.Equal("10/10", MinesText);
 		}
 
-		int Dug()
+		Grid2D<Cell> Board => ((StateForDiff)typeof(Minesweeper).GetProperty("State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(minesweeper)).boardState;
+
+		int Dug() => Board.AllWhere(ci => ci.data.digged).Count();
+
+		bool Inside(int x, int y) => x >= 0 && y >= 0 && x < 9 && y < 9;
+
+		[Fact]
+		public void DiggingACellWithNoMineAroundOpensItsNeighbours()
 		{
-			StateForDiff state = (StateForDiff)typeof(Minesweeper).GetProperty("State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(minesweeper);
-			return state.boardState.AllWhere(ci => ci.data.digged).Count();
+			Tap(4, 4);
+			PlayerLoop.Run(1f);
+			Grid2D<Cell>.CellInf empty = Board.AllWhere(ci => !ci.data.digged && !IsMine(ci.x, ci.y)
+				&& !Enumerable.Range(-1, 3).Any(dx => Enumerable.Range(-1, 3).Any(dy => Inside(ci.x + dx, ci.y + dy) && IsMine(ci.x + dx, ci.y + dy)))).FirstOrDefault();
+			if (empty == null)
+				return; // the first dig opened every such cell already
+			Tap(empty.x, empty.y);
+			PlayerLoop.Run(2f);
+			for (int dx = -1; dx <= 1; dx++)
+				for (int dy = -1; dy <= 1; dy++)
+					if (Inside(empty.x + dx, empty.y + dy))
+						Assert.True(Board[empty.x + dx, empty.y + dy].digged);
 		}
 
 		[Fact]
@@ -101,6 +118,7 @@ namespace CalveNor.Tests
 			TapButton("Hint");
 			PlayerLoop.Run(1f);
 			Assert.True(Dug() > dug);
+			Assert.False(minesweeper.ended); // the hint never digs a mine
 		}
 
 		[Fact]
