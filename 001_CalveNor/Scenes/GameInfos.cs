@@ -22,7 +22,7 @@ namespace CalveNor.Scenes
 			("freecell", "FreeCell", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("blockPuzzle", "Block Puzzle", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
 			("cardParty", "Card Party", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
-			("ludo", "Ludo", g => { g.isTwoPlayer = true; }),
+			("ludo", "Ludo", g => { g.isTwoPlayer = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("waterSort", "Water Sort", g => { g.isLevelBased = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("battleship", "Battleship", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("dotsBoxes", "Dots and Boxes", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),

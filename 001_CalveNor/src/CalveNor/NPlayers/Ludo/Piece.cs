@@ -1,6 +1,7 @@
 using DG.Tweening;
 using NaughtyAttributes;
 using System.Collections.Generic;
+using CalveNor.SyviRex;
 using UnityEngine;
 
 namespace CalveNor.NPlayers.Ludo
@@ -50,12 +51,28 @@ namespace CalveNor.NPlayers.Ludo
         public ParticleSystem winParticle;
         public bool isUnlocking;
 
+        private bool moving;
+
         private void Start()
         {
+            // Each piece begins in its colour's locked area.
+            isLocked = true;
+            SetSlot(LudoController.instance.GetLockedSlot(player));
+            transform.position = GetTargetTransform().position;
         }
 
         private void Update()
         {
+            // Between moves the piece slides to its place; pieces sharing a slot stand side by side.
+            if (!moving && currentSlot != null)
+            {
+                Vector3 target = GetTargetTransform().position;
+                int n = currentSlot.currentPieces.Count;
+                if (!isLocked && n > 1)
+                    target.x += (currentSlot.GetIndex(this) - (n - 1) / 2f) * radius;
+                transform.position = Vector3.MoveTowards(transform.position, target, transitionSpeed * Time.deltaTime);
+            }
+            interactEffect.SetActive(canInteract);
         }
 
         /// <summary>
@@ -64,17 +81,41 @@ namespace CalveNor.NPlayers.Ludo
         /// </summary>
         public Slot GetSlotAfterMove(int dice)
         {
-            return default;
+            // A locked piece comes out onto its start slot with a six only.
+            if (isLocked)
+                return dice == 6 ? LudoController.instance.GetStartSlot(player) : null;
+            return GetSlotAfterMove(currentSlot, dice);
         }
 
         public Slot GetSlotAfterMove(Slot previewSlot, int dice)
         {
-            return default;
+            // The end must be reached with the exact roll: null past it.
+            Slot slot = previewSlot;
+            for (int i = 0; i < dice; i++)
+            {
+                if (slot.isFinal)
+                    return null;
+                slot = Next(slot);
+            }
+            return slot;
+        }
+
+        // The slot after this one on this piece's way: its own colour's path at its bridge, the short ring with fewer players.
+        public Slot Next(Slot slot)
+        {
+            if (slot.isBridge && slot.nextColoredSlot.player == player)
+                return slot.nextColoredSlot;
+            int players = LudoController.instance.PlayersCount;
+            if (players == 2 && slot.nextSlot2P != null)
+                return slot.nextSlot2P;
+            if (players == 3 && slot.nextSlot3P != null)
+                return slot.nextSlot3P;
+            return slot.nextSlot;
         }
 
         public Transform GetTargetTransform()
         {
-            return default;
+            return isLocked ? piecePositions[currentSlot.GetIndex(this)] : currentSlot.transform;
         }
 
         /// <summary>
@@ -83,12 +124,19 @@ namespace CalveNor.NPlayers.Ludo
         /// </summary>
         public int GetSortingLayer(int numberOfPieces, int index)
         {
-            return default;
+            return (moving ? MOVING_LAYER_OFFSET : 0) + numberOfPieces - index;
         }
 
         public List<Piece> GetKilledPiece(int dice)
         {
-            return default;
+            List<Piece> killed = new List<Piece>();
+            Slot target = GetSlotAfterMove(dice);
+            if (target == null || target.isSafePlace)
+                return killed;
+            foreach (Piece piece in target.currentPieces)
+                if (CheckPiece(piece))
+                    killed.Add(piece);
+            return killed;
         }
 
         /// <summary>
@@ -97,7 +145,24 @@ namespace CalveNor.NPlayers.Ludo
         /// </summary>
         public System.Collections.IEnumerator Move(int dice)
         {
-            return default;
+            moving = true;
+            if (isLocked)
+            {
+                isUnlocking = true;
+                isLocked = false;
+                this.PlayAudio(LudoController.instance.unlockPieceSound);
+                yield return Step(LudoController.instance.GetStartSlot(player), 1f);
+                isUnlocking = false;
+            }
+            else
+            {
+                for (int i = 0; i < dice; i++)
+                    yield return Step(Next(currentSlot), 1f);
+            }
+            moving = false;
+            currentSlot.UpdateSortingLayers();
+            if (IsFinal)
+                winParticle.Play();
         }
 
         /// <summary>
@@ -105,27 +170,56 @@ namespace CalveNor.NPlayers.Ludo
         /// </summary>
         public System.Collections.IEnumerator ReturnSpawn(float speed = 1.0f)
         {
-            return default;
+            moving = true;
+            canInteract = false;
+            isLocked = true;
+            yield return Step(LudoController.instance.GetLockedSlot(player), speed);
+            moving = false;
+            currentSlot.UpdateSortingLayers();
+        }
+
+        // One hop onto the slot: along moveCurve, the visual jumping by jumpCurve.
+        private System.Collections.IEnumerator Step(Slot slot, float speed)
+        {
+            this.PlayAudio(LudoController.instance.moveSound, slot.isColored ? slot.pitch : 1f);
+            Vector3 from = transform.position;
+            SetSlot(slot);
+            Vector3 to = GetTargetTransform().position;
+            for (float t = 0f; t < moveDuration / speed; t += Time.deltaTime)
+            {
+                float f = t * speed / moveDuration;
+                transform.position = Vector3.LerpUnclamped(from, to, moveCurve.Evaluate(f));
+                visual.localPosition = Vector3.up * jumpCurve.Evaluate(f);
+                yield return null;
+            }
+            transform.position = to;
+            visual.localPosition = Vector3.zero;
         }
 
         public void SetInteractable(int dice)
         {
+            canInteract = GetSlotAfterMove(dice) != null;
         }
 
         public void SetSlot(Slot slot)
         {
+            if (currentSlot != null)
+                currentSlot.RemovePiece(this);
+            currentSlot = slot;
+            slot.AddPiece(this);
         }
 
-        public bool IsFinal => default;
+        public bool IsFinal => currentSlot != null && currentSlot.isFinal;
 
         public override string ToString()
         {
-            return default;
+            return player + " " + name + (isLocked ? " locked" : " at " + currentSlot);
         }
 
+        // An opponent's piece out on the board, which a piece landing beside it sends home.
         private bool CheckPiece(Piece piece)
         {
-            return default;
+            return piece.player != player && !piece.isLocked && !piece.IsFinal;
         }
     }
 }

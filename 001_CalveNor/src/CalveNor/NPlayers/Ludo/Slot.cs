@@ -1,5 +1,4 @@
 using NaughtyAttributes;
-using QuaroZo.SerializableDictionary;
 using System.Collections.Generic;
 using UnityEngine;
 using CalveNor.Shared.NPlayers;
@@ -61,10 +60,14 @@ namespace CalveNor.NPlayers.Ludo
 
         private void Start()
         {
+            if (padlock != null)
+                padlock.SetActive(hasPadlock);
         }
 
         public void Unlock()
         {
+            hasPadlock = false;
+            padlock.SetActive(false);
         }
 
         /// <summary>
@@ -72,29 +75,36 @@ namespace CalveNor.NPlayers.Ludo
         /// </summary>
         public int GetIndex(Piece piece)
         {
-            return default;
+            return currentPieces.IndexOf(piece);
         }
 
         public void AddPiece(Piece piece)
         {
+            currentPieces.Add(piece);
+            UpdateSortingLayers();
         }
 
         public void RemovePiece(Piece piece)
         {
+            currentPieces.Remove(piece);
+            UpdateSortingLayers();
         }
 
         public void UpdateSortingLayers()
         {
+            for (int i = 0; i < currentPieces.Count; i++)
+                currentPieces[i].spriteRenderer.sortingOrder = currentPieces[i].GetSortingLayer(currentPieces.Count, i);
         }
 
+        // Where the player's first piece stands among the pieces here, -1 when it has none here.
         public int GetIdx(Shared.NPlayers.Player player)
         {
-            return default;
+            return currentPieces.FindIndex(p => p.player == player);
         }
 
         public override string ToString()
         {
-            return default;
+            return name + " (" + currentPieces.Count + ")";
         }
     }
 }

@@ -17,7 +17,8 @@ public partial class MinigameSettings {
 	static private MinigameSettings instance;
 	static public MinigameSettings Instance {
 		get {
-			return instance ;
+			// Made on first use; its choices live in prefs.
+			return instance ??= new MinigameSettings { model = new Model(nameof(MinigameSettings)) };
 		}
 	}
 	public void ReapplyServerOverrides(string newServerOverrides) {}
@@ -28,6 +29,7 @@ public partial class MinigameSettings {
     private const string SOLITAIRE_MODERN = "solitaire_modern";
     private const string FREECELL_AUTOMOVE = "freecell_automove";
     private const string LUDO_FOUR_TO_WIN = "ludo_fourToWin";
+    private const string WATER_SORT_DIFFICULTY_CURVE = "waterSort_difficultyCurve";
 
     public static bool PlayedAlready(string gameId) {
         return default;
