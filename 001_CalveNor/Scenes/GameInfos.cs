@@ -28,7 +28,7 @@ namespace CalveNor.Scenes
 			("dotsBoxes", "Dots and Boxes", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("hearts", "Hearts", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("mancala", "Mancala", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
-			("pingPong", "Ping Pong", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("pingPong", "Ping Pong", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("pool", "Pool", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("slidingPuzzle", "Sliding Puzzle", g => { g.isLevelBased = true; }),
 			("chessPuzzles", "Chess Puzzles", g => { g.isLevelBased = true; }),

@@ -6,7 +6,7 @@ using UnityEngine;
 /// on every query; otherwise the cached Vector3 values are used.
 /// </summary>
 [System.Serializable]
-public class CurvaBezier
+public partial class CurvaBezier
 {
     /*
     ╔═══════════════════════════════════════════════╗

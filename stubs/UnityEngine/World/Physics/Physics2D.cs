@@ -143,7 +143,7 @@ namespace UnityEngine
 
 		static LayerMask()
 		{
-			string[] table = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", "Ship", "InputTrigger", "Walls", "FruitCollider", "OthersCollider", "PallinaNord", "PallinaSud" };
+			string[] table = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", "Ship", "InputTrigger", "Walls", "FruitCollider", "OthersCollider", "PallinaNord", "PallinaSud", "Barriera", "Pavimento" };
 			Array.Copy(table, names, table.Length);
 		}
 

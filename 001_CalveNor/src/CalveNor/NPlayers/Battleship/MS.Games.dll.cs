@@ -235,26 +235,3 @@ namespace CalveNor.NPlayers.Hearts.Core
 		FlatAi Deflate();
 	}
 }
-
-namespace CalveNor.NPlayers.PingPong
-{
-	// Namespace: CalveNor.NPlayers.PingPong
-	public class Collisore : MonoBehaviour
-	{
-		// Fields
-		public TipoCollisore tipoCollisore; // 0x18
-	}
-
-	// Namespace: CalveNor.NPlayers.PingPong
-	public enum TipoCollisore
-	{
-		// Fields
-		RacchettaNord = 0,
-		RacchettaSud = 1,
-		/// <summary>
-		/// Tells apart the two paddles and the table so a collision can be routed by what was
-		/// struck.
-		/// </summary>
-		Tavolo = 2,
-	}
-}

@@ -1,8 +1,5 @@
 using CalveNor.SyviRex;
 using CalveNor.Shared.NPlayers;
-using CalveNor.Shared.Props;
- 
-using CalveNor.Shared.Prototypes;
 using UnityEngine;
 
 
@@ -17,8 +14,31 @@ namespace CalveNor.NPlayers.PingPong{
 		public Transform vincoloDX;
 		public Transform vincoloSX;
 		
-		public void Start() {
-			return;
+		public Voce NORD;
+		public Voce SUD;
+
+		// A side's voice: where it plays and its clips.
+		[System.Serializable]
+		public class Voce {
+			public AudioSource suoneria;
+			public AudioClip[] suoniG;
+		}
+
+		public override void Start() {
+			base.Start();
+		}
+
+		public override void Initialize() {
+			base.Initialize();
+			// Blue, north, is the computer against the bot; its shots are clean as often as the difficulty says.
+			racchettaBlu.CPU = isVsComputer;
+			Race.precisione = difficultySetting == Shared.NPlayers.Difficulty.Easy ? 0.25f : difficultySetting == Shared.NPlayers.Difficulty.Medium ? 0.5f : 0.75f;
+		}
+
+		// A point to the player; the first to scoreToWin wins.
+		public void Punto(Player player) {
+			if (!gameWon)
+				IncreasePlayerScore(player);
 		}
 	}
 }

@@ -52,7 +52,7 @@ namespace CalveNor.NPlayers.PingPong
         [SerializeField]
         [Space]
         bool inspector_bottone_13;
-        Tween tweenPallina;
+        DG.Tweening.Tween tweenPallina;
         [HideInInspector] public bool isServing;
         private Collider oldColliderToccato;
         private Collider colliderToccato;
@@ -64,6 +64,12 @@ namespace CalveNor.NPlayers.PingPong
 
         void Start()
         {
+            // One tween carries the ball along its path (a curve, or a line for a serve); at its end the ball has fallen.
+            PercorsoPallina percorso = new PercorsoPallina();
+            tweenPallina = DOTween.To(t => percorso.Posiziona(transform, t), 0f, 1f, tempoAnimazione).SetEase(curvaAnimazione).SetAutoKill(false).OnComplete(PallinaCaduta).Pause().Segui(percorso);
+            // South serves first.
+            giocatoreCheServe = Player.Red;
+            Invoke(nameof(cvg), tempoAnimazioneIniziale);
         }
 
         private void FixedUpdate()
@@ -120,6 +126,8 @@ namespace CalveNor.NPlayers.PingPong
             bool puntoColpiNord = tipoCollisione == TipoCollisore.CampoCentroSud || tipoCollisione == TipoCollisore.RetinaFacciataSud || tipoCollisione == TipoCollisore.CampoBloccoSud || tipoCollisione == TipoCollisore.CampoSbagliatoSud || tipoCollisione == TipoCollisore.RetinaToccanteSud;
             if (puntoColpiSud) Punto(Player.Red);
             if (puntoColpiNord) Punto(Player.Blue);
+            // A point parks the ball until the next serve.
+            if (puntoColpiSud || puntoColpiNord) return;
 
 
             // The new path starts from the ball's current position, so the arc always continues

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using CalveNor.Shared.NPlayers;
+using Util.Utilita;
 
 namespace CalveNor.NPlayers.PingPong
 {
@@ -136,9 +137,8 @@ namespace CalveNor.NPlayers.PingPong
         {
             #region CPU
             Vector3 direzione = Vector3.zero;
-            Player giocatoreGiusto = Player.Blue;
-            // giocatoreGiusto is fixed to north, so the north racket always exits here and only
-            // the south racket computes parameters.
+            Player giocatoreGiusto = giocatore == Player.Red ? Player.Blue : Player.Red;
+            // giocatoreGiusto is the side the shot goes to, the other one; aiming at itself would be a fault.
             if (giocatoreGiusto == giocatore)
             {
                 Debug.LogError("STO TIRANDO A ME STESSO!!!");
