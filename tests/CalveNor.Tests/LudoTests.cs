@@ -65,7 +65,7 @@ namespace CalveNor.Tests
 			for (int i = 0; i < 400 && !Shell.Find(Shell.Game + "UI/Defeat").activeSelf && !Shell.Find(Shell.Game + "UI/Victory").activeSelf; i++)
 			{
 				Piece piece = LudoController.instance.redPieces.FirstOrDefault(p => p.canInteract);
-				Shell.Tap(piece != null ? Ludo + "Pieces/" + piece.name : Ludo + "Dice", 1.5f);
+				Shell.Tap(piece != null ? Ludo + "Pieces/" + piece.name : Ludo + "Dice", 1f);
 			}
 			Player winner = Shell.Find(Shell.Game + "UI/Victory").activeSelf ? Player.Red : Player.Blue;
 			Piece[] pieces = winner == Player.Red ? LudoController.instance.redPieces : LudoController.instance.bluePieces;

@@ -521,14 +521,12 @@ namespace CalveNor.NPlayers.Ludo {
         protected override void Restart()
         {
             base.Restart();
-            restarting = true;
             StopAllCoroutines();
             doAfterConfirmResume = null;
             stateLoader.ClearState();
             foreach (Piece piece in AllPieces)
                 StartCoroutine(piece.ReturnSpawn(4f));
             StartCoroutine(StartGame());
-            restarting = false;
         }
 
         private class TurnState {
