@@ -83,6 +83,26 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void TheThirdSixInARowPassesTheTurn()
+		{
+			Start();
+			Place(Red(0), Slot("Slot10"));
+			for (int i = 0; i < 3; i++)
+			{
+				Roll(6);
+				if (i < 2)
+				{
+					HostInput.Tap(Red(0).gameObject);
+					PlayerLoop.Run(2f);
+				}
+			}
+			Assert.Equal(Slot("Slot22"), Red(0).currentSlot);
+			Assert.Equal(3, c.redPieces.Count(p => p.isLocked));
+			Assert.False(RedMayRoll);
+			Assert.True(game.transform.Find("TopButton").gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void LandingOnAPieceSendsItHomeButNotOnASafeSlot()
 		{
 			Start();
