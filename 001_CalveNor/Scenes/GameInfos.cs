@@ -44,7 +44,7 @@ namespace CalveNor.Scenes
 			("dama", "Checkers", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("flappyDunk", "Flappy Dunk", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("memory", "Memory", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
-			("sudoku", "Sudoku", g => { g.hasStreakAsScore = true; }),
+			("sudoku", "Sudoku", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("tapMatch", "Tap Match", g => { g.isLevelBased = true; }),
 		};
 

@@ -608,6 +608,16 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
     /// interactable gates only pointer down and up; exit and drag handling still run when it is
     /// false.
     /// </summary>
+    public bool disabled => !this.attivo;
+
+    /// <summary>
+    /// Switches the button off (or on) at once, animated or not.
+    /// </summary>
+    public void SetDisabledDirectly(bool disabled, bool animated) {
+        this.attivo = !disabled;
+        this.Anima(this.attivo ? TipoAnimazione.Attiva : TipoAnimazione.Disattiva, !animated);
+    }
+
     public void AttivaInterazione() {
         this.interactable = true;
     }

@@ -97,7 +97,7 @@ namespace UnityEngine
 				return false;
 			if (engineType)
 				return true;
-			if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+			if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>) || f.FieldType.IsArray && f.FieldType.GetArrayRank() > 1)
 				return false;
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true);
 		}

@@ -639,6 +639,8 @@ namespace CalveNor.Interop {
         }
 
         void DoMinimalCleanup() {
+            // The game may keep its state before it goes.
+            GetLevelControllerExt(true)?.OnAboutToExit();
             foreach (Transform child in container.transform) {
                 Destroy(child.gameObject);
             }

@@ -15,6 +15,38 @@ namespace CalveNor.TwoPlayers.Sudoku
         /// </summary>
         public int id => position.x + (position.y * 9);
 
+        /// <summary>
+        /// Column and row, as the controller compares cells.
+        /// </summary>
+        public int x => position.x;
+        public int y => position.y;
+
+        /// <summary>
+        /// The solution's digit.
+        /// </summary>
+        public int GetNumericValue => correctValue;
+
+        /// <summary>
+        /// The entry the player sees: this cell's own value.
+        /// </summary>
+        public Cell cellEntry => this;
+        public int number => value;
+        public bool exists => value != 0;
+        public TMP_Text cellNumber => valueText;
+
+        /// <summary>
+        /// The state's colours show at once.
+        /// </summary>
+        public CellState state
+        {
+            get => cellState;
+            set
+            {
+                cellState = value;
+                UpdateColor();
+            }
+        }
+
         #endregion
 
         #region Public Variables
@@ -23,18 +55,26 @@ namespace CalveNor.TwoPlayers.Sudoku
         [Header("References")]
         public TMP_Text valueText;
         public Image background;
-        public GameObject[] notes;
+        public PossibleNumbers notes;
         public TMP_Text[] notesText;
+        public GivenSprites givenSprites;
 
         // Config
         public Color noteNormal;
         public Color noteFocused;
+        public Color cellHighlight;
+        public Color cellFocused;
 
         // Storage
         public int value;
         public int correctValue;
         public Vector2Int position;
         public CellState cellState;
+        public bool isHighlighted;
+        public bool isFocused;
+        // A digit the puzzle gives: it can't be selected, and a saved game keeps only the flag.
+        public bool fixedSkin;
+        public bool animated;
 
         #endregion
 
@@ -48,18 +88,44 @@ namespace CalveNor.TwoPlayers.Sudoku
         #region Structs
 
         /// <summary>
-        /// Saved notes for a cell. values holds note digits from 1 to 9.
+        /// Saved entry and notes for a cell. values holds note digits from 1 to 9; noteHelpValues[d - 1]
+        /// marks note d.
         /// </summary>
         public struct Information
         {
             public Information(bool hasNotes, List<int> values)
             {
-                this.hasNotes = hasNotes;
-                this.values = values;
+                number = 0;
+                noteHelpValues = new bool[9];
+                foreach (int v in values)
+                    noteHelpValues[v - 1] = true;
             }
 
-            public bool hasNotes;
-            public List<int> values;
+            public int number;
+            public bool[] noteHelpValues;
+            public bool hasNotes => noteHelpValues != null && noteHelpValues.Contains(true);
+            public List<int> values
+            {
+                get
+                {
+                    bool[] help = noteHelpValues;
+                    return Enumerable.Range(1, 9).Where(v => help != null && help[v - 1]).ToList();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Setting it shows the entry and the notes it holds.
+        /// </summary>
+        public Information information
+        {
+            get => new Information { number = value, noteHelpValues = notes.noteValues.Select(n => n.exists).ToArray() };
+            set
+            {
+                SetNumber(value.number);
+                for (int k = 1; k <= 9; k++)
+                    notes.SetNote(value, notes.noteValues[k - 1], k);
+            }
         }
 
         #endregion
@@ -73,9 +139,9 @@ namespace CalveNor.TwoPlayers.Sudoku
         {
             get
             {
-                foreach (var item in notes)
+                foreach (var item in notes.noteValues)
                 {
-                    if (item.activeSelf)
+                    if (item.exists)
                         return true;
                 }
 
@@ -97,32 +163,79 @@ namespace CalveNor.TwoPlayers.Sudoku
             correctValue = value;
         }
 
+        /// <summary>
+        /// A positive digit is given, a negative one is a hole with that solution (SudokuList.ApplyGivens).
+        /// </summary>
+        public void Setup(int value)
+        {
+            correctValue = Mathf.Abs(value);
+            fixedSkin = false;
+            if (value > 0)
+                SetAsGiven(value);
+            else
+                SetAsHole();
+        }
+
+        public void SetupVertically(int value)
+        {
+            Setup(value);
+        }
+
         public void SetAsGiven(int value)
         {
             this.value = value;
-            cellState.isGiven = true;
+            SetRandomSkin();
             valueText.text = value.ToString();
-            valueText.color = GameManager.instance.themeColors.cellGiven;
         }
 
         public void SetAsHole()
         {
             value = 0;
-            cellState.isGiven = false;
-            Erase();
+            state = CellState.Normal;
+            Hide();
+        }
+
+        /// <summary>
+        /// A given cell's look: fixed, with its given picture.
+        /// </summary>
+        public void SetRandomSkin()
+        {
+            fixedSkin = true;
+            state = CellState.GivenCell;
+            givenSprites.ApplyToCell(this);
         }
 
         /// <summary>
         /// Clears the value, the wrong flag and all notes. The given flag is left as it is.
         /// </summary>
-        public void Erase()
+        public void Hide()
         {
             value = 0;
             valueText.text = "";
-            cellState.isWrong = false;
+            UpdateState();
 
-            foreach (var item in notes)
-                item.SetActive(false);
+            foreach (var item in notes.noteValues)
+                item.Hide();
+        }
+
+        public void SetNumber(int number)
+        {
+            value = number;
+            valueText.text = number == 0 ? "" : number.ToString();
+        }
+
+        public void PutNumber(int number)
+        {
+            SetNumber(number);
+        }
+
+        /// <summary>
+        /// A wrong digit shows as a mistake and costs lives.
+        /// </summary>
+        public void ChangeToWrongState()
+        {
+            state = CellState.WrongCell;
+            SudokuController.instance.UpdateLives();
         }
 
         #endregion
@@ -146,7 +259,7 @@ namespace CalveNor.TwoPlayers.Sudoku
 
         public void Click()
         {
-            GameManager.instance.selectionSystem.SetSelection(this);
+            SudokuController.instance.SelectCell(this);
         }
 
         /// <summary>
@@ -155,19 +268,11 @@ namespace CalveNor.TwoPlayers.Sudoku
         /// </summary>
         public void Reveal()
         {
-            GameManager.instance.soundManager.Play("Cell/Reveal");
+            SoundController.instance.PlaySound(SudokuController.instance.setValueSound);
             if (SetValue(correctValue) == true)
             {
-                GameManager.instance.notificationSystem.SpawnNotification(
-                    NotificationType.HINT,
-                    "cell_info_01",
-                    this
-                );
-
-                GameManager.instance.cellNumberSystem.gameDataManager.RemoveCorrectValue(id);
-                cellState.isFocused = true;
+                isFocused = true;
                 UpdateState(this);
-                GameManager.instance.hasClear = true;
             }
             else
             {
@@ -186,36 +291,26 @@ namespace CalveNor.TwoPlayers.Sudoku
         /// </summary>
         public void DoPostLoad(Cell selectedCell, Information cellInf)
         {
-            if (cellState.isGiven == false)
+            if (fixedSkin == false)
             {
                 valueText.text = value.ToString();
-                GameManager.instance.gameDataManager.NumberPlaced(value, 1);
-            }
-            else
-            {
-                GameManager.instance.gameDataManager.NumberPlaced(value, 0);
             }
 
             if (value != correctValue)
-                cellState.isWrong = true;
+                cellState = CellState.WrongCell;
 
-            foreach (var item in notes)
-                item.SetActive(false);
+            foreach (var item in notes.noteValues)
+                item.Hide();
 
             for (int i = 0; i < cellInf.values.Count; i++)
             {
                 // Note digits run from 1 to 9 and map to indices 0 to 8. A 0 or a value above 9
                 // would throw.
                 int index = cellInf.values[i] - 1;
-                notes[index].SetActive(true);
+                notes.noteValues[index].Show();
             }
 
-            if (GameManager.instance.cellNumberSystem.CheckIfFinished(this) == true)
-            {
-                cellState.isFocused = true;
-                UpdateState(selectedCell);
-                GameManager.instance.hasFinishCell = true;
-            }
+            UpdateState(selectedCell);
         }
 
         /// <summary>
@@ -225,28 +320,26 @@ namespace CalveNor.TwoPlayers.Sudoku
         /// </summary>
         public bool SetValue(int value, bool disableNotes = true)
         {
-            if (cellState.isGiven == true)
+            if (cellState == CellState.GivenCell)
                 return false;
 
             this.value = value;
             valueText.text = value.ToString();
 
-            cellState.isWrong = (value != correctValue);
-
             if (disableNotes == true)
             {
-                foreach (var item in notes)
-                    item.SetActive(false);
+                foreach (var item in notes.noteValues)
+                    item.Hide();
             }
-
-            GameManager.instance.cellNumberSystem.ClearNote(value, position);
 
             foreach (var item in Get3x3())
             {
-                GameManager.instance.cellNumberSystem.ClearNote(value, item.position);
+                item.notes.noteValues[value - 1].Hide();
             }
 
-            GameManager.instance.cellNumberSystem.CheckCorrectCell();
+            if (value != correctValue)
+                ChangeToWrongState();
+            SudokuController.instance.UpdateAvailability();
 
             return true;
         }
@@ -264,21 +357,24 @@ namespace CalveNor.TwoPlayers.Sudoku
         public void SetNote(int value, bool state)
         {
             // Notes are ignored on given cells and on cells that already hold a digit.
-            if (cellState.isGiven == true || this.value > 0)
+            if (cellState == CellState.GivenCell || this.value > 0)
                 return;
 
-            notes[value - 1].SetActive(state);
+            if (state)
+                notes.noteValues[value - 1].Show();
+            else
+                notes.noteValues[value - 1].Hide();
         }
 
         public void SetNotes(List<int> values)
         {
-            foreach (var n in notes)
-                n.SetActive(false);
+            foreach (var n in notes.noteValues)
+                n.Hide();
 
             for (int i = 0; i < values.Count; i++)
             {
                 int index = values[i] - 1;
-                notes[index].SetActive(true);
+                notes.noteValues[index].Show();
             }
         }
 
@@ -287,29 +383,38 @@ namespace CalveNor.TwoPlayers.Sudoku
         /// </summary>
         public void UpdateColor()
         {
-            if (cellState.isHighlighted == true)
-                background.color = GameManager.instance.themeColors.cellHighlight;
-            else // Else if not highlighted then clear color
-                background.color = GameManager.instance.themeColors.cellNormal;
+            SudokuController.ColorScheme scheme = SudokuController.instance.GetColorScheme(cellState);
+            valueText.color = scheme.numberColor;
+            if (isHighlighted == true && cellState == CellState.Normal)
+                background.color = cellHighlight;
+            else // Else if not highlighted then the state's color
+                background.color = scheme.backgroundColor;
 
-            if (cellState.isFocused == true)
-                background.color = GameManager.instance.themeColors.cellFocused;
-
-            if (cellState.isSelected == true) // Then if selected overwrite with selected color
-                background.color = GameManager.instance.themeColors.cellSelected;
+            if (isFocused == true && cellState == CellState.Normal)
+                background.color = cellFocused;
         }
 
         /// <summary>
         /// A null selection clears the highlight but leaves isFocused as it was.
         /// </summary>
+        public void UpdateState()
+        {
+            UpdateState(SudokuController.instance.selectedCell);
+        }
+
+        /// <summary>
+        /// A cell that is neither selected, given nor out of play shows whether its digit is wrong.
+        /// </summary>
         public void UpdateState(Cell selectedCell)
         {
-            cellState.isHighlighted = IsRelated(selectedCell);
+            if (cellState == CellState.Normal || cellState == CellState.WrongCell)
+                cellState = value != 0 && value != correctValue ? CellState.WrongCell : CellState.Normal;
+            isHighlighted = IsRelated(selectedCell);
 
             if (selectedCell != null)
             {
                 // Cells showing the same non-zero digit as the selection are focused.
-                cellState.isFocused = (value > 0 && value == selectedCell.value);
+                isFocused = (value > 0 && value == selectedCell.value);
             }
 
             UpdateColor();
@@ -317,7 +422,7 @@ namespace CalveNor.TwoPlayers.Sudoku
 
         public void UpdateFinishState()
         {
-            cellState.isFocused = true;
+            isFocused = true;
         }
 
         /// <summary>
@@ -325,7 +430,7 @@ namespace CalveNor.TwoPlayers.Sudoku
         /// </summary>
         public List<int> GetAvailableNotesValues()
         {
-            return notes.Where(x => x.activeSelf == true)
+            return notes.noteValues.Where(x => x.exists == true)
                 .Select(x => int.Parse(x.name)).ToList();
         }
 
@@ -347,7 +452,7 @@ namespace CalveNor.TwoPlayers.Sudoku
 
         public List<Cell> GetRow(bool includeSelf = true)
         {
-            var row = GameManager.instance.cellNumberSystem.cells.FindAll(
+            var row = SudokuController.instance.Cells.FindAll(
                 x => x.position.y == position.y
             );
 
@@ -359,7 +464,7 @@ namespace CalveNor.TwoPlayers.Sudoku
 
         public List<Cell> GetColumn(bool includeSelf = true)
         {
-            var column = GameManager.instance.cellNumberSystem.cells.FindAll(
+            var column = SudokuController.instance.Cells.FindAll(
                 x => x.position.x == position.x
             );
 
@@ -373,7 +478,7 @@ namespace CalveNor.TwoPlayers.Sudoku
         {
             // Integer division snaps to the box corner. For example, x = 7 gives 6.
             var start = new Vector2Int(position.x / 3 * 3, position.y / 3 * 3);
-            var _3x3 = GameManager.instance.cellNumberSystem.cells.FindAll(
+            var _3x3 = SudokuController.instance.Cells.FindAll(
                     x => x.position.x >= start.x &&
                          x.position.x < start.x + 3  &&
                          x.position.y >= start.y &&
@@ -390,7 +495,7 @@ namespace CalveNor.TwoPlayers.Sudoku
         {
             var number = 0;
 
-            foreach (var cell in GameManager.instance.cellNumberSystem.cells.FindAll(x => x.position.y == position.y))
+            foreach (var cell in SudokuController.instance.Cells.FindAll(x => x.position.y == position.y))
             {
                 if (cell.value == 0)
                     number++;
@@ -403,7 +508,7 @@ namespace CalveNor.TwoPlayers.Sudoku
         {
             var number = 0;
 
-            foreach (var cell in GameManager.instance.cellNumberSystem.cells.FindAll(x => x.position.x == position.x))
+            foreach (var cell in SudokuController.instance.Cells.FindAll(x => x.position.x == position.x))
             {
                 if (cell.value == 0)
                     number++;
@@ -416,7 +521,7 @@ namespace CalveNor.TwoPlayers.Sudoku
         {
             var number = 0;
             var start = new Vector2Int(position.x / 3 * 3, position.y / 3 * 3);
-            var _3x3 = GameManager.instance.cellNumberSystem.cells.FindAll(
+            var _3x3 = SudokuController.instance.Cells.FindAll(
                 x => x.position.x >= start.x &&
                     x.position.x < start.x + 3  &&
                     x.position.y >= start.y &&
@@ -435,7 +540,7 @@ namespace CalveNor.TwoPlayers.Sudoku
 
         public List<int> GetCurrentNotes()
         {
-            var activeNotes = notes.Where(x => x.activeSelf == true).ToArray();
+            var activeNotes = notes.noteValues.Where(x => x.exists == true).ToArray();
             return activeNotes.Select(x => int.Parse(x.name)).ToList();
         }
 
@@ -447,6 +552,48 @@ namespace CalveNor.TwoPlayers.Sudoku
         public bool HasCorrectValue()
         {
             return value == correctValue;
+        }
+
+        // The entry's looks: its colours come from the controller's scheme for the state.
+        public void SetCellColor2() => UpdateColor();
+        public void SetCells() => UpdateColor();
+        public void SetColor2() => UpdateColor();
+        public void SetInter() => UpdateColor();
+
+        /// <summary>
+        /// Paints the background with the scheme of the given state.
+        /// </summary>
+        public void SetBg2(int stateIndex)
+        {
+            background.color = SudokuController.instance.GetColorScheme((CellState)stateIndex).backgroundColor;
+        }
+
+        /// <summary>
+        /// The cell takes no more taps.
+        /// </summary>
+        public void HideButtons(bool vertical)
+        {
+            GetComponent<Button>().interactable = false;
+        }
+
+        /// <summary>
+        /// Lights the background for the given seconds.
+        /// </summary>
+        public void Glow(float duration)
+        {
+            background.color = Color.white;
+            Invoke(nameof(UpdateColor), duration);
+        }
+
+        /// <summary>
+        /// Marks the cell animated and gives the node that animates it, at the cell.
+        /// </summary>
+        public Node Animate(bool first = false)
+        {
+            animated = true;
+            Node node = new GameObject("Node").AddComponent<Node>();
+            node.transform.SetParent(transform, false);
+            return node;
         }
 
         #endregion

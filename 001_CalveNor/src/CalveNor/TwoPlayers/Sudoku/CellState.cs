@@ -3,30 +3,17 @@ using System;
 
 namespace CalveNor.TwoPlayers.Sudoku
 {
+    /// <summary>
+    /// What a cell is now; the controller keeps one colour scheme per state. Stored in 3 bits in a
+    /// saved game, so the values stay below 8.
+    /// </summary>
     [Serializable]
-    public class CellState
+    public enum CellState
     {
-        public bool isGiven;
-        public bool isSelected;
-        public bool isHighlighted;
-        public bool isFocused;
-        public bool isWrong;
-
-        /// <summary>
-        /// Field-by-field equality. A null argument throws.
-        /// </summary>
-        public bool Compare(CellState other)
-        {
-            if(isGiven == other.isGiven &&
-                isSelected == other.isSelected &&
-                isHighlighted == other.isHighlighted &&
-                isFocused == other.isFocused &&
-                isWrong == other.isWrong)
-                {
-                    return true;
-                }
-
-                return false;
-        }
+        Normal,
+        Selected,
+        GivenCell,
+        WrongCell,
+        NoHitbox,
     }
 }

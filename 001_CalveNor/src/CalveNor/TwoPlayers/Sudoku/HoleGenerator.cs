@@ -51,15 +51,15 @@ namespace CalveNor.TwoPlayers.Sudoku
 
             for (int i = 0; i < desiredHoles; i += 4)
             {
-                // x is drawn from 0 to 28 and y from 0 to 2, so the grid must have at least 30
-                // rows and 6 columns. TryClearQuad reads x + 1 and y + 3.
-                if (TryClearQuad(ref grid, new Vector2Int(Random.Range(0, 29), Random.Range(0, 3))) == false)
+                // TryClearQuad reads x + 1 and y + 3, TryClearPair x + 1 and y + 1, so the draws
+                // stay that far inside the grid.
+                if (TryClearQuad(ref grid, new Vector2Int(Random.Range(0, grid.GetLength(0) - 1), Random.Range(0, grid.GetLength(1) - 3))) == false)
                 {
-                    if (TryClearPair(ref grid, new Vector2Int(Random.Range(0, 4), Random.Range(0, 3))) == false)
+                    if (TryClearPair(ref grid, new Vector2Int(Random.Range(0, grid.GetLength(0) - 1), Random.Range(0, grid.GetLength(1) - 1))) == false)
                     {
                         // Pair and single attempts count as 2 even when the single attempt fails.
                         i -= 2;
-                        TryClearSingle(ref grid, new Vector2Int(Random.Range(0, grid.GetLength(0)), Random.Range(0, 3)));
+                        TryClearSingle(ref grid, new Vector2Int(Random.Range(0, grid.GetLength(0)), Random.Range(0, grid.GetLength(1))));
                         continue;
                     }
 

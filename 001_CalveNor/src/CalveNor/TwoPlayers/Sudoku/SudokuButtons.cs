@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -31,6 +32,11 @@ namespace CalveNor.TwoPlayers.Sudoku
         public GameObject hintLoading;
         public GameObject hintLoaded;
 
+        // The notes button's picture, coloured by notes mode.
+        public Image notesImage;
+        public Color notesImageColorActive;
+        public Color notesImageColorNormal;
+
         #endregion
         #region Update
 
@@ -55,18 +61,40 @@ namespace CalveNor.TwoPlayers.Sudoku
 
             undo.SetDisabledDirectly(
                 selectedCell == null ||
-                GameManager.instance.cellNumberSystem.gameDataManager.CellHasPreviousData(selectedCell.id) == false,
+                SudokuController.instance.moves.Count == 0,
                 false
             );
 
             clear.SetDisabledDirectly(
                 selectedCell == null ||
-                selectedCell.cellState.isGiven == true ||
+                selectedCell.state == CellState.GivenCell ||
                 selectedCell.value <= 0,
                 false
             );
 
-            notesActive.SetActive(GameManager.instance.isNote);
+            notesActive.SetActive(SudokuController.instance.isInNotesMode);
+        }
+
+        /// <summary>
+        /// Notes mode starts off.
+        /// </summary>
+        public void Setup()
+        {
+            ActivateNotes(false);
+        }
+
+        public void Reset()
+        {
+            Setup();
+        }
+
+        /// <summary>
+        /// A finished game takes no more button taps.
+        /// </summary>
+        public void CheckForFinishedGame()
+        {
+            if (SudokuController.instance.Cells.All(c => c.HasCorrectValue()))
+                DisableAll();
         }
 
         public void DisableAll()
@@ -126,6 +154,7 @@ namespace CalveNor.TwoPlayers.Sudoku
         public void ActivateNotes(bool state)
         {
             notesActive.SetActive(state);
+            notesImage.color = state ? notesImageColorActive : notesImageColorNormal;
             SetNotes(state);
         }
 

@@ -105,10 +105,12 @@ namespace CalveNor.TwoPlayers.Sudoku
 
     protected override void GameIsAboutToExit()
     {
+      SaveState();
     }
 
     protected override void GameIsAboutToPause()
     {
+      SaveState();
     }
 
     protected override void Restart()
@@ -135,6 +137,7 @@ namespace CalveNor.TwoPlayers.Sudoku
     private void Update()
     {
       if (gameIsFinished) return;
+      time += Time.deltaTime;
 
       // This fires only on frames where time is an exact multiple of 10. If time is a float, that
       // condition may rarely or never hold.
@@ -184,7 +187,7 @@ namespace CalveNor.TwoPlayers.Sudoku
       var stateString = SerializeState();
       Debug.Log("Saved state: \n" + stateString);
 
-      stateLoader.SaveState(stateString);
+      stateLoader.SaveState(() => stateString, gameIsFinished || ended, statistics);
     }
     private bool LoadState()
     {
@@ -289,12 +292,12 @@ namespace CalveNor.TwoPlayers.Sudoku
       w.AddBlock(lives, 4);
 
       
-      // Each move stores only rows 0-4 (5×9 cells), the same slice that GetSudokuState captures
-      // and Undo restores.
+      // Each move stores all 9 rows, the same slice that GetSudokuState captures and Undo
+      // restores.
       w.AddBlock(moves.Count, 8);
       foreach (var move in moves)
       {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < 9; i++)
           for (int j = 0; j < 9; j++)
           {
             w.AddBlock(move.sudokuState[i, j].number, 4);
@@ -366,8 +369,8 @@ namespace CalveNor.TwoPlayers.Sudoku
       var a = new Stack<Move>();
       for (int g = 0; g < size; g++)
       {
-        Cell.Information[,] b = new Cell.Information[5, 9];
-        for (int i = 0; i < 5; i++)
+        Cell.Information[,] b = new Cell.Information[9, 9];
+        for (int i = 0; i < 9; i++)
           for (int j = 0; j < 9; j++)
           {
             b[i, j].number = r.GetBlock(4);
@@ -395,11 +398,19 @@ namespace CalveNor.TwoPlayers.Sudoku
       numbers.Setup();
       buttons.Setup();
       base.Start();
+      Setup();
     }
     
     private void Setup()
     {
+      // A saved game comes back on the board it was played on: its seed builds the same board.
+      stateLoader = new LevelControllerExtStateLoader(this);
+      bool resuming = stateLoader.LoadState(s => true, out statistics);
+      if (!resuming) statistics.gameSaveSlot = UnityEngine.Random.Range(1, int.MaxValue).ToString();
+      UnityEngine.Random.InitState(int.Parse(statistics.gameSaveSlot));
+
       SudokuPuzzle sudokuPuzzle = sudokuList.GetRandomPuzzle();
+      Setting.sets.Add(sudokuPuzzle);
 
       //Create grid and binarize givens in puzzleBits.
       int[,] grid = SudokuList.BitsToGrid(ref sudokuPuzzle.puzzleBits);
@@ -407,13 +418,7 @@ namespace CalveNor.TwoPlayers.Sudoku
 
       var dft = GameplayController.instance.gameDifficulty;
       
-      
-      AddGivens(ref grid);
-
-      
-      // The shuffle and cell creation run only when no saved state loads. DeserializeState always
-      // returns true, so this branch only runs if LoadState reports failure.
-      if(!LoadState()) 
+      // The shuffle and cell creation run for every game; a saved state is put on the cells after.
       {
         //Are we swaping rows and columns?
         bool swapBothnways = UnityEngine.Random.Range(0, 2) == 0;
@@ -460,7 +465,7 @@ namespace CalveNor.TwoPlayers.Sudoku
           rt.anchoredPosition3D = horizontalRtOrigin;
           horizontalRtOrigin += new Vector2(.1f,0f);
           if (puzzleType == null || !puzzleType.isCorners)   {
-            for(int g = 1; g < 5; g++) {
+            for(int g = 1; g < 6; g++) {
                 board[targetRow, g] = Instantiate(cellPrefab, new Vector3(1,1,1), new Quaternion(1, 0, 0, 0), originLeft).GetComponent<Cell>();
                 board[targetRow, g].Setup(grid[solutionRow, g]);
             }
@@ -469,8 +474,7 @@ namespace CalveNor.TwoPlayers.Sudoku
             board[targetRow, 5] = Instantiate(cellPrefab, new Vector3(1,1,1), new Quaternion(1, 0, 0, 0), originLeft).GetComponent<Cell>();
             board[targetRow, 5].Setup(grid[solutionRow, 5]);
           }
-          if (puzzleType == null) continue;
-          if (!puzzleType.isCorners)
+          if (puzzleType == null || !puzzleType.isCorners)
             for(int j = 6; j < 9; j++) {
               board[targetRow, j] = Instantiate(cellPrefab, new Vector3(1,1,1), new Quaternion(1, 0, 0, 0), originRight).GetComponent<Cell>();
               board[targetRow, j].Setup(grid[solutionRow, j]);
@@ -486,7 +490,7 @@ namespace CalveNor.TwoPlayers.Sudoku
           board[0, targetColumn].cellEntry.SetCellColor2();
 
           if(puzzleType == null || !puzzleType.isCorners) {
-            for(int g = 1; g < 5; g++) {
+            for(int g = 1; g < 6; g++) {
                 board[g, targetColumn].SetupVertically(grid[g, solutionColumn]);
                 board[g, targetColumn].cellEntry.SetCells();
             }
@@ -495,16 +499,23 @@ namespace CalveNor.TwoPlayers.Sudoku
             board[5, targetColumn].SetupVertically(grid[5, solutionColumn]);
           }
 
-          if (puzzleType == null) continue;
-
-          if (!puzzleType.isCorners)
+          if (puzzleType == null || !puzzleType.isCorners)
             for (int j = 6; j < 9; j++)
             {
               board[j, targetColumn].SetupVertically(grid[j, solutionColumn]);
               board[j, targetColumn].cellEntry.SetCells();
             }
         }
+        // Each cell knows its place (column, row) and is named "row_column".
+        for (int i = 0; i < 9; i++)
+          for (int j = 0; j < 9; j++)
+          {
+            board[i, j].Setup(new Vector2Int(j, i), board[i, j].GetNumericValue);
+            board[i, j].name = i + "_" + j;
+          }
       }
+      AddGivens(ref grid);
+      if (resuming) LoadState();
       // One colour round spans every 31 levels. For example, realLevel 65 gives round 2, which
       // shifts the colour range up by 2.
       var roundNumber = GameplayController.instance.realLevel/31;
@@ -551,28 +562,28 @@ namespace CalveNor.TwoPlayers.Sudoku
       
       int startOfLoop = 0;
       for (int i = 0; i < 3; i++) {
-        int startOfSet = startOfLoop;
+        int startOfSet = startOfLoop + 3 * i;
         for (int j = 0; j < 3; j++) {
-          int startOfRow = startOfSet;
+          int startOfRow = 3 * j;
           for (int k = 0; k < 3; k++) {
             for (int l = 0; l < 3; l++) {
               
-              // Only cells whose current entry already matches the grid are eligible to become
+              // Only holes (cells whose entry doesn't show their digit yet) are eligible to become
               // givens.
-              bool isUnderCell = this.board[startOfRow + l, startOfSet + k].cellEntry.number == grid[startOfRow + l, startOfSet + k];
-              if (!isUnderCell)
+              bool isUnderCell = this.board[startOfRow + l, startOfSet + k].cellEntry.number == this.board[startOfRow + l, startOfSet + k].GetNumericValue;
+              if (isUnderCell)
                 continue;
               
               
-              // Marking stops once the count reported by GetIncorrectCellCount reaches
-              // extraGivens. The remaining eligible cells are skipped, not left half-processed.
-              if (SudokuController.instance.GetIncorrectCellCount() >= extraGivens)
+              // Marking stops once the holes left are down to extraGivens. The remaining eligible
+              // cells are skipped, not left half-processed.
+              if (this.board.Cast<Cell>().Count(c => !c.cellEntry.exists) <= extraGivens)
                 continue;
               
               if (this.board[startOfRow + l, startOfSet + k].state != CellState.Normal)
                   Debug.LogWarning("Cell is not normal."+this.board[startOfRow + l, startOfSet + k].state);
               
-              this.board[startOfRow + l, startOfSet + k].state = CellState.GivenCell;
+              this.board[startOfRow + l, startOfSet + k].SetAsGiven(this.board[startOfRow + l, startOfSet + k].GetNumericValue);
             }
           }
         }
@@ -629,6 +640,7 @@ namespace CalveNor.TwoPlayers.Sudoku
       else {
           this.numbers.NumberButtonPressedEvent.Invoke(-1);
       }
+      UpdateCells();
     }
 
     public ColorScheme GetColorScheme(CellState state) {
@@ -681,7 +693,7 @@ namespace CalveNor.TwoPlayers.Sudoku
         int ret = 0;
         foreach (var item in this.board)
         {
-            if (item.cellEntry.number != item.GetNumericValue)
+            if (item.cellEntry.exists && item.cellEntry.number != item.GetNumericValue)
             {
               ret += 1;
             }
@@ -718,7 +730,7 @@ namespace CalveNor.TwoPlayers.Sudoku
       if (moves == null || moves.Count == 0) return;
 
       var move = moves.Pop();
-      for (int i = 0; i < 5; i++)
+      for (int i = 0; i < 9; i++)
         for (int j = 0; j < 9; j++)
         {
           board[i, j].information = move.sudokuState[i, j];
@@ -733,8 +745,8 @@ namespace CalveNor.TwoPlayers.Sudoku
     {
       // When no settings sets exist, there is no snapshot, so callers push no undo move.
       if (Setting.sets.Count == 0) return null;
-      Cell.Information[,] ret = new Cell.Information[5, 9];
-      for (int i = 0; i < 5; i++)
+      Cell.Information[,] ret = new Cell.Information[9, 9];
+      for (int i = 0; i < 9; i++)
         for (int j = 0; j < 9; j++)
         {
           ret[i, j] = this.board[i, j].information;
@@ -761,9 +773,11 @@ namespace CalveNor.TwoPlayers.Sudoku
         moves.Push(new Move(GetSudokuState()));
       }
       this.isInNotesMode = !this.isInNotesMode;
+      buttons.ActivateNotes(this.isInNotesMode);
     }
 
     public void Hint() {
+      if (selectedCell != null) selectedCell.Reveal();
       StartCoroutine(HintRoutine());
     }
 
@@ -787,12 +801,14 @@ namespace CalveNor.TwoPlayers.Sudoku
     private void HandleGameFinished() {
       if (gameIsFinished) return;
       
-      gameIsFinished = true;
-      
       ReportStats();
       
       buttons.CheckForFinishedGame();
       UpdateStats(true);
+      gameIsFinished = true;
+      SoundController.instance.PlaySound(this.winSound);
+      Victory();
+      SaveState();
     }
 
     public void UpdateAvailability(bool tryAnimate = false)
@@ -889,7 +905,8 @@ namespace CalveNor.TwoPlayers.Sudoku
       // time.
       if(ended) return;
       ReportStats();
-      this.ended = true;
+      Loser();
+      SaveState();
       var msg = new WinMessage
       {
         costs = (int)time,
@@ -908,7 +925,7 @@ namespace CalveNor.TwoPlayers.Sudoku
     }
   
     /// <summary>
-    /// A Move is a full 5×9 snapshot of cell information, not a single edit.
+    /// A Move is a full 9×9 snapshot of cell information, not a single edit.
     /// </summary>
     public struct Move
     {

@@ -23,70 +23,56 @@ namespace CalveNor.TwoPlayers.Sudoku
     }
 
     /// <summary>
-    /// Each row is packed into one int with 3 bits per column: column 0 at bit 24 down to column 8
-    /// at bit 0. Values above 7 would overlap neighbouring fields.
+    /// Each row is packed into one int as a decimal number: column 0 is the highest digit, column 8
+    /// the lowest (for example 534678912), so every digit 0-9 fits.
     /// </summary>
     public static int[] GridToBits(ref int[,] grid) {
       int[] ret = new int[9];
-      for (int i = 0; i < 3; i++)
-        for (int j = 0; j < 3; j++) {
-            ret[i * 3 + j] |= grid[i * 3 + j, 0] << 24;
-            ret[i * 3 + j] |= grid[i * 3 + j, 1] << 21;
-            ret[i * 3 + j] |= grid[i * 3 + j, 2] << 18;
-            ret[i * 3 + j] |= grid[i * 3 + j, 3] << 15;
-            ret[i * 3 + j] |= grid[i * 3 + j, 4] << 12;
-            ret[i * 3 + j] |= grid[i * 3 + j, 5] << 9;
-            ret[i * 3 + j] |= grid[i * 3 + j, 6] << 6;
-            ret[i * 3 + j] |= grid[i * 3 + j, 7] << 3;
-            ret[i * 3 + j] |= grid[i * 3 + j, 8] << 0;
-        }
+      for (int i = 0; i < 9; i++)
+        for (int j = 0; j < 9; j++)
+          ret[i] = ret[i] * 10 + grid[i, j];
       
       return ret;
     }
     
     /// <summary>
-    /// This is the inverse of GridToBits. Each column is masked to 3 bits, so only values 0-7
-    /// survive.
+    /// This is the inverse of GridToBits.
     /// </summary>
     public static int[,] BitsToGrid(ref int[] puzzleBits) {
       int[,] ret = new int[9, 9];
       
       for (int i = 0; i < 9; i++) {
-        ret[i, 0] = (puzzleBits[i] >> 24) & 7;
-        ret[i, 1] = (puzzleBits[i] >> 21) & 7;
-        ret[i, 2] = (puzzleBits[i] >> 18) & 7;
-        ret[i, 3] = (puzzleBits[i] >> 15) & 7;
-        ret[i, 4] = (puzzleBits[i] >> 12) & 7;
-        ret[i, 5] = (puzzleBits[i] >> 9) & 7;
-        ret[i, 6] = (puzzleBits[i] >> 6) & 7;
-        ret[i, 7] = (puzzleBits[i] >> 3) & 7;
-        ret[i, 8] = (puzzleBits[i] >> 0) & 7;
+        int row = puzzleBits[i];
+        for (int j = 8; j >= 0; j--, row /= 10)
+          ret[i, j] = row % 10;
       }
       return ret;
     }
 
     /// <summary>
-    /// The given flags are ORed into puzzleBits at bits 23 down to 15, one bit per column. These
-    /// positions overlap the 3-bit number fields at bits 15-23, so the number fields and the flags
-    /// share those bits.
+    /// The holes come from the HoleGenerator, which keeps the solution unique. Their given flags are
+    /// ORed into sudokuPuzzle.given at bits 8 down to 0, one bit per column, and then applied to the
+    /// grid.
     /// </summary>
     public void BinarizeGivens(ref SudokuPuzzle sudokuPuzzle, ref int[,] grid) {
-      int[] givens = GridToBits(ref grid);
-      ApplyGivens(ref grid, givens);
+      int[,] givens = (int[,])grid.Clone();
+      new HoleGenerator().FastClearance(ref givens, 64 - holes);
       
-      //Calculate puzzleBits from givens.
+      //Calculate the given bits from givens.
+      sudokuPuzzle.given = new int[9];
       for (int i = 0; i < 3; i++)
         for (int j = 0; j < 3; j++) {
-            sudokuPuzzle.puzzleBits[i * 3 + j] |= (grid[i * 3 + j, 0] > 0 ? 1 : 0) << 23;
-            sudokuPuzzle.puzzleBits[i * 3 + j] |= (grid[i * 3 + j, 1] > 0 ? 1 : 0) << 22;
-            sudokuPuzzle.puzzleBits[i * 3 + j] |= (grid[i * 3 + j, 2] > 0 ? 1 : 0) << 21;
-            sudokuPuzzle.puzzleBits[i * 3 + j] |= (grid[i * 3 + j, 3] > 0 ? 1 : 0) << 20;
-            sudokuPuzzle.puzzleBits[i * 3 + j] |= (grid[i * 3 + j, 4] > 0 ? 1 : 0) << 19;
-            sudokuPuzzle.puzzleBits[i * 3 + j] |= (grid[i * 3 + j, 5] > 0 ? 1 : 0) << 18;
-            sudokuPuzzle.puzzleBits[i * 3 + j] |= (grid[i * 3 + j, 6] > 0 ? 1 : 0) << 17;
-            sudokuPuzzle.puzzleBits[i * 3 + j] |= (grid[i * 3 + j, 7] > 0 ? 1 : 0) << 16;
-            sudokuPuzzle.puzzleBits[i * 3 + j] |= (grid[i * 3 + j, 8] > 0 ? 1 : 0) << 15;
+            sudokuPuzzle.given[i * 3 + j] |= (givens[i * 3 + j, 0] > 0 ? 1 : 0) << 8;
+            sudokuPuzzle.given[i * 3 + j] |= (givens[i * 3 + j, 1] > 0 ? 1 : 0) << 7;
+            sudokuPuzzle.given[i * 3 + j] |= (givens[i * 3 + j, 2] > 0 ? 1 : 0) << 6;
+            sudokuPuzzle.given[i * 3 + j] |= (givens[i * 3 + j, 3] > 0 ? 1 : 0) << 5;
+            sudokuPuzzle.given[i * 3 + j] |= (givens[i * 3 + j, 4] > 0 ? 1 : 0) << 4;
+            sudokuPuzzle.given[i * 3 + j] |= (givens[i * 3 + j, 5] > 0 ? 1 : 0) << 3;
+            sudokuPuzzle.given[i * 3 + j] |= (givens[i * 3 + j, 6] > 0 ? 1 : 0) << 2;
+            sudokuPuzzle.given[i * 3 + j] |= (givens[i * 3 + j, 7] > 0 ? 1 : 0) << 1;
+            sudokuPuzzle.given[i * 3 + j] |= (givens[i * 3 + j, 8] > 0 ? 1 : 0) << 0;
         }
+      ApplyGivens(ref grid, sudokuPuzzle.given);
     }
     
     public static void ApplyGivens(ref int[,] grid, int[] givens) {
@@ -95,8 +81,9 @@ namespace CalveNor.TwoPlayers.Sudoku
         for (int j = 0; j < 9; j++)
         {
           // Bit (8 - j) of a row mask marks column j as given. For example, column 0 uses bit 8
-          // and column 8 uses bit 0. Cells whose bit is 0 are cleared to 0.
-          if ((givens[i] & (1 << (8 - j))) == 0) grid[i, j] = 0;
+          // and column 8 uses bit 0. Cells whose bit is 0 are holes: their digit turns negative, so
+          // the solution stays in the grid.
+          if ((givens[i] & (1 << (8 - j))) == 0) grid[i, j] = -grid[i, j];
         }
       }
     }

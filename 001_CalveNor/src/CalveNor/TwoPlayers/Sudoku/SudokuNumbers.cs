@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using TMPro;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace CalveNor.TwoPlayers.Sudoku
@@ -20,6 +22,38 @@ namespace CalveNor.TwoPlayers.Sudoku
         [SerializeField] private Button[]  numberButtons;
         [SerializeField] private ParticleSystem[] numberParticles;
         public ColorScheme[] colorSchemes;
+        // Told the selected cell's digit (-1 for a given cell).
+        public UnityEvent<int> NumberButtonPressedEvent = new UnityEvent<int>();
+
+        /// <summary>
+        /// Every number can be chosen at the start.
+        /// </summary>
+        public void Setup()
+        {
+            UpdateNumbers(false, null, Enumerable.Repeat(true, 9).ToArray(), Enumerable.Range(1, 9).ToList());
+        }
+
+        public void Reset()
+        {
+            Setup();
+        }
+
+        /// <summary>
+        /// A number whose nine cells all hold it rightly can't be chosen any more; its particles play
+        /// as it completes. colorIndex is the colour the board was dealt.
+        /// </summary>
+        public void FixCorrectCells(int colorIndex)
+        {
+            SudokuController controller = SudokuController.instance;
+            bool[] canBeUsed = new bool[9];
+            for (int i = 0; i < 9; i++)
+            {
+                canBeUsed[i] = controller.Cells.Count(c => c.number == i + 1 && c.HasCorrectValue()) < 9;
+                if (!canBeUsed[i] && numberButtons[i].enabled)
+                    PlayCompleteParticle(i);
+            }
+            UpdateNumbers(controller.isInNotesMode, controller.selectedCell, canBeUsed, Enumerable.Range(1, 9).ToList());
+        }
 
         /// <summary>
         /// Updates the available numbers to be chosen from and how they look based on the passed parameters
@@ -52,19 +86,18 @@ namespace CalveNor.TwoPlayers.Sudoku
                 
                 // only handle button state if it is different from the isInNotes state (otherwise it's
                 // already in the right state)
-                if (!isAvailable != numberButtons[number].enabled)
+                if (isAvailable != numberButtons[number].enabled)
                 {
                     // send the place note/number request if the button is clicked
                     numberButtons[number].onClick.RemoveAllListeners();
-                    // The lambda captures this call's isInNotesMode, selectedCell and value, and
-                    // listeners are only replaced when the enabled state flips, so a click can
-                    // send a cell or mode from an earlier call.
+                    // The lambda reads the mode and the selected cell when clicked, as listeners
+                    // are only replaced when the enabled state flips.
                     numberButtons[number].onClick.AddListener(() =>
                     {
-                        if (isInNotesMode)
-                            GamesManager.Instance.CurrentGame.PlaceNoteRequest(selectedCell, value);
+                        if (SudokuController.instance.isInNotesMode)
+                            SudokuController.instance.PlaceNoteRequest(SudokuController.instance.selectedCell, value);
                         else
-                            GamesManager.Instance.CurrentGame.PlaceNumberRequest(selectedCell, value);
+                            SudokuController.instance.PlaceNumberRequest(SudokuController.instance.selectedCell, value);
                     });
                     // change the button state to isAvailable (so it can be clicked)
                     numberButtons[number].enabled = isAvailable;
@@ -125,6 +158,16 @@ namespace CalveNor.TwoPlayers.Sudoku
                     return colorScheme;
             Debug.LogError("This shouldn't happen");
             return null;
+        }
+
+        /// <summary>
+        /// How a puzzle shared by two players is split: the cell the player starts from, and
+        /// whether the player gets the corners.
+        /// </summary>
+        public class SamePuzzleType
+        {
+            public Vector2Int cellToAssign;
+            public bool isCorners;
         }
 
         [System.Serializable]

@@ -3,7 +3,8 @@ using System;
 namespace CalveNor.TwoPlayers.Sudoku
 {
     /// <summary>
-    /// Struct with two int arrays for a puzzle's solution and givens.
+    /// Struct with two int arrays for a puzzle's solution (puzzleBits: one row a number, its digits the row's cells)
+    /// and givens (one row a mask, bit 8 - j for column j).
     /// </summary>
     [Il2CppDummyDll.Token(Token = "0x20005CE")]
     [Serializable]
@@ -11,7 +12,7 @@ namespace CalveNor.TwoPlayers.Sudoku
     {
         [Il2CppDummyDll.FieldOffset(Offset = "0x0")]
         [Il2CppDummyDll.Token(Token = "0x4001D27")]
-        public int[] solution;
+        public int[] puzzleBits;
 
         /// <summary>
         /// Copying the struct copies only the array references, so both copies share the same

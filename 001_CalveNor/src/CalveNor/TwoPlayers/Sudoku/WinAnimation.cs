@@ -201,7 +201,7 @@ namespace CalveNor.TwoPlayers.Sudoku
         {
             // Restart needs this reset, or Animate returns early in the next game.
             animated = false;
-            GamesManager.Instance.CurrentGame.CurrentGrid.RegenerateGrid();
+            SudokuController.instance.TryRestart();
         }
     }
 }
