@@ -73,8 +73,8 @@ namespace CalveNor.TwoPlayers.Sudoku
       isInNotesMode = false;
       base.Restart();
       gameOver.SetActive(false);
-      UpdateLives(false);
       Setup();
+      UpdateLives(false);
     }
   }
 }
