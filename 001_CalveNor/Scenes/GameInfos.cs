@@ -20,7 +20,7 @@ namespace CalveNor.Scenes
 			("solitaire", "Solitaire", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("tris", "Tic Tac Toe", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("freecell", "FreeCell", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
-			("blockPuzzle", "Block Puzzle", g => { g.hasSinglePlayerScoreWithHighScore = true; }),
+			("blockPuzzle", "Block Puzzle", g => { g.hasSinglePlayerScoreWithHighScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("cardParty", "Card Party", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("ludo", "Ludo", g => { g.isTwoPlayer = true; }),
 			("waterSort", "Water Sort", g => { g.isLevelBased = true; g.difficultyKey = g.id + "_difficulty"; }),

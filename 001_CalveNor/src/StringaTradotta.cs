@@ -31,6 +31,16 @@ public class StringaTradotta : ScriptableObject
 		return GetValutaAppropriata();
 	}
 
+	/// <summary>
+	/// A text that reads the same in every language.
+	/// </summary>
+	public static implicit operator StringaTradotta(string testo)
+	{
+		StringaTradotta stringa = CreateInstance<StringaTradotta>();
+		stringa.listaTraduzioni = new[] { new Traduzione { lingua = SystemLanguage.English, testo = testo } };
+		return stringa;
+	}
+
 	public static Traduzione Trova(Traduzione[] traduzioni, SystemLanguage lingua)
 	{
 		if (traduzioni == null || traduzioni.Length == 0)

@@ -45,6 +45,15 @@ namespace CalveNor.Shared.Models
             PlayerPrefs.SetString(key, JsonConvert.SerializeObject(this));
         }
 
+        /// <summary>
+        /// The widest best the score reaches, as Block Puzzle's score types count: 0 today, 1 this
+        /// week, 3 all time.
+        /// </summary>
+        internal int GetIndex(double score)
+        {
+            return score >= allTime ? 3 : score >= thisWeek ? 1 : 0;
+        }
+
         private static DateTime WeekStart(DateTime date)
         {
             return date.AddDays(-(((int)date.DayOfWeek + 6) % 7));

@@ -131,29 +131,72 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
         int tryGameOverN;
         bool doingScoreAnimation;
 
+        // The board is Rows x Columns slots.
+        public const int Rows = 8, Columns = 8;
+        bool scene1Setuped;
+        // Board confusion is not part of this game; Piece clears it.
+        public bool confuseSent;
+        public HolderController holderController = new HolderController();
+        public UserConfig userConfig = new UserConfig();
+        public int latestSecondBoardScoreChange;
+        public bool isEasyMode => diff == Shared.NPlayers.Difficulty.Easy;
+        public bool isHardMode => diff == Shared.NPlayers.Difficulty.Hard;
+        SpriteRenderer prefabSprite => pieceTilePrefab.GetComponent<SpriteRenderer>();
+
+        public enum GameDifficulty
+        {
+            EASY,
+            MEDIUM,
+            HARD,
+        }
+
+        /// <summary>
+        /// The player's bests and choices.
+        /// </summary>
+        [Serializable]
+        public class UserConfig
+        {
+            public ScoreController.ScoreType previousScoreType;
+            public int dailyHighscore, weeklyHighscore, monthlyHighscore, allTimeHighscore;
+            public GameDifficulty difficulty;
+        }
+
         protected override void Awake()
         {
+            base.Awake();
+            instance = this;
+            alivePieces = new List<Piece>();
+            highlight = new List<Slot>();
+            scoreHighlight = new HashSet<Slot>();
         }
 
         protected override void GameIsAboutToExit()
         {
+            SaveState();
         }
 
         protected override void GameIsAboutToPause()
         {
+            SaveState();
         }
 
         protected override void FillTrackingInf(Dictionary<string, object> inf)
         {
+            base.FillTrackingInf(inf);
+            inf["streak"] = streak;
         }
 
         public override bool CanRestart()
         {
-            return false;
+            return true;
         }
+
+        public override bool GameHasDoneSomething() => score > 0;
 
         protected override void Restart()
         {
+            base.Restart();
+            RestartGame();
         }
 
         #region Methods
@@ -161,67 +204,187 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
         #region Restarting
         void RestartGame()
         {
+            StopAllCoroutines();
+            TotalClear();
+            foreach (Piece piece in alivePieces)
+                Destroy(piece.gameObject);
+            alivePieces.Clear();
+            score = 0;
+            gameIsFinished = false;
+            gameOver.SetActive(false);
+            stateLoader.ClearState();
+            CreatePieces(true);
         }
         #endregion
 
+        // The cells of the piece from the slot under its cell (0, 0): in the board and free.
         bool CanPlace(Slot slot, PieceInfo pieceInf)
         {
-            return false;
+            foreach (Vector2Int cell in pieceInf.shape)
+            {
+                int row = slot.row + cell.y, column = slot.column + cell.x;
+                if (row < 0 || row >= Rows || column < 0 || column >= Columns || !slots[row, column].IsAvailable())
+                    return false;
+            }
+            return true;
         }
 
         bool CanPlaceAnywhere(PieceInfo pieceInf)
         {
+            foreach (Slot slot in slots)
+                if (CanPlace(slot, pieceInf))
+                    return true;
             return false;
+        }
+
+        public bool CheckAvailable(Piece piece)
+        {
+            return CanPlaceAnywhere(piece.Data);
         }
 
         public override void OnDestroy()
         {
+            base.OnDestroy();
+            if (instance == this)
+                instance = null;
         }
 
         public override void Start()
         {
+            base.Start();
+            Setup();
         }
 
         public Slot[,] GetSlots()
         {
-            return null;
+            return slots;
         }
 
         void Setup()
         {
+            scene1Setuped = true;
+            easyPieces = pieces.FindAll(p => p.difficulty == Shared.NPlayers.Difficulty.Easy);
+            mediumPieces = pieces.FindAll(p => p.difficulty == Shared.NPlayers.Difficulty.Medium);
+            hardPieces = pieces.FindAll(p => p.difficulty == Shared.NPlayers.Difficulty.Hard);
+            stateLoader = new LevelControllerExtStateLoader(this);
+            bool loaded = LoadState();
+            CreateGrid(loaded);
+            AdjustBackground();
+            CreatePieces(true);
         }
 
         public override void Initialize()
         {
+            UpdatePiecesAvailability(false);
         }
 
+        // The frame sits around the board.
         void AdjustBackground()
         {
+            frame.transform.position = gridParent.position;
+            frame.transform.localScale = Vector3.one * scale * (1 + gridDistance) * Mathf.Max(Rows, Columns) + Vector3.one * margin;
         }
 
         #region State handling
+        /// <summary>
+        /// The board and the score; a finished game is kept as finished, so it doesn't come back.
+        /// </summary>
         public void SaveState()
         {
+            if (slots != null)
+                stateLoader.SaveState(SerializeState, gameIsFinished || ended, score);
         }
 
         bool LoadState()
         {
-            return false;
+            bool loaded = stateLoader.LoadState(DeserializeState, out int savedScore);
+            if (loaded)
+                score = savedScore;
+            return loaded;
         }
 
         string SerializeState()
         {
-            return null;
+            StateInf state = new StateInf { slots = new StateInf.SlotInf[Rows, Columns], alivePieces = new List<StateInf.AlivePieceInf>() };
+            for (int r = 0; r < Rows; r++)
+                for (int c = 0; c < Columns; c++)
+                    state.slots[r, c] = new StateInf.SlotInf { isFree = slots[r, c].isFree, isBlocked = slots[r, c].isBlocked };
+            foreach (Piece piece in alivePieces)
+                state.alivePieces.Add(new StateInf.AlivePieceInf { positions = piece.Data.shape });
+            return JsonConvert.SerializeObject(state);
         }
 
         bool DeserializeState(string serializedStateString)
         {
-            return false;
+            loadedState = JsonConvert.DeserializeObject<StateInf>(serializedStateString);
+            return loadedState != null && loadedState.slots != null;
         }
         #endregion
 
+        /// <summary>
+        /// Slots in rows and columns around the grid parent, gridDistance apart at the scale, some
+        /// blocked by the difficulty's layout; a loaded game puts its occupied and blocked slots back.
+        /// </summary>
         void CreateGrid(bool loadedState)
         {
+            scale = maxScale;
+            float step = scale * (1 + gridDistance);
+            slots = new Slot[Rows, Columns];
+            Board board = gridParent.GetComponent<Board>();
+            board.scale = scale;
+            board.grid.cellSize = new Vector3(step, step, 1f);
+            board.container = gridParent;
+            board.rows = board.maxRows = Rows;
+            board.columns = board.maxColumns = Columns;
+            board.slots = slots;
+            board.isEasyMode = isEasyMode;
+            board.isHardMode = isHardMode;
+            for (int r = 0; r < Rows; r++)
+                for (int c = 0; c < Columns; c++)
+                {
+                    Slot slot = Instantiate(tile, gridParent).GetComponent<Slot>();
+                    slot.name = r + "_" + c;
+                    slot.transform.position = gridParent.position + new Vector3((c - (Columns - 1) / 2f) * step, (r - (Rows - 1) / 2f) * step);
+                    slot.Setup((r + c) % 2 == 0 ? color1 : color2, new Vector2Int(c, r));
+                    slots[r, c] = slot;
+                }
+            if (loadedState)
+            {
+                for (int r = 0; r < Rows; r++)
+                    for (int c = 0; c < Columns; c++)
+                    {
+                        if (this.loadedState.slots[r, c].isBlocked)
+                            slots[r, c].SetBlocked();
+                        else if (!this.loadedState.slots[r, c].isFree)
+                            Occupy(slots[r, c], color1);
+                    }
+                return;
+            }
+            Grid layout = grids.Find(g => g.difficulty == diff);
+            if (layout != null)
+                foreach (Vector2Int cell in layout.configuration)
+                    slots[cell.y, cell.x].SetBlocked();
+        }
+
+        // The slot holds a block of the colour.
+        void Occupy(Slot slot, Color color)
+        {
+            slot.SetOccupied(false);
+            slot.tile.gameObject.SetActive(true);
+            slot.tile.image.color = color;
+        }
+
+        /// <summary>
+        /// Highlights where the dragged piece would go, if it fits there.
+        /// </summary>
+        public void PreviewPiece(Slot slot, Piece piece)
+        {
+            ClearHighlight();
+            if (slot == null || !CanPlace(slot, piece.Data))
+                return;
+            foreach (Vector2Int cell in piece.Data.shape)
+                highlight.Add(slots[slot.row + cell.y, slot.column + cell.x]);
+            Highlight(true);
         }
 
         public void CreatePiece(Vector3 position, bool ensureCanPlace = false)
@@ -239,7 +402,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
             // if pieces are later removed from the list.
             alivePieces[alivePieces.Count - 1].gameObject.name = alivePieces.Count + "";
             alivePieces[alivePieces.Count - 1].Initialize(this);
-            alivePieces[alivePieces.Count - 1].pivot = new GameObject();
+            alivePieces[alivePieces.Count - 1].pivot = new GameObject().transform;
             alivePieces[alivePieces.Count - 1].pivot.transform.position = position;
             alivePieces[alivePieces.Count - 1].pivot.name = "Pivot";
             alivePieces[alivePieces.Count - 1].pivot.transform.SetParent(alivePieces[alivePieces.Count - 1].transform);
@@ -328,39 +491,93 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
             
         }
 
+        /// <summary>
+        /// Three new pieces in the tray, left, middle and right.
+        /// </summary>
         public void CreatePieces(bool ensureCanPlace = false)
         {
+            foreach (Transform spot in new[] { left, middle, right })
+            {
+                CreatePiece(spot.position, ensureCanPlace);
+                alivePieces[alivePieces.Count - 1].transform.SetParent(transform, true);
+                alivePieces[alivePieces.Count - 1].transform.localScale = Vector3.one * scale;
+            }
+            holderController.nextPiece3 = alivePieces[alivePieces.Count - 1];
+            UpdatePiecesAvailability();
         }
 
+        /// <summary>
+        /// Marks which pieces fit somewhere; when none does, the game may be over.
+        /// </summary>
         public void UpdatePiecesAvailability(bool needsToWaitPieceSpawn = true)
         {
+            foreach (Piece piece in alivePieces)
+                piece.isAvailable = CheckAvailable(piece);
+            TryGameOver(needsToWaitPieceSpawn);
         }
 
         public void TryGameOver(bool needsToWaitPieceSpawn = true)
         {
+            if (gameIsFinished || alivePieces.Count == 0 || alivePieces.Exists(p => p.isAvailable))
+                return;
+            StartCoroutine(TryGameOverRoutine(needsToWaitPieceSpawn ? spawnDuration : 0f, ++tryGameOverN));
         }
 
         IEnumerator FadeOutUI()
         {
-            return null;
+            yield return new WaitForSeconds(uiFadeOutDuration);
         }
 
+        /// <summary>
+        /// The game is over: its sound, the score on the game-over panel, the result to the shell.
+        /// </summary>
         IEnumerator DoGameOverCommon()
         {
-            return null;
+            gameIsFinished = true;
+            AudioController.PlaySound(gameOverSound);
+            scoreText.text = score.ToString();
+            gameOver.SetActive(true);
+            SaveState();
+            yield return new WaitForSeconds(durationBeforeFadeOut);
+            yield return FadeOutUI();
+            Loser();
         }
 
+        // A later call replaces this one; the game is over only if still no piece fits.
         IEnumerator TryGameOverRoutine(float initialDelay, int tryGameOverNAtTimeOfCall = -1)
         {
-            return null;
+            yield return new WaitForSeconds(initialDelay);
+            if (tryGameOverNAtTimeOfCall != tryGameOverN || gameIsFinished || alivePieces.Exists(p => CheckAvailable(p)))
+                yield break;
+            yield return DoGameOverCommon();
         }
 
+        /// <summary>
+        /// A piece dropped over a slot is placed there if it fits, else it goes back to the tray.
+        /// </summary>
         public void CheckPiece(Slot slot, Piece piece)
         {
+            if (slot != null && Place(slot, piece))
+                return;
+            piece.ReturnHome();
         }
 
+        /// <summary>
+        /// Full rows and columns clear: ten points a block, times the streak of clearing moves.
+        /// </summary>
         public void CheckScore()
         {
+            List<Slot> combo = CheckCombo(Vector2Int.zero, new Vector2Int(Columns - 1, Rows - 1));
+            HashSet<Slot> slotsToPop = new HashSet<Slot>(combo.FindAll(slot => !slot.isBlocked));
+            Streak(gridParent.position, slotsToPop.Count > 0);
+            if (slotsToPop.Count == 0)
+                return;
+            numClearingMoves++;
+            score += slotsToPop.Count * 10 * Mathf.Max(1, streak);
+            AudioController.PlaySound(streak > 1 ? comboScoreSound : normalScoreSound);
+            foreach (Slot slot in slotsToPop)
+                slot.SetOccupied(true);
+            ScoreAnimation(slotsToPop, null, slotsToPop.First(), false);
         }
 
         public Slot GetClosestSlot(Vector2 position)
@@ -389,14 +606,35 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
             return closestSlot;
         }
 
+        /// <summary>
+        /// Puts the piece on the board from the slot under its cell (0, 0), if it fits: a point a
+        /// block, lines cleared, a new tray when the last piece is placed, and the game saved.
+        /// </summary>
         public bool Place(Slot slot, Piece piece, bool justRestoringPiece = false)
         {
-            return false;
+            if (!CanPlace(slot, piece.Data))
+                return false;
+            SetTiles(piece, slot);
+            alivePieces.Remove(piece);
+            Destroy(piece.gameObject);
+            if (justRestoringPiece)
+                return true;
+            AudioController.PlaySound(dropPieceSound);
+            score += piece.Data.elements.Count;
+            CheckScore();
+            if (alivePieces.Count == 0)
+                CreatePieces(true);
+            else
+                UpdatePiecesAvailability(false);
+            SaveState();
+            return true;
         }
 
         ScoreInformation GetScoreMessageColorSound(bool combo)
         {
-            return default(ScoreInformation);
+            if (streak > 1)
+                return new ScoreInformation(string.Format(streakString.ToString(), streak), streakColors[Math.Min(streakColors.Length - 1, streak - 1)], streakScoreSound);
+            return new ScoreInformation(comboString.ToString(), comboColor, comboScoreSound);
         }
 
         /// <summary>
@@ -471,50 +709,112 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
             streakText.gameObject.SetActive(false);
         }
 
+        /// <summary>
+        /// The slots of every full row and column between min and max (column, row); a blocked
+        /// slot counts as full.
+        /// </summary>
         public List<Slot> CheckCombo(Vector2Int min, Vector2Int max)
         {
-            return null;
+            List<Slot> result = new List<Slot>();
+            for (int r = min.y; r <= max.y; r++)
+                if (Enumerable.Range(0, Columns).All(c => !slots[r, c].isFree))
+                    result.AddRange(Enumerable.Range(0, Columns).Select(c => slots[r, c]));
+            for (int c = min.x; c <= max.x; c++)
+                if (Enumerable.Range(0, Rows).All(r => !slots[r, c].isFree))
+                    result.AddRange(Enumerable.Range(0, Rows).Select(r => slots[r, c]));
+            return result;
         }
 
+        /// <summary>
+        /// The cleared slots pop in rings, nearest to pivotSlot first.
+        /// </summary>
         public void ScoreAnimation(HashSet<Slot> slotsToPop, Piece piece, Slot pivotSlot, bool willSpawn)
         {
+            Dictionary<int, List<Slot>> distSlot = new Dictionary<int, List<Slot>>();
+            foreach (Slot slot in slotsToPop)
+            {
+                int dist = Math.Max(Math.Abs(slot.row - pivotSlot.row), Math.Abs(slot.column - pivotSlot.column));
+                if (!distSlot.ContainsKey(dist))
+                    distSlot[dist] = new List<Slot>();
+                distSlot[dist].Add(slot);
+            }
+            StartCoroutine(ScoreAnimationRoutine(distSlot, willSpawn));
         }
 
         IEnumerator ScoreAnimationRoutine(Dictionary<int, List<Slot>> distSlot, bool willSpawn)
         {
-            return null;
+            doingScoreAnimation = true;
+            yield return new WaitForSeconds(delayBeforeAnimation);
+            foreach (int dist in distSlot.Keys.OrderBy(d => d))
+            {
+                foreach (Slot slot in distSlot[dist])
+                    StartCoroutine(slot.PopRoutine());
+                yield return new WaitForSeconds(delayBetweenPops);
+            }
+            yield return new WaitForSeconds(distSlot.Values.First()[0].scaleDownDuration);
+            foreach (Slot slot in distSlot.Values.SelectMany(list => list))
+                if (slot.isFree)
+                {
+                    slot.Setup(slot.occupiedColor, slot.position);
+                    slot.tile.gameObject.SetActive(false);
+                }
+            doingScoreAnimation = false;
+            if (willSpawn)
+                CreatePieces(true);
         }
 
+        // The piece's blocks go into the board's slots.
         public void SetTiles(Piece piece, Slot slot)
         {
+            foreach (Vector2Int cell in piece.Data.shape)
+                Occupy(slots[slot.row + cell.y, slot.column + cell.x], prefabSprite.getRealColor(piece.Data.color));
         }
 
         public void Highlight(bool state)
         {
+            foreach (Slot slot in highlight)
+                slot.Highlight(state);
         }
         
         public void ClearHighlight()
         {
+            Highlight(false);
+            highlight.Clear();
         }
 
         public void ScoreHighlight(bool state)
         {
+            foreach (Slot slot in scoreHighlight)
+                slot.ScoreHighlight(state);
         }
 
         public void ClearScoreHighlight()
         {
+            ScoreHighlight(false);
+            scoreHighlight.Clear();
         }
 
+        // Every slot shows no block.
         public void ClearTiles()
         {
+            foreach (Slot slot in slots)
+                slot.tile.gameObject.SetActive(false);
         }
 
+        // An empty board, blocked slots as the difficulty lays them.
         public void TotalClear()
         {
+            ClearHighlight();
+            ClearScoreHighlight();
+            ClearTiles();
+            foreach (Slot slot in slots)
+                Destroy(slot.gameObject);
+            CreateGrid(false);
         }
 
         public void ReturnToMenu()
         {
+            BackButton();
         }
 
         #region Auto Helper

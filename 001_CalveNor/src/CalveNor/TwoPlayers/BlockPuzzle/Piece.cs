@@ -18,7 +18,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 		public float scaleReduction;
 		public float touchOffset;
 
-		private Transform pivot;
+		public Transform pivot;
 
 		public Slot closestSlot;
 
@@ -367,7 +367,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 				// piece sits on the other side of the board container from the closest slot's
 				// container and no confusion was sent; or, after a confusion, a tile is past the
 				// limits.
-				if ((SlotContainer.IsPositionRotated(this) && (rotation == Vector2Int.down || rotation == Vector2Int.up) && scaleX > 5) || ((!this.closestSlot || this.closestSlot && (SlotContainer.IsPositionRotated(this)?this.closestSlot.container != this.transform.localPosition.y < Board.instance.container.transform.localPosition.y:this.closestSlot.container != this.transform.localPosition.x < Board.instance.container.transform.localPosition.x)) && !BlockPuzzleController.instance.confuseSent) ||
+				if ((SlotContainer.IsPositionRotated(this) && (rotation == Vector2Int.down || rotation == Vector2Int.up) && scaleX > 5) || ((!this.closestSlot || this.closestSlot && (SlotContainer.IsPositionRotated(this)?this.closestSlot.container > 0 != this.transform.localPosition.y < Board.instance.container.transform.localPosition.y:this.closestSlot.container > 0 != this.transform.localPosition.x < Board.instance.container.transform.localPosition.x)) && !BlockPuzzleController.instance.confuseSent) ||
 					((belowLimit || overLimit) && BlockPuzzleController.instance.confuseSent))
 				{
 					shadowContainer.localPosition = tile.spriteRenderer.transform.localPosition;
@@ -641,7 +641,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 
 					// Landing on the other side of the board container from the closest slot's
 					// container always counts as a rotation.
-					if (this.closestSlot && (this.closestSlot.container != this.transform.localPosition.y > Board.instance.container.transform.localPosition.y))
+					if (this.closestSlot && (this.closestSlot.container > 0 != this.transform.localPosition.y > Board.instance.container.transform.localPosition.y))
 					{
 						rotationFound = true;
 					}
@@ -658,8 +658,8 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 						&& ((this.rotation != Vector2.zero && this.rotation != Vector2.right) || tiles.Count > 3)
 						&& !hardAchievementDone)
 						&& (!collider
-						|| Math.Round(closestSlot.row - collider.row, 0) != 0
-						|| Math.Round(closestSlot.column - collider.column, 0) != 0))
+						|| Math.Round((double)(closestSlot.row - collider.row), 0) != 0
+						|| Math.Round((double)(closestSlot.column - collider.column), 0) != 0))
 				{
 					rotationFound = true;
 				}

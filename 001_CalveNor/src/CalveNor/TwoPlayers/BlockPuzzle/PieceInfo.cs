@@ -1,6 +1,7 @@
 using CalveNor.Shared.NPlayers;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace CalveNor.TwoPlayers.BlockPuzzle
@@ -27,5 +28,26 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
         [Il2CppDummyDll.Token(Token = "0x4001C5A")]
         [TextArea(5, 5)]
         public string format;
+
+        public Color color = Color.white;
+
+        // The shape's cells, and the box (width x height) around them from (0, 0).
+        public List<Vector2Int> elements => shape;
+        public int width => shape.Max(p => p.x) + 1;
+        public int height => shape.Max(p => p.y) + 1;
+
+        /// <summary>
+        /// grid[x, y] is true where the shape has a cell.
+        /// </summary>
+        public bool[,] grid
+        {
+            get
+            {
+                bool[,] cells = new bool[width, height];
+                foreach (Vector2Int p in shape)
+                    cells[p.x, p.y] = true;
+                return cells;
+            }
+        }
     }
 }

@@ -29,6 +29,9 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 
         public bool isHighlighted;
 
+        // The tile's picture.
+        public SpriteRenderer image => spriteRenderer;
+
         /// <summary>
         /// Sets the tile colour and shadow alpha every frame from the board mode, the trophy and
         /// the slot under the piece's closest slot.

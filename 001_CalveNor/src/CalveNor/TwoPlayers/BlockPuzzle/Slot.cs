@@ -29,6 +29,22 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 
         // References
         public PieceTile tile;
+        // The piece standing on the slot.
+        public Piece piece;
+
+        // Where a slot lies on the board.
+        public enum BoardPosition
+        {
+            Corner,
+            Edge,
+            Middle,
+        }
+
+        public int row => position.y;
+        public int column => position.x;
+        public Board board => Board.instance;
+        // The slot's height on the board.
+        public float container => transform.localPosition.y;
 
         // Animation
         public float scaleDownDuration;
@@ -98,6 +114,16 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
         public bool IsFree()
         {
             return isFree;
+        }
+
+        public bool IsAvailable()
+        {
+            return isFree && !isBlocked;
+        }
+
+        public void SetHighlight(bool state)
+        {
+            Highlight(state);
         }
 
         public void Highlight(bool state)
