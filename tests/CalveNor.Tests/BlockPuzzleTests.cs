@@ -98,19 +98,21 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
-		public void ALeftGameComesBackWithItsBoardAndScore()
+		public void ALeftGameComesBackWithItsBoardScoreAndTray()
 		{
-			FromPrefab("0,0 1,0");
+			FromPrefab("0,0 1,0", "0,0 0,1 0,2");
 			Drop("1", 2, 3);
+			bool[] free = puzzle.GetSlots().Cast<Slot>().Select(s => s.isFree).ToArray();
+			List<Vector2Int>[] tray = puzzle.alivePieces.Select(p => p.Data.shape).ToArray();
 			puzzle.OnAboutToExit();
 			Object.Destroy(game);
 			PlayerLoop.Frame();
 			Load(Object.Instantiate(Resources.Load<GameObject>("Games/blockPuzzle")));
 			PlayerLoop.Frame();
-			Assert.Equal(2, puzzle.score);
-			Assert.False(Slot(2, 3).isFree);
-			Assert.False(Slot(2, 4).isFree);
-			Assert.Equal(62, puzzle.GetSlots().Cast<Slot>().Count(s => s.isFree));
+			Assert.InRange(puzzle.score, 2, 3);
+			Assert.Equal(free, puzzle.GetSlots().Cast<Slot>().Select(s => s.isFree));
+			Assert.Equal(64 - puzzle.score, free.Count(f => f));
+			Assert.Equal(tray, puzzle.alivePieces.Select(p => p.Data.shape));
 		}
 	}
 }

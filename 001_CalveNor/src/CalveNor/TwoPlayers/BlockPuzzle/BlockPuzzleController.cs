@@ -270,7 +270,21 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
             bool loaded = LoadState();
             CreateGrid(loaded);
             AdjustBackground();
-            CreatePieces(true);
+            if (!loaded || loadedState.alivePieces.Count == 0)
+            {
+                CreatePieces(true);
+                return;
+            }
+            // The tray comes back as it was left: each piece dealt from its own shape alone.
+            List<PieceInfo> allPieces = pieces;
+            Transform[] spots = { left, middle, right };
+            for (int i = 0; i < loadedState.alivePieces.Count; i++)
+            {
+                pieces = new List<PieceInfo> { allPieces.Find(p => p.shape.SequenceEqual(loadedState.alivePieces[i].positions)) };
+                DealPiece(spots[i].position, true);
+            }
+            pieces = allPieces;
+            UpdatePiecesAvailability();
         }
 
         public override void Initialize()
@@ -497,13 +511,17 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
         public void CreatePieces(bool ensureCanPlace = false)
         {
             foreach (Transform spot in new[] { left, middle, right })
-            {
-                CreatePiece(spot.position, ensureCanPlace);
-                alivePieces[alivePieces.Count - 1].transform.SetParent(transform, true);
-                alivePieces[alivePieces.Count - 1].transform.localScale = Vector3.one * scale;
-            }
+                DealPiece(spot.position, ensureCanPlace);
             holderController.nextPiece3 = alivePieces[alivePieces.Count - 1];
             UpdatePiecesAvailability();
+        }
+
+        // A new piece in the tray, part of the game, at the board's scale.
+        void DealPiece(Vector3 position, bool ensureCanPlace)
+        {
+            CreatePiece(position, ensureCanPlace);
+            alivePieces[alivePieces.Count - 1].transform.SetParent(transform, true);
+            alivePieces[alivePieces.Count - 1].transform.localScale = Vector3.one * scale;
         }
 
         /// <summary>
