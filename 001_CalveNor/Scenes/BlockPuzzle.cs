@@ -15,13 +15,6 @@ namespace CalveNor.Scenes
 	/// </summary>
 	static class BlockPuzzle
 	{
-		static readonly string[] Shapes =
-		{
-			"0,0", "0,0 1,0", "0,0 0,1", "0,0 1,0 2,0", "0,0 0,1 0,2", "0,0 1,0 0,1 1,1", "0,0 1,0 2,0 3,0",
-			"0,0 0,1 0,2 0,3", "0,0 1,0 0,1", "0,0 1,0 1,1", "0,0 0,1 1,1", "1,0 0,1 1,1", "0,0 1,0 2,0 1,1",
-			"0,0 1,0 2,0 0,1 1,1 2,1 0,2 1,2 2,2", "0,0 1,0 2,0 3,0 4,0", "0,0 0,1 0,2 1,0 2,0",
-		};
-
 		static void Register()
 		{
 			Resources.AddPrefab("Games/blockPuzzle", Build);
@@ -48,11 +41,13 @@ namespace CalveNor.Scenes
 			controller.frame = Child(root, "Frame", Vector3.zero);
 			controller.frame.AddComponent<SpriteRenderer>();
 
-			Set(controller, "pieces", Shapes.Select((shape, i) => new PieceInfo
+			// One piece a line: its cells "x,y"; the first third easy, then medium, then hard.
+			string[] shapes = Resources.Load<TextAsset>("blockpuzzle").text.Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
+			Set(controller, "pieces", shapes.Select((shape, i) => new PieceInfo
 			{
 				shape = shape.Split(' ').Select(p => new Vector2Int(int.Parse(p.Split(',')[0]), int.Parse(p.Split(',')[1]))).ToList(),
-				difficulty = (Difficulty)(i * 3 / Shapes.Length),
-				color = Color.HSVToRGB(i / (float)Shapes.Length, 0.7f, 1f),
+				difficulty = (Difficulty)(i * 3 / shapes.Length),
+				color = Color.HSVToRGB(i / (float)shapes.Length, 0.7f, 1f),
 			}).ToList());
 			Set(controller, "grids", new List<Grid>
 			{

@@ -45,30 +45,57 @@ namespace CalveNor.Tests
 			PlayerLoop.Run(0.5f);
 		}
 
+		// The first slot where the piece's cell (0, 0) can go with all its cells free, if any.
+		Slot Fit(Piece piece) => puzzle.GetSlots().Cast<Slot>().FirstOrDefault(s => piece.Data.shape.All(c =>
+			s.row + c.y < 8 && s.column + c.x < 8 && puzzle.GetSlots()[s.row + c.y, s.column + c.x].IsAvailable()));
+
 		[Fact]
-		public void StartedFromTheMenuAPieceDroppedOnTheBoardFillsItsSlotsAndScoresItsBlocks()
+		public void StartedFromTheMenuPiecesDroppedWhereTheyFitUntilNoneDoesEndWithTheScoreShown()
 		{
 			Load(GamesFromMenu.Start("blockPuzzle"));
 			PlayerLoop.Run(1f);
-			Piece piece = game.transform.Find("1").GetComponent<Piece>();
-			List<Vector2Int> shape = piece.Data.shape;
-			Slot target = puzzle.GetSlots().Cast<Slot>().First(s => shape.All(c => s.row + c.y < 8 && s.column + c.x < 8 && puzzle.GetSlots()[s.row + c.y, s.column + c.x].IsAvailable()));
+			Piece first = game.transform.Find("1").GetComponent<Piece>();
+			Slot target = Fit(first);
 			Drop("1", target.row, target.column);
+			Assert.All(first.Data.shape, c => Assert.False(Slot(target.row + c.y, target.column + c.x).isFree));
+			Assert.Equal(first.Data.shape.Count, puzzle.score);
+			Assert.Equal(puzzle.score + " pts", GamesFromMenu.Text("Main/Game/UI/TopBar/Score/Score"));
 
-			Assert.All(shape, c => Assert.False(Slot(target.row + c.y, target.column + c.x).isFree));
-			Assert.DoesNotContain(piece, puzzle.alivePieces);
-			Assert.Equal(shape.Count, puzzle.score);
-			Assert.Equal(shape.Count + " pts", GamesFromMenu.Text("Main/Game/UI/TopBar/Score/Score"));
+			for (int moves = 0; moves < 200 && !puzzle.ended; moves++)
+			{
+				Piece piece = puzzle.alivePieces.FirstOrDefault(p => Fit(p) != null);
+				if (piece == null)
+					PlayerLoop.Run(1f);
+				else
+					Drop(piece.name, Fit(piece).row, Fit(piece).column);
+			}
+			PlayerLoop.Run(2f);
+			Assert.True(puzzle.ended);
+			Assert.True(GamesFromMenu.Find("Main/Game/UI/GameOverWithScore").activeSelf);
+			Assert.Equal(puzzle.score.ToString(), GamesFromMenu.Text("Main/Game/UI/GameOverWithScore/Score"));
+		}
+
+		[Theory]
+		[InlineData("0,0 1,0 2,0 3,0", 0, 4, true)]
+		[InlineData("0,0 0,1 0,2 0,3", 4, 0, false)]
+		public void AFullRowOrColumnClearsAndScoresTenABlock(string shape, int row, int column, bool isRow)
+		{
+			FromPrefab(shape);
+			Drop("1", 0, 0);
+			Drop("2", row, column);
+			Assert.Equal(4 + 4 + 8 * 10, puzzle.score);
+			Assert.All(Enumerable.Range(0, 8), i => Assert.True((isRow ? Slot(0, i) : Slot(i, 0)).isFree));
 		}
 
 		[Fact]
-		public void AFullRowClearsAndScoresTenABlock()
+		public void ASecondClearInARowScoresDouble()
 		{
 			FromPrefab("0,0 1,0 2,0 3,0");
 			Drop("1", 0, 0);
-			Drop("2", 0, 4);
-			Assert.Equal(4 + 4 + 8 * 10, puzzle.score);
-			Assert.All(Enumerable.Range(0, 8), c => Assert.True(Slot(0, c).isFree));
+			Drop("2", 1, 0);
+			Drop("3", 0, 4);
+			Drop("1", 1, 4);
+			Assert.Equal(4 * 4 + 80 + 80 * 2, puzzle.score);
 		}
 
 		[Fact]
