@@ -353,8 +353,7 @@ namespace CalveNor.TwoPlayers.Sudoku
       }
 
       isInNotesMode = r.GetBlock(1) == 1;
-      if (isInNotesMode) buttons.notesImage.color = buttons.notesImageColorActive;
-      else buttons.notesImage.color = buttons.notesImageColorNormal;
+      buttons.ActivateNotes(isInNotesMode);
 
       gameIsFinished = r.GetBlock(1) == 1;
       // Time is stored in 32 bits as a truncated int, so any fractional seconds are lost across a
