@@ -10,6 +10,10 @@ public partial class JTransition : MonoBehaviour
 	[Tooltip("If it doesn't have to move (like the UI) leave it static. This allows you to have animations that always start from the same point.")]
 	public bool isStatic;
 
+	// The sprite a hidden piece shows, and the sprites of its reveal.
+	public Sprite transitionSprite;
+	public Sprite[] sprites;
+
 	/// <summary>
 	/// Bool fields named inspector_* hold no data; they exist only so their attributes can draw
 	/// spacing, headers, lines and buttons in the inspector.

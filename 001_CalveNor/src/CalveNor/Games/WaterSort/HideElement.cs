@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using CalveNor.UI;
 using NaughtyAttributes;
 
 namespace CalveNor.Games.WaterSort

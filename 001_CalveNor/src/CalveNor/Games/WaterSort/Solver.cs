@@ -41,6 +41,13 @@ namespace CalveNor.Games.WaterSort
         }
         public State state;
         bool needsAbort = false;
+        public Solver(State state)
+        {
+            this.state = state;
+            N = state.N;
+            visitedAlready = new Dictionary<long, SolutionInf>();
+            visitedAlready2 = new HashSet<long>();
+        }
         class StatePlusStuff
         {
             public State state;
@@ -331,11 +338,18 @@ namespace CalveNor.Games.WaterSort
         {
             needsAbort = true;
         }
-        public StateP state;
+        public State state;
         bool needsAbort = false;
+        public SolverP(State state)
+        {
+            this.state = state;
+            N = state.N;
+            visitedAlready = new Dictionary<long, SolutionInf>();
+            visitedAlready2 = new HashSet<long>();
+        }
         private class StatePlusStuff
         {
-            public StateP state;
+            public State state;
             //the move that we got here with
             public sbyte from, to;
         }
@@ -408,7 +422,7 @@ namespace CalveNor.Games.WaterSort
                     val += newVal;
                 }
 
-                StateP s = new StateP(sps.state.N);
+                State s = new State(sps.state.N);
                 Array.Copy(sps.state.vals, s.vals, sps.state.N);
                 s.vals[x] &= (uint)((1L << (32 - sizeX * 8)) - 1);
                 s.vals[y] = val;

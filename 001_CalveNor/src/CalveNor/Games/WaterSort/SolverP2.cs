@@ -25,6 +25,37 @@ namespace CalveNor.Games.WaterSort
             public sbyte from, to;
         }
         StateP2 stateNew;
+        public SolverP2(State state) : this(new StateP2(Array.ConvertAll(state.vals, v => (int)v)))
+        {
+        }
+        SolverP2(StateP2 state)
+        {
+            this.state = state;
+            N = nn = state.vals.Length;
+            visitedAlready = new Dictionary<long, SolutionInf>();
+            visitedAlready2 = new HashSet<long>();
+        }
+        public SolutionInf Solve(long hash)
+        {
+            if (needsAbort)
+            {
+                return new SolutionInf(-1);
+            }
+            if (visitedAlready.ContainsKey(hash))
+            {
+                return visitedAlready[hash];
+            }
+            if (!visitedAlready2.Add(hash))
+            {
+                return new SolutionInf(-1);
+            }
+            SolutionInf ans = new SolverP2(new StateP2(stateNew.vals)).Solve2();
+            if (ans.solutionMinDepth != -1)
+            {
+                visitedAlready.Add(hash, ans);
+            }
+            return ans;
+        }
         void TryAllPositionsFrom(StatePlusStuff sps, List<List<List<StatePlusStuff>>> states, int x, int y, ref int newStates)
         {
             int colorsX;
@@ -230,5 +261,26 @@ namespace CalveNor.Games.WaterSort
         internal static void Sandbox()
         {
         }
+    }
+
+    /// <summary>
+    /// A State kept in signed words, for SolverP2; it reads its tubes as State does.
+    /// </summary>
+    public class StateP2
+    {
+        public int[] vals;
+        public StateP2(int[] vals)
+        {
+            this.vals = (int[])vals.Clone();
+        }
+        State AsState()
+        {
+            return new State { vals = Array.ConvertAll(vals, v => (uint)v), N = vals.Length };
+        }
+        public long Hash64() => AsState().Hash64();
+        public (int, int) GetTopColorAndSize(int idx) => AsState().GetTopColorAndSize(idx);
+        public bool IsFull(int idx) => AsState().IsFull(idx);
+        public bool IsUnfinished(int idx) => AsState().IsUnfinished(idx);
+        public bool Solved() => AsState().Solved();
     }
 }

@@ -109,9 +109,10 @@ namespace CalveNor.Games.WaterSort
         }
         public bool Solved()
         {
+            // Solved when every tube is empty or full of one colour.
             for (int i = 0; i < N; i++)
             {
-                if (IsUnfinished(i))
+                if (IsUnfinished(i) || (vals[i] != 0 && !IsFull(i)))
                 {
                     return false;
                 }
@@ -151,7 +152,7 @@ namespace CalveNor.Games.WaterSort
         /// Scans down from slot 3. For example, if slots 3 and 2 hold colour 5 and slot 1 differs,
         /// it returns (5, 2).
         /// </summary>
-        private (int, int) GetTopColorAndSize(int idx)
+        public (int, int) GetTopColorAndSize(int idx)
         {
             byte col0 = (byte)GetVal(idx, 3);
             if (col0 == 0)
