@@ -66,7 +66,6 @@ namespace CalveNor.Scenes
 			Set(bottle, "bottleSR", glass);
 			bottle.bottleMaskSR = Child(moving, "Liquid", Vector3.zero).AddComponent<SpriteRenderer>();
 			bottle.bottleMaskSR.sprite = Sprite("watersort_bottle_mask");
-			bottle.bottleMaskSR.sharedMaterial = new Material(Shader.Find("WaterSort/Liquid"));
 			SpriteRenderer[] layers = new SpriteRenderer[Layers];
 			for (int i = 0; i < Layers; i++)
 			{
@@ -87,10 +86,10 @@ namespace CalveNor.Scenes
 			Set(bottle, "onlyPlayNonEmptyBottlesForSolvedEffect", true);
 			Set(bottle, "setColorForSolvedEffect", true);
 			bottle.hideElements = new List<HideElement>();
-			bottle.timeToMove = 0.25f;
-			bottle.timeToMoveBack = 0.25f;
-			bottle.timeToRotate = 0.5f;
-			bottle.timeToRotateBack = 0.25f;
+			bottle.timeToMove = 0.15f;
+			bottle.timeToMoveBack = 0.15f;
+			bottle.timeToRotate = 0.25f;
+			bottle.timeToRotateBack = 0.15f;
 			bottle.delayBeforeStartMoveBack = 0.05f;
 			return root;
 		}

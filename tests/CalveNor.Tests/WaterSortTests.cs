@@ -69,5 +69,71 @@ namespace CalveNor.Tests
 			Assert.Equal("002", GamesFromMenu.Text("Main/Game/UI/TopBar/Level/Text"));
 			Assert.Equal("1202 1102 1020  ", Board);
 		}
+
+		// Fills the level's bottles as the controller does when it loads a level.
+		void SetBoard(params string[] contents)
+		{
+			for (int i = 0; i < contents.Length; i++)
+			{
+				Bottle(i).Reset(false);
+				foreach (char c in contents[i])
+					Bottle(i).AddColor(c - '0');
+				Bottle(i).Init();
+			}
+		}
+
+		[Fact]
+		public void ARefusedPourPutsTheBottleBackAndALegalOnePours()
+		{
+			Prefab();
+			Pour(0, 1);
+			Assert.Equal("0001 1112 2220  ", Board);
+			Assert.Equal(0f, Bottle(0).transform.Find("Moving").localPosition.y);
+			Pour(0, 3);
+			Assert.Equal("000 1112 2220 1 ", Board);
+			Assert.Equal(Vector3.zero, Bottle(0).transform.Find("Moving").localPosition);
+		}
+
+		[Fact]
+		public void APourTakesTheTopRunAsFarAsItFitsAndUndoReturnsIt()
+		{
+			Prefab();
+			SetBoard("0111", "221", "0", "", "");
+			Pour(0, 1);
+			Assert.Equal("011 2211 0  ", Board);
+			Pour(0, 4);
+			Assert.Equal("0 2211 0  11", Board);
+			HostInput.Tap(game.transform.Find("Undo").gameObject);
+			PlayerLoop.Run(1f);
+			Assert.Equal("011 2211 0  ", Board);
+		}
+
+		[Fact]
+		public void SolvedWhenEveryBottleIsEmptyOrFullOfOneColour()
+		{
+			Prefab();
+			WaterSortController c = game.GetComponent<WaterSortController>();
+			Assert.False(c.ToState().Solved());
+			SetBoard("0000", "1111", "222", "2", "");
+			Assert.False(c.ToState().Solved());
+			SetBoard("0000", "1111", "2221", "", "");
+			Assert.False(c.ToState().Solved());
+			SetBoard("0000", "1111", "2222", "", "");
+			Assert.True(c.ToState().Solved());
+		}
+
+		[Fact]
+		public void TheSolverFindsAShortestSolutionOrNone()
+		{
+			Prefab();
+			WaterSortController c = game.GetComponent<WaterSortController>();
+			SolutionInf s = new Solver(c.ToState()).Solve();
+			Assert.Equal(4, s.solutionMinDepth);
+			Assert.Contains((s.bestFirstMoveFrom, s.bestFirstMoveTo), new (sbyte, sbyte)[] { (0, 3), (0, 4), (1, 3), (1, 4), (2, 3), (2, 4) });
+			SetBoard("0101", "1010", "", "", "");
+			Assert.Equal(7, new Solver(c.ToState()).Solve().solutionMinDepth);
+			SetBoard("0101", "1010", "2222", "3333", "4444");
+			Assert.Equal(-1, new Solver(c.ToState()).Solve().solutionMinDepth);
+		}
 	}
 }

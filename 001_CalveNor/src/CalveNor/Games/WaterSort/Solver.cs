@@ -357,198 +357,72 @@ namespace CalveNor.Games.WaterSort
         {
             return Solve(state.Hash64());
         }
-        void TryAllPositionsFrom(StatePlusStuff sps, List<List<List<StatePlusStuff>>> states, int x, int y, ref int newStates)
+        /// <summary>
+        /// The pour from tube x to tube y: the top run of x, as much of it as fits, onto an empty y or a y with the
+        /// same top colour. A state not met before joins the next layer with the first pour of its path.
+        /// </summary>
+        void TryAllPositionsFrom(StatePlusStuff sps, List<StatePlusStuff> next, int x, int y, ref int newStates)
         {
             int colorsX;
             int sizeX;
             (colorsX, sizeX) = sps.state.GetTopColorAndSize(x);
-            if (colorsX == -1)
+            if (colorsX == -1 || y == x || sps.state.IsFull(y))
             {
-                //nothing in X, can't pour in Y
                 return;
             }
-            for (int i = 0; i < 2; i++)
+            int colorsY;
+            int cts;
+            (colorsY, cts) = sps.state.GetTopColorAndSize(y);
+            if (colorsY != -1 && colorsX != colorsY)
             {
-                //0 looks at every place we can pour to
-                //1 does the move where we pour w/o seeing the bottom stuff
-                if (y == x)
-                {
-                    continue;
-                }
-
-                if (sps.state.IsFull(y))
-                {
-                    continue;
-                }
-                uint val;
-                int colorsY;
-                int cts;
-                (colorsY, cts) = sps.state.GetTopColorAndSize(y);
-                if (colorsY == -1)
-                {
-                    if (i == 1)
-                    {
-                        //don't continue if the right thing is being empty
-                        return;
-                    }
-                    //y is empty
-                    val = sps.state.vals[x] & ~((1u << (sizeX * 8)) - 1);
-                }
-                else if (sps.state.IsUnfinished(y))
-                {
-                    continue;
-                }
-                else if (i == 0 && colorsX != colorsY)
-                {
-                    continue;
-                }
-                else
-                {
-                    //valid move
-                    int newLoc = sizeX + cts;
-
-                    uint newVal = sps.state.vals[x] << (32 - sizeX * 8);
-
-                    if (newLoc < 4)
-                    {
-                        uint m = ((1u << ((4 - newLoc) * 8)) - 1u);
-                        val = sps.state.vals[y] & m;
-                        newVal &= ~m;
-                    }
-                    else
-                    {
-                        val = 0;
-                    }
-                    val += newVal;
-                }
-
-                State s = new State(sps.state.N);
-                Array.Copy(sps.state.vals, s.vals, sps.state.N);
-                s.vals[x] &= (uint)((1L << (32 - sizeX * 8)) - 1);
-                s.vals[y] = val;
-
-                long hash = s.Hash64();
-                var tu = s.GetTopColorAndSize(x);
-                if (visitedAlready.ContainsKey(hash))
-                {
-                    continue;
-                }
-                if (needsAbort)
-                {
-                    return;
-                }
-                if (tu.Item1 == -1)
-                {
-                    try
-                    {
-                        visitedAlready2.Add(hash);
-                    }
-                    catch
-                    {
-                        needsAbort = true;
-                        return;
-                    }
-                    SolutionInf ans = Solve(hash);
-                    ans.solutionMinDepth += 1;
-                    visitedAlready.Add(hash, new SolutionInf(ans.solutionMinDepth));
-                    if (sps.from == -1)
-                    {
-                        ans.bestFirstMoveFrom = (sbyte)x;
-                        ans.bestFirstMoveTo = (sbyte)y;
-                    }
-                    else
-                    {
-                        ans.bestFirstMoveFrom = sps.from;
-                        ans.bestFirstMoveTo = sps.to;
-                    }
-                    return;
-                }
-                newStates++;
-                try
-                {
-                    states[tu.Item1][tu.Item2].Add(new StatePlusStuff() { state = s, from = (sbyte)x, to = (sbyte)y });
-                }
-                catch
-                {
-                    if (needsAbort && needsAbort)
-                        continue;
-                    else
-                    {
-                        needsAbort = true;
-                        return;
-                    }
-                }
+                return;
             }
-
-
-
+            // The top layer is the low byte: n layers leave the bottom of x's word and go under y's.
+            int n = Math.Min(sizeX, 4 - sps.state.GetNumBlocks(y));
+            State s = sps.state.Clone();
+            s.vals[x] = (uint)((ulong)s.vals[x] >> (n * 8));
+            s.vals[y] = (uint)(((ulong)s.vals[y] << (n * 8)) | (sps.state.vals[x] & ((1UL << (n * 8)) - 1)));
+            if (!visitedAlready2.Add(s.Hash64()))
+            {
+                return;
+            }
+            newStates++;
+            next.Add(new StatePlusStuff() { state = s, from = sps.from == -1 ? (sbyte)x : sps.from, to = sps.from == -1 ? (sbyte)y : sps.to });
         }
+
         public SolutionInf Solve2()
         {
-            List<List<List<StatePlusStuff>>> states = new List<List<List<StatePlusStuff>>>();
+            // Breadth first, a layer a pour: the first solved state met is a shortest solution.
+            List<StatePlusStuff> layer = new List<StatePlusStuff>() { new StatePlusStuff() { from = -1, to = -1, state = state } };
+            visitedAlready2.Add(state.Hash64());
             int newStates = 0;
-
-            for (int i = 1; i <= 4; i++)
+            for (short depth = 0; layer.Count > 0; depth++)
             {
-                List<List<StatePlusStuff>> aa = new List<List<StatePlusStuff>>();
-                for (int j = 0; j <= 4; j++)
-                {
-                    aa.Add(new List<StatePlusStuff>());
-                }
-                states.Add(aa);
-            }
-            states[0][3].Add(new StatePlusStuff() { from = -1, to = -1, state = state });
-
-
-            for (int y = 1; y < 4; y++)
-            {
-                for (int x = 1; x <= 4; x++)
-                {
-                    TryAllPositionsFrom(states[0][3][0], states, 0, x, ref newStates);
-                    TryAllPositionsFrom(states[0][3][0], states, x, 0, ref newStates);
-                }
-            }
-
-            for (int L = 2; L <= N + 1; L++)
-            {
-                for (int B = L - 3; B < 5; B++)
+                List<StatePlusStuff> next = new List<StatePlusStuff>();
+                foreach (StatePlusStuff staunch in layer)
                 {
                     if (needsAbort)
                     {
                         return new SolutionInf(-1);
                     }
-                    for (int i = 0; i < states[L - 2][B].Count; i++)
+                    if (staunch.state.Solved())
                     {
-                        if (needsAbort)
+                        return new SolutionInf(depth, staunch.from, staunch.to);
+                    }
+                    for (int x = 0; x < N; x++)
+                    {
+                        for (int y = 0; y < N; y++)
                         {
-                            return new SolutionInf(-1);
-                        }
-
-                        StatePlusStuff staunch = states[L - 2][B][i];
-                        if (L == N + 1)
-                        {
-                            if (staunch.state.Solved())
-                            {
-                                return new SolutionInf(2);
-                            }
-                            break;
-
-                        }
-
-                        for (int y = 1; y < 5; y++)
-                        {
-                            for (int x = 1; x < 5; x++)
-                            {
-                                TryAllPositionsFrom(staunch, states, x, y, ref newStates);
-                                TryAllPositionsFrom(staunch, states, y, x, ref newStates);
-                            }
+                            TryAllPositionsFrom(staunch, next, x, y, ref newStates);
                         }
                     }
                 }
+                layer = next;
             }
             //if we get here, there isn't a solution
             return new SolutionInf(-1);
         }
+
         public SolutionInf Solve(long hash)
         {
             if (needsAbort)

@@ -180,9 +180,13 @@ namespace CalveNor.Games.WaterSort
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public int GetNumBlocks(int idx)
         {
-            // Adds 2^31 before shifting down by 28, so the result depends only on the top four
-            // bits of the word.
-            return (int)((vals[idx] + (1u << 31)) >> 28);
+            // One block a non-zero byte, from the low byte up.
+            int n = 0;
+            for (uint v = vals[idx]; v != 0; v >>= 8)
+            {
+                n++;
+            }
+            return n;
         }
         public int GetNumBlocks()
         {
@@ -282,13 +286,12 @@ namespace CalveNor.Games.WaterSort
 
         public long Hash64()
         {
-            // Packs tubes 0 to 2 as 24 bits each after dropping their low byte, and adds tube 3 at
-            // bit 56, so the fields overlap. Only the first four tubes are read.
-            long retVal =
-            (long)(vals[0] >> 8) +
-            ((long)(vals[1] >> 8) << 24) +
-            ((long)(vals[2] >> 8) << 48) +
-            ((long)(vals[3]) << 56);
+            // Every tube counts.
+            long retVal = 0;
+            for (int i = 0; i < N; i++)
+            {
+                retVal = retVal * 1000003 + vals[i];
+            }
             return retVal;
         }
         public override int GetHashCode()
