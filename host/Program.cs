@@ -26,8 +26,9 @@ static class Program
 			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 				continue;
-			// A path is the rest of the line (names may hold spaces); drag's last two words are X Y.
-			string path = string.Join(" ", words.Skip(1).Take(words[0] == "drag" ? words.Length - 3 : words.Length));
+			// A path is the rest of the line (names may hold spaces); drag's last words are X Y pairs.
+			int numbers = words[0] == "drag" ? Enumerable.Reverse(words).TakeWhile(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out _)).Count() / 2 * 2 : 0;
+			string path = string.Join(" ", words.Skip(1).Take(words.Length - 1 - numbers));
 			GameObject target = words[0] == "tap" || words[0] == "drag" ? HostPath.Find(path) : null;
 			switch (words[0])
 			{
@@ -41,7 +42,7 @@ static class Program
 					HostInput.Tap(target);
 					break;
 				case "drag" when target != null:
-					HostInput.Drag(target, new Vector3(float.Parse(words[^2], CultureInfo.InvariantCulture), float.Parse(words[^1], CultureInfo.InvariantCulture)));
+					HostInput.Drag(target, Enumerable.Range(0, numbers / 2).Select(i => new Vector3(float.Parse(words[words.Length - numbers + 2 * i], CultureInfo.InvariantCulture), float.Parse(words[words.Length - numbers + 2 * i + 1], CultureInfo.InvariantCulture))).ToArray());
 					break;
 				case "tap":
 				case "drag":

@@ -3,11 +3,25 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization.Metadata;
 using UnityEngine;
 
 public static class ES3
 {
-	static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+	// Public fields and settable properties; what ES3 keeps apart (object references) or in its own form (grids) is left out.
+	static readonly JsonSerializerOptions options = new JsonSerializerOptions
+	{
+		IncludeFields = true,
+		IgnoreReadOnlyProperties = true,
+		TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { t => RemoveWhere(t.Properties, p => typeof(Object).IsAssignableFrom(p.PropertyType) || p.PropertyType.IsArray && p.PropertyType.GetArrayRank() > 1) } },
+	};
+
+	static void RemoveWhere(IList<JsonPropertyInfo> properties, System.Func<JsonPropertyInfo, bool> leaveOut)
+	{
+		for (int i = properties.Count - 1; i >= 0; i--)
+			if (leaveOut(properties[i]))
+				properties.RemoveAt(i);
+	}
 	// Files read or written so far, by full path; Save writes through, so this only saves reads.
 	static readonly Dictionary<string, JsonObject> cache = new Dictionary<string, JsonObject>();
 

@@ -35,17 +35,22 @@ namespace UnityEngine
 			Frame(() => f.Up(f.start));
 		}
 
-		// A touch on the object that moves to worldTarget over a few frames, then lifts there.
-		public static void Drag(GameObject target, Vector3 worldTarget)
+		// A touch on the object that moves through the world points (each over a few frames), then lifts at the last.
+		public static void Drag(GameObject target, params Vector3[] worldPath)
 		{
 			Finger f = new Finger(target);
 			Frame(f.Down);
-			for (int i = 1; i <= DragSteps; i++)
+			Vector2 from = f.start;
+			foreach (Vector3 point in worldPath)
 			{
-				Vector2 p = Vector2.Lerp(f.start, worldTarget, i / (float)DragSteps);
-				Frame(() => f.Move(p));
+				for (int i = 1; i <= DragSteps; i++)
+				{
+					Vector2 p = Vector2.Lerp(from, point, i / (float)DragSteps);
+					Frame(() => f.Move(p));
+				}
+				from = point;
 			}
-			Frame(() => f.Up(worldTarget));
+			Frame(() => f.Up(from));
 		}
 
 		// A key press: GetKeyDown in one frame, GetKeyUp in the next (Escape is the back button).

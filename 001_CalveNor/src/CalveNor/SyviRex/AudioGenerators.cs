@@ -19,7 +19,7 @@ public class AudioGenerators : MonoBehaviour {
     public DualOscillator[] oneShot;
     public DualOscillator oscillator1, oscillator2;
 
-    // The notes of adsrs and the number of one-shots: Awake makes those voices and the click, silent
+    // The notes of adsrs and the number of one-shots: Awake makes those voices, the click and the free ones, silent
     // until played.
     public double[] adsrFrequencies;
     public int oneShotCount = 1;
@@ -28,6 +28,8 @@ public class AudioGenerators : MonoBehaviour {
         adsrs = adsrFrequencies.Select(Voice).ToArray();
         clickOsc = Voice(440);
         oneShot = Enumerable.Range(0, oneShotCount).Select(i => Voice(440)).ToArray();
+        oscillator1 = Voice(440);
+        oscillator2 = Voice(440);
     }
 
     private static DualOscillator Voice(double freq) {

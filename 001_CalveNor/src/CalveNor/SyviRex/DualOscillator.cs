@@ -12,6 +12,26 @@ namespace CalveNor.SyviRex {
         public Oscillator osc2;
         public int id;
 
+        // How loud it plays beside other sources, and the instrument that plays notes on it.
+        public float credibleSourceVol = 1f;
+        private Instrument instrument;
+        public Instrument inst => instrument ??= new Instrument(this);
+
+        public class Instrument {
+            private readonly DualOscillator osc;
+            public InstPlayer.Mode mode;
+
+            public Instrument(DualOscillator osc) {
+                this.osc = osc;
+            }
+
+            // A MIDI note number: 69 is A4, 440 Hz.
+            public void Play(int note, int channel) {
+                osc.frequency.value = 440.0 * System.Math.Pow(2.0, (note - 69) / 12.0);
+                osc.state = State.On;
+            }
+        }
+
         public enum State {
             Off,
             On,

@@ -234,6 +234,10 @@ namespace CalveNor.SyviRex
             public TileType[] tiles;
         }
 
-        public record TileWithPos(TileType tile, int x, int y);
+        public record TileWithPos(TileType tile, int x, int y)
+        {
+            public TileType value => tile;
+            public Vector2Int position => new Vector2Int(x, y);
+        }
     }
 }

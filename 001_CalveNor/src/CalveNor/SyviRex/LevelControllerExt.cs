@@ -13,7 +13,7 @@ namespace CalveNor.SyviRex
     /// needs; the view drives it through the public members (restart, exit, pause, tracking,
     /// banner, tapping).
     /// </summary>
-    public class LevelControllerExt : LevelController
+    public partial class LevelControllerExt : LevelController
     {
         /// <summary>
         /// Reasons the view may hold tapping off; each one is held and released on its own.

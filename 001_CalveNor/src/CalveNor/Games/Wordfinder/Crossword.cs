@@ -7,10 +7,6 @@ using Newtonsoft.Json;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using CalveNor.Ads;
-using CalveNor.Analytics;
-using CalveNor.Effects;
-using CalveNor.Pausing;
 using CalveNor.SyviRex;
 
 namespace CalveNor.Games.Wordfinder
@@ -41,6 +37,14 @@ namespace CalveNor.Games.Wordfinder
 
         [JsonProperty]
         public Vec2I Dir { get => dir; set => dir = value; }
+
+        /// <summary>
+        /// Found by the player yet; and where it lies in the tile grid (rows from the top): across or down,
+        /// its start along that line, and the line's own row or column.
+        /// </summary>
+        [JsonProperty] public bool guessed;
+        [JsonProperty] public bool horiz;
+        [JsonProperty] public int index, indexOriginal;
 
         
         public IEnumerable<LetterAndPos> AllLetters {
@@ -79,6 +83,33 @@ namespace CalveNor.Games.Wordfinder
         public Grid2D<char> grid = new Grid2D<char>();
 
         public List<string> Words => words.Select(wp => wp.word).ToList();
+
+        // The grid of tiles that shows it, its size, and the tries at it.
+        public CrosswordGrid TileGrid;
+        public int width => grid.Width;
+        public int height => grid.Height;
+        public int Attempts { get; set; }
+
+        /// <summary>
+        /// A crossword from a level's lines, as AsString writes them: each "word,x,y,dx,dy" places a word (y up),
+        /// other lines are skipped.
+        /// </summary>
+        public static Crossword CreateFromPuzzle(List<string> puzzle) {
+            var crossword = new Crossword();
+            foreach (string line in puzzle) {
+                string[] f = line.Split(',');
+                if (f.Length == 5)
+                    crossword.AddWord(f[0], new Vector2Int(int.Parse(f[1]), int.Parse(f[2])), new Vector2Int(int.Parse(f[3]), int.Parse(f[4])));
+            }
+            crossword.Crop();
+            return crossword;
+        }
+
+        /// <summary>
+        /// The letters the keys need: each as many times as one word holds it at most.
+        /// </summary>
+        public string KeyLetters => new string(words.SelectMany(wp => wp.word.GroupBy(c => c).Select(g => (c: g.Key, n: g.Count())))
+            .GroupBy(cn => cn.c).SelectMany(g => Enumerable.Repeat(g.Key, g.Max(cn => cn.n))).ToArray());
 
         /// <summary>
         /// When creating a crossword grid programatically,

@@ -11,6 +11,9 @@ namespace CalveNor.Games.Wordfinder;
 [Serializable]
 public class LetterState
 {
+	// A letter judged right, misplaced, or not judged.
+	public static readonly LetterState Right = new LetterState(), WrongPosition = new LetterState(), None = new LetterState();
+
 	[Token(Token = "0x4002646")]
 	[FieldOffset(Offset = "0x10")]
 	public Color fillColor;

@@ -3,23 +3,72 @@ using System;
 using CalveNor.SyviRex;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
 namespace CalveNor.Games.Wordfinder
 {
-    public class Key : KeyBase
+    public class Key : KeyBase, IPointerDownHandler, IDragHandler, IPointerUpHandler
     {
-        public LetterState state{
+        public LetterState letterState{
             get;
             private set;
         }
+
+        public char letter;
+        public LetterState normalState;
+        public LetterState selectedState;
+        public LetterState disabledState;
+        // Where the key sits around the circle; a shuffle swaps these between keys.
+        public Vector2 relativeStartPosition;
+        public Vector2 homePosition;
+        public Keyboard keyboard;
+        private KeyState keyState;
+        private bool isSelected;
+
+        public RectTransform rectTransform => (RectTransform)transform;
+
+        /// <summary>
+        /// Normal or disabled; a disabled key shows no letter and can't be selected.
+        /// </summary>
+        public KeyState state{
+            get => keyState;
+            set{
+                keyState = value;
+                isSelected = false;
+                ShowLook();
+                gameObject.SetActive(value != KeyState.Disabled);
+            }
+        }
+
+        public void SetSelected(bool selected){
+            isSelected = selected;
+            ShowLook();
+        }
+
+        private void ShowLook(){
+            LetterState look = keyState == KeyState.Disabled ? disabledState : isSelected ? selectedState : normalState;
+            fill.color = look.fillColor;
+            text.color = look.textColor;
+        }
+
+        // A touch counts on the key within its own size.
+        public bool Contains(Vector2 worldPos){
+            return Vector2.Distance(worldPos, GetCenterPos()) <= rectTransform.rect.width / 2f;
+        }
+
+        public void OnPointerDown(PointerEventData eventData) => keyboard?.OnTouchBegan(this);
+
+        public void OnDrag(PointerEventData eventData) => keyboard?.OnTouchMoved(eventData.position);
+
+        public void OnPointerUp(PointerEventData eventData) => keyboard?.OnTouchEnded(this);
 
         [SerializeField]
         private Image fill;
 
         [SerializeField]
-        private TextMeshProUGUI text;
+        public TextMeshProUGUI text;
 
         private Color textColor;
 
@@ -37,7 +86,7 @@ namespace CalveNor.Games.Wordfinder
         }
 
         public void SetState(LetterState state){
-            this.state = state;
+            this.letterState = state;
 
             var colorful = CalculationVariableManager.instance.colourful;
 
@@ -100,6 +149,12 @@ namespace CalveNor.Games.Wordfinder
 
         public bool IncomingLetter{ get; set; }
 
+        // Its height in the row, moved by a shake.
+        public float y{
+            get => transform.localPosition.y;
+            set => transform.localPosition = new Vector3(transform.localPosition.x, value, transform.localPosition.z);
+        }
+
         public Sequence lastShakeSeq;
 
         /// <summary>
@@ -128,16 +183,18 @@ namespace CalveNor.Games.Wordfinder
 
             // States not listed fall back to the empty colour's ColorB.
             fill.color = state switch{
-                TileState.Empty => colorShortfifted.emptyColor.ColorA,
-                TileState.Typed => colorShortfifted.typedColor,
-                TileState.Wrong => colorShortfifted.wrongColor,
-                TileState.WrongPosition => colorShortfifted.misplacedColor,
-                TileState.Right => colorShortfifted.rightColor,
+                _ when state == TileState.Empty => colorShortfifted.emptyColor.ColorA,
+                _ when state == TileState.Typed => colorShortfifted.typedColor,
+                _ when state == TileState.Wrong => colorShortfifted.wrongColor,
+                _ when state == TileState.WrongPosition => colorShortfifted.misplacedColor,
+                _ when state == TileState.Right => colorShortfifted.rightColor,
                 _ => colorShortfifted.emptyColor.ColorB,
             };
         }
 
         public void Reset(TileState emptyState){
+            SetLetter(' ');
+            SetState(emptyState);
         }
     }
 }

@@ -11,6 +11,9 @@ namespace CalveNor.Games.Wordfinder;
 [Serializable]
 public class TileState
 {
+	// What a tile shows: nothing, a letter, or a guess judged wrong, misplaced or right.
+	public static readonly TileState Empty = new TileState(), Typed = new TileState(), Wrong = new TileState(), WrongPosition = new TileState(), Right = new TileState();
+
 	[Token(Token = "0x4002650")]
 	[FieldOffset(Offset = "0x10")]
 	public Color fillColor;

@@ -61,7 +61,7 @@ namespace CalveNor.Games.Wordfinder
 		{
 			public int level;
 			public Language lang;
-			public NPlayers.Difficulty diff;
+			public Shared.NPlayers.Difficulty diff;
 			public List<string> words;
 		}
 
@@ -169,7 +169,7 @@ namespace CalveNor.Games.Wordfinder
 		}
 
 		[ReadOnly]
-		TimerExcludingAppPauses puzzleTimer;
+		TimerExcludingAppPauses puzzleTimer = new TimerExcludingAppPauses();
 
 		long TimeSoFarOnThisPuzzle
 		{
@@ -220,12 +220,12 @@ namespace CalveNor.Games.Wordfinder
 			return GetSettings(_game.currDifficulty);
 		}
 
-		private Settings GetSettings(NPlayers.Difficulty diff)
+		private Settings GetSettings(Shared.NPlayers.Difficulty diff)
 		{
 			switch (diff)
 			{
-				case NPlayers.Difficulty.Easy: return easySettings;
-				case NPlayers.Difficulty.Hard: return hardSettings;
+				case Shared.NPlayers.Difficulty.Easy: return easySettings;
+				case Shared.NPlayers.Difficulty.Hard: return hardSettings;
 				default: return mediumSettings;
 			}
 		}
@@ -246,18 +246,18 @@ namespace CalveNor.Games.Wordfinder
 				string remoteConfigKey = null;
 				var diff = _game.currDifficulty;
 
-				if (diff == NPlayers.Difficulty.Easy
+				if (diff == Shared.NPlayers.Difficulty.Easy
 					&& !lang.IsIndia())
 					remoteConfigKey = GlobalFastSettingsVars.PK_WORDFINDER_LEVEL_SET_1_ENG_EASY;
-				else if (diff == NPlayers.Difficulty.Medium
+				else if (diff == Shared.NPlayers.Difficulty.Medium
 					&& !lang.IsIndia())
 					remoteConfigKey = GlobalFastSettingsVars.PK_WORDFINDER_LEVEL_SET_1_ENG_MEDIUM;
-				else if (diff == NPlayers.Difficulty.Hard
+				else if (diff == Shared.NPlayers.Difficulty.Hard
 					&& !lang.IsIndia())
 					remoteConfigKey = GlobalFastSettingsVars.PK_WORDFINDER_LEVEL_SET_1_ENG_HARD;
 				else if (lang.IsIndia())
 					remoteConfigKey = GlobalFastSettingsVars.PK_WORDFINDER_LEVEL_SET_1_INDIA;
-				else if (diff == NPlayers.Difficulty.Disabled)
+				else if (diff == Shared.NPlayers.Difficulty.Disabled)
 					remoteConfigKey = GlobalFastSettingsVars.PK_WORDFINDER_LEVEL_SET_1_LANG;
 				else
 					Debug.LogError($"'{diff}' & '{lang}' configuration not accounted for");
@@ -274,18 +274,18 @@ namespace CalveNor.Games.Wordfinder
 					Analytics.Instance.LogEvent(JFAnalytics.EVENT_TYPE_WORDFINDER, properties);
 				}
 
-				if (diff == NPlayers.Difficulty.Easy
+				if (diff == Shared.NPlayers.Difficulty.Easy
 					&& !lang.IsIndia())
 					eng1SetNum = newValue;
-				else if (diff == NPlayers.Difficulty.Medium
+				else if (diff == Shared.NPlayers.Difficulty.Medium
 					&& !lang.IsIndia())
 					eng2SetNum = newValue;
-				else if (diff == NPlayers.Difficulty.Hard
+				else if (diff == Shared.NPlayers.Difficulty.Hard
 					&& !lang.IsIndia())
 					eng3SetNum = newValue;
 				else if (lang.IsIndia())
 					indiaSetNum = newValue;
-				else if (diff == NPlayers.Difficulty.Disabled)
+				else if (diff == Shared.NPlayers.Difficulty.Disabled)
 					languageSetNum = newValue;
 			}
 #endif
@@ -296,15 +296,15 @@ namespace CalveNor.Games.Wordfinder
 			if (indiaSetNum < 0) indiaSetNum = NonEnglishLevelSet;
 			if (languageSetNum < 0) languageSetNum = NonEnglishLevelSet;
 
-			if (_game.currDifficulty == NPlayers.Difficulty.Easy && !lang.IsIndia())
+			if (_game.currDifficulty == Shared.NPlayers.Difficulty.Easy && !lang.IsIndia())
 				return eng1SetNum >= 0 ? $"_{eng1SetNum:00}" : "";
-			else if (_game.currDifficulty == NPlayers.Difficulty.Medium && !lang.IsIndia())
+			else if (_game.currDifficulty == Shared.NPlayers.Difficulty.Medium && !lang.IsIndia())
 				return eng2SetNum >= 0 ? $"_{eng2SetNum:00}" : "";
-			else if (_game.currDifficulty == NPlayers.Difficulty.Hard && !lang.IsIndia())
+			else if (_game.currDifficulty == Shared.NPlayers.Difficulty.Hard && !lang.IsIndia())
 				return eng3SetNum >= 0 ? $"_{eng3SetNum:00}" : "";
 			else if (lang.IsIndia())
 				return indiaSetNum >= 0 ? $"_{indiaSetNum:00}" : "";
-			else if (_game.currDifficulty == NPlayers.Difficulty.Disabled)
+			else if (_game.currDifficulty == Shared.NPlayers.Difficulty.Disabled)
 				return languageSetNum >= 0 ? $"_{languageSetNum:00}" : "";
 			throw new Exception("BAAAAD BAD NOT GOOD");
 		}
@@ -462,12 +462,14 @@ namespace CalveNor.Games.Wordfinder
 			// Build level data structures
 			CurrentLevel = Crossword.CreateFromPuzzle(levels[Level]);
 			bool restoring = PlacedWords.Count > 0;
-			grid = new CrosswordGrid();
+			grid = GetComponentInChildren<CrosswordGrid>(true);
 			grid.PlaceCrosswordIntoGrid(CurrentLevel, restoring, PlacedWords: PlacedWords);
 
 			keyboard.SetStateOfAllKeysAndReset(KeyState.Normal);
 			keyboard.RemoveAllListeners();
 			keyboard.AddListener(new KeyListener(onTouchEnd: (k, isTouchEnd) => OnTouchEnded()));
+			keyboard.SetLetters(GetKeys(true), CurrentLevel.KeyLetters);
+			level = Level + 1;
 
 			// Setup the key positions in and around the circle
 			// The keys are always the same letters; they get shuffled/unshuffled by just changing each key's position to a random other key's position
@@ -543,9 +545,9 @@ namespace CalveNor.Games.Wordfinder
 
 		private void PlayWrongWordSound()
 		{
-			if (!wrongOscillator)
+			if (wrongOscillator == null)
 			{
-				wrongOscillator = Instantiate(oscillators.oscillator1, transform, false);
+				wrongOscillator = oscillators.oscillator1;
 				wrongOscillator.inst.mode = InstPlayer.Mode.Q;
 				wrongOscillator.credibleSourceVol = .165f;
 				wrongOscillator.state = DualOscillator.State.On;
@@ -584,7 +586,7 @@ namespace CalveNor.Games.Wordfinder
 		private void ShakeAndRemoveGuessText()
 		{
 			PlayWrongWordSound();
-			var seq = ShakeHorizontal(guessTextParent.GetComponent<ObjWithTransform>());
+			var seq = ShakeHorizontal((ObjWithTransform)guessTextParent);
 			lastGuessTextShakeSeq = seq;
 			seq.onComplete += UpdateGuessText;
 		}
@@ -643,7 +645,7 @@ namespace CalveNor.Games.Wordfinder
 
 		private void BulgeAndRemoveGuessText()
 		{
-			var obj = guessTextParent.GetComponent<ObjWithTransform>();
+			var obj = (ObjWithTransform)guessTextParent;
 			Vector2? origScale = null;
 			GetScale(obj, ref origScale);
 			var seq = Bulge(obj, origScale.Value, guessBulgePauseTime);
@@ -737,7 +739,7 @@ namespace CalveNor.Games.Wordfinder
 
 			DOVirtual.DelayedCall(delay, () =>
 			{
-				tile.letter = c;
+				tile.SetLetter(c);
 				if (playHintPop)
 				{
 					hintSound.Play(1f + popN * 0.1f);
@@ -792,7 +794,7 @@ namespace CalveNor.Games.Wordfinder
 
 		private void NextLevel()
 		{
-			CurrentLevel.TileGrid.VisitCells((c) => c.letter = ' ');
+			CurrentLevel.TileGrid.VisitCells((c) => c.SetLetter(' '));
 			guessTextParent.GetComponent<TextMeshProUGUI>().text = "";
 			PlacedWords = new List<WordPlacement>();
 			PlacedHints = new List<PlacedHint>();
@@ -912,17 +914,17 @@ namespace CalveNor.Games.Wordfinder
 
 		private void TrackLevelStart()
 		{
-			Track(LevelEventType.Start, isStart: true);
+			Track(LevelEventType.LevelBegin, isStart: true);
 		}
 
 		private void TrackLevelResume()
 		{
-			Track(LevelEventType.Resume, isStart: true);
+			Track(LevelEventType.LevelResume, isStart: true);
 		}
 
 		private void TrackLevelQuit()
 		{
-			Track(LevelEventType.Quit, new Dictionary<string, object>
+			Track(LevelEventType.LevelQuit, new Dictionary<string, object>
 			{
 				["attempts"] = CurrentLevel.Attempts + 1,
 				[TrackingKeys.duration] = (int) TimeSoFarOnThisPuzzle / 1000,
@@ -931,7 +933,7 @@ namespace CalveNor.Games.Wordfinder
 
 		private void TrackLevelSuccess()
 		{
-			Track(LevelEventType.Success, new Dictionary<string, object>
+			Track(LevelEventType.LevelFinish, new Dictionary<string, object>
 			{
 				["attempts"] = CurrentLevel.Attempts + 1,
 				[TrackingKeys.duration] = (int) TimeSoFarOnThisPuzzle / 1000,

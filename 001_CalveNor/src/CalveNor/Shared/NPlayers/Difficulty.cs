@@ -18,6 +18,10 @@ namespace CalveNor.Shared.NPlayers
         /// ExtraHard is four; appended last so earlier values keep their numbers.
         /// </summary>
         [Il2CppDummyDll.Token(Token = "0x4000ECF")]
-        ExtraHard
+        ExtraHard,
+        /// <summary>
+        /// A game played without a difficulty.
+        /// </summary>
+        Disabled
     }
 }
