@@ -66,5 +66,52 @@ namespace CalveNor.Tests
 			Assert.Equal("   / . /.. ", Grid);
 			Assert.Equal("DOG", new string(game.GetComponentsInChildren<Key>().Select(k => k.letter).ToArray()));
 		}
+
+		string GuessText => game.transform.Find("Canvas/Guess").GetComponent<TMP_Text>().text;
+
+		[Fact]
+		public void AFoundWordFillsItsTilesOnceAndAnUnknownOneIsRefused()
+		{
+			Prefab();
+			string start = Grid;
+			Spell("TAC");
+			Assert.Equal(start, Grid);
+			Assert.Equal("", GuessText);
+			Spell("CAT");
+			Assert.Equal("CAT", Grid.Substring(0, 3));
+			string found = Grid;
+			Spell("CAT");
+			Assert.Equal(found, Grid);
+			Assert.False(game.transform.Find("Canvas/NextLevel").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void TheCrosswordPlacesWordsAcrossAndDownFromTheTop()
+		{
+			Prefab();
+			Crossword cw = Crossword.CreateFromPuzzle(new List<string> { "CAT,0,2,1,0", "ACT,1,2,0,-1", "AT,0,0,1,0" });
+			Assert.Equal((3, 3), (cw.width, cw.height));
+			Assert.Equal("CAT", cw.KeyLetters);
+			List<WordPlacement> placed = new List<WordPlacement>();
+			game.GetComponentInChildren<CrosswordGrid>().PlaceCrosswordIntoGrid(cw, false, placed);
+			Assert.Equal(new[] { (true, 0, 0), (false, 0, 1), (true, 0, 2) }, placed.Select(w => (w.horiz, w.index, w.indexOriginal)));
+			Assert.Equal("   /. ./  .", Grid);
+		}
+
+		[Fact]
+		public void TheLevelEndsWhenEveryWordIsFoundAndTheNextOneIsSaved()
+		{
+			Prefab();
+			Spell("CAT");
+			Spell("AT");
+			Assert.False(game.transform.Find("Canvas/NextLevel").gameObject.activeSelf);
+			Spell("ACT");
+			Assert.True(game.transform.Find("Canvas/NextLevel").gameObject.activeSelf);
+			Tap("Canvas/NextLevel/Next");
+			Object.Destroy(game);
+			PlayerLoop.Run(0.5f);
+			Prefab();
+			Assert.Equal("DOG", new string(game.GetComponentsInChildren<Key>().Select(k => k.letter).ToArray()));
+		}
 	}
 }

@@ -8,13 +8,17 @@ using UnityEngine;
 
 public static class ES3
 {
-	// Public fields and settable properties; what ES3 keeps apart (object references) or in its own form (grids) is left out.
+	// Public fields and settable properties; what ES3 keeps apart (object references) or in its own form (grids, enumerable
+	// classes that are no collection) is left out.
 	static readonly JsonSerializerOptions options = new JsonSerializerOptions
 	{
 		IncludeFields = true,
 		IgnoreReadOnlyProperties = true,
-		TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { t => RemoveWhere(t.Properties, p => typeof(Object).IsAssignableFrom(p.PropertyType) || p.PropertyType.IsArray && p.PropertyType.GetArrayRank() > 1) } },
+		TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { t => RemoveWhere(t.Properties, p => LeftOut(p.PropertyType)) } },
 	};
+
+	static bool LeftOut(System.Type t) => typeof(Object).IsAssignableFrom(t) || t.IsArray && t.GetArrayRank() > 1
+		|| typeof(System.Collections.IEnumerable).IsAssignableFrom(t) && !typeof(System.Collections.ICollection).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
 
 	static void RemoveWhere(IList<JsonPropertyInfo> properties, System.Func<JsonPropertyInfo, bool> leaveOut)
 	{

@@ -30,7 +30,7 @@ namespace CalveNor.Games.Wordfinder
         public RectTransform rectTransform => (RectTransform)transform;
 
         /// <summary>
-        /// Normal or disabled; a disabled key shows no letter and can't be selected.
+        /// Normal or disabled; a disabled key can't be selected.
         /// </summary>
         public KeyState state{
             get => keyState;
@@ -38,7 +38,6 @@ namespace CalveNor.Games.Wordfinder
                 keyState = value;
                 isSelected = false;
                 ShowLook();
-                gameObject.SetActive(value != KeyState.Disabled);
             }
         }
 

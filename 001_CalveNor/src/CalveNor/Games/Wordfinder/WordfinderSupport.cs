@@ -43,7 +43,7 @@ namespace CalveNor.Games.Wordfinder
 		readonly List<KeyListener> listeners = new List<KeyListener>();
 
 		/// <summary>
-		/// Gives the keys the letters, one each; keys beyond the letters get a space.
+		/// Gives the keys the letters, one each; keys beyond the letters get a space and are hidden.
 		/// </summary>
 		public void SetLetters(Key[] keys, string letters)
 		{
@@ -53,6 +53,7 @@ namespace CalveNor.Games.Wordfinder
 			{
 				keys[i].keyboard = this;
 				letterSetter(keys[i], i < letters.Length ? letters[i] : ' ');
+				keys[i].gameObject.SetActive(i < letters.Length);
 			}
 		}
 
