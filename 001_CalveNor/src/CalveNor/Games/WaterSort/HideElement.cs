@@ -73,9 +73,9 @@ namespace CalveNor.Games.WaterSort
                         m = transform.GetComponent<SpriteRenderer>().material;
                         m.DOFloat(1, "_FillAlpha", 0.5f).SetDelay(0.5f);
                         SpriteRenderer sr = GetComponent<SpriteRenderer>();
-                        sr.color = Tube.GetImagineColor();
+                        sr.color = c;
                         SoundBankMgr.PlaySfx("PipePiece");
-                        IsHidden = true;
+                        IsHidden = false;
 
 
                         // Timeline: wait 0.5s, fade _FillAlpha to 1 over 0.5s, play the sound and
@@ -99,8 +99,8 @@ namespace CalveNor.Games.WaterSort
                         m = transform.GetComponent<SpriteRenderer>().material;
                         m.SetFloat("_FillAlpha", 1);
                         SpriteRenderer sr = GetComponent<SpriteRenderer>();
-                        sr.color = Tube.GetImagineColor();
-                        IsHidden = true;
+                        sr.color = c;
+                        IsHidden = false;
                     }
                 }
 
