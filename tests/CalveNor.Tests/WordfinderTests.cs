@@ -113,5 +113,17 @@ namespace CalveNor.Tests
 			Prefab();
 			Assert.Equal("DOG", new string(game.GetComponentsInChildren<Key>().Select(k => k.letter).ToArray()));
 		}
+
+		[Fact]
+		public void ARestartPlaysTheSameLevelAgain()
+		{
+			Prefab();
+			Spell("CAT");
+			Assert.True(game.GetComponent<WordfinderGame>().TryRestart());
+			PlayerLoop.Run(1f);
+			// Only the hint an easy level starts with.
+			Assert.Equal(1, Grid.Count(char.IsLetter));
+			Assert.Equal("CAT", new string(game.GetComponentsInChildren<Key>().Select(k => k.letter).ToArray()));
+		}
 	}
 }

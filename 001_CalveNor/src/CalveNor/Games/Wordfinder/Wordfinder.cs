@@ -431,6 +431,12 @@ namespace CalveNor.Games.Wordfinder
 				Debug.LogException(e);
 			}
 #endif
+			// The same level again, with nothing found.
+			CurrentLevel.TileGrid.VisitCells((c) => c.SetLetter(' '));
+			PlacedWords = new List<WordPlacement>();
+			PlacedHints = new List<PlacedHint>();
+			LoadLevel(needToGetNext: false);
+			SaveState();
 		}
 
 		private Vector3 CalculateCirclePointPosition(float angle, float radius, Vector3 centerPosition)
