@@ -89,6 +89,9 @@ namespace CalveNor.Scenes
 			Z048Controller controller = root.AddComponent<Z048Controller>();
 			controller.swipeDetector = root.AddComponent<SwipeDetector>();
 			controller.swipeDetector.tapControlsAlwaysLeadToChangeInDirection = false;
+			controller.swipeDetector.detectSwipeOnlyAfterRelease = true;
+			Set(controller.swipeDetector, "swipeTimeThreshold", 1f);
+			Set(controller.swipeDetector, "increaseThresholdAsNotTouchUpAmount", 60f);
 			List<BlockType> types = new List<BlockType>();
 			for (int v = 2; v <= 4096; v *= 2)
 				types.Add(new BlockType { value = v, Color = Color.Lerp(new Color(0.93f, 0.89f, 0.85f), new Color(0.93f, 0.2f, 0.1f), Mathf.Log(v, 2) / 12f), TextColor = v <= 4 ? new Color(0.47f, 0.43f, 0.4f) : Color.white });
