@@ -1,21 +1,12 @@
 using UnityEngine;
 using CalveNor.Shared;
-using CalveNor.Shared.Databases;
-using CalveNor.Shared.Databases.Words;
-using CalveNor.Pieces;
-using CalveNor.Shared.Databases.Goals;
-using CalveNor.Plugins.Feathers;
-using CalveNor.UI;
 using System;
 using CalveNor.Shared.NPlayers;
-using CalveNor.Shared.Bot;
 using Random = UnityEngine.Random;
 using CalveNor.TwoPlayers.Chess2;
-using CalveNor.Games.ChessPuzzles.Helper;
 using static UnityEngine.UI.GridLayoutGroup;
 using DG.Tweening;
 using UnityEngine.UI;
-using CalveNor.Shared.Helper;
 using System.Runtime.CompilerServices;
 namespace CalveNor.Games.ChessPuzzles
 {
@@ -35,6 +26,10 @@ namespace CalveNor.Games.ChessPuzzles
         /// </summary>
         void ChangeTurn(bool setCanTapTrue = true);
         void OnDoDie(Chess2Piece piece);
+        /// <summary>
+        /// A pawn of the side that moved reached the last row: the parent has the core promote it.
+        /// </summary>
+        void AskForPromotion(Chess2Piece piece, ChessSharedCore core);
         /// <summary>
         /// Default empty body, so implementers may skip this handler; a wrong-colour tap then does
         /// nothing.

@@ -29,12 +29,14 @@ namespace CalveNor.Games.ChessPuzzles
 		[Header("Look")]
 		public Color redPieceColor;
 		public Color bluePieceColor;
+		[Tooltip("The 64 square objects, row by row from (0,0)")]
+		public Transform squares;
 
 		[ReadOnly] public Chess2Piece selectedPiece;
 		[ReadOnly] public bool showBlackPerspective, lastUpdatedPerspectiveWasBlack;
 		[ReadOnly] internal bool isInCheck;
 		List<Chess2Piece> movingPieces;
-		bool canTap { get; set; } = false;
+		bool canTap => parent.getCanTap();
 
 		internal List<Chess2Move> possibleMoves;
 		public Grid2D<Chess2Square> board;
@@ -73,8 +75,10 @@ namespace CalveNor.Games.ChessPuzzles
 			lastMoveFrom = lastMoveTo = new Vector2Int(-1, -1);
 			inDrag = false;
 
-			// Clears the board variable
-			board = new Grid2D<Chess2Square>();
+			// Clears the board variable: its squares, one a child of squares, row by row
+			board = new Grid2D<Chess2Square>(8, 8);
+			for (int i = 0; i < 64; i++)
+				board.Set(i / 8, i % 8, new Chess2Square { coordinate = new Vector2Int(i / 8, i % 8), transform = squares.GetChild(i) });
 
 			isInCheck = false;
 
@@ -88,11 +92,16 @@ namespace CalveNor.Games.ChessPuzzles
 			movingPieces = new List<Chess2Piece>();
 			showBlackPerspective = true;
 			lastUpdatedPerspectiveWasBlack = true;
+			_vfx = GetComponent<VFX>();
+			PieceLook look = new PieceLook(this, poolPieces.cubePrefab);
+			instantiateq = look;
+			MyPlayers = new[] { new ChessPlayerPieces { instantiateMaterial = look }, new ChessPlayerPieces { instantiateMaterial = look } };
 			// Board initial pieces generation
 			SetBoardPieces();
 			// The chess engine to calculate the bot moves
 			chessEngine = new ChessEngine(this, parent is PuzzleGame);
 			chessEngine.init(loadOpeningBook, trackBotStats, initAlphaBeta);
+			chessEngine.difficulty = difficulty;
 			premoves = new List<PremoveInf>();
 		}
 
@@ -107,7 +116,7 @@ namespace CalveNor.Games.ChessPuzzles
 			return GetSquare(new Vector2Int((squareAsByte >> 4) & 7, squareAsByte & 7));
 		}
 
-		public Chess2Square GetSquare(Vector2Int coordinate) => board.GetCell(coordinate.x, coordinate.y);
+		public Chess2Square GetSquare(Vector2Int coordinate) => board.Get(coordinate.x, coordinate.y);
 
 		public void Highlight(GameObject highlight, Chess2Square sq)
 		{
@@ -128,11 +137,12 @@ namespace CalveNor.Games.ChessPuzzles
 
 		void GeneratePiece(Chess2Square casella, Chess2Piece.TipoPezzo tipoPezzo, Player player)
 		{
-			GameObject instance = Instantiate(poolPieces.cubePrefab);
+			GameObject instance = Instantiate(poolPieces.cubePrefab, poolPieces.transform);
 			instance.transform.position = casella.transform.position;
-			casella.occupante = instance.GetComponent<Chess2Piece>();
-			casella.occupante.square = casella;
-			casella.occupante.Create(tipoPezzo, player);
+			casella.piece = instance.GetComponent<Chess2Piece>();
+			casella.piece.square = casella;
+			casella.piece.Initialize(tipoPezzo, player, casella, this);
+			MyPlayers[0].instantiateMaterial.InstantiateMaterialByChess2Piece(casella.piece);
 			if (showBlackPerspective ? player == Player.Blue : player == Player.Red)
 				instance.transform.Rotate(0, 180, 0);
 		}
@@ -141,7 +151,7 @@ namespace CalveNor.Games.ChessPuzzles
 		{
 			foreach (var move in moves)
 			{
-				if (move.to.occupante == null)
+				if (move.to.piece == null)
 					move.to.indicator = Instantiate(poolValidMoves.cubePrefab, move.to.transform.position, Quaternion.identity);
 				else
 					move.to.indicator = Instantiate(poolInvalidMoves.cubePrefab, move.to.transform.position, Quaternion.identity);
@@ -150,7 +160,7 @@ namespace CalveNor.Games.ChessPuzzles
 
 		void RemoveSquaresHighlight()
 		{
-			foreach (Chess2Square sq in board.IntIterConstBoard)
+			foreach (Chess2Square sq in board.AllCells.Select(c => c.cell))
 				if (sq.indicator != null)
 					Destroy(sq.indicator);
 		}
@@ -186,7 +196,7 @@ namespace CalveNor.Games.ChessPuzzles
 			if (inputType == InputType.Tap && !canTap)
 				return;
 
-			HandleInput(tocco.worldPosition, inputType);
+			HandleInput(tocco.trackedPosition, inputType);
 		}
 
 		public GameObject GetFirstHighlightObj()
@@ -255,8 +265,10 @@ namespace CalveNor.Games.ChessPuzzles
 					MakeMove(selectedPiece.square, touchedSq);
 					// In pvp the turn changes when the game receives the move from the network
 					// In bot/local pvp games this has to be called here
-					if (!isPvp)
+					if (!isPvp && parent is PuzzleGame)
 						(parent as PuzzleGame).FatteUnaMossa(this);
+					else if (!isPvp)
+						parent.ChangeTurn();
 				}
 				else
 				{
@@ -304,12 +316,12 @@ namespace CalveNor.Games.ChessPuzzles
 		bool SelectPieceOnSquare(Chess2Square square)
 		{
 			inDrag = false;
-			if (square != null && square.occupante != null && square.occupante.player == parent.GetActivePlayer() && selectedPiece != square.occupante)
+			if (square != null && square.piece != null && square.piece.player == parent.getPlayer() && selectedPiece != square.piece)
 			{
 				DeselectPiece();
 
-				possibleMoves = square.occupante.GetMoves();
-				selectedPiece = square.occupante;
+				possibleMoves = square.piece.GetMoves();
+				selectedPiece = square.piece;
 				selectedPiece.isSelected = true;
 				if (SoundManager.Instance)
 					SoundManager.Instance.PlaySound(this.suonoSelezionato, SoundManager.SoundType.SFX, .6f, null, UnityEngine.Random.Range(.9f, 1.1f));
@@ -323,12 +335,12 @@ namespace CalveNor.Games.ChessPuzzles
 			return false;
 		}
 
-		public bool IsCoordinateOutsideBoard(Vector2Int pos) => board.IsCoordinateOutsideBoard(pos);
+		public bool IsCoordinateOutsideBoard(Vector2Int pos) => !board.IsValid(pos);
 
 		public Chess2Square GetSquareOfKing(Player player)
 		{
-			foreach (Chess2Square square in board.IntIterConstBoard)
-				if (square.occupante != null && square.occupante.player == player && square.occupante.type == Chess2Piece.TipoPezzo.RE)
+			foreach (Chess2Square square in board.AllCells.Select(c => c.cell))
+				if (square.piece != null && square.piece.player == player && square.piece.tipoPezzo == Chess2Piece.TipoPezzo.Re)
 					return square;
 			return null;
 		}
@@ -337,57 +349,57 @@ namespace CalveNor.Games.ChessPuzzles
 
 		public void SetBoardPieces()
 		{
-			foreach (Chess2Square square in board.IntIterConstBoard)
-				if (square.occupante != null)
+			foreach (Chess2Square square in board.AllCells.Select(c => c.cell))
+				if (square.piece != null)
 				{
-					Destroy(square.occupante.gameObject);
-					square.occupante = null;
+					Destroy(square.piece.gameObject);
+					square.piece = null;
 				}
 
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 0) : new Vector2Int(7, 7)), Chess2Piece.TipoPezzo.TORRE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 1) : new Vector2Int(7, 6)), Chess2Piece.TipoPezzo.ALFIERE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 2) : new Vector2Int(7, 5)), Chess2Piece.TipoPezzo.CAVALLO, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 3) : new Vector2Int(7, 4)), Chess2Piece.TipoPezzo.REGINA, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 0) : new Vector2Int(7, 7)), Chess2Piece.TipoPezzo.Torre, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 1) : new Vector2Int(7, 6)), Chess2Piece.TipoPezzo.Cavallo, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 2) : new Vector2Int(7, 5)), Chess2Piece.TipoPezzo.Alfiere, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 3) : new Vector2Int(7, 4)), Chess2Piece.TipoPezzo.Regina, Player.Red);
 			if (showBlackPerspective)
-				GeneratePiece(GetSquare(new Vector2Int(0, 4)), Chess2Piece.TipoPezzo.RE, Player.Red);
+				GeneratePiece(GetSquare(new Vector2Int(0, 4)), Chess2Piece.TipoPezzo.Re, Player.Red);
 			else
-				GeneratePiece(GetSquare(new Vector2Int(7, 3)), Chess2Piece.TipoPezzo.RE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 5) : new Vector2Int(7, 2)), Chess2Piece.TipoPezzo.CAVALLO, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 6) : new Vector2Int(7, 1)), Chess2Piece.TipoPezzo.ALFIERE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 7) : new Vector2Int(7, 0)), Chess2Piece.TipoPezzo.TORRE, Player.Red);
+				GeneratePiece(GetSquare(new Vector2Int(7, 3)), Chess2Piece.TipoPezzo.Re, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 5) : new Vector2Int(7, 2)), Chess2Piece.TipoPezzo.Alfiere, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 6) : new Vector2Int(7, 1)), Chess2Piece.TipoPezzo.Cavallo, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(0, 7) : new Vector2Int(7, 0)), Chess2Piece.TipoPezzo.Torre, Player.Red);
 
 			// Blue side pieces
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 0) : new Vector2Int(0, 7)), Chess2Piece.TipoPezzo.TORRE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 1) : new Vector2Int(0, 6)), Chess2Piece.TipoPezzo.ALFIERE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 2) : new Vector2Int(0, 5)), Chess2Piece.TipoPezzo.CAVALLO, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 3) : new Vector2Int(0, 4)), Chess2Piece.TipoPezzo.REGINA, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 0) : new Vector2Int(0, 7)), Chess2Piece.TipoPezzo.Torre, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 1) : new Vector2Int(0, 6)), Chess2Piece.TipoPezzo.Cavallo, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 2) : new Vector2Int(0, 5)), Chess2Piece.TipoPezzo.Alfiere, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 3) : new Vector2Int(0, 4)), Chess2Piece.TipoPezzo.Regina, Player.Blue);
 			if (showBlackPerspective)
-				GeneratePiece(GetSquare(new Vector2Int(7, 4)), Chess2Piece.TipoPezzo.RE, Player.Blue);
+				GeneratePiece(GetSquare(new Vector2Int(7, 4)), Chess2Piece.TipoPezzo.Re, Player.Blue);
 			else
-				GeneratePiece(GetSquare(new Vector2Int(0, 3)), Chess2Piece.TipoPezzo.RE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 5) : new Vector2Int(0, 2)), Chess2Piece.TipoPezzo.CAVALLO, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 6) : new Vector2Int(0, 1)), Chess2Piece.TipoPezzo.ALFIERE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 7) : new Vector2Int(0, 0)), Chess2Piece.TipoPezzo.TORRE, Player.Blue);
+				GeneratePiece(GetSquare(new Vector2Int(0, 3)), Chess2Piece.TipoPezzo.Re, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 5) : new Vector2Int(0, 2)), Chess2Piece.TipoPezzo.Alfiere, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 6) : new Vector2Int(0, 1)), Chess2Piece.TipoPezzo.Cavallo, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(7, 7) : new Vector2Int(0, 0)), Chess2Piece.TipoPezzo.Torre, Player.Blue);
 
 			// Red side pawns
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 0) : new Vector2Int(6, 7)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 1) : new Vector2Int(6, 6)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 2) : new Vector2Int(6, 5)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 3) : new Vector2Int(6, 4)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 4) : new Vector2Int(6, 3)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 5) : new Vector2Int(6, 2)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 6) : new Vector2Int(6, 1)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 7) : new Vector2Int(6, 0)), Chess2Piece.TipoPezzo.PEDONE, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 0) : new Vector2Int(6, 7)), Chess2Piece.TipoPezzo.Pedone, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 1) : new Vector2Int(6, 6)), Chess2Piece.TipoPezzo.Pedone, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 2) : new Vector2Int(6, 5)), Chess2Piece.TipoPezzo.Pedone, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 3) : new Vector2Int(6, 4)), Chess2Piece.TipoPezzo.Pedone, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 4) : new Vector2Int(6, 3)), Chess2Piece.TipoPezzo.Pedone, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 5) : new Vector2Int(6, 2)), Chess2Piece.TipoPezzo.Pedone, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 6) : new Vector2Int(6, 1)), Chess2Piece.TipoPezzo.Pedone, Player.Red);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(1, 7) : new Vector2Int(6, 0)), Chess2Piece.TipoPezzo.Pedone, Player.Red);
 
 			// Blue side pawns
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 0) : new Vector2Int(1, 7)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 1) : new Vector2Int(1, 6)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 2) : new Vector2Int(1, 5)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 3) : new Vector2Int(1, 4)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 4) : new Vector2Int(1, 3)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 5) : new Vector2Int(1, 2)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 6) : new Vector2Int(1, 1)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
-			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 7) : new Vector2Int(1, 0)), Chess2Piece.TipoPezzo.PEDONE, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 0) : new Vector2Int(1, 7)), Chess2Piece.TipoPezzo.Pedone, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 1) : new Vector2Int(1, 6)), Chess2Piece.TipoPezzo.Pedone, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 2) : new Vector2Int(1, 5)), Chess2Piece.TipoPezzo.Pedone, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 3) : new Vector2Int(1, 4)), Chess2Piece.TipoPezzo.Pedone, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 4) : new Vector2Int(1, 3)), Chess2Piece.TipoPezzo.Pedone, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 5) : new Vector2Int(1, 2)), Chess2Piece.TipoPezzo.Pedone, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 6) : new Vector2Int(1, 1)), Chess2Piece.TipoPezzo.Pedone, Player.Blue);
+			GeneratePiece(GetSquare(showBlackPerspective ? new Vector2Int(6, 7) : new Vector2Int(1, 0)), Chess2Piece.TipoPezzo.Pedone, Player.Blue);
 		}
 
 		public void HighlightSquare(Vector2Int sq, GameObject highlight, bool bulgePiece=false)
@@ -398,8 +410,8 @@ namespace CalveNor.Games.ChessPuzzles
 			Chess2Square square = GetSquare(sq);
 			Highlight(highlight, square);
 
-			if (bulgePiece && square.occupante != null)
-				square.occupante.transform.DOPunchScale(Vector3.one * .2f, square.occupante.squishTime, 1);
+			if (bulgePiece && square.piece != null)
+				square.piece.transform.DOPunchScale(Vector3.one * .2f, square.piece.squishTime, 1);
 		}
 
 		public void MakeCPUMove(float handicap)
@@ -411,7 +423,7 @@ namespace CalveNor.Games.ChessPuzzles
 				if (Random.Range(0, 100) < handicap)
 				{
 					List<Chess2Move> moves = new List<Chess2Move>();
-					foreach (Chess2Piece piece in GetPiecesOfPlayer(parent.GetActivePlayer()))
+					foreach (Chess2Piece piece in GetPiecesOfPlayer(parent.getPlayer()))
 						moves.AddRange(piece.GetMoves());
 					if (moves.Count > 0)
 						nextMov = moves[Random.Range(0, moves.Count)];
@@ -425,7 +437,10 @@ namespace CalveNor.Games.ChessPuzzles
 				MakeMove(move.from, move.to);
 				HighlightSquare(move.from.coordinate, opponentMoveHighlight1, true);
 				HighlightSquare(move.to.coordinate, opponentMoveHighlight2, true);
-				(parent as PuzzleGame).FatteUnaMossa(this);
+				if (parent is PuzzleGame)
+					(parent as PuzzleGame).FatteUnaMossa(this);
+				else
+					parent.ChangeTurn();
 			};
 
 			DG.Tweening.DOTween.Sequence().AppendInterval(1.0f).AppendCallback(() =>
@@ -451,33 +466,36 @@ namespace CalveNor.Games.ChessPuzzles
 		public List<Chess2Piece> GetPiecesOfPlayer(Player player)
 		{
 			List<Chess2Piece> pieces = new List<Chess2Piece>();
-			foreach (Chess2Square square in board.IntIterConstBoard)
-				if (square.occupante != null && square.occupante.player == player)
-					pieces.Add(square.occupante);
+			foreach (Chess2Square square in board.AllCells.Select(c => c.cell))
+				if (square.piece != null && square.piece.player == player)
+					pieces.Add(square.piece);
 			return pieces;
 		}
 
 		public void MakeMove(Chess2Square fromSquare, Chess2Square toSquare)
 		{
-			Chess2Piece selectedPiece = fromSquare.occupante;
+			Chess2Piece selectedPiece = fromSquare.piece;
 
 			promotePieceBeforeNextTurn = null;
-			if (selectedPiece.type == Chess2Piece.TipoPezzo.PEDONE && (toSquare.coordinate.x == 0 || toSquare.coordinate.x == 7))
+			if (selectedPiece.tipoPezzo == Chess2Piece.TipoPezzo.Pedone && (toSquare.coordinate.x == 0 || toSquare.coordinate.x == 7))
 			{
-				promotePieceBeforeNextTurn = () => parent.AskForPromotion(toSquare.occupante, this);
+				promotePieceBeforeNextTurn = () => parent.AskForPromotion(toSquare.piece, this);
 			}
 
 			DeselectPiece();
+			// The engine's board takes the move first; castling's rook and a pawn taken en passant come back as its events.
+			chessEngine.MakeUserMove(fromSquare, toSquare);
+			MyPlayers[selectedPiece.player == Player.Red ? 0 : 1].piece = selectedPiece;
 
-			if (toSquare.occupante != null)
+			if (toSquare.piece != null)
 				CapturePiece(toSquare);
 			else if (SoundManager.Instance && suonoMosso != null && suonoMosso.Length > 0)
 				SoundManager.Instance.PlaySound(suonoMosso[Random.Range(0, suonoMosso.Length)], SoundManager.SoundType.SFX, .6f);
 
-			toSquare.occupante = fromSquare.occupante;
-			fromSquare.occupante = null;
-			toSquare.occupante.square = toSquare;
-			toSquare.occupante.MoveInstant();
+			toSquare.piece = fromSquare.piece;
+			fromSquare.piece = null;
+			toSquare.piece.square = toSquare;
+			toSquare.piece.MoveInstant();
 
 			lastMoveFrom = fromSquare.coordinate;
 			lastMoveTo = toSquare.coordinate;
@@ -496,14 +514,14 @@ namespace CalveNor.Games.ChessPuzzles
 
 		public void CapturePiece(Chess2Square square)
 		{
-			DoDie(square.occupante);
-			square.occupante = null;
+			DoDie(square.piece);
+			square.piece = null;
 		}
 
 		public void PromotePiece(Chess2Square square)
 		{
-			square.occupante.transform.DOPunchScale(UnityEngine.Vector3.one, square.occupante.squishTime * 2, 1);
-			square.occupante.ChangeType(Chess2Piece.TipoPezzo.REGINA);
+			square.piece.transform.DOPunchScale(UnityEngine.Vector3.one, square.piece.squishTime * 2, 1);
+			square.piece.ChangeType(Chess2Piece.TipoPezzo.Regina);
 			if (SoundManager.Instance)
 				SoundManager.Instance.PlaySound(this.suonoPromosso, SoundManager.SoundType.SFX, .6f);
 
@@ -511,6 +529,66 @@ namespace CalveNor.Games.ChessPuzzles
 		}
 
 		public bool IsInCheck { set => isInCheck = value; }
+
+		public VFX _vfx { get; private set; }
+		public ChessPlayerPieces[] MyPlayers { get; private set; }
+		public PieceLook instantiateq { get; private set; }
+		[field: SerializeField] public bool blackTextureMode { get; set; }
+		[field: SerializeField] public bool whiteTextureMode { get; set; }
+		public int OrderInLayerLast { get; set; }
+		internal Player[] isEnd;
+		public Player[] IsEnd { set => isEnd = value; }
+
+		/// <summary>
+		/// After a move the engine made by itself: every piece learns its square and stands on it.
+		/// </summary>
+		public void CollecteWhiteBlackControl()
+		{
+			foreach (Chess2Square square in board.AllCells.Select(c => c.cell))
+				if (square.piece != null)
+				{
+					square.piece.square = square;
+					square.piece.MoveInstant();
+				}
+		}
+
+		public void boardFlip()
+		{
+			UpdatePerspective(!showBlackPerspective);
+		}
+
+		/// <summary>
+		/// The pieces rebuilt from the engine's board, as after a load.
+		/// </summary>
+		public void InitializeFromState()
+		{
+			foreach (Chess2Square square in board.AllCells.Select(c => c.cell))
+			{
+				if (square.piece != null)
+					Destroy(square.piece.gameObject);
+				square.piece = null;
+				int piece = chessEngine.board[square.coordinate.x, square.coordinate.y];
+				if (piece != 0)
+					GeneratePiece(square, (Chess2Piece.TipoPezzo) (Math.Abs(piece) - 1), piece > 0 ? Player.Blue : Player.Red);
+			}
+			lastMoveFrom = chessEngine.board.lastMove.from;
+			lastMoveTo = chessEngine.board.lastMove.to;
+		}
+
+		/// <summary>
+		/// Replays the engine's last move from the square: the pieces rebuilt from the engine's board, the piece
+		/// that moved set back on the square and sent to its place; then the callback gets it.
+		/// </summary>
+		public void MakePlayerMoveWithAnimation(Chess2Square from, Action<Chess2Piece> animationEnded)
+		{
+			InitializeFromState();
+			Chess2Square to = GetSquare(chessEngine.board.lastMove.to);
+			Chess2Piece piece = to.piece;
+			if (piece == null)
+				return;
+			piece.transform.position = from.transform.position;
+			piece.transform.DOMove(to.transform.position, piece.squishTime).OnComplete(() => animationEnded(piece));
+		}
 
 		public Color GetPieceColor(Player player) => player == Player.Red ? redPieceColor : bluePieceColor;
 	}

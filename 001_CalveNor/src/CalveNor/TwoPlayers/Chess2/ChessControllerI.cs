@@ -42,5 +42,18 @@ namespace CalveNor.TwoPlayers.Chess2
 
         [Il2CppDummyDll.Token(Token = "0x6001F7D")]
         void PromotePiece(Chess2Square square);
+
+        VFX _vfx { get; }
+        ChessPlayerPieces[] MyPlayers { get; }
+        void CollecteWhiteBlackControl();
+        /// <summary>
+        /// Null while the game goes on; the winner on checkmate, empty on stalemate.
+        /// </summary>
+        Player[] IsEnd { set; }
+        PieceLook instantiateq { get; }
+        bool blackTextureMode { get; }
+        bool whiteTextureMode { get; }
+        void boardFlip();
+        int OrderInLayerLast { get; }
     }
 }

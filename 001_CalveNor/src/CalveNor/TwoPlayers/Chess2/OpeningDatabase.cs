@@ -37,7 +37,13 @@ namespace CalveNor.TwoPlayers.Chess2 {
         [JsonIgnore] public byte from, to;
         public int pop;
         [JsonIgnore] public long Popularity => pop;
-        public string uci { get {return null;} set {} }
+        /// <summary>
+        /// The move as "e2e4": from's square name, then to's.
+        /// </summary>
+        public string uci {
+            get { return Engine.Position.toString(from) + Engine.Position.toString(to); }
+            set { from = (byte) Engine.Position.fromString(value); to = (byte) Engine.Position.fromString(value.Substring(2)); }
+        }
     }
     
     [JsonObject(MemberSerialization.OptOut)]

@@ -9,14 +9,14 @@ using Random = UnityEngine.Random;
 
 namespace CalveNor.TwoPlayers.Chess2
 {
-    public class Chess2Move
+    public struct Chess2Move
     {
-        public Chess2Square square;
+        public Chess2Square from, to;
         public bool isValid;
 
         public override string ToString()
         {
-            return square.ToString();
+            return to.ToString();
         }
 
     }
@@ -24,7 +24,7 @@ namespace CalveNor.TwoPlayers.Chess2
     /// <summary>
     /// This class is an object of Engine.EventHandler.
     /// </summary>
-    internal class ChessEngine : Engine.EventHandler
+    internal partial class ChessEngine : Engine.EventHandler
     {
         private ChessControllerI controller;
         public Engine.Board board;
@@ -39,7 +39,7 @@ namespace CalveNor.TwoPlayers.Chess2
         /// </summary>
         public static Dictionary<Difficulty, float> useOpeningMoveProbs = new Dictionary<Difficulty, float>
         {
-            {Difficulty.Impossible, 0.03f}, {Difficulty.Hard, 0.21f}, {Difficulty.Normal, 0.42f}, {Difficulty.Easy, 0.71f}
+            {Difficulty.ExtraHard, 0.03f}, {Difficulty.Hard, 0.21f}, {Difficulty.Medium, 0.42f}, {Difficulty.Easy, 0.71f}
         };
         private System.Random rand;
 
@@ -137,35 +137,8 @@ namespace CalveNor.TwoPlayers.Chess2
         ///</summary>
         public bool HaveAnyMoves()
         {
-            // Walks the 10-wide padded board; reaching 29 jumps to 80, so after the increment
-            // scanning resumes at 81, skipping the squares in between.
-            for (byte s = 21; s <= 98; s++)
-            {
-                if (s == 29)
-                {
-                    s = 80;
-                    continue;
-                }
-
-                if (IsAlien(s))
-                    continue;
-
-                for (var direction = 0; direction < GetNumDirections(s); direction++)
-                    if (GetPieceColor(s) == SideToMove)
-                    {
-                        var toSquare = s + GetDirectionValue(s, direction);
-                        if (IsAlien(toSquare))
-                            continue;
-
-                        // An empty target or an enemy piece counts as a move; this checks piece
-                        // geometry only, not whether the move leaves the king in check.
-                        if (board.get(toSquare) == (int) PieceColor.Any)
-                            return true;
-                        if (GetPieceColor(s) != GetPieceColor(toSquare))
-                            return true;
-                    }
-            }
-            return false;
+            // Only legal moves count: a move that leaves the own king in check is none.
+            return board.generateMoves().Count > 0;
         }
 
         ///<summary>
@@ -193,8 +166,9 @@ namespace CalveNor.TwoPlayers.Chess2
 
         public void UpdateState()
         {
+            // On checkmate the winner is the side that is not to move.
             if (IsCheckmated())
-                controller.IsEnd = new[]{Player.Red, Player.Blue};
+                controller.IsEnd = new[]{SideToMove == (int) PieceColor.White ? Player.Red : Player.Blue};
             else
             if (IsStalemated())
                 controller.IsEnd = new Player[0];
@@ -214,23 +188,9 @@ namespace CalveNor.TwoPlayers.Chess2
             int colorToMove = board.getPieceColor(square);
             if (colorToMove == (int) SideToMove)
             {
-                for (int i = 0; i < GetNumDirections(square); i++)
-                {
-                    byte toSquare = (byte)(square + GetDirectionValue(square, i));
-
-                    if (IsAlien(toSquare))
-                        continue;
-
-                    int toSquareColor = board.get(toSquare);
-
-                    // Direction vuota
-                    if (toSquareColor == (int) PieceColor.Any)
-                        ret.Add(new Chess2Move(){square = GetChess2SqureFromSquare(toSquare), isValid = false});
-
-                    // pezzo contro
-                    if (toSquareColor != (int)SideToMove)
-                        ret.Add(new Chess2Move(){square = GetChess2SqureFromSquare(toSquare), isValid = true});
-                }
+                foreach (var move in board.generateMoves())
+                    if (move.getFrom() == square)
+                        ret.Add(new Chess2Move(){from = chess2Square, to = GetChess2SqureFromSquare((byte) move.getTo()), isValid = true});
             }
 
             return ret;
@@ -238,24 +198,15 @@ namespace CalveNor.TwoPlayers.Chess2
 
         private byte GetSquareFromChess2Square(Chess2Square chess2Square)
         {
-            // Maps board coordinates to the padded 10-wide index: x shifts by 2, y is flipped;
-            // e.g. coordinate (0,0) gives posX 2, posY 7, square 21+1+60 = 82.
-            byte posX = (byte) (chess2Square.coordinate.x + 2);
-            byte posY = (byte) (9 - (chess2Square.coordinate.y + 2));
-
-            var square = (byte) (21 + (posX - 1) + ((posY - 1) * 10));
+            // Row x and column y of the board; e.g. coordinate (0,0) is a8, square 21, and (7,7) h1, square 98.
+            var square = (byte) (21 + chess2Square.coordinate.y + chess2Square.coordinate.x * 10);
             return square;
         }
 
         private Chess2Square GetChess2SqureFromSquare(byte square)
         {
-            // Inverse of GetSquareFromChess2Square; e.g. 82 gives posX 2, posY 7, coordinate
-            // (0,0). The returned square is a new object with no piece attached.
-            byte posX = (byte) ((square - 21) % 10 + 1);
-            byte posY = (byte) ((square - 21) / 10 + 1);
-
-            Chess2Square chess2Square = new Chess2Square();
-            chess2Square.coordinate = new Vector2Int(posX - 2, (9 - posY) - 2);
+            // Inverse of GetSquareFromChess2Square: the controller's square at that coordinate.
+            Chess2Square chess2Square = controller.GetSquare(Engine.Board.Coordinate(square));
 
             return chess2Square;
         }
@@ -319,7 +270,7 @@ namespace CalveNor.TwoPlayers.Chess2
 
             // Weighted pick by book count: a random value in [0,total) is reduced by each count
             // until it goes negative; e.g. counts 3 and 1, pick 3.2 selects the second move.
-            long total = position.moves.Sum(m => (long) m.count);
+            long total = position.moves.Sum(m => (long) m.pop);
             // Positions whose counts sum to zero or less are treated as absent from the book.
             if (total <= 0)
                 return null;
@@ -327,9 +278,9 @@ namespace CalveNor.TwoPlayers.Chess2
             long pick = (long) (rand.NextDouble() * total);
             foreach (var bookMove in position.moves)
             {
-                pick -= bookMove.count;
+                pick -= bookMove.pop;
                 if (pick < 0)
-                    return bookMove.move;
+                    return bookMove.uci;
             }
 
             return null;
@@ -343,13 +294,13 @@ namespace CalveNor.TwoPlayers.Chess2
             int openingProb;
             switch (difficulty)
             {
-                case Difficulty.Impossible:
+                case Difficulty.ExtraHard:
                 case Difficulty.Hard:
-                case Difficulty.Normal:
+                case Difficulty.Medium:
                 case Difficulty.Easy:
                     // Book use needs openingProb above 1, so a handicap near 1 or a small book
                     // skips the opening lookup.
-                    openingProb = (int) (opening_data.Moves.Count * (1.0f - floatHandicap));
+                    openingProb = (int) (opening_data.allPositionsList.Count * (1.0f - floatHandicap));
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(difficulty), difficulty, null);
@@ -399,19 +350,19 @@ namespace CalveNor.TwoPlayers.Chess2
             var alphaBetaSearcher3 = new AlphaBetaSearcher3(board, GetDepth((byte) board.countPiecesOnBoard(), difficulty, floatHandicap));
 
             float valueOfMove;
-            // Impossible passes false here and every other level true, changing how the search
+            // ExtraHard passes false here and every other level true, changing how the search
             // picks its move.
-            var flag = difficulty != Difficulty.Impossible;
+            var flag = difficulty != Difficulty.ExtraHard;
 
             switch (difficulty)
             {
-                case Difficulty.Impossible:
+                case Difficulty.ExtraHard:
                 case Difficulty.Hard:
                     alphaBeta2 = new AlphaBeta2(board, GetDepth((byte)board.countPiecesOnBoard(), difficulty, floatHandicap));
                     valueOfMove = alphaBeta2.getValueOfMove(out var moveInCpu2, flag);
                     move = moveInCpu2.getMove();
                     break;
-                case Difficulty.Normal:
+                case Difficulty.Medium:
                     valueOfMove = alphaBetaSearcher.getValueOfMove(out var moveInCpu, flag);
                     move = moveInCpu.getMove();
                     break;

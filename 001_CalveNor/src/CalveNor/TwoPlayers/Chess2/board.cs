@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using CalveNor.Games.ChessPuzzles;
 using CalveNor.Shared.NPlayers;
 using NaughtyAttributes;
 using UnityEngine;
@@ -10,6 +12,8 @@ namespace CalveNor.TwoPlayers.Chess2
     {
         public Vector2Int coordinate;
         public Chess2Piece piece;
+        public Transform transform;
+        public GameObject indicator;
 
         /// <summary>
         /// Reads and writes the piece's transform directly, so using it while the square is free
@@ -67,6 +71,9 @@ namespace CalveNor.TwoPlayers.Chess2
         public bool maiMosso;
         [ReadOnly]
         public bool avanzatoDiDueCase;
+        [ReadOnly]
+        public bool isSelected;
+        public float squishTime;
 
         private ChessControllerI controller;
 
@@ -83,6 +90,31 @@ namespace CalveNor.TwoPlayers.Chess2
             maiMosso = true;
 
             avanzatoDiDueCase = false;
+        }
+
+        /// <summary>
+        /// The legal moves of this piece, as the engine of the board's controller gives them.
+        /// </summary>
+        public List<Chess2Move> GetMoves()
+        {
+            return ((ChessSharedCore) controller).chessEngine.GetPossibleMoves(square);
+        }
+
+        /// <summary>
+        /// Stands the piece on its square at once.
+        /// </summary>
+        public void MoveInstant()
+        {
+            transform.position = square.transform.position;
+        }
+
+        /// <summary>
+        /// The piece becomes another type in place, with that type's look.
+        /// </summary>
+        public void ChangeType(TipoPezzo tipoPezzo)
+        {
+            this.tipoPezzo = tipoPezzo;
+            controller.MyPlayers[0].instantiateMaterial.InstantiateMaterialByChess2Piece(this);
         }
 
         /// <summary>
