@@ -40,7 +40,7 @@ namespace CalveNor.Scenes
 			("watermelon", "Watermelon", g => { g.hasSinglePlayerScoreWithHighScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("wordfinder", "Word Finder", g => { g.hasLanguage = true; g.isLevelBased = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("wordle", "Wordle", g => { g.hasLanguage = true; g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
-			("chess2", "Chess", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("chess2", "Chess", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("dama", "Checkers", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("flappyDunk", "Flappy Dunk", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("memory", "Memory", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),

@@ -2,7 +2,7 @@ using CalveNor.TwoPlayers.Chess2.Engine;
 using UnityEngine;
 
 /// <summary>
-/// Plays the games' sound effects while one is in the scene (Instance); the chess move sounds by kind.
+/// Plays the games' sound effects on its AudioSource while one is in the scene (Instance); the chess move sounds by kind.
 /// </summary>
 public partial class SoundManager : MonoBehaviour
 {
@@ -23,7 +23,9 @@ public partial class SoundManager : MonoBehaviour
 
 	public void PlaySound(AudioClip clip, SoundType type, float volume, Transform at = null, float pitch = 1f)
 	{
-		clip.Play(pitch, 0f, volume);
+		AudioSource source = GetComponent<AudioSource>();
+		source.pitch = pitch;
+		source.PlayOneShot(clip, volume);
 	}
 
 	/// <summary>

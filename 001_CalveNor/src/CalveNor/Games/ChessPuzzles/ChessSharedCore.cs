@@ -573,6 +573,9 @@ namespace CalveNor.Games.ChessPuzzles
 			}
 			lastMoveFrom = chessEngine.board.lastMove.from;
 			lastMoveTo = chessEngine.board.lastMove.to;
+			// Until a side moves, its king stands for the piece it moved last.
+			MyPlayers[0].piece = GetSquareOfKing(Player.Red)?.piece;
+			MyPlayers[1].piece = GetSquareOfKing(Player.Blue)?.piece;
 		}
 
 		/// <summary>

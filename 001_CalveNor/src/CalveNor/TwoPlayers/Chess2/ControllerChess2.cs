@@ -282,8 +282,8 @@ namespace CalveNor.TwoPlayers.Chess2 {
         public void OnUndoButtonClicked() {
             if (prevStateForUndo == null || numUndosRemaining <= 0 || gameIsFinished || !getCanTap())
                 return;
-            if (undoSound != null)
-                undoSound.Play();
+            if (SoundManager.Instance)
+                SoundManager.Instance.PlaySound(undoSound, SoundManager.SoundType.SFX, 1f);
             DoUndo();
             turnStartState = prevStateForUndo;
             prevStateForUndo = null;
