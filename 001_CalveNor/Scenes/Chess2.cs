@@ -44,7 +44,7 @@ namespace CalveNor.Scenes
 		}
 
 		// The board: squares, pieces from their prefab, move indicators, highlights, sounds, and the touches on it.
-		static ChessSharedCore Board(GameObject root, Camera camera)
+		internal static ChessSharedCore Board(GameObject root, Camera camera)
 		{
 			GameObject board = Child(root, "Board", Vector3.zero);
 			BoxCollider2D area = board.AddComponent<BoxCollider2D>();
@@ -151,7 +151,7 @@ namespace CalveNor.Scenes
 			return button;
 		}
 
-		static GameObject Child(GameObject parent, string name, Vector3 position)
+		internal static GameObject Child(GameObject parent, string name, Vector3 position)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);

@@ -14,6 +14,8 @@ namespace CalveNor.TwoPlayers.Chess2
     internal partial class ChessEngine
     {
         internal Difficulty difficulty;
+        // In a puzzle the computer answers with this move ("e2e4") instead of searching.
+        internal string puzzleMove;
         internal string startFEN;
         private OpeningDatabase opening_data;
         private bool isPuzzle;
@@ -72,13 +74,17 @@ namespace CalveNor.TwoPlayers.Chess2
         }
 
         /// <summary>
-        /// The CPU's move for the side to move, not yet made; null when it has none.
+        /// The CPU's move for the side to move (in a puzzle the one it is given), not yet made; null when it has none.
         /// </summary>
         internal Chess2Move? chooseMove(out ushort move, out int depth)
         {
             move = 0;
             depth = GetDepth((byte) board.countPiecesOnBoard(), difficulty, 0f);
-            if (!HaveAnyMoves() || !ChooseCPUMove(0f, difficulty, ref move))
+            if (!HaveAnyMoves())
+                return null;
+            if (isPuzzle)
+                move = (ushort) (Position.fromString(puzzleMove) | Position.fromString(puzzleMove.Substring(2)) << 7);
+            else if (!ChooseCPUMove(0f, difficulty, ref move))
                 return null;
             return new Chess2Move { from = GetChess2SqureFromSquare((byte) (move & 127)), to = GetChess2SqureFromSquare((byte) (move >> 7)), isValid = true };
         }
