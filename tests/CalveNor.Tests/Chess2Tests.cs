@@ -54,7 +54,7 @@ namespace CalveNor.Tests
 		public void TheComputerAnswersEachMoveAndAGameLeftHalfwayResumes()
 		{
 			StartGame(true);
-			Assert.EndsWith(" b KQkq - 0 1", Fen().Replace(Fen().Split(' ')[3], "-"));
+			Assert.Equal(("b", 1), (Fen().Split(' ')[1], Core().chessEngine.board.fullMoves));
 			Play("b8c6", Squares, 3f);
 			Assert.Contains(" b ", Fen());
 			Assert.Equal(2, Core().chessEngine.board.fullMoves);
@@ -96,6 +96,23 @@ namespace CalveNor.Tests
 			Assert.Equal(before, Fen());
 			Assert.Equal("0", GameObject.Find("chess2(Clone)/Undo/Number").GetComponent<TMPro.TMP_Text>().text);
 		}
+
+		[Fact]
+		public void CastlingEnPassantAndPromotionAreMadeByTapsOnTheBoard()
+		{
+			new CalveNor.SyviRex.StateLoader("ControllerChess2_Easy_state").SaveState("{\"fenString\": \"4k3/1P1p4/8/4P3/8/8/8/R3K2R w KQ - 0 1\"}");
+			StartGame(false);
+			foreach (string move in new[] { "e1g1", "d7d5", "e5d6", "e8d8", "b7b8" })
+				Play(move, Squares, 1f);
+			Assert.Equal("1Q1k4/8/3P4/8/8/8/8/R4RK1 b - - 0 3", Fen());
+			Assert.Equal(Chess2Piece.TipoPezzo.Torre, Piece("f1").tipoPezzo);
+			Assert.Null(Piece("h1"));
+			Assert.Null(Piece("d5"));
+			Assert.Equal((Chess2Piece.TipoPezzo.Regina, Player.Blue), (Piece("b8").tipoPezzo, Piece("b8").player));
+			Assert.Equal(Piece("f1").transform.position, GameObject.Find(Squares + "f1").transform.position);
+		}
+
+		static Chess2Piece Piece(string square) => Core().GetSquare(TwoPlayers.Chess2.Engine.Board.Coordinate(Position.fromString(square))).piece;
 
 		static int Perft(Board board, int depth)
 		{
