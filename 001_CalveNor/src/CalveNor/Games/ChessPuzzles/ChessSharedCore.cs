@@ -552,9 +552,14 @@ namespace CalveNor.Games.ChessPuzzles
 				}
 		}
 
+		/// <summary>
+		/// The pieces turn round to face the other side.
+		/// </summary>
 		public void boardFlip()
 		{
-			UpdatePerspective(!showBlackPerspective);
+			foreach (Chess2Square square in board.AllCells.Select(c => c.cell))
+				if (square.piece != null)
+					square.piece.transform.Rotate(0, 0, 180);
 		}
 
 		/// <summary>

@@ -229,6 +229,7 @@ namespace CalveNor.TwoPlayers.Chess2 {
             ApplyGeneratedBackgroundColor();
             UpdateInCheckAnimation();
             setCanTap(true);
+            gameView.ChangeTurn(player);
             if (isVsComputer && player == Player.Blue)
                 chessCore.MakeCPUMove(0f);
         }
@@ -364,6 +365,7 @@ namespace CalveNor.TwoPlayers.Chess2 {
             }
             SaveAllState();
             UpdateUndoButton(false);
+            gameView.ChangeTurn(player);
             setCanTap(setCanTapTrue);
             if (isVsComputer && player == Player.Blue)
                 chessCore.MakeCPUMove(0f);
