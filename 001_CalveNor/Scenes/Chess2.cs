@@ -59,7 +59,8 @@ namespace CalveNor.Scenes
 			touchable.canPassThroughUI = true;
 			touchable.maximumTouchesAllowed = 1;
 			touchable.maximumTouchesAllowedOnThisTouchable = 1;
-			touchable.dragDistanceThreshold = 0.2f;
+			// A fifth of a square: the board is 8 units of a 1920 pixel screen.
+			touchable.dragDistanceThreshold = 0.0001f;
 			touchable.tapTimeThreshold = 0.5f;
 			touchable.longPressTimeThreshold = 0.6f;
 			touchable.eventiTocco = new EventiTocco { onTap = new EventoTocco(), onRelease = new EventoTocco(), onBeginDrag = new EventoTocco(), onDrag = new EventoTocco() };

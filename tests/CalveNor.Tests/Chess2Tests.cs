@@ -25,8 +25,10 @@ namespace CalveNor.Tests
 		public void FriendsFromTheMenuPlayFoolsMateToBlacksWin()
 		{
 			Shell.Start("chess2", "VsFriend");
-			foreach (string move in new[] { "f2f3", "e7e5", "g2g4", "d8h4" })
+			foreach (string move in new[] { "f2f3", "e7e5" })
 				Play(move);
+			HostInput.Drag(Shell.Find(Board + "g2"), Shell.Find(Board + "g4").transform.position);
+			Play("d8h4");
 			PlayerLoop.Run(3f);
 			Assert.Equal("Checkmate! Red wins", Shell.Find(Shell.Game + "Container/chess2(Clone)/GameOver/Text").GetComponent<TMPro.TMP_Text>().text);
 			Assert.True(Shell.Find(Shell.Game + "UI/VictoryRed").activeSelf);
