@@ -114,6 +114,17 @@ namespace CalveNor.Tests
 			Assert.Equal(Piece("f1").transform.position, GameObject.Find(Squares + "f1").transform.position);
 		}
 
+		[Fact]
+		public void ARestartSetsUpTheOpeningAgain()
+		{
+			StartGame(false);
+			Play("e2e4", Squares);
+			Assert.True(Object.FindObjectOfType<ControllerChess2>().TryRestart());
+			PlayerLoop.Run(1f);
+			Assert.Equal("rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1", Fen());
+			Assert.Equal(32, Object.FindObjectsOfType<Chess2Piece>().Length);
+		}
+
 		static Chess2Piece Piece(string square) => Core().GetSquare(TwoPlayers.Chess2.Engine.Board.Coordinate(Position.fromString(square))).piece;
 
 		static int Perft(Board board, int depth)

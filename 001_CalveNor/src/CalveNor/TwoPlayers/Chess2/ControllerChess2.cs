@@ -182,7 +182,7 @@ namespace CalveNor.TwoPlayers.Chess2 {
             gameIsFinished = false;
             gameOverPopup.SetActive(false);
             chessCore.ResetHighlights();
-            chessCore.Init(this, true, difficultySetting);
+            Engine.SetBoard(Board.StartFEN);
             DoPostLoad(false, false);
         }
         
