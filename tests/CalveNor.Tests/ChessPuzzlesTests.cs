@@ -58,8 +58,11 @@ namespace CalveNor.Tests
 		public void APuzzleSolvedByTapsRaisesTheRatingAndTheNextFailedByAWrongMoveLowersIt()
 		{
 			StartGame();
-			Assert.Equal("6k1/5ppp/8/8/8/8/8/R5K1 w - - 0 1", Fen());
-			Play("a1a8");
+			Assert.Equal("2r3k1/5ppp/8/8/8/8/4R3/4R1K1 w - - 0 1", Fen());
+			Play("e2e8");
+			Assert.Equal("4r1k1/5ppp/8/8/8/8/8/4R1K1 w - - 0 2", Fen());
+			Assert.Empty(view.results);
+			Play("e1e8");
 			Assert.Equal(new[] { GameFinishedState.SINGLE_WIN }, view.results);
 			Assert.Equal("Rating 1016  Level 2", game.ratingText.text);
 
@@ -72,13 +75,10 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
-		public void TheComputerAnswersWithTheSolutionsMoveBeforeThePlayerMates()
+		public void AnotherMateThanTheSolutionsSolvesThePuzzle()
 		{
 			SetCurrentPuzzle(4);
 			StartGame();
-			Play("e2e8");
-			Assert.Equal("4r1k1/5ppp/8/8/8/8/8/4R1K1 w - - 0 2", Fen());
-			Assert.Empty(view.results);
 			Play("e1e8");
 			Assert.Equal(new[] { GameFinishedState.SINGLE_WIN }, view.results);
 		}
