@@ -11,6 +11,8 @@ using UnityEngine.UI;
 static class Program
 {
 	const float Frame = 1f / 60f;
+	// Game time run after each command; `step <seconds>` changes it (a small step lets Simon's sequence or Snake's steering be followed).
+	static float settle = 2f;
 
 	static void Main(string[] args)
 	{
@@ -26,8 +28,9 @@ static class Program
 			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 				continue;
-			// A path is the rest of the line (names may hold spaces); drag's last two words are X Y.
-			string path = string.Join(" ", words.Skip(1).Take(words[0] == "drag" ? words.Length - 3 : words.Length));
+			// A path is the rest of the line (names may hold spaces); drag's last words are X Y pairs.
+			int numbers = words[0] == "drag" ? Enumerable.Reverse(words).TakeWhile(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out _)).Count() / 2 * 2 : 0;
+			string path = string.Join(" ", words.Skip(1).Take(words.Length - 1 - numbers));
 			GameObject target = words[0] == "tap" || words[0] == "drag" ? HostPath.Find(path) : null;
 			switch (words[0])
 			{
@@ -41,7 +44,7 @@ static class Program
 					HostInput.Tap(target);
 					break;
 				case "drag" when target != null:
-					HostInput.Drag(target, new Vector3(float.Parse(words[^2], CultureInfo.InvariantCulture), float.Parse(words[^1], CultureInfo.InvariantCulture)));
+					HostInput.Drag(target, Enumerable.Range(0, numbers / 2).Select(i => new Vector3(float.Parse(words[words.Length - numbers + 2 * i], CultureInfo.InvariantCulture), float.Parse(words[words.Length - numbers + 2 * i + 1], CultureInfo.InvariantCulture))).ToArray());
 					break;
 				case "tap":
 				case "drag":
@@ -50,6 +53,9 @@ static class Program
 				case "key" when words.Length > 1 && Enum.TryParse(words[1], true, out KeyCode key):
 					HostInput.Key(key);
 					break;
+				case "step":
+					settle = float.Parse(words[1], CultureInfo.InvariantCulture);
+					continue;
 				case "quit":
 					return;
 				default:
@@ -60,10 +66,10 @@ static class Program
 		}
 	}
 
-	/// <summary>Runs frames until animations and waits settle (at most a few seconds of game time).</summary>
+	/// <summary>Runs frames so that animations and waits settle (the step's game time, at least one frame).</summary>
 	static void RunUntilIdle()
 	{
-		PlayerLoop.Run(2f, Frame);
+		PlayerLoop.Run(Math.Max(settle, Frame), Frame);
 	}
 
 	static string Show(string path)
