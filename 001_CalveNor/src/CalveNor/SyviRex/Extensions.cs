@@ -328,6 +328,15 @@ namespace CalveNor.SyviRex {
         }
 
         /// <summary>
+        /// Saved in the file at path; read back when resuming, else a new state is made.
+        /// </summary>
+        public GameState(string path, bool resume, Func<Difficulty, StateForDiff> createDefault, Func<string> serializedPath) : this(createDefault, Path.GetFileNameWithoutExtension(path)) {
+            key = model.Name;
+            if (!resume || !TryLoadState(new PrefixedLogWithTimer(nameof(GameState<StateForDiff>))))
+                curState = createDefault(default);
+        }
+
+        /// <summary>
         /// One entry per difficulty and language.
         /// </summary>
         public GameState(MonoBehaviour owner, Func<Difficulty, Language, StateForDiff> createDefault) {
@@ -365,6 +374,11 @@ namespace CalveNor.SyviRex {
 
         public void Save() => SaveState();
         public void PersistState() => SaveState();
+
+        public void PersistState(Func<Difficulty, StateForDiff> getState) {
+            curState = getState(default);
+            SaveState();
+        }
 
         /// <summary>
         /// The state held now, settable; the same as CurState.

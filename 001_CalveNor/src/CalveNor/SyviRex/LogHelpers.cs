@@ -26,6 +26,11 @@ namespace CalveNor.SyviRex
     public class Analytics
     {
         public static Analytics Instance { get; } = new Analytics();
+        public static Analytics instance => Instance;
+
+        public void StartNewDisplaySequence(string source) => Debug.Log("Analytics display sequence from " + source);
+
+        public void AddSpentToDisplaySequence(string what) => Debug.Log("Analytics display sequence: " + what);
 
         public static void TrackTime(string key, long ms)
         {

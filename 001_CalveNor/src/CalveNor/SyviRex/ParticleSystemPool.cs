@@ -21,6 +21,10 @@ namespace CalveNor.SyviRex {
             pool = new Pool<ParticleSystem>(parent, create);
         }
 
+        public ParticleSystem Get() => Instantiate();
+
+        public void ReturnObject(GameObject effect) => pool.Destroy(effect.GetComponent<ParticleSystem>());
+
         public ParticleSystem Instantiate(Transform parent = null) {
             return pool.Instantiate(parent: parent);
         }

@@ -179,5 +179,16 @@ namespace CalveNor.SyviRex
         public void StartAttraction() => StartIncreaseEffect();
 
         public void StartClickEffect() => AnimUtils.QuickBulge(this);
+
+        // A tip shown by the button until hidden.
+        public TextMeshProUGUI tip;
+
+        public void SetTip(string text)
+        {
+            tip.text = text;
+            tip.gameObject.SetActive(true);
+        }
+
+        public void HideTip() => tip.gameObject.SetActive(false);
     }
 }

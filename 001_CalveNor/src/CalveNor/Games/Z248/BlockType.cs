@@ -14,13 +14,18 @@ public struct BlockType
 {
 	[Token(Token = "0x400237E")]
 	[FieldOffset(Offset = "0x0")]
-	public double Value;
+	public double value;
 
 	[Token(Token = "0x400237F")]
 	[FieldOffset(Offset = "0x8")]
-	public Color Color;
+	public Color color;
 
 	[Token(Token = "0x4002380")]
 	[FieldOffset(Offset = "0x18")]
 	public Color TextColor;
+
+	public Sprite sprite;
+
+	// Points a join of this value scores, times 80 and the square root of the blocks joined.
+	public float scoreInc;
 }

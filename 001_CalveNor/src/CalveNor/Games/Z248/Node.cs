@@ -13,5 +13,13 @@ namespace CalveNor.Games.Z248
         public Block OccupiedBlock;
 
         public Vector2 Pos => transform.position;
+
+        // The row counted with the room above the board; col, x and y are the board place.
+        public int row;
+        public int col => BoardXY.x;
+        public int x => BoardXY.x;
+        public int y => BoardXY.y;
+
+        public bool IsEmpty() => OccupiedBlock == null;
     }
 }

@@ -15,7 +15,8 @@ namespace CalveNor.Games.Z248
 		/// </summary>
 		public List<StateForDiff.BlockInf> blocks; // 0x18
 		public double minBlockNumber; // 0x20
-		public bool gameIsFinished; // 0x28
+		public int round;
+		public bool completed; // 0x28
 
 		/// <summary>
 		/// OptOut serializes every public member unless it is marked to be ignored.
@@ -24,9 +25,11 @@ namespace CalveNor.Games.Z248
 		public class BlockInf
 		{
 			// Fields
-			public double value; // 0x10
-			public int x; // 0x18
-			public int y; // 0x1C
+			public double num; // 0x10
+			public int col; // 0x18
+			public int row; // 0x1C
+			// The values of the blocks joined to this one.
+			public double[] joins;
 		}
 	}
 }

@@ -1,12 +1,13 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using CalveNor.SyviRex;
 using CalveNor.Shared.NPlayers;
+using NaughtyAttributes;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using Random = UnityEngine.Random;
 
 namespace CalveNor.Games.Z248
@@ -136,6 +137,13 @@ namespace CalveNor.Games.Z248
             state = newState;
 
             var startedWaitingForInput = state == GameState.WaitingInput;
+
+            // A block of the winning value wins; a board with no chain left and no undo loses.
+            if (startedWaitingForInput && (blocks.Exists(b => b.number >= GetSettings().winScore) || numUndosRemaining <= 0 && AreWeStuck())) {
+                state = blocks.Exists(b => b.number >= GetSettings().winScore) ? GameState.Win : GameState.Lose;
+                blocks.ForEach(b => b.SetTouchable(false));
+                Ended(state == GameState.Win);
+            }
 
             if (startedWaitingForInput)
                 SaveState();
@@ -283,6 +291,7 @@ namespace CalveNor.Games.Z248
                                         doShowAboutToClear = false;
                                     }
                                 });
+                                break; // one pause, not one per block
                             }
                         }
                     }
@@ -402,7 +411,10 @@ namespace CalveNor.Games.Z248
         }
 
         private void OnSelected(Block b) {
-            var hasToast = FindObjectOfType<Toast>() != null;
+            var hasToast = FindObjectOfType<Toast.VistaToast>() != null;
+
+            if (b.connection.units.Count > 0 && b.node.x != b.connection.units[^1].node.x && b.node.y != b.connection.units[^1].node.y)
+                numDiagonalConnectionsMadeThisSession++;
 
             var isFirstTouchInGame = b.IsGood() && SelectedBlocks.Count == 0 && dragToast == null && GameController.instance.levelChecker.doTutorial;
 
@@ -460,7 +472,40 @@ namespace CalveNor.Games.Z248
             return Mathf.Pow(SelectedBlocks.Count, 0.5f) * (80 * GetBlockTypeByValue(SelectedBlocks[0].number).scoreInc);
         }
 
+        // After a few joins with none across a corner, or none onto a double, the player is told they can.
         private void CheckToastMetrics() {
+            if (round >= 3 && numDiagonalConnectionsMadeThisSession == 0 && canSwipeDiagonallyToast == null)
+                StartCoroutine(ShowToast(canSwipeDiagonallyToast = new SmartToast(new Toast(new ToastModel(), "canSwipeDiagonally", "Blocks join across corners too"), this)));
+            else if (round >= 5 && highestBlockNumber <= minBlockNumber * 4 && canDoubleNumberToast == null)
+                StartCoroutine(ShowToast(canDoubleNumberToast = new SmartToast(new Toast(new ToastModel(), "canDoubleNumber", "A chain goes on to a block of twice its value"), this)));
+        }
+
+        private IEnumerator ShowToast(SmartToast toast) {
+            yield return new WaitForSeconds(0.5f);
+            toast.Toast.Show();
+        }
+
+        private IEnumerator HidePowerButtonTip() {
+            yield return new WaitForSeconds(3f);
+            undoButton.HideTip();
+        }
+
+        private float GetPreviewBlockScaleY() {
+            return topPreview.transform.localScale.x;
+        }
+
+        // Blocks fall into the empty places below them, from the bottom row up.
+        private void DropBlocks(Sequence seq) {
+            foreach (var node in grid.GetInverseNodeList()) {
+                for (var y = node.y - 1; y >= 0 && node.IsEmpty(); y--) {
+                    var above = grid.GetNodeAtPos(node.x, y);
+                    if (above.IsEmpty())
+                        continue;
+                    var b = above.OccupiedBlock;
+                    b.node = node;
+                    seq.Insert(0, b.Move(blockSequencer, node.x, node.y, fallTimePerSq * (node.y - y)));
+                }
+            }
         }
 
         private void OnTouchEnded() {
@@ -474,6 +519,11 @@ namespace CalveNor.Games.Z248
 
             SoundController.instance.PlaySoundFromProfile("bubble_salida");
             MultiplyBlocksBy(2, SelectedBlocks);
+            // The chain joins into its last block: the others leave and the board fills again from above.
+            var head = SelectedBlocks.Find(b => b.connection.units.Count == SelectedBlocks.Count - 1);
+            head.connection.units.ForEach(RemoveBlock);
+            GameController.instance.score += addScore;
+            round++;
             //update blocks
             foreach (var block in SelectedBlocks) {
                 Vector3 end = block.transform.localScale;
@@ -497,6 +547,12 @@ namespace CalveNor.Games.Z248
             CheckToastMetrics();
 
             UpdateUndoButton(false);
+
+            ChangeState(GameState.Moving);
+            var seq = CreateSequence();
+            seq.AppendInterval(0.5f);
+            DropBlocks(seq);
+            SpawnBlocks(seq);
         }
 
         private void RemoveBlock(Block block) {
@@ -518,7 +574,7 @@ namespace CalveNor.Games.Z248
             int additivePer = blocks.Count == 0 ? 1 : 4 / blocks.Count;
 
             foreach (var b in blocks) {
-                b.connection.addNumber = b.number;
+                b.connection.addNumber = b.number * (v - 1);
 
                 b.transform.DOPunchScale(new Vector3(0.2f, 0.2f, 0.2f), 0.25f).OnComplete(() => b.body.transform.localScale = Vector3.one);
 
@@ -546,6 +602,9 @@ namespace CalveNor.Games.Z248
         public override void Start() {
             base.Start();
             minBlockNumber = _types[0].value;
+            scheme = MMS_DarkMode.darkMode ? darkScheme : lightScheme;
+            clearEffectPool = new ParticleSystemPool(scheme.clearEffect.gameObject);
+            mergedBlockEffectPool = new ParticleSystemPool(scheme.mergedBlockEffect.gameObject);
 
             ResetValues();
 
