@@ -139,8 +139,11 @@ namespace CalveNor.Games.Z248
             var startedWaitingForInput = state == GameState.WaitingInput;
 
             // A block of the winning value wins; a board with no chain left and no undo loses.
-            if (startedWaitingForInput && (blocks.Exists(b => b.number >= GetSettings().winScore) || numUndosRemaining <= 0 && AreWeStuck())) {
-                state = blocks.Exists(b => b.number >= GetSettings().winScore) ? GameState.Win : GameState.Lose;
+            if (startedWaitingForInput && blocks.Exists(b => b.number >= GetSettings().winScore))
+                state = GameState.Win;
+            else if (startedWaitingForInput && numUndosRemaining <= 0 && AreWeStuck())
+                state = GameState.Lose;
+            if (state == GameState.Win || state == GameState.Lose) {
                 blocks.ForEach(b => b.SetTouchable(false));
                 Ended(state == GameState.Win);
             }

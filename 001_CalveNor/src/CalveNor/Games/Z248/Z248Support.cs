@@ -46,12 +46,14 @@ namespace CalveNor.Games.Z248
 			instance = this;
 		}
 
-		// A new level in place: score from zero, the game not ended, the game's start run again.
+		// A new level in place: score from zero, the game not ended, its buttons' listeners gone and its start run again.
 		public void RestartLevel()
 		{
 			savedLevelPlaying = false;
 			Controller.ended = Controller.inputBlocked = Controller.gameWon = false;
 			score = 0;
+			foreach (PowerButton button in GetComponentsInChildren<PowerButton>(true))
+				button.onClick.ClearRuntimeListeners();
 			Controller.Start();
 		}
 
