@@ -65,8 +65,8 @@ namespace CalveNor.Games.Watermelon {
 
         public Action<Fruit, Collision2D> onCollision;
 
-        public NullableTimerExAppPauses timeOutOfBounds;
-        public NullableTimerExAppPauses timeSinceDropped;
+        public TimerExcludingAppPauses timeOutOfBounds;
+        public TimerExcludingAppPauses timeSinceDropped;
 
 
         [NonSerialized]

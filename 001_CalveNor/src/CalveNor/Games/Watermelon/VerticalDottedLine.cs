@@ -33,7 +33,7 @@ namespace CalveNor.Games.Watermelon {
         /// Conceptually, things that happen at the start of the line happen at time 0.0.
         /// Things that happen at the end of the line happen at time LineDurationSeconds.
         // The dots are updated along the time scale.
-        private PausableTimerExcludingAppPauses timer;
+        private TimerExcludingAppPauses timer;
 
         private int layerMask;
 
@@ -44,7 +44,7 @@ namespace CalveNor.Games.Watermelon {
         private void Awake() {
             dots = new List<SpriteRenderer>();
 
-            timer = new PausableTimerExcludingAppPauses();
+            timer = new TimerExcludingAppPauses();
 
             // Only the FruitCollider and OthersCollider layers go into the mask; GetMask skips
             // names that do not exist.
@@ -78,9 +78,8 @@ namespace CalveNor.Games.Watermelon {
             float startY ,
             float endY
         ) {
-            // Centres the object vertically between the two ends; x and z stay as they are, and
-            // xPos does not move the object.
-            transform.position = new Vector3( transform.position.x, ( startY + endY ) / 2 , transform.position.z);
+            // Centres the object between the two ends, at the line's x.
+            transform.position = new Vector3( xPos, ( startY + endY ) / 2 , transform.position.z);
 
             // Just return if the line should be invisible
             if ( Alpha < 0 ) {
@@ -93,11 +92,22 @@ namespace CalveNor.Games.Watermelon {
                 return;
             }
 
-            // One dot is made from the prefab and destroyed in the same frame, so no dot is ever
-            // kept in the dots list by this path.
-            var new_array = new SpriteRenderer[1];
-            new_array[ 0 ] = Instantiate( dotPrefab );
-            Destroy( new_array[ 0 ].gameObject );
+            // One dot every ySpacing from the start down to the end, moving down with the clock; dots
+            // above maxStartY stay hidden and those near the start fade in.
+            int n = Mathf.Max( 0 , (int)( ( startY - endY ) / ySpacing ) );
+            while ( dots.Count < n )
+                dots.Add( Instantiate( dotPrefab , transform ) );
+            while ( dots.Count > n ) {
+                Destroy( dots[ dots.Count - 1 ].gameObject );
+                dots.RemoveAt( dots.Count - 1 );
+            }
+            float offset = timer.Seconds * distPerSecond % ySpacing;
+            for ( int i = 0 ; i < n ; i++ ) {
+                float y = startY - offset - i * ySpacing;
+                float fade = Mathf.Clamp01( ( startY - y ) / Mathf.Max( topFadeInOffset , 0.0001f ) );
+                dots[ i ].transform.position = new Vector3( xPos , y , transform.position.z );
+                dots[ i ].color = new Color( c.r , c.g , c.b , y > maxStartY ? 0f : alpha * lineAlpha * fade );
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using NaughtyAttributes;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -231,13 +232,13 @@ namespace CalveNor.Games.Watermelon {
         private SmartToast sweepSuggestToast;
         private Toast noPointSweepingToast;
         
-        private TimerExAppPauses timeSinceLastDropOrMerge = new();
-        private TimerExAppPauses timeSinceLastPush = new();
-        private TimerExAppPauses timeSinceLastSomethingOutOfBounds = new();
-        private TimerExAppPauses timeSinceLastPotentialJiggle = new();
-        private TimerExAppPauses timeSinceLastShuffle = new();
-        private TimerExAppPauses timeSinceLastSweep = new();
-        private TimerExAppPauses timeSinceNoShuffle = new();
+        private TimerExcludingAppPauses timeSinceLastDropOrMerge = new();
+        private TimerExcludingAppPauses timeSinceLastPush = new();
+        private TimerExcludingAppPauses timeSinceLastSomethingOutOfBounds = new();
+        private TimerExcludingAppPauses timeSinceLastPotentialJiggle = new();
+        private TimerExcludingAppPauses timeSinceLastShuffle = new();
+        private TimerExcludingAppPauses timeSinceLastSweep = new();
+        private TimerExcludingAppPauses timeSinceNoShuffle = new();
         
         private int timesMadeLowerBallsHeavier;
         private bool madeLowerBallsHeavierSinceLastDropOrMerge;
@@ -351,7 +352,7 @@ namespace CalveNor.Games.Watermelon {
         private Timer changeBannerRandomlyTimer;
         private float? spaceAtTop;
         private int updateN;
-        private NullableTimerExAppPauses timeSinceLastGameFinishCheck;
+        private TimerExcludingAppPauses timeSinceLastGameFinishCheck;
         private int jumpingCount;
         private int mediumOverlappingCount;
         private int largeOverlappingCount;
@@ -392,43 +393,125 @@ namespace CalveNor.Games.Watermelon {
 
         private void AddAbSettingsToDebugOptions(DebugOptions.Category settings) { }
 
-        private Settings GetSettings() => null;
+        private Settings GetSettings() => GetSettings(Difficulty);
 
-        private Settings GetSettings(NPlayers.Difficulty diff) => null;
+        private Settings GetSettings(Shared.NPlayers.Difficulty diff) =>
+            diff == Shared.NPlayers.Difficulty.Hard ? hardSettings : diff == Shared.NPlayers.Difficulty.Medium ? mediumSettings : easySettings;
 
-        protected override void Awake() { }
+        protected override void Awake() {
+            base.Awake();
+            gridAreaCollider = GetComponent<BoxCollider2D>();
+            foreach (Fruit f in fruits)
+                fruitPools.Add(new Pool<Fruit>(f, mainParent.transform));
+            foreach (ParticleSystem e in mergeEffects)
+                mergeEffectPools.Add(new Pool<ParticleSystem>(e, mainParent.transform));
+        }
         
-        public void SaveState() { }
-
-        private bool LoadState() => false;
-
-        private void SerializeFruit(Base64Writer w, Fruit f) { }
-
-        private bool DeserializeFruit(Base64Reader r, out Fruit f, bool enablePhysics, bool isNextPreview = false) {
-            f = null;
-            return false;
+        // The game in progress, kept per difficulty; a finished game is saved as finished.
+        public void SaveState() {
+            stateLoader.SaveState(SerializeState, gameIsFinished, persistentInfo);
         }
 
-        private bool DeserializeStateCore(string serializedStateString) => false;
+        private bool LoadState() => stateLoader.LoadState(DeserializeState, out persistentInfo);
 
-        private bool DeserializeStateExtra(string serializedStateString) => false;
+        // A fruit as its size and place, in hundredths.
+        private void SerializeFruit(Base64Writer w, Fruit f) {
+            w.Write(f.index);
+            w.Write(Mathf.RoundToInt(f.Pos.x * 100));
+            w.Write(Mathf.RoundToInt(f.Pos.y * 100));
+        }
 
-        private bool DeserializeState(string serializedStateString) => false;
+        private bool DeserializeFruit(Base64Reader r, out Fruit f, bool enablePhysics, bool isNextPreview = false) {
+            int index = r.ReadInt();
+            f = CreateFruit(new Vector3(r.ReadInt() / 100f, r.ReadInt() / 100f), index, isNextPreview, true);
+            if (enablePhysics) {
+                f.Collider.isTrigger = false;
+                f.EnablePhysics();
+                f.timeSinceDropped = new();
+                allBalls.Add(f);
+            }
+            return index < fruits.Count;
+        }
+
+        // Score, highest size, the fruits in play, the previews and the fruit at the drop point.
+        private bool DeserializeStateCore(string serializedStateString) {
+            Base64Reader r = new Base64Reader(serializedStateString);
+            score = r.ReadInt();
+            currentHighestIndex = r.ReadInt();
+            bool ok = true;
+            for (int i = r.ReadInt(); i > 0; i--)
+                ok &= DeserializeFruit(r, out _, true);
+            for (int i = r.ReadInt(); i > 0; i--) {
+                ok &= DeserializeFruit(r, out Fruit f, false, true);
+                nextPreviewFruits.Add(f);
+            }
+            ok &= DeserializeFruit(r, out currentFruit, false);
+            return ok;
+        }
+
+        private bool DeserializeStateExtra(string serializedStateString) {
+            Base64Reader r = new Base64Reader(serializedStateString);
+            numMoves = r.ReadInt();
+            numUndos = r.ReadInt();
+            numSweeps = r.ReadInt();
+            numUndosRemaining = r.ReadInt();
+            return true;
+        }
+
+        private bool DeserializeState(string serializedStateString) {
+            SaveStateInf inf = JsonConvert.DeserializeObject<SaveStateInf>(serializedStateString);
+            ClearObjects();
+            numWatermelonsCreated = inf.numWatermelonsCreated;
+            fullHistory = new List<StateInf> { inf.prevPrevState, inf.prevState }.FindAll(h => h != null);
+            return DeserializeStateCore(inf.mainState) && DeserializeStateExtra(inf.extraState);
+        }
         
-        private string SerializeStateCore() => null;
-        private string SerializeStateExtra() => null;
+        private string SerializeStateCore() {
+            Base64Writer w = new Base64Writer();
+            w.Write(score);
+            w.Write(currentHighestIndex);
+            w.Write(allBalls.Count);
+            foreach (Fruit f in allBalls)
+                SerializeFruit(w, f);
+            w.Write(nextPreviewFruits.Count);
+            foreach (Fruit f in nextPreviewFruits)
+                SerializeFruit(w, f);
+            SerializeFruit(w, currentFruit);
+            return w.GetBase64String();
+        }
+
+        private string SerializeStateExtra() {
+            Base64Writer w = new Base64Writer();
+            w.Write(numMoves);
+            w.Write(numUndos);
+            w.Write(numSweeps);
+            w.Write(numUndosRemaining);
+            return w.GetBase64String();
+        }
         
-        private string SerializeState() => null;
+        private string SerializeState() => JsonConvert.SerializeObject(new SaveStateInf {
+            mainState = SerializeStateCore(),
+            extraState = SerializeStateExtra(),
+            prevState = fullHistory.Count > 0 ? fullHistory[^1] : null,
+            prevPrevState = fullHistory.Count > 1 ? fullHistory[^2] : null,
+            numWatermelonsCreated = numWatermelonsCreated,
+        });
 
         private void ApplyAbSettingsAndUpdateUI() { }
 
-        public override void Start() { }
+        public override void Start() {
+            base.Start();
+            StartCommon();
+            if (!LoadState())
+                InitNewGame();
+            UpdateButtons();
+        }
 
         private void ShowBanner() { }
 
         private void DOKillTest() { }
 
-        private IEnumerable<Fruit> AllFruits => null;
+        private IEnumerable<Fruit> AllFruits => allBalls;
 
         private void UpdateFruitWeights() { }
         
@@ -440,17 +523,27 @@ namespace CalveNor.Games.Watermelon {
 
         private void ScaleNextPreviewParent() { }
 
-        private void EnablePhysics() { }
+        private void EnablePhysics() {
+            physicsDisabled = false;
+            foreach (Fruit f in AllFruits)
+                f.EnablePhysics();
+        }
 
-        private void DisablePhysics() { }
+        private void DisablePhysics() {
+            physicsDisabled = true;
+            foreach (Fruit f in AllFruits)
+                f.DisablePhysics();
+        }
 
         public override void OnResumeYes() { }
 
-        public float OutOfBoundsTopY => 0f;
+        public float OutOfBoundsTopY => GetSettings().outOfBoundsTopY;
 
-        public float InitialFruitPosY => 0f;
+        public float InitialFruitPosY => OutOfBoundsTopY + initialFruitPosYOff;
 
-        private void SetTopLinePos() { }
+        private void SetTopLinePos() {
+            lineShowingTop.transform.position = new Vector3(lineShowingTop.transform.position.x, OutOfBoundsTopY);
+        }
 
         private void TemporarilyMakeLowerBallsHeavier() { }
         
@@ -474,82 +567,225 @@ namespace CalveNor.Games.Watermelon {
         [Conditional("USING_SR_DEBUGGER")]
         private void AutoPlayTillJiggle(int nRepeats = 50, float valueForWeightIncrease = -1f, bool restartFirstRepeat = true) { }
 
-        private void SetupPhysics(Fruit fruit) { }
+        private void SetupPhysics(Fruit fruit) {
+            fruit.rigidBody.gravityScale = gravity;
+            fruit.rigidBody.drag = linearDrag;
+            fruit.rigidBody.angularDrag = angularDrag;
+        }
 
         /// <summary>
         /// Because position is marked Optional, C# callers may leave it out and receive
         /// default(Vector3), which is the origin. fruitIndex defaults to -1.
         /// </summary>
-        private Fruit CreateFruit([System.Runtime.InteropServices.Optional] Vector3 position, int fruitIndex = -1, bool isNextPreview = false, bool deserializing = false) => null;
+        private Fruit CreateFruit([System.Runtime.InteropServices.Optional] Vector3 position, int fruitIndex = -1, bool isNextPreview = false, bool deserializing = false) {
+            if (fruitIndex < 0)
+                fruitIndex = Random.Range(0, initialHighestIndex + 1);
+            Fruit f = fruitPools[fruitIndex].Get(mainParent.transform);
+            f.Reset();
+            f.index = fruitIndex;
+            f.ballId = ++ballN;
+            f.name = fruits[fruitIndex].name + f.ballId;
+            f.deleted = false;
+            f.onCollision = OnCollision;
+            f.Pos = position;
+            SetupPhysics(f);
+            SetupCollider(f);
+            SetFruitScale(f, isNextPreview, false);
+            return f;
+        }
 
-        private void SetupCollider(Fruit f) { }
+        private void SetupCollider(Fruit f) {
+            f.SetCollider(!useOnlyCircleColliders);
+            f.SetMaterial(fruitPhysicsMaterial);
+        }
         
-        private float GetFruitSize(int fruitIndex) => 0f;
+        private float GetFruitSize(int fruitIndex) => GetModelFruitSize(fruitIndex);
 
         /// <summary>
         /// size defaults to -1, and the result defaults to a multiplier of 1 and an add of 0.
         /// </summary>
-        private float CalcFruitWeight(Fruit f, float size = -1f, float multiplier = 1f, float add = 0f) => 0f;
+        private float CalcFruitWeight(Fruit f, float size = -1f, float multiplier = 1f, float add = 0f) =>
+            baseWeight * Mathf.Pow(size < 0 ? GetFruitSize(f.index) : size, weightIncreasePower) * multiplier + add;
 
-        private void SetFruitScale(Fruit fruit, bool isNextPreview, bool areDropping, bool justSetMass = false) { }
+        // A preview fruit is shown smaller; the mass follows the fruit's full size.
+        private void SetFruitScale(Fruit fruit, bool isNextPreview, bool areDropping, bool justSetMass = false) {
+            if (!justSetMass)
+                fruit.NormalizedScale = Vector3.one * GetFruitSize(fruit.index) * (isNextPreview ? 0.5f : 1f);
+            fruit.rigidBody.mass = CalcFruitWeight(fruit);
+        }
         
-        public float GetModelFruitSize(int index) => 0f;
+        public float GetModelFruitSize(int index) => modelFruitSizes[index];
         
-        private void WatermelonCreated(Fruit newFruit) { }
+        private void WatermelonCreated(Fruit newFruit) {
+            numWatermelonsCreated++;
+            timeSinceLastWatermelonCreatedShowing = new();
+            watermelonCreated.Move(DirectionTrs.Start, true);
+        }
 
         private Vector2? GetNormal(Collision2D collision) => null;
 
-        private void OnCollision(Fruit fruit1, Collision2D collision) { }
+        // Two fruits of one size that touch are queued to merge, each fruit in one merge at most; the largest do not merge.
+        private void OnCollision(Fruit fruit1, Collision2D collision) {
+            Fruit fruit2 = collision.collider.GetComponent<Fruit>();
+            if (fruit2 == null || fruit2.index != fruit1.index || fruit1.index >= fruits.Count - 1 || !fruit1.physicsEnabled || !fruit2.physicsEnabled
+                || queuedMerges.Exists(m => m.fruit1 == fruit1 || m.fruit2 == fruit1 || m.fruit1 == fruit2 || m.fruit2 == fruit2))
+                return;
+            queuedMerges.Add(new MergeInf { fruit1 = fruit1, fruit2 = fruit2 });
+        }
 
         private void CheckFruitWeight(Fruit f, float duration = 1f) { }
 
-        private void DidDropOrMerge() { }
+        private void DidDropOrMerge() {
+            timeSinceLastDropOrMerge = new();
+            ResetOutOfBoundsTimers();
+        }
 
-        private void DeleteFruit(Fruit f) { }
+        private void DeleteFruit(Fruit f) {
+            allBalls.Remove(f);
+            DestroyFruit(f);
+        }
         
         /// <summary>
         /// timeSinceLastS defaults to -1 when the caller does not pass it.
         /// </summary>
-        private void DoDeleteEffect(Fruit fruit, bool areSweeping, float timeSinceLastS = -1f) { }
+        private void DoDeleteEffect(Fruit fruit, bool areSweeping, float timeSinceLastS = -1f) {
+            mergeEffectPools[Mathf.Min(fruit.index, mergeEffectPools.Count - 1)].Instantiate(fruit.Pos, 1f).Play();
+            AudioManager.Instance.Play(areSweeping ? deleteFruitSound : mergeSound);
+        }
 
-        private void SetLineXPos(float x) { }
+        private void SetLineXPos(float x) {
+            lineXPos = x;
+            linePreviewingDrop.transform.position = new Vector3(x, linePreviewingDrop.transform.position.y);
+        }
         
         private void CreateAllFruit() { }
         
-        private void StartCommon() { }
+        private void StartCommon() {
+            stateLoader = new LevelControllerExtStateLoader(this);
+            nextPreviewFruits = new List<Fruit>();
+            CheckHaveBounds();
+            SetTopLinePos();
+            for (int i = 0; i < 3; i++)
+                new[] { nextPreviewFruitParent, nextPreviewFruitParent2, nextPreviewFruitParent3 }[i].SetActive(i < GetSettings().numPreviewFruits);
+        }
         
-        private void InitNewGame() { }
-        
-        private Vector3 GetPositionForNextPreviewFruit(int i) => new ();
-        
-        private void PositionNextPreviewFruit(int i) { }
+        // An empty board, the score at zero, the sweeps of a game, a fruit at the drop point and the previews after it.
+        private void InitNewGame() {
+            ClearObjects();
+            score = 0;
+            gameIsFinished = false;
+            numMoves = numUndos = numSweeps = numWatermelonsCreated = 0;
+            numUndosRemaining = limitUndosToOne ? 1 : int.MaxValue;
+            currentHighestIndex = initialHighestIndex;
+            persistentInfo = new PersistentInfo { numSweepsRemaining = maxSweepsPerGame };
+            for (int i = 0; i < GetSettings().numPreviewFruits; i++)
+                CreateNextPreviewFruit();
+            NextFruitToDropPoint();
+            SaveState();
+        }
 
-        private void PositionNextPreviewFruits() { }
+        // The first preview goes to the drop point and a new one joins the previews.
+        private void NextFruitToDropPoint() {
+            currentFruit = nextPreviewFruits[0];
+            nextPreviewFruits.RemoveAt(0);
+            SetFruitScale(currentFruit, false, false);
+            currentFruit.Pos = GetClampedPos(currentFruit, new Vector2(lastDropFruitXPos == 0 ? (minX + maxX) / 2 : lastDropFruitXPos, InitialFruitPosY));
+            CreateNextPreviewFruit();
+            PositionNextPreviewFruits();
+            SetLineXPos(currentFruit.Pos.x);
+        }
+        
+        private Vector3 GetPositionForNextPreviewFruit(int i) =>
+            new[] { nextPreviewFruitParentSpriteRenderer, nextPreviewFruitParentSpriteRenderer2, nextPreviewFruitParentSpriteRenderer3 }[i].transform.position;
+        
+        private void PositionNextPreviewFruit(int i) {
+            nextPreviewFruits[i].Pos = GetPositionForNextPreviewFruit(i);
+        }
+
+        private void PositionNextPreviewFruits() {
+            for (int i = 0; i < nextPreviewFruits.Count; i++)
+                PositionNextPreviewFruit(i);
+        }
         
         private Vector3 GetLocalPos(Vector3 worldPos) => default;
 
-        private void CreateNextPreviewFruit() { }
+        private void CreateNextPreviewFruit() {
+            nextPreviewFruits.Add(CreateFruit(Vector3.zero, -1, true));
+        }
 
-        private void SetDropFruitPos(float touchXPos) { }
+        // The fruit at the drop point follows the touch, kept between the walls.
+        private void SetDropFruitPos(float touchXPos) {
+            currentFruit.Pos = GetClampedPos(currentFruit, new Vector2(touchXPos, InitialFruitPosY));
+            SetLineXPos(currentFruit.Pos.x);
+        }
         
-        private void CheckHaveBounds() { }
+        private void CheckHaveBounds() {
+            if (haveBounds)
+                return;
+            minX = leftWall.bounds.max.x;
+            maxX = rightWall.bounds.min.x;
+            bottomY = bottomWall.bounds.max.y;
+            haveBounds = true;
+        }
 
-        private void DropFruit(float touchXPos) { }
+        // Lets the fruit at the drop point fall at the touch's x, and brings up the next.
+        private void DropFruit(float touchXPos) {
+            SetDropFruitPos(touchXPos);
+            AddToHistory(currentFruit.Pos.x);
+            Fruit f = currentFruit;
+            f.Collider.isTrigger = false;
+            f.EnablePhysics();
+            f.Velocity = new Vector2(0, initialDropSpeed);
+            f.timeSinceDropped = new();
+            allBalls.Add(f);
+            lastDropFruitXPos = f.Pos.x;
+            lastDroppedFruitId = f.ballId;
+            numMoves++;
+            timeSinceLastSpawn = new();
+            AudioManager.Instance.Play(ballDropSound);
+            DidDropOrMerge();
+            NextFruitToDropPoint();
+            SaveState();
+        }
         
-        private void DestroyFruit(Fruit f) { }
+        private void DestroyFruit(Fruit f) {
+            f.deleted = true;
+            f.onCollision = null;
+            f.DisablePhysics();
+            fruitPools[f.index].Destroy(f);
+        }
 
-        public override bool CanRestart() => false;
+        public override bool CanRestart() => true;
         
-        protected override void Restart() { }
+        protected override void Restart() {
+            base.Restart();
+            InitNewGame();
+            UpdateButtons();
+        }
 
-        private void ClearObjects(bool undoing = false) { }
+        private void ClearObjects(bool undoing = false) {
+            foreach (Fruit f in new List<Fruit>(allBalls))
+                DeleteFruit(f);
+            foreach (Fruit f in nextPreviewFruits)
+                DestroyFruit(f);
+            nextPreviewFruits.Clear();
+            if (currentFruit != null)
+                DestroyFruit(currentFruit);
+            currentFruit = null;
+            queuedMerges.Clear();
+            boardFull.SetActive(false);
+            outOfBoundsWarningCircle.gameObject.SetActive(false);
+        }
 
-        private Vector2 GetClampedPos(Fruit fruit, bool verbose = false) => default;
+        private Vector2 GetClampedPos(Fruit fruit, bool verbose = false) => GetClampedPos(fruit, fruit.Pos, verbose);
 
         /// <summary>
         /// Overload that clamps an explicit position. The other overload takes only the fruit.
         /// </summary>
-        private Vector2 GetClampedPos(Fruit fruit, Vector2 pos, bool verbose = false, bool useBoundsFromCache = false) => default;
+        private Vector2 GetClampedPos(Fruit fruit, Vector2 pos, bool verbose = false, bool useBoundsFromCache = false) {
+            float r = GetFruitSize(fruit.index) / 2;
+            return new Vector2(Mathf.Clamp(pos.x, minX + r, maxX - r), pos.y);
+        }
 
         /// <summary>
         /// canChainPush defaults to 1, and sourceFruit defaults to null.
@@ -558,51 +794,205 @@ namespace CalveNor.Games.Watermelon {
 
         private void MoveFruit(Fruit f, Vector2 dir, int nthTime) { }
 
-        private bool PushAwayFromWall(Fruit f) => false;
+        // A fruit pressed through a wall or the floor is put back inside, no longer moving outwards.
+        private bool PushAwayFromWall(Fruit f) {
+            float r = GetFruitSize(f.index) / 2;
+            Vector2 inside = GetClampedPos(f);
+            inside.y = Mathf.Max(inside.y, bottomY + r);
+            if (inside == (Vector2)f.Pos)
+                return false;
+            f.Velocity = new Vector2(inside.x == f.Pos.x ? f.Velocity.x : 0f, Mathf.Max(f.Velocity.y, 0f));
+            f.Pos = inside;
+            return true;
+        }
 
         private void StopPushing(float duration) { }
 
-        private void ResetOutOfBoundsTimers() { }
+        private void ResetOutOfBoundsTimers() {
+            foreach (Fruit f in allBalls)
+                f.timeOutOfBounds = null;
+        }
 
-        private void UpdateSweepButton(bool justGotAHint = false) { }
+        private void UpdateSweepButton(bool justGotAHint = false) {
+            sweepButton.SetNumber(persistentInfo.numSweepsRemaining, justGotAHint);
+            sweepButton.SetInactive(!CanSweep);
+        }
 
-        private IEnumerator SweepSmallFruitsCo() => null;
+        // The two smallest sizes leave the board one by one.
+        private IEnumerator SweepSmallFruitsCo() {
+            sweeping = true;
+            foreach (Fruit f in new List<Fruit>(allBalls).FindAll(f => f.index <= 1)) {
+                DoDeleteEffect(f, true);
+                DeleteFruit(f);
+                yield return new WaitForSeconds(sweepFruitsDelayPerFruit);
+            }
+            sweeping = false;
+            timeSinceLastSweep = new();
+            UpdateButtons();
+            SaveState();
+        }
 
-        private void SweepSmallFruits() { }
+        private void SweepSmallFruits() {
+            numSweeps++;
+            persistentInfo.numSweepsRemaining--;
+            AudioManager.Instance.Play(rewardedSweepSound);
+            StartCoroutine(SweepSmallFruitsCo());
+        }
 
-        private bool CanSweep => false;
+        private bool CanSweep => persistentInfo.numSweepsRemaining > 0 && !sweeping && !gameIsFinished && allBalls.Any(f => f.index <= 1);
 
-        public void OnSweepSmallFruitsClick() { }
+        public void OnSweepSmallFruitsClick() {
+            if (CanSweep)
+                SweepSmallFruits();
+        }
 
-        public void UpdateButtons() { }
+        public void UpdateButtons() {
+            UpdateSweepButton();
+            undoButton.gameObject.SetActive(showUndoButton || showUndoRedoButtons);
+            redoButton.gameObject.SetActive(showUndoRedoButtons);
+            undoButton.SetInactive(fullHistory.Count == 0 || numUndosRemaining <= 0 || gameIsFinished);
+            redoButton.SetInactive(futureHistory.Count == 0 || gameIsFinished);
+            reportIssueButton.gameObject.SetActive(showReportIssueButton);
+        }
         
-        private bool CanTakeInput(bool verbose = false) => false;
+        private bool CanTakeInput(bool verbose = false) => canTap && !ended && !gameIsFinished && !sweeping && !doingUndo && currentFruit != null;
 
-        private void DoUndo() { }
+        // Back to the board before the last drop, that fruit at the drop point again.
+        private void DoUndo() {
+            StateInf last = fullHistory[^1];
+            fullHistory.RemoveAt(fullHistory.Count - 1);
+            futureHistory.Add(new StateInf { state = SerializeStateCore(), dropX = last.dropX });
+            ClearObjects(true);
+            DeserializeStateCore(last.state);
+            AudioManager.Instance.Play(undoSound);
+            UpdateButtons();
+            SaveState();
+        }
 
-        private void IncUndosAndDoUndo() { }
+        private void IncUndosAndDoUndo() {
+            numUndos++;
+            numUndosRemaining--;
+            DoUndo();
+        }
 
-        public void OnUndoButtonClick() { }
+        public void OnUndoButtonClick() {
+            if (CanTakeInput() && fullHistory.Count > 0 && numUndosRemaining > 0)
+                IncUndosAndDoUndo();
+        }
 
-        public void OnRedoButtonClick() { }
+        public void OnRedoButtonClick() {
+            if (!CanTakeInput() || futureHistory.Count == 0)
+                return;
+            StateInf next = futureHistory[^1];
+            futureHistory.RemoveAt(futureHistory.Count - 1);
+            fullHistory.Add(new StateInf { state = SerializeStateCore(), dropX = next.dropX });
+            ClearObjects(true);
+            DeserializeStateCore(next.state);
+            UpdateButtons();
+        }
 
-        private void AddToHistory(float dropX) { }
+        private void AddToHistory(float dropX) {
+            fullHistory.Add(new StateInf { state = SerializeStateCore(), dropX = dropX, newNextPreviewIndex = nextPreviewFruits[0].index });
+            futureHistory.Clear();
+        }
 
         public void OnReportIssueButtonClick() { }
 
-        private void LateUpdate() { }
+        private void LateUpdate() {
+            UpdateDottedLine();
+        }
         
-        private void Update() { }
+        // A touch begun in the play area moves the fruit at the drop point and drops it on release;
+        // a fruit too long above the top line ends the game.
+        private void Update() {
+            if (CanTakeInput()) {
+                Vector3 p = mainCamera.ScreenToWorldPoint(Input.mousePosition);
+                if (Input.GetMouseButtonDown(0))
+                    ignoringTouch = !gridAreaCollider.OverlapPoint(p);
+                if (!ignoringTouch && Input.GetMouseButton(0))
+                    SetDropFruitPos(p.x);
+                if (!ignoringTouch && Input.GetMouseButtonUp(0))
+                    DropFruit(p.x);
+            }
+            if (gameIsFinished)
+                return;
+            Fruit worst = null;
+            Color? warning = null;
+            foreach (Fruit f in allBalls) {
+                Color? c = CheckOutOfBounds(f, OutOfBoundsTopY, 0f);
+                if (c != null && (warning == null || c.Value.a > warning.Value.a)) {
+                    warning = c;
+                    worst = f;
+                }
+            }
+            outOfBoundsWarningCircle.gameObject.SetActive(worst != null);
+            if (worst == null)
+                return;
+            outOfBoundsWarningCircle.transform.position = worst.Pos;
+            outOfBoundsWarningCircle.color = warning.Value;
+            if (worst.timeOutOfBounds.Seconds >= outOfBoundsBaseTimeLimit) {
+                gameIsFinished = true;
+                boardFull.SetActive(true);
+                DisablePhysics();
+                SaveState();
+                UpdateButtons();
+                Loser();
+            }
+        }
 
-        private void UpdateDottedLine() { }
+        private void UpdateDottedLine() {
+            verticalDottedLine.Alpha = CanTakeInput() ? 1f : -1f;
+            if (currentFruit != null)
+                verticalDottedLine.DoUpdate(currentFruit.dotColor, lineXPos, currentFruit.Pos.y, bottomY);
+        }
 
-        private Color? CheckOutOfBounds(Fruit f, float topThreshold, float reduceOutOfBoundsTimeBy) => null;
+        // Null while the fruit is below the top line (or just dropped); else a red that deepens as its time there runs out.
+        private Color? CheckOutOfBounds(Fruit f, float topThreshold, float reduceOutOfBoundsTimeBy) {
+            if (f.timeSinceDropped.Seconds < outOfBoundsLeniency || f.Pos.y + GetFruitSize(f.index) / 2 - outOfBoundsOffset <= topThreshold) {
+                f.timeOutOfBounds = null;
+                return null;
+            }
+            f.timeOutOfBounds ??= new();
+            f.timeOutOfBounds.Subtract(reduceOutOfBoundsTimeBy);
+            return new Color(1f, 0f, 0f, Mathf.Clamp01(f.timeOutOfBounds.Seconds / outOfBoundsBaseTimeLimit));
+        }
 
-        private void FixedUpdate() { }
+        // Queued merges: both fruits leave and one of the next size appears between them, scoring its triangular number.
+        private void FixedUpdate() {
+            foreach (Fruit f in allBalls)
+                PushAwayFromWall(f);
+            foreach (MergeInf m in queuedMerges) {
+                if (m.fruit1.deleted || m.fruit2.deleted)
+                    continue;
+                int index = m.fruit1.index + 1;
+                Vector3 pos = new Vector3(Mathf.Lerp(m.fruit1.Pos.x, m.fruit2.Pos.x, mergePointX), Mathf.Lerp(m.fruit1.Pos.y, m.fruit2.Pos.y, mergePointY));
+                DoDeleteEffect(m.fruit1, false);
+                DeleteFruit(m.fruit1);
+                DeleteFruit(m.fruit2);
+                Fruit f = CreateFruit(pos, index);
+                f.Collider.isTrigger = false;
+                f.EnablePhysics();
+                f.Velocity = new Vector2(0, initialMergedDropSpeed);
+                f.timeSinceDropped = new();
+                allBalls.Add(f);
+                score += index * (index + 1) / 2;
+                currentHighestIndex = Mathf.Max(currentHighestIndex, index);
+                if (index == fruits.Count - 1)
+                    WatermelonCreated(f);
+                DidDropOrMerge();
+            }
+            if (queuedMerges.Count > 0)
+                SaveState();
+            queuedMerges.Clear();
+        }
 
-        protected override void GameIsAboutToExit() { }
+        protected override void GameIsAboutToExit() {
+            SaveState();
+        }
 
-        protected override void GameIsAboutToPause() { }
+        protected override void GameIsAboutToPause() {
+            SaveState();
+        }
 
         protected override void FillTrackingInf(Dictionary<string, object> inf) { }
 

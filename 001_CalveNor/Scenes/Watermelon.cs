@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+using System.Reflection;
+using CalveNor.Games.Watermelon;
+using CalveNor.SyviRex;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace CalveNor.Scenes
+{
+	/// <summary>
+	/// The Watermelon prefab: the play area (walls, top line, drop line, dotted line), eleven fruit prefabs from cherry
+	/// to watermelon, the preview slots, the sweep/undo/redo buttons and the tuning the game reads, in screen units.
+	/// Drop0..Drop6 mark places across the top to tap.
+	/// </summary>
+	static class Watermelon
+	{
+		static readonly string[] Names = { "Cherry", "Strawberry", "Grape", "Dekopon", "Persimmon", "Apple", "Pear", "Peach", "Pineapple", "Melon", "Watermelon" };
+		static readonly float[] Sizes = { 72, 96, 120, 144, 180, 216, 252, 300, 348, 408, 480 };
+
+		static void Register()
+		{
+			Resources.AddPrefab("Games/watermelon", Build);
+			Resources.AddPrefab("Games/watermelon/Dot", () => new GameObject("Dot").AddComponent<SpriteRenderer>().gameObject);
+			for (int i = 0; i < Names.Length; i++)
+			{
+				int index = i;
+				Resources.AddPrefab("Games/watermelon/" + Names[i], () => BuildFruit(index));
+			}
+		}
+
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		static GameObject Child(GameObject parent, string name, Vector2 at, bool active = true)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			go.transform.localPosition = at;
+			go.SetActive(active);
+			return go;
+		}
+
+		static GameObject BuildFruit(int index)
+		{
+			GameObject go = new GameObject(Names[index]);
+			Fruit fruit = go.AddComponent<Fruit>();
+			fruit.rigidBody = go.AddComponent<Rigidbody2D>();
+			fruit.rigidBody.bodyType = RigidbodyType2D.Kinematic;
+			Set(fruit, "collider", go.AddComponent<CircleCollider2D>());
+			fruit.spriteRenderer = Child(go, "Sprite", Vector2.zero).AddComponent<SpriteRenderer>();
+			fruit.spriteRenderer.color = Color.HSVToRGB(index / 11f, 0.7f, 0.9f);
+			fruit.shadowSpriteRenderer = Child(go, "Shadow", Vector2.zero, false).AddComponent<SpriteRenderer>();
+			fruit.dotColor = fruit.spriteRenderer.color;
+			return go;
+		}
+
+		static BoxCollider2D Wall(GameObject root, string name, Vector2 at, Vector2 size)
+		{
+			BoxCollider2D wall = Child(root, name, at).AddComponent<BoxCollider2D>();
+			wall.size = size;
+			return wall;
+		}
+
+		static PowerButton Power(GameObject root, string name, Vector2 at, WatermelonGame game, string onClick)
+		{
+			GameObject go = Child(root, name, at);
+			go.AddComponent<Canvas>();
+			PowerButton button = go.AddComponent<PowerButton>();
+			button.button = go.AddComponent<JButton>();
+			button.button.callback.onTap.evento = new UnityEvent();
+			button.button.callback.onTap.evento.AddPersistentListener(game, onClick);
+			button.button.Activate(true);
+			button.button.ActivateInteraction();
+			button.numberValue = Child(go, "Number", Vector2.zero).AddComponent<TextMeshProUGUI>();
+			button.label = Child(go, "Label", Vector2.zero).AddComponent<TextMeshProUGUI>();
+			button.label.text = name;
+			button.add = Child(go, "Add", Vector2.zero);
+			button.addNoVideo = Child(go, "AddNoVideo", Vector2.zero, false);
+			button.value = Child(go, "Value", Vector2.zero);
+			button.inactive = Child(go, "Inactive", Vector2.zero, false);
+			Set(button, "powerIncreaseAnimation", Child(go, "IncreaseAnimation", Vector2.zero));
+			Set(button, "processing", Child(go, "Processing", Vector2.zero).AddComponent<JTransition>());
+			return button;
+		}
+
+		static SpriteRenderer Sprite(GameObject root, string name, Vector2 at, bool active = true) => Child(root, name, at, active).AddComponent<SpriteRenderer>();
+
+		static GameObject Build()
+		{
+			GameObject root = new GameObject("watermelon");
+			root.transform.position = new Vector3(540f, 960f);
+			BoxCollider2D area = root.AddComponent<BoxCollider2D>();
+			area.size = new Vector2(1000f, 1400f);
+			area.isTrigger = true;
+			WatermelonGame game = root.AddComponent<WatermelonGame>();
+			Child(root, "Audio", Vector2.zero).AddComponent<AudioManager>().numeroCanali = 2;
+			Camera camera = Child(root, "Camera", Vector2.zero).AddComponent<Camera>();
+			camera.gameObject.tag = "MainCamera";
+			for (int i = 0; i < 7; i++)
+				Child(root, "Drop" + i, new Vector2(-340f + i * 340f / 3f, 540f));
+
+			Set(game, "easySettings", new WatermelonGame.Settings { outOfBoundsTopY = 1150f, numPreviewFruits = 3 });
+			Set(game, "mediumSettings", new WatermelonGame.Settings { outOfBoundsTopY = 1100f, numPreviewFruits = 2 });
+			Set(game, "hardSettings", new WatermelonGame.Settings { outOfBoundsTopY = 1050f, numPreviewFruits = 1 });
+			for (int i = 0; i < 3; i++)
+			{
+				string suffix = i == 0 ? "" : (i + 1).ToString();
+				GameObject slot = Child(root, "NextPreview" + (i + 1), new Vector2(-300f + i * 150f, 680f));
+				Set(game, "nextPreviewFruitParent" + suffix, slot);
+				Set(game, "nextPreviewFruitParentSpriteRenderer" + suffix, slot.AddComponent<SpriteRenderer>());
+			}
+			Set(game, "sweepButton", Power(root, "Sweep", new Vector2(-300f, -790f), game, nameof(WatermelonGame.OnSweepSmallFruitsClick)));
+			Set(game, "undoButton", Power(root, "Undo", new Vector2(0f, -790f), game, nameof(WatermelonGame.OnUndoButtonClick)));
+			Set(game, "redoButton", Power(root, "Redo", new Vector2(300f, -790f), game, nameof(WatermelonGame.OnRedoButtonClick)));
+			Set(game, "reportIssueButton", Child(root, "ReportIssue", new Vector2(450f, -790f)).AddComponent<JButton>());
+			Set(game, "watermelonCreated", Child(root, "WatermelonCreated", new Vector2(0f, 300f)).AddComponent<JTransition>());
+
+			GameObject fruitParent = Child(root, "Fruits", Vector2.zero);
+			Set(game, "mainCamera", camera);
+			Set(game, "mainParent", fruitParent);
+			Set(game, "linePreviewingDrop", Sprite(root, "DropLine", new Vector2(0f, 100f)));
+			Set(game, "leftWall", Wall(root, "LeftWall", new Vector2(-510f, -100f), new Vector2(200f, 1000f)));
+			Set(game, "rightWall", Wall(root, "RightWall", new Vector2(510f, -100f), new Vector2(200f, 1000f)));
+			Set(game, "bottomWall", Wall(root, "BottomWall", new Vector2(0f, -690f), new Vector2(1220f, 200f)));
+			Set(game, "lineShowingTop", Child(root, "TopLine", Vector2.zero));
+			Set(game, "outOfBoundsWarningCircle", Sprite(root, "Warning", Vector2.zero, false));
+			Set(game, "boardFull", Child(root, "BoardFull", Vector2.zero, false));
+			Set(game, "bottomEvolutionBar", Sprite(root, "EvolutionBar", new Vector2(0f, -680f)));
+			VerticalDottedLine dotted = Child(root, "DottedLine", Vector2.zero).AddComponent<VerticalDottedLine>();
+			Set(dotted, "dotPrefab", Resources.Load<GameObject>("Games/watermelon/Dot").GetComponent<SpriteRenderer>());
+			Set(dotted, "ySpacing", 100f);
+			Set(dotted, "maxStartY", 2000f);
+			Set(dotted, "distPerSecond", 50f);
+			Set(dotted, "alpha", 0.5f);
+			Set(dotted, "topFadeInOffset", 50f);
+			Set(game, "verticalDottedLine", dotted);
+
+			List<Fruit> fruits = new List<Fruit>();
+			foreach (string name in Names)
+				fruits.Add(Resources.Load<GameObject>("Games/watermelon/" + name).GetComponent<Fruit>());
+			Set(game, "fruits", fruits);
+			Set(game, "modelFruitSizes", new List<float>(Sizes));
+			Set(game, "mergeEffects", new List<ParticleSystem> { Child(root, "MergeEffect", Vector2.zero).AddComponent<ParticleSystem>() });
+			Set(game, "mergeSequenceEffects", new List<ParticleSystem>());
+			Set(game, "fruitPhysicsMaterial", new PhysicsMaterial2D { bounciness = 0.1f });
+			Set(game, "wallPhysicsMaterial", new PhysicsMaterial2D { bounciness = 0.1f });
+			Set(game, "useOnlyCircleColliders", true);
+			Set(game, "initialFruitPosYOff", 150f);
+			Set(game, "initialHighestIndex", 4);
+			Set(game, "initialDropSpeed", -200f);
+			Set(game, "gravity", 200f);
+			Set(game, "linearDrag", 3f);
+			Set(game, "angularDrag", 0.05f);
+			Set(game, "baseWeight", 1f);
+			Set(game, "weightIncreasePower", 0f);
+			Set(game, "mergePointX", 0.5f);
+			Set(game, "mergePointY", 0.5f);
+			Set(game, "outOfBoundsBaseTimeLimit", 3f);
+			Set(game, "outOfBoundsLeniency", 1.5f);
+			Set(game, "sweepFruitsDelayPerFruit", 0.05f);
+			Set(game, "maxSweepsPerGame", 1);
+			Set(game, "limitUndosToOne", true);
+			Set(game, "showUndoButton", true);
+			foreach (string clip in new[] { "newBallSound", "ballDropSound", "mergeSound", "deleteFruitSound", "rewardedSweepSound", "newHighSound", "undoSound" })
+				Set(game, clip, AudioClip.Create(clip, 4410, 1, 44100, false));
+			return root;
+		}
+	}
+}
