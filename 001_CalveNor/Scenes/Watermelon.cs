@@ -149,6 +149,9 @@ namespace CalveNor.Scenes
 			Set(game, "wallPhysicsMaterial", new PhysicsMaterial2D { bounciness = 0.1f });
 			Set(game, "useOnlyCircleColliders", true);
 			Set(game, "initialFruitPosYOff", 150f);
+			Set(game, "allFruitY", 280f);
+			Set(game, "allFruitRowWidth", 880f);
+			Set(game, "allFruitDownscaleIncreasePerFruit", 0.5f);
 			Set(game, "initialHighestIndex", 4);
 			Set(game, "initialDropSpeed", -200f);
 			Set(game, "gravity", 200f);

@@ -401,6 +401,8 @@ namespace CalveNor.Games.Watermelon {
         protected override void Awake() {
             base.Awake();
             gridAreaCollider = GetComponent<BoxCollider2D>();
+            // A touch begun before the game (the tap that started it) is not the game's.
+            ignoringTouch = true;
             foreach (Fruit f in fruits)
                 fruitPools.Add(new Pool<Fruit>(f, mainParent.transform));
             foreach (ParticleSystem e in mergeEffects)
@@ -658,13 +660,22 @@ namespace CalveNor.Games.Watermelon {
             linePreviewingDrop.transform.position = new Vector3(x, linePreviewingDrop.transform.position.y);
         }
         
-        private void CreateAllFruit() { }
+        // Every size in a row along the evolution bar, each bigger one drawn more scaled down.
+        private void CreateAllFruit() {
+            allFruit = new List<Fruit>();
+            for (int i = 0; i < fruits.Count; i++) {
+                Fruit f = CreateFruit(new Vector3(bottomEvolutionBar.transform.position.x + (i - (fruits.Count - 1) / 2f) * allFruitRowWidth / fruits.Count, allFruitY), i, true);
+                f.NormalizedScale = Vector3.one * GetFruitSize(i) / (1f + allFruitDownscaleIncreasePerFruit * i);
+                allFruit.Add(f);
+            }
+        }
         
         private void StartCommon() {
             stateLoader = new LevelControllerExtStateLoader(this);
             nextPreviewFruits = new List<Fruit>();
             CheckHaveBounds();
             SetTopLinePos();
+            CreateAllFruit();
             for (int i = 0; i < 3; i++)
                 new[] { nextPreviewFruitParent, nextPreviewFruitParent2, nextPreviewFruitParent3 }[i].SetActive(i < GetSettings().numPreviewFruits);
         }
@@ -905,15 +916,13 @@ namespace CalveNor.Games.Watermelon {
         // A touch begun in the play area moves the fruit at the drop point and drops it on release;
         // a fruit too long above the top line ends the game.
         private void Update() {
-            if (CanTakeInput()) {
-                Vector3 p = mainCamera.ScreenToWorldPoint(Input.mousePosition);
-                if (Input.GetMouseButtonDown(0))
-                    ignoringTouch = !gridAreaCollider.OverlapPoint(p);
-                if (!ignoringTouch && Input.GetMouseButton(0))
-                    SetDropFruitPos(p.x);
-                if (!ignoringTouch && Input.GetMouseButtonUp(0))
-                    DropFruit(p.x);
-            }
+            Vector3 p = mainCamera.ScreenToWorldPoint(Input.mousePosition);
+            if (Input.GetMouseButtonDown(0))
+                ignoringTouch = !gridAreaCollider.OverlapPoint(p) || !CanTakeInput();
+            if (!ignoringTouch && CanTakeInput() && Input.GetMouseButton(0))
+                SetDropFruitPos(p.x);
+            if (!ignoringTouch && CanTakeInput() && Input.GetMouseButtonUp(0))
+                DropFruit(p.x);
             if (gameIsFinished)
                 return;
             Fruit worst = null;

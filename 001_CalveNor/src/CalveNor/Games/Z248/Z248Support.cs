@@ -19,7 +19,8 @@ namespace CalveNor.Games.Z248
 		public static bool HasInstance => instance != null;
 
 		public LevelChecker levelChecker = new LevelChecker();
-		public bool isFirstRun;
+		// The first run: the level was never opened before.
+		public bool isFirstRun => PlayerPrefs.GetInt("Opened " + ItemId, 0) == 0;
 		// Whether the level starts from its saved board; the menu always starts a new one.
 		public bool savedLevelPlaying;
 		public List<Level> levels = new List<Level>();
