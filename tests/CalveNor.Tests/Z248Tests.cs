@@ -91,6 +91,12 @@ namespace CalveNor.Tests
 			Assert.Equal(2, c.numUndosRemaining);
 			Assert.True(grid.GetInverseList<Block>().All(b => b.number <= 4));
 			Assert.Equal(grid.rows * grid.cols, grid.GetInverseList<Block>().Count);
+
+			SetStuckBoard();
+			c.numUndosRemaining = 0;
+			HostInput.Tap(game.transform.Find("Undo").gameObject);
+			PlayerLoop.Run(1f);
+			Assert.Equal(512, At(2, 2).number);
 		}
 
 		[Fact]

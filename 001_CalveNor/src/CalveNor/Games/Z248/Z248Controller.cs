@@ -674,6 +674,8 @@ namespace CalveNor.Games.Z248
 
             undoButton.SetTip(GameController.instance.GetTip(Factory.TutorialTip.Undo));
             undoButton.onClick.AddListener(() => {
+                if (numUndosRemaining <= 0)
+                    return; // none left: the button only offers more
                 StopCoroutine(nameof(HidePowerButtonTip));
                 undoButton.HideTip();
 
