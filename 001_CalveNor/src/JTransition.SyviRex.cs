@@ -21,3 +21,26 @@ public partial class JTransition
 			Disappear();
 	}
 }
+
+public partial class JTransition
+{
+	/// <summary>
+	/// The button the transition carries, with its fill bar.
+	/// </summary>
+	public SmartButton SmartBtn;
+
+	// The transition as SyviRex code names it: Play takes it away; IsShown while it is up.
+	public JTransition transition => this;
+	public bool IsShown => gameObject.activeSelf && !isDisappearing;
+
+	public void Play()
+	{
+		Disappear();
+	}
+
+	[System.Serializable]
+	public class SmartButton
+	{
+		public UnityEngine.UI.Image filler;
+	}
+}

@@ -1,30 +1,36 @@
 using System;
+using CalveNor.Shared.NPlayers;
 using UnityEngine;
 
 namespace CalveNor.TwoPlayers.Dama
 {
-    [Serializable]
-    public class Casella
+    public class Casella : MonoBehaviour
     {
-        public Vector2Int coordinate;
-        public PezzoDama pezzoSopra;
+        public Vector2Int coordinates;
+        public PezzoDama heldPiece;
+        public Player giocatore;
 
         /// <summary>
         /// A square counts as free only when no piece is set on it.
         /// </summary>
-        public bool IsLibera() => pezzoSopra == null;
-        public bool IsOccupata() => pezzoSopra != null;
+        public bool IsLibera() => heldPiece == null;
+        public bool IsOccupata() => heldPiece != null;
 
-        public bool IsRossa() => pezzoSopra != null && pezzoSopra.IsPedinaRossa;
-        public bool IsBlu() => pezzoSopra != null && pezzoSopra.IsPedinaBlu;
+        public bool IsRossa() => heldPiece != null && heldPiece.IsPedinaRossa;
+        public bool IsBlu() => heldPiece != null && heldPiece.IsPedinaBlu;
 
-        /// <summary>
-        /// Always returns the origin, whatever the coordinate.
-        /// </summary>
-        public Vector3 GetPosition() => Vector3.zero;
+        public Vector3 GetPosition() => transform.localPosition;
 
-        public void Svuota()
+        public void CancellaPedina()
         {
+            heldPiece = null;
+        }
+
+        // The piece now stands on this square.
+        public void AggiungiPedina(PezzoDama pezzo)
+        {
+            heldPiece = pezzo;
+            pezzo.transform.localPosition = GetPosition();
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CalveNor.SyviRex;
-using CalveNor.SyviRex.UnityExtensions;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -27,14 +26,15 @@ namespace CalveNor.TwoPlayers.Dama
         private CheckersEngine CreateCopy()
         {
             CheckersEngine c = new CheckersEngine();
-            c.board = board.Copy();
+            c.board = board.Clone();
+            c.player = player;
             return c;
         }
 
 
         /// <summary>
         /// Adds nothing for squares that do not hold the side to move. With mustBeJump set, only
-        /// captures are listed, and only if takesForced is on.
+        /// captures are listed.
         /// </summary>
         private void AddMovesForSquare(Vector2Int sq, ref List<Move> result, bool mustBeJump = false)
         {
@@ -45,7 +45,7 @@ namespace CalveNor.TwoPlayers.Dama
             }
 
             // move checks
-            if (takesForced == false && !mustBeJump)
+            if (!mustBeJump)
             {
                 if (x >= 1 && y >= 1 && board[x - 1, y - 1].player == 0 &&
                     (board[x, y].isQueen == false ? player == 1 : true))
@@ -74,65 +74,12 @@ namespace CalveNor.TwoPlayers.Dama
             // squares past sq, in the direction of the neighbour.
             void AddJumps(ref List<Move> moves, int x, int y, bool alreadyJumping)
             {
-                // With takesForced off, the outer calls return at once, so no capture is ever
-                // listed.
-                if (takesForced == false && alreadyJumping == false)
-                {
-                    return;
-                }
-
-                if (x >= 1 && y >= 1 && x <= board.Height - 2 && y <= board.Width - 2)
-                {
-                    if (board[x - 1, y - 1].player == 3 - player &&
-                        board[x - 1, y - 1].player != 0 &&
-                        board[x + 1, y + 1].player == 0
-                        && (board[x, y].isQueen == false ? (player == 1 ? -1 : 1) == -1 : true))
-                    {
-                        var v = new Vector2Int(x + 1, y + 1);
-                        // The nested call only adds a move that lands exactly two diagonal squares
-                        // from sq, in the same direction as the first one.
-                        if (alreadyJumping == false || sq.x + 2 == v.x && sq.y + 2 == v.y)
-                            moves.Add(new Move() { from = sq, to = v });
-                        if (alreadyJumping == false)
-                            AddJumps(ref moves, x + 1, y + 1, true);
-                    }
-
-                    if (board[x - 1, y + 1].player == 3 - player &&
-                        board[x - 1, y + 1].player != 0 &&
-                        board[x + 1, y - 1].player == 0
-                        && (board[x, y].isQueen == false ? (player == 1 ? 1 : -1) == 1 : true))
-                    {
-                        var v = new Vector2Int(x + 1, y - 1);
-                        if (alreadyJumping == false || sq.x + 2 == v.x && sq.y - 2 == v.y)
-                            moves.Add(new Move() { from = sq, to = v });
-                        if (alreadyJumping == false)
-                            AddJumps(ref moves, x + 1, y - 1, true);
-                    }
-
-                    if (board[x + 1, y - 1].player == 3 - player &&
-                        board[x + 1, y - 1].player != 0 &&
-                        board[x - 1, y + 1].player == 0
-                        && (board[x, y].isQueen == false ? (player == 1 ? 1 : -1) == 1 : true))
-                    {
-                        var v = new Vector2Int(x - 1, y + 1);
-                        if (alreadyJumping == false || sq.x - 2 == v.x && sq.y + 2 == v.y)
-                            moves.Add(new Move() { from = sq, to = v });
-                        if (alreadyJumping == false)
-                            AddJumps(ref moves, x - 1, y + 1, true);
-                    }
-
-                    if (board[x + 1, y + 1].player == 3 - player &&
-                        board[x + 1, y + 1].player != 0 &&
-                        board[x - 1, y - 1].player == 0
-                        && (board[x, y].isQueen == false ? (player == 1 ? -1 : 1) == -1 : true))
-                    {
-                        var v = new Vector2Int(x - 1, y - 1);
-                        if (alreadyJumping == false || sq.x - 2 == v.x && sq.y - 2 == v.y)
-                            moves.Add(new Move() { from = sq, to = v });
-                        if (alreadyJumping == false)
-                            AddJumps(ref moves, x - 1, y - 1, true);
-                    }
-                }
+                // A piece (never a queen) jumps the enemy on (x, y), in any direction, onto the
+                // empty square beyond it.
+                int tx = 2 * x - sq.x, ty = 2 * y - sq.y;
+                if (tx >= 0 && ty >= 0 && tx < board.Height && ty < board.Width && !board[sq].isQueen &&
+                    board[x, y].player == 3 - player && board[tx, ty].player == 0)
+                    moves.Add(new Move() { from = sq, to = new Vector2Int(tx, ty) });
             }
         }
 
@@ -154,7 +101,7 @@ namespace CalveNor.TwoPlayers.Dama
             }
             
             // Shuffling makes ties keep a random order after the stable sort by score.
-            moves = moves.Randomized();
+            moves = moves.Shuffled();
 
             if (takesForced)
             {
@@ -177,7 +124,7 @@ namespace CalveNor.TwoPlayers.Dama
                     
                     // This shuffles moves, not newMoves. Whenever any capture exists, the
                     // unshuffled newMoves list replaces moves.
-                    moves = moves.Randomized();
+                    moves = moves.Shuffled();
                     
                     if (newMoves.Count > 0)
                     {
@@ -201,9 +148,9 @@ namespace CalveNor.TwoPlayers.Dama
             return result;
         }
 
-        public Move GetGoodMoveForPlayer(int player, Vector2Int? mustContinueFrom, out bool justEndTurn)
+        public Move GetGoodMoveForPlayer(int player, Vector2Int? mustContinueFrom, out bool justEndTurn, bool andFactorInResponse = true)
         {
-            var bestMoves = GetBestMovesForPlayer(player, true, mustContinueFrom);
+            var bestMoves = GetBestMovesForPlayer(player, andFactorInResponse, mustContinueFrom);
             // When a null "end turn" entry is offered, the turn is ended with chance 1 - 0.95 =
             // 0.05.
             const float chanceIfNotEndTurn = 0.95f;
@@ -288,9 +235,10 @@ namespace CalveNor.TwoPlayers.Dama
             player = 3 - player;
         }
 
+        // Ending the turn leaves the board as it is: the side's own score.
         private int GetNonMoveScore(int player, bool andFactorInResponse)
         {
-            return -1;
+            return Score(player);
         }
 
         public int GetMoveScore(Move m, bool andFactorInResponse = true)
@@ -315,7 +263,7 @@ namespace CalveNor.TwoPlayers.Dama
             }
 
             r += next.Score(player);
-            var oppBest = next.GetGoodMoveForPlayer(3 - player, null, out bool __);
+            var oppBest = andFactorInResponse ? next.GetGoodMoveForPlayer(3 - player, null, out bool __, false) : null;
             if (andFactorInResponse && !ReferenceEquals(oppBest, null))
             {
                 next.DoMove(oppBest);

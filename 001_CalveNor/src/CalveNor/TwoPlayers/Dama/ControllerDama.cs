@@ -38,6 +38,10 @@ namespace CalveNor.TwoPlayers.Dama {
 		public AudioClip suonoPromosso;
 		
 		public Camera telecamera;
+
+		public DamaUI mUI;
+		public GeneralManager generalManager = new GeneralManager();
+		public HierarchyManager hierarchyManager = new HierarchyManager();
 		
 		/// <summary>
 		/// Set when the current move captured, or when a promoted piece is allowed to keep moving.
@@ -77,6 +81,10 @@ namespace CalveNor.TwoPlayers.Dama {
 		}
 
 		protected override void FillTrackingInf(Dictionary<string, object> inf) {
+			base.FillTrackingInf(inf);
+			inf["turns"] = numeroTurno;
+			inf["redPieces"] = numeroPezziRossi;
+			inf["bluePieces"] = numeroPezziBlu;
 		}
 
 		public override void Start() {
@@ -101,10 +109,28 @@ namespace CalveNor.TwoPlayers.Dama {
 			canContinueMoveAfterPromotion = GameSettingsPersist.Instance.GetCheckerPromote();
 		}
 
+		//costruisci la scacchiera dalle caselle, genera i pezzi e inizia il primo turno (Rosso)
+		public override void Initialize() {
+			base.Initialize();
+
+			scacchiera = new Casella[8, 8];
+			foreach (Casella casella in GetComponentsInChildren<Casella>()) {
+				scacchiera[casella.coordinates.x, casella.coordinates.y] = casella;
+			}
+			mUI.mainView.onAggiorna = () => gameView.ChangeTurn(turno);
+			GeneraPezzi();
+			turno = Player.Red;
+			IniziaTurno();
+		}
+
 		public void GeneraPezzi() {
 			//per tutte le caselle
 			for (int x = 0; x < scacchiera.GetLength(dimension: 0); x++) {
 				for (int y = 0; y < scacchiera.GetLength(dimension: 1); y++) {
+					//solo le caselle scure
+					if ((x + y) % 2 != 0) {
+						continue;
+					}
 					//se è rossa e v >
 					if (scacchiera[x, y].transform.localPosition.y >= 442.0000f) {
 						scacchiera[x, y].giocatore = Player.Red;
@@ -126,7 +152,12 @@ namespace CalveNor.TwoPlayers.Dama {
 			pedina.Inizializza(giocatore: giocatore, controller: this);
 
 			pedina.gameObject.transform.SetParent(hierarchyManager.piecesTransform);
-			pedina.gameObject.transform.localPosition = casella.transform.localPosition;
+			casella.AggiungiPedina(pezzo: pedina);
+			if (giocatore == Player.Red) {
+				numeroPezziRossi++;
+			} else {
+				numeroPezziBlu++;
+			}
 			// A scale of 39 fits the pooled piece to the size of a tile.
 			pedina.gameObject.transform.localScale = new Vector3(x: 39f, y: 39f, z: 39f); //adatta la pedina nella casella
 			pedina.gameObject.SetActive(true);
@@ -149,7 +180,7 @@ namespace CalveNor.TwoPlayers.Dama {
 			// Only the values -1 and 8 count as off-board. Callers step at most two tiles past the
 			// edge (Diagonale with ±2), and a coordinate of -2 or 9 would pass this check and
 			// index outside the array.
-			resultToReturn = coordinata.x == -1 || coordinata.y == -1 || coordinata.x == 8 || coordinata.y == 8;
+			resultToReturn = coordinata.x < 0 || coordinata.y < 0 || coordinata.x > 7 || coordinata.y > 7;
 
 			return resultToReturn;
 		}
@@ -174,6 +205,7 @@ namespace CalveNor.TwoPlayers.Dama {
 			foreach (PezzoDama p in GetPiecesForPlayer(giocatore: turno)) {
 				if (CanPieceBeMoved(pezzo: p)) {
 					p.puoMuoversi = true;
+					p.puoMangiare = CanPieceTake(pezzo: p);
 
 					piecesEligibleToMove.Add(item: p);
 				}
@@ -201,12 +233,54 @@ namespace CalveNor.TwoPlayers.Dama {
 					// pieces. The && binds tighter than ||, so each side's test pairs with its own
 					// turn.
 					if (turno == Player.Red && numeroPezziBlu <= 12 || turno == Player.Blue && numeroPezziRossi <= 12) {
-						haveToTakeToast.overlay.Show(title: I18n.Translate("haveToTake"));
+						haveToTakeToast.overlay.Show(title: Loc["haveToTake"]);
 					}
 				}
 			}
 
+			else {
+				//nessuna mossa: perde chi deve muovere
+				DichiaraVincitore(vincitore: turno == Player.Red ? Player.Blue : Player.Red);
+				return;
+			}
+
 			timeSinceLastMove.Restart();
+
+			if (isVsComputer && turno == Player.Blue) {
+				TurnoComputer();
+			}
+		}
+
+		private void DichiaraVincitore(Player vincitore) {
+			IncreasePlayerScore(player: vincitore);
+		}
+
+		// The computer plays Blue: the engine names the piece, MaybeDoCleverMove moves it after a
+		// pause, and a capture that goes on is played the same way.
+		private void TurnoComputer() {
+			List<PezzoDama> pieces = GetAllPieces();
+			CheckersEngine.MyEngine.GetBestMove(pieces: pieces, fileDiLog: CheckersEngine.MyEngine.fileDiLog, pezzoDaMuovere: pieces.IndexOf(item: pezzoSelezionato));
+			if (CheckersEngine.MyEngine.bestMove == null) {
+				FineTurno();
+				return;
+			}
+			int turnoPrima = numeroTurno;
+			MaybeDoCleverMove(pieceToMove: TrovaCasella(coordinate: CheckersEngine.MyEngine.bestMove.from).heldPiece, minDelay: 0.8f);
+			mUI.AddActionFor(var: 1f, action: () => {
+				if (numeroTurno == turnoPrima && turno == Player.Blue && pezzoSelezionato != null && numeroPezziRossi > 0) {
+					TurnoComputer();
+				}
+			});
+		}
+
+		// A piece can take when one of its destinations is a jump, two rows away; a king never jumps.
+		private bool CanPieceTake(PezzoDama pezzo) {
+			foreach (Casella casella in GetAllTilesThatPieceCanMoveTo(pezzo: pezzo)) {
+				if (!pezzo.isKing && Mathf.Abs(casella.coordinates.y - GetSquare(pezzo: pezzo).coordinates.y) == 2) {
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private void SegnaPedinaComeObbligatoria(PezzoDama pezzo) {
@@ -223,6 +297,7 @@ namespace CalveNor.TwoPlayers.Dama {
 		public void FineTurno() {
 			// Once one side has no pieces left, the turn no longer advances.
 			if (numeroPezziRossi == 0 || numeroPezziBlu == 0) {
+				DichiaraVincitore(vincitore: numeroPezziRossi == 0 ? Player.Blue : Player.Red);
 				return;
 			}
 			Debug.Log("FineTurno");
@@ -231,7 +306,7 @@ namespace CalveNor.TwoPlayers.Dama {
 			RimuoviSegnaliniObbligatori();
 
 			//cambia stato
-			CambiaStato(stato: StatoDelGioco.WaitingASelection);
+			CambiaStato(stato: StatoDelGioco.Scelta);
 
 			CambiaTurno();
 		}
@@ -291,47 +366,47 @@ namespace CalveNor.TwoPlayers.Dama {
 			}
 			if (!generalManager.generalTimer.isPaused && mUI.countdownController.displayedCountdown <= 0) {
 				//se la pedina è diversa da null, se la pedina è del giocatore giusto, se non ha già selezionato allora seleziona
-				if (tocco.toccato.gameObject != null && tocco.toccato.gameObject.GetComponent<PezzoDama>().player == turno && pezzoSelezionato == null) {
-					if (SelectPiece(pezzoToccato: tocco.toccato.gameObject.GetComponent<PezzoDama>())) {
+				if (tocco.gameObject.GetComponent<PezzoDama>() != null && tocco.gameObject.GetComponent<PezzoDama>().player == turno && pezzoSelezionato == null) {
+					if (SelectPiece(pezzoToccato: tocco.gameObject.GetComponent<PezzoDama>())) {
 						//prima deseleziona vecchio pezzo se c'era
 						if (pezzoSelezionato != null) {
 							pezzoSelezionato.Deseleziona();
 						}
 
-						pezzoSelezionato = tocco.toccato.gameObject.GetComponent<PezzoDama>();
+						pezzoSelezionato = tocco.gameObject.GetComponent<PezzoDama>();
 
 						//evidenzia le caselle su cui poter muovere la pedina
 						List<Casella> listaDaEvindenziare;
 						listaDaEvindenziare = GetAllTilesThatPieceCanMoveTo(pezzo: pezzoSelezionato);
 						HighlightBoxes(listaCaselleDaEvidenziare: listaDaEvindenziare);
 
-						CambiaStato(stato: StatoDelGioco.WaitingADestination);
+						CambiaStato(stato: StatoDelGioco.PedinaInMano);
 					}
 				}
 				//sennò se sta già osservando le mosse di un altro pezzo aspetta la destinazione
-				else if (statoDelGioco == StatoDelGioco.WaitingADestination) {
+				else if (statoDelGioco == StatoDelGioco.PedinaInMano) {
 					//se toccata è tipo circle
 					bool toccatoSegno;
 					// Destination markers are recognised by name, so a marker prefab must keep
 					// "Circle" or "Signal" in its name.
-					toccatoSegno = tocco.toccato.name.Contains(value: "Circle") || tocco.toccato.name.Contains(value: "Signal");
+					toccatoSegno = tocco.gameObject.name.Contains(value: "Circle") || tocco.gameObject.name.Contains(value: "Signal");
 
 					//se sto toccando un segno
 					if (toccatoSegno) {
+						Casella destinazione;
+						destinazione = listaCaselleEvidenziate.Find(match: c => c.transform.localPosition == tocco.gameObject.transform.localPosition);
 						Casella origine;
 						origine = GetBoxInMiddle(
 							casella1: GetSquare(pezzo: pezzoSelezionato),
-							casella2: tocco.toccato.gameObject.GetComponent<Casella>()
+							casella2: destinazione
 						);
 
-						// The move is made only when the tile between origin and destination is
-						// empty. Because of integer division, a one-step move gives back the
-						// origin itself, which holds the moving piece.
-						if (origine.heldPiece == null) {
-							MovePiece(pezzoDaMuovere: pezzoSelezionato, casellaDestinazione: tocco.toccato.gameObject.GetComponent<Casella>());
+						// The move is made only when the destination is empty.
+						if (destinazione.heldPiece == null) {
+							MovePiece(pezzoDaMuovere: pezzoSelezionato, casellaDestinazione: destinazione);
 
 							//resetta stato
-							CambiaStato(stato: StatoDelGioco.WaitingASelection);
+							CambiaStato(stato: StatoDelGioco.Scelta);
 						}
 					}
 				}
@@ -341,7 +416,7 @@ namespace CalveNor.TwoPlayers.Dama {
 						pezzoSelezionato.Deseleziona();
 					}
 					pezzoSelezionato = null;
-					CambiaStato(stato: StatoDelGioco.WaitingASelection);
+					CambiaStato(stato: StatoDelGioco.Scelta);
 				}
 			}
 		}
@@ -373,10 +448,11 @@ namespace CalveNor.TwoPlayers.Dama {
 						toReturn = true;
 					}
 					else {
+						//altrimenti solo se nessun pezzo può mangiare
+						toReturn = true;
 						foreach (PezzoDama p in GetPiecesForPlayer(giocatore: turno)) {
-							//se p è pezzo che può mangiare e p è == di pezzoToccato allora ok
-							if (p.puoMangiare && pezzoToccato == p) {
-								toReturn = true;
+							if (p.puoMangiare) {
+								toReturn = false;
 								break;
 							}
 						}
@@ -389,10 +465,10 @@ namespace CalveNor.TwoPlayers.Dama {
 
 			if (!toReturn) {
 				if (toKeepTakingToast) {
-					haveToKeepTakingToast.overlay.Show(title: I18n.Translate("haveToKeepTaking"));
+					haveToKeepTakingToast.overlay.Show(title: Loc["haveToKeepTaking"]);
 				}
 				else if (takenToast) {
-					haveToTakeToast.overlay.Show(title: I18n.Translate("haveToTake"));
+					haveToTakeToast.overlay.Show(title: Loc["haveToTake"]);
 				}
 			}
 			return toReturn;
@@ -461,6 +537,7 @@ namespace CalveNor.TwoPlayers.Dama {
 			} else {
 				//aggiorna la gui
 				mUI.mainView.AggiornaView();
+				pieceToMove.puoMangiare = CanPieceTake(pezzo: pieceToMove);
 
 				//se ha mangiato e non può ancora mangiare allora finisci il turno
 				if (haMangiato && !pieceToMove.puoMangiare && pieceToMove.puoMuoversi) {
@@ -468,12 +545,12 @@ namespace CalveNor.TwoPlayers.Dama {
 				}
 				else {
 					//se ha mangiato e può ancora mangiare allora aggiorna anche statodelgioco
-					if (haMangiato && middle.heldPiece != null && pieceToMove.puoMangiare) {
+					if (haMangiato && pieceToMove.puoMangiare) {
 						List<Casella> listaDaEvindenziare;
 						listaDaEvindenziare = GetAllTilesThatPieceCanMoveTo(pieceToMove);
 						HighlightBoxes(listaDaEvindenziare);
 
-						CambiaStato(StatoDelGioco.WaitingADestination);
+						CambiaStato(StatoDelGioco.PedinaInMano);
 					}
 					else {
 						//fine turno
@@ -486,15 +563,20 @@ namespace CalveNor.TwoPlayers.Dama {
 		private void KillPiece (PezzoDama pezzo) {
 			poolPezzi.Recupera(itemToFree: pezzo.gameObject);
 			pezzo.Muori();
+			if (pezzo.player == Player.Red) {
+				numeroPezziRossi--;
+			} else {
+				numeroPezziBlu--;
+			}
 
-			mSoundManager.PlaySound(soundClip: suonoMangiato);
+			AudioManager.Instance.Play(suono: suonoMangiato);
 		}
 
 		private void PromotePiece (PezzoDama pezzo) {
 			//lo promuove
 			pezzo.Promuovi();
 
-			mSoundManager.PlaySound(soundClip: suonoPromosso);
+			AudioManager.Instance.Play(suono: suonoPromosso);
 		}
 
 		private void CambiaStato(StatoDelGioco stato) {
@@ -510,6 +592,7 @@ namespace CalveNor.TwoPlayers.Dama {
 				evidenziatore.transform.localPosition = casella.transform.localPosition;
 				//piazzalo sulla casella
 				evidenziatore.transform.localScale = new Vector3(x: 1, y: 1, z: 1);
+				listaCaselleEvidenziate.Add(item: casella);
 
 				//attiva
 				evidenziatore.SetActive(true);
@@ -666,20 +749,20 @@ namespace CalveNor.TwoPlayers.Dama {
 					// A capture needs an enemy on the adjacent diagonal and an empty tile right
 					// behind it. This reads heldPiece without checking for null, so it relies on
 					// Diagonale returning a tile.
-					if (awayForTake.heldPiece != null && awayForTake.heldPiece.player != turno) {
+					if (awayForTake != null && awayForTake.heldPiece != null && awayForTake.heldPiece.player != turno) {
 						Casella afterTheAwayForTake;
 						afterTheAwayForTake = Diagonale(casella: location, offset: new Vector2Int(x: -2, y: 2));
-						if (afterTheAwayForTake.heldPiece == null) {
+						if (afterTheAwayForTake != null && afterTheAwayForTake.heldPiece == null) {
 							Casella box;
 							box = afterTheAwayForTake;
 							listToReturn.Add(item: box);
 						}
 					}
 					awayForTake = Diagonale(casella: location, offset: new Vector2Int(x: 1, y: 1));
-					if (awayForTake.heldPiece != null && awayForTake.heldPiece.player != turno) {
+					if (awayForTake != null && awayForTake.heldPiece != null && awayForTake.heldPiece.player != turno) {
 						Casella afterTheAwayForTake;
 						afterTheAwayForTake = Diagonale(casella: location, offset: new Vector2Int(x: 2, y: 2));
-						if (afterTheAwayForTake.heldPiece == null) {
+						if (afterTheAwayForTake != null && afterTheAwayForTake.heldPiece == null) {
 							Casella box;
 							box = afterTheAwayForTake;
 							listToReturn.Add(item: box);
@@ -689,13 +772,13 @@ namespace CalveNor.TwoPlayers.Dama {
 					//away
 					Casella away;
 					away = Diagonale(casella: location, offset: new Vector2Int(x: -1, y: 1));
-					if (away.heldPiece == null) {
+					if (away != null && away.heldPiece == null) {
 						Casella box;
 						box = away;
 						listToReturn.Insert(index: 0, item: box);
 					}
 					away = Diagonale(casella: location, offset: new Vector2Int(x: 1, y: 1));
-					if (away.heldPiece == null) {
+					if (away != null && away.heldPiece == null) {
 						Casella box;
 						box = away;
 						listToReturn.Insert(index: 0, item: box);
@@ -704,20 +787,20 @@ namespace CalveNor.TwoPlayers.Dama {
 					//towards for take
 					Casella towardsForTake;
 					towardsForTake = Diagonale(casella: location, offset: new Vector2Int(x: -1, y: -1));
-					if (towardsForTake.heldPiece != null && towardsForTake.heldPiece.player != turno) {
+					if (towardsForTake != null && towardsForTake.heldPiece != null && towardsForTake.heldPiece.player != turno) {
 						Casella afterTheTowardsForTake;
 						afterTheTowardsForTake = Diagonale(casella: location, offset: new Vector2Int(x: -2, y: -2));
-						if (afterTheTowardsForTake.heldPiece == null) {
+						if (afterTheTowardsForTake != null && afterTheTowardsForTake.heldPiece == null) {
 							Casella box;
 							box = afterTheTowardsForTake;
 							listToReturn.Add(item: box);
 						}
 					}
 					towardsForTake = Diagonale(casella: location, offset: new Vector2Int(x: 1, y: -1));
-					if (towardsForTake.heldPiece != null && towardsForTake.heldPiece.player != turno) {
+					if (towardsForTake != null && towardsForTake.heldPiece != null && towardsForTake.heldPiece.player != turno) {
 						Casella afterTheTowardsForTake;
 						afterTheTowardsForTake = Diagonale(casella: location, offset: new Vector2Int(x: 2, y: -2));
-						if (afterTheTowardsForTake.heldPiece == null) {
+						if (afterTheTowardsForTake != null && afterTheTowardsForTake.heldPiece == null) {
 							Casella box;
 							box = afterTheTowardsForTake;
 							listToReturn.Add(item: box);
@@ -729,13 +812,13 @@ namespace CalveNor.TwoPlayers.Dama {
 						//towards
 						Casella towards;
 						towards = Diagonale(casella: location, offset: new Vector2Int(x: -1, y: -1));
-						if (towards.heldPiece == null) {
+						if (towards != null && towards.heldPiece == null) {
 							Casella box;
 							box = towards;
 							listToReturn.Add(item: box);
 						}
 						towards = Diagonale(casella: location, offset: new Vector2Int(x: 1, y: -1));
-						if (towards.heldPiece == null) {
+						if (towards != null && towards.heldPiece == null) {
 							Casella box;
 							box = towards;
 							listToReturn.Add(item: box);
@@ -746,20 +829,20 @@ namespace CalveNor.TwoPlayers.Dama {
 					//away for take
 					Casella awayForTake;
 					awayForTake = Diagonale(casella: location, offset: new Vector2Int(x: -1, y: -1));
-					if (awayForTake.heldPiece != null && awayForTake.heldPiece.player != turno) {
+					if (awayForTake != null && awayForTake.heldPiece != null && awayForTake.heldPiece.player != turno) {
 						Casella afterTheAwayForTake;
 						afterTheAwayForTake = Diagonale(casella: location, offset: new Vector2Int(x: -2, y: -2));
-						if (afterTheAwayForTake.heldPiece == null) {
+						if (afterTheAwayForTake != null && afterTheAwayForTake.heldPiece == null) {
 							Casella box;
 							box = afterTheAwayForTake;
 							listToReturn.Insert(index: 0, item: box);
 						}
 					}
 					awayForTake = Diagonale(casella: location, offset: new Vector2Int(x: 1, y: -1));
-					if (awayForTake.heldPiece != null && awayForTake.heldPiece.player != turno) {
+					if (awayForTake != null && awayForTake.heldPiece != null && awayForTake.heldPiece.player != turno) {
 						Casella afterTheAwayForTake;
 						afterTheAwayForTake = Diagonale(casella: location, offset: new Vector2Int(x: 2, y: -2));
-						if (afterTheAwayForTake.heldPiece == null) {
+						if (afterTheAwayForTake != null && afterTheAwayForTake.heldPiece == null) {
 							Casella box;
 							box = afterTheAwayForTake;
 							listToReturn.Insert(index: 0, item: box);
@@ -769,13 +852,13 @@ namespace CalveNor.TwoPlayers.Dama {
 					//away
 					Casella away;
 					away = Diagonale(casella: location, offset: new Vector2Int(x: -1, y: -1));
-					if (away.heldPiece == null) {
+					if (away != null && away.heldPiece == null) {
 						Casella box;
 						box = away;
 						listToReturn.Add(item: box);
 					}
 					away = Diagonale(casella: location, offset: new Vector2Int(x: 1, y: -1));
-					if (away.heldPiece == null) {
+					if (away != null && away.heldPiece == null) {
 						Casella box;
 						box = away;
 						listToReturn.Add(item: box);
@@ -784,20 +867,20 @@ namespace CalveNor.TwoPlayers.Dama {
 					//towards for take
 					Casella towardsForTake;
 					towardsForTake = Diagonale(casella: location, offset: new Vector2Int(x: -1, y: 1));
-					if (towardsForTake.heldPiece != null && towardsForTake.heldPiece.player != turno) {
+					if (towardsForTake != null && towardsForTake.heldPiece != null && towardsForTake.heldPiece.player != turno) {
 						Casella afterTheTowardsForTake;
 						afterTheTowardsForTake = Diagonale(casella: location, offset: new Vector2Int(x: -2, y: 2));
-						if (afterTheTowardsForTake.heldPiece == null) {
+						if (afterTheTowardsForTake != null && afterTheTowardsForTake.heldPiece == null) {
 							Casella box;
 							box = afterTheTowardsForTake;
 							listToReturn.Insert(index: 0, item: box);
 						}
 					}
 					towardsForTake = Diagonale(casella: location, offset: new Vector2Int(x: 1, y: 1));
-					if (towardsForTake.heldPiece != null && towardsForTake.heldPiece.player != turno) {
+					if (towardsForTake != null && towardsForTake.heldPiece != null && towardsForTake.heldPiece.player != turno) {
 						Casella afterTheTowardsForTake;
 						afterTheTowardsForTake = Diagonale(casella: location, offset: new Vector2Int(x: 2, y: 2));
-						if (afterTheTowardsForTake.heldPiece == null) {
+						if (afterTheTowardsForTake != null && afterTheTowardsForTake.heldPiece == null) {
 							Casella box;
 							box = afterTheTowardsForTake;
 							listToReturn.Insert(index: 0, item: box);
@@ -809,13 +892,13 @@ namespace CalveNor.TwoPlayers.Dama {
 						//towards
 						Casella towards;
 						towards = Diagonale(casella: location, offset: new Vector2Int(x: -1, y: 1));
-						if (towards.heldPiece == null) {
+						if (towards != null && towards.heldPiece == null) {
 							Casella box;
 							box = towards;
 							listToReturn.Add(item: box);
 						}
 						towards = Diagonale(casella: location, offset: new Vector2Int(x: 1, y: 1));
-						if (towards.heldPiece == null) {
+						if (towards != null && towards.heldPiece == null) {
 							Casella box;
 							box = towards;
 							listToReturn.Add(item: box);
@@ -838,22 +921,14 @@ namespace CalveNor.TwoPlayers.Dama {
 			return TrovaCasella(coordinate) != null;
 		}
 
+		//la casella su cui sta il pezzo
 		public Casella GetSquare(PezzoDama pezzo) {
-			int i;
-			Transform subject;
-			subject = pezzo.transform.parent;
-			for (i = 0; i < subject.childCount; i++) {
-				if (subject.GetChild(index: i) == pezzo.transform) {
-					break;
+			foreach (Casella casella in scacchiera) {
+				if (casella.heldPiece == pezzo) {
+					return casella;
 				}
 			}
-			// The index among siblings is shifted down by one and then read as x = i / 8, y = i %
-			// 8. For example, sibling index 20 becomes 19, which maps to (2,3). This only works if
-			// the parent lists its children in a fixed order with one leading child.
-			--i;
-			Vector2Int coordinate;
-			coordinate = new Vector2Int(x: i / 8, y: i % 8);
-			return TrovaCasella(coordinate: coordinate);
+			return null;
 		}
 
 		private void ResetEndTurnButtons() {
@@ -933,13 +1008,13 @@ namespace CalveNor.TwoPlayers.Dama {
 
 			// An empty Move tells the caller there is no suggestion, whether the engine declined
 			// or preferred a different piece.
-			if (bestMove.to == -1 || bestMove.from == -1) {
+			if (bestMove == null) {
 				// If the engine said it is time to go, ignore that, because
 				// we just verified that we can move normally during this turn.
 				return new CheckersEngine.Move { };
 			}
 
-			if (iToMove != bestMove.from) {
+			if (GetSquare(pezzo: pieceToMove).coordinates != bestMove.from) {
 
 				// Better moves are available in other pieces.
 				return new CheckersEngine.Move { };
@@ -984,7 +1059,7 @@ namespace CalveNor.TwoPlayers.Dama {
 
 						List<Casella> destinations;
 						destinations = new List<Casella>{ };
-						destinations.Add(item: GetAllPieces()[move.to].transform.parent.GetComponent<Casella>());
+						destinations.Add(item: TrovaCasella(coordinate: move.to));
 
 						HighlightBoxes(listaCaselleDaEvidenziare: destinations);
 
@@ -1014,12 +1089,12 @@ namespace CalveNor.TwoPlayers.Dama {
 						}
 						destinations = sortedDestinations;
 
-						toMove = GetAllPieces()[move.from].transform.parent.GetComponent<Casella>();
+						toMove = TrovaCasella(coordinate: move.from);
 						{
 							PezzoDama piece;
 							piece = toMove.heldPiece;
 							Casella destination;
-							destination = move.to != -1 ? GetAllPieces()[move.to].transform.parent.GetComponent<Casella>() : null;
+							destination = TrovaCasella(coordinate: move.to);
 
 							if (SelectPiece(pezzoToccato: piece)) {
 								//prima deseleziona vecchio pezzo se c'era
@@ -1032,14 +1107,14 @@ namespace CalveNor.TwoPlayers.Dama {
 								pezzoSelezionato.Seleziona();
 								HighlightBoxes(listaCaselleDaEvidenziare: destinations);
 
-								CambiaStato(stato: StatoDelGioco.WaitingADestination);
+								CambiaStato(stato: StatoDelGioco.PedinaInMano);
 							}
 
 							{
 								//cancella evidenziatori se non erano già spariti
 								RemoveHighlightedBoxes();
 								//resetta stato
-								CambiaStato(stato: StatoDelGioco.WaitingASelection);
+								CambiaStato(stato: StatoDelGioco.Scelta);
 							}
 							bool toccatoSegno;
 							toccatoSegno = true;
@@ -1050,7 +1125,7 @@ namespace CalveNor.TwoPlayers.Dama {
 									casella2: destination
 								);
 
-								if (origine.heldPiece == null) {
+								if (destination.heldPiece == null) {
 									MovePiece(pezzoDaMuovere: pezzoSelezionato, casellaDestinazione: destination);
 								}
 							}

@@ -21,18 +21,27 @@ namespace CalveNor.TwoPlayers.Dama
 		public bool puoMangiare;
 		public bool puoMuoversi;
 
+		public ControllerDama controller;
+
+		public bool IsPedinaRossa => player == Player.Red;
+		public bool IsPedinaBlu => player == Player.Blue;
+
 		public void Inizializza(Player giocatore, ControllerDama controller)
 		{
 			player = giocatore;
+			this.controller = controller;
+			isKing = false;
 			sprite.color = player == Player.Red ? coloreRosso : coloreBlu;
 		}
 
 		public void Seleziona()
 		{
+			selettore.SetActive(true);
 		}
 
 		public void Deseleziona()
 		{
+			selettore.SetActive(false);
 		}
 
 		//rendi visibile la pedina obbligatoria
@@ -55,8 +64,10 @@ namespace CalveNor.TwoPlayers.Dama
 			isKing = true;
 		}
 
+		//lascia la sua casella
 		public void Muori()
 		{
+			controller.GetSquare(pezzo: this).CancellaPedina();
 		}
 	}
 }
