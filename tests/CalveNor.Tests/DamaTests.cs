@@ -32,6 +32,32 @@ namespace CalveNor.Tests
 
 		PezzoDama At(int x, int y) => controller.TrovaCasella(new Vector2Int(x, y)).heldPiece;
 
+		void Play(string moves)
+		{
+			foreach (string move in moves.Split(' '))
+				for (int i = 0; i < move.Length; i += 2)
+					Tap(move[i] - '0', move[i + 1] - '0');
+		}
+
+		// A whole game between friends: captures, forced takes, a double and a triple capture, Red crowned on its last move, Blue left with nothing.
+		const string Game = "4253 3524 5342 2413 2204 2635 042644 5533 4224 4635 2446 3755 3142 5544 6273 7564 735533 5746 4253 0615 5344 4635 442604 6655 5162 5544 3355 1706 1122 0615 0426 7766 5577";
+
+		[Fact]
+		public void FriendsFromTheMenuPlayAGameToRedsWin()
+		{
+			Shell.Start("dama", "VsFriend");
+			string board = Shell.Game + "Container/dama(Clone)/Board/Casella_";
+			foreach (string move in Game.Split(' '))
+				for (int i = 0; i < move.Length; i += 2)
+					Shell.Tap(board + move[i] + "_" + move[i + 1], 0.1f);
+			PlayerLoop.Run(3f);
+			controller = Shell.Find(Shell.Game + "Container/dama(Clone)").GetComponent<ControllerDama>();
+			Assert.Equal(0, controller.numeroPezziBlu);
+			Assert.True(controller.TrovaCasella(new Vector2Int(7, 7)).heldPiece.isKing);
+			Assert.True(Shell.Find(Shell.Game + "UI/VictoryRed").activeSelf);
+			Assert.Equal(1, UserInterface_Abstract.singolo.vittorie[Player.Red]);
+		}
+
 		[Fact]
 		public void APieceStepsForward()
 		{
@@ -43,6 +69,41 @@ namespace CalveNor.Tests
 			Tap(3, 3);
 			Assert.Same(piece, At(3, 3));
 			Assert.Null(At(2, 2));
+			Assert.True(piece.gameObject.activeSelf);
+			Assert.Equal(12, controller.numeroPezziRossi);
+			Assert.Equal(Player.Blue, controller.turno);
+		}
+
+		[Fact]
+		public void ATakeIsForcedAndTheJumpedPieceLeaves()
+		{
+			Start(false);
+			Play("4253 3544 0213");
+			Assert.NotNull(At(0, 2));
+			Assert.Equal(Player.Red, controller.turno);
+			Play("5335");
+			Assert.Null(At(4, 4));
+			Assert.Equal(11, controller.numeroPezziBlu);
+			Assert.Equal(Player.Blue, controller.turno);
+		}
+
+		[Fact]
+		public void WithTakesNotForcedAnotherPieceMayMove()
+		{
+			Start(false, takesForced: false);
+			Play("4253 3544 0213");
+			Assert.NotNull(At(1, 3));
+			Assert.Equal(Player.Blue, controller.turno);
+		}
+
+		[Fact]
+		public void ADoubleJumpGoesOnToTheLastRowAndCrowns()
+		{
+			Start(false);
+			Play("4253 3544 5335 4624 2213 5746 133557");
+			Assert.Equal(9, controller.numeroPezziBlu);
+			Assert.Equal(11, controller.numeroPezziRossi);
+			Assert.True(At(5, 7).isKing);
 			Assert.Equal(Player.Blue, controller.turno);
 		}
 	}

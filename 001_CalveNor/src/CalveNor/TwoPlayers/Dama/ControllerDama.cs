@@ -403,10 +403,8 @@ namespace CalveNor.TwoPlayers.Dama {
 
 						// The move is made only when the destination is empty.
 						if (destinazione.heldPiece == null) {
+							// MovePiece leaves the state as the move left it: waiting for the next jump, or a new turn.
 							MovePiece(pezzoDaMuovere: pezzoSelezionato, casellaDestinazione: destinazione);
-
-							//resetta stato
-							CambiaStato(stato: StatoDelGioco.Scelta);
 						}
 					}
 				}
@@ -505,8 +503,8 @@ namespace CalveNor.TwoPlayers.Dama {
 			Casella middle;
 			middle = GetBoxInMiddle(casella1: piece, casella2: dest);
 
-			//se nel mezzo c'è qualcosa muori
-			if (middle.heldPiece != null) {
+			//se nel mezzo c'è qualcosa muori (un passo semplice dà la casella di partenza)
+			if (middle.heldPiece != null && middle != piece) {
 				// A piece on the midpoint counts as jumped. It is removed, and the turn is marked
 				// as a capture.
 				KillPiece(pezzo: middle.heldPiece);
