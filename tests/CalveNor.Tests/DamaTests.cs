@@ -106,5 +106,27 @@ namespace CalveNor.Tests
 			Assert.True(At(5, 7).isKing);
 			Assert.Equal(Player.Blue, controller.turno);
 		}
+
+		[Fact]
+		public void TheComputerAnswersEachMoveUntilTheGameEnds()
+		{
+			Start(true);
+			for (int turn = 0; !controller.gameWon && turn < 100; turn++)
+			{
+				PezzoDama[] red = game.transform.Find("Board/Pieces").GetComponentsInChildren<PezzoDama>().Where(p => p.player == Player.Red && p.puoMuoversi).ToArray();
+				PezzoDama mover = red.FirstOrDefault(p => p.puoMangiare) ?? red[turn % red.Length];
+				Vector2Int from = controller.GetSquare(mover).coordinates;
+				Tap(from.x, from.y);
+				for (int k = 0; k < 4 && controller.turno == Player.Red && controller.pezzoSelezionato != null; k++)
+				{
+					Vector3[] markers = game.transform.Find("Board/Highlighters").GetComponentsInChildren<Transform>().Skip(1).Select(t => t.localPosition).ToArray();
+					Vector3 to = markers.OrderBy(m => -Mathf.Abs(m.y / 300f + from.y - 3.5f)).First();
+					from = new Vector2Int((int)(to.x / 300f + 3.5f), (int)(3.5f - to.y / 300f));
+					Tap(from.x, from.y);
+				}
+				PlayerLoop.Run(3f);
+			}
+			Assert.True(controller.gameWon);
+		}
 	}
 }
