@@ -488,6 +488,9 @@ public class Tocco
 	[FieldOffset(Offset = "0x20")]
 	public GameObject gameObject;
 
+	// The tag of the touched object: whose area the touch is on.
+	public string tag => gameObject.tag;
+
 	/// <summary>
 	/// Screen position: pixels of the virtual touch, and of the cursor at the last Update.
 	/// </summary>

@@ -23,6 +23,17 @@ namespace CalveNor.TwoPlayers.FlappyDunk
         {
             _controller = controller;
             _ball.Init(controller, playerId);
+            // It tracks the hoops coming at its own ball, until they go.
+            controller.HoopsManager.OnHoopSpawned += hoop =>
+            {
+                if (hoop.Target == _ball)
+                {
+                    AddHoop(hoop);
+                }
+            };
+            controller.HoopsManager.OnHoopDespawned += RemoveHoop;
+            // At the end of the round it stops flapping.
+            controller.OnGameEnd += () => enabled = false;
         }
 
         protected void Update()

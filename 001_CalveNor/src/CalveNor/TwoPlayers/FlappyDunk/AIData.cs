@@ -20,5 +20,10 @@ namespace CalveNor.TwoPlayers.FlappyDunk
         [Il2CppDummyDll.FieldOffset(Offset = "0x28")]
         [Il2CppDummyDll.Token(Token = "0x4001880")]
         public List<float> DistanceToStopJumping;
+
+        // The AI's delay range, shortened by DifficultyStep per difficulty level.
+        public float MinDelay;
+        public float MaxDelay;
+        public float DifficultyStep;
     }
 }

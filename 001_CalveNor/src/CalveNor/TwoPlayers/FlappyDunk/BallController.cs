@@ -19,6 +19,10 @@ namespace CalveNor.TwoPlayers.FlappyDunk
 
         private bool _interactable;
 
+        // The hoop whose score area the ball is in, and whether it came in from above.
+        private Hoop _enteredHoop;
+        private bool _enteredFromAbove;
+
         private Rigidbody2D _rigidbody;
 
         public int Id => _id;
@@ -54,7 +58,7 @@ namespace CalveNor.TwoPlayers.FlappyDunk
             // produce NaN when the ball is at rest.
             if (Mathf.Abs(_rigidbody.velocity.x) > Mathf.Abs(_rigidbody.velocity.y))
             {
-                angle = Mathf.Sin(0.75f * Mathf.PI * (_rigidbody.velocity.y.Sign() * (1 - Mathf.Abs(_rigidbody.velocity.y) / 4f) / _rigidbody.velocity.x)) * -90.0f;
+                angle = Mathf.Sin(0.75f * Mathf.PI * (_rigidbody.velocity.y.Segno() * (1 - Mathf.Abs(_rigidbody.velocity.y) / 4f) / _rigidbody.velocity.x)) * -90.0f;
             }
             else
             {
@@ -142,16 +146,55 @@ namespace CalveNor.TwoPlayers.FlappyDunk
             _shadow.transform.position = new Vector2(_shadow.transform.position.x, _interactable ? -2.55f : -3.25f);
         }
 
+        // The physics runs from the start of the round to its end.
+        public void StartGame()
+        {
+            _rigidbody.simulated = true;
+        }
+
+        public void GameOver()
+        {
+            _rigidbody.simulated = false;
+        }
+
+        // A rim hit bounces with a sound.
         private void OnCollisionEnter2D(Collision2D collision)
         {
+            _controller.PlayAudio(_controller.Audio.Bounce, 1);
         }
 
         private void OnTriggerEnter2D(Collider2D collision)
         {
+            HoopScoreArea area = collision.GetComponent<HoopScoreArea>();
+            if (area == null || area.Parent.Target != this)
+            {
+                return;
+            }
+
+            _enteredHoop = area.Parent;
+            _enteredFromAbove = transform.position.y > area.transform.position.y;
         }
 
+        /// <summary>
+        /// Through the hoop: in from above and out below (or the other way when AllowScoreFromBelow)
+        /// scores a point, and the hoop goes.
+        /// </summary>
         private void OnTriggerExit2D(Collider2D collision)
         {
+            HoopScoreArea area = collision.GetComponent<HoopScoreArea>();
+            if (area == null || area.Parent != _enteredHoop)
+            {
+                return;
+            }
+
+            _enteredHoop = null;
+            bool outBelow = transform.position.y < area.transform.position.y;
+            if (_enteredFromAbove && outBelow || _controller.BallConfigs.AllowScoreFromBelow && !_enteredFromAbove && !outBelow)
+            {
+                _controller.PlayAudio(_controller.Audio.Ring, 1);
+                _controller.HoopsManager.DespawnHoop(area.Parent);
+                _controller.AddPoint(Id);
+            }
         }
 
         private void ApplyJumpBoost()

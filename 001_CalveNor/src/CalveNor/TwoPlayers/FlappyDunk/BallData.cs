@@ -29,5 +29,14 @@ namespace CalveNor.TwoPlayers.FlappyDunk
         [Il2CppDummyDll.FieldOffset(Offset = "0x28")]
         [Il2CppDummyDll.Token(Token = "0x400188F")]
         public bool AllowScoreFromBelow;
+
+        // The speed the hoops come at, the start height offset and where the AI stops flapping,
+        // each with its step per difficulty level.
+        public float Speed;
+        public float SpeedStep;
+        public float HeightOffset;
+        public float HeightOffsetStep;
+        public float DistanceToStopJumping;
+        public float DistanceToStopJumpingStep;
     }
 }

@@ -39,8 +39,11 @@ namespace CalveNor.TwoPlayers.FlappyDunk
             _target = target;
         }
 
+        private Vector3 _offset;
+
         public void SetOffset(Vector3 offset)
         {
+            _offset = offset;
         }
 
         private void OnTap(Tocco touch)
@@ -52,7 +55,7 @@ namespace CalveNor.TwoPlayers.FlappyDunk
                 return;
             }
 
-            _controller.Player(touch.tag).Ball.Jump();
+            _controller.InputJump(_id);
         }
 
         private void LateUpdate()
@@ -61,6 +64,8 @@ namespace CalveNor.TwoPlayers.FlappyDunk
             {
                 return;
             }
+
+            transform.position = _target.position + _offset;
         }
     }
 }

@@ -6,7 +6,6 @@ using System;
 using System.Linq;
 using DG.Tweening;
 using CalveNor.Games2D;
-using CalveNor.Games2D.FlappyDunk.Configs;
 using CalveNor.Shared;
 using Random = UnityEngine.Random;
 
@@ -52,19 +51,48 @@ namespace CalveNor.TwoPlayers.FlappyDunk
         public List<Color> PlayerColors => _playerColors;
         public List<Color> RingColors => _ringColors;
 
+        // Points scored in the round by both players; the difficulty grows with it.
+        public int count;
+
+        // Each player's score is the shell's: player 1 plays Red, player 2 Blue (the CPU).
+        private double currentPlayer1Score
+        {
+            get => GetPlayerScoreAsDouble(Player.Red);
+            set => UpdatePlayerScore(Player.Red, value, false);
+        }
+
+        private double currentPlayer2Score
+        {
+            get => GetPlayerScoreAsDouble(Player.Blue);
+            set => UpdatePlayerScore(Player.Blue, value, false);
+        }
+
+        public int GetPointsCount()
+        {
+            return scoreToWin;
+        }
+
         
         //methods
         public override void Start()
         {
+            base.Start();
         }
 
         public override void Initialize()
         {
+            base.Initialize();
+            SetupGame();
+            StartGame();
         }
 
+        /// <summary>
+        /// The round is over: both balls stop and the one with more points wins.
+        /// </summary>
         public override void GameFinished(float victoryScreenDelay = 0)
         {
-            
+            EndGame();
+            GameFinished(currentPlayer1Score >= currentPlayer2Score ? Player.Red : Player.Blue, victoryScreenDelay);
         }
 
         /// <summary>
@@ -82,6 +110,11 @@ namespace CalveNor.TwoPlayers.FlappyDunk
              // The 180 degree turn makes player 2's "up" point toward the opposite edge from
              // player 1's.
              _player2.transform.localRotation = Quaternion.Euler(0,0,180);
+             _player1.Init(this, 0);
+             _player2.Init(this, 1);
+             // Against the computer its AI flies player 2.
+             if (isVsComputer)
+                  _player2.GetComponent<AIController>().Init(this, 1);
              
              // Hoops and cameras are set up only after both balls exist.
              _hoopsManager.Init(this);
@@ -108,6 +141,7 @@ namespace CalveNor.TwoPlayers.FlappyDunk
         /// </summary>
         public void AddPoint(int playerId,int points = 1)
         {
+             count += points;
              if (playerId == 0)
              {
                   currentPlayer1Score += points;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CalveNor.SyviRex;
 using UnityEngine;
 
 namespace CalveNor.TwoPlayers.FlappyDunk
@@ -21,7 +22,7 @@ namespace CalveNor.TwoPlayers.FlappyDunk
         public AudioClip Ring;
         
         //public gettter only properties
-        public AudioClip Jump => _jump.RandomElement();
-        public AudioClip Bounce => _bounce.RandomElement();
+        public AudioClip Jump => _jump.GetRandomElement();
+        public AudioClip Bounce => _bounce.GetRandomElement();
     }
 }

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using CalveNor.Games2D;
 using CalveNor.Shared;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -40,21 +39,46 @@ namespace CalveNor.TwoPlayers.FlappyDunk
           //methods
           public void SetTarget(BallController target)
           {
+               _target = target;
           }
           
+          /// <summary>
+          /// Shows the hoop at the round's hoop size in one of the ring colours.
+          /// </summary>
           public void Spawn(ControllerFlappyDunk controller)
           {
+               _controller = controller;
+               _missOffset = controller.HoopsManager.HoopDespawnPosition;
+               transform.localScale = Vector3.one * controller.HoopsSize;
+               _spriteBack.color = _spriteFront.color = controller.RingColors[Random.Range(0, controller.RingColors.Count)];
+               EnableCollision(true);
+               gameObject.SetActive(true);
           }
           
           public void Despawn()
           {
+               _target = null;
+               gameObject.SetActive(false);
           }
           
           /// <summary>
           /// Runs after all Update calls, so it sees the ball's position for the frame.
+          /// The hoop comes at its ball at the ball speed; once behind it by the miss offset it
+          /// counts as missed.
           /// </summary>
           private void LateUpdate()
           {
+               if (_target is null)
+               {
+                    return;
+               }
+
+               Vector3 forward = _target.transform.right;
+               transform.position -= forward * (_controller.GetBallSpeed().y * Time.deltaTime);
+               if (Vector3.Dot(transform.position - _target.transform.position, forward) < -_missOffset)
+               {
+                    _controller.HoopsManager.HoopMissed(this);
+               }
           }
 
           /// <summary>
@@ -62,6 +86,8 @@ namespace CalveNor.TwoPlayers.FlappyDunk
           /// </summary>
           public void EnableCollision(bool enabled)
           {
+               _leftCollider.enabled = enabled;
+               _rightCollider.enabled = enabled;
           }
      }
 }

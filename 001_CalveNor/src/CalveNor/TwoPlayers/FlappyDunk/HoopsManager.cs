@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CalveNor.Games2D;
-using CalveNor.TwoPlayers.AirHockey;
 using UnityEngine;
 using UnityEngine.Events;
 using Random = UnityEngine.Random;
@@ -55,10 +53,31 @@ namespace CalveNor.TwoPlayers.FlappyDunk
           //methods
           public void Init(ControllerFlappyDunk controller)
           {   
+               _controller = controller;
+               _hoopsPool = new Queue<Hoop>();
+               _spawnedHoops = new Dictionary<int, List<Hoop>> { [0] = new List<Hoop>(), [1] = new List<Hoop>() };
+               SpawnHoopBatch();
           }
           
+          /// <summary>
+          /// A ball with no hoop left gets the next batch: the first at the spawn distance ahead of
+          /// it, the others at the current spacing, at a random height (from the middle of the
+          /// screen, towards the ball's side) and tilt.
+          /// </summary>
           public void SpawnHoopBatch()
           {
+               foreach (BallController ball in new[] { _controller.Player1, _controller.Player2 })
+               {
+                    if (_spawnedHoops[ball.Id].Count > 0)
+                         continue;
+                    float distance = _distanceBetweenHoops[Mathf.Min(_controller.GetCurrentDifficulty(), _distanceBetweenHoops.Count - 1)];
+                    for (int i = 0; i < _hoopBatchSize; i++)
+                    {
+                         Vector3 along = ball.transform.right * (_hoopSpawnPosition + i * distance);
+                         Vector3 up = ball.transform.up * Random.Range(_hoopMinY, _hoopMaxY);
+                         SpawnHoop(ball, new Vector3(ball.transform.position.x, 0f) + along + up, new Vector3(0f, 0f, ball.transform.eulerAngles.z + Random.Range(_minRotation, _maxRotation)));
+                    }
+               }
           }
           
           /// <summary>
@@ -66,11 +85,22 @@ namespace CalveNor.TwoPlayers.FlappyDunk
           /// </summary>
           public Hoop SpawnHoop(BallController target,Vector2 spawnPosition,Vector3 rotation)
           {
-               return null;
+               Hoop hoop = _hoopsPool.Count > 0 ? _hoopsPool.Dequeue() : Instantiate(_hoopPrefab, transform);
+               hoop.transform.position = spawnPosition;
+               hoop.transform.eulerAngles = rotation;
+               hoop.SetTarget(target);
+               hoop.Spawn(_controller);
+               _spawnedHoops[target.Id].Add(hoop);
+               OnHoopSpawned?.Invoke(hoop);
+               return hoop;
           }
           
           public void DespawnHoop(Hoop hoop)
           {
+               _spawnedHoops[hoop.Target.Id].Remove(hoop);
+               OnHoopDespawned?.Invoke(hoop);
+               AddHoopToPool(hoop);
+               SpawnHoopBatch();
           }
           
           /// <summary>
@@ -78,10 +108,14 @@ namespace CalveNor.TwoPlayers.FlappyDunk
           /// </summary>
           public void AddHoopToPool(Hoop hoop)
           {
+               hoop.Despawn();
+               _hoopsPool.Enqueue(hoop);
           }
           
           public void HoopMissed(Hoop hoop)
           {
+               OnHoopMissed?.Invoke(hoop);
+               DespawnHoop(hoop);
           }
      }
 }
