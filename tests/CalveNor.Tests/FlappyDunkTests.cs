@@ -48,6 +48,7 @@ namespace CalveNor.Tests
 			Assert.Equal(red + blue, controller.count);
 			Assert.True(Shell.Find(Shell.Game + (red == 5 ? "UI/Victory" : "UI/Defeat")).activeSelf);
 			Assert.False(controller.Player1.Rigidbody.simulated);
+			Assert.Equal(blue.ToString(), Shell.Find(Shell.Game + "UI/TopBar/ScorePvE/Other").GetComponent<TMPro.TMP_Text>().text);
 		}
 
 		[Fact]
