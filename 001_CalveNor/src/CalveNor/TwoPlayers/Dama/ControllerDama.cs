@@ -177,9 +177,7 @@ namespace CalveNor.TwoPlayers.Dama {
 
 		public bool IsCoordinataFuoriDallaScacchiera(Vector2Int coordinata) {
 			bool resultToReturn;
-			// Only the values -1 and 8 count as off-board. Callers step at most two tiles past the
-			// edge (Diagonale with ±2), and a coordinate of -2 or 9 would pass this check and
-			// index outside the array.
+			// Callers step up to two tiles past the edge (Diagonale with ±2).
 			resultToReturn = coordinata.x < 0 || coordinata.y < 0 || coordinata.x > 7 || coordinata.y > 7;
 
 			return resultToReturn;
@@ -438,8 +436,8 @@ namespace CalveNor.TwoPlayers.Dama {
 			}
 
 			if (piecesEligibleToMove.Contains(item: pezzoToccato)) {
-				// With forced takes on, only a piece flagged puoMangiare may be chosen. With them
-				// off, any piece that can move is accepted.
+				// With forced takes on, only a piece flagged puoMangiare may be chosen, or any when
+				// none can take. With them off, any piece that can move is accepted.
 				if (takesForced) {
 					//se può mangiare allora ritorna true
 					if (pezzoToccato.puoMangiare) {
@@ -745,8 +743,7 @@ namespace CalveNor.TwoPlayers.Dama {
 					Casella awayForTake;
 					awayForTake = Diagonale(casella: location, offset: new Vector2Int(x: -1, y: 1));
 					// A capture needs an enemy on the adjacent diagonal and an empty tile right
-					// behind it. This reads heldPiece without checking for null, so it relies on
-					// Diagonale returning a tile.
+					// behind it; off the board Diagonale gives no tile.
 					if (awayForTake != null && awayForTake.heldPiece != null && awayForTake.heldPiece.player != turno) {
 						Casella afterTheAwayForTake;
 						afterTheAwayForTake = Diagonale(casella: location, offset: new Vector2Int(x: -2, y: 2));
@@ -992,9 +989,8 @@ namespace CalveNor.TwoPlayers.Dama {
 			List<PezzoDama> allPieces;
 			allPieces = GetAllPieces();
 			int iToMove;
-			// The engine receives the pieces as an indexed list. Its from and to values are
-			// indexes into GetAllPieces, which is why that list must not change between the call
-			// and their use.
+			// The engine receives the pieces as an indexed list, the piece to move by its index;
+			// its from and to values are squares.
 			iToMove = allPieces.IndexOf(item: pieceToMove);
 			string fileDiLog;
 			fileDiLog = CheckersEngine.MyEngine.fileDiLog;

@@ -16,13 +16,20 @@ namespace CalveNor.TwoPlayers.FlappyDunk
           //methods
           public void Start()
           {
+               _collider = GetComponent<BoxCollider2D>();
+               _width = _collider.size.x;
           }
           
           /// <summary>
           /// Background movement belongs to the physics step rather than to frame updates.
+          /// It slides back at the parallax speed and, a whole width gone, steps forward two widths
+          /// (the next of the two tiles).
           /// </summary>
           private void FixedUpdate()
           {
+               transform.localPosition += Vector3.left * (_parallaxFactor * Time.fixedDeltaTime);
+               if (transform.localPosition.x <= -_width)
+                    transform.localPosition += new Vector3(2f * _width, 0f, 0f);
           }
      }
 }
