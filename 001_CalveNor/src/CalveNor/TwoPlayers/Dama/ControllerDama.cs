@@ -362,6 +362,10 @@ namespace CalveNor.TwoPlayers.Dama {
 			if (numeroPezziRossi == 0 || numeroPezziBlu == 0) {
 				return;
 			}
+			//contro il computer il turno blu è suo
+			if (isVsComputer && turno == Player.Blue) {
+				return;
+			}
 			if (!generalManager.generalTimer.isPaused && mUI.countdownController.displayedCountdown <= 0) {
 				//se la pedina è diversa da null, se la pedina è del giocatore giusto, se non ha già selezionato allora seleziona
 				if (tocco.gameObject.GetComponent<PezzoDama>() != null && tocco.gameObject.GetComponent<PezzoDama>().player == turno && pezzoSelezionato == null) {

@@ -177,12 +177,12 @@ namespace CalveNor.TwoPlayers.FlappyDunk
 
         /// <summary>
         /// Through the hoop: in from above and out below (or the other way when AllowScoreFromBelow)
-        /// scores a point, and the hoop goes.
+        /// scores a point, and the hoop goes. A ball stopped by the end of the round scores no more.
         /// </summary>
         private void OnTriggerExit2D(Collider2D collision)
         {
             HoopScoreArea area = collision.GetComponent<HoopScoreArea>();
-            if (area == null || area.Parent != _enteredHoop)
+            if (area == null || area.Parent != _enteredHoop || !_rigidbody.simulated)
             {
                 return;
             }
