@@ -31,6 +31,10 @@ namespace CalveNor.Scenes
 			cam.orthographic = true;
 			cam.orthographicSize = 960f;
 			controller.myCamera = cam;
+			CameraAdjuster adjuster = root.AddComponent<CameraAdjuster>();
+			Set(adjuster, "myCamera", cam);
+			Set(adjuster, "horizontalUnits1080", 1080f);
+			Set(adjuster, "horizontalUnits2048", 1400f);
 
 			controller.cardPrefab = CardPrefab<Card>(CardSize);
 			controller.cardPrefabAsCard = controller.cardPrefab.GetComponent<Card>();
