@@ -8,9 +8,9 @@ namespace CalveNor.Tests
 	/// <summary>2248 from its prefab: chains dragged over the board's blocks.</summary>
 	public class Z248Tests : Sandbox
 	{
-		readonly GameObject game;
-		readonly Z248Controller c;
-		readonly Z248Grid grid;
+		GameObject game;
+		Z248Controller c;
+		Z248Grid grid;
 
 		public Z248Tests()
 		{
@@ -97,6 +97,24 @@ namespace CalveNor.Tests
 			HostInput.Tap(game.transform.Find("Undo").gameObject);
 			PlayerLoop.Run(1f);
 			Assert.Equal(512, At(2, 2).number);
+		}
+
+		[Fact]
+		public void AGameLeftIsResumedWithItsBoardAndScore()
+		{
+			SetStuckBoard();
+			Set(0, 0, 4);
+			Drag(1, 0, 0, 0);
+			double[] board = grid.GetInverseList<Block>().Select(b => b.number).ToArray();
+			int score = c.score;
+			Object.Destroy(game);
+			PlayerLoop.Frame();
+			game = Object.Instantiate(Resources.Load<GameObject>("Games/z248"));
+			c = game.GetComponent<Z248Controller>();
+			grid = game.GetComponentInChildren<Z248Grid>();
+			PlayerLoop.Run(2f);
+			Assert.Equal(board, grid.GetInverseList<Block>().Select(b => b.number));
+			Assert.Equal(score, c.score);
 		}
 
 		[Fact]

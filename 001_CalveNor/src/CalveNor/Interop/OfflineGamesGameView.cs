@@ -301,11 +301,12 @@ namespace CalveNor.Interop {
                 levelController.difficultySetting = difficulty;
             }
             CheckHaveGameScore();
+            // Before the game's Start, which may already report a resumed score.
+            LoadTemporalHighScores();
 
             // The game's own Start runs before it hears that the game is initialized.
             yield return null;
             LoadStreak();
-            LoadTemporalHighScores();
             OnGameStartCommon();
             InitializeGame();
             UpdateScorePostStart();
@@ -325,7 +326,7 @@ namespace CalveNor.Interop {
             } else if (gameScore.gameObject.activeSelf) {
                 gameScore.SetIsStreak(gameInfo.hasStreakAsScore);
                 gameScore.SetDifficulty(difficulty);
-                UpdateScoreUI(gameInfo.hasStreakAsScore ? currentStreak : 0, true);
+                UpdateScoreUI(gameInfo.hasStreakAsScore ? currentStreak : GetLevelControllerExt(true)?.score ?? 0, true);
             }
             gameLevel.gameObject.SetActive(gameInfo.isLevelBased);
             if (gameInfo.isLevelBased) {

@@ -145,6 +145,7 @@ namespace CalveNor.Games.Z248
                 state = GameState.Lose;
             if (state == GameState.Win || state == GameState.Lose) {
                 blocks.ForEach(b => b.SetTouchable(false));
+                gameState.PersistState(diff => new StateForDiff { completed = true });
                 Ended(state == GameState.Win);
             }
 
@@ -646,9 +647,13 @@ namespace CalveNor.Games.Z248
                 foreach (var block in gridState.blocks) {
                     var blockObj = ObjectPool.instance.Get(blockPrefab);
                     blockObj.number = block.num;
-                    var node = grid.GetNodeAtPos(block.row, block.col);
+                    var node = grid.GetNodeAtPos(block.col, block.row - GetSettings().rows);
                     blockObj.gameObject.SetActive(true);
+                    // the saved block takes the place of the one the new grid put there
+                    RemoveBlock(node.OccupiedBlock);
+                    ObjectPool.instance.ReturnObject(blockObj);
                     var result = CreateBlock(node, block.num);
+                    result.DoAppearAnimation(0.2f, 0f);
                     protoBlocks[block.num] = result;
                     connections[result] = block.joins;
                 }
@@ -661,6 +666,9 @@ namespace CalveNor.Games.Z248
                 GameController.instance.score = gridState.score;
 
                 round = gridState.round;
+                var seq = CreateSequence();
+                seq.AppendInterval(0.6f);
+                SpawnBlocksInternal(seq);
             }
             else {
                 GenerateGrid();

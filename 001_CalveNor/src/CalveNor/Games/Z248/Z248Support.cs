@@ -20,9 +20,9 @@ namespace CalveNor.Games.Z248
 
 		public LevelChecker levelChecker = new LevelChecker();
 		// The first run: the level was never opened before.
-		public bool isFirstRun => PlayerPrefs.GetInt("Opened " + ItemId, 0) == 0;
-		// Whether the level starts from its saved board; the menu always starts a new one.
-		public bool savedLevelPlaying;
+		public bool isFirstRun => !PlayerPrefs.HasKey("Opened " + ItemId);
+		// The level starts from its saved board when it was last opened at this difficulty.
+		public bool savedLevelPlaying => PlayerPrefs.GetString("Opened " + ItemId, "") == Difficulty.ToString();
 		public List<Level> levels = new List<Level>();
 		public int levelId;
 
@@ -50,7 +50,7 @@ namespace CalveNor.Games.Z248
 		// A new level in place: score from zero, the game not ended, its buttons' listeners gone and its start run again.
 		public void RestartLevel()
 		{
-			savedLevelPlaying = false;
+			PlayerPrefs.DeleteKey("Opened " + ItemId);
 			Controller.ended = Controller.inputBlocked = Controller.gameWon = false;
 			score = 0;
 			foreach (PowerButton button in GetComponentsInChildren<PowerButton>(true))
@@ -58,7 +58,7 @@ namespace CalveNor.Games.Z248
 			Controller.Start();
 		}
 
-		public void MarkOpenLevel(string id) => PlayerPrefs.SetInt("Opened " + id, 1);
+		public void MarkOpenLevel(string id) => PlayerPrefs.SetString("Opened " + id, Difficulty.ToString());
 
 		public string GetTip(Factory.TutorialTip tip) => tip.ToString();
 	}
