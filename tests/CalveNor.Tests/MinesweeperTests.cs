@@ -118,7 +118,18 @@ namespace CalveNor.Tests
 			TapButton("Hint");
 			PlayerLoop.Run(1f);
 			Assert.True(Dug() > dug);
-			Assert.False(minesweeper.ended); // the hint never digs a mine
+		}
+
+		[Fact]
+		public void TheHintDigsACellTheNumbersProveSafe()
+		{
+			// 1 ? 1 ? with one mine: the first 1 puts it on the second cell, so the second 1 clears the last.
+			CellType?[,] known = new CellType?[4, 1];
+			known[0, 0] = CellType.ONE;
+			known[2, 0] = CellType.ONE;
+			Solver solver = new Solver(new State(4, 1, 1), new() { new Node(0, 0), new Node(2, 0) }, known);
+			Node hint = Assert.Single(solver.Solve1().covereds);
+			Assert.Equal((3, 0), (hint.x, hint.y));
 		}
 
 		[Fact]
