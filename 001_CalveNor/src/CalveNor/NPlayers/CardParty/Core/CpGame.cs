@@ -23,7 +23,7 @@ namespace CalveNor.NPlayers.CardParty.Core
         /// </summary>
         public CpSuit? CurrentSuit => _currentWildSuit ?? DiscardOrKeepCard?.KeepSuit ?? DiscardOrKeepCard?.DiscardSuit;
 
-        public readonly CpPlayerList Players;
+        public CpPlayerList Players { get; private set; }
 
         /// <summary>
         /// How many cards are left in the draw pile.
@@ -63,7 +63,7 @@ namespace CalveNor.NPlayers.CardParty.Core
         {
             State.GuardWithException(CpGameState.AwaitingDealer);
 
-            var dealer = Players[CpPlayerId.Random];
+            var dealer = Players[CpPlayerId.Random.Index];
             // The first player is the one after the dealer. Adding one to the dealer's id relies
             // on the player list's modular indexing to wrap from the last seat back to seat zero.
             var firstPlayer = Players[dealer.Id + (CpPlayerId)1];
@@ -102,7 +102,7 @@ namespace CalveNor.NPlayers.CardParty.Core
         /// its number matches the current card's number. When there is no current card, only the
         /// suit test can pass.
         /// </summary>
-        public bool CanDiscard(CpCard card) => card.DiscardSuit == CurrentSuit || card.DiscardNumber == DiscardOrKeepCard?.DiscardNumber;
+        public bool CanDiscard(CpCard card) => card.CanPlay(CurrentSuit, DiscardOrKeepCard);
 
         public bool HasAnyDiscards(CpPlayer player) => player.Hand.Any(CanDiscard);
 
@@ -142,7 +142,7 @@ namespace CalveNor.NPlayers.CardParty.Core
 
         public void Discard(CpCard discard, List<CpEvent> eventLog)
         {
-            if (State != CpGameState.OutcomeAvailable) { return; }
+            if (State != CpGameState.MakingDecision && State != CpGameState.OutcomeAvailable) { return; }
 
             if (CanDiscard(discard) == false)
             {
@@ -158,8 +158,10 @@ namespace CalveNor.NPlayers.CardParty.Core
             _discardPile.Add(discard);
 
             eventLog.Add(new CpHandledCardEvent(CurrentPlayer, discard, new[] { discard }));
-            PlayerDrawX(CurrentPlayer, discard.Draw, null, eventLog);
+            PlayerDrawX(NextPlayer, discard.Draw, CurrentPlayer, eventLog);
 
+            // A wild waits for its suit before the turn passes
+            if (discard.IsAce && CurrentPlayer.NonSelectableRemaining) { return; }
             StartNextPlayerTurn(eventLog);
         }
 
@@ -167,24 +169,21 @@ namespace CalveNor.NPlayers.CardParty.Core
         {
             if (State != CpGameState.OutcomeAvailable) { return; }
 
-            DiscardOrKeepCard = keeper;
-            _currentWildSuit = null;
-
             eventLog.Add(new CpHandledCardEvent(CurrentPlayer, null, new[] { keeper }));
-            PlayerDrawX(CurrentPlayer, keeper.Draw, null, eventLog);
 
             StartNextPlayerTurn(eventLog);
         }
 
         public CpCard Draw(List<CpEvent> eventLog)
         {
-            State.GuardWithException(CpGameState.OutcomeAvailable);
+            State.GuardWithException(CpGameState.MakingDecision);
 
             var drawingPlayer = CurrentPlayer;
             // Draw keeps the drawn card through Keep, so the turn has already moved on when the
             // forced-draw event is logged. drawingPlayer holds the player who drew.
             var drawn = DrawOne(eventLog);
-            Keep(drawn, eventLog);
+            drawingPlayer.Receive(new[] { drawn }, eventLog);
+            State = CpGameState.OutcomeAvailable;
 
             eventLog.Add(new CpForcedDrawEvent(drawingPlayer, drawn));
 
@@ -216,6 +215,7 @@ namespace CalveNor.NPlayers.CardParty.Core
         void PlayerDrawX(CpPlayer drawingPlayer, int count, CpPlayer instigator, List<CpEvent> eventLog)
         {
             eventLog.Add(new CpDrawXCardsEvent(drawingPlayer, count, instigator));
+            if (count > 0) { drawingPlayer.Receive(Enumerable.Range(0, count).Select((i) => DrawOne(eventLog)).ToArray(), eventLog); }
         }
         CpCard DrawOne(List<CpEvent> eventLog)
         {
@@ -240,10 +240,16 @@ namespace CalveNor.NPlayers.CardParty.Core
         {
             // Order matters here. A reversal is applied before a skip, so the skip moves in the
             // new direction, and both happen before the current player advances.
+            if (!CurrentPlayer.NonSelectableRemaining)
+            {
+                CurrentPlayer.Points = Players.Sum((p) => p.Hand.Sum((c) => c.Points));
+                State = CpGameState.WinnerDetermined;
+                eventLog.Add(new CpWonGameEvent(CurrentPlayer));
+                return;
+            }
             ReservePlayDirection(eventLog);
             SkipNextPlayer(eventLog);
 
-            DiscardOrKeepCard = null;
             PlayerDrawX(CurrentPlayer, 0, null, eventLog);
             // Adding the direction to the id moves one seat forward or back. This relies on the
             // list's wrap-around indexing.
@@ -402,7 +408,7 @@ namespace CalveNor.NPlayers.CardParty.Core
             var discardPile = drawPile.Shifted3(NInitialCardsDealt * playerList.Count + 1, (start, length) => start.Head(length)).ToList();
 
             // Dealer is randomly selected
-            var dealer = playerList[CpPlayerId.Random];
+            var dealer = playerList[CpPlayerId.Random.Index];
 
             // First card is next person relative to dealer
             var firstPlayer = playerList[dealer.Id + (CpPlayerId)1];

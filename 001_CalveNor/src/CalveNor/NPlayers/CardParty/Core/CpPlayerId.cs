@@ -50,5 +50,19 @@ namespace CalveNor.NPlayers.CardParty.Core
       {
          return Index.ToString();
       }
+
+      // A random seat; the player list's int indexer wraps it to the table's size.
+      public static CpPlayerId Random => new CpPlayerId(UnityEngine.Random.Range(0, CpPlayerList.MaxPlayerCount));
+
+      public static explicit operator CpPlayerId(int index) => new CpPlayerId(index);
+
+      // Sums are plain seat numbers, which the player list's int indexer wraps around the table.
+      public static int operator +(CpPlayerId id, CpPlayerId other) => id.Index + other.Index;
+
+      public static int operator +(CpPlayerId id, CpPlayDirection direction) => id.Index + (direction == CpPlayDirection.Reverse ? -1 : 1);
+
+      public static CpPlayerId Read(System.IO.BinaryReader reader) => new CpPlayerId(reader.ReadByte());
+
+      public void Write(System.IO.BinaryWriter writer) => writer.Write((byte)Index);
    }
 }

@@ -47,8 +47,8 @@ namespace CalveNor.NPlayers.CardParty.Core
         /// </summary>
         public CpPlayer this[CpPlayerId id] => _players[_players
             .Index()
-            .Where(tup => tup.item.Id == id)
-            .Select(tup => tup.index)
+            .Where(tup => tup.Item.Id == id)
+            .Select(tup => tup.Index)
             .First()]; // This still throws if the player id is bad
 
         readonly IReadOnlyList<CpPlayer> _players;

@@ -1,0 +1,123 @@
+using System.Linq;
+using CalveNor.NPlayers.CardParty.Core;
+using Xunit;
+
+namespace CalveNor.Tests
+{
+	public class CardPartyTests : Sandbox
+	{
+		CpGame game;
+		CpCard top;
+
+		// A dealt table of three; the player to move gets the given cards (a wild turned up gets red)
+		void Deal(params CpRank[] hand)
+		{
+			game = new CpGame(3);
+			game.Start();
+			if (game.ExpectedMove == CpMove.Suit) game.SelectSuit(CpSuit.Red);
+			top = game.TopDiscard.Value;
+			game.CurrentPlayer.Hand.Clear();
+			foreach (CpRank rank in hand) game.CurrentPlayer.Hand.Add(Card(rank, rank >= CpRank.Wild ? CpSuit.Wild : game.CurrentSuit.Value));
+		}
+
+		CpCard Card(CpRank rank, CpSuit suit) => CpCardList.All.First(c => c.Rank == rank && c.Suit == suit);
+
+		CpPlayer Seat(int offset) => game.Players[game.CurrentPlayer.Id.Index + offset];
+
+		[Fact]
+		public void AMatchingSuitIsDiscardedAndAnUnmatchedCardRefused()
+		{
+			Deal(CpRank.Two, CpRank.Three);
+			CpSuit other = game.CurrentSuit == CpSuit.Red ? CpSuit.Blue : CpSuit.Red;
+			CpCard refused = CpCardList.All.First(c => c.Suit == other && c.Rank <= CpRank.Nine && c.Rank != top.Rank);
+			CpPlayer player = game.CurrentPlayer;
+			player.Hand.Add(refused);
+			game.Discard(refused);
+			Assert.Same(player, game.CurrentPlayer);
+			Assert.Contains(refused, player.Hand);
+			Assert.IsType<CpStaticEvent>(game.EventLog.Last());
+			CpCard match = player.Hand[0];
+			CpPlayer next = Seat(1);
+			game.Discard(match);
+			Assert.Equal(match, game.TopDiscard);
+			Assert.Same(next, game.CurrentPlayer);
+		}
+
+		[Theory]
+		[InlineData(CpRank.Skip, 2, 0)]
+		[InlineData(CpRank.DrawTwo, 2, 2)]
+		[InlineData(CpRank.Reverse, -1, 0)]
+		[InlineData(CpRank.Wild, 1, 0)]
+		[InlineData(CpRank.DrawFour, 2, 4)]
+		public void EachActionCardTakesEffect(CpRank rank, int nextSeat, int drawn)
+		{
+			Deal(rank, CpRank.Five);
+			CpPlayer player = game.CurrentPlayer, next = Seat(1), expected = Seat(nextSeat);
+			int nextCards = next.Hand.Count;
+			game.Discard(player.Hand[0]);
+			if (rank >= CpRank.Wild)
+			{
+				Assert.Equal(CpMove.Suit, game.ExpectedMove);
+				Assert.Same(player, game.CurrentPlayer);
+				game.SelectSuit(CpSuit.Blue);
+				Assert.Equal(CpSuit.Blue, game.CurrentSuit);
+			}
+			Assert.Same(expected, game.CurrentPlayer);
+			Assert.Equal(nextCards + drawn, next.Hand.Count);
+		}
+
+		[Fact]
+		public void TheComputerPlaysALegalCardOrDraws()
+		{
+			Deal(CpRank.Three);
+			CpSuit other = game.CurrentSuit == CpSuit.Red ? CpSuit.Blue : CpSuit.Red;
+			game.CurrentPlayer.Hand.Insert(0, CpCardList.All.First(c => c.Suit == other && c.Rank <= CpRank.Nine && c.Rank != top.Rank && c.Rank != CpRank.Three));
+			CpBiasedAi ai = new CpBiasedAi();
+			Assert.Equal(game.CurrentPlayer.Hand[1], ai.PickDiscardOrDraw(game));
+			game.CurrentPlayer.Hand.RemoveAt(1);
+			Assert.Null(ai.PickDiscardOrDraw(game));
+		}
+
+		[Fact]
+		public void AfterADrawTheCardIsKeptAndTheTurnPasses()
+		{
+			Deal(CpRank.Two);
+			CpPlayer player = game.CurrentPlayer;
+			game.Draw();
+			Assert.Equal(CpMove.Discard, game.ExpectedMove);
+			Assert.Contains(game.DrawnCard, player.Hand);
+			game.Keep(game.DrawnCard);
+			Assert.Equal(2, player.Hand.Count);
+			Assert.NotSame(player, game.CurrentPlayer);
+		}
+
+		[Fact]
+		public void TheLastCardWinsTheOthersCardsAsPoints()
+		{
+			Deal(CpRank.Seven);
+			CpPlayer player = game.CurrentPlayer;
+			Seat(1).Hand.Clear();
+			Seat(1).Hand.Add(Card(CpRank.Nine, CpSuit.Green));
+			Seat(2).Hand.Clear();
+			Seat(2).Hand.Add(Card(CpRank.Wild, CpSuit.Wild));
+			game.Discard(player.Hand[0]);
+			Assert.Equal(CpMove.GameOver, game.ExpectedMove);
+			Assert.Same(player, game.WinnerPlayer);
+			Assert.Equal(59, player.Points);
+		}
+
+		[Fact]
+		public void ASavedGameLoadsBack()
+		{
+			Deal(CpRank.Four, CpRank.Six);
+			System.IO.MemoryStream stream = new System.IO.MemoryStream();
+			game.ToBinary(new System.IO.BinaryWriter(stream));
+			CpGame loaded = new CpGame();
+			Assert.True(loaded.LoadCheckPoint(new System.IO.BinaryReader(new System.IO.MemoryStream(stream.ToArray()))));
+			Assert.Equal(game.CurrentPlayer.Hand, loaded.CurrentPlayer.Hand);
+			Assert.Equal(game.TopDiscard, loaded.TopDiscard);
+			Assert.Equal(3, loaded.Players.Count);
+			Assert.False(new CpGame().LoadCheckPoint(new System.IO.BinaryReader(new System.IO.MemoryStream(new byte[8]))));
+		}
+	}
+}
