@@ -46,7 +46,7 @@ namespace CalveNor.NPlayers.CardParty.Cards
       
       private CardPartyCardSettings _partySettings;
 
-      public override int CardId => card.CardId;
+      public override int CardId => HandledCard.CardId;
       public override int SortingOrder { get => CardSortingGroup.sortingOrder; set => CardSortingGroup.sortingOrder = value; }
 
       public override void Initialize(CpCard card, ScriptableObject settings)
@@ -167,7 +167,7 @@ namespace CalveNor.NPlayers.CardParty.Cards
          LastCardFx.SetActive(shouldShow);
       }
 
-      public float AnimateWildSelection(CpSuit suit, CpPlayDirection playDirection = CpPlayDirection.Clockwise)
+      public float AnimateWildSelection(CpSuit suit, CpPlayDirection playDirection = CpPlayDirection.Forwards)
       {
          SpriteRenderer curRenderer = GetWildByColor(suit);
 

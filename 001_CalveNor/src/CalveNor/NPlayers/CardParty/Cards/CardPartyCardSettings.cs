@@ -11,6 +11,9 @@ namespace CalveNor.NPlayers.CardParty.Cards
         [SerializeField] private List<RankConfig> _ranks;
         [SerializeField] private List<CardConfig> _specialCards;
         [SerializeField] private Color _wildNeutralColor;
+        [SerializeField] private Color _fontColor = Color.white;
+        // Read by PooledCardPile.PlaceSceneCard
+        public float MoveHalfTime = 0.2f;
         [SerializeField] private float _wildColorTweenDuration;
         [SerializeField, Tooltip("Time between each color starting it's tween to the selected color")] private float _wildColorTweenDelay;
 
@@ -63,6 +66,7 @@ namespace CalveNor.NPlayers.CardParty.Cards
         }
 
         public Color WildNeutralColor => _wildNeutralColor;
+        public Color FontColor => _fontColor;
         public float WildColorTweenDuration => _wildColorTweenDuration;
         public float WildColorTweenDelay => _wildColorTweenDelay;
 

@@ -10,9 +10,9 @@ namespace CalveNor.NPlayers.CardParty.Cards
     public class CardPartyDiscardPile : PooledCardPile<CpCard>
     {
         /// <summary>
-        /// Always returns the default value, null, whatever is on the pile.
+        /// The card on top of the pile; null while the pile is empty.
         /// </summary>
-        public CardPartyCard TopCard => default;
+        public CardPartyCard TopCard => sceneCards.Count > 0 ? (CardPartyCard)sceneCards[^1] : null;
 
         public override float PlaceSceneCard(SceneCard<CpCard> placedCard)
         {

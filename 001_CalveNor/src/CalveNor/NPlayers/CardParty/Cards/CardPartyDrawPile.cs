@@ -6,7 +6,7 @@ using UnityEngine;
 namespace CalveNor.NPlayers.CardParty.Cards
 {
     /// <summary>
-    /// Draw pile whose place and take overrides return 0 or null and never call the base pile.
+    /// Draw pile: scene cards as the base pile, plus pile cards shown for the count left.
     /// </summary>
     public class CardPartyDrawPile : PooledCardPile<CpCard>
     {
@@ -15,35 +15,38 @@ namespace CalveNor.NPlayers.CardParty.Cards
         private int _cardCount;
 
         public void SetCardCount(int count)
-        { }
+        {
+            _cardCount = count;
+            UpdatePileCards();
+        }
 
-        /// <summary>
-        /// Zero means no animation time is reported to callers waiting on the placement.
-        /// </summary>
         public override float PlaceSceneCard(SceneCard<CpCard> placedCard)
         {
-            return 0;
+            return base.PlaceSceneCard(placedCard);
         }
 
         public override float PlaceSceneCards(List<SceneCard<CpCard>> placedCards, float delay)
         {
-            return 0;
+            return base.PlaceSceneCards(placedCards, delay);
         }
 
-        /// <summary>
-        /// Callers get null for any card, so they must handle a missing scene card.
-        /// </summary>
         public override SceneCard<CpCard> TakeSceneCard(CpCard card)
         {
-            return null;
+            return base.TakeSceneCard(card);
         }
 
         public override List<SceneCard<CpCard>> TakeSceneCards(IEnumerable<CpCard> cardIds)
         {
-            return null;
+            return base.TakeSceneCards(cardIds);
         }
 
+        // One pile card shows per card left, as far as there are pile cards
         private void UpdatePileCards()
-        { }
+        {
+            for (int i = 0; i < _pileCards.Length; i++)
+            {
+                _pileCards[i].SetActive(i < _cardCount);
+            }
+        }
     }
 }

@@ -14,23 +14,19 @@ namespace CalveNor.NPlayers.CardParty.Cards
     {
         public bool LastCardEffectEnabled;
 
-        /// <summary>
-        /// Every take override returns null rather than a list or card, so callers must check
-        /// before using the result.
-        /// </summary>
         public override List<SceneCard<CpCard>> TakeAllCards()
         {
-            return null;
+            return base.TakeAllCards();
         }
 
         public override SceneCard<CpCard> TakeSceneCard(CpCard card)
         {
-            return null;
+            return base.TakeSceneCard(card);
         }
 
         public override List<SceneCard<CpCard>> TakeSceneCards(IEnumerable<CpCard> cards)
         {
-            return null;
+            return base.TakeSceneCards(cards);
         }
 
         /// <summary>
@@ -47,6 +43,12 @@ namespace CalveNor.NPlayers.CardParty.Cards
         }
 
         private void SetLastCardFx(bool shouldShow)
-        { }
+        {
+            LastCardEffectEnabled = shouldShow;
+            foreach (SceneCard<CpCard> sceneCard in SceneCards)
+            {
+                ((CardPartyCard)sceneCard).ShowLastCardFx(shouldShow);
+            }
+        }
     }
 }

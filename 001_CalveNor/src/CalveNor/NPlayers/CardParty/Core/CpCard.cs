@@ -26,6 +26,18 @@ namespace CalveNor.NPlayers.CardParty.Core
 		}
 
 		public bool IsHidden => Order < 0;
+		public int CardId => Order;
+		public bool IsRegularCard => Rank <= CpRank.Nine;
+		public bool IsSpecial => !IsRegularCard;
+		public CpInstruction Instruction => Rank switch
+		{
+			CpRank.Skip => CpInstruction.SkipTurn,
+			CpRank.Reverse => CpInstruction.Reverse,
+			CpRank.DrawTwo => CpInstruction.ForcePlayerToDrawCards,
+			CpRank.DrawFour => CpInstruction.ForcePlayerToDrawCardsAndChooseSuit,
+			CpRank.Wild => CpInstruction.ChooseSuit,
+			_ => CpInstruction.None,
+		};
 		// Wild cards ("aces") take any suit
 		public bool IsAce => Suit == CpSuit.Wild;
 		public CpSuit? KeepSuit => null;
@@ -121,6 +133,19 @@ namespace CalveNor.NPlayers.CardParty.Core
 				if (state != expected) { throw new InvalidOperationException($"{expected} is required, not {state}"); }
 			}
 		}
+
+		public static string GetShorthand(this CpRank rank) => ((int)rank).ToString();
+
+		public static UnityEngine.Color GetUnityColor(this CpSuit suit) => suit switch
+		{
+			CpSuit.Red => UnityEngine.Color.red,
+			CpSuit.Yellow => UnityEngine.Color.yellow,
+			CpSuit.Green => UnityEngine.Color.green,
+			CpSuit.Blue => UnityEngine.Color.blue,
+			_ => UnityEngine.Color.black,
+		};
+
+		public static UnityEngine.Color WithA(this UnityEngine.Color color, float a) => color.SetAlpha(a);
 
 		public static CpPlayDirection Invert(this CpPlayDirection direction) => direction == CpPlayDirection.Reverse ? CpPlayDirection.Forwards : CpPlayDirection.Reverse;
 	}

@@ -103,6 +103,8 @@ namespace CalveNor.NPlayers.CardParty.Core
 		bool ShouldChallengeLastCard(CpGame game);
 	}
 
+	public enum CpInstruction { None, SkipTurn, SkipPlayerFromTurn, Reverse, ForcePlayerToDrawCards, ForcePlayerToDrawCardsAndChooseSuit, ChooseSuit, FlipPlayableCard, Reclaim }
+
 	public enum CpMove { Draw, Discard, Suit, Declare, Play, GameOver }
 
 	public enum CpPhaseAction { ChangeSuit, DeclareLast, ChallengeLastCard }

@@ -10,6 +10,9 @@ namespace CalveNor.NPlayers.CardParty.Core
    {
       public readonly int Index;
 
+      // Computer seats by index
+      public const int Bot1 = 1, Bot2 = 2, Bot3 = 3, Bot4 = 4;
+
       public static CpPlayerId FromIndex(int index)
       {
          return new CpPlayerId(index);

@@ -67,7 +67,7 @@ namespace CalveNor.NPlayers.CardParty.Hud
         /// Return the rotation for the given player
         public static float RotationFor(CpPlayerId playerId)
         {
-            switch (playerId)
+            switch (playerId.Index)
             {
                 case CpPlayerId.Bot1: return -45f;
                 case CpPlayerId.Bot2: return -135f;
@@ -81,7 +81,7 @@ namespace CalveNor.NPlayers.CardParty.Hud
 
         /// Offset of the direction
         private static float RotationDirectionFor(CpPlayDirection direction) =>
-            direction == CpPlayDirection.Clockwise ? -1f : 1f;
+            direction == CpPlayDirection.Forwards ? -1f : 1f;
 
         /// Delta angle between two players
         static float DeltaRotationFor(CpPlayerId fromId, CpPlayerId toId, CpPlayDirection direction) =>

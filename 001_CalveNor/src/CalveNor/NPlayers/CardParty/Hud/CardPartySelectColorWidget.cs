@@ -15,7 +15,7 @@ namespace CalveNor.NPlayers.CardParty.Hud
 
         /// Make it go away and return its exit animation duration.
         /// <paramref name="selectedSuit"/> is the current suit
-        public float Hide(CpSuit? selectedSuit = null, CpPlayDirection playDirection = CpPlayDirection.Clockwise)
+        public float Hide(CpSuit? selectedSuit = null, CpPlayDirection playDirection = CpPlayDirection.Forwards)
         {
             // Both parameters are ignored; only the exit duration from the transition is returned.
             return _transition.TweenOut();
