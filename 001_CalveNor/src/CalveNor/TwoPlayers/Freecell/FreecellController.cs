@@ -175,7 +175,7 @@ namespace CalveNor.TwoPlayers.Freecell
         /// <summary>
         /// Stored base plus the running timer, e.g. 5000 ms stored and 2.5 s elapsed gives 7500.
         /// </summary>
-        long TimeSoFarOnThisPuzzle => timeSoFarOnThisPuzzleMs + (long)(puzzleTimer.elapsed*1000);
+        long TimeSoFarOnThisPuzzle => timeSoFarOnThisPuzzleMs + (long)(puzzleTimer.Seconds*1000);
         public void SaveState() {
             PlayerPrefs.SetString("FreecellState", SerializeState());
         }
@@ -208,19 +208,24 @@ namespace CalveNor.TwoPlayers.Freecell
 
             // free         0-3       '.'*(5..8) + free0N
 
-            // gamePile     0-7       '.'*(8..15) + gamePile0N
+            // gamePile     0-7       '.'*(9..16) + gamePile0N
 
             if (p is TargetPile tp) {
                 if (tp.targetCardN == null) 
-                    w.Write('.'*0);
+                    WriteMarker(w, '.'*0);
                 else 
-                    w.Write('.'*((int)tp.targetCardN.Value.suit + 1) + tp.targetCardN.Value.n);
+                    WriteMarker(w, '.'*((int)tp.targetCardN.Value.suit + 1) + tp.targetCardN.Value.n);
             } else if (p is FreePile fp) {
-                w.Write('.'*(5+fp.id));
+                WriteMarker(w, '.'*(5+fp.index));
             } else {
                 var gp = p as GamePile;
-                w.Write('.'*(8+gp.id));
+                WriteMarker(w, '.'*(9+gp.index));
             }
+        }
+        // A marker starts with '.', which no card's index does, and then holds its number.
+        void WriteMarker(Base64Writer w, int marker) {
+            w.Write('.');
+            w.Write((ushort)marker);
         }
         /// <summary>
         /// Section order is cards, pile markers, 'r' settings, 'l' moves, 'i' state and 't' hints.
@@ -232,17 +237,10 @@ namespace CalveNor.TwoPlayers.Freecell
 
                 // - - - - -
 
-                foreach(var p in AllPiles)
+                foreach(var p in AllPiles) {
                     SerializeCards(result, p);
-
-                // Aligns the writer between sections, matching how the reader expects the stream
-                // to be laid out.
-                result.Align();
-
-                // - - - - -
-
-                foreach(var p in AllPiles)
                     SerializePileIndex(result, p);
+                }
                 
                 result.Align();
 
@@ -257,7 +255,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 // - - - - -
 
                 result.Write('l');
-                Run.Log("Serialized LL " + ListToString(lastMoves));
+                Debug.Log("Serialized LL " + ListToString(lastMoves));
                 foreach(var lm in lastMoves) {
                     result.Write((ushort)lm.m);
                     result.Write((ushort)lm.cardInf.lexicographicIndex52());
@@ -275,7 +273,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 // - - - - -
 
                 result.Write('i');
-                result.Write((ushort)specialNoErrorInfGameState);
+                result.Write(specialNoErrorInfGameState.HasValue ? (int)specialNoErrorInfGameState.Value : -1);
                 if (specialNoErrorInfGameState == GameState.CheckingForAutoMoves)
                     result.Write((byte)specialNoErrorInfGamePileId);
 
@@ -305,32 +303,30 @@ namespace CalveNor.TwoPlayers.Freecell
             foreach(var ci in DeserializeCards(r)) {
                 var card = GetCard(ci);
                 if (card == null) return false;
-                Run.Log("Adding " + ci.GetFileName() + " to cards in " + p.name);
+                Debug.Log("Adding " + ci.GetFileName() + " to cards in " + p.name);
                 p.cards.Add(card);
             }
             return true;
         }
         Pile DeserializePileIndex(Base64Reader r) {
-            var pileN = r.PeekByte();
+            r.ExpectAndRead('.');
+            var pileN = r.ReadUshort();
             // Checks thresholds from the largest down, because game markers sit above free markers
             // and free markers sit above target markers.
-            if (pileN >= '.'*(8+0)) {
+            if (pileN >= '.'*(9+0)) {
                 // Clamps out-of-range ids to the last pile instead of indexing past the array.
-                var gamePileId = Math.Min(7, pileN - '.'*(8+0));
-                r.ReadByte();
+                var gamePileId = Math.Min(7, pileN / '.' - 9);
                 return gamePiles[gamePileId];
             } else if (pileN >= '.'*(5+0)) {
-                var freePileId = Math.Min(3, pileN - '.'*(5+0));
-                r.ReadByte();
+                var freePileId = Math.Min(3, pileN / '.' - 5);
                 return freePiles[freePileId];
             } else {
                 // Undoes the target encoding: 97 / 46 = 2 (suit value 1) and 97 % 46 = 5 (card 5).
                 var cardIfAny = pileN / '.';
                 var cardN = pileN % '.';
                 foreach(var tp in targetPiles) {
-                    if ((int)tp.targetCardN.GetValueOrDefault().suit == cardIfAny-1 &&
-                        tp.targetCardN.Value.n == cardN) {
-                        r.ReadByte();
+                    // Each foundation has its suit; an empty one is any still empty.
+                    if ((int)tp.suit == cardIfAny-1 || cardIfAny == 0 && tp.cards.Count == 0) {
                         return tp;
                     }
                 }
@@ -367,7 +363,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 p.cards.Clear();
             while(!r.AtEOF && r.PeekByte() != 'r') {
                 var cardsInPileSoFar = DeserializeCards(r);
-                Run.Log("Cards in pile so far A" + ListToString(cardsInPileSoFar) + " " + r.AtEOF + " " + r.PeekByte() + " " + r.peek);
+                Debug.Log("Cards in pile so far A" + ListToString(cardsInPileSoFar) + " " + r.AtEOF + " " + r.PeekByte() + " " + r.peek);
                 var pile = DeserializePileIndex(r);
                 if (pile == null) {
                     OppErr("Null pile", false);
@@ -375,25 +371,26 @@ namespace CalveNor.TwoPlayers.Freecell
                 }
 
                 var cardsInPileNow = pile.cards.Count;
-                Run.Log("Cards in pile so far B" + cardsInPileNow + " " + r.AtEOF + " " + r.PeekByte() + " " + r.peek);
+                Debug.Log("Cards in pile so far B" + cardsInPileNow + " " + r.AtEOF + " " + r.PeekByte() + " " + r.peek);
 
                 // The saved list is longer than the pile, so the saved cards are appended and
                 // given their stacking offsets.
                 if (cardsInPileSoFar.Count > cardsInPileNow) {
-                    DeserializeCards(r, pile);
+                    foreach (var ci in cardsInPileSoFar)
+                        pile.cards.Add(GetCard(ci));
 
                     var nAdded = pile.cards.Count - cardsInPileNow;
                     for(var i = 0; i < nAdded; i++) {
-                        Run.Log("Update card");
+                        Debug.Log("Update card");
                         // nGood counts from this card to the top. If a pile grew from 2 to 5
                         // cards, the card at index 2 gets 3.
                         pile.cards[cardsInPileNow+i].UpdateCardNGoodType(nGood: pile.cards.Count - (cardsInPileNow+i), updateCompress:true);
                     }
-                    expectedPileCardsCount[pile.id] = pile.cards.Count;
+                    expectedPileCardsCount[pile.GetInstanceID()] = pile.cards.Count;
                     foreach(var c in pile.cards) {
-                        if (pile.type == Pile.Type.FreePile || pile.type == Pile.Type.TargetPile) {
+                        if (pile.IsFreePile() || pile.IsTargetPile()) {
                             c.posDiffToMainPile = Vector3.zero;
-                        } else if (pile.type == Pile.Type.GamePile) {
+                        } else if (pile.IsGamePile()) {
                             c.posDiffToMainPile = new Vector3(0,verticalOffset,0);
                         }
                     }
@@ -401,16 +398,16 @@ namespace CalveNor.TwoPlayers.Freecell
                     // Otherwise the pile keeps only the listed cards, and any others go back to
                     // the main pile.
                     var cardsFixed = new HashSet<CardInfo>(cardsInPileSoFar);
-                    Run.Log("Cards in pile so far C (1) " + ListToString(cardsInPileSoFar) + ", " + cardsInPileNow);
+                    Debug.Log("Cards in pile so far C (1) " + ListToString(cardsInPileSoFar) + ", " + cardsInPileNow);
                     foreach(var c in pile.cards) {
-                        Run.Log("[valid b4 fixed?] " + c.info.GetFileName());
+                        Debug.Log("[valid b4 fixed?] " + c.info.GetFileName());
                         if (!cardsFixed.Contains(c.info)) {
-                            Run.Log("Bad card being returned to main pile " + c.info.GetFileName());
+                            Debug.Log("Bad card being returned to main pile " + c.info.GetFileName());
                             c.posDiffToMainPile = Vector3.zero;
                             pile.ReturnCardToMainPile(c);
                         }
                     }
-                    Run.Log("Cards in pile so far C (2) " + ListToString(cardsInPileSoFar) + ", " + cardsInPileNow);
+                    Debug.Log("Cards in pile so far C (2) " + ListToString(cardsInPileSoFar) + ", " + cardsInPileNow);
                 }
             }
             {
@@ -418,14 +415,14 @@ namespace CalveNor.TwoPlayers.Freecell
                 // destroyed. CheckAllCardsGood then fails because objects are missing.
                 var badCards = new List<Card>();
                 foreach(var p in AllPiles) {
-                    if (expectedPileCardsCount.TryGetValue(p.id, out var expected) && p.cards.Count != expected) {
-                        Run.Log("[one of expected cards] Bad card size " + expected + " " + p.cards.Count);
+                    if (expectedPileCardsCount.TryGetValue(p.GetInstanceID(), out var expected) && p.cards.Count != expected) {
+                        Debug.Log("[one of expected cards] Bad card size " + expected + " " + p.cards.Count);
                         badCards.AddRange(p.cards);
                         p.cards.Clear();
                     }
                 }
                 foreach(var bc in badCards) {
-                    Run.Log("Bad card being destroyed " + bc.info.GetFileName());
+                    Debug.Log("Bad card being destroyed " + bc.info.GetFileName());
                     Destroy(bc.info, onlyReference:false);
                 }
                 if (!CheckAllCardsGood()) return false;
@@ -455,7 +452,7 @@ namespace CalveNor.TwoPlayers.Freecell
                         return false;
                     }
                     r.ExpectAndRead('l');
-                    while (!r.DidFinish) {
+                    while (!r.DidFinish && r.PeekByte() != 'i') {
                         var m = r.ReadUshort();
                         var cardId = r.ReadUshort();
                         var cardInfo = CardInfo.lexicographicReverse52(cardId);
@@ -479,10 +476,10 @@ namespace CalveNor.TwoPlayers.Freecell
                             cardMovedIntoGamePile = cardMovedIntoGamePile,
                         };
                         lastMoves.Add(lastMove);
-                        Run.Log("While undoing, we fill lastMoves list (set) " + lastMove.m + " " + lastMove.cardInf);
+                        Debug.Log("While undoing, we fill lastMoves list (set) " + lastMove.m + " " + lastMove.cardInf);
                     }
                 } else {
-                    Run.Log("End of file");
+                    Debug.Log("End of file");
                 }
             }
 
@@ -491,6 +488,7 @@ namespace CalveNor.TwoPlayers.Freecell
             SetChosenLayout(0);
 
             {
+                r.ExpectAndRead('i');
                 var nextId = r.NextInt();
                 // -1 means no special state.
                 specialNoErrorInfGameState = nextId == -1 ? default(GameState?) : (GameState)nextId;
@@ -500,6 +498,7 @@ namespace CalveNor.TwoPlayers.Freecell
 
             // - - - - -
 
+            r.ExpectAndRead('t');
             suppressGameHints = r.NextBool();
             UpdateSuppressGameHints(suppressGameHints);
             var suppressGameHintsForSuitIntegerOrZero = r.PeekByte();
@@ -558,7 +557,7 @@ namespace CalveNor.TwoPlayers.Freecell
                 if (pass == 0) {
                     yield return new WaitForAllMoveCoroutines();
                 } else {
-                    yield return CalveNor.SyviRex.DOTweenShortcuts.DOMove(s.MapToList(s => s.transform), FreecellLayout.instance.startingPosition1.position, moveDuration).SetEase(Ease.OutSine).WaitForCompletion();
+                    yield return CalveNor.SyviRex.DOTweenShortcuts.DOMove(ss.MapToList(c => c.transform), FreecellLayout.instance.startingPosition1.position, moveDuration).SetEase(Ease.OutSine).WaitForCompletion();
                     // Interaction is cleared again after the tween, since the wait allows other
                     // code to run in between.
                     foreach(var c in ss) {
@@ -576,7 +575,7 @@ namespace CalveNor.TwoPlayers.Freecell
             // Checked before the state change and the undo count, so an empty history never uses
             // up an undo.
             if (lastMoves.Count == 0) {
-                Run.LogWarning("You can't undo at the moment, because the last piles are empty");
+                Debug.LogWarning("You can't undo at the moment, because the last piles are empty");
                 return;
             }
 
