@@ -1,4 +1,3 @@
-using System;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using CalveNor.Shared;
 using CalveNor.Shared.NPlayers;
 using CalveNor.SyviRex;
 using UnityEngine;
