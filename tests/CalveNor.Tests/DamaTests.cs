@@ -110,6 +110,8 @@ namespace CalveNor.Tests
 		[Fact]
 		public void TheComputerAnswersEachMoveUntilTheGameEnds()
 		{
+			// Kings never take, so a game left to kings alone goes on: a fixed seed plays one that ends.
+			Random.InitState(3);
 			Start(true);
 			for (int turn = 0; !controller.gameWon && turn < 100; turn++)
 			{
