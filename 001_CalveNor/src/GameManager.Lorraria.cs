@@ -24,6 +24,13 @@ public partial class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Whether the game starting now is one restored from a save.
+	/// </summary>
+	public static bool IsNowLoaded { get; set; }
+
+	public static bool IsNowOrLoaded => IsNowLoaded;
+
+	/// <summary>
 	/// The manager's controller of that type, added the first time.
 	/// </summary>
 	public T CreaController<T>() where T : Component

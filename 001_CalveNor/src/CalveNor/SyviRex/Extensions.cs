@@ -76,6 +76,8 @@ namespace CalveNor.SyviRex {
             return newVal;
         }
         
+
+        public static int GetValueOrI<K>(this Dictionary<K, int> d, K key) => d.TryGetValue(key, out int v) ? v : 0;
     }
     public static class JsonExtensions {
         public static string ToJsonUnIndented<T>(this T obj) => Newtonsoft.Json.JsonConvert.SerializeObject(obj, Newtonsoft.Json.Formatting.None);

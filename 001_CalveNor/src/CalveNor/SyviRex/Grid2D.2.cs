@@ -32,6 +32,10 @@ namespace CalveNor.SyviRex {
                 grid[i % width, i / width] = values[i];
         }
 
+        public Grid2D(T[,] values) : this(values.GetLength(0), values.GetLength(1)) {
+            grid = values;
+        }
+
         public int Width => width;
         public int Height => height;
         public int NumCells => width * height;

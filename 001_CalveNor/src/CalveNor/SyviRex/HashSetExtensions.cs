@@ -11,5 +11,7 @@ namespace CalveNor.SyviRex
         {
             return $"{l.AsString2()}";
         }
+
+        public static void AddRange<V>(this HashSet<V> s, IEnumerable<V> other) => s.AddAll(other);
     }
 }

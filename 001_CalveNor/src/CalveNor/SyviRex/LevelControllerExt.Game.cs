@@ -33,6 +33,12 @@ namespace CalveNor.SyviRex
         protected readonly FirebaseLogger firebaseLogger = new FirebaseLogger();
         protected readonly TrackAbsoluteSources trackAbsoluteSources = new TrackAbsoluteSources();
 
+        // Whether this level has been solved.
+        protected bool isLevelComplete;
+        protected PowerButton restartButton;
+        // The saved game is kept per controller.
+        protected LevelControllerExt stateManager => this;
+
         protected Game GetGame() => _game = new Game(this);
 
         protected void Log(string message) => log.Info(message);
@@ -42,6 +48,15 @@ namespace CalveNor.SyviRex
         /// </summary>
         public class FirebaseLogger
         {
+            public static readonly FirebaseLogger Instance = new FirebaseLogger();
+
+            public enum Event
+            {
+                BadAbValue,
+            }
+
+            public void LogEvent(Event e, string key, string value) => Log(new List<string> { e.ToString(), key }, new List<object> { value });
+
             public void Log(List<string> keys, List<object> values)
             {
                 Debug.Log("Analytics " + string.Join(", ", keys) + ": " + string.Join(", ", values));

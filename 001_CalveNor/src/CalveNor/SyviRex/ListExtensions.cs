@@ -342,5 +342,13 @@ namespace CalveNor.SyviRex
                 l.Add(item);
             }
         }
+
+        public static T RandomElement2<T>(this IList<T> l) => l.GetRandomElement();
+
+        public static (T, int) RandomElement2WithIndex<T>(this IList<T> l)
+        {
+            int i = l.GetRandomIndex();
+            return (l[i], i);
+        }
     }
 }

@@ -150,6 +150,8 @@ namespace CalveNor.SyviRex
 
         public bool IsRed() => isRed;
 
+        public bool IsActive() => button.IsActive();
+
         public void SetHintAmount(int amount) => SetNumber(amount, true);
 
         public void SetBadgeValue(int amount, bool doIncreaseAnimation, object source = null) => SetNumber(amount, doIncreaseAnimation);

@@ -212,5 +212,7 @@ namespace CalveNor.SyviRex
             return int.Parse(System.Text.RegularExpressions.Regex.Match(s, @"\d+").Value);
         }
 
+
+        public static string[] SplitNoEmptyItems(this string s, char separator) => s.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +20,24 @@ namespace CalveNor.Games.Flow {
             /// </summary>
             [JsonIgnore]
             public List<Image> circlesList;
+
+            /// <summary>
+            /// A tile has taken this line: its circles show.
+            /// </summary>
+            public void OnFilled() {
+                if (circlesList == null)
+                    return;
+                foreach (Image c in circlesList)
+                    c.enabled = true;
+            }
+
+            /// <summary>
+            /// A tile left this line; onDone runs the frame after.
+            /// </summary>
+            public IEnumerator DeletionAnimationCR(Action onDone) {
+                yield return null;
+                onDone();
+            }
 
             public override string ToString() {
                 string str = "[ , points=[ ";

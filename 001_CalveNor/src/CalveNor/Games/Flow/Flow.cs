@@ -4,7 +4,6 @@ using UnityEngine.UI.Extensions;
 using UnityEngine.UI;
 using CalveNor.SyviRex;
 using CalveNor.Shared.NPlayers;
-using CalveNor.OfflineGames.Untangle;
 using CalveNor.Games.Flow;
 using CalveNor.OfflineGames.Flow;
 using System;

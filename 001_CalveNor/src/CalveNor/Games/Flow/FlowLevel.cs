@@ -30,6 +30,21 @@ public class FlowLevel {
     public Grid2D<int> grid;
 
     /// <summary>
+    /// One pipe: its cells in order from one dot to the other.
+    /// </summary>
+    public class Line {
+        public Point[] points;
+    }
+
+    public class Point {
+        public int row, col, color, num;
+    }
+
+    // The dot pairs to join (each line's two ends) and the full pipes that join them.
+    public Line[] lines;
+    public Line[] solution;
+
+    /// <summary>
     /// Hash reads as 0 while no hash has been set.
     /// </summary>
     public uint? hash { private get; set; }

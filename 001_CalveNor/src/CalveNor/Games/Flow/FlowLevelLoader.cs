@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CalveNor.SyviRex;
+using CalveNor.Shared;
 using CalveNor.Shared.NPlayers;
 using CalveNor.Games.WaterSort;
 using Newtonsoft.Json.Linq;
@@ -152,7 +153,12 @@ public class FlowLevelLoader : NewLevelLoader<FlowLevel>
             var stringVal = candidates.RandomElement2();
 
             levelString = GetStringForLevel(stringVal);
-            FlowLevel flowLevel = new FlowLevel();
+            string[] data = levelString.Split(' ').First(t => t.StartsWith("data=")).Substring(5).SplitNoEmptyItems(',');
+            int side = (int) Mathf.Sqrt(data.Length);
+            int[,] vs = new int[side, side];
+            for (int j = 0; j < data.Length; j++)
+                vs[j / side, j % side] = int.Parse(data[j]);
+            FlowLevel flowLevel = ExtractLevelFromModifiedRGFlex(new FlowLevel { grid = new(vs) }, levelString);
             var level = GetValFor(levelString, "level", 0);
             if (level != levelN) {
                 LogComponent.Error($"1. Grid level does not match its name: {levelN}");
@@ -162,6 +168,109 @@ public class FlowLevelLoader : NewLevelLoader<FlowLevel>
         }
     }
     
+    /// <summary>
+    /// The level numbers and the rows of the level file that may be played as each.
+    /// </summary>
+    protected class Ranges {
+        public LevelsByNumber Levels = new LevelsByNumber();
+        public Difficulty Diff;
+    }
+
+    protected class LevelsByNumber : Dictionary<string, ListAndSet<int>> {
+        public int length => Count;
+    }
+
+    protected const string Easy = "Easy";
+    protected Ranges ranges;
+    // The level file's rows ("level=N data=..."); all of it is one section.
+    protected List<string> sections;
+    protected int randomSeed;
+    private FlowLevel currentLevel;
+
+    // A Resources text file, one level a row: "level=N data=c,c,..." a square grid of pipe colours.
+    public string csvPath;
+    // The rows played as levels 1, 2, ...; null plays the rows in order.
+    public List<int> list;
+    // The level number LoadLevel loads.
+    public int level = 1;
+    public Action<FlowLevelLoader> onLoaded;
+
+    public bool IsLoaded => ranges != null;
+
+    /// <summary>
+    /// Reads csvPath and lays out which rows each level number may be; kept if already read, unless
+    /// forced.
+    /// </summary>
+    public void LazyLoadToTargetWithCurrentPath(bool forceReloadIfAlreadyLoaded) {
+        if (IsLoaded && !forceReloadIfAlreadyLoaded) {
+            return;
+        }
+        sections = Resources.Load<TextAsset>(csvPath).text.Replace("\r", "").SplitNoEmptyItems('\n').ToList();
+        ranges = new Ranges { Diff = diff };
+        List<int> rows = list ?? Enumerable.Range(0, sections.Count).ToList();
+        for (int i = 0; i < rows.Count; i++) {
+            ListAndSet<int> candidates = new ListAndSet<int>();
+            candidates.Add(rows[i]);
+            ranges.Levels[(i + 1).ToString()] = candidates;
+        }
+    }
+
+    /// <summary>
+    /// Loads level number level; after the last one the first comes again.
+    /// </summary>
+    public void LoadLevel(bool verbose) {
+        int n = (level - 1) % ranges.Levels.length + 1;
+        currentLevel = GetLevelSafe(n);
+        if (verbose) {
+            LogComponent.Info($"level {level}: {currentLevel}");
+        }
+        onLoaded?.Invoke(this);
+    }
+
+    public FlowLevel GetCurrentLevel() => currentLevel;
+
+    protected string GetStringForLevel(int row) => sections[row];
+
+    /// <summary>
+    /// The number after "key=" in s, or def.
+    /// </summary>
+    protected static int GetValFor(string s, string key, int def) {
+        string token = s.Split(' ').FirstOrDefault(t => t.StartsWith(key + "="));
+        return token != null && int.TryParse(token.Substring(key.Length + 1), out int v) ? v : def;
+    }
+
+    /// <summary>
+    /// Reads the pipes out of the level's grid of colours: each colour's cells walked from one end
+    /// (a cell with one neighbour of its colour) to the other. The ends are the dots to join.
+    /// </summary>
+    protected static FlowLevel ExtractLevelFromModifiedRGFlex(FlowLevel level, string levelString) {
+        Gameboard g = level.grid;
+        List<FlowLevel.Line> solution = new List<FlowLevel.Line>();
+        HashSet<Vector2Int> seen = new HashSet<Vector2Int>();
+        List<Vector2Int> dirs = new List<Vector2Int> { Vector2Int.left, Vector2Int.up, Vector2Int.right, Vector2Int.down };
+        foreach (var (pos, c) in g.Enumerate1().OrderBy(pv => pv.val)) {
+            if (c < 0 || seen.Contains(pos) || dirs.Count(d => g.IsValid(pos + d) && g[pos + d] == c) != 1) {
+                continue;
+            }
+            List<FlowLevel.Point> path = new List<FlowLevel.Point>();
+            for (Vector2Int p = pos; ; ) {
+                seen.Add(p);
+                path.Add(new FlowLevel.Point { row = p.x, col = p.y, color = c, num = path.Count });
+                Vector2Int[] next = dirs.Select(d => p + d).Where(q => g.IsValid(q) && g[q] == c && !seen.Contains(q)).ToArray();
+                if (next.Length == 0) {
+                    break;
+                }
+                p = next[0];
+            }
+            solution.Add(new FlowLevel.Line { points = path.ToArray() });
+        }
+        level.id = (ushort) GetValFor(levelString, "level", 0);
+        level.nPieces = solution.Count;
+        level.solution = solution.ToArray();
+        level.lines = solution.Select(l => new FlowLevel.Line { points = new[] { l.points[0], l.points[^1] } }).ToArray();
+        return level;
+    }
+
     protected override string GetRangesFilename() => Path.Combine("Flow", "flrsupp.txt");
 
     /// <summary>
@@ -324,4 +433,11 @@ public class FlowLevelLoader : NewLevelLoader<FlowLevel>
     public static float GetAdjustmentForAvZigs(float avZigs, int preferAvZigs) {
         return 0F;
     }
+}
+
+/// <summary>
+/// The level loader Flow plays with: the lists come from remote config (its defaults here), the
+/// levels from the files in Resources.
+/// </summary>
+public class GDriveRemoteConfigFlowLevelLoader : FlowLevelLoader {
 }

@@ -1,9 +1,6 @@
 using UnityEngine;
 using Random = UnityEngine.Random;
-using CalveNor.Games.WaterSort;
 
-using System.Runtime.CompilerServices;
-using TMPro;
 
 namespace CalveNor.Games.Flow;
 

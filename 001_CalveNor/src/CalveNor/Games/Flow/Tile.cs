@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils.Async;
 
 namespace CalveNor.Games.Flow
 {
@@ -19,8 +18,8 @@ namespace CalveNor.Games.Flow
 
         public bool ShowingInnerCircle => innerCircleActive;
 
-        private Line line;
-        public Line Line => line;
+        private Flow.Line line;
+        public Flow.Line Line => line;
 
         [SerializeField]
         public Image circle;
@@ -31,9 +30,14 @@ namespace CalveNor.Games.Flow
         [SerializeField]
         private Image background;
 
+        // A second ring some dots show; may be left empty.
+        [SerializeField]
+        public Image doubleCircle;
+
         private Vector2Int gridPosition;
 
         public Vector2Int GridPos { get; private set; }
+        public Vector2Int coords => GridPos;
 
         private bool isDot;
 
@@ -102,7 +106,7 @@ namespace CalveNor.Games.Flow
         /// <summary>
         /// The inner circle shows only when the tile had no line and no hint was just given.
         /// </summary>
-        public void SetLine(Line value, bool justGaveHint = false)
+        public void SetLine(Flow.Line value, bool justGaveHint = false)
         {
             void ApplyLine()
             {

@@ -17,6 +17,7 @@ namespace CalveNor.OfflineGames.Trackings
         /// LevelResume is declared last, so it gets the highest value, three.
         /// </summary>
         [Il2CppDummyDll.Token(Token = "0x40007DC")]
-        LevelResume
+        LevelResume,
+        LevelRestart
     }
 }
