@@ -65,6 +65,21 @@ namespace CalveNor.Games.Flow
         [JsonProperty] public lwp words = new ();
         public Grid2D<char> grid;
 
+        public Crossword()
+        {
+        }
+
+        /// <summary>
+        /// A copy whose words and grid change apart from other's.
+        /// </summary>
+        public Crossword(Crossword other)
+        {
+            difficulty = other.difficulty;
+            awesomeness = other.awesomeness;
+            words = other.words.Select(wp => new WordPlacement { word = wp.word, pos = wp.pos, dir = wp.dir }).ToList();
+            grid = other.grid?.Copy();
+        }
+
         public ls Words => words.Select(wp => wp.word).ToList();
 
         // Set grid based on words. Called after loading.

@@ -121,9 +121,12 @@ namespace CalveNor.Games.Flow {
         }
 
         /// <summary>
-        /// Each colour's renderer follows its pipe through the tile centres.
+        /// Each colour's renderer follows its pipe through the tile centres; a tile a pipe holds shows the
+        /// pipe's colour in its inner circle, the others their own.
         /// </summary>
         void UpdateLines() {
+            foreach (Tile t in grid.AllTiles)
+                t.innerCircle.color = t.Line == null ? t.Colour : colors[ColourOf(t.Line)];
             for (int c = 0; c < lineRenderers.Count; c++) {
                 Line l = LineOfColour(c);
                 lineRenderers[c].Points = l == null ? new Vector2[0] : l.tiles.Select(t => t.GetCenterPos()).ToArray();
