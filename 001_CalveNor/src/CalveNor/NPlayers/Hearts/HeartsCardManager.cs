@@ -48,9 +48,55 @@ namespace CalveNor.NPlayers.Hearts
         {
         }
 
-        public HeartsCard GetCardById(HsCardId cardId)
+        public HeartsCard CardFromId(HsCardId cardId)
         {
-            return default;
+            return deck[(int)cardId];
+        }
+
+        public HeartsCard SpawnCard(HsCardId cardId)
+        {
+            deck ??= new HeartsCard[52];
+            if (deck[(int)cardId] == null)
+            {
+                deck[(int)cardId] = Instantiate(cardPrefab);
+                deck[(int)cardId].name = cardId.ToString();
+                deck[(int)cardId].CardId = cardId;
+            }
+            deck[(int)cardId].gameObject.SetActive(true);
+            return deck[(int)cardId];
+        }
+
+        public HeartsCard SpawnCard(bool revealed, int sortingOrder, HsCardId cardId)
+        {
+            HeartsCard card = SpawnCard(cardId);
+            card.FlipFace(revealed);
+            SetSortingOrder(card, sortingOrder);
+            return card;
+        }
+
+        public void SetSortingOrder(HeartsCard card, int sortingOrder)
+        {
+            card.sortingOrder = sortingOrder;
+            card.sortingGroup.sortingOrder = sortingOrder;
+        }
+
+        // A moving card draws in the Foreground layer, over the cards at rest.
+        public void SetSortingParent(HeartsCard card, bool foreground)
+        {
+            card.sortingGroup.sortingLayerName = foreground ? "Foreground" : "Default";
+        }
+
+        public void ClearSorting(HeartsCard card, bool keepOrder = true)
+        {
+            SetSortingParent(card, false);
+            card.sortingGroup.sortingOrder = keepOrder ? card.sortingOrder : 0;
+        }
+
+        // Takes a card off the table until it is dealt again.
+        public void StashCard(HeartsCard card)
+        {
+            card.transform.DOKill(false);
+            card.gameObject.SetActive(false);
         }
 
         public void CancelAnimations(HsCardId card)

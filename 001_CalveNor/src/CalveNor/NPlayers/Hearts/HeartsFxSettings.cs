@@ -1,4 +1,4 @@
-using JTransition;
+using static JTransition;
 using UnityEngine;
 
 namespace CalveNor.NPlayers.Hearts

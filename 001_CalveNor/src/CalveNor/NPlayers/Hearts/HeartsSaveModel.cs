@@ -1,9 +1,9 @@
 using CalveNor.NPlayers.Hearts.Core;
-using CalveNor.Shared.NPlayers;
 using UnityEngine;
 
 namespace CalveNor.NPlayers.Hearts
 {
+    using CalveNor.Shared.NPlayers;
     public class HeartsSaveModel
     {
         /// <summary>

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CalveNor.Shared.NPlayers;
 using UnityEngine;
 using UnityEngine.Assertions;
 
 namespace CalveNor.NPlayers.Hearts
 {
+    using CalveNor.Shared.NPlayers;
     using Core;
     using Placements;
     using UI;

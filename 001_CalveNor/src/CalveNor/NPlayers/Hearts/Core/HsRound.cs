@@ -51,12 +51,12 @@ namespace CalveNor.NPlayers.Hearts.Core
 			HsPlayerId[] array = (from p in this.CurrentTrick.PlayedCards.ToArray()
 			where p.Suit == this.CurrentTrick.Suit
 			select p).ToArray<HsPlayedCard>().HiSort((HsPlayedCard player) => player.CardId).ToArray<HsPlayedCard>().Select((HsPlayedCard p) => p.PlayerId).ToArray<HsPlayerId>();
-			bool flag = this.CurrentTrick.PlayedCards.Any((HsPlayedCard c) => c.Suit == HsSuit.HEART || c.CardId == HsCardId.ClubsQueen);
+			bool flag = this.CurrentTrick.PlayedCards.Any((HsPlayedCard c) => c.Suit == HsSuit.Hearts || c.CardId == HsCardId.ClubsQueen);
 			if (flag)
 			{
 				// Only on the twelfth completed trick under SHOOT_THE_MOON with exactly 50 points
 				// in the trick does the moon branch apply.
-				bool flag2 = this.PassRule == HsPassRule.SHOOT_THE_MOON && this.NTricksPlayed == 12 && this.CurrentTrick.TotalPoints == 50;
+				bool flag2 = this.PassRule == HsPassRule.NoPassing && this.NTricksPlayed == 12 && this.CurrentTrick.TotalPoints == 50;
 				int num;
 				if (flag2)
 				{
@@ -125,26 +125,13 @@ namespace CalveNor.NPlayers.Hearts.Core
 			HsPlayerRoundStats hsPlayerRoundStats2 = this.PlayerStats[(int)hsPlayerId];
 			// The struct is copied out, changed and written back, since indexing a struct array
 			// property alone would not persist the sum.
-			hsPlayerRoundStats2.HeartsTaken += this.PlayerStats.Sum(delegate(HsPlayerRoundStats stats)
-			{
-				bool flag2 = num == 0;
-				int result;
-				if (flag2)
-				{
-					result = 0;
-				}
-				else
-				{
-					result = stats.HeartsTaken / num;
-				}
-				return result;
-			}) + this.CurrentTrick.PlayedCards.Count((HsPlayedCard c) => c.Suit == HsSuit.HEART);
+			hsPlayerRoundStats2.HeartsTaken += this.CurrentTrick.PlayedCards.Count((HsPlayedCard c) => c.Suit == HsSuit.Hearts);
 			playerStats[playerId] = hsPlayerRoundStats2;
 			// Once set, hearts stay broken for the rest of the round.
 			this.AreHeartsBroken = (this.AreHeartsBroken || (from c in this.CurrentTrick.PlayedCards
 			select c.Suit).Any(delegate(HsSuit suit)
 			{
-				return suit == HsSuit.HEART;
+				return suit == HsSuit.Hearts;
 			}));
 			// Single throws unless exactly one played card matches the trick's CardId.
 			HsPlayerId playerId2 = this.CurrentTrick.PlayedCards.Single(delegate(HsPlayedCard p)
@@ -169,11 +156,13 @@ namespace CalveNor.NPlayers.Hearts.Core
 				}
 				else
 				{
-					playerId3 = this.GetCurrentWinners().First<HsPlayerId>();
+					playerId3 = playerId2;
 				}
 			}
 			// The flag only ever turns on; later tricks cannot clear it.
-			this.PlayerStats[(int)playerId3].QueenOfSpadesTaken = (this.PlayerStats[(int)playerId3].QueenOfSpadesTaken || this.CurrentTrick.CardId == HsCardId.SpadesQueen);
+			this.PlayerStats[(int)playerId3].QueenOfSpadesTaken = (this.PlayerStats[(int)playerId3].QueenOfSpadesTaken || this.CurrentTrick.QueenOfSpadesPlayed);
+			this.Tricks[this.NTricksPlayed - 1] = this.CurrentTrick;
+			this.MoonShotPlayer = this.IsComplete && this.PlayerStats.Any(s => s.Points == 26) ? (HsPlayerId)Array.FindIndex(this.PlayerStats, s => s.Points == 26) : null;
 			// Resetting the trick also clears PassPhaseComplete.
 			this.StartNextTrick();
 		}

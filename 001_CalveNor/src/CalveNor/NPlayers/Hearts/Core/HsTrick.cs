@@ -6,6 +6,28 @@ namespace CalveNor.NPlayers.Hearts.Core
 {
     public class HsTrick
     {
+        public HsTrick()
+        {
+        }
+
+        public HsTrick(int index)
+        {
+            Index = index;
+        }
+
+        // The led suit, and the card that wins so far.
+        public HsSuit Suit => LeadCard?.Suit ?? default;
+
+        public HsCardId CardId => WinningPlay?.CardId ?? HsCardId.Invalid;
+
+        public int TotalPoints => Points;
+
+        public List<HsPlayedCard> Cards => PlayedCards;
+
+        public HsCardId currentCardId => PlayedCards.Count > 0 ? PlayedCards[^1].CardId : HsCardId.Invalid;
+
+        public HsCardId leadCardId => LeadCard?.CardId ?? HsCardId.Invalid;
+
         public int Index { get; set; }
 
         /// <summary>
@@ -62,10 +84,10 @@ namespace CalveNor.NPlayers.Hearts.Core
         public bool QueenOfSpadesPlayed { get; private set; }
 
         /// <summary>
-        /// Each heart is one point and the queen of spades adds ten, so a trick with three hearts
-        /// and the queen scores 13.
+        /// Each heart is one point and the queen of spades adds thirteen, so a trick with three hearts
+        /// and the queen scores 16.
         /// </summary>
-        public int Points => Hearts + (QueenOfSpadesPlayed ? 10 : 0);
+        public int Points => Hearts + (QueenOfSpadesPlayed ? 13 : 0);
 
         public bool HasPlayed(HsPlayerId playerId)
         {

@@ -2,9 +2,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using FenroZo.Extensions;
-using CalveNor.GameFramework.Util.Extensions;
-using CalveNor.NPlayers.Core;
 using CalveNor.NPlayers.Hearts.Core;
 using UnityEngine;
 
@@ -193,6 +190,17 @@ namespace CalveNor.NPlayers.Hearts.Placements
         {
             // A null curve means no custom curve was given, so the fixed ease is used instead.
             return curve == null ? tween.SetEase(fallback) : tween.SetEase(curve);
+        }
+
+        public static AnimationCurve GetAnimationCurve(this HeartsCardPlacement placement) => placement.cardManager.FxSettings.moveCardCurve;
+
+        // The time the last of the tweens ends.
+        public static float? Duration(this List<Tween> tweens) => tweens.Count == 0 ? 0f : tweens.Max(t => t.Duration());
+
+        public static float? Log(this float? value, string label)
+        {
+            Debug.Log(label + ": " + value);
+            return value;
         }
     }
 }

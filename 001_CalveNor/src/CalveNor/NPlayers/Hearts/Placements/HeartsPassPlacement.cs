@@ -1,7 +1,6 @@
 // Hearts/Placements/HeartsPassPlacement.cs
 using System.Collections.Generic;
 using System.Linq;
-using CalveNor.GameFramework.Util.Extensions;
 using CalveNor.NPlayers.Hearts.Core;
 using UnityEngine;
 

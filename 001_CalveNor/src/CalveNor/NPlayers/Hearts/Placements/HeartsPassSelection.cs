@@ -1,6 +1,5 @@
 using System.Linq;
 using CalveNor.NPlayers.Hearts.Core;
-using CalveNor.NPlayers.Core;
 
 namespace CalveNor.NPlayers.Hearts.Placements
 {
@@ -13,7 +12,7 @@ namespace CalveNor.NPlayers.Hearts.Placements
             // selection is ready.
             if (list.Count != HsCardDeck.CardsToPass)
                 return default;
-            return HsPassCards.FromItems(list.Select(HsCardId.ToHsCard));
+            return HsPassCards.FromItems(list.Select(c => c.ToHsCard()));
         }
     }
 }

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using FenroZo.Extensions;
-using CalveNor.GameFramework.Util.Extensions;
-using CalveNor.NPlayers.Core;
 using CalveNor.NPlayers.Hearts.Core;
 using UnityEngine;
 
@@ -11,6 +8,9 @@ namespace CalveNor.NPlayers.Hearts.Placements
 {
     public class HeartsPlayerHand : HeartsCardPlacement
     {
+        public const int MaxHandSize = HsGame.TrickMax;
+
+        public HsPlayerId playerId;
         public float cardOffset = 15;
         public Transform discardLoc;
         public float standOutOffset = 30;
@@ -18,6 +18,8 @@ namespace CalveNor.NPlayers.Hearts.Placements
         private readonly List<HsCardId> _standouts = new();
 
         public List<HsCardId> StandOutCards => _standouts;
+
+        public HsPlayerId GetPlayerId() => playerId;
 
         public override void Clear()
         {

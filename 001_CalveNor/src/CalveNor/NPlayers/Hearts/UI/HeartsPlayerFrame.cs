@@ -1,9 +1,6 @@
 using System;
 using DG.Tweening;
-using CalveNor.NPlayers.Core;
 using CalveNor.NPlayers.Hearts.Core;
-using CalveNor.Shared.Hearts;
-using CalveNor.Shared.Nplayers.Hearts;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -1,13 +1,12 @@
 using System;
 using CalveNor.NPlayers.Hearts.Core;
-using CalveNor.Shared.NPlayers;
-using CalveNor.Shared.Nplayers.Hearts;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace CalveNor.NPlayers.Hearts.UI
 {
+	using CalveNor.Shared.NPlayers;
 	public class HeartsPopup : MonoBehaviour
 	{
 		[SerializeField]

@@ -1,10 +1,10 @@
 using CalveNor.NPlayers.Hearts.Core;
-using CalveNor.Shared.NPlayers;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace CalveNor.NPlayers.Hearts.UI
 {
+	using CalveNor.Shared.NPlayers;
 	/// <summary>
 	/// Content components require a HeartsPopup on the same GameObject.
 	/// </summary>

@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using CalveNor.NPlayers.Hearts.Core;
-using CalveNor.NPlayers.Hearts.Manager;
-using CalveNor.Shared.Hearts;
-using CalveNor.Shared.Nplayers.Hearts;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,10 +2,7 @@
 using System;
 using System.Linq;
 using DG.Tweening;
-using FenroZo.Extensions;
-using CalveNor.GameFramework.Util;
 using CalveNor.NPlayers.Hearts.Core;
-using CalveNor.Shared.NPlayers;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,6 +10,7 @@ using UnityEngine.UI;
 
 namespace CalveNor.NPlayers.Hearts.UI
 {
+    using CalveNor.Shared.NPlayers;
     /// <summary>
     /// Score table content. Each row shows one player's round points and total.
     /// </summary>

@@ -1,8 +1,5 @@
 // Hearts/UI/HeartsTextContent.cs
-using FenroZo.Extensions;
-using CalveNor.GameFramework.Util;
 using CalveNor.NPlayers.Hearts.Core;
-using CalveNor.Shared.NPlayers;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,6 +7,7 @@ using UnityEngine.UI;
 
 namespace CalveNor.NPlayers.Hearts.UI
 {
+    using CalveNor.Shared.NPlayers;
     // ── Text content ───────────────────────────────────────────────────────
 
     /// <summary>Generic body-message content.</summary>

@@ -1,0 +1,67 @@
+using System.Linq;
+using CalveNor.NPlayers.Hearts.Core;
+using Xunit;
+
+namespace CalveNor.Tests
+{
+	public class HeartsTests : Sandbox
+	{
+		static HsCardId C(HsSuit suit, HsRank rank) => new HsCard(suit, rank).id;
+
+		// A game whose hands are the given cards (South, West, North, East), the given seat to play.
+		static HsGame Game(HsPlayerId current, params HsCardId[][] hands)
+		{
+			HsGame.FlatGame flat = new HsGame().Deflate();
+			flat.Hands = hands.Select(h => h.Select(c => (int)c).ToArray()).ToArray();
+			flat.CurrentPlayer = (int)current;
+			return HsGame.CreateFrom(flat);
+		}
+
+		[Fact]
+		public void CardsFollowTheLedSuitAndTheHighestOfItTakesTheTrickWithItsPoints()
+		{
+			HsCardId clubs2 = C(HsSuit.Clubs, HsRank.R2), heart7 = C(HsSuit.Hearts, HsRank.R7), diamond2 = C(HsSuit.Diamonds, HsRank.R2);
+			HsGame game = Game(HsPlayerId.North,
+				new[] { C(HsSuit.Clubs, HsRank.R4), C(HsSuit.Hearts, HsRank.R5), HsCardId.SpadesQueen },
+				new[] { C(HsSuit.Clubs, HsRank.Ace), heart7, C(HsSuit.Diamonds, HsRank.R8) },
+				new[] { C(HsSuit.Clubs, HsRank.R3), clubs2, C(HsSuit.Diamonds, HsRank.King) },
+				new[] { C(HsSuit.Clubs, HsRank.R5), diamond2, C(HsSuit.Spades, HsRank.R2) });
+			Assert.False(game.Play(C(HsSuit.Clubs, HsRank.R3), false, null));
+			Assert.True(game.Play(clubs2, false, null));
+			Assert.False(game.Play(diamond2, false, null));
+			Assert.True(game.Play(C(HsSuit.Clubs, HsRank.R5), false, null));
+			Assert.False(game.Play(C(HsSuit.Hearts, HsRank.R5), false, null));
+			Assert.True(game.Play(C(HsSuit.Clubs, HsRank.R4), false, null));
+			Assert.True(game.Play(C(HsSuit.Clubs, HsRank.Ace), false, null));
+			Assert.Equal(HsPlayerId.West, game.CurrentPlayer);
+			game.StartNextTrick();
+			Assert.False(game.Play(heart7, false, null));
+			Assert.True(game.Play(C(HsSuit.Diamonds, HsRank.R8), false, null));
+			Assert.True(game.Play(C(HsSuit.Diamonds, HsRank.King), false, null));
+			Assert.True(game.Play(diamond2, false, null));
+			Assert.True(game.Play(HsCardId.SpadesQueen, false, null));
+			game.StartNextTrick();
+			Assert.Equal(HsPlayerId.North, game.CurrentPlayer);
+			Assert.Equal(new[] { 0, 0, 13, 0 }, game.Round.PlayerStats.Select(s => s.Points));
+			Assert.False(game.Round.AreHeartsBroken);
+		}
+
+		[Fact]
+		public void TakingAllHeartsAndTheQueenShootsTheMoon()
+		{
+			// South holds the hearts, West the diamonds, North the clubs and East the spades.
+			HsGame game = Game(HsPlayerId.North, Enumerable.Range(0, 4).Select(s => Enumerable.Range(0, 13).Select(r => C((HsSuit)s, (HsRank)r)).ToArray()).ToArray());
+			while (!game.RoundComplete)
+			{
+				game.StartNextTrick();
+				HsPlayerState player = game.Player(game.CurrentPlayer);
+				Assert.True(game.Play(player.Hand.First(c => game.CanPlay(player, c)), false, null));
+			}
+			game.BeginCompletingRound(null);
+			Assert.Equal(HsPlayerId.North, game.MoonShotPlayerId);
+			Assert.True(game.FinishRound());
+			Assert.Equal(new[] { 26, 26, 0, 26 }, game.Players.Select(p => p.Score.Total));
+			Assert.Equal(1, game.RoundNumber);
+		}
+	}
+}
