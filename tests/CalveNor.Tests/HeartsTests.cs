@@ -1,4 +1,5 @@
 using System.Linq;
+using CalveNor.NPlayers.Hearts;
 using CalveNor.NPlayers.Hearts.Core;
 using Xunit;
 
@@ -62,6 +63,20 @@ namespace CalveNor.Tests
 			Assert.True(game.FinishRound());
 			Assert.Equal(new[] { 26, 26, 0, 26 }, game.Players.Select(p => p.Score.Total));
 			Assert.Equal(1, game.RoundNumber);
+		}
+
+		[Fact]
+		public void ASavedGameComesBackInItsDifficultysSlot()
+		{
+			HsGame game = new HsGame();
+			game.Players[2].Score.Total = 42;
+			HeartsSaveModel save = new HeartsSaveModel();
+			save.Save(CalveNor.Shared.NPlayers.Difficulty.Hard, game.Deflate());
+			Assert.Null(save.Load(CalveNor.Shared.NPlayers.Difficulty.Easy));
+			HsGame loaded = HsGame.CreateFrom(save.Load(CalveNor.Shared.NPlayers.Difficulty.Hard));
+			Assert.Equal(42, loaded.Players[2].Score.Total);
+			Assert.Equal(game.Players[0].Hand, loaded.Players[0].Hand);
+			Assert.Equal(game.CurrentPlayer, loaded.CurrentPlayer);
 		}
 	}
 }

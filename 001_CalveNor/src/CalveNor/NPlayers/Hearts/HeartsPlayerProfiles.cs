@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Serialization;
 
@@ -22,7 +23,7 @@ namespace CalveNor.NPlayers.Hearts
         /// </summary>
         public List<string> GetRandomNpcNames(int nNames)
         {
-            return default;
+            return npcNames.OrderBy(n => Random.value).Take(nNames).ToList();
         }
     }
 }

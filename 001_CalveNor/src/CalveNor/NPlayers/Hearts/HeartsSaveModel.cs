@@ -1,4 +1,5 @@
 using CalveNor.NPlayers.Hearts.Core;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace CalveNor.NPlayers.Hearts
@@ -13,7 +14,7 @@ namespace CalveNor.NPlayers.Hearts
 
         private static string KeyFor(Difficulty difficulty)
         {
-            return default;
+            return SaveKey + difficulty;
         }
 
         /// <summary>
@@ -21,7 +22,7 @@ namespace CalveNor.NPlayers.Hearts
         /// </summary>
         public HsGame.FlatGame Load(Difficulty difficulty)
         {
-            return default;
+            return Load(KeyFor(difficulty));
         }
 
         /// <summary>
@@ -29,15 +30,17 @@ namespace CalveNor.NPlayers.Hearts
         /// </summary>
         public void Save(Difficulty difficulty, HsGame.FlatGame flatGame)
         {
+            Save(KeyFor(difficulty), flatGame);
         }
 
         private HsGame.FlatGame Load(string key)
         {
-            return default;
+            return PlayerPrefs.HasKey(key) ? JsonConvert.DeserializeObject<HsGame.FlatGame>(PlayerPrefs.GetString(key)) : null;
         }
 
         private void Save(string key, HsGame.FlatGame flatGame)
         {
+            PlayerPrefs.SetString(key, JsonConvert.SerializeObject(flatGame));
         }
     }
 }

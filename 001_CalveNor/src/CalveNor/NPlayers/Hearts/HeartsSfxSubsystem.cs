@@ -1,4 +1,5 @@
 using System.Collections;
+using CalveNor.SyviRex;
 using UnityEngine;
 
 namespace CalveNor.NPlayers.Hearts
@@ -17,15 +18,37 @@ namespace CalveNor.NPlayers.Hearts
 
         public void Initialize(HeartsFxSettings fxSettings)
         {
+            _heartsFxSettings = fxSettings;
         }
 
         public void PlayCardMoveSfx(int nCards)
         {
+            // One sound now, the rest (up to maxSounds, less those queued) one by one, softer.
+            int nClips = Mathf.Min(_heartsFxSettings.multiSfxSettings.maxSounds - nQueuedMoveSfx, nCards);
+            if (nClips <= 0)
+            {
+                return;
+            }
+            AudioSource source = GetComponent<AudioSource>();
+            source.volume = _heartsFxSettings.cardMoveSfx.volume * (nClips > 1 ? _heartsFxSettings.multiSfxSettings.volumeWeight : 1f);
+            source.PlayOneShot(MoveClip);
+            nQueuedMoveSfx += nClips - 1;
+            if (nClips > 1)
+            {
+                this.StopAndStartCoroutine(ref moveSfxCoroutine, PlayMoveSfxCo());
+            }
         }
+
+        private AudioClip MoveClip => _heartsFxSettings.cardMoveSfx.sound[Random.Range(0, _heartsFxSettings.cardMoveSfx.sound.Length)];
 
         private IEnumerator PlayMoveSfxCo()
         {
-            return default;
+            while (nQueuedMoveSfx > 0)
+            {
+                yield return new WaitForSecondsRealtime(_heartsFxSettings.multiSfxSettings.delay);
+                GetComponent<AudioSource>().PlayOneShot(MoveClip);
+                nQueuedMoveSfx--;
+            }
         }
     }
 }
