@@ -1,6 +1,7 @@
 using System.Linq;
 using CalveNor.NPlayers.Hearts;
 using CalveNor.NPlayers.Hearts.Core;
+using UnityEngine;
 using Xunit;
 
 namespace CalveNor.Tests
@@ -77,6 +78,29 @@ namespace CalveNor.Tests
 			Assert.Equal(42, loaded.Players[2].Score.Total);
 			Assert.Equal(game.Players[0].Hand, loaded.Players[0].Hand);
 			Assert.Equal(game.CurrentPlayer, loaded.CurrentPlayer);
+		}
+
+		[Fact]
+		public void ComputersPlayRoundsUntilATotalReachesTheTargetAndTheLowestWins()
+		{
+			Random.InitState(18);
+			HsGame game = new HsGame(AIPlayer.WithDifficulty(CalveNor.Shared.NPlayers.Difficulty.Medium, null));
+			do
+			{
+				if (game.PassingRequired)
+					game.UserPassingCards(null, game.AIPlayer.PickPassCards(game.Player(HsPlayerId.South), game.Round.PassRule));
+				Assert.All(game.Players, p => Assert.Equal(13, p.Hand.Count));
+				while (!game.RoundComplete)
+				{
+					game.StartNextTrick();
+					game.AiTakeTurn();
+				}
+				game.BeginCompletingRound(null);
+				Assert.Equal(26, game.Round.PlayerStats.Sum(s => s.Points));
+			}
+			while (game.FinishRound());
+			Assert.Contains(game.Players, p => p.Score.Total >= 100);
+			Assert.Equal(game.Players.Min(p => p.Score.Total), game.Player(game.Winner).Score.Total);
 		}
 	}
 }

@@ -232,7 +232,7 @@ namespace CalveNor.NPlayers.Hearts
                     return false;
                 }
 
-                if ((_state == GameState.SelectingCardForPassing || _state == GameState.SelectingCardToLead || _state == GameState.SelectingCardToFollow) && _userPlayerState.Hand.Count > 0)
+                if (!(_state == GameState.SelectingCardForPassing || _state == GameState.SelectingCardToLead || _state == GameState.SelectingCardToFollow) || _userPlayerState.Hand.Count == 0)
                 {
                     if (_state != GameState.SelectingCardToFollow)
                     {
@@ -247,7 +247,7 @@ namespace CalveNor.NPlayers.Hearts
                     return true;
                 }
 
-                if (_game != null && _game.CurrentPlayer == UserPlayerId)
+                if (_game != null && _game.CurrentPlayer != UserPlayerId)
                 {
                     Debug.Log("[OnClick] Player already took their turn");
                     return false;
@@ -365,10 +365,117 @@ namespace CalveNor.NPlayers.Hearts
             // Set up round
             StartRound();
             hud.UpdateAll(Game);
+            SetGameState(GameState.StartingNewRound);
         }
 
         public void StartNextRound()
         {
+            _onRoundComplete?.Invoke(_game);
+            if (_game.GameOver)
+            {
+                SetGameState(GameState.ShowingGameCompletePopup);
+                return;
+            }
+            ResetCardsAndUi();
+            StartRound();
+            hud.UpdateAll(_game);
+            SetGameState(GameState.StartingNewRound);
+        }
+
+        // The hand that shows a seat.
+        public HeartsPlayerHand HandOf(HsPlayerId playerId) => playerId == HsPlayerId.Invalid ? null : _allHands[(int)playerId];
+
+        private void StartRound()
+        {
+            _game.HandOf = HandOf;
+            _userPlayerState = _game.Players[(int)UserPlayerId];
+            _brokeHeartsNotificationShown = false;
+            userHand.Recipient = (HsPlayerId)(((int)UserPlayerId + (_game.Round.PassRule == HsPassRule.PassLeft ? 1 : _game.Round.PassRule == HsPassRule.PassRight ? 3 : 2)) % 4);
+            hud.SetPlayerNames(_game.Players);
+        }
+
+        // A tap on the table: a card to pass while choosing, else a card to play.
+        private void Update()
+        {
+            if (!Input.GetMouseButtonDown(0) || _game == null)
+            {
+                return;
+            }
+            if (_state == GameState.PassSelection)
+            {
+                if (Physics.Raycast(gameCamera.ScreenPointToRay(Input.mousePosition), out var hit, Placements.HeartsPlayerHand.MaxHandSize, interactiveLayers, QueryTriggerInteraction.Ignore) && hit.transform.GetComponentInParent<HeartsCard>() is HeartsCard card)
+                {
+                    passSelectionController.PassCardPressed(card);
+                }
+                return;
+            }
+            OnClick(Input.mousePosition);
+        }
+
+        private void SetGameState(GameState state, float delay)
+        {
+            StartCoroutine(SetGameStateIn(state, delay));
+        }
+
+        // Enters a state and, when runState is set, runs what the state starts.
+        private void SetGameState(GameState state, bool runState = true, bool likelyToTyperwriteSpeech = false)
+        {
+            var previous = _state;
+            _state = state;
+            UpdateDebugText();
+            if (!runState)
+            {
+                return;
+            }
+            if (state == GameState.StartingNewRound)
+            {
+                var dealSeconds = DealDisplayCards();
+                if (_game.PassingRequired)
+                {
+                    StartCoroutine(StartPassSelectionIn(dealSeconds));
+                }
+                else
+                {
+                    SetGameState(GameState.FollowingFirstRoundTrick, dealSeconds);
+                }
+            }
+            else if (state == GameState.FollowingFirstRoundTrick)
+            {
+                StartNextPlayerTurn();
+            }
+            else if (state == GameState.DisplayingTrickComplete || state == GameState.LeadingNextTrick)
+            {
+                StartCoroutine(StartNextPlayerTurnAfterClose());
+            }
+            else if (state == GameState.StartTurn && previous != GameState.WaitingForAi)
+            {
+                // The computer's own turn enters StartTurn from WaitingForAi; its coroutine goes on.
+                if (_game.Round.IsComplete)
+                {
+                    ShowRoundPoints();
+                }
+                else
+                {
+                    StartCoroutine(StartNextPlayerTurnInCo(0, _game.LastWinningCard));
+                }
+            }
+            else if (state == GameState.ShowingGameCompletePopup && gameCompletePopup != null)
+            {
+                gameCompletePopup.OnRestart = () => { StartGame(_game.AIPlayer.Difficulty, _game.AIPlayer.hardAbConfig); };
+                gameCompletePopup.UpdateContent(_game);
+                gameCompletePopup.Open();
+            }
+        }
+
+        // The passed cards have left; the hands show what they now hold and the first trick starts.
+        private void PassingCards()
+        {
+            foreach (var hand in _allHands)
+            {
+                hand.Clear();
+                hand.AddCardsTeleported(_game.Players[(int)hand.GetPlayerId()].Hand.ToList());
+            }
+            SetGameState(GameState.FollowingFirstRoundTrick, passedCardsPresentationTime);
         }
 
         public float ShowRoundPoints()

@@ -1,10 +1,33 @@
 using System.Linq;
 using CalveNor.NPlayers.Hearts.Core;
+using UnityEngine;
 
 namespace CalveNor.NPlayers.Hearts.Placements
 {
     public class HeartsPassSelection : HeartsPassPlacement
     {
+        public GameObject confirmationButton;
+
+        public HsPassCards OrderedCards => GetPassCards();
+
+        public bool HasCard(HeartsCard card) => Cards.Contains(card.CardId);
+
+        public void Add(HeartsCard card)
+        {
+            Cards.Add(card.CardId);
+            AnimateCardsToPlacement(Cards, 0f, true);
+        }
+
+        public void Remove(HeartsCard card)
+        {
+            Cards.Remove(card.CardId);
+            AnimateCardsToPlacement(Cards, 0f, true);
+        }
+
+        public void ShowConfirmationButton() => confirmationButton.SetActive(true);
+
+        public void HideConfirmationButton() => confirmationButton.SetActive(false);
+
         public HsPassCards GetPassCards()
         {
             var list = Cards;

@@ -56,17 +56,17 @@ namespace CalveNor.NPlayers.Hearts.UI
             // Puts a space before each capital letter that starts a new word in the enum name, so
             // a camel-case rule name like LeftRight becomes Left Right in the title.
             passSelectionTitleLabel.text = string.Format(titleTemplate, Regex.Replace(passRule.ToString(), "((?<=\\p{Ll})\\p{Lu})|((?!\\A)\\p{Lu}(?>\\p{Ll}))", " $0"));
-            if (passRule.Equals(HsPassRule.Left))
+            if (passRule.Equals(HsPassRule.PassLeft))
             {
                 passRuleDescriptionLabel.gameObject.SetActive(true);
                 passRuleDescriptionLabel.text = passLeftDescription;
             }
-            else if (passRule.Equals(HsPassRule.Right))
+            else if (passRule.Equals(HsPassRule.PassRight))
             {
                 passRuleDescriptionLabel.gameObject.SetActive(true);
                 passRuleDescriptionLabel.text = passRightDescription;
             }
-            else if (passRule.Equals(HsPassRule.Across))
+            else if (passRule.Equals(HsPassRule.PassAcross))
             {
                 passRuleDescriptionLabel.gameObject.SetActive(true);
                 passRuleDescriptionLabel.text = passCrossDescription;
@@ -79,6 +79,25 @@ namespace CalveNor.NPlayers.Hearts.UI
             
             passSelectionTitleLabel.gameObject.SetActive(true);
             readyToPassUi.Play();
+        }
+
+        // Lets the user choose three cards for the recipient and hands them on once confirmed.
+        public System.Collections.IEnumerator StartPassSelection(HsPlayerId recipient, List<HsCardId> hand, bool passingRequired, int roundNumber, Action<HsPassCards> onSelected)
+        {
+            if (!passingRequired)
+            {
+                ShowNoPassingPopup(roundNumber);
+                yield break;
+            }
+            HsPassCards? selected = null;
+            void OnSelected(HsPassCards cards) => selected = cards;
+            CardsSelectedEvent += OnSelected;
+            StartSelection(recipient == HsPlayerId.West ? HsPassRule.PassLeft : recipient == HsPlayerId.East ? HsPassRule.PassRight : HsPassRule.PassAcross, roundNumber);
+            yield return new WaitUntil(() => selected.HasValue);
+            CardsSelectedEvent -= OnSelected;
+            HsPassCards passed = selected.Value;
+            passed.Recipient = recipient;
+            onSelected(passed);
         }
 
         public void ShowNoPassingPopup(int roundNumber)
