@@ -39,6 +39,16 @@ namespace CalveNor.NPlayers.Hearts
         [Tooltip("Settings for sound FX played at the same time")]
         public MultiSfxSettings multiSfxSettings;
 
+        [Header("Game Flow Timing")]
+        public float secondsToDealOneCard = 0.05f;
+        public float secondsToLerpCardToPlacement = 0.3f;
+        public float secondsToStaggerCardsReachingPlacement = 0.1f;
+        public float secondsForDudeStatusChange = 1f;
+        public float secondsForCardFadeOut = 0.2f;
+        public float secondsToWaitForAiDecisionArt = 0.5f;
+        public float secondsToWaitForCardLift = 0.25f;
+        public float secondsForAnnouncerDisplay = 1f;
+
         public float DelayBetweenCardDeal { get; }
 
         [System.Serializable]

@@ -187,9 +187,9 @@ namespace CalveNor.NPlayers.Hearts
                 var debugInfo = Game != null ? $" | Round {Game.RoundNumber}, Trick {Game.TrickNumber + 1}, {Game.Dealer}, {Game.CurrentPlayer.ToString()} to lead" : "";
                 var target = _state switch
                              {
-                                 GameState.PassLeft   => "Pass to left",
-                                 GameState.PassRight  => "Pass to right",
-                                 GameState.PassAcross => "Pass across",
+                                 _ when _state == GameState.PassLeft => "Pass to left",
+                                 _ when _state == GameState.PassRight => "Pass to right",
+                                 _ when _state == GameState.PassAcross => "Pass across",
                                  _                    => "Keep"
                              };
                 debugText.text = $"{debugInfo} | State: {_state.ToString()} | Target: {target}";
