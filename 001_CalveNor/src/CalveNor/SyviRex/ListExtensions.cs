@@ -222,6 +222,16 @@ namespace CalveNor.SyviRex
         {
             return source.Select(selector);
         }
+
+        public static IEnumerable<TResult> Map<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector)
+        {
+            return source.Select(selector);
+        }
+
+        public static List<TResult> MapToList<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector)
+        {
+            return source.Select(selector).ToList();
+        }
         /// <summary>
         /// The first element with the highest score wins ties. An empty collection returns
         /// default(T). An element whose score is exactly int.MinValue is never chosen.
@@ -341,6 +351,14 @@ namespace CalveNor.SyviRex
             {
                 l.Add(item);
             }
+        }
+
+        public static T RandomElement2<T>(this IList<T> l) => l.GetRandomElement();
+
+        public static (T, int) RandomElement2WithIndex<T>(this IList<T> l)
+        {
+            int i = l.GetRandomIndex();
+            return (l[i], i);
         }
     }
 }

@@ -150,6 +150,8 @@ namespace CalveNor.SyviRex
 
         public bool IsRed() => isRed;
 
+        public bool IsActive() => button.IsActive();
+
         public void SetHintAmount(int amount) => SetNumber(amount, true);
 
         public void SetBadgeValue(int amount, bool doIncreaseAnimation, object source = null) => SetNumber(amount, doIncreaseAnimation);
@@ -179,5 +181,16 @@ namespace CalveNor.SyviRex
         public void StartAttraction() => StartIncreaseEffect();
 
         public void StartClickEffect() => AnimUtils.QuickBulge(this);
+
+        // A tip shown by the button until hidden.
+        public TextMeshProUGUI tip;
+
+        public void SetTip(string text)
+        {
+            tip.text = text;
+            tip.gameObject.SetActive(true);
+        }
+
+        public void HideTip() => tip.gameObject.SetActive(false);
     }
 }

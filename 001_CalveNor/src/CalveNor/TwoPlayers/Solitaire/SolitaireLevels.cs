@@ -12,12 +12,17 @@ namespace CalveNor.TwoPlayers.Solitaire
 		public List<int> levels;
 		
 		/// <summary>
-		/// As written this returns null for every difficulty, so callers must null-check before
-		/// reading levels.
+		/// The level numbers of the difficulty, from Resources/data/solitaire_levels.
 		/// </summary>
 		public static SolitaireLevels Load(Difficulty difficultySetting)
 		{
-			return null;
+			// One level number a line, a file per difficulty.
+			TextAsset file = Resources.Load<TextAsset>("data/solitaire_levels/" + difficultySetting.ToString().ToLowerInvariant());
+			SolitaireLevels result = new SolitaireLevels { levels = new List<int>() };
+			foreach (string line in file.text.Split('\n'))
+				if (line.Trim().Length > 0)
+					result.levels.Add(int.Parse(line));
+			return result;
 		}
 	}
 }
