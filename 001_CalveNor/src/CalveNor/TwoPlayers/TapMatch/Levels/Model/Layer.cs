@@ -13,5 +13,13 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         /// </summary>
         internal HashSet<Tile> allTiles { get; private set; }
         internal bool valid { get; set; }
+
+        internal Layer(Level level, int index) {
+            this.level = level;
+            this.index = index;
+            this.matrix = new List<List<Tile>>();
+            this.allTiles = new HashSet<Tile>();
+            this.valid = true;
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model.Jsons;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
@@ -9,6 +10,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal const int HEIGHT = 11;
         internal const int OVERSCAN = 3;
         internal const int TILE_SIZE = 2;
+        internal const int TILE_HALF_SIZE = TILE_SIZE / 2;
         internal enum State { Initializing, Running }
         /// <summary>
         /// Only meaningful once finished is true; there are just two outcomes.
@@ -41,5 +43,121 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal int reshufflesCount;
         internal int initialTriplesCount;
         internal LevelInitializer levelInitializer;
+        internal bool debugInfo;
+
+        internal int MaxStackSize { get { return this.levelJson.initializeStackSize; } }
+
+        /// <summary>
+        /// Layer 0 lies on top. In a row '.' is no tile and any other character is the tile's icon
+        /// number (0-9, then a-j), at x = column and y = row counted in half tiles.
+        /// </summary>
+        internal Level(LevelJson levelJson) {
+            this.levelJson = levelJson;
+            this.stack = new LevelStack();
+            this.layers = new List<Layer>();
+            this.allTiles = new HashSet<Tile>();
+            this.remainingTiles = new List<Tile>();
+            this.accessibleTiles = new List<Tile>();
+            for (int i = 0; i < levelJson.layers.Length; i++) {
+                Layer layer = new Layer(this, i);
+                this.layers.Add(layer);
+                string[] rows = levelJson.layers[i].rows;
+                this.overallHeight = Math.Max(this.overallHeight, rows.Length);
+                for (int y = 0; y < rows.Length; y++) {
+                    for (int x = 0; x < rows[y].Length; x++) {
+                        if (rows[y][x] == '.') {
+                            continue;
+                        }
+                        Tile tile = new Tile_Variety();
+                        tile.level = this;
+                        tile.iconNumber = "0123456789abcdefghij".IndexOf(rows[y][x]);
+                        tile.name = "Tile" + i + "_" + x + "_" + y;
+                        tile.initialzeIndex = x;
+                        tile.x = x;
+                        tile.y = y;
+                        layer.allTiles.Add(tile);
+                        this.allTiles.Add(tile);
+                        this.remainingTiles.Add(tile);
+                        tile.layer = layer;
+                    }
+                }
+            }
+            foreach (Tile tile in this.allTiles) {
+                tile.Reset();
+            }
+            this.initialRemainingTilesCount = this.remainingTiles.Count;
+            this.UpdateAllTilesIsAccessible();
+            this.state = State.Running;
+        }
+
+        /// <summary>
+        /// The tiles of the given layer and of all layers above it, top layer first.
+        /// </summary>
+        internal IList<Tile> GetTileList(Layer layer) {
+            return this.layers.Where(l => l.index <= layer.index).SelectMany(l => l.allTiles).ToList();
+        }
+
+        internal int GetLayerIndex(Layer layer) {
+            return layer.index;
+        }
+
+        /// <summary>
+        /// The live tiles of the matching layers that overlap a tile placed at x, y.
+        /// </summary>
+        internal List<Tile> GetTiles(int x, int y, Func<Layer, bool> layerFilter) {
+            return this.layers.Where(layerFilter).SelectMany(l => l.allTiles)
+                .Where(t => !t.removed && Math.Abs(t.x - x) < TILE_SIZE && Math.Abs(t.y - y) < TILE_SIZE).ToList();
+        }
+
+        internal void Tile_Updated(Tile tile) {
+            if (tile.removed) {
+                this.remainingTiles.Remove(tile);
+            } else if (!this.remainingTiles.Contains(tile)) {
+                this.remainingTiles.Add(tile);
+            }
+            this.UpdateAllTilesIsAccessible();
+        }
+
+        internal void UpdateAllTilesIsAccessible() {
+            foreach (Tile tile in this.allTiles) {
+                tile.ComputeIsAccessible();
+            }
+            this.accessibleTiles = this.remainingTiles.Where(t => t.isAccessible).ToList();
+        }
+
+        /// <summary>
+        /// Moves an accessible tile from the board to the stack; three alike there are solved.
+        /// Returns false when the tile cannot be taken.
+        /// </summary>
+        internal bool Stack(Tile tile) {
+            if (this.finished || !tile.isAccessible) {
+                return false;
+            }
+            tile.removed = true;
+            this.stack.tiles.Add(tile);
+            List<Tile> alike = this.stack.tiles.Where(t => t.iconNumber == tile.iconNumber).ToList();
+            if (alike.Count >= 3) {
+                foreach (Tile solved in alike) {
+                    solved.solved = true;
+                    this.stack.tiles.Remove(solved);
+                }
+            }
+            this.CheckLevelCompleted();
+            return true;
+        }
+
+        internal void CheckLevelCompleted() {
+            if (this.remainingTiles.Count == 0 && this.stack.tiles.Count == 0) {
+                this.Finish(FinishReason.Success);
+            } else if (this.stack.tiles.Count >= this.MaxStackSize) {
+                this.Finish(FinishReason.StackIsFull);
+            }
+        }
+
+        void Finish(FinishReason reason) {
+            this.finished = true;
+            this.finishReason = reason;
+            OnFinished(this);
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CalveNor.Puzzler.Utilities;
 using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
@@ -274,7 +273,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 			throw new NotSupportedException();
 		}
 
-		private protected virtual void ComputeIsAccessible()
+		internal virtual void ComputeIsAccessible()
 		{
 			throw new NotSupportedException();
 		}
