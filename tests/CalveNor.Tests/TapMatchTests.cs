@@ -47,5 +47,33 @@ namespace CalveNor.Tests
 			Assert.Equal(Level.FinishReason.StackIsFull, level.finishReason);
 			Assert.False(level.Stack(At(level, 0, 6)));
 		}
+	
+		[Fact]
+		public void BackReturnsTheLastTileAndATripleItClearedToTheBoard()
+		{
+			Level level = NewLevel(7, new[] { "0.0.0.1" });
+			level.Stack(At(level, 0, 6));
+			level.Stack(At(level, 0, 0));
+			level.Stack(At(level, 0, 2));
+			level.Stack(At(level, 0, 4));
+			Assert.True(level.Back());
+			Assert.Equal(3, level.remainingTiles.Count);
+			Assert.True(At(level, 0, 4).isAccessible);
+			Assert.False(At(level, 0, 0).solved);
+			Assert.Equal(new[] { At(level, 0, 6) }, level.stack.tiles);
+		}
+
+		[Fact]
+		public void ReshuffleMovesTheIconsLeftAndCompleteWins()
+		{
+			Level level = NewLevel(7, new[] { "0.1.2.0.1.2" });
+			level.Stack(At(level, 0, 0));
+			level.Reshuffle();
+			Assert.Equal(new[] { 0, 1, 1, 2, 2 }, level.remainingTiles.Select(t => t.iconNumber).OrderBy(i => i));
+			Assert.Equal(1, level.reshufflesCount);
+			level.Complete();
+			Assert.Equal(Level.FinishReason.Success, level.finishReason);
+			Assert.Empty(level.remainingTiles);
+		}
 	}
 }

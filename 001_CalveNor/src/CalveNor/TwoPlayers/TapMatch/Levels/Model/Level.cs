@@ -44,6 +44,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal int initialTriplesCount;
         internal LevelInitializer levelInitializer;
         internal bool debugInfo;
+        internal static Random Random = new Random();
 
         internal int MaxStackSize { get { return this.levelJson.initializeStackSize; } }
 
@@ -133,6 +134,8 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
             if (this.finished || !tile.isAccessible) {
                 return false;
             }
+            LevelStack.Entry entry = new LevelStack.Entry { stackedTile = tile, stackLayerIndex = tile.layer.index };
+            this.stack.entries.Add(entry);
             tile.removed = true;
             this.stack.tiles.Add(tile);
             List<Tile> alike = this.stack.tiles.Where(t => t.iconNumber == tile.iconNumber).ToList();
@@ -140,6 +143,9 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
                 foreach (Tile solved in alike) {
                     solved.solved = true;
                     this.stack.tiles.Remove(solved);
+                    if (solved != tile) {
+                        entry.solvedStates.Add(new LevelStack.Entry.TileState { tile = solved, layerIndex = solved.layer.index });
+                    }
                 }
             }
             this.CheckLevelCompleted();
@@ -152,6 +158,50 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
             } else if (this.stack.tiles.Count >= this.MaxStackSize) {
                 this.Finish(FinishReason.StackIsFull);
             }
+        }
+
+        /// <summary>
+        /// The Back power: undoes the last stacked tile; tiles that step solved return to the board.
+        /// </summary>
+        internal bool Back() {
+            if (this.finished || this.stack.entries.Count == 0) {
+                return false;
+            }
+            LevelStack.Entry entry = this.stack.entries[this.stack.entries.Count - 1];
+            this.stack.entries.Remove(entry);
+            foreach (LevelStack.Entry.TileState solvedState in entry.solvedStates) {
+                solvedState.tile.solved = false;
+                solvedState.tile.PutBack(solvedState.layerIndex);
+            }
+            this.stack.tiles.Remove(entry.stackedTile);
+            entry.stackedTile.solved = false;
+            entry.stackedTile.PutBack(entry.stackLayerIndex);
+            return true;
+        }
+
+        /// <summary>
+        /// The Reshuffle power: the icons of the tiles left on the board change places.
+        /// </summary>
+        internal void Reshuffle() {
+            List<int> iconNumbers = this.remainingTiles.Select(t => t.iconNumber).OrderBy(i => Random.Next()).ToList();
+            for (int i = 0; i < iconNumbers.Count; i++) {
+                this.remainingTiles[i].iconNumber = iconNumbers[i];
+                this.remainingTiles[i].TriggerUpdated();
+            }
+            this.reshufflesCount++;
+        }
+
+        /// <summary>
+        /// The Complete power: every tile left, on the board and in the tray, is solved; the level is won.
+        /// </summary>
+        internal void Complete() {
+            foreach (Tile tile in this.remainingTiles.ToList()) {
+                tile.removed = true;
+                tile.solved = true;
+            }
+            this.stack.tiles.Clear();
+            this.stack.entries.Clear();
+            this.CheckLevelCompleted();
         }
 
         void Finish(FinishReason reason) {
