@@ -24,7 +24,7 @@ namespace CalveNor.Scenes
 			("cardParty", "Card Party", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("ludo", "Ludo", g => { g.isTwoPlayer = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("waterSort", "Water Sort", g => { g.isLevelBased = true; g.difficultyKey = g.id + "_difficulty"; }),
-			("battleship", "Battleship", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("battleship", "Battleship", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("dotsBoxes", "Dots and Boxes", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("hearts", "Hearts", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("mancala", "Mancala", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),

@@ -121,6 +121,7 @@ public class Shaker : MonoBehaviour
 
     public void Attiva() => attivo = true;
     public void Disattiva() => attivo = false;
+    public void Shake() => OneShot();
 
     #region AGGIUNGI RIMUOVI ONESHOT
     public void OneShot(OneShotShake oneShot)

@@ -202,6 +202,8 @@ public class SquashStretch : MonoBehaviour
 		this.StartCoroutine(PlayOneShotCoroutine());
 	}
 
+	public void Squash() => PlayOneShot();
+
 
 	IEnumerator PlayOneShotCoroutine()
 	{

@@ -553,6 +553,10 @@ public class Tocco
 	[Token(Token = "0x4000545")]
 	public float tempoFineTocco;
 
+	/// <summary>Screen position of the touch, and its phase: ended once released or cancelled.</summary>
+	public Vector3 position => posizioneDelCursore;
+	public CalveNor.Utility.EnumTouchPhase Phase => tempoFineTocco > 0f ? CalveNor.Utility.EnumTouchPhase.END : tempoTocco > 0f ? CalveNor.Utility.EnumTouchPhase.KEEP : CalveNor.Utility.EnumTouchPhase.START;
+
 	[Token(Token = "0x4000546")]
 	[FieldOffset(Offset = "0x124")]
 	public float distanzaPercorsaWorld;

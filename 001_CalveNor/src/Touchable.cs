@@ -43,6 +43,9 @@ public class Touchable : JTouchable
 
 	public bool IsUI => isUI;
 
+	/// <summary>Drops the touches on it, so no release or tap follows.</summary>
+	public void CancelClick() => CancellaTuttiTocchi();
+
 	private void Start()
 	{
 		PrendiReference();

@@ -179,6 +179,15 @@ public class Transizione : MonoBehaviour
     #region APPARI/SCOMPARI
     public void BottoneAppari() { Appari(); }
     public void BottoneScompari() { Scompari(); }
+    // Battleship's names for the same: show and hide animated (Show also as a coroutine step) or at once, and a move.
+    public float durata = 0.2f;
+    public System.Collections.IEnumerator Show() { Appari(); return new object[0].GetEnumerator(); }
+    public void Hide() { Scompari(); }
+    public void ShowNoFade() { gameObject.SetActive(true); }
+    public void HideNoFade() { gameObject.SetActive(false); }
+    public void SetActive(bool active) { gameObject.SetActive(active); }
+    public void Transition(int stato) { if (stato > 0) Appari(); else Scompari(false); }
+    public void InterpretaTransizione(Transform bersaglio, Vector3 posizione, float tempo) { bersaglio.DOMove(posizione, tempo); }
     public void Appari() { Appari(null); }
     public void Appari(Action callbackAppariRuntime = null)
     {

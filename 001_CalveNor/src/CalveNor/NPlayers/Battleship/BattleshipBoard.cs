@@ -109,7 +109,7 @@ namespace CalveNor.NPlayers.Battleship
 				{
 					// World offset is centred on the board: with BoardSize 10x10 and CellSize 1,
 					// cell (0,0) sits at (-5,-5) and cell (9,9) at (4,4).
-					BattleshipCell item = new BattleshipCell((new Vector2(i2, i) - this._controller.BoardSize / 2f) * this._controller.CellSize, new Vector2(i2, i), this, this._controller);
+					BattleshipCell item = this._controller.CreateCell((new Vector2(i2, i) - this._controller.BoardSize / 2f) * this._controller.CellSize, new Vector2(i2, i), this);
 					item.IsEmpty = true;
 					item.Board = this;
 					this._cells[i].Add(item);
@@ -131,7 +131,7 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			// Fades the board sprite alpha from 1 to 0 over 0.3 seconds, matching the 0.3 second
 			// fade given to each ship renderer below.
-			Tween t = DOTween.To((float x) => this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, x), 1f, 0f, 0.3f);
+			DG.Tweening.Tween t = DOTween.To((float x) => this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, x), 1f, 0f, 0.3f);
 			for (int num = 0; num < this._controller.BoardSize.y; num++)
 			{
 				for (int num2 = 0; num2 < this._controller.BoardSize.x; num2++)
@@ -242,7 +242,7 @@ namespace CalveNor.NPlayers.Battleship
 		public bool ValidateShip(Vector2 size, int x, int y)
 		{
 			bool result = true;
-			float num = 0f;
+			float num = 1f;
 			float num2;
 			float num3;
 			float num4;
@@ -552,9 +552,9 @@ namespace CalveNor.NPlayers.Battleship
 		public void AddShip(BattleshipShip ship, Vector2 position)
 		{
 			int num = (int)(position.x - ship.BoardSize.x / 2f);
-			int num2 = (int)(position.x - ship.BoardSize.x / 2f);
+			int num2 = (int)(position.x + ship.BoardSize.x / 2f) - 1;
 			int num3 = (int)(position.y - ship.BoardSize.y / 2f);
-			int num4 = (int)(position.y - ship.BoardSize.y / 2f);
+			int num4 = (int)(position.y + ship.BoardSize.y / 2f) - 1;
 			if (num < 0 || num2 >= (int)this._controller.BoardSize.x || num3 < 0 || num4 >= (int)this._controller.BoardSize.y)
 			{
 				return;
@@ -586,9 +586,9 @@ namespace CalveNor.NPlayers.Battleship
 			{
 				return;
 			}
-			for (int i = (int)(ship.BoardCoordinate.x - ship.BoardSize.x / 2f); i <= (int)(ship.BoardCoordinate.x - ship.BoardSize.x / 2f); i++)
+			for (int i = (int)(ship.BoardCoordinate.x - ship.BoardSize.x / 2f); i <= (int)(ship.BoardCoordinate.x + ship.BoardSize.x / 2f) - 1; i++)
 			{
-				for (int j = (int)(ship.BoardCoordinate.y - ship.BoardSize.y / 2f); j <= (int)(ship.BoardCoordinate.y - ship.BoardSize.y / 2f); j++)
+				for (int j = (int)(ship.BoardCoordinate.y - ship.BoardSize.y / 2f); j <= (int)(ship.BoardCoordinate.y + ship.BoardSize.y / 2f) - 1; j++)
 				{
 					this._cells[j][i].IsEmpty = true;
 				}
@@ -796,7 +796,7 @@ namespace CalveNor.NPlayers.Battleship
 
 		public void RevealAllShipsAnimated(float opacity = 1f)
 		{
-			Tween t = DOTween.To(delegate(float value)
+			DG.Tweening.Tween t = DOTween.To(delegate(float value)
 			{
 				Color color = this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().color;
 				color.a = value;
@@ -814,7 +814,7 @@ namespace CalveNor.NPlayers.Battleship
 				while (enumerator.MoveNext())
 				{
 					BattleshipCell battleshipCell = enumerator.Current;
-					if (!battleshipCell.ShipRef.IsHit)
+					if (!battleshipCell.IsEmpty && !battleshipCell.ShipRef.IsHit)
 					{
 						battleshipCell.ShipRef.BattleShipRender.color = new Color(1f, 1f, 1f, 0f);
 						battleshipCell.ShipRef.BattleShipRender.enabled = true;

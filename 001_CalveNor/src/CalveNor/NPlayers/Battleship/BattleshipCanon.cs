@@ -60,6 +60,14 @@ namespace CalveNor.NPlayers.Battleship
 			}
 		}
 
+		/// <summary>The ball's point on an arc from start to end, as far along as the straight move has brought it; the arc peaks at a quarter of the way's length.</summary>
+		public static Vector3 GetArchPosition(Transform start, Transform end, Vector3 position)
+		{
+			float length = Vector3.Distance(start.position, end.position);
+			float t = length > 0f ? Mathf.Clamp01(Vector3.Distance(start.position, position) / length) : 1f;
+			return Vector3.Lerp(start.position, end.position, t) + Vector3.up * Mathf.Sin(t * Mathf.PI) * length * 0.25f;
+		}
+
 		private void Awake()
 		{
 			// A single cannonball is spawned once and reused for every shot, starting hidden at
@@ -88,7 +96,7 @@ namespace CalveNor.NPlayers.Battleship
 			// The target keeps the cannon's own height, so the cannon turns only around the
 			// vertical axis.
 			Vector3 vector = new Vector3(target.position.x, base.transform.position.y, target.position.z);
-			Tween tween = base.transform.DOLookAt(vector, this._lookAtAnimationTime, AxisConstraint.None, new Vector3?(Vector3.up));
+			DG.Tweening.Tween tween = base.transform.DOLookAt(vector, this._lookAtAnimationTime, AxisConstraint.None, new Vector3?(Vector3.up));
 			tween.SetDelay(0.2f);
 			tween.OnComplete(delegate()
 			{
@@ -116,7 +124,7 @@ namespace CalveNor.NPlayers.Battleship
 			// Reparenting the ball to the cannon's parent keeps its flight from following the
 			// cannon's own movement.
 			this._canonball.transform.SetParent(this.transform.parent);
-			Tween tween = null;
+			DG.Tweening.Tween tween = null;
 			tween = this._canonball.transform.DOMove(endPoint.position, this._canonballAirTime, false).OnUpdate(delegate()
 			{
 				if (endPoint == null)

@@ -1,4 +1,5 @@
 using CalveNor.Utility;
+using CalveNor.NPlayers.Battleship.Placement;
 using UnityEngine;
 
 namespace CalveNor.NPlayers.Battleship
@@ -28,9 +29,34 @@ namespace CalveNor.NPlayers.Battleship
 		private bool _interactable;
 		private ControllerBattleship _controller;
 
-		public bool IsEmpty => _isEmpty;
+		public bool IsEmpty { get => _isEmpty; set => _isEmpty = value; }
 		public Vector2 Position => transform.position;
 		public bool HasBeenHit { get => _hasBeenHit; set => _hasBeenHit = value; }
+		public bool IsHit => _hasBeenHit;
+		public BattleshipBoard Board { get; set; }
+		/// <summary>The board ship lying on this cell.</summary>
+		public BattleshipShip ship;
+		public BattleshipShip ShipRef { get => ship; set => ship = value; }
+		public BattleshipPlacementShip PlacementShip { get; set; }
+		public SpriteRenderer Render => _spriteRenderer;
+		public BoxCollider2D Collider => _collider;
+		public bool IsAvailable { get; private set; } = true;
+
+		public void SetAvailability(bool available)
+		{
+			IsAvailable = available;
+		}
+
+		/// <summary>Cells held by a ship show they are taken; the others stay white.</summary>
+		public void SetColorValidation()
+		{
+			SetRenderColor(ship != null ? Color.gray : Color.white);
+		}
+
+		public void SetColorNeutral()
+		{
+			SetRenderColor(Color.white);
+		}
 		private float Scale => transform.localScale.x;
 
 
@@ -43,7 +69,7 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			_controller = controller;
 			transform.gameObject.name = $"Cell {x}-{y}";
-			SetGraphicsEnabled(false);
+			SetActive(false);
 		}
 
 		public void SetIsEmpty(bool isEmpty)
@@ -58,7 +84,7 @@ namespace CalveNor.NPlayers.Battleship
 			_spriteRenderer.color = interactable ? Color.white : Color.gray;
 		}
 
-		public void SetGraphicsEnabled(bool enabled)
+		public void SetActive(bool enabled)
 		{
 			_spriteRenderer.enabled = enabled;
 			_collider.enabled = enabled;
@@ -68,7 +94,7 @@ namespace CalveNor.NPlayers.Battleship
 				_hitMark.enabled = false;
 		}
 
-		public void SetColor(Color color)
+		public void SetRenderColor(Color color)
 		{
 			_spriteRenderer.color = color;
 		}

@@ -125,7 +125,7 @@ namespace CalveNor.NPlayers.Battleship
 				}
 				return;
 			}
-			_playerPanels[(int)player].uiShips[shipIndex].SetShipEnabled(enabled);
+			_playerPanels[(int)player].GetComponent<UIGameplayPlayerContainer>().uiShips[shipIndex].SetShipEnabled(enabled);
 		}
 
 		public void SetShipColor(Player player, int shipIndex, Color color)
@@ -135,7 +135,7 @@ namespace CalveNor.NPlayers.Battleship
 				_1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex].SetColor(color);
 				return;
 			}
-			_playerPanels[(int)player].uiShips[shipIndex].SetColor(color);
+			_playerPanels[(int)player].GetComponent<UIGameplayPlayerContainer>().uiShips[shipIndex].SetColor(color);
 		}
 
 		/// <summary>
@@ -143,7 +143,7 @@ namespace CalveNor.NPlayers.Battleship
 		/// </summary>
 		public void SetAllShipsColor(Player player, Color color)
 		{
-			foreach (var ship in _playerPanels[(int)player].uiShips)
+			foreach (var ship in _playerPanels[(int)player].GetComponent<UIGameplayPlayerContainer>().uiShips)
 				ship.SetColor(color);
 		}
 
@@ -154,7 +154,7 @@ namespace CalveNor.NPlayers.Battleship
 				_1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex].PlaySinkEffect();
 				return;
 			}
-			_playerPanels[(int)player].uiShips[shipIndex].PlaySinkEffect();
+			_playerPanels[(int)player].GetComponent<UIGameplayPlayerContainer>().uiShips[shipIndex].PlaySinkEffect();
 		}
 	}
 }

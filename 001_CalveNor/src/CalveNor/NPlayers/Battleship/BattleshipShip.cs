@@ -1,4 +1,7 @@
+using System;
 using System.Collections;
+using CalveNor.Shared.NPlayers.Enums;
+using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,7 +28,58 @@ namespace CalveNor.NPlayers.Battleship
 		private bool _isDestroyed;
 
 		public float Size => _size;
-		public int ID => _id;
+		public int Id => _id;
+		public bool EvenSize => _size % 2 == 0;
+		public event Action onMove;
+		public event Action onReveal;
+		/// <summary>The board this ship lies on, its cells there (by column and row) and the cells it covers in board units.</summary>
+		public BattleshipBoard Board { get; set; }
+		public BattleshipCell Cell { get; set; }
+		public BattleshipCell First { get; set; }
+		public BattleshipCell[,] BattleShipCells { get; set; } = new BattleshipCell[0, 0];
+		public Vector2 BoardCoordinate { get; set; }
+		public Vector2 Position { get; set; }
+		public Vector2 BoardSize => GetSizeWithRotation(_rotation * 90);
+		public BattleshipShipDirection Direction => _rotation % 2 == 0 ? BattleshipShipDirection.VERTICAL : BattleshipShipDirection.HORIZONTAL;
+		public bool IsHit => HasBeenHit;
+		public bool IsHidden => !HasBeenHit;
+		public SpriteRenderer Render => _graphics;
+		public SpriteRenderer BattleShipRender => _graphics;
+		/// <summary>From the first cell to the ship's centre.</summary>
+		public Vector3 PositionOffset => (Vector3)(BoardSize - Vector2.one) / 2f * _controller.CellSize;
+
+		public Vector2 GetSizeWithRotation(int rotation)
+		{
+			return rotation % 180 == 0 ? new Vector2(1, _size) : new Vector2(_size, 1);
+		}
+
+		public void HideRenderer(float time)
+		{
+			_graphics.DOFade(0f, time);
+		}
+
+		/// <summary>Lays the ship on its board at BoardCoordinate and takes the cells it covers.</summary>
+		public void AddPlacedCells()
+		{
+			Board.AddShip(this, BoardCoordinate);
+			List<BattleshipCell> cells = new List<BattleshipCell>();
+			foreach (BattleshipCell cell in BattleShipCells)
+				cells.Add(cell);
+			SetCells(cells);
+			transform.position = (Vector3)(cells[0].Position + cells[cells.Count - 1].Position) / 2f;
+			onMove?.Invoke();
+		}
+
+		public void RemoveCells()
+		{
+			Board.RemoveShip(this);
+		}
+
+		public void Reveal()
+		{
+			SetActive(true, true);
+			onReveal?.Invoke();
+		}
 		/// <summary>
 		/// Even rotations lie along y, odd along x; the length is in the axis the ship spans.
 		/// </summary>
@@ -82,7 +136,7 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			_controller = controller;
 			// Without a given rotation one of the four quarter turns is picked at random.
-			_rotation = rotation ?? Random.Range(0, 4);
+			_rotation = rotation ?? UnityEngine.Random.Range(0, 4);
 			// Negative Z angles make each step a clockwise quarter turn.
 			_graphicsContainer.transform.localRotation = Quaternion.Euler(0, 0, _rotation * -90);
 		}

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using CalveNor.Shared.NPlayers;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,6 +12,10 @@ namespace CalveNor.NPlayers.Battleship
         /// Indexes match the order of this list as assigned in the Inspector.
         /// </summary>
         [SerializeField] private List<Image> _ships;
+        public Player player;
+        public Transizione panel;
+
+        public List<Image> uiShips => _ships;
 
         public void SetShipActive(int index, bool active)
         {
@@ -44,6 +50,26 @@ namespace CalveNor.NPlayers.Battleship
 
         public void PlaySinkEffect(int  index)
         {
+            _ships[index].PlaySinkEffect();
+        }
+    }
+
+    /// <summary>A ship's icon in the game UI: shown, tinted, and sunk (it fades and turns grey).</summary>
+    public static class UIShipIcon
+    {
+        public static void SetShipEnabled(this Image icon, bool enabled)
+        {
+            icon.enabled = enabled;
+        }
+
+        public static void SetColor(this Image icon, Color color)
+        {
+            icon.color = color;
+        }
+
+        public static void PlaySinkEffect(this Image icon)
+        {
+            icon.DOColor(new Color(0.5f, 0.5f, 0.5f, 0.5f), 0.3f);
         }
     }
 }

@@ -58,9 +58,21 @@ namespace CalveNor.NPlayers.Battleship.Placement
         // ========================================================================================
         
         // === Animations =========================================================================
-        private Tween _positionTween;
+        private DG.Tweening.Tween _positionTween;
         private int _baseSortingOrder;
         // ========================================================================================
+
+        // The pose validated last, and where this piece lies on the board in cells.
+        private Vector3 _lastPosition;
+        private int _lastRotation;
+        public BattleshipCoordinate coordinate;
+        public BattleshipCoordinate boardSize;
+        public List<BattleshipCell> tiles = new List<BattleshipCell>();
+
+        public struct BattleshipCoordinate
+        {
+            public int X, Y;
+        }
 
         #endregion
         
@@ -324,7 +336,7 @@ namespace CalveNor.NPlayers.Battleship.Placement
         {
             if (IsPlaced == true)
             {
-                _editElements.SetRotateArrowUpElementColor(color);
+                _editElements.SetArrowColorUp(color);
             }
         }
 
@@ -332,7 +344,7 @@ namespace CalveNor.NPlayers.Battleship.Placement
         {
             if (IsPlaced == true)
             {
-                _editElements.SetRotateArrowDownElementColor(color);
+                _editElements.SetArrowColorDown(color);
             }
         }
         // ==========================================================================================
@@ -891,6 +903,18 @@ namespace CalveNor.NPlayers.Battleship.Placement
         private void StopDragging()
         {
             CancelDrag();
+        }
+
+        private bool IsVertical(int rotation)
+        {
+            return rotation % 180 == 0;
+        }
+
+        // The board ship this piece stands for has moved: the piece goes with it.
+        private void OnReferenceShipMoved()
+        {
+            transform.position = _referenceShip.transform.position - PositionOffset;
+            SetColorValidation();
         }
     }
 

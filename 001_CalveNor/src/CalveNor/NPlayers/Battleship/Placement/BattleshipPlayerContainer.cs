@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using CalveNor.NPlugin.Utilities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,8 +42,8 @@ namespace CalveNor.NPlayers.Battleship.Placement
         /// Tweens and callbacks are stored separately for each message, so the first and second
         /// messages can be tracked independently.
         /// </summary>
-        private Tween _1stMessageDelay;
-        private Tween _2ndMessageDelay;
+        private DG.Tweening.Tween _1stMessageDelay;
+        private DG.Tweening.Tween _2ndMessageDelay;
         private Action _1stMessageCallback;
         private Action _2ndMessageCallback;
 
@@ -60,46 +59,66 @@ namespace CalveNor.NPlayers.Battleship.Placement
 
         public void Initialize(ControllerBattleship controller)
         {
+            _controller = controller;
+            _okButton.onClick.AddListener(_controller.ConfirmPlacement);
+            _randomButton.onClick.AddListener(RandomButtonClicked);
+            _clearButton.onClick.AddListener(ClearPlacedShips);
         }
 
         public void RandomButtonClicked()
         {
+            _controller.RandomPlacement();
         }
         
         public void ClearPlacedShips()
         {
+            _controller.ClearPlacedShips();
         }
 
         public void SetShipsContainerEnabled(bool enabled)
         {
+            gameObject.SetActive(enabled);
+            _shipsContainer.SetActive(enabled);
         }
         
         public void SetOkButtonEnabled(bool enabled)
         {
+            _okButton.interactable = enabled;
         }
         
         public void SetRandomButtonInteractable(bool interactable)
         {
+            _randomButton.interactable = interactable;
         }
 
         public void SetBotMessageActive(bool active)
         {
+            _botMessage.SetActive(active);
         }
 
         public void SetTimerText(string text)
         {
+            _timerText.text = text;
         }
 
         public void SetAllSetText(bool isFirstPlayer)
         {
+            _allSet1stPlayerText.SetActive(isFirstPlayer);
+            _allSet2ndPlayerText.SetActive(!isFirstPlayer);
         }
 
         public void Show1stPlayerMessage(float time, Action callback)
         {
+            _1stPlayerMessage.SetActive(true);
+            _1stMessageCallback = callback;
+            _1stMessageDelay = DOTween.To(t => _1stPlayerMessageTimeText.text = Mathf.CeilToInt(t).ToString(), time, 0f, time).OnComplete(SkipButtonClicked1);
         }
 
         public void Show2ndPlayerMessage(float time, Action callback)
         {
+            _2ndPlayerMessage.SetActive(true);
+            _2ndMessageCallback = callback;
+            _2ndMessageDelay = DOTween.To(t => _2ndPlayerMessageTimeText.text = Mathf.CeilToInt(t).ToString(), time, 0f, time).OnComplete(SkipButtonClicked2);
         }
 
         /// <summary>
@@ -107,10 +126,20 @@ namespace CalveNor.NPlayers.Battleship.Placement
         /// </summary>
         public void SkipButtonClicked1()
         {
+            _1stMessageDelay?.Kill();
+            _1stPlayerMessage.SetActive(false);
+            Action callback = _1stMessageCallback;
+            _1stMessageCallback = null;
+            callback?.Invoke();
         }
         
         public void SkipButtonClicked2()
         {
+            _2ndMessageDelay?.Kill();
+            _2ndPlayerMessage.SetActive(false);
+            Action callback = _2ndMessageCallback;
+            _2ndMessageCallback = null;
+            callback?.Invoke();
         }
     }
 }

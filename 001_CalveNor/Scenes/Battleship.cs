@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using CalveNor.NPlayers.Battleship;
+using CalveNor.NPlayers.Battleship.Placement;
+using CalveNor.Shared.NPlayers;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static CalveNor.Scenes.Make;
+
+namespace CalveNor.Scenes
+{
+	/// <summary>
+	/// The Battleship prefab, Games/battleship: the controller with its camera, Red's board (BoardRed, below) and
+	/// Blue's (BoardBlue, above), 8 x 8 cells of 100 px ("Cell X-Y" once built), a fleet of four ships (4, 3, 3, 2),
+	/// the placement UI (Canvas/Placement/Player1|Player2 with OK, Random, Clear) and the game UI's ship icons.
+	/// </summary>
+	static class Battleship
+	{
+		const float CellSize = 100f;
+
+		static void Register()
+		{
+			Resources.AddPrefab("Games/battleship", Build);
+		}
+
+		static GameObject Build()
+		{
+			GameObject root = new GameObject("battleship");
+			root.AddComponent<AtmosRef>();
+			ControllerBattleship controller = root.AddComponent<ControllerBattleship>();
+			GameObject camera = Child(root, "Camera", new Vector3(540f, 960f, -10f));
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>().orthographic = true;
+			Set(controller, "_difficultySettings", new BattleshipDifficultySettings { CellSize = CellSize });
+			Set(controller, "_boardContainers", new List<Transform> { Board(root, "BoardRed", 500f), Board(root, "BoardBlue", 1450f) });
+			Set(controller, "_music", Child(root, "Music", Vector3.zero));
+
+			GameObject templates = Child(root, "Templates", Vector3.zero);
+			templates.SetActive(false);
+			Set(controller, "_cellPrefab", Cell(templates));
+			List<BattleshipShip> ships = new List<BattleshipShip>();
+			foreach (int size in new[] { 4, 3, 3, 2 })
+				ships.Add(Ship(templates, ships.Count, size));
+			Set(controller, "_ships", ships);
+			Set(controller, "_canons", new List<BattleshipCanon>());
+
+			GameObject canvas = Ui("Canvas", root.transform, 1080f, 1920f, typeof(Canvas));
+			Set(controller, "_placementUI", PlacementUI(canvas.transform));
+			Set(controller, "_gameUI", GameUI(canvas.transform));
+			return root;
+		}
+
+		static Transform Board(GameObject root, string name, float y)
+		{
+			GameObject board = Child(root, name, new Vector3(540f + CellSize / 2f, y));
+			foreach (string part in new[] { "Board", "Mask" })
+				Child(board, part, Vector3.zero).AddComponent<SpriteRenderer>().sprite = Sprite("battleship_" + part);
+			return board.transform;
+		}
+
+		static BattleshipCell Cell(GameObject templates)
+		{
+			GameObject go = Child(templates, "Cell", Vector3.zero);
+			BattleshipCell cell = go.AddComponent<BattleshipCell>();
+			Set(cell, "_spriteRenderer", Renderer(go, "battleship_cell"));
+			go.GetComponent<SpriteRenderer>().sprite = UnityEngine.Sprite.Create(null, new Rect(0f, 0f, CellSize, CellSize), new Vector2(0.5f, 0.5f), 1f);
+			Set(cell, "_collider", go.AddComponent<BoxCollider2D>());
+			go.GetComponent<BoxCollider2D>().size = new Vector2(CellSize, CellSize);
+			Touchable touchable = go.AddComponent<Touchable>();
+			touchable.layerMask = ~0;
+			touchable.tapTimeThreshold = 0.3f;
+			touchable.longPressTimeThreshold = 0.5f;
+			touchable.doubleTapTimeThreshold = 0.3f;
+			touchable.doubleTapDistanceThreshold = 0.05f;
+			touchable.dragDistanceThreshold = 0.005f;
+			touchable.onRelease.AddPersistentListener(cell, "OnTouch");
+			Set(cell, "_touchable", touchable);
+			GameObject mark = Child(go, "HitMark", Vector3.zero);
+			Set(cell, "_hitMark", Renderer(mark, "battleship_hitMark"));
+			mark.GetComponent<SpriteRenderer>().enabled = false;
+			Set(cell, "_hitMarkTransition", mark.AddComponent<Transizione>());
+			Set(cell, "_hitMarkFire", Child(go, "Fire", Vector3.zero).AddComponent<ParticleSystem>());
+			Set(cell, "_hitMarkSmoke", Child(go, "Smoke", Vector3.zero).AddComponent<ParticleSystem>());
+			GameObject sink = Child(go, "Sink", Vector3.zero);
+			sink.SetActive(false);
+			Set(cell, "_shipSinkEffect", sink);
+			return cell;
+		}
+
+		static BattleshipShip Ship(GameObject templates, int id, int size)
+		{
+			GameObject go = Child(templates, "Ship" + id, Vector3.zero);
+			BattleshipShip ship = go.AddComponent<BattleshipShip>();
+			Set(ship, "_size", (float)size);
+			Set(ship, "_id", id);
+			GameObject graphics = Child(go, "Graphics", Vector3.zero);
+			Set(ship, "_graphicsContainer", graphics.transform);
+			Set(ship, "_graphics", Renderer(graphics, "battleship_ship" + size));
+			Set(ship, "_transition", go.AddComponent<Transizione>());
+			return ship;
+		}
+
+		static BattleshipPlacementUI PlacementUI(Transform canvas)
+		{
+			GameObject go = Ui("Placement", canvas, 1080f, 1920f);
+			BattleshipPlacementUI ui = go.AddComponent<BattleshipPlacementUI>();
+			Set(ui, "_player1Container", PlayerContainer(go.transform, "Player1"));
+			Set(ui, "_player2Container", PlayerContainer(go.transform, "Player2"));
+			Set(ui, "_timeOutMessageTime", 1f);
+			Set(ui, "_allSetMessageTime", 1f);
+			return ui;
+		}
+
+		static BattleshipPlayerContainer PlayerContainer(Transform parent, string name)
+		{
+			GameObject go = Ui(name, parent, 1080f, 300f);
+			BattleshipPlayerContainer container = go.AddComponent<BattleshipPlayerContainer>();
+			foreach (string button in new[] { "OK", "Random", "Clear" })
+				Set(container, "_" + button.ToLower() + "Button", Ui(button, go.transform, 200f, 100f, typeof(Image), typeof(Button)).GetComponent<Button>());
+			Set(container, "_timerText", Text("Timer", go.transform, ""));
+			Set(container, "_shipsContainer", Ui("Ships", go.transform, 1080f, 200f, typeof(Transizione)).GetComponent<Transizione>());
+			Set(container, "_shipSlots", new List<RectTransform>());
+			foreach (string message in new[] { "_timeOutMessage", "_allSetMessage" })
+				Set(container, message, Ui(message.Trim('_'), go.transform, 600f, 200f, typeof(Transizione)).GetComponent<Transizione>());
+			foreach (string message in new[] { "_allSet1stPlayerText", "_allSet2ndPlayerText", "_botMessage", "_1stPlayerMessage", "_2ndPlayerMessage" })
+			{
+				GameObject text = Text(message.Trim('_'), go.transform, message.Trim('_')).gameObject;
+				text.SetActive(false);
+				Set(container, message, text);
+			}
+			Set(container, "_1stPlayerMessageTimeText", Text("1stPlayerMessageTime", go.transform, ""));
+			Set(container, "_2ndPlayerMessageTimeText", Text("2ndPlayerMessageTime", go.transform, ""));
+			return container;
+		}
+
+		static BattleshipGameUI GameUI(Transform canvas)
+		{
+			GameObject go = Ui("GameUI", canvas, 1080f, 1920f);
+			BattleshipGameUI ui = go.AddComponent<BattleshipGameUI>();
+			Set(ui, "_separator", Ui("Separator", go.transform, 1080f, 10f, typeof(Transizione)).GetComponent<Transizione>());
+			Set(ui, "_playerPanels", new List<Transizione>());
+			Set(ui, "_uiShipsContainer", (RectTransform)Ui("Ships", go.transform).transform);
+			List<UIGameplayPlayerContainer> containers = new List<UIGameplayPlayerContainer>();
+			foreach (Player player in new[] { Player.Red, Player.Blue })
+			{
+				GameObject panel = Ui(player + "Ships", go.transform, 1080f, 100f, typeof(Transizione));
+				UIGameplayPlayerContainer container = panel.AddComponent<UIGameplayPlayerContainer>();
+				container.player = player;
+				container.panel = panel.GetComponent<Transizione>();
+				List<Image> icons = new List<Image>();
+				for (int i = 0; i < 4; i++)
+					icons.Add(Ui("Ship" + i, panel.transform, 100f, 50f, typeof(Image)).GetComponent<Image>());
+				Set(container, "_ships", icons);
+				containers.Add(container);
+			}
+			Set(ui, "_1v1uiShipsContainer", containers);
+			return ui;
+		}
+
+		static SpriteRenderer Renderer(GameObject go, string sprite)
+		{
+			SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
+			renderer.sprite = Sprite(sprite);
+			return renderer;
+		}
+
+		static GameObject Child(GameObject parent, string name, Vector3 position)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			go.transform.position = position;
+			return go;
+		}
+	}
+}
