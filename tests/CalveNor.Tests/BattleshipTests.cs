@@ -53,5 +53,67 @@ namespace CalveNor.Tests
 			Assert.Equal(4L, game.GetPlayerScore(Player.Red));
 			Assert.Equal(1, UserInterface_Abstract.singolo.vittorie[Player.Red]);
 		}
+
+		static BattleshipCell Cell(BattleshipBoard board, int x, int y) => board.Cells[y][x];
+
+		[Fact]
+		public void AShipFitsOnlyInsideTheGridOnFreeCells()
+		{
+			StartGame();
+			BattleshipBoard red = game.GetBoard(Player.Red);
+			// A ship of length 4 at (1, 2) lies on column 0, rows 0 to 3.
+			Assert.True(red.ValidateShip(new Vector2(1, 4), 1, 2));
+			Assert.False(red.ValidateShip(new Vector2(1, 4), 1, 7));
+			Assert.False(red.ValidateShip(new Vector2(4, 1), 0, 1));
+
+			Tap("Canvas/Placement/Player1/Random");
+			BattleshipCell taken = red.AllCells.First(c => !c.IsEmpty);
+			BattleshipCell free = red.AllCells.First(c => c.IsEmpty);
+			Assert.False(red.ValidateShip(Vector2.one, red.AllCells.IndexOf(taken) % 8 + 1, red.AllCells.IndexOf(taken) / 8 + 1));
+			Assert.True(red.ValidateShip(Vector2.one, red.AllCells.IndexOf(free) % 8 + 1, red.AllCells.IndexOf(free) / 8 + 1));
+		}
+
+		[Fact]
+		public void AShotIsAMissAHitOrOnTheLastCellASink()
+		{
+			StartGame(false);
+			Tap("Canvas/Placement/Player1/Random");
+			Tap("Canvas/Placement/Player1/OK");
+			Tap("Canvas/Placement/Player2/Random");
+			Tap("Canvas/Placement/Player2/OK");
+			BattleshipBoard red = game.GetBoard(Player.Red), blue = game.GetBoard(Player.Blue);
+			BattleshipShip ship = blue.PlacedShips.Last();
+			List<BattleshipCell> water = red.AllCells.Where(c => c.IsEmpty).ToList();
+
+			Shoot(ship.Cells[0]);
+			Assert.Equal((1, Player.Blue, false), (game.Hits, game.Turn, ship.gameObject.activeSelf));
+			Shoot(ship.Cells[0]);
+			Assert.Equal(Player.Blue, game.Turn);
+			Shoot(water[0]);
+			Assert.Equal((1, Player.Red), (game.Hits, game.Turn));
+			Shoot(ship.Cells[1]);
+
+			Assert.True(ship.IsDestroyed);
+			Assert.True(ship.gameObject.activeSelf);
+			Assert.Equal(1L, game.GetPlayerScore(Player.Red));
+			Assert.False(game.gameWon);
+			Assert.Equal(new[] { Player.Red, Player.Blue, Player.Red, Player.Blue }, view.turns);
+		}
+
+		[Fact]
+		public void TheBotNeverShootsACellTwice()
+		{
+			StartGame();
+			Tap("Canvas/Placement/Player1/Random");
+			Tap("Canvas/Placement/Player1/OK");
+			BattleshipBoard red = game.GetBoard(Player.Red);
+			foreach (BattleshipCell cell in game.GetBoard(Player.Blue).AllCells.Where(c => c.IsEmpty).ToList())
+				if (!game.gameWon)
+					Shoot(cell);
+
+			Assert.True(game.gameWon);
+			Assert.Equal(game.Shots - view.turns.Count(p => p == Player.Blue), red.AllCells.Count(c => c.IsHit));
+			Assert.True(red.PlacedShips.TrueForAll(s => s.IsDestroyed));
+		}
 	}
 }

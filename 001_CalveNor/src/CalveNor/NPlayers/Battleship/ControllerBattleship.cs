@@ -175,7 +175,8 @@ namespace CalveNor.NPlayers.Battleship
 			canTap = !gameView.IsPlayerBot(player);
 			foreach (BattleshipBoard board in _boards.Values)
 				foreach (BattleshipCell cell in board.AllCells)
-					cell.SetInteractable(canTap && board.Owner != player);
+					if (!cell.IsHit)
+						cell.SetInteractable(canTap && board.Owner != player);
 			if (!canTap)
 				StartCoroutine(BotShot());
 		}
@@ -205,6 +206,9 @@ namespace CalveNor.NPlayers.Battleship
 		private void OnShotLanded(BattleshipCell cell)
 		{
 			Player target = cell.Board.Owner.Value;
+			// A shot cell keeps its colour: blue water for a miss, red for a hit.
+			cell.SetInteractable(false);
+			cell.SetRenderColor(cell.IsEmpty ? Color.blue : Color.red);
 			if (cell.IsEmpty)
 			{
 				cell.ShowHitMark(Color.blue);
