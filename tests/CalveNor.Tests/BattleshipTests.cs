@@ -54,8 +54,6 @@ namespace CalveNor.Tests
 			Assert.Equal(1, UserInterface_Abstract.singolo.vittorie[Player.Red]);
 		}
 
-		static BattleshipCell Cell(BattleshipBoard board, int x, int y) => board.Cells[y][x];
-
 		[Fact]
 		public void AShipFitsOnlyInsideTheGridOnFreeCells()
 		{
@@ -65,6 +63,8 @@ namespace CalveNor.Tests
 			Assert.True(red.ValidateShip(new Vector2(1, 4), 1, 2));
 			Assert.False(red.ValidateShip(new Vector2(1, 4), 1, 7));
 			Assert.False(red.ValidateShip(new Vector2(4, 1), 0, 1));
+			// Length 2 at x = 7 lies on columns 6 and 7 only.
+			Assert.True(red.ValidateShip(new Vector2(2, 1), 7, 1));
 
 			Tap("Canvas/Placement/Player1/Random");
 			BattleshipCell taken = red.AllCells.First(c => !c.IsEmpty);
