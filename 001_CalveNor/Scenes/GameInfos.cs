@@ -29,7 +29,7 @@ namespace CalveNor.Scenes
 			("hearts", "Hearts", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("mancala", "Mancala", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("pingPong", "Ping Pong", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
-			("pool", "Pool", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("pool", "Pool", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("slidingPuzzle", "Sliding Puzzle", g => { g.isLevelBased = true; }),
 			("chessPuzzles", "Chess Puzzles", g => { g.isLevelBased = true; }),
 			("flow", "Flow", g => { g.isLevelBased = true; g.difficultyKey = g.id + "_difficulty"; }),

@@ -504,6 +504,8 @@ public class Tocco
 
 	public Vector3 trackedPosition;
 
+	public Vector3 currentGlobalPosition => trackedPosition;
+
 	public Vector3 lastTrackedPosition;
 
 	/// <summary>
@@ -536,6 +538,11 @@ public class Tocco
 	[Token(Token = "0x4000541")]
 	[FieldOffset(Offset = "0x10C")]
 	public bool isDistrutto;
+
+	/// <summary>
+	/// The finger is still down on the object.
+	/// </summary>
+	public bool inTocco => oggettoPremuto && !isDistrutto;
 
 	[Token(Token = "0x4000542")]
 	[FieldOffset(Offset = "0x110")]

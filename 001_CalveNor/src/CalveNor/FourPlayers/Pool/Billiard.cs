@@ -4,7 +4,7 @@ namespace CalveNor.FourPlayers.Pool
 {
     public class Billiard : MonoBehaviour
     {
-        public BilliardType type;
+        public BilliardType billiardType;
         public GameObject shadow;
         public GameObject highlight;
 
@@ -21,16 +21,34 @@ namespace CalveNor.FourPlayers.Pool
         public new Collider2D collider => GetComponent<Collider2D>();
 
         /// <summary>
-        /// The instant argument is ignored, and this hides the highlight just like DisableEffects.
+        /// The instant argument is ignored.
         /// </summary>
         public void EnableEffects(bool instant = true)
         {
-            highlight.SetActive(false);
+            highlight.SetActive(true);
         }
 
         public void DisableEffects()
         {
             highlight.SetActive(false);
+        }
+
+        public void SetPosition(Vector3 position)
+        {
+            transform.position = position;
+        }
+
+        public void SetScale(float scale)
+        {
+            transform.localScale = new Vector3(scale, scale, scale);
+        }
+
+        /// <summary>
+        /// Whether the ball's centre lies within the area's collider.
+        /// </summary>
+        public bool IsInside(Transform area)
+        {
+            return area.GetComponent<Collider2D>().OverlapPoint(transform.position);
         }
     }
 }

@@ -31,6 +31,31 @@ namespace CalveNor.FourPlayers.Pool
             ConfigureBilliardsInLayout();
         }
 
+        /// <summary>
+        /// White and black at their fixed spots, then each colour's count of copies at random spots marked for it.
+        /// </summary>
+        private void ConfigureBilliardsInLayout()
+        {
+            _billiards.Clear();
+            _billiardWhite.SetPosition(GetLayoutPosition(BilliardType.White, out BilliardLayoutPosition _));
+            _billiardBlack.SetPosition(GetLayoutPosition(BilliardType.Black, out BilliardLayoutPosition _));
+            _billiards.Add(_billiardWhite);
+            _billiards.Add(_billiardBlack);
+            SpawnBilliards(_billiardRed, _numberOfRedBilliards);
+            SpawnBilliards(_billiardBlue, _numberOfBlueBilliards);
+            SpawnBilliards(_billiardGreen, _numberOfGreenBilliards);
+            SpawnBilliards(_billiardYellow, _numberOfYellowBilliards);
+        }
+
+        private void SpawnBilliards(Billiard prefab, int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Billiard billiard = Instantiate(prefab, GetLayoutPosition(prefab.billiardType, out BilliardLayoutPosition _), Quaternion.identity, _billiardsContainer);
+                _billiards.Add(billiard);
+            }
+        }
+
         private void SetPrefabsActive(bool active)
         {
             // The ?. operator skips Unity's overloaded null check, so a destroyed but non-null

@@ -11,17 +11,17 @@ public enum BilliardType
 {
 	// Fields
 	[Token(Token = "0x4001168")]
-	RED,
+	Red,
 	[Token(Token = "0x4001169")]
-	BLUE,
+	Blue,
 	[Token(Token = "0x400116A")]
-	GREEN,
+	Green,
 	[Token(Token = "0x400116B")]
-	YELLOW,
+	Yellow,
 	[Token(Token = "0x400116C")]
-	WHITE,
+	White,
 	[Token(Token = "0x400116D")]
-	BLACK,
+	Black,
 	[Token(Token = "0x400116E")]
-	NONE
+	None
 }

@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using CalveNor.FourPlayers.Pool;
-using CalveNor.Shared.Managers;
 using UnityEngine;
 
 namespace CalveNor.FourPlayers.Pool;

@@ -17,7 +17,7 @@ namespace CalveNor.FourPlayers.Pool;
 /// Runs the pool round: turn order, scoring and fouls, CPU shots, and touch aiming for the cue
 /// ball.
 /// </summary>
-public class ControllerPool : LevelController
+public partial class ControllerPool : LevelController
 {
 	[ReadOnly]
 	public Player currentPlayerTurn;
@@ -155,6 +155,11 @@ public class ControllerPool : LevelController
 		{
 			isInputReady = true;
 		}
+		foreach (PoolPlayer seat in playersList)
+		{
+			seat.scoreGoal = playerModeFor2 ? scoreToCompleteFor2Players : (playerModeFor3 ? scoreToCompleteFor3Players : scoreToCompleteFor4Players);
+			seat.currentScore = 0;
+		}
 		if (playing2v2)
 		{
 			ConfigureManager.multiplayer2v2HasStarted = true;
@@ -196,6 +201,7 @@ public class ControllerPool : LevelController
 		if (num == billiards.Count && !IsBilliardTweening())
 		{
 			checkPlayOver = false;
+			ChangeTurn();
 			int num2;
 			if (!doneSomething)
 			{
@@ -205,7 +211,7 @@ public class ControllerPool : LevelController
 				var player = playersList[(int)currentPlayerTurn];
 				// With flag set, currentPlayerTurn + 3 indexes playersList directly, so the list
 				// needs at least currentPlayerTurn + 4 entries.
-				var player2 = playersList[(int)(flag ? (currentPlayerTurn + 3) : (currentPlayerTurn + 1))];
+				var player2 = playersList[flag ? (int)(currentPlayerTurn + 3) : NextIndex(numberOfPlayers, (int)currentPlayerTurn)];
 				if (!flag)
 				{
 					player.isCurrentPlayer = false;
@@ -228,7 +234,15 @@ public class ControllerPool : LevelController
 					endGameManager.MatchWinner(winnerPlayer);
 					return;
 				}
-				ChangeTurn();
+				playersList[num2].isCurrentPlayer = true;
+				if (playersList[num2] is CpuPlayer)
+				{
+					CpuMoveStarted();
+				}
+				else
+				{
+					PlayerMoveStarted();
+				}
 			}
 			else
 			{
@@ -447,6 +461,8 @@ public class ControllerPool : LevelController
 		var player = playersList[(int)currentPlayerTurn];
 		CpuPlayer cpuPlayer = (CpuPlayer)player;
 		Vector2 val = FindBilliardTargetForCPU();
+		scoredWrongBilliard = false;
+		scoredBilliardWhite = false;
 		BilliardWhite whiteControl = billiardWhite.GetComponent<BilliardWhite>();
 		whiteControl.OnFirstBilliardHit += OnFirstBilliardHit;
 		if (!playerModeFor2 || !cpuIsPlaying)
@@ -495,6 +511,16 @@ public class ControllerPool : LevelController
 		// The cue ball is reparented under the current pocket during the shot.
 		billiardWhite.transform.parent = currentPocket.transform;
 		component.AddForce(direction * num);
+		Invoke(nameof(StartCheckPlayOver), 0.1f);
+	}
+
+	/// <summary>
+	/// Arms the settle check once the shot's force has set the cue ball moving, so a shot that pots nothing also
+	/// passes the turn.
+	/// </summary>
+	private void StartCheckPlayOver()
+	{
+		checkPlayOver = true;
 	}
 
 	private void BilliardIncreaseScore(Player player)
@@ -630,6 +656,7 @@ public class ControllerPool : LevelController
 			enqueueableOutcomes.Enqueue(() => pocketOutcome.text = "+! " + ((player.playerState == PlayerState.Red && !cpuIsPlaying) ? "Blue" : "Red") + " !+");
 			enqueueableOutcomes.Enqueue(() => pocketResultText.text = "ENEMY \nBLACK IN! " + ((player.playerState == PlayerState.Red && !cpuIsPlaying) ? "BLUE" : "RED"));
 			SoundManager.PlaySoundOneShotFromLibrary(SFXs.BilliardEnter);
+			BilliardBlackInPocket();
 			break;
 		}
 		// Scoring stops once the player reaches the goal, so a foul at the goal leaves the score
@@ -746,6 +773,7 @@ public class ControllerPool : LevelController
 
 	public void OnKeep(Tocco tocco)
 	{
+		isDragging = tocco.inTocco;
 		if ((playerModeFor2 || playerModeFor3) && cpuCount >= 1)
 		{
 			isInputReady = true;
@@ -824,7 +852,12 @@ public class ControllerPool : LevelController
 		isInputReady = true;
 	}
 
+	/// <summary>
+	/// Flags a hit on a ball that is not the shooter's colour (Red owns red and yellow, Blue blue and green).
+	/// </summary>
 	private void OnFirstBilliardHit(Billiard billiard)
 	{
+		bool redBilliard = billiard.billiardType == BilliardType.Red || billiard.billiardType == BilliardType.Yellow;
+		hitWrongBilliardFirst = billiard.billiardType == BilliardType.Black || redBilliard != (playersList[(int)currentPlayerTurn].playerState == PlayerState.Red);
 	}
 }
