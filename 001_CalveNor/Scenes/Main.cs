@@ -39,6 +39,7 @@ namespace CalveNor.Scenes
 			GameModeAndDifficultyPopupView mode = Make.Popup<GameModeAndDifficultyPopupView>("GameMode", popups.transform);
 			DifficultyPopup(mode, true);
 			HouseAd(popups.transform);
+			Statistics(popups.transform);
 			Game(root.transform);
 		}
 
@@ -146,6 +147,26 @@ namespace CalveNor.Scenes
 			houseAd.secondsText = Make.Text("Text", houseAd.secondsTextWrapper.transform, "");
 			houseAd.closeButton = Make.Button("Close", window, houseAd, nameof(HouseAdPopupView.ClosePressed)).gameObject;
 			Make.Button("Store", window, houseAd, nameof(HouseAdPopupView.OpenStorePage)).transform.localPosition = new Vector3(0f, -400f);
+		}
+
+		/// <summary>The statistics of a game: four tiles of titles on the left, a tile per player on the right.</summary>
+		static void Statistics(Transform parent)
+		{
+			StatisticsPopupView popup = Make.Popup<StatisticsPopupView>("Statistics", parent);
+			Transform window = Make.Window(popup);
+			Make.Set(popup, "content", window.gameObject);
+			GameObject left = Make.Ui("Left", window);
+			GameObject right = Make.Ui("Right", window);
+			Make.Set(popup, "leftColumn", left);
+			Make.Set(popup, "rightColumn", right);
+			foreach (string tile in new[] { "Time", "Won", "Lost", "Incomplete", "Player1", "Player2" })
+			{
+				StatisticsTile statisticsTile = Make.Ui(tile, (tile.StartsWith("Player") ? right : left).transform).AddComponent<StatisticsTile>();
+				Make.Set(statisticsTile, "text", Make.Text("Text", statisticsTile.transform, ""));
+			}
+			Make.Set(popup, "bannerImage", Make.Ui("Banner", window).AddComponent<Image>());
+			Make.Button("Ok", window, popup, nameof(StatisticsPopupView.OkPressed)).transform.localPosition = new Vector3(0f, -600f);
+			Make.Button("Close", window, popup, nameof(PopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
 		}
 
 		/// <summary>

@@ -52,6 +52,7 @@ namespace CalveNor.OfflineGames.Game
         /// The key the chosen difficulty is kept under; empty for a game with no difficulty to choose.
         /// </summary>
         public string difficultyKey;
+        public int MaxPlayers => isTwoPlayer ? 2 : 1;
 
         #region Tutorial
 

@@ -141,7 +141,7 @@ namespace CalveNor.OfflineGames.Main
 
         public void OnStatisticsButtonClicked()
         {
-            
+            Popups.StatisticsPopupView.Open(gameInfo, difficulty, () => { });
         }
 
         public void OnReportBadWordButtonClicked()

@@ -1,6 +1,7 @@
 using CalveNor.SyviRex;
 using CalveNor.OfflineGames.Game;
 using CalveNor.Shared.NPlayers;
+using I2.Loc;
 using System;
 using TMPro;
 using UnityEngine;
@@ -46,12 +47,12 @@ namespace CalveNor.OfflineGames.Popups
 
             // Assumes at least four tiles in the left column; fewer throws an index error.
             var leftColumnTiles = leftColumn.GetComponentsInChildren<CalveNor.OfflineGames.Popups.StatisticsTile>();
-            leftColumnTiles[0].SetText(Localization.ToUpper(Localization.Get("time")));
-            leftColumnTiles[1].SetText(Localization.ToUpper(Localization.Get("rounds_won")));
+            leftColumnTiles[0].SetText(ScriptLocalization.Get("time").ToUpper());
+            leftColumnTiles[1].SetText(ScriptLocalization.Get("rounds_won").ToUpper());
 
-            leftColumnTiles[2].SetText(Localization.ToUpper(Localization.Get("rounds_lost")));
+            leftColumnTiles[2].SetText(ScriptLocalization.Get("rounds_lost").ToUpper());
 
-            leftColumnTiles[3].SetText(Localization.ToUpper(Localization.Get("pirate_bounty_incomplete")));
+            leftColumnTiles[3].SetText(ScriptLocalization.Get("pirate_bounty_incomplete").ToUpper());
 
             // Needs at least MaxPlayers children under the right column, each holding a
             // StatisticsTile; keys are 1-based, so two players read "title_1" and "title_2".
@@ -59,7 +60,7 @@ namespace CalveNor.OfflineGames.Popups
             for (var i = 0; i < rightTilesCount; ++i)
             {
                 var rightColumnTile = rightColumn.transform.GetChild(i).GetComponentInChildren<StatisticsTile>();
-                rightColumnTile.SetText(StatisticsTracker.GetText(gameInfo.Name, difficulty, $"title_{i + 1}"));
+                rightColumnTile.SetText(Statistics.GetText(gameInfo.id, difficulty, $"title_{i + 1}"));
             }
 
             base.Open();
@@ -67,7 +68,7 @@ namespace CalveNor.OfflineGames.Popups
 
         private void DoClose()
         {
-            Close(-1);
+            Close();
         }
 
         /// <summary>

@@ -1,0 +1,47 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CalveNor.Tests
+{
+	/// <summary>The menu's and the game shell's popups, reached by taps as a new user reaches them.</summary>
+	public class PopupsTests : Sandbox
+	{
+		const string Popups = "Main/Canvas/SafeArea/Popups/[Spawned] ";
+
+		static GameObject Find(string path) => GamesFromMenu.Find(path);
+
+		static void Tap(string path)
+		{
+			HostInput.Tap(Find(path));
+			PlayerLoop.Run(0.5f);
+		}
+
+		[Fact]
+		public void AfterAGameOverTheStatisticsButtonShowsTheGamesStatistics()
+		{
+			// Simon lost at once: a tile other than the one that lit up.
+			GameObject game = GamesFromMenu.Start("simon");
+			Image[] tiles = Enumerable.Range(0, 6).Select(i => game.transform.Find("Layout/Tile" + i).GetComponent<Image>()).ToArray();
+			int lit = -1;
+			for (int frame = 0; lit < 0 && frame < 3600; frame++)
+			{
+				PlayerLoop.Frame();
+				lit = System.Array.FindIndex(tiles, t => t.color == Color.white);
+			}
+			PlayerLoop.Run(3f);
+			HostInput.Tap(tiles[(lit + 1) % 6].gameObject);
+			PlayerLoop.Run(2f);
+
+			Tap("Main/Game/UI/GameOverWithScore/Statistics");
+			CanvasGroup popup = Find(Popups + "StatisticsPopupView").GetComponent<CanvasGroup>();
+			Assert.Equal(1f, popup.alpha);
+			Assert.Equal("TIME", GamesFromMenu.Text(Popups + "StatisticsPopupView/Window/Left/Time/Text"));
+			Assert.Equal("title_1\nstreak: 0", GamesFromMenu.Text(Popups + "StatisticsPopupView/Window/Right/Player1/Text"));
+			Tap(Popups + "StatisticsPopupView/Window/Ok");
+			Assert.Equal(0f, popup.alpha);
+		}
+	}
+}
