@@ -40,6 +40,7 @@ namespace CalveNor.Scenes
 			DifficultyPopup(mode, true);
 			HouseAd(popups.transform);
 			Statistics(popups.transform);
+			RemoveAds(popups.transform, canvas.transform.Find("GamesList/Window/RemoveAds").GetComponent<Button>());
 			Game(root.transform);
 		}
 
@@ -48,7 +49,8 @@ namespace CalveNor.Scenes
 		{
 			GamesListPopupView list = Make.Popup<GamesListPopupView>("GamesList", parent);
 			Transform window = Make.Window(list);
-			Make.Set(list, "removeAdsButton", Make.Ui("RemoveAds", window).gameObject);
+			Button removeAds = Make.Ui("RemoveAds", window).AddComponent<Button>();
+			Make.Set(list, "removeAdsButton", removeAds.gameObject);
 			Make.Set(list, "settingsButton", (RectTransform)Make.Ui("Settings", window).transform);
 			Make.Button("Top", window, list, nameof(GamesListPopupView.MoveToTop)).transform.localPosition = new Vector3(0f, 900f);
 			ScrollRect scroll = Make.Ui("List", window, 1080f, 1600f).AddComponent<ScrollRect>();
@@ -167,6 +169,17 @@ namespace CalveNor.Scenes
 			Make.Set(popup, "bannerImage", Make.Ui("Banner", window).AddComponent<Image>());
 			Make.Button("Ok", window, popup, nameof(StatisticsPopupView.OkPressed)).transform.localPosition = new Vector3(0f, -600f);
 			Make.Button("Close", window, popup, nameof(PopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
+		}
+
+		/// <summary>Remove ads: the price, Buy and Close; the menu's RemoveAds button opens it.</summary>
+		static void RemoveAds(Transform parent, Button opener)
+		{
+			RemoveAdsPopupView popup = Make.Popup<RemoveAdsPopupView>("RemoveAds", parent);
+			Transform window = Make.Window(popup);
+			Make.Set(popup, "priceText", Make.Text("Price", window, "1.99"));
+			Make.Button("Buy", window, popup, nameof(RemoveAdsPopupView.BuyPressed)).transform.localPosition = new Vector3(0f, -400f);
+			Make.Button("Close", window, popup, nameof(PopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
+			opener.onClick.AddPersistentListener(PopupManager.instance, nameof(PopupManager.OpenPopup), popup);
 		}
 
 		/// <summary>

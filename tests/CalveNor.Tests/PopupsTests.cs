@@ -1,6 +1,7 @@
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -42,6 +43,19 @@ namespace CalveNor.Tests
 			Assert.Equal("title_1\nstreak: 0", GamesFromMenu.Text(Popups + "StatisticsPopupView/Window/Right/Player1/Text"));
 			Tap(Popups + "StatisticsPopupView/Window/Ok");
 			Assert.Equal(0f, popup.alpha);
+		}
+
+		[Fact]
+		public void RemoveAdsFromTheMenuAnswersUnpaidSoAdsStayAndThePopupSaysWhy()
+		{
+			SceneManager.LoadScene("Loader");
+			PlayerLoop.Run(2f);
+			Tap("Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept");
+			Tap("Main/Canvas/GamesList/Window/RemoveAds");
+			Tap(Popups + "RemoveAdsPopupView/Window/Buy");
+			Assert.Equal("NOT_INITIALIZED", GamesFromMenu.Text(Popups + "RemoveAdsPopupView/Window/Price"));
+			Assert.Equal(1f, Find(Popups + "RemoveAdsPopupView").GetComponent<CanvasGroup>().alpha);
+			Assert.False(CalveNor.Shared.Models.RemoveAds.instance.purchased);
 		}
 	}
 }

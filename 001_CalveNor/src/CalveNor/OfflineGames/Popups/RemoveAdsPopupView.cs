@@ -1,5 +1,7 @@
 using I2.Loc;
 using TMPro;
+using CalveNor.Shared.Models;
+using CalveNor.Shared.Store;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -26,6 +28,26 @@ namespace CalveNor.OfflineGames.Popups {
 		}
 
 		public void BuyPressed() {
+			IapStore.instance.OnPurchase -= OnPurchase;
+			IapStore.instance.OnPurchase += OnPurchase;
+			IapStore.instance.OnPurchaseFailed -= OnPurchaseFailed;
+			IapStore.instance.OnPurchaseFailed += OnPurchaseFailed;
+			IapStore.instance.Purchase(GameProducts.REMOVE_ADS, "remove_ads_popup");
+		}
+
+		// Bought: ads are removed for good and the popup closes on the next Update.
+		private void OnPurchase(IapProduct iapProduct, string reason) {
+			if (iapProduct.id != GameProducts.REMOVE_ADS) {
+				return;
+			}
+			RemoveAds.instance.Purchase();
+			RemoveAds.instance.Save();
+			closingOnPurchased = true;
+		}
+
+		// Not bought: the popup says why.
+		private void OnPurchaseFailed(IapProduct iapProduct, IapFailure iapFailure) {
+			priceText.text = iapFailure.ToString();
 		}
 	}
 }
