@@ -40,6 +40,7 @@ namespace CalveNor.Scenes
 			DifficultyPopup(mode, true);
 			HouseAd(popups.transform);
 			Statistics(popups.transform);
+			ReportWord(popups.transform);
 			RemoveAds(popups.transform, canvas.transform.Find("GamesList/Window/RemoveAds").GetComponent<Button>());
 			Game(root.transform);
 		}
@@ -169,6 +170,16 @@ namespace CalveNor.Scenes
 			Make.Set(popup, "bannerImage", Make.Ui("Banner", window).AddComponent<Image>());
 			Make.Button("Ok", window, popup, nameof(StatisticsPopupView.OkPressed)).transform.localPosition = new Vector3(0f, -600f);
 			Make.Button("Close", window, popup, nameof(PopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
+		}
+
+		/// <summary>The report of a wrong word shown at a game's end: the word, Report now and Close.</summary>
+		static void ReportWord(Transform parent)
+		{
+			ReportWordPopupView popup = Make.Popup<ReportWordPopupView>("ReportWord", parent);
+			Transform window = Make.Window(popup);
+			Make.Set(popup, "badWordText", Make.Text("Word", window, ""));
+			Make.Button("ReportNow", window, popup, nameof(ReportWordPopupView.OnReportNowPressed)).transform.localPosition = new Vector3(0f, -400f);
+			Make.Button("Close", window, popup, nameof(ReportWordPopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
 		}
 
 		/// <summary>Remove ads: the price, Buy and Close; the menu's RemoveAds button opens it.</summary>

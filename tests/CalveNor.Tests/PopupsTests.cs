@@ -57,5 +57,28 @@ namespace CalveNor.Tests
 			Assert.Equal(1f, Find(Popups + "RemoveAdsPopupView").GetComponent<CanvasGroup>().alpha);
 			Assert.False(CalveNor.Shared.Models.RemoveAds.instance.purchased);
 		}
+
+		[Fact]
+		public void AWordShownAtTheEndCanBeReported()
+		{
+			PlayerLoop.Build(() => new GameObject("Audio").AddComponent<AudioManager>().numeroCanali = 4);
+			GameObject game = GamesFromMenu.Start("hangman");
+			PlayerLoop.Run(1f);
+			// Hangman lost by letters not in its word; the word shown with the report button, as a debug build shows it.
+			string word = (string)typeof(CalveNor.Games.Hangman.Hangman).GetField("word", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(game.GetComponent<CalveNor.Games.Hangman.Hangman>());
+			foreach (char c in Enumerable.Range('A', 26).Select(i => (char)i).Where(l => !word.Contains(l)).Take(6))
+			{
+				HostInput.Tap(game.transform.Find("Keyboard/" + c).gameObject);
+				PlayerLoop.Run(0.2f);
+			}
+			PlayerLoop.Run(3f);
+			((CalveNor.Interop.OfflineGamesGameView)CalveNor.Shared.NPlayers.GameView.instance).SetGameOverFailWord("CAT", "English", true);
+
+			Tap("Main/Game/UI/GameOverFail/Report");
+			Assert.Equal("CAT", GamesFromMenu.Text(Popups + "ReportWordPopupView/Window/Word"));
+			Tap(Popups + "ReportWordPopupView/Window/ReportNow");
+			Assert.True(Find("Main/Game/UI/GameOverFail/ReportDone").activeSelf);
+			Assert.False(Find("Main/Game/UI/GameOverFail/Report").activeSelf);
+		}
 	}
 }

@@ -146,7 +146,11 @@ namespace CalveNor.OfflineGames.Main
 
         public void OnReportBadWordButtonClicked()
         {
-            
+            Popups.ReportWordPopupView.Open(lastSetCorrectWord, gameInfo.id, lastSetLang, () =>
+            {
+                buttonReport.SetActive(false);
+                reportDone.SetActive(true);
+            });
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using I2.Loc;
 using CalveNor.SyviRex;
-using CalveNor.OfflineGames.Audio;
-using CalveNor.OfflineGames.WordNavigation;
 using NaughtyAttributes;
 using TMPro;
 using UnityEngine;
