@@ -39,6 +39,9 @@ namespace CalveNor.Scenes
 			GameModeAndDifficultyPopupView mode = Make.Popup<GameModeAndDifficultyPopupView>("GameMode", popups.transform);
 			DifficultyPopup(mode, true);
 			HouseAd(popups.transform);
+			Statistics(popups.transform);
+			ReportWord(popups.transform);
+			RemoveAds(popups.transform, canvas.transform.Find("GamesList/Window/RemoveAds").GetComponent<Button>());
 			Game(root.transform);
 		}
 
@@ -47,7 +50,8 @@ namespace CalveNor.Scenes
 		{
 			GamesListPopupView list = Make.Popup<GamesListPopupView>("GamesList", parent);
 			Transform window = Make.Window(list);
-			Make.Set(list, "removeAdsButton", Make.Ui("RemoveAds", window).gameObject);
+			Button removeAds = Make.Ui("RemoveAds", window).AddComponent<Button>();
+			Make.Set(list, "removeAdsButton", removeAds.gameObject);
 			Make.Set(list, "settingsButton", (RectTransform)Make.Ui("Settings", window).transform);
 			Make.Button("Top", window, list, nameof(GamesListPopupView.MoveToTop)).transform.localPosition = new Vector3(0f, 900f);
 			ScrollRect scroll = Make.Ui("List", window, 1080f, 1600f).AddComponent<ScrollRect>();
@@ -146,6 +150,47 @@ namespace CalveNor.Scenes
 			houseAd.secondsText = Make.Text("Text", houseAd.secondsTextWrapper.transform, "");
 			houseAd.closeButton = Make.Button("Close", window, houseAd, nameof(HouseAdPopupView.ClosePressed)).gameObject;
 			Make.Button("Store", window, houseAd, nameof(HouseAdPopupView.OpenStorePage)).transform.localPosition = new Vector3(0f, -400f);
+		}
+
+		/// <summary>The statistics of a game: four tiles of titles on the left, a tile per player on the right.</summary>
+		static void Statistics(Transform parent)
+		{
+			StatisticsPopupView popup = Make.Popup<StatisticsPopupView>("Statistics", parent);
+			Transform window = Make.Window(popup);
+			Make.Set(popup, "content", window.gameObject);
+			GameObject left = Make.Ui("Left", window);
+			GameObject right = Make.Ui("Right", window);
+			Make.Set(popup, "leftColumn", left);
+			Make.Set(popup, "rightColumn", right);
+			foreach (string tile in new[] { "Time", "Won", "Lost", "Incomplete", "Player1", "Player2" })
+			{
+				StatisticsTile statisticsTile = Make.Ui(tile, (tile.StartsWith("Player") ? right : left).transform).AddComponent<StatisticsTile>();
+				Make.Set(statisticsTile, "text", Make.Text("Text", statisticsTile.transform, ""));
+			}
+			Make.Set(popup, "bannerImage", Make.Ui("Banner", window).AddComponent<Image>());
+			Make.Button("Ok", window, popup, nameof(StatisticsPopupView.OkPressed)).transform.localPosition = new Vector3(0f, -600f);
+			Make.Button("Close", window, popup, nameof(PopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
+		}
+
+		/// <summary>The report of a wrong word shown at a game's end: the word, Report now and Close.</summary>
+		static void ReportWord(Transform parent)
+		{
+			ReportWordPopupView popup = Make.Popup<ReportWordPopupView>("ReportWord", parent);
+			Transform window = Make.Window(popup);
+			Make.Set(popup, "badWordText", Make.Text("Word", window, ""));
+			Make.Button("ReportNow", window, popup, nameof(ReportWordPopupView.OnReportNowPressed)).transform.localPosition = new Vector3(0f, -400f);
+			Make.Button("Close", window, popup, nameof(ReportWordPopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
+		}
+
+		/// <summary>Remove ads: the price, Buy and Close; the menu's RemoveAds button opens it.</summary>
+		static void RemoveAds(Transform parent, Button opener)
+		{
+			RemoveAdsPopupView popup = Make.Popup<RemoveAdsPopupView>("RemoveAds", parent);
+			Transform window = Make.Window(popup);
+			Make.Set(popup, "priceText", Make.Text("Price", window, "1.99"));
+			Make.Button("Buy", window, popup, nameof(RemoveAdsPopupView.BuyPressed)).transform.localPosition = new Vector3(0f, -400f);
+			Make.Button("Close", window, popup, nameof(PopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
+			opener.onClick.AddPersistentListener(PopupManager.instance, nameof(PopupManager.OpenPopup), popup);
 		}
 
 		/// <summary>

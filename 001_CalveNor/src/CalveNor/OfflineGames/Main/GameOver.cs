@@ -141,12 +141,16 @@ namespace CalveNor.OfflineGames.Main
 
         public void OnStatisticsButtonClicked()
         {
-            
+            Popups.StatisticsPopupView.Open(gameInfo, difficulty, () => { });
         }
 
         public void OnReportBadWordButtonClicked()
         {
-            
+            Popups.ReportWordPopupView.Open(lastSetCorrectWord, gameInfo.id, lastSetLang, () =>
+            {
+                buttonReport.SetActive(false);
+                reportDone.SetActive(true);
+            });
         }
     }
 }

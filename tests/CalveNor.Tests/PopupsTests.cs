@@ -1,0 +1,84 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CalveNor.Tests
+{
+	/// <summary>The menu's and the game shell's popups, reached by taps as a new user reaches them.</summary>
+	public class PopupsTests : Sandbox
+	{
+		const string Popups = "Main/Canvas/SafeArea/Popups/[Spawned] ";
+
+		static GameObject Find(string path) => GamesFromMenu.Find(path);
+
+		static void Tap(string path)
+		{
+			HostInput.Tap(Find(path));
+			PlayerLoop.Run(0.5f);
+		}
+
+		[Fact]
+		public void AfterAGameOverTheStatisticsButtonShowsTheGamesStatistics()
+		{
+			// Simon lost at once: a tile other than the one that lit up.
+			GameObject game = GamesFromMenu.Start("simon");
+			Image[] tiles = Enumerable.Range(0, 6).Select(i => game.transform.Find("Layout/Tile" + i).GetComponent<Image>()).ToArray();
+			int lit = -1;
+			for (int frame = 0; lit < 0 && frame < 3600; frame++)
+			{
+				PlayerLoop.Frame();
+				lit = System.Array.FindIndex(tiles, t => t.color == Color.white);
+			}
+			PlayerLoop.Run(3f);
+			HostInput.Tap(tiles[(lit + 1) % 6].gameObject);
+			PlayerLoop.Run(2f);
+
+			Tap("Main/Game/UI/GameOverWithScore/Statistics");
+			CanvasGroup popup = Find(Popups + "StatisticsPopupView").GetComponent<CanvasGroup>();
+			Assert.Equal(1f, popup.alpha);
+			Assert.Equal("TIME", GamesFromMenu.Text(Popups + "StatisticsPopupView/Window/Left/Time/Text"));
+			Assert.Equal("title_1\nstreak: 0", GamesFromMenu.Text(Popups + "StatisticsPopupView/Window/Right/Player1/Text"));
+			Tap(Popups + "StatisticsPopupView/Window/Ok");
+			Assert.Equal(0f, popup.alpha);
+		}
+
+		[Fact]
+		public void RemoveAdsFromTheMenuAnswersUnpaidSoAdsStayAndThePopupSaysWhy()
+		{
+			SceneManager.LoadScene("Loader");
+			PlayerLoop.Run(2f);
+			Tap("Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept");
+			Tap("Main/Canvas/GamesList/Window/RemoveAds");
+			Tap(Popups + "RemoveAdsPopupView/Window/Buy");
+			Assert.Equal("NOT_INITIALIZED", GamesFromMenu.Text(Popups + "RemoveAdsPopupView/Window/Price"));
+			Assert.Equal(1f, Find(Popups + "RemoveAdsPopupView").GetComponent<CanvasGroup>().alpha);
+			Assert.False(CalveNor.Shared.Models.RemoveAds.instance.purchased);
+		}
+
+		[Fact]
+		public void AWordShownAtTheEndCanBeReported()
+		{
+			PlayerLoop.Build(() => new GameObject("Audio").AddComponent<AudioManager>().numeroCanali = 4);
+			GameObject game = GamesFromMenu.Start("hangman");
+			PlayerLoop.Run(1f);
+			// Hangman lost by letters not in its word; the word shown with the report button, as a debug build shows it.
+			string word = (string)typeof(CalveNor.Games.Hangman.Hangman).GetField("word", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(game.GetComponent<CalveNor.Games.Hangman.Hangman>());
+			foreach (char c in Enumerable.Range('A', 26).Select(i => (char)i).Where(l => !word.Contains(l)).Take(6))
+			{
+				HostInput.Tap(game.transform.Find("Keyboard/" + c).gameObject);
+				PlayerLoop.Run(0.2f);
+			}
+			PlayerLoop.Run(3f);
+			((CalveNor.Interop.OfflineGamesGameView)CalveNor.Shared.NPlayers.GameView.instance).SetGameOverFailWord("CAT", "English", true);
+
+			Tap("Main/Game/UI/GameOverFail/Report");
+			Assert.Equal("CAT", GamesFromMenu.Text(Popups + "ReportWordPopupView/Window/Word"));
+			Tap(Popups + "ReportWordPopupView/Window/ReportNow");
+			Assert.True(Find("Main/Game/UI/GameOverFail/ReportDone").activeSelf);
+			Assert.False(Find("Main/Game/UI/GameOverFail/Report").activeSelf);
+		}
+	}
+}
