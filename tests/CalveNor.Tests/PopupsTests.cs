@@ -53,7 +53,8 @@ namespace CalveNor.Tests
 			Tap("Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept");
 			Tap("Main/Canvas/GamesList/Window/RemoveAds");
 			Tap(Popups + "RemoveAdsPopupView/Window/Buy");
-			Assert.Equal("NOT_INITIALIZED", GamesFromMenu.Text(Popups + "RemoveAdsPopupView/Window/Price"));
+			// The store stand-in answers unpaid: not started yet, or (once another test started it) cancelled.
+			Assert.Contains(GamesFromMenu.Text(Popups + "RemoveAdsPopupView/Window/Price"), new[] { "NOT_INITIALIZED", "UserCancelled" });
 			Assert.Equal(1f, Find(Popups + "RemoveAdsPopupView").GetComponent<CanvasGroup>().alpha);
 			Assert.False(CalveNor.Shared.Models.RemoveAds.instance.purchased);
 		}
