@@ -1,4 +1,3 @@
-using System.Reflection;
 using CalveNor.NPlayers.Connect4;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
@@ -26,18 +25,18 @@ namespace CalveNor.Scenes
 			controller.scoreToWin = 1;
 			controller.differenceOfScoreForExtremeDifficulty = 3;
 			controller.sfxSource = root.AddComponent<AudioSource>();
-			Set(controller, "_highlightTime", 0.5f);
-			Set(controller, "_pieceStartPosition", 8f);
-			Set(controller, "_cameraSize", 8f);
-			Set(controller, "_pinSpeed", 30f);
-			Set(controller, "_changeTurnAnimationDuration", 0.3f);
-			Set(controller, "_pinHitEffectSize", 1f);
-			Set(controller, "_waitAfterPinHitsTheBottom", 0.3f);
-			Set(controller, "_delayBeforeWinnerAnimation", 0.5f);
-			Set(controller, "_gameCamera", Child(root, "Camera", new Vector3(3.5f, 4f, -10f)).AddComponent<Camera>());
-			Set(controller, "_pinHittingBottomSoundEffect", Clip("connect4_pin"));
-			Set(controller, "_highlightingColumnSoundEffect", Clip("connect4_column"));
-			Set(controller, "_winnerLineSoundEffect", Clip("connect4_winnerLine"));
+			Make.Set(controller, "_highlightTime", 0.5f);
+			Make.Set(controller, "_pieceStartPosition", 8f);
+			Make.Set(controller, "_cameraSize", 8f);
+			Make.Set(controller, "_pinSpeed", 30f);
+			Make.Set(controller, "_changeTurnAnimationDuration", 0.3f);
+			Make.Set(controller, "_pinHitEffectSize", 1f);
+			Make.Set(controller, "_waitAfterPinHitsTheBottom", 0.3f);
+			Make.Set(controller, "_delayBeforeWinnerAnimation", 0.5f);
+			Make.Set(controller, "_gameCamera", Child(root, "Camera", new Vector3(3.5f, 4f, -10f)).AddComponent<Camera>());
+			Make.Set(controller, "_pinHittingBottomSoundEffect", Clip("connect4_pin"));
+			Make.Set(controller, "_highlightingColumnSoundEffect", Clip("connect4_column"));
+			Make.Set(controller, "_winnerLineSoundEffect", Clip("connect4_winnerLine"));
 
 			GameObject board = Sprite(root, "Board", new Vector3(3.5f, 3f));
 			BoxCollider2D floor = Child(board, "Floor", new Vector3(3.5f, -0.5f)).AddComponent<BoxCollider2D>();
@@ -52,14 +51,14 @@ namespace CalveNor.Scenes
 				area.size = new Vector2(1f, 6f);
 				area.isTrigger = true;
 			}
-			Set(controller, "InputBoard", input);
-			Set(controller, "_floatingPiece", Sprite(root, "FloatingPiece", new Vector3(3.5f, 8f)));
+			Make.Set(controller, "InputBoard", input);
+			Make.Set(controller, "_floatingPiece", Sprite(root, "FloatingPiece", new Vector3(3.5f, 8f)));
 			GameObject winnerLine = Sprite(root, "WinnerLine", Vector3.zero);
 			winnerLine.SetActive(false);
-			Set(controller, "_winnerLine", winnerLine);
+			Make.Set(controller, "_winnerLine", winnerLine);
 
-			Set(controller, "_rPiece", Pin("RedPin"));
-			Set(controller, "_bPiece", Pin("BluePin"));
+			Make.Set(controller, "_rPiece", Pin("RedPin"));
+			Make.Set(controller, "_bPiece", Pin("BluePin"));
 			return root;
 		}
 
@@ -71,7 +70,7 @@ namespace CalveNor.Scenes
 			Connect4Pin pin = go.AddComponent<Connect4Pin>();
 			GameObject hit = Child(go, "Hit", Vector3.zero);
 			hit.SetActive(false);
-			Set(pin, "hitPosition", hit.transform);
+			Make.Set(pin, "hitPosition", hit.transform);
 			return pin;
 		}
 
@@ -96,9 +95,5 @@ namespace CalveNor.Scenes
 			return AudioClip.Create(name, 4410, 1, 44100, false);
 		}
 
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
 	}
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using CalveNor.Shared.NPlayers;
 using CalveNor.TwoPlayers.Dama;
 using UnityEngine;
@@ -65,8 +64,8 @@ namespace CalveNor.Scenes
 			controller.poolPezzi = Pool(root, "PoolPezzi", piece, 24);
 			controller.poolEvidenziatori = Pool(root, "PoolEvidenziatori", Tappable(controller, "Circle", 140f), 8);
 
-			Set(controller, "endTurnRed", EndTurn(root, "EndTurnRed"));
-			Set(controller, "endTurnBlue", EndTurn(root, "EndTurnBlue"));
+			Make.Set(controller, "endTurnRed", EndTurn(root, "EndTurnRed"));
+			Make.Set(controller, "endTurnBlue", EndTurn(root, "EndTurnBlue"));
 			return root;
 		}
 
@@ -121,9 +120,5 @@ namespace CalveNor.Scenes
 			return AudioClip.Create(name, 4410, 1, 44100, false);
 		}
 
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
 	}
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CalveNor.Games2D;
 using CalveNor.Shared.NPlayers;
 using CalveNor.TwoPlayers.FlappyDunk;
@@ -30,38 +29,38 @@ namespace CalveNor.Scenes
 			ControllerFlappyDunk controller = root.AddComponent<ControllerFlappyDunk>();
 			controller.scoreToWin = 5;
 			controller.differenceOfScoreForExtremeDifficulty = 3;
-			Set(controller, "_ballPrefab", Ball());
-			Set(controller, "_ballConfigs", new BallData { Size = 1f, MinBallHeight = 3.2f, MaxBallHeight = 9.6f, Speed = 2.5f, SpeedStep = 0.25f, HeightOffsetStep = 0.1f, DistanceToStopJumping = 0.5f });
-			Set(controller, "_aiConfigs", new AIData { ChanceToJumpOut = new List<float> { 0.1f }, DistanceToStopJumping = new List<float> { 0.5f }, MinDelay = 0.1f, MaxDelay = 0.3f, DifficultyStep = 0.02f });
-			Set(controller, "_hoopsSize", new List<float> { 1.2f, 1.1f, 1f });
-			Set(controller, "_playerColors", new List<Color> { Color.red, Color.blue });
-			Set(controller, "_ringColors", new List<Color> { Color.yellow, Color.green, Color.cyan });
+			Make.Set(controller, "_ballPrefab", Ball());
+			Make.Set(controller, "_ballConfigs", new BallData { Size = 1f, MinBallHeight = 3.2f, MaxBallHeight = 9.6f, Speed = 2.5f, SpeedStep = 0.25f, HeightOffsetStep = 0.1f, DistanceToStopJumping = 0.5f });
+			Make.Set(controller, "_aiConfigs", new AIData { ChanceToJumpOut = new List<float> { 0.1f }, DistanceToStopJumping = new List<float> { 0.5f }, MinDelay = 0.1f, MaxDelay = 0.3f, DifficultyStep = 0.02f });
+			Make.Set(controller, "_hoopsSize", new List<float> { 1.2f, 1.1f, 1f });
+			Make.Set(controller, "_playerColors", new List<Color> { Color.red, Color.blue });
+			Make.Set(controller, "_ringColors", new List<Color> { Color.yellow, Color.green, Color.cyan });
 			GameAudio audio = new GameAudio { Score = Clip("score"), Ring = Clip("ring") };
-			Set(audio, "_jump", new List<AudioClip> { Clip("jump") });
-			Set(audio, "_bounce", new List<AudioClip> { Clip("bounce") });
-			Set(controller, "_audio", audio);
-			Set(controller, "_particlesManager", Child(root, "Particles", Vector3.zero).AddComponent<FlappyDunkParticlesManager>());
+			Make.Set(audio, "_jump", new List<AudioClip> { Clip("jump") });
+			Make.Set(audio, "_bounce", new List<AudioClip> { Clip("bounce") });
+			Make.Set(controller, "_audio", audio);
+			Make.Set(controller, "_particlesManager", Child(root, "Particles", Vector3.zero).AddComponent<FlappyDunkParticlesManager>());
 
 			foreach (float y in new[] { 3.2f, 9.6f, -3.2f, -9.6f })
 				Child(root, y > 0 ? "Lane1" : "Lane2", new Vector3(0f, y)).AddComponent<BoxCollider2D>().size = new Vector2(40f, 0.4f);
 
 			HoopsManager hoops = Child(root, "Hoops", Vector3.zero).AddComponent<HoopsManager>();
-			Set(hoops, "_hoopPrefab", Hoop());
-			Set(hoops, "_distanceBetweenHoops", new List<float> { 4f, 3.5f, 3f });
-			Set(hoops, "_hoopSpawnPosition", 6f);
-			Set(hoops, "_hoopDespawnPosition", 1.5f);
-			Set(hoops, "_hoopMinY", 5.2f);
-			Set(hoops, "_hoopMaxY", 7.2f);
-			Set(hoops, "_minRotation", -10f);
-			Set(hoops, "_maxRotation", 10f);
-			Set(hoops, "_hoopBatchSize", 3f);
-			Set(controller, "_hoopsManager", hoops);
+			Make.Set(hoops, "_hoopPrefab", Hoop());
+			Make.Set(hoops, "_distanceBetweenHoops", new List<float> { 4f, 3.5f, 3f });
+			Make.Set(hoops, "_hoopSpawnPosition", 6f);
+			Make.Set(hoops, "_hoopDespawnPosition", 1.5f);
+			Make.Set(hoops, "_hoopMinY", 5.2f);
+			Make.Set(hoops, "_hoopMaxY", 7.2f);
+			Make.Set(hoops, "_minRotation", -10f);
+			Make.Set(hoops, "_maxRotation", 10f);
+			Make.Set(hoops, "_hoopBatchSize", 3f);
+			Make.Set(controller, "_hoopsManager", hoops);
 
 			GameObject cameras = Child(root, "Cameras", Vector3.zero);
 			CamerasManager camerasManager = cameras.AddComponent<CamerasManager>();
-			Set(camerasManager, "_player1Camera", Camera(cameras, "Camera1", "Player1", new Vector3(0f, 6.4f, -10f), 0f));
-			Set(camerasManager, "_player2Camera", Camera(cameras, "Camera2", "Player2", new Vector3(0f, -6.4f, -10f), 180f));
-			Set(controller, "_camerasManager", camerasManager);
+			Make.Set(camerasManager, "_player1Camera", Camera(cameras, "Camera1", "Player1", new Vector3(0f, 6.4f, -10f), 0f));
+			Make.Set(camerasManager, "_player2Camera", Camera(cameras, "Camera2", "Player2", new Vector3(0f, -6.4f, -10f), 180f));
+			Make.Set(controller, "_camerasManager", camerasManager);
 			return root;
 		}
 
@@ -86,7 +85,7 @@ namespace CalveNor.Scenes
 			touchable.doubleTapTimeThreshold = 0.01f;
 			touchable.eventiTocco = new EventiTocco { onTap = new EventoTocco() };
 			touchable.eventiTocco.onTap.AddPersistentListener(camera, "OnTap");
-			Set(camera, "_touchArea", touchable);
+			Make.Set(camera, "_touchArea", touchable);
 			return camera;
 		}
 
@@ -98,14 +97,14 @@ namespace CalveNor.Scenes
 			body.constraints = RigidbodyConstraints2D.FreezePositionX;
 			go.AddComponent<CircleCollider2D>().radius = 0.35f;
 			BallController ball = go.AddComponent<BallController>();
-			Set(ball, "_trail", go.AddComponent<TrailRenderer>());
-			Set(ball, "_sprite", Child(go, "Sprite", Vector3.zero).AddComponent<SpriteRenderer>());
-			Set(ball, "_shadow", Child(go, "Shadow", Vector3.zero));
+			Make.Set(ball, "_trail", go.AddComponent<TrailRenderer>());
+			Make.Set(ball, "_sprite", Child(go, "Sprite", Vector3.zero).AddComponent<SpriteRenderer>());
+			Make.Set(ball, "_shadow", Child(go, "Shadow", Vector3.zero));
 			BallWings wings = Child(go, "Wings", Vector3.zero).AddComponent<BallWings>();
 			wings.FrontWing = Child(wings.gameObject, "FrontWing", Vector3.zero);
 			wings.BackWing = Child(wings.gameObject, "BackWing", Vector3.zero);
-			Set(ball, "_wings", wings);
-			Set(go.AddComponent<AIController>(), "_ball", ball);
+			Make.Set(ball, "_wings", wings);
+			Make.Set(go.AddComponent<AIController>(), "_ball", ball);
 			return ball;
 		}
 
@@ -118,13 +117,13 @@ namespace CalveNor.Scenes
 			BoxCollider2D trigger = area.AddComponent<BoxCollider2D>();
 			trigger.size = new Vector2(1.3f, 0.1f);
 			trigger.isTrigger = true;
-			Set(area.AddComponent<HoopScoreArea>(), "_parent", hoop);
-			Set(hoop, "_scoreArea", area.GetComponent<HoopScoreArea>());
-			Set(hoop, "_leftCollider", Rim(go, "RimLeft", -0.75f));
-			Set(hoop, "_rightCollider", Rim(go, "RimRight", 0.75f));
-			Set(hoop, "_spriteBack", Child(go, "Back", Vector3.zero).AddComponent<SpriteRenderer>());
-			Set(hoop, "_spriteFront", Child(go, "Front", Vector3.zero).AddComponent<SpriteRenderer>());
-			Set(hoop, "_particle", Child(go, "Particle", Vector3.zero).AddComponent<ParticleSystem>());
+			Make.Set(area.AddComponent<HoopScoreArea>(), "_parent", hoop);
+			Make.Set(hoop, "_scoreArea", area.GetComponent<HoopScoreArea>());
+			Make.Set(hoop, "_leftCollider", Rim(go, "RimLeft", -0.75f));
+			Make.Set(hoop, "_rightCollider", Rim(go, "RimRight", 0.75f));
+			Make.Set(hoop, "_spriteBack", Child(go, "Back", Vector3.zero).AddComponent<SpriteRenderer>());
+			Make.Set(hoop, "_spriteFront", Child(go, "Front", Vector3.zero).AddComponent<SpriteRenderer>());
+			Make.Set(hoop, "_particle", Child(go, "Particle", Vector3.zero).AddComponent<ParticleSystem>());
 			return hoop;
 		}
 
@@ -148,9 +147,5 @@ namespace CalveNor.Scenes
 			return AudioClip.Create("flappyDunk_" + name, 4410, 1, 44100, false);
 		}
 
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
 	}
 }

@@ -28,7 +28,7 @@ namespace CalveNor.Scenes
 			GameObject root = new GameObject("Minesweeper");
 			root.transform.position = new Vector3(0f, 200f);
 			MinesweeperGame game = root.AddComponent<MinesweeperGame>();
-			Set(game, "grid", root.AddComponent<Grid>());
+			Make.Set(game, "grid", root.AddComponent<Grid>());
 
 			GameObject camera = Child(root, "Camera");
 			camera.tag = "MainCamera";
@@ -69,30 +69,30 @@ namespace CalveNor.Scenes
 			GameObject ui = Child(root, "UI");
 			ui.AddComponent<Canvas>();
 			ui.transform.localPosition = new Vector3(-8f, -1f);
-			Set(game, "minesRemainingText", Text(ui, "MinesRemaining", new Vector3(0f, 4f)));
+			Make.Set(game, "minesRemainingText", Text(ui, "MinesRemaining", new Vector3(0f, 4f)));
 			game.flagButton = UiButton(ui, "Flag", new Vector3(0f, 0f), game, "OnFlagTapped");
 			game.shovelButton = UiButton(ui, "Shovel", new Vector3(0f, 1f), game, "OnShovelTapped");
 			game.flagButtonColorWhenFlagging = Color.red;
 			game.shovelButtonColorWhenNotFlagging = Color.green;
 			game.unselectedButtonsBackgroundColor = Color.grey;
-			Set(game, "hintButton", HintButton(ui, game));
+			Make.Set(game, "hintButton", HintButton(ui, game));
 
 			GameObject audio = Child(root, "Audio");
-			Set(game, "numberSound", audio.AddComponent<AudioSource>());
+			Make.Set(game, "numberSound", audio.AddComponent<AudioSource>());
 			foreach (string clip in new[] { "flagSound", "clearSound", "mineSound", "winSound" })
-				Set(game, clip, AudioClip.Create(clip, 4410, 1, 44100, false));
+				Make.Set(game, clip, AudioClip.Create(clip, 4410, 1, 44100, false));
 
-			Set(game, "digEffect", new GameObject("DigEffect").AddComponent<ParticleSystem>());
-			Set(game, "setFlagEffect", new GameObject("SetFlagEffect").AddComponent<ParticleSystem>());
-			Set(game, "explodeEffect", new GameObject("ExplodeEffect"));
-			Set(game, "hintEffect", new GameObject("HintEffect"));
-			Set(game, "explodeDelayStep", 0.1f);
-			Set(game, "floodDelayStep", 0.02f);
+			Make.Set(game, "digEffect", new GameObject("DigEffect").AddComponent<ParticleSystem>());
+			Make.Set(game, "setFlagEffect", new GameObject("SetFlagEffect").AddComponent<ParticleSystem>());
+			Make.Set(game, "explodeEffect", new GameObject("ExplodeEffect"));
+			Make.Set(game, "hintEffect", new GameObject("HintEffect"));
+			Make.Set(game, "explodeDelayStep", 0.1f);
+			Make.Set(game, "floodDelayStep", 0.02f);
 
-			Set(game, "easySettings", Settings(9, 9, 10, 100f, 3));
-			Set(game, "mediumSettings", Settings(16, 16, 40, 60f, 3));
-			Set(game, "hardSettings", Settings(16, 30, 99, 50f, 2));
-			Set(game, "extraHardSettings", Settings(16, 30, 120, 50f, 1));
+			Make.Set(game, "easySettings", Settings(9, 9, 10, 100f, 3));
+			Make.Set(game, "mediumSettings", Settings(16, 16, 40, 60f, 3));
+			Make.Set(game, "hardSettings", Settings(16, 30, 99, 50f, 2));
+			Make.Set(game, "extraHardSettings", Settings(16, 30, 120, 50f, 1));
 			return root;
 		}
 
@@ -141,8 +141,8 @@ namespace CalveNor.Scenes
 			hint.addNoVideo = Child(go, "AddNoVideo");
 			hint.value = Child(go, "Value");
 			hint.inactive = Child(go, "Inactive");
-			Set(hint, "powerIncreaseAnimation", Child(go, "IncreaseAnimation"));
-			Set(hint, "processing", Child(go, "Processing").AddComponent<JTransition>());
+			Make.Set(hint, "powerIncreaseAnimation", Child(go, "IncreaseAnimation"));
+			Make.Set(hint, "processing", Child(go, "Processing").AddComponent<JTransition>());
 			return hint;
 		}
 
@@ -164,11 +164,6 @@ namespace CalveNor.Scenes
 			}
 		}
 
-		// Private serialized fields, set as the inspector would.
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
 
 		static GameObject Child(GameObject parent, string name)
 		{

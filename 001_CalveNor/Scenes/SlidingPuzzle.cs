@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CalveNor.FourPlayers.SlidingPuzzle;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
@@ -56,8 +55,8 @@ namespace CalveNor.Scenes
 				controller.Sprites.Add(Picture("piece" + i, 64));
 			foreach ((string field, string game, int size) in new[] { ("Easy", "easy", 3), ("Medium", "medium", 4), ("Hard", "hard", 5) })
 			{
-				Set(controller, field + "GameImages", new List<Sprite> { Picture(game + "A", 600), Picture(game + "B", 600) });
-				Set(controller, field + "Game", Puzzle(size));
+				Make.Set(controller, field + "GameImages", new List<Sprite> { Picture(game + "A", 600), Picture(game + "B", 600) });
+				Make.Set(controller, field + "Game", Puzzle(size));
 			}
 			GameObject ghost = new GameObject("GhostPiece");
 			ghost.AddComponent<RectTransform>();
@@ -93,7 +92,7 @@ namespace CalveNor.Scenes
 				piece.AddComponent<SlidingPuzzleButton>();
 				pieces.Add(piece);
 			}
-			Set(organizer, "pieces", pieces);
+			Make.Set(organizer, "pieces", pieces);
 			return puzzle;
 		}
 
@@ -115,9 +114,5 @@ namespace CalveNor.Scenes
 			return go;
 		}
 
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
 	}
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CalveNor.Games.Snake2;
 using CalveNor.SyviRex;
 using UnityEngine;
@@ -26,15 +25,15 @@ namespace CalveNor.Scenes
 			GameObject root = new GameObject("Snake2") { layer = IgnoreRaycast };
 			SnakeGame game = root.AddComponent<SnakeGame>();
 			game.initialSize = 2;
-			Set(game, "easySettings", new SnakeGame.Settings { movesPerSecond = 3f, nSquaresAdjX = 11, nSquaresAdjY = 15, avoidFoodOnEdgesProb = 0.7f, numFood = 1, cameraSize = 9f, sizeIncreasePerEat = 1 });
-			Set(game, "mediumSettings", new SnakeGame.Settings { movesPerSecond = 5f, nSquaresAdjX = 13, nSquaresAdjY = 19, avoidFoodOnEdgesProb = 0.5f, numFood = 1, cameraSize = 11f, sizeIncreasePerEat = 1 });
-			Set(game, "hardSettings", new SnakeGame.Settings { movesPerSecond = 7f, nSquaresAdjX = 15, nSquaresAdjY = 21, avoidFoodOnEdgesProb = 0.3f, numFood = 1, cameraSize = 12f, sizeIncreasePerEat = 2 });
-			Set(game, "eatSound", AudioClip.Create("Eat", 0, 1, 44100, false));
-			Set(game, "dieSound", AudioClip.Create("Die", 0, 1, 44100, false));
-			Set(game, "turnSound", AudioClip.Create("Turn", 0, 1, 44100, false));
-			Set(game, "turnSoundPitch", 1f);
-			Set(game, "turnSoundVolume", 0.5f);
-			Set(game, "soundAscenderTimeThreshold", 1000);
+			Make.Set(game, "easySettings", new SnakeGame.Settings { movesPerSecond = 3f, nSquaresAdjX = 11, nSquaresAdjY = 15, avoidFoodOnEdgesProb = 0.7f, numFood = 1, cameraSize = 9f, sizeIncreasePerEat = 1 });
+			Make.Set(game, "mediumSettings", new SnakeGame.Settings { movesPerSecond = 5f, nSquaresAdjX = 13, nSquaresAdjY = 19, avoidFoodOnEdgesProb = 0.5f, numFood = 1, cameraSize = 11f, sizeIncreasePerEat = 1 });
+			Make.Set(game, "hardSettings", new SnakeGame.Settings { movesPerSecond = 7f, nSquaresAdjX = 15, nSquaresAdjY = 21, avoidFoodOnEdgesProb = 0.3f, numFood = 1, cameraSize = 12f, sizeIncreasePerEat = 2 });
+			Make.Set(game, "eatSound", AudioClip.Create("Eat", 0, 1, 44100, false));
+			Make.Set(game, "dieSound", AudioClip.Create("Die", 0, 1, 44100, false));
+			Make.Set(game, "turnSound", AudioClip.Create("Turn", 0, 1, 44100, false));
+			Make.Set(game, "turnSoundPitch", 1f);
+			Make.Set(game, "turnSoundVolume", 0.5f);
+			Make.Set(game, "soundAscenderTimeThreshold", 1000);
 			Child(root, "Audio").AddComponent<AudioManager>().numeroCanali = 2;
 
 			game.camera = Child(root, "Camera").AddComponent<Camera>();
@@ -44,8 +43,8 @@ namespace CalveNor.Scenes
 			SwipeDetector swipe = Child(root, "Swipe").AddComponent<SwipeDetector>();
 			swipe.transform.localPosition = new Vector3(540f, 960f);
 			swipe.detectSwipeOnlyAfterRelease = true;
-			Set(swipe, "swipeTimeThreshold", 1f);
-			Set(swipe, "increaseThresholdAsNotTouchUpAmount", 60f);
+			Make.Set(swipe, "swipeTimeThreshold", 1f);
+			Make.Set(swipe, "increaseThresholdAsNotTouchUpAmount", 60f);
 			game.swipeDetector = swipe;
 
 			game.snakeParent = Child(root, "Grid");
@@ -53,8 +52,8 @@ namespace CalveNor.Scenes
 			area.layer = IgnoreRaycast;
 			BoxCollider2D areaCollider = area.AddComponent<BoxCollider2D>();
 			areaCollider.isTrigger = true;
-			Set(game, "gridArea", area);
-			Set(game, "gridAreaCollider", areaCollider);
+			Make.Set(game, "gridArea", area);
+			Make.Set(game, "gridAreaCollider", areaCollider);
 
 			GameObject head = Child(game.snakeParent, "Head");
 			game.snakeHeadSegment = Segment(head);
@@ -68,16 +67,16 @@ namespace CalveNor.Scenes
 			food.AddComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.9f);
 			food.GetComponent<BoxCollider2D>().isTrigger = true;
 			game.food = food.AddComponent<Food>();
-			Set(game, "eatEffect", new GameObject("EatEffect").AddComponent<ParticleSystem>());
+			Make.Set(game, "eatEffect", new GameObject("EatEffect").AddComponent<ParticleSystem>());
 
 			GameObject boards = Child(root, "Board");
-			Set(game, "lightModeBoard", Board(boards, "Light"));
-			Set(game, "darkModeBoard", Board(boards, "Dark"));
+			Make.Set(game, "lightModeBoard", Board(boards, "Light"));
+			Make.Set(game, "darkModeBoard", Board(boards, "Dark"));
 
 			GameObject crash = Child(root, "Crash");
 			crash.AddComponent<ParticleSystem>();
 			crash.SetActive(false);
-			Set(game, "crashEffect", crash);
+			Make.Set(game, "crashEffect", crash);
 			GameObject walls = Child(root, "Walls");
 			GameObject[] wallEffects = new GameObject[3];
 			for (int i = 0; i < wallEffects.Length; i++)
@@ -86,7 +85,7 @@ namespace CalveNor.Scenes
 				wallEffects[i].AddComponent<ParticleSystem>();
 				wallEffects[i].SetActive(false);
 			}
-			Set(game, "walls", wallEffects);
+			Make.Set(game, "walls", wallEffects);
 			return root;
 		}
 
@@ -118,11 +117,6 @@ namespace CalveNor.Scenes
 			return b;
 		}
 
-		// Private serialized fields, set as the inspector would.
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
 
 		static GameObject Child(GameObject parent, string name)
 		{

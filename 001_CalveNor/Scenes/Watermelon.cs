@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CalveNor.Games.Watermelon;
 using CalveNor.SyviRex;
 using TMPro;
@@ -29,10 +28,6 @@ namespace CalveNor.Scenes
 			}
 		}
 
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-		}
 
 		static GameObject Child(GameObject parent, string name, Vector2 at, bool active = true)
 		{
@@ -49,7 +44,7 @@ namespace CalveNor.Scenes
 			Fruit fruit = go.AddComponent<Fruit>();
 			fruit.rigidBody = go.AddComponent<Rigidbody2D>();
 			fruit.rigidBody.bodyType = RigidbodyType2D.Kinematic;
-			Set(fruit, "collider", go.AddComponent<CircleCollider2D>());
+			Make.Set(fruit, "collider", go.AddComponent<CircleCollider2D>());
 			fruit.spriteRenderer = Child(go, "Sprite", Vector2.zero).AddComponent<SpriteRenderer>();
 			fruit.spriteRenderer.color = Color.HSVToRGB(index / 11f, 0.7f, 0.9f);
 			fruit.shadowSpriteRenderer = Child(go, "Shadow", Vector2.zero, false).AddComponent<SpriteRenderer>();
@@ -81,8 +76,8 @@ namespace CalveNor.Scenes
 			button.addNoVideo = Child(go, "AddNoVideo", Vector2.zero, false);
 			button.value = Child(go, "Value", Vector2.zero);
 			button.inactive = Child(go, "Inactive", Vector2.zero, false);
-			Set(button, "powerIncreaseAnimation", Child(go, "IncreaseAnimation", Vector2.zero));
-			Set(button, "processing", Child(go, "Processing", Vector2.zero).AddComponent<JTransition>());
+			Make.Set(button, "powerIncreaseAnimation", Child(go, "IncreaseAnimation", Vector2.zero));
+			Make.Set(button, "processing", Child(go, "Processing", Vector2.zero).AddComponent<JTransition>());
 			return button;
 		}
 
@@ -102,73 +97,73 @@ namespace CalveNor.Scenes
 			for (int i = 0; i < 7; i++)
 				Child(root, "Drop" + i, new Vector2(-340f + i * 340f / 3f, 540f));
 
-			Set(game, "easySettings", new WatermelonGame.Settings { outOfBoundsTopY = 1150f, numPreviewFruits = 3 });
-			Set(game, "mediumSettings", new WatermelonGame.Settings { outOfBoundsTopY = 1100f, numPreviewFruits = 2 });
-			Set(game, "hardSettings", new WatermelonGame.Settings { outOfBoundsTopY = 1050f, numPreviewFruits = 1 });
+			Make.Set(game, "easySettings", new WatermelonGame.Settings { outOfBoundsTopY = 1150f, numPreviewFruits = 3 });
+			Make.Set(game, "mediumSettings", new WatermelonGame.Settings { outOfBoundsTopY = 1100f, numPreviewFruits = 2 });
+			Make.Set(game, "hardSettings", new WatermelonGame.Settings { outOfBoundsTopY = 1050f, numPreviewFruits = 1 });
 			for (int i = 0; i < 3; i++)
 			{
 				string suffix = i == 0 ? "" : (i + 1).ToString();
 				GameObject slot = Child(root, "NextPreview" + (i + 1), new Vector2(-300f + i * 150f, 680f));
-				Set(game, "nextPreviewFruitParent" + suffix, slot);
-				Set(game, "nextPreviewFruitParentSpriteRenderer" + suffix, slot.AddComponent<SpriteRenderer>());
+				Make.Set(game, "nextPreviewFruitParent" + suffix, slot);
+				Make.Set(game, "nextPreviewFruitParentSpriteRenderer" + suffix, slot.AddComponent<SpriteRenderer>());
 			}
-			Set(game, "sweepButton", Power(root, "Sweep", new Vector2(-300f, -790f), game, nameof(WatermelonGame.OnSweepSmallFruitsClick)));
-			Set(game, "undoButton", Power(root, "Undo", new Vector2(0f, -790f), game, nameof(WatermelonGame.OnUndoButtonClick)));
-			Set(game, "redoButton", Power(root, "Redo", new Vector2(300f, -790f), game, nameof(WatermelonGame.OnRedoButtonClick)));
-			Set(game, "reportIssueButton", Child(root, "ReportIssue", new Vector2(450f, -790f)).AddComponent<JButton>());
-			Set(game, "watermelonCreated", Child(root, "WatermelonCreated", new Vector2(0f, 300f)).AddComponent<JTransition>());
+			Make.Set(game, "sweepButton", Power(root, "Sweep", new Vector2(-300f, -790f), game, nameof(WatermelonGame.OnSweepSmallFruitsClick)));
+			Make.Set(game, "undoButton", Power(root, "Undo", new Vector2(0f, -790f), game, nameof(WatermelonGame.OnUndoButtonClick)));
+			Make.Set(game, "redoButton", Power(root, "Redo", new Vector2(300f, -790f), game, nameof(WatermelonGame.OnRedoButtonClick)));
+			Make.Set(game, "reportIssueButton", Child(root, "ReportIssue", new Vector2(450f, -790f)).AddComponent<JButton>());
+			Make.Set(game, "watermelonCreated", Child(root, "WatermelonCreated", new Vector2(0f, 300f)).AddComponent<JTransition>());
 
 			GameObject fruitParent = Child(root, "Fruits", Vector2.zero);
-			Set(game, "mainCamera", camera);
-			Set(game, "mainParent", fruitParent);
-			Set(game, "linePreviewingDrop", Sprite(root, "DropLine", new Vector2(0f, 100f)));
-			Set(game, "leftWall", Wall(root, "LeftWall", new Vector2(-510f, -100f), new Vector2(200f, 1000f)));
-			Set(game, "rightWall", Wall(root, "RightWall", new Vector2(510f, -100f), new Vector2(200f, 1000f)));
-			Set(game, "bottomWall", Wall(root, "BottomWall", new Vector2(0f, -690f), new Vector2(1220f, 200f)));
-			Set(game, "lineShowingTop", Child(root, "TopLine", Vector2.zero));
-			Set(game, "outOfBoundsWarningCircle", Sprite(root, "Warning", Vector2.zero, false));
-			Set(game, "boardFull", Child(root, "BoardFull", Vector2.zero, false));
-			Set(game, "bottomEvolutionBar", Sprite(root, "EvolutionBar", new Vector2(0f, -680f)));
+			Make.Set(game, "mainCamera", camera);
+			Make.Set(game, "mainParent", fruitParent);
+			Make.Set(game, "linePreviewingDrop", Sprite(root, "DropLine", new Vector2(0f, 100f)));
+			Make.Set(game, "leftWall", Wall(root, "LeftWall", new Vector2(-510f, -100f), new Vector2(200f, 1000f)));
+			Make.Set(game, "rightWall", Wall(root, "RightWall", new Vector2(510f, -100f), new Vector2(200f, 1000f)));
+			Make.Set(game, "bottomWall", Wall(root, "BottomWall", new Vector2(0f, -690f), new Vector2(1220f, 200f)));
+			Make.Set(game, "lineShowingTop", Child(root, "TopLine", Vector2.zero));
+			Make.Set(game, "outOfBoundsWarningCircle", Sprite(root, "Warning", Vector2.zero, false));
+			Make.Set(game, "boardFull", Child(root, "BoardFull", Vector2.zero, false));
+			Make.Set(game, "bottomEvolutionBar", Sprite(root, "EvolutionBar", new Vector2(0f, -680f)));
 			VerticalDottedLine dotted = Child(root, "DottedLine", Vector2.zero).AddComponent<VerticalDottedLine>();
-			Set(dotted, "dotPrefab", Resources.Load<GameObject>("Games/watermelon/Dot").GetComponent<SpriteRenderer>());
-			Set(dotted, "ySpacing", 100f);
-			Set(dotted, "maxStartY", 2000f);
-			Set(dotted, "distPerSecond", 50f);
-			Set(dotted, "alpha", 0.5f);
-			Set(dotted, "topFadeInOffset", 50f);
-			Set(game, "verticalDottedLine", dotted);
+			Make.Set(dotted, "dotPrefab", Resources.Load<GameObject>("Games/watermelon/Dot").GetComponent<SpriteRenderer>());
+			Make.Set(dotted, "ySpacing", 100f);
+			Make.Set(dotted, "maxStartY", 2000f);
+			Make.Set(dotted, "distPerSecond", 50f);
+			Make.Set(dotted, "alpha", 0.5f);
+			Make.Set(dotted, "topFadeInOffset", 50f);
+			Make.Set(game, "verticalDottedLine", dotted);
 
 			List<Fruit> fruits = new List<Fruit>();
 			foreach (string name in Names)
 				fruits.Add(Resources.Load<GameObject>("Games/watermelon/" + name).GetComponent<Fruit>());
-			Set(game, "fruits", fruits);
-			Set(game, "modelFruitSizes", new List<float>(Sizes));
-			Set(game, "mergeEffects", new List<ParticleSystem> { Child(root, "MergeEffect", Vector2.zero).AddComponent<ParticleSystem>() });
-			Set(game, "mergeSequenceEffects", new List<ParticleSystem>());
-			Set(game, "fruitPhysicsMaterial", new PhysicsMaterial2D { bounciness = 0.1f });
-			Set(game, "wallPhysicsMaterial", new PhysicsMaterial2D { bounciness = 0.1f });
-			Set(game, "useOnlyCircleColliders", true);
-			Set(game, "initialFruitPosYOff", 150f);
-			Set(game, "allFruitY", 280f);
-			Set(game, "allFruitRowWidth", 880f);
-			Set(game, "allFruitDownscaleIncreasePerFruit", 0.5f);
-			Set(game, "initialHighestIndex", 4);
-			Set(game, "initialDropSpeed", -200f);
-			Set(game, "gravity", 200f);
-			Set(game, "linearDrag", 3f);
-			Set(game, "angularDrag", 0.05f);
-			Set(game, "baseWeight", 1f);
-			Set(game, "weightIncreasePower", 0f);
-			Set(game, "mergePointX", 0.5f);
-			Set(game, "mergePointY", 0.5f);
-			Set(game, "outOfBoundsBaseTimeLimit", 3f);
-			Set(game, "outOfBoundsLeniency", 1.5f);
-			Set(game, "sweepFruitsDelayPerFruit", 0.05f);
-			Set(game, "maxSweepsPerGame", 1);
-			Set(game, "limitUndosToOne", true);
-			Set(game, "showUndoButton", true);
+			Make.Set(game, "fruits", fruits);
+			Make.Set(game, "modelFruitSizes", new List<float>(Sizes));
+			Make.Set(game, "mergeEffects", new List<ParticleSystem> { Child(root, "MergeEffect", Vector2.zero).AddComponent<ParticleSystem>() });
+			Make.Set(game, "mergeSequenceEffects", new List<ParticleSystem>());
+			Make.Set(game, "fruitPhysicsMaterial", new PhysicsMaterial2D { bounciness = 0.1f });
+			Make.Set(game, "wallPhysicsMaterial", new PhysicsMaterial2D { bounciness = 0.1f });
+			Make.Set(game, "useOnlyCircleColliders", true);
+			Make.Set(game, "initialFruitPosYOff", 150f);
+			Make.Set(game, "allFruitY", 280f);
+			Make.Set(game, "allFruitRowWidth", 880f);
+			Make.Set(game, "allFruitDownscaleIncreasePerFruit", 0.5f);
+			Make.Set(game, "initialHighestIndex", 4);
+			Make.Set(game, "initialDropSpeed", -200f);
+			Make.Set(game, "gravity", 200f);
+			Make.Set(game, "linearDrag", 3f);
+			Make.Set(game, "angularDrag", 0.05f);
+			Make.Set(game, "baseWeight", 1f);
+			Make.Set(game, "weightIncreasePower", 0f);
+			Make.Set(game, "mergePointX", 0.5f);
+			Make.Set(game, "mergePointY", 0.5f);
+			Make.Set(game, "outOfBoundsBaseTimeLimit", 3f);
+			Make.Set(game, "outOfBoundsLeniency", 1.5f);
+			Make.Set(game, "sweepFruitsDelayPerFruit", 0.05f);
+			Make.Set(game, "maxSweepsPerGame", 1);
+			Make.Set(game, "limitUndosToOne", true);
+			Make.Set(game, "showUndoButton", true);
 			foreach (string clip in new[] { "newBallSound", "ballDropSound", "mergeSound", "deleteFruitSound", "rewardedSweepSound", "newHighSound", "undoSound" })
-				Set(game, clip, AudioClip.Create(clip, 4410, 1, 44100, false));
+				Make.Set(game, clip, AudioClip.Create(clip, 4410, 1, 44100, false));
 			return root;
 		}
 	}

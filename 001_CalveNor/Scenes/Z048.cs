@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CalveNor.Games.Z048;
 using CalveNor.SyviRex;
 using TMPro;
@@ -21,10 +20,6 @@ namespace CalveNor.Scenes
 			Resources.AddPrefab("Games/z048/Block", BuildBlock);
 		}
 
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-		}
 
 		static GameObject Child(GameObject parent, string name, bool active = true)
 		{
@@ -79,8 +74,8 @@ namespace CalveNor.Scenes
 			undoButton.addNoVideo = Child(undo, "AddNoVideo", false);
 			undoButton.value = Child(undo, "Value");
 			undoButton.inactive = Child(undo, "Inactive", false);
-			Set(undoButton, "powerIncreaseAnimation", Child(undo, "IncreaseAnimation"));
-			Set(undoButton, "processing", Child(undo, "Processing").AddComponent<JTransition>());
+			Make.Set(undoButton, "powerIncreaseAnimation", Child(undo, "IncreaseAnimation"));
+			Make.Set(undoButton, "processing", Child(undo, "Processing").AddComponent<JTransition>());
 
 			GameObject particles = Child(root, "NewHighNumber");
 			ParticleSystem newHigh = particles.AddComponent<ParticleSystem>();
@@ -90,26 +85,26 @@ namespace CalveNor.Scenes
 			controller.swipeDetector = root.AddComponent<SwipeDetector>();
 			controller.swipeDetector.tapControlsAlwaysLeadToChangeInDirection = false;
 			controller.swipeDetector.detectSwipeOnlyAfterRelease = true;
-			Set(controller.swipeDetector, "swipeTimeThreshold", 1f);
-			Set(controller.swipeDetector, "increaseThresholdAsNotTouchUpAmount", 60f);
+			Make.Set(controller.swipeDetector, "swipeTimeThreshold", 1f);
+			Make.Set(controller.swipeDetector, "increaseThresholdAsNotTouchUpAmount", 60f);
 			List<BlockType> types = new List<BlockType>();
 			for (int v = 2; v <= 4096; v *= 2)
 				types.Add(new BlockType { value = v, Color = Color.Lerp(new Color(0.93f, 0.89f, 0.85f), new Color(0.93f, 0.2f, 0.1f), Mathf.Log(v, 2) / 12f), TextColor = v <= 4 ? new Color(0.47f, 0.43f, 0.4f) : Color.white });
-			Set(controller, "_types", types);
-			Set(controller, "difficultyAggressiveness", DifficultyAggressiveness.Normal);
-			Set(controller, "easySettings", new Z048Controller.Settings { numUndos = 5, winScore = 2000 });
-			Set(controller, "mediumSettings", new Z048Controller.Settings { numUndos = 3, winScore = 5000 });
-			Set(controller, "hardSettings", new Z048Controller.Settings { numUndos = 1, winScore = 10000 });
-			Set(controller, "_nodePrefab", nodePrefab);
-			Set(controller, "_blockPrefab", blockPrefab);
-			Set(controller, "_winScreen", Child(root, "WinScreen", false));
-			Set(controller, "_loseScreen", Child(root, "LoseScreen", false));
-			Set(controller, "_undoButton", undoButton);
-			Set(controller, "_travelTime", 0.05f);
-			Set(controller, "_newPiecePopInTime", 0.05f);
-			Set(controller, "_bulgeOnMergeTime", 0.05f);
-			Set(controller, "_newHighNumber", newHigh);
-			Set(controller, "mergeSound", AudioClip.Create("merge", 4410, 1, 44100, false));
+			Make.Set(controller, "_types", types);
+			Make.Set(controller, "difficultyAggressiveness", DifficultyAggressiveness.Normal);
+			Make.Set(controller, "easySettings", new Z048Controller.Settings { numUndos = 5, winScore = 2000 });
+			Make.Set(controller, "mediumSettings", new Z048Controller.Settings { numUndos = 3, winScore = 5000 });
+			Make.Set(controller, "hardSettings", new Z048Controller.Settings { numUndos = 1, winScore = 10000 });
+			Make.Set(controller, "_nodePrefab", nodePrefab);
+			Make.Set(controller, "_blockPrefab", blockPrefab);
+			Make.Set(controller, "_winScreen", Child(root, "WinScreen", false));
+			Make.Set(controller, "_loseScreen", Child(root, "LoseScreen", false));
+			Make.Set(controller, "_undoButton", undoButton);
+			Make.Set(controller, "_travelTime", 0.05f);
+			Make.Set(controller, "_newPiecePopInTime", 0.05f);
+			Make.Set(controller, "_bulgeOnMergeTime", 0.05f);
+			Make.Set(controller, "_newHighNumber", newHigh);
+			Make.Set(controller, "mergeSound", AudioClip.Create("merge", 4410, 1, 44100, false));
 			return root;
 		}
 	}

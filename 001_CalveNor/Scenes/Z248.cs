@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CalveNor.Games.Z248;
 using CalveNor.SyviRex;
 using TMPro;
@@ -20,10 +19,6 @@ namespace CalveNor.Scenes
 			Resources.AddPrefab("Games/z248/Block", BuildBlock);
 		}
 
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-		}
 
 		static GameObject Child(GameObject parent, string name, bool active = true)
 		{
@@ -47,9 +42,9 @@ namespace CalveNor.Scenes
 			GameObject block = new GameObject("Block");
 			Block b = block.AddComponent<Block>();
 			block.AddComponent<BoxCollider2D>().size = new Vector2(330, 330);
-			Set(b, "_renderer", Child(block, "Body").AddComponent<SpriteRenderer>());
-			Set(b, "_text", Child(block, "Value").AddComponent<TextMeshPro>());
-			Set(b, "border", Child(block, "Border", false));
+			Make.Set(b, "_renderer", Child(block, "Body").AddComponent<SpriteRenderer>());
+			Make.Set(b, "_text", Child(block, "Value").AddComponent<TextMeshPro>());
+			Make.Set(b, "border", Child(block, "Border", false));
 			b.types = Types();
 			return block;
 		}
@@ -100,24 +95,24 @@ namespace CalveNor.Scenes
 			undoButton.addNoVideo = Child(undo, "AddNoVideo", false);
 			undoButton.value = Child(undo, "Value");
 			undoButton.inactive = Child(undo, "Inactive", false);
-			Set(undoButton, "powerIncreaseAnimation", Child(undo, "IncreaseAnimation"));
-			Set(undoButton, "processing", Child(undo, "Processing").AddComponent<JTransition>());
+			Make.Set(undoButton, "powerIncreaseAnimation", Child(undo, "IncreaseAnimation"));
+			Make.Set(undoButton, "processing", Child(undo, "Processing").AddComponent<JTransition>());
 
 			Z248Controller controller = root.AddComponent<Z248Controller>();
-			Set(controller, "_types", Types());
-			Set(controller, "easySettings", new Z248Controller.Settings { rows = 7, columns = 5, numUndos = 3, winScore = 1024 });
-			Set(controller, "mediumSettings", new Z248Controller.Settings { rows = 8, columns = 6, numUndos = 2, winScore = 2048 });
-			Set(controller, "hardSettings", new Z248Controller.Settings { rows = 9, columns = 7, numUndos = 1, winScore = 4096 });
-			Set(controller, "grid", grid);
-			Set(controller, "blockSequencer", sequencer);
-			Set(controller, "blockPrefab", Resources.Load<GameObject>("Games/z248/Block").GetComponent<Block>());
-			Set(controller, "undoButton", undoButton);
-			Set(controller, "fallTimePerSq", 0.05f);
-			Set(controller, "darkScheme", Scheme(root, "DarkScheme"));
-			Set(controller, "lightScheme", Scheme(root, "LightScheme"));
-			Set(controller, "pianoSound", AudioClip.Create("piano", 4410, 1, 44100, false));
-			Set(controller, "newHighSound", AudioClip.Create("newHigh", 4410, 1, 44100, false));
-			Set(controller, "eliminationSound", AudioClip.Create("elimination", 4410, 1, 44100, false));
+			Make.Set(controller, "_types", Types());
+			Make.Set(controller, "easySettings", new Z248Controller.Settings { rows = 7, columns = 5, numUndos = 3, winScore = 1024 });
+			Make.Set(controller, "mediumSettings", new Z248Controller.Settings { rows = 8, columns = 6, numUndos = 2, winScore = 2048 });
+			Make.Set(controller, "hardSettings", new Z248Controller.Settings { rows = 9, columns = 7, numUndos = 1, winScore = 4096 });
+			Make.Set(controller, "grid", grid);
+			Make.Set(controller, "blockSequencer", sequencer);
+			Make.Set(controller, "blockPrefab", Resources.Load<GameObject>("Games/z248/Block").GetComponent<Block>());
+			Make.Set(controller, "undoButton", undoButton);
+			Make.Set(controller, "fallTimePerSq", 0.05f);
+			Make.Set(controller, "darkScheme", Scheme(root, "DarkScheme"));
+			Make.Set(controller, "lightScheme", Scheme(root, "LightScheme"));
+			Make.Set(controller, "pianoSound", AudioClip.Create("piano", 4410, 1, 44100, false));
+			Make.Set(controller, "newHighSound", AudioClip.Create("newHigh", 4410, 1, 44100, false));
+			Make.Set(controller, "eliminationSound", AudioClip.Create("elimination", 4410, 1, 44100, false));
 			return root;
 		}
 	}
