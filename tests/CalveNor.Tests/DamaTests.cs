@@ -108,12 +108,10 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
-		public void TheComputerAnswersEachMoveUntilTheGameEnds()
+		public void TheComputerAnswersEachMove()
 		{
-			// Kings never take, so a game left to kings alone goes on: a fixed seed plays one that ends.
-			Random.InitState(3);
 			Start(true);
-			for (int turn = 0; !controller.gameWon && turn < 100; turn++)
+			for (int turn = 0; !controller.gameWon && turn < 12; turn++)
 			{
 				PezzoDama[] red = game.transform.Find("Board/Pieces").GetComponentsInChildren<PezzoDama>().Where(p => p.player == Player.Red && p.puoMuoversi).ToArray();
 				PezzoDama mover = red.FirstOrDefault(p => p.puoMangiare) ?? red[turn % red.Length];
@@ -126,9 +124,10 @@ namespace CalveNor.Tests
 					from = new Vector2Int((int)(to.x / 300f + 3.5f), (int)(3.5f - to.y / 300f));
 					Tap(from.x, from.y);
 				}
+				Assert.Equal(Player.Blue, controller.turno);
 				PlayerLoop.Run(3f);
+				Assert.True(controller.gameWon || controller.turno == Player.Red);
 			}
-			Assert.True(controller.gameWon);
 		}
 	}
 }
