@@ -8,6 +8,7 @@ using CalveNor.SyviRex.SaveGame;
 using CalveNor.NPlayers.CardParty.Cards;
 using CalveNor.NPlayers.CardParty.Core;
 using CalveNor.NPlayers.CardParty.Hud;
+using CalveNor.NPlayers.CardParty.StagingShared.Cards;
 using CalveNor.NPlayers.Hearts;
 using CalveNor.Shared;
 using CalveNor.Shared.NPlayers;
@@ -15,6 +16,8 @@ using UnityEngine;
 
 namespace CalveNor.NPlayers.CardParty
 {
+    using Difficulty = CalveNor.Shared.NPlayers.Difficulty;
+
     public partial class CardPartyGameController : MonoBehaviour
     {
         #region EventArgs
@@ -150,7 +153,7 @@ namespace CalveNor.NPlayers.CardParty
             switch (difficulty)
             {
                 case Difficulty.Easy:
-                    _ai = new CpAi();
+                    _ai = new CpBiasedAi();
                     _hudController.RegisterPlayer(playerProfile.DisplayName, playerPhotoMaterial);
                     _hudController.RegisterPlayer(_playerProfiles.Player1Profile.DisplayName, platerPhotoMaterial1);
                     _hudController.RegisterPlayer(_playerProfiles.Player2Profile.DisplayName, platerPhotoMaterial2);
@@ -158,7 +161,7 @@ namespace CalveNor.NPlayers.CardParty
                     break;
 
                 case Difficulty.Medium:
-                    _ai = new CpAi();
+                    _ai = new CpBiasedAi();
                     _hudController.RegisterPlayer(playerProfile.DisplayName, playerPhotoMaterial);
                     _hudController.RegisterPlayer(_playerProfiles.Player1Profile.DisplayName, platerPhotoMaterial1);
                     _hudController.RegisterPlayer(_playerProfiles.Player2Profile.DisplayName, platerPhotoMaterial2);
@@ -166,14 +169,14 @@ namespace CalveNor.NPlayers.CardParty
                     break;
 
                 case Difficulty.Hard:
-                    _ai = new CpAi();
+                    _ai = new CpBiasedAi();
                     _hudController.RegisterPlayer(playerProfile.DisplayName, playerPhotoMaterial);
                     _hudController.RegisterPlayer(_playerProfiles.Player1Profile.DisplayName, platerPhotoMaterial1);
                     _hudController.RegisterPlayer(_playerProfiles.Player2Profile.DisplayName, platerPhotoMaterial2);
                     break;
 
                 case Difficulty.Easiest:
-                    _ai = new CpAi();
+                    _ai = new CpBiasedAi();
                     _hudController.RegisterPlayer(playerProfile.DisplayName, playerPhotoMaterial);
                     _hudController.RegisterPlayer(_playerProfiles.Player1Profile.DisplayName, platerPhotoMaterial1);
                     _hudController.RegisterPlayer(_playerProfiles.Player2Profile.DisplayName, platerPhotoMaterial2);
@@ -464,14 +467,14 @@ namespace CalveNor.NPlayers.CardParty
                                     break;
 
                                 case CpMove.Suit:
-                                    _hudController.EnqueueCardAnimation((CpChangedSuitEvent)cpEvent);
+                                    _hudController.EnqueueCardAnimation((CpSelectedSuitEvent)cpEvent);
 
                                     break;
                                 case CpMove.Draw:
-                                    _hudController.EnqueueCardAnimation((CpDrewCardEvent)cpEvent);
+                                    _hudController.EnqueueCardAnimation((CpDrawXCardsEvent)cpEvent);
                                     break;
                                 case CpMove.Discard:
-                                    _hudController.EnqueueCardAnimation((CpDiscardCardEvent)cpEvent);
+                                    _hudController.EnqueueCardAnimation((CpHandledCardEvent)cpEvent);
                                     break;
                                 default:
                                     throw new ArgumentOutOfRangeException();
@@ -520,13 +523,16 @@ namespace CalveNor.NPlayers.CardParty
 
         private void UserLastCard()
         {
+            _game.DeclareLastCard(_game.CurrentPlayer.Id, _game.EventLog);
+            HasSomethingHappened = true;
+            RaiseCheckpointReached();
         }
 
         private void CpuPlayerDiscardOrDraw()
         {
             // The AI either discards a matching card from the top of the discard pile or draws
             // when it returns no option.
-            var option = _ai.GetCardOption(_game.DiscardPile.Peek(), _game.CurrentPlayer);
+            var option = _ai.PickDiscardOrDraw(_game);
             if (option.HasValue)
             {
                 _game.Discard(option.Value);
@@ -539,7 +545,7 @@ namespace CalveNor.NPlayers.CardParty
 
         private void CpuPlayerDiscardOrKeep(CpCard card)
         {
-            var cardOption = _ai.GetCardOption(card, _game.CurrentPlayer);
+            var cardOption = _ai.PickDiscardOrDraw(_game);
             if (cardOption.HasValue)
             {
                 _game.Discard(cardOption.Value);
@@ -552,7 +558,7 @@ namespace CalveNor.NPlayers.CardParty
 
         private void CpuPlayerSelectSuit()
         {
-            _game.SelectSuit(_ai.GetSuit(_game.CurrentPlayer));
+            _game.SelectSuit(_ai.PickSuit(_game));
         }
     }
 }

@@ -27,11 +27,6 @@ namespace CalveNor.NPlayers.CardParty
             // Handlers are attached before Play, so checkpoints from the first moves are saved.
             _gameController.CheckPointReached += OnCheckPointReached;
             _gameController.GameOver += OnGameComplete;
-            // Resumes from the saved game if it loads, otherwise starts a new one.
-            if (!_gameController.Play(TargetDifficulty,LoadCheckPoint()))
-            {
-                _gameController.Play(TargetDifficulty);
-            }
         }
 
         public override void OnDestroy()
@@ -45,6 +40,12 @@ namespace CalveNor.NPlayers.CardParty
         public override void Start()
         {
             base.Start();            
+            // Played at the difficulty the game view set after Awake.
+            // Resumes from the saved game if it loads, otherwise starts a new one.
+            if (!_gameController.Play(TargetDifficulty,LoadCheckPoint()))
+            {
+                _gameController.Play(TargetDifficulty);
+            }
         }
         
         public override void Initialize()
@@ -127,6 +128,11 @@ namespace CalveNor.NPlayers.CardParty
 
         private void Update()
         {
+            // A touch goes to the game as a click at its screen point.
+            if (Input.GetMouseButtonDown(0) && canTap)
+            {
+                _gameController.UserClick(Input.mousePosition);
+            }
         }
     }
 }

@@ -22,6 +22,10 @@ namespace CalveNor.Shared.NPlayers
         /// <summary>
         /// A game played without a difficulty.
         /// </summary>
-        Disabled
+        Disabled,
+        /// <summary>
+        /// Card Party's three-seat table below Easy.
+        /// </summary>
+        Easiest
     }
 }

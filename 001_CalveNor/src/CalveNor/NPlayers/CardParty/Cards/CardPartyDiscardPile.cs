@@ -14,6 +14,13 @@ namespace CalveNor.NPlayers.CardParty.Cards
         /// </summary>
         public CardPartyCard TopCard => sceneCards.Count > 0 ? (CardPartyCard)sceneCards[^1] : null;
 
+        public SceneCard<CpCard> Peek => TopCard;
+
+        // The sorting order just above the pile's cards
+        public int TemporaryIndex => sceneCards.Count + 1;
+
+        public UnityEngine.Vector3 RestingPosition => transform.position;
+
         public override float PlaceSceneCard(SceneCard<CpCard> placedCard)
         {
             return base.PlaceSceneCard(placedCard);

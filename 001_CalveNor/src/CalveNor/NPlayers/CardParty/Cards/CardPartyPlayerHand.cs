@@ -14,6 +14,15 @@ namespace CalveNor.NPlayers.CardParty.Cards
     {
         public bool LastCardEffectEnabled;
 
+        // The user's own seat, whose cards are shown in the user's hand
+        public bool IsHidden;
+
+        // All of this hand's cards go to the other hand
+        public float TransferToSceneHand(PlayerHand<CpCard> hand)
+        {
+            return hand.PlaceSceneCards(TakeAllCards(), 0f);
+        }
+
         public override List<SceneCard<CpCard>> TakeAllCards()
         {
             return base.TakeAllCards();

@@ -25,6 +25,23 @@ namespace CalveNor.NPlayers.CardParty.Core
 			Suit = suit;
 		}
 
+		// A card shown on the table outside the deck: a wild with its chosen colour, the card of an instruction
+		public CpCard(CpRank rank, CpSuit suit) : this(0, rank, suit)
+		{
+		}
+
+		public CpCard(CpInstruction instruction, CpSuit suit) : this(instruction switch
+		{
+			CpInstruction.SkipTurn or CpInstruction.SkipPlayerFromTurn => CpRank.Skip,
+			CpInstruction.Reverse => CpRank.Reverse,
+			CpInstruction.ForcePlayerToDrawCards => CpRank.DrawTwo,
+			CpInstruction.ForcePlayerToDrawCardsAndChooseSuit => CpRank.DrawFour,
+			CpInstruction.ChooseSuit => CpRank.Wild,
+			_ => CpRank.Zero,
+		}, suit)
+		{
+		}
+
 		public bool IsHidden => Order < 0;
 		public int CardId => Order;
 		public bool IsRegularCard => Rank <= CpRank.Nine;
@@ -47,6 +64,11 @@ namespace CalveNor.NPlayers.CardParty.Core
 		public int Points => Rank <= CpRank.Nine ? (int)Rank : IsAce ? 50 : 20;
 
 		public bool CanPlay(CpSuit? suit, CpCard? request) => IsAce || DiscardSuit == suit || (DiscardNumber != null && DiscardNumber == request?.DiscardNumber);
+
+		// Every card a player holds is known to them here, so its rank is already shown
+		public void RevealRank()
+		{
+		}
 
 		public void Write(BinaryWriter writer)
 		{
@@ -146,6 +168,13 @@ namespace CalveNor.NPlayers.CardParty.Core
 		};
 
 		public static UnityEngine.Color WithA(this UnityEngine.Color color, float a) => color.SetAlpha(a);
+
+		public static CpCard[] AsArray(this List<CpCard> cards) => cards.ToArray();
+
+		public static CpCard[] AsArray(this CpCard card) => new[] { card };
+
+		// The top card: the last one added
+		public static CpCard Peek(this List<CpCard> cards) => cards[^1];
 
 		public static CpPlayDirection Invert(this CpPlayDirection direction) => direction == CpPlayDirection.Reverse ? CpPlayDirection.Forwards : CpPlayDirection.Reverse;
 	}

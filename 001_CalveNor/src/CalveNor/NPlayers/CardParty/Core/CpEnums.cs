@@ -82,6 +82,10 @@ namespace CalveNor.NPlayers.CardParty.Core
 		/// suit is selected.
 		/// </summary>
 		Wild = 4,
+		// No suit chosen yet
+		None = 5,
+		// The wild cards' own colour
+		Black = Wild,
 	}
 
 	// Namespace: CalveNor.NPlayers.CardParty.Core

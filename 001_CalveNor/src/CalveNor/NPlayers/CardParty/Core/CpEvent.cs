@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CalveNor.SyviRex.Functional;
@@ -9,13 +11,48 @@ namespace CalveNor.NPlayers.CardParty.Core
 		// The move the HUD shows this event as
 		public virtual CpMove Move => CpMove.Play;
 
+		// The player who declared their last card, and that card
+		public virtual CpPlayer PreviousPlayer => null;
+		public virtual CpCard? DeclaredCard => null;
+
+		// An event on this table hides no card and carries no penalty: cards are shown as the game's hands hold them
+		public List<CpCard> HiddenCards => new List<CpCard>();
+		public CpPenalty Penalty => new CpPenalty();
+		public CpInstruction Instruction => CpInstruction.None;
+		public CpCard[] DrawnCards => Array.Empty<CpCard>();
+		public List<CpCardMove> Moves => new List<CpCardMove>();
+		public CpPlayerId ReceiverId => default;
+		public CpCard[] PlayedCards => Array.Empty<CpCard>();
+
 		protected abstract void Write(BinaryWriter writer);
 
 		protected static Result<T> Failure<T>(string message) => Result<T>.Failure(Result.Error(message));
 		protected static Result<T> Success<T>(T value) => Result<T>.Success(value);
 	}
 
-	public class CpBeganGameEvent : CpEvent
+	// Cards owed by a player, and the card that made them owe
+	public class CpPenalty
+	{
+		public readonly List<CpCard> Cards = new List<CpCard>();
+		public CpPlayerId OwnerId;
+		public CpInstruction Instruction;
+	}
+
+	public struct CpCardMove
+	{
+		public CpCard Card;
+		public CpCard OriginalCard;
+	}
+
+	// What the HUD shows as a card played (or kept) by a player
+	public class CpPlayedCardEvent : CpEvent
+	{
+		public CpPlayer CpPlayer;
+		public CpCard? Card;
+		protected override void Write(BinaryWriter writer) { CpPlayer.Id.Write(writer); Card?.Write(writer); }
+	}
+
+	public class CpBeganGameEvent : CpPlayedCardEvent
 	{
 		public readonly CpPlayer Dealer;
 		public readonly CpPlayer FirstPlayer;
@@ -23,7 +60,7 @@ namespace CalveNor.NPlayers.CardParty.Core
 		protected override void Write(BinaryWriter writer) { Dealer.Id.Write(writer); FirstPlayer.Id.Write(writer); }
 	}
 
-	public class CpStaticEvent : CpEvent
+	public class CpStaticEvent : CpPlayedCardEvent
 	{
 		public readonly string Text;
 		public CpStaticEvent(string text) { Text = text; }
@@ -31,22 +68,21 @@ namespace CalveNor.NPlayers.CardParty.Core
 		protected override void Write(BinaryWriter writer) => writer.Write(Text);
 	}
 
-	public class CpHandledCardEvent : CpEvent
+	public class CpHandledCardEvent : CpPlayedCardEvent
 	{
 		public readonly CpPlayer Player;
 		public readonly CpCard? Discarded;
 		public readonly CpCard[] Cards;
-		public CpHandledCardEvent(CpPlayer player, CpCard? discarded, CpCard[] cards) { Player = player; Discarded = discarded; Cards = cards; }
+		public CpHandledCardEvent(CpPlayer player, CpCard? discarded, CpCard[] cards) { Player = CpPlayer = player; Discarded = discarded; Cards = cards; Card = cards[0]; }
 		public override CpMove Move => Discarded.HasValue ? CpMove.Discard : CpMove.Play;
 		protected override void Write(BinaryWriter writer) { Player.Id.Write(writer); foreach (CpCard card in Cards) { card.Write(writer); } }
 	}
 
-	public class CpForcedDrawEvent : CpEvent
+	// A draw of one card
+	public class CpForcedDrawEvent : CpDrawXCardsEvent
 	{
-		public readonly CpPlayer Player;
 		public readonly CpCard Card;
-		public CpForcedDrawEvent(CpPlayer player, CpCard card) { Player = player; Card = card; }
-		public override CpMove Move => CpMove.Draw;
+		public CpForcedDrawEvent(CpPlayer player, CpCard card) : base(player, 1, null) { Card = card; }
 		protected override void Write(BinaryWriter writer) { Player.Id.Write(writer); Card.Write(writer); }
 	}
 
@@ -60,7 +96,7 @@ namespace CalveNor.NPlayers.CardParty.Core
 		protected override void Write(BinaryWriter writer) { Player.Id.Write(writer); writer.Write(Count); }
 	}
 
-	public class CpReverseEvent : CpEvent
+	public class CpReverseEvent : CpPlayedCardEvent
 	{
 		public readonly CpPlayer Player;
 		public CpReverseEvent(CpPlayer player) { Player = player; }
@@ -78,16 +114,22 @@ namespace CalveNor.NPlayers.CardParty.Core
 		public readonly CpCard[] CardsDrawn;
 		public CpDeclaredLastCard(CpPlayer player, CpCard[] cardsDrawn = null) { Player = player; CardsDrawn = cardsDrawn; }
 		public override CpMove Move => CpMove.Declare;
+		public override CpPlayer PreviousPlayer => Player;
+		public override CpCard? DeclaredCard => Player.Hand.Count > 0 ? Player.Hand[^1] : null;
 	}
 
 	public partial class CpLostLastCardChallenge
 	{
 		public CpLostLastCardChallenge(CpPlayer challenger, CpPlayer loser) { Challenger = challenger; Loser = loser; }
+		// Shown with the last-card declarations
+		public override CpMove Move => CpMove.Declare;
 	}
 
 	public partial class CpDiscardsReclaimed
 	{
 		public CpDiscardsReclaimed(CpCard[] reclaimed) { Reclaimed = reclaimed; }
+		// Shows no card of its own: the HUD shows the table as it now stands
+		public override CpMove Move => CpMove.Declare;
 	}
 
 	public partial class CpWonGameEvent

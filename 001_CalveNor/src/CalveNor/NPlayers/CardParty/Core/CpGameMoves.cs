@@ -36,6 +36,11 @@ namespace CalveNor.NPlayers.CardParty.Core
 			: TopDiscard is { IsAce: true } && _currentWildSuit == null ? CpMove.Suit
 			: State == CpGameState.OutcomeAvailable ? CpMove.Discard : CpMove.Draw;
 
+		// Every card on the table: in the hands and the two piles
+		public IEnumerable<CpCard> AllCardReferences => Players.SelectMany((p) => p.Hand).Concat(_drawPile).Concat(_discardPile);
+		public CpPenalty Penalty { get; } = new CpPenalty();
+		public List<CpCard> DrawPile => _drawPile.ToList();
+
 		public IEnumerable<CpPlayer> PlayersIn(CpPlayerState state) => Players.Where((p) => p.NonSelectableRemaining == (state == CpPlayerState.Playing));
 
 		public Result<T> GuardedExecution<T>(Func<bool> guard, CpPhaseAction action, T value) => guard() ? Success(value) : Failure<T>($"{action} is not allowed now");
@@ -86,6 +91,10 @@ namespace CalveNor.NPlayers.CardParty.Core
 			CurrentPlayer = game.CurrentPlayer;
 			VulnerablePlayer = game.VulnerablePlayer;
 			DiscardOrKeepCard = game.DiscardOrKeepCard;
+			// A wild on a played pile (not the one turned up at the start) still passes the turn once its suit is chosen
+			_wildPlayed = ExpectedMove == CpMove.Suit && _discardPile.Count > 1;
+			// The table is shown again from the player to move
+			EventLog.Add(new CpBeganGameEvent(CurrentPlayer, CurrentPlayer));
 			return true;
 		}
 

@@ -18,6 +18,8 @@ namespace CalveNor.NPlayers.CardParty.Core
 
 		public static CpPlayer Create(CpPlayerKind kind, string name) => new CpPlayer(CpPlayerId.FromIndex(0), kind, name, new List<CpCard>());
 
+		public CpPlayer CardPartyPlayer => this;
+		public string DisplayName => Name;
 		public List<CpCard> Cards => Hand;
 		public List<CpCard> ActiveCards => Hand;
 		public CpPlayerId PlayerId => Id;
