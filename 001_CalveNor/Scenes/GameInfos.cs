@@ -21,7 +21,7 @@ namespace CalveNor.Scenes
 			("tris", "Tic Tac Toe", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("freecell", "FreeCell", g => { g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("blockPuzzle", "Block Puzzle", g => { g.hasSinglePlayerScoreWithHighScore = true; g.difficultyKey = g.id + "_difficulty"; }),
-			("cardParty", "Card Party", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
+			("cardParty", "Card Party", g => { g.difficultyKey = g.id + "_difficulty"; }),
 			("ludo", "Ludo", g => { g.isTwoPlayer = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("waterSort", "Water Sort", g => { g.isLevelBased = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("battleship", "Battleship", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),

@@ -1,5 +1,9 @@
 using System.Linq;
+using CalveNor.NPlayers.CardParty;
+using CalveNor.NPlayers.CardParty.Cards;
 using CalveNor.NPlayers.CardParty.Core;
+using TMPro;
+using UnityEngine;
 using Xunit;
 
 namespace CalveNor.Tests
@@ -23,6 +27,84 @@ namespace CalveNor.Tests
 		CpCard Card(CpRank rank, CpSuit suit) => CpCardList.All.First(c => c.Rank == rank && c.Suit == suit);
 
 		CpPlayer Seat(int offset) => game.Players[game.CurrentPlayer.Id.Index + offset];
+
+		GameObject table;
+
+		// The user's cards as the table shows them, wilds first
+		CardPartyCard[] UserCards() => table.transform.Find("Cards/UserHand").GetComponentsInChildren<CardPartyCard>().OrderBy(c => !c.HandledCard.IsAce).ToArray();
+
+		void Tap(string path)
+		{
+			HostInput.Tap(table.transform.Find(path).gameObject);
+			PlayerLoop.Run(0.5f);
+		}
+
+		// Runs until the user is to move (or the game is over); a colour is chosen red
+		void UntilUsersTurn(CpGame g)
+		{
+			for (int i = 0; i < 100 && !g.IsGameOver && (g.CurrentPlayer.Id.Index != 0 || g.EventLog.Count == 0); i++)
+				PlayerLoop.Run(0.5f);
+			PlayerLoop.Run(0.5f);
+			if (g.ExpectedMove == CpMove.Suit) Tap("Hud/Suits/Red");
+		}
+
+		[Fact]
+		public void AGameFromTheMenuIsPlayedByTapsToItsWinnerAndPoints()
+		{
+			table = GamesFromMenu.Start("cardParty");
+			PlayerLoop.Frame();
+			CpGame g = table.GetComponentInChildren<CardPartyGameController>().Game;
+			CpPlayer you = g.Players[0];
+			// Three cards each keep the game short; the user's first is a wild
+			foreach (CpPlayer player in g.Players) player.Hand.RemoveRange(3, player.Hand.Count - 3);
+			you.Hand[0] = Card(CpRank.Wild, CpSuit.Wild);
+			UntilUsersTurn(g);
+			Tap("Cards/DrawPile");
+			Assert.Equal(CpMove.Discard, g.ExpectedMove);
+			HostInput.Tap(UserCards()[0].gameObject);
+			PlayerLoop.Run(0.5f);
+			Assert.Equal(CpMove.Suit, g.ExpectedMove);
+			Tap("Hud/Suits/Red");
+			Assert.Contains(g.EventLog.OfType<CpSelectedSuitEvent>(), e => e.Player == you && e.Suit == CpSuit.Red);
+
+			// Then a playable card or the draw pile, and red after each wild, to the end
+			for (int turn = 0; turn < 300 && !g.IsGameOver; turn++)
+			{
+				UntilUsersTurn(g);
+				if (g.IsGameOver) break;
+				CardPartyCard card = UserCards().FirstOrDefault(c => g.CanDiscard(c.HandledCard));
+				if (card != null) HostInput.Tap(card.gameObject);
+				else Tap("Cards/DrawPile");
+			}
+			PlayerLoop.Run(2f);
+
+			CpPlayer winner = g.WinnerPlayer;
+			Assert.Empty(winner.Hand);
+			Assert.Equal(g.Players.Sum(p => p.Hand.Sum(c => c.Points)), winner.Points);
+			Assert.Equal(winner.Name + " wins!", table.transform.Find("Hud/Notice").GetComponent<TMP_Text>().text);
+			Assert.Contains(winner.Name + ": " + winner.Points, table.transform.Find("Hud/Score").GetComponent<TMP_Text>().text);
+			Assert.False(PlayerPrefs.HasKey("CardParty.Save"));
+		}
+
+		[Fact]
+		public void AGameLeftHalfwayResumes()
+		{
+			table = Object.Instantiate(Resources.Load<GameObject>("Games/cardParty"));
+			PlayerLoop.Frame();
+			CpGame g = table.GetComponentInChildren<CardPartyGameController>().Game;
+			UntilUsersTurn(g);
+			Tap("Cards/DrawPile");
+			CpCard[] hand = g.Players[0].Hand.ToArray();
+			Object.Destroy(table);
+			PlayerLoop.Frame();
+
+			table = Object.Instantiate(Resources.Load<GameObject>("Games/cardParty"));
+			PlayerLoop.Run(1f);
+			g = table.GetComponentInChildren<CardPartyGameController>().Game;
+			Assert.Equal(hand, g.Players[0].Hand);
+			Assert.Equal(CpMove.Discard, g.ExpectedMove);
+			Assert.Equal(hand.OrderBy(c => c.Order), UserCards().Select(c => c.HandledCard).OrderBy(c => c.Order));
+		}
 
 		[Fact]
 		public void AMatchingSuitIsDiscardedAndAnUnmatchedCardRefused()
