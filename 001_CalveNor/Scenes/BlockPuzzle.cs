@@ -24,11 +24,11 @@ namespace CalveNor.Scenes
 		{
 			GameObject root = new GameObject("BlockPuzzle");
 			BlockPuzzleController controller = root.AddComponent<BlockPuzzleController>();
-			Camera cam = Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
+			Camera cam = Make.LocalChild(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
 			cam.orthographic = true;
 			cam.tag = "MainCamera";
 			controller.myCamera = cam;
-			GameObject board = Child(root, "Board", new Vector3(540f, 1060f));
+			GameObject board = Make.LocalChild(root, "Board", new Vector3(540f, 1060f));
 			board.AddComponent<UnityEngine.Grid>();
 			board.AddComponent<Board>();
 			controller.gridParent = board.transform;
@@ -38,7 +38,7 @@ namespace CalveNor.Scenes
 			controller.gridDistance = 10f;
 			controller.maxScale = 10f;
 			controller.margin = 40f;
-			controller.frame = Child(root, "Frame", Vector3.zero);
+			controller.frame = Make.LocalChild(root, "Frame", Vector3.zero);
 			controller.frame.AddComponent<SpriteRenderer>();
 
 			// One piece a line: its cells "x,y"; the first third easy, then medium, then hard.
@@ -56,11 +56,11 @@ namespace CalveNor.Scenes
 				new Grid { difficulty = Difficulty.Hard, configuration = new List<Vector2Int> { new Vector2Int(0, 7), new Vector2Int(7, 0), new Vector2Int(3, 4), new Vector2Int(4, 3) } },
 			});
 			Set(controller, "pieceTilePrefab", PlayerLoop.BuildPrefab(() => new GameObject("Tile", typeof(SpriteRenderer))));
-			Set(controller, "left", Child(root, "Left", new Vector3(200f, 350f)).transform);
-			Set(controller, "middle", Child(root, "Middle", new Vector3(540f, 350f)).transform);
-			Set(controller, "right", Child(root, "Right", new Vector3(880f, 350f)).transform);
-			Set(controller, "frameTop", Child(root, "FrameTop", new Vector3(540f, 1550f)).transform);
-			Set(controller, "frameBottom", Child(root, "FrameBottom", new Vector3(540f, 570f)).transform);
+			Set(controller, "left", Make.LocalChild(root, "Left", new Vector3(200f, 350f)).transform);
+			Set(controller, "middle", Make.LocalChild(root, "Middle", new Vector3(540f, 350f)).transform);
+			Set(controller, "right", Make.LocalChild(root, "Right", new Vector3(880f, 350f)).transform);
+			Set(controller, "frameTop", Make.LocalChild(root, "FrameTop", new Vector3(540f, 1550f)).transform);
+			Set(controller, "frameBottom", Make.LocalChild(root, "FrameBottom", new Vector3(540f, 570f)).transform);
 			controller.spawnDuration = 0.3f;
 			controller.spawnCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 			controller.delayBeforeAnimation = 0.05f;
@@ -68,7 +68,7 @@ namespace CalveNor.Scenes
 			controller.durationBeforeFadeOut = 0.5f;
 			controller.uiFadeOutDuration = 0.3f;
 
-			controller.streakObject = Child(root, "Streak", Vector3.zero);
+			controller.streakObject = Make.LocalChild(root, "Streak", Vector3.zero);
 			controller.streakText = Text("Text", controller.streakObject.transform, "");
 			controller.streakText.gameObject.SetActive(false);
 			controller.streakSizes = new[] { 60f, 70f, 80f, 90f };
@@ -104,19 +104,11 @@ namespace CalveNor.Scenes
 			slot.scaleDownDuration = 0.2f;
 			slot.scaleDownCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 			slot.fadeInDuration = 0.2f;
-			GameObject tile = Child(go, "Tile", Vector3.zero);
+			GameObject tile = Make.LocalChild(go, "Tile", Vector3.zero);
 			slot.tile = tile.AddComponent<PieceTile>();
 			slot.tile.spriteRenderer = tile.AddComponent<SpriteRenderer>();
 			slot.tile.enabled = false;
 			tile.SetActive(false);
-			return go;
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.localPosition = position;
 			return go;
 		}
 	}

@@ -28,13 +28,13 @@ namespace CalveNor.Scenes
 			controller.scoreToWin = 1;
 			controller.differenceOfScoreForExtremeDifficulty = 3;
 			controller.minimumCPUThinkTimeMs = 500;
-			controller.telecamera = Child(root, "Camera", new Vector3(3.5f, 3.5f, -10f)).AddComponent<Camera>();
+			controller.telecamera = Make.LocalChild(root, "Camera", new Vector3(3.5f, 3.5f, -10f)).AddComponent<Camera>();
 			controller.telecamera.orthographic = true;
 			Set(controller, "chessCore", Board(root, controller.telecamera));
 			Set(controller, "undoButton", UndoButton(root, controller));
 			Set(controller, "undoSound", Clip("chess_undo"));
 
-			GameObject gameOver = Child(root, "GameOver", new Vector3(3.5f, 3.5f));
+			GameObject gameOver = Make.LocalChild(root, "GameOver", new Vector3(3.5f, 3.5f));
 			gameOver.AddComponent<Canvas>();
 			Text("Text", gameOver.transform, "");
 			Button("Home", gameOver.transform, controller, "GameOverHomePressed");
@@ -46,7 +46,7 @@ namespace CalveNor.Scenes
 		// The board: squares, pieces from their prefab, move indicators, highlights, sounds, and the touches on it.
 		internal static ChessSharedCore Board(GameObject root, Camera camera)
 		{
-			GameObject board = Child(root, "Board", Vector3.zero);
+			GameObject board = Make.LocalChild(root, "Board", Vector3.zero);
 			BoxCollider2D area = board.AddComponent<BoxCollider2D>();
 			area.size = new Vector2(8f, 8f);
 			area.offset = new Vector2(3.5f, 3.5f);
@@ -69,16 +69,16 @@ namespace CalveNor.Scenes
 			touchable.eventiTocco.onBeginDrag.AddPersistentListener(core, "OnDragBegin");
 			touchable.eventiTocco.onDrag.AddPersistentListener(core, "OnDrag");
 
-			GameObject squares = Child(board, "Squares", Vector3.zero);
+			GameObject squares = Make.LocalChild(board, "Squares", Vector3.zero);
 			for (int i = 0; i < 64; i++)
-				Child(squares, "" + (char) ('a' + i % 8) + (8 - i / 8), new Vector3(i / 8, i % 8));
+				Make.LocalChild(squares, "" + (char) ('a' + i % 8) + (8 - i / 8), new Vector3(i / 8, i % 8));
 			core.squares = squares.transform;
 
 			core.poolPieces = Pool(board, "Pieces", Piece());
 			core.poolValidMoves = Pool(board, "ValidMoves", Marker("ValidMove"));
 			core.poolInvalidMoves = Pool(board, "CaptureMoves", Marker("CaptureMove"));
 			core.spritePezzi = new[] { Sprite("chess_pawn"), Sprite("chess_rook"), Sprite("chess_knight"), Sprite("chess_bishop"), Sprite("chess_queen"), Sprite("chess_king") };
-			core.avvertimentoScacco = Child(board, "CheckWarning", Vector3.zero).AddComponent<ParticleSystem>();
+			core.avvertimentoScacco = Make.LocalChild(board, "CheckWarning", Vector3.zero).AddComponent<ParticleSystem>();
 			core.opponentMoveHighlight1 = Highlight(board, "OpponentMove1");
 			core.opponentMoveHighlight2 = Highlight(board, "OpponentMove2");
 			core.playerMoveHighlight1 = Highlight(board, "PlayerMove1");
@@ -115,14 +115,14 @@ namespace CalveNor.Scenes
 
 		static PoolSystem Pool(GameObject parent, string name, GameObject prefab)
 		{
-			PoolSystem pool = Child(parent, name, Vector3.zero).AddComponent<PoolSystem>();
+			PoolSystem pool = Make.LocalChild(parent, name, Vector3.zero).AddComponent<PoolSystem>();
 			pool.prefab = prefab;
 			return pool;
 		}
 
 		static GameObject Highlight(GameObject parent, string name)
 		{
-			GameObject highlight = Child(parent, name, Vector3.zero);
+			GameObject highlight = Make.LocalChild(parent, name, Vector3.zero);
 			highlight.AddComponent<SpriteRenderer>().sprite = Sprite("chess_highlight");
 			highlight.SetActive(false);
 			return highlight;
@@ -131,7 +131,7 @@ namespace CalveNor.Scenes
 		// The undo button: its number of undos left; a tap asks the controller for an undo.
 		static PowerButton UndoButton(GameObject root, ControllerChess2 controller)
 		{
-			GameObject undo = Child(root, "Undo", new Vector3(3.5f, -1.5f));
+			GameObject undo = Make.LocalChild(root, "Undo", new Vector3(3.5f, -1.5f));
 			undo.AddComponent<Canvas>();
 			PowerButton button = undo.AddComponent<PowerButton>();
 			button.button = undo.AddComponent<JButton>();
@@ -139,25 +139,17 @@ namespace CalveNor.Scenes
 			button.button.callback.onTap.evento.AddPersistentListener(controller, "OnUndoButtonClicked");
 			button.button.Activate(true);
 			button.button.ActivateInteraction();
-			button.numberValue = Child(undo, "Number", Vector3.zero).AddComponent<TextMeshProUGUI>();
-			button.label = Child(undo, "Label", Vector3.zero).AddComponent<TextMeshProUGUI>();
+			button.numberValue = Make.LocalChild(undo, "Number", Vector3.zero).AddComponent<TextMeshProUGUI>();
+			button.label = Make.LocalChild(undo, "Label", Vector3.zero).AddComponent<TextMeshProUGUI>();
 			button.label.text = "Undo";
-			button.add = Child(undo, "Add", Vector3.zero);
-			button.addNoVideo = Child(undo, "AddNoVideo", Vector3.zero);
+			button.add = Make.LocalChild(undo, "Add", Vector3.zero);
+			button.addNoVideo = Make.LocalChild(undo, "AddNoVideo", Vector3.zero);
 			button.addNoVideo.SetActive(false);
-			button.value = Child(undo, "Value", Vector3.zero);
-			button.inactive = Child(undo, "Inactive", Vector3.zero);
-			Set(button, "powerIncreaseAnimation", Child(undo, "IncreaseAnimation", Vector3.zero));
-			Set(button, "processing", Child(undo, "Processing", Vector3.zero).AddComponent<JTransition>());
+			button.value = Make.LocalChild(undo, "Value", Vector3.zero);
+			button.inactive = Make.LocalChild(undo, "Inactive", Vector3.zero);
+			Set(button, "powerIncreaseAnimation", Make.LocalChild(undo, "IncreaseAnimation", Vector3.zero));
+			Set(button, "processing", Make.LocalChild(undo, "Processing", Vector3.zero).AddComponent<JTransition>());
 			return button;
-		}
-
-		internal static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.localPosition = position;
-			return go;
 		}
 
 		static AudioClip Clip(string name)

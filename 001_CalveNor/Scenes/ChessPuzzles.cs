@@ -21,11 +21,11 @@ namespace CalveNor.Scenes
 			GameObject root = new GameObject("chessPuzzles");
 			root.AddComponent<AtmosRef>();
 			PuzzleGame game = root.AddComponent<PuzzleGame>();
-			Camera camera = Chess2.Child(root, "Camera", new Vector3(3.5f, 3.5f, -10f)).AddComponent<Camera>();
+			Camera camera = Make.LocalChild(root, "Camera", new Vector3(3.5f, 3.5f, -10f)).AddComponent<Camera>();
 			camera.orthographic = true;
 			Set(game, "chessCore", Chess2.Board(root, camera));
 
-			GameObject ui = Chess2.Child(root, "UI", new Vector3(3.5f, -1.5f));
+			GameObject ui = Make.LocalChild(root, "UI", new Vector3(3.5f, -1.5f));
 			ui.AddComponent<Canvas>();
 			game.ratingText = Text("Rating", ui.transform, "");
 			Button("Hint", ui.transform, game, "OnHintButtonClicked");

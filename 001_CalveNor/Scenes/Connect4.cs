@@ -33,19 +33,19 @@ namespace CalveNor.Scenes
 			Make.Set(controller, "_pinHitEffectSize", 1f);
 			Make.Set(controller, "_waitAfterPinHitsTheBottom", 0.3f);
 			Make.Set(controller, "_delayBeforeWinnerAnimation", 0.5f);
-			Make.Set(controller, "_gameCamera", Child(root, "Camera", new Vector3(3.5f, 4f, -10f)).AddComponent<Camera>());
+			Make.Set(controller, "_gameCamera", Make.Child(root, "Camera", new Vector3(3.5f, 4f, -10f)).AddComponent<Camera>());
 			Make.Set(controller, "_pinHittingBottomSoundEffect", Clip("connect4_pin"));
 			Make.Set(controller, "_highlightingColumnSoundEffect", Clip("connect4_column"));
 			Make.Set(controller, "_winnerLineSoundEffect", Clip("connect4_winnerLine"));
 
 			GameObject board = Sprite(root, "Board", new Vector3(3.5f, 3f));
-			BoxCollider2D floor = Child(board, "Floor", new Vector3(3.5f, -0.5f)).AddComponent<BoxCollider2D>();
+			BoxCollider2D floor = Make.Child(board, "Floor", new Vector3(3.5f, -0.5f)).AddComponent<BoxCollider2D>();
 			floor.size = new Vector2(7f, 1f);
 
-			GameObject input = Child(root, "InputBoard", Vector3.zero);
+			GameObject input = Make.Child(root, "InputBoard", Vector3.zero);
 			for (int column = 0; column < 7; column++)
 			{
-				GameObject trigger = Child(input, "Column" + column, new Vector3(column + 0.5f, 3f));
+				GameObject trigger = Make.Child(input, "Column" + column, new Vector3(column + 0.5f, 3f));
 				trigger.layer = LayerMask.NameToLayer("InputTrigger");
 				BoxCollider2D area = trigger.AddComponent<BoxCollider2D>();
 				area.size = new Vector2(1f, 6f);
@@ -68,24 +68,15 @@ namespace CalveNor.Scenes
 			go.AddComponent<Rigidbody2D>().gravityScale = 3f;
 			go.AddComponent<CircleCollider2D>().radius = 0.45f;
 			Connect4Pin pin = go.AddComponent<Connect4Pin>();
-			GameObject hit = Child(go, "Hit", Vector3.zero);
+			GameObject hit = Make.Child(go, "Hit", Vector3.zero);
 			hit.SetActive(false);
 			Make.Set(pin, "hitPosition", hit.transform);
 			return pin;
 		}
 
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			if (parent != null)
-				go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
-		}
-
 		static GameObject Sprite(GameObject parent, string name, Vector3 position)
 		{
-			GameObject go = Child(parent, name, position);
+			GameObject go = Make.Child(parent, name, position);
 			go.AddComponent<SpriteRenderer>().sprite = UnityEngine.Sprite.Create(new Texture2D(64, 64) { name = "connect4_" + name }, new Rect(0f, 0f, 64f, 64f), new Vector2(0.5f, 0.5f));
 			return go;
 		}

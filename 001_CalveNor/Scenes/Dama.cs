@@ -28,27 +28,27 @@ namespace CalveNor.Scenes
 			controller.scoreToWin = 1;
 			controller.differenceOfScoreForExtremeDifficulty = 3;
 			controller.mUI = root.AddComponent<DamaUI>();
-			controller.telecamera = Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
-			Child(root, "Audio", Vector3.zero).AddComponent<AudioManager>().numeroCanali = 2;
+			controller.telecamera = Make.Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
+			Make.Child(root, "Audio", Vector3.zero).AddComponent<AudioManager>().numeroCanali = 2;
 			controller.suonoMangiato = Clip("dama_mangiato");
 			controller.suonoMosso = new[] { Clip("dama_mosso") };
 			controller.suonoSelezionato = Clip("dama_selezionato");
 			controller.suonoPromosso = Clip("dama_promosso");
 
-			GameObject board = Child(root, "Board", new Vector3(540f, 960f));
+			GameObject board = Make.Child(root, "Board", new Vector3(540f, 960f));
 			board.transform.localScale = new Vector3(0.4f, 0.4f, 1f);
 			for (int x = 0; x < 8; x++)
 			{
 				for (int y = 0; y < 8; y++)
 				{
-					GameObject square = Child(board, "Casella_" + x + "_" + y, Vector3.zero);
+					GameObject square = Make.Child(board, "Casella_" + x + "_" + y, Vector3.zero);
 					square.transform.localPosition = new Vector3((x - 3.5f) * Passo, (3.5f - y) * Passo);
 					square.AddComponent<SpriteRenderer>().color = (x + y) % 2 == 0 ? Color.gray : Color.white;
 					square.AddComponent<Casella>().coordinates = new Vector2Int(x, y);
 				}
 			}
-			controller.hierarchyManager.piecesTransform = Child(board, "Pieces", Vector3.zero).transform;
-			controller.hierarchyManager.highlightersTransform = Child(board, "Highlighters", Vector3.zero).transform;
+			controller.hierarchyManager.piecesTransform = Make.Child(board, "Pieces", Vector3.zero).transform;
+			controller.hierarchyManager.highlightersTransform = Make.Child(board, "Highlighters", Vector3.zero).transform;
 			controller.hierarchyManager.piecesTransform.localPosition = Vector3.zero;
 			controller.hierarchyManager.highlightersTransform.localPosition = Vector3.zero;
 
@@ -57,9 +57,9 @@ namespace CalveNor.Scenes
 			pezzo.sprite = piece.AddComponent<SpriteRenderer>();
 			pezzo.coloreRosso = Color.red;
 			pezzo.coloreBlu = Color.blue;
-			pezzo.corona = Child(piece, "Corona", Vector3.zero);
+			pezzo.corona = Make.Child(piece, "Corona", Vector3.zero);
 			pezzo.corona.SetActive(false);
-			pezzo.selettore = Child(piece, "Selettore", Vector3.zero);
+			pezzo.selettore = Make.Child(piece, "Selettore", Vector3.zero);
 			pezzo.selettore.SetActive(false);
 			controller.poolPezzi = Pool(root, "PoolPezzi", piece, 24);
 			controller.poolEvidenziatori = Pool(root, "PoolEvidenziatori", Tappable(controller, "Circle", 140f), 8);
@@ -88,7 +88,7 @@ namespace CalveNor.Scenes
 
 		static PoolSystem Pool(GameObject root, string name, GameObject prefab, int size)
 		{
-			PoolSystem pool = Child(root, name, Vector3.zero).AddComponent<PoolSystem>();
+			PoolSystem pool = Make.Child(root, name, Vector3.zero).AddComponent<PoolSystem>();
 			prefab.transform.SetParent(pool.transform, false);
 			prefab.SetActive(false);
 			pool.prefab = prefab;
@@ -100,19 +100,11 @@ namespace CalveNor.Scenes
 
 		static JTransition EndTurn(GameObject root, string name)
 		{
-			GameObject go = Child(root, name, Vector3.zero);
+			GameObject go = Make.Child(root, name, Vector3.zero);
 			JTransition transition = go.AddComponent<JTransition>();
 			transition.EXIT = true;
-			transition.SmartBtn = new JTransition.SmartButton { filler = Child(go, "Filler", Vector3.zero).AddComponent<Image>() };
+			transition.SmartBtn = new JTransition.SmartButton { filler = Make.Child(go, "Filler", Vector3.zero).AddComponent<Image>() };
 			return transition;
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
 		}
 
 		static AudioClip Clip(string name)

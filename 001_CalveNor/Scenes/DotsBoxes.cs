@@ -24,22 +24,22 @@ namespace CalveNor.Scenes
 			root.AddComponent<AtmosRef>();
 			DotsBoxesController controller = root.AddComponent<DotsBoxesController>();
 
-			GameObject cam = Child(root, "Camera", new Vector3(540f, 960f, -10f));
+			GameObject cam = Make.Child(root, "Camera", new Vector3(540f, 960f, -10f));
 			cam.AddComponent<Camera>().orthographic = true;
 			Set(controller, "cam", cam.GetComponent<Camera>());
-			Set(controller, "board", Child(root, "Board", new Vector3(540f, 960f)).transform);
+			Set(controller, "board", Make.Child(root, "Board", new Vector3(540f, 960f)).transform);
 			Set(controller, "rows", 4);
 			Set(controller, "columns", 4);
 			Set(controller, "spacing", Spacing);
 
-			GameObject templates = Child(root, "Templates", Vector3.zero);
+			GameObject templates = Make.Child(root, "Templates", Vector3.zero);
 			templates.SetActive(false);
 			Set(controller, "dotPrefab", Piece(templates, "Dot"));
 
 			GameObject line = Piece(templates, "Line");
 			BoardLine boardLine = line.AddComponent<BoardLine>();
 			Set(boardLine, "_componentSprite", line.GetComponent<SpriteRenderer>());
-			GameObject trigger = Child(line, "Trigger", Vector3.zero);
+			GameObject trigger = Make.Child(line, "Trigger", Vector3.zero);
 			trigger.AddComponent<BoxCollider2D>().size = new Vector2(Spacing * 0.8f, Spacing * 0.3f);
 			Set(boardLine, "_lineTrigger", trigger.AddComponent<BoardLineTrigger>());
 			Set(controller, "linePrefab", boardLine);
@@ -50,11 +50,11 @@ namespace CalveNor.Scenes
 			Set(controller, "boxPrefab", boardBox);
 
 			controller.boxCompletedSFX = Clip("dotsBoxes_box");
-			GameObject audio = Child(root, "Audio", Vector3.zero);
+			GameObject audio = Make.Child(root, "Audio", Vector3.zero);
 			DotsBoxesAudio dotsBoxesAudio = audio.AddComponent<DotsBoxesAudio>();
 			foreach (string source in new[] { "_lineCompletedSFX", "_boxCompletedSFX" })
 			{
-				AudioSource audioSource = Child(audio, source.Trim('_'), Vector3.zero).AddComponent<AudioSource>();
+				AudioSource audioSource = Make.Child(audio, source.Trim('_'), Vector3.zero).AddComponent<AudioSource>();
 				audioSource.clip = Clip("dotsBoxes" + source);
 				Set(dotsBoxesAudio, source, audioSource);
 			}
@@ -68,7 +68,7 @@ namespace CalveNor.Scenes
 
 		static GameObject Piece(GameObject parent, string name)
 		{
-			GameObject go = Child(parent, name, Vector3.zero);
+			GameObject go = Make.Child(parent, name, Vector3.zero);
 			go.AddComponent<SpriteRenderer>().sprite = Sprite("dotsBoxes_" + name);
 			return go;
 		}
@@ -76,14 +76,6 @@ namespace CalveNor.Scenes
 		static AudioClip Clip(string name)
 		{
 			return AudioClip.Create(name, 4410, 1, 44100, false);
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
 		}
 	}
 }

@@ -39,12 +39,12 @@ namespace CalveNor.Scenes
 			Make.Set(audio, "_jump", new List<AudioClip> { Clip("jump") });
 			Make.Set(audio, "_bounce", new List<AudioClip> { Clip("bounce") });
 			Make.Set(controller, "_audio", audio);
-			Make.Set(controller, "_particlesManager", Child(root, "Particles", Vector3.zero).AddComponent<FlappyDunkParticlesManager>());
+			Make.Set(controller, "_particlesManager", Make.Child(root, "Particles", Vector3.zero).AddComponent<FlappyDunkParticlesManager>());
 
 			foreach (float y in new[] { 3.2f, 9.6f, -3.2f, -9.6f })
-				Child(root, y > 0 ? "Lane1" : "Lane2", new Vector3(0f, y)).AddComponent<BoxCollider2D>().size = new Vector2(40f, 0.4f);
+				Make.Child(root, y > 0 ? "Lane1" : "Lane2", new Vector3(0f, y)).AddComponent<BoxCollider2D>().size = new Vector2(40f, 0.4f);
 
-			HoopsManager hoops = Child(root, "Hoops", Vector3.zero).AddComponent<HoopsManager>();
+			HoopsManager hoops = Make.Child(root, "Hoops", Vector3.zero).AddComponent<HoopsManager>();
 			Make.Set(hoops, "_hoopPrefab", Hoop());
 			Make.Set(hoops, "_distanceBetweenHoops", new List<float> { 4f, 3.5f, 3f });
 			Make.Set(hoops, "_hoopSpawnPosition", 6f);
@@ -56,7 +56,7 @@ namespace CalveNor.Scenes
 			Make.Set(hoops, "_hoopBatchSize", 3f);
 			Make.Set(controller, "_hoopsManager", hoops);
 
-			GameObject cameras = Child(root, "Cameras", Vector3.zero);
+			GameObject cameras = Make.Child(root, "Cameras", Vector3.zero);
 			CamerasManager camerasManager = cameras.AddComponent<CamerasManager>();
 			Make.Set(camerasManager, "_player1Camera", Camera(cameras, "Camera1", "Player1", new Vector3(0f, 6.4f, -10f), 0f));
 			Make.Set(camerasManager, "_player2Camera", Camera(cameras, "Camera2", "Player2", new Vector3(0f, -6.4f, -10f), 180f));
@@ -67,11 +67,11 @@ namespace CalveNor.Scenes
 		// A camera turned as its player holds the device, with a tap area over its half of the screen.
 		static CameraController Camera(GameObject parent, string name, string tag, Vector3 position, float rotation)
 		{
-			GameObject go = Child(parent, name, position);
+			GameObject go = Make.Child(parent, name, position);
 			go.transform.eulerAngles = new Vector3(0f, 0f, rotation);
 			go.AddComponent<Camera>().orthographicSize = 3.2f;
 			CameraController camera = go.AddComponent<CameraController>();
-			GameObject area = Child(go, "TouchArea", new Vector3(position.x, position.y));
+			GameObject area = Make.Child(go, "TouchArea", new Vector3(position.x, position.y));
 			area.tag = tag;
 			BoxCollider2D zone = area.AddComponent<BoxCollider2D>();
 			zone.size = new Vector2(12f, 6.4f);
@@ -98,11 +98,11 @@ namespace CalveNor.Scenes
 			go.AddComponent<CircleCollider2D>().radius = 0.35f;
 			BallController ball = go.AddComponent<BallController>();
 			Make.Set(ball, "_trail", go.AddComponent<TrailRenderer>());
-			Make.Set(ball, "_sprite", Child(go, "Sprite", Vector3.zero).AddComponent<SpriteRenderer>());
-			Make.Set(ball, "_shadow", Child(go, "Shadow", Vector3.zero));
-			BallWings wings = Child(go, "Wings", Vector3.zero).AddComponent<BallWings>();
-			wings.FrontWing = Child(wings.gameObject, "FrontWing", Vector3.zero);
-			wings.BackWing = Child(wings.gameObject, "BackWing", Vector3.zero);
+			Make.Set(ball, "_sprite", Make.Child(go, "Sprite", Vector3.zero).AddComponent<SpriteRenderer>());
+			Make.Set(ball, "_shadow", Make.Child(go, "Shadow", Vector3.zero));
+			BallWings wings = Make.Child(go, "Wings", Vector3.zero).AddComponent<BallWings>();
+			wings.FrontWing = Make.Child(wings.gameObject, "FrontWing", Vector3.zero);
+			wings.BackWing = Make.Child(wings.gameObject, "BackWing", Vector3.zero);
 			Make.Set(ball, "_wings", wings);
 			Make.Set(go.AddComponent<AIController>(), "_ball", ball);
 			return ball;
@@ -113,7 +113,7 @@ namespace CalveNor.Scenes
 		{
 			GameObject go = new GameObject("Hoop");
 			Hoop hoop = go.AddComponent<Hoop>();
-			GameObject area = Child(go, "ScoreArea", Vector3.zero);
+			GameObject area = Make.Child(go, "ScoreArea", Vector3.zero);
 			BoxCollider2D trigger = area.AddComponent<BoxCollider2D>();
 			trigger.size = new Vector2(1.3f, 0.1f);
 			trigger.isTrigger = true;
@@ -121,25 +121,17 @@ namespace CalveNor.Scenes
 			Make.Set(hoop, "_scoreArea", area.GetComponent<HoopScoreArea>());
 			Make.Set(hoop, "_leftCollider", Rim(go, "RimLeft", -0.75f));
 			Make.Set(hoop, "_rightCollider", Rim(go, "RimRight", 0.75f));
-			Make.Set(hoop, "_spriteBack", Child(go, "Back", Vector3.zero).AddComponent<SpriteRenderer>());
-			Make.Set(hoop, "_spriteFront", Child(go, "Front", Vector3.zero).AddComponent<SpriteRenderer>());
-			Make.Set(hoop, "_particle", Child(go, "Particle", Vector3.zero).AddComponent<ParticleSystem>());
+			Make.Set(hoop, "_spriteBack", Make.Child(go, "Back", Vector3.zero).AddComponent<SpriteRenderer>());
+			Make.Set(hoop, "_spriteFront", Make.Child(go, "Front", Vector3.zero).AddComponent<SpriteRenderer>());
+			Make.Set(hoop, "_particle", Make.Child(go, "Particle", Vector3.zero).AddComponent<ParticleSystem>());
 			return hoop;
 		}
 
 		static Collider2D Rim(GameObject hoop, string name, float x)
 		{
-			CircleCollider2D rim = Child(hoop, name, new Vector3(x, 0f)).AddComponent<CircleCollider2D>();
+			CircleCollider2D rim = Make.Child(hoop, name, new Vector3(x, 0f)).AddComponent<CircleCollider2D>();
 			rim.radius = 0.08f;
 			return rim;
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
 		}
 
 		static AudioClip Clip(string name)

@@ -30,7 +30,7 @@ namespace CalveNor.Scenes
 			GameObject root = new GameObject("ludo");
 			root.AddComponent<AtmosRef>();
 			LudoController c = root.AddComponent<LudoController>();
-			c.mainCamera = Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
+			c.mainCamera = Make.Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
 			c.mainCamera.orthographic = true;
 			c.delayAfterGameEnd = 1f;
 			c.delayToShowButtonAtStart = 0.5f;
@@ -55,21 +55,21 @@ namespace CalveNor.Scenes
 			c.killSound = Clip("kill");
 			c.successSound = new AudioClipWithVolume { audioClip = Clip("success"), volume = 1f };
 			c.dice = Sprite(root, "Dice", DiceAt[0]).transform;
-			c.killEffectTransform = Child(root, "KillEffect", Vector3.zero).transform;
+			c.killEffectTransform = Make.Child(root, "KillEffect", Vector3.zero).transform;
 			c.killEffect = c.killEffectTransform.gameObject.AddComponent<ParticleSystem>();
-			c.padlockEffectTransform = Child(root, "PadlockEffect", Vector3.zero).transform;
+			c.padlockEffectTransform = Make.Child(root, "PadlockEffect", Vector3.zero).transform;
 			c.padlockEffect = c.padlockEffectTransform.gameObject.AddComponent<ParticleSystem>();
-			Make.Set(c, "onePieceToEndEffect", Child(root, "OnePieceToEndEffect", Vector3.zero).AddComponent<ParticleSystem>());
-			Make.Set(c, "debugInfoText", Child(root, "Info", new Vector3(540f, 1800f)).AddComponent<TextMeshProUGUI>());
+			Make.Set(c, "onePieceToEndEffect", Make.Child(root, "OnePieceToEndEffect", Vector3.zero).AddComponent<ParticleSystem>());
+			Make.Set(c, "debugInfoText", Make.Child(root, "Info", new Vector3(540f, 1800f)).AddComponent<TextMeshProUGUI>());
 			c.topButton = Button(root, "TopButton", new Vector3(540f, 1780f));
 			c.bottomButton = Button(root, "BottomButton", new Vector3(540f, 140f));
-			c.topTextObject = Child(root, "TopText", new Vector3(540f, 1740f), false);
+			c.topTextObject = Make.Child(root, "TopText", new Vector3(540f, 1740f), false);
 			c.topTextObject.AddComponent<TextMeshPro>().text = "Tap the dice";
-			c.bottomTextObject = Child(root, "BottomText", new Vector3(540f, 100f), false);
+			c.bottomTextObject = Make.Child(root, "BottomText", new Vector3(540f, 100f), false);
 			c.bottomTextObject.AddComponent<TextMeshPro>().text = "Tap the dice";
 
 			// The ring, then each colour's own path from its bridge toward the middle.
-			GameObject board = Child(root, "Board", Vector3.zero);
+			GameObject board = Make.Child(root, "Board", Vector3.zero);
 			Slot[] ring = new Slot[52];
 			for (int i = 0; i < 52; i++)
 			{
@@ -79,7 +79,7 @@ namespace CalveNor.Scenes
 				ring[i].isSafePlace = off == 1 || off == 9;
 			}
 			List<GameObject>[] hide = { new List<GameObject>(), new List<GameObject>() };
-			GameObject pieces = Child(root, "Pieces", Vector3.zero);
+			GameObject pieces = Make.Child(root, "Pieces", Vector3.zero);
 			for (int k = 0; k < 4; k++)
 			{
 				Player player = Colours[k];
@@ -103,13 +103,13 @@ namespace CalveNor.Scenes
 				Slot locked = NewSlot(root, name + "Locked", LockedAt[k]);
 				Transform[] places = new Transform[4];
 				for (int p = 0; p < 4; p++)
-					places[p] = Child(locked.gameObject, "Place" + p, LockedAt[k] + new Vector3(p % 2 == 0 ? -50f : 50f, p < 2 ? -50f : 50f)).transform;
+					places[p] = Make.Child(locked.gameObject, "Place" + p, LockedAt[k] + new Vector3(p % 2 == 0 ? -50f : 50f, p < 2 ? -50f : 50f)).transform;
 				Piece[] own = new Piece[4];
 				for (int p = 0; p < 4; p++)
 					own[p] = NewPiece(pieces, name + p, player, places);
-				GameObject dicePlace = Child(root, name + "Dice", DiceAt[k]);
-				GameObject diceEffect = Child(dicePlace, "Effect", DiceAt[k], false);
-				GameObject colourRing = Child(locked.gameObject, "Ring", LockedAt[k], false);
+				GameObject dicePlace = Make.Child(root, name + "Dice", DiceAt[k]);
+				GameObject diceEffect = Make.Child(dicePlace, "Effect", DiceAt[k], false);
+				GameObject colourRing = Make.Child(locked.gameObject, "Ring", LockedAt[k], false);
 				Slot start = ring[k * 13 + 1];
 				switch (player)
 				{
@@ -147,7 +147,7 @@ namespace CalveNor.Scenes
 
 		static Piece NewPiece(GameObject parent, string name, Player player, Transform[] places)
 		{
-			GameObject go = Child(parent, name, places[0].position);
+			GameObject go = Make.Child(parent, name, places[0].position);
 			Piece piece = go.AddComponent<Piece>();
 			piece.player = player;
 			piece.radius = 40f;
@@ -158,31 +158,22 @@ namespace CalveNor.Scenes
 			piece.visual = Sprite(go, "Visual", places[0].position).transform;
 			piece.spriteRenderer = piece.visual.GetComponent<SpriteRenderer>();
 			piece.piecePositions = places;
-			piece.interactEffect = Child(go, "InteractEffect", places[0].position, false);
-			piece.winParticle = Child(go, "WinParticle", places[0].position).AddComponent<ParticleSystem>();
+			piece.interactEffect = Make.Child(go, "InteractEffect", places[0].position, false);
+			piece.winParticle = Make.Child(go, "WinParticle", places[0].position).AddComponent<ParticleSystem>();
 			return piece;
 		}
 
 		static Bottone Button(GameObject parent, string name, Vector3 at)
 		{
-			Bottone button = Child(parent, name, at).AddComponent<Bottone>();
+			Bottone button = Make.Child(parent, name, at).AddComponent<Bottone>();
 			button.elementi = new List<Bottone.Elemento>();
 			button.gameObject.SetActive(false);
 			return button;
 		}
 
-		static GameObject Child(GameObject parent, string name, Vector3 at, bool active = true)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = at;
-			go.SetActive(active);
-			return go;
-		}
-
 		static GameObject Sprite(GameObject parent, string name, Vector3 at)
 		{
-			GameObject go = Child(parent, name, at);
+			GameObject go = Make.Child(parent, name, at);
 			go.AddComponent<SpriteRenderer>().sprite = Make.Sprite("ludo_" + name);
 			return go;
 		}

@@ -25,10 +25,10 @@ namespace CalveNor.Scenes
 			root.AddComponent<StatusController>();
 			MancalaController controller = root.AddComponent<MancalaController>();
 
-			GameObject cam = Child(root, "Camera", new Vector3(540f, 960f, -10f));
+			GameObject cam = Make.Child(root, "Camera", new Vector3(540f, 960f, -10f));
 			cam.AddComponent<Camera>().orthographic = true;
 			controller.gameCamera = cam.GetComponent<Camera>();
-			controller.timeText = Child(root, "Time", new Vector3(540f, 1500f)).AddComponent<TextMeshPro>();
+			controller.timeText = Make.Child(root, "Time", new Vector3(540f, 1500f)).AddComponent<TextMeshPro>();
 			controller.moveToCenterCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 			controller.moveToCenterDuration = 0.2f;
 			controller.delayBetweenBalls = 0.1f;
@@ -47,7 +47,7 @@ namespace CalveNor.Scenes
 			controller.captureSound = Clip("capture");
 			controller.catchBall = Clip("catch");
 
-			GameObject board = Child(root, "Board", Vector3.zero);
+			GameObject board = Make.Child(root, "Board", Vector3.zero);
 			controller.holes = new Hole[13];
 			for (int i = 0; i < 13; i++)
 			{
@@ -62,7 +62,7 @@ namespace CalveNor.Scenes
 			foreach (Hole hole in controller.holes)
 				for (int i = 0; i < 4 && !hole.isMancala; i++)
 				{
-					Ball ball = Child(board, "Ball", hole.transform.position).AddComponent<Ball>();
+					Ball ball = Make.Child(board, "Ball", hole.transform.position).AddComponent<Ball>();
 					ball.currentHole = hole;
 					hole.AddBall(ball);
 					hole.itemCount.Value++;
@@ -72,7 +72,7 @@ namespace CalveNor.Scenes
 
 		static Hole NewHole(GameObject board, string name, int index, Player player, bool isMancala, Vector3 position)
 		{
-			GameObject go = Child(board, name, position);
+			GameObject go = Make.Child(board, name, position);
 			Hole hole = go.AddComponent<Hole>();
 			hole.index = index;
 			hole.player = player;
@@ -85,16 +85,16 @@ namespace CalveNor.Scenes
 			hole.enterBallCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 			hole.myCollider2D = go.AddComponent<CircleCollider2D>();
 			((CircleCollider2D)hole.myCollider2D).radius = hole.radius;
-			hole.border = Child(go, "Border", position).AddComponent<SpriteRenderer>();
+			hole.border = Make.Child(go, "Border", position).AddComponent<SpriteRenderer>();
 			hole.border.sprite = Sprite.Create(new Texture2D(128, 128) { name = "mancala_hole" }, new Rect(0f, 0f, 128f, 128f), new Vector2(0.5f, 0.5f));
-			hole.countText = Child(go, "Count", position).AddComponent<TextMeshPro>();
+			hole.countText = Make.Child(go, "Count", position).AddComponent<TextMeshPro>();
 			hole.countText.text = "0";
-			hole.collectParticle = Child(go, "Collect", position).AddComponent<ParticleSystem>();
-			hole.captureParticle = Child(go, "Capture", position).AddComponent<ParticleSystem>();
+			hole.collectParticle = Make.Child(go, "Collect", position).AddComponent<ParticleSystem>();
+			hole.captureParticle = Make.Child(go, "Capture", position).AddComponent<ParticleSystem>();
 			if (isMancala)
 			{
-				hole.left = Child(go, "Left", position + Vector3.left * 40f).transform;
-				hole.right = Child(go, "Right", position + Vector3.right * 40f).transform;
+				hole.left = Make.Child(go, "Left", position + Vector3.left * 40f).transform;
+				hole.right = Make.Child(go, "Right", position + Vector3.right * 40f).transform;
 			}
 			return hole;
 		}
@@ -102,14 +102,6 @@ namespace CalveNor.Scenes
 		static AudioClip Clip(string name)
 		{
 			return AudioClip.Create("mancala_" + name, 4410, 1, 44100, false);
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
 		}
 	}
 }

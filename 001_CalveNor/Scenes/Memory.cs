@@ -26,20 +26,20 @@ namespace CalveNor.Scenes
 			root.AddComponent<AtmosRef>();
 			MemoryController controller = root.AddComponent<MemoryController>();
 
-			Camera cam = Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
+			Camera cam = Make.Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
 			cam.orthographic = true;
 			Set(controller, "cam", cam);
-			Set(controller, "redLeavePoint", Child(root, "RedLeavePoint", new Vector3(540f, -300f)).transform);
-			Set(controller, "blueLeavePoint", Child(root, "BlueLeavePoint", new Vector3(540f, 2220f)).transform);
-			controller.leftPoint = Child(root, "LeftPoint", new Vector3(400f, 960f)).transform;
-			controller.rightPoint = Child(root, "RightPoint", new Vector3(680f, 960f)).transform;
+			Set(controller, "redLeavePoint", Make.Child(root, "RedLeavePoint", new Vector3(540f, -300f)).transform);
+			Set(controller, "blueLeavePoint", Make.Child(root, "BlueLeavePoint", new Vector3(540f, 2220f)).transform);
+			controller.leftPoint = Make.Child(root, "LeftPoint", new Vector3(400f, 960f)).transform;
+			controller.rightPoint = Make.Child(root, "RightPoint", new Vector3(680f, 960f)).transform;
 
 			List<Sprite> pictures = new List<Sprite>();
 			for (int i = 0; i < Pictures; i++)
 				pictures.Add(Sprite("memory_picture_" + i));
 			Set(controller, "pictures", pictures);
 
-			GameObject table = Child(root, "Cards", Vector3.zero);
+			GameObject table = Make.Child(root, "Cards", Vector3.zero);
 			controller.cards = new List<MemoryCard>();
 			for (int i = 0; i < MaxCards; i++)
 				controller.cards.Add(Card(table, i, new Vector3(210f + 220f * (i % Columns), 1460f - 250f * (i / Columns))));
@@ -72,17 +72,17 @@ namespace CalveNor.Scenes
 		// A card: a tap target holding its face (front with the picture, back) and a shadow.
 		static MemoryCard Card(GameObject table, int index, Vector3 position)
 		{
-			GameObject go = Child(table, "Card" + index, position);
+			GameObject go = Make.Child(table, "Card" + index, position);
 			go.AddComponent<BoxCollider2D>().size = new Vector2(200f, 230f);
 			MemoryCard card = go.AddComponent<MemoryCard>();
 			card.sortingGroup = go.AddComponent<SortingGroup>();
-			GameObject shadow = Child(go, "Shadow", position + new Vector3(8f, -8f));
+			GameObject shadow = Make.Child(go, "Shadow", position + new Vector3(8f, -8f));
 			shadow.AddComponent<SpriteRenderer>().sprite = Sprite("memory_shadow");
-			GameObject face = Child(go, "Face", position);
-			GameObject front = Child(face, "Front", position);
+			GameObject face = Make.Child(go, "Face", position);
+			GameObject front = Make.Child(face, "Front", position);
 			front.AddComponent<SpriteRenderer>().sprite = Sprite("memory_front");
-			GameObject picture = Child(front, "Picture", position);
-			GameObject back = Child(face, "Back", position);
+			GameObject picture = Make.Child(front, "Picture", position);
+			GameObject back = Make.Child(face, "Back", position);
 			back.AddComponent<SpriteRenderer>().sprite = Sprite("memory_back");
 			front.SetActive(false);
 			Set(card, "shadow", shadow.transform);
@@ -91,14 +91,6 @@ namespace CalveNor.Scenes
 			Set(card, "back", back);
 			Set(card, "tf", face.transform);
 			return card;
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
 		}
 	}
 }

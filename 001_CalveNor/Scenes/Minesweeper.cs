@@ -30,7 +30,7 @@ namespace CalveNor.Scenes
 			MinesweeperGame game = root.AddComponent<MinesweeperGame>();
 			Make.Set(game, "grid", root.AddComponent<Grid>());
 
-			GameObject camera = Child(root, "Camera");
+			GameObject camera = Make.Child(root, "Camera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>().orthographic = true;
 
@@ -53,20 +53,20 @@ namespace CalveNor.Scenes
 			touchable.touchEvents.onRelease.AddPersistentListener(game, "OnRelease");
 			touchable.touchEvents.onDrag.AddPersistentListener(game, "OnDrag");
 
-			GameObject cells = Child(root, "Cells");
+			GameObject cells = Make.Child(root, "Cells");
 			CellsView view = cells.AddComponent<CellsView>();
 			view.game = game;
 			view.texts = new TextMeshPro[MaxWidth * MaxHeight];
 			for (int x = 0; x < MaxWidth; x++)
 				for (int y = 0; y < MaxHeight; y++)
 				{
-					GameObject cell = Child(cells, x + "_" + y);
+					GameObject cell = Make.Child(cells, x + "_" + y);
 					cell.transform.localPosition = new Vector3(x + 0.5f, y + 0.5f);
 					view.texts[x * MaxHeight + y] = cell.AddComponent<TextMeshPro>();
 				}
 
 			// The UI sits left of and below the board, clear of it; its rects are a cell in size, since the game scales the board.
-			GameObject ui = Child(root, "UI");
+			GameObject ui = Make.Child(root, "UI");
 			ui.AddComponent<Canvas>();
 			ui.transform.localPosition = new Vector3(-8f, -1f);
 			Make.Set(game, "minesRemainingText", Text(ui, "MinesRemaining", new Vector3(0f, 4f)));
@@ -77,7 +77,7 @@ namespace CalveNor.Scenes
 			game.unselectedButtonsBackgroundColor = Color.grey;
 			Make.Set(game, "hintButton", HintButton(ui, game));
 
-			GameObject audio = Child(root, "Audio");
+			GameObject audio = Make.Child(root, "Audio");
 			Make.Set(game, "numberSound", audio.AddComponent<AudioSource>());
 			foreach (string clip in new[] { "flagSound", "clearSound", "mineSound", "winSound" })
 				Make.Set(game, clip, AudioClip.Create(clip, 4410, 1, 44100, false));
@@ -103,7 +103,7 @@ namespace CalveNor.Scenes
 
 		static TextMeshProUGUI Text(GameObject parent, string name, Vector3 position)
 		{
-			GameObject go = Child(parent, name);
+			GameObject go = Make.Child(parent, name);
 			go.transform.localPosition = position;
 			TextMeshProUGUI text = go.AddComponent<TextMeshProUGUI>();
 			text.rectTransform.sizeDelta = Vector2.one;
@@ -112,7 +112,7 @@ namespace CalveNor.Scenes
 
 		static Button UiButton(GameObject parent, string name, Vector3 position, MinesweeperGame game, string method)
 		{
-			GameObject go = Child(parent, name);
+			GameObject go = Make.Child(parent, name);
 			go.transform.localPosition = position;
 			Image image = go.AddComponent<Image>();
 			image.rectTransform.sizeDelta = Vector2.one;
@@ -124,7 +124,7 @@ namespace CalveNor.Scenes
 
 		static PowerButton HintButton(GameObject parent, MinesweeperGame game)
 		{
-			GameObject go = Child(parent, "Hint");
+			GameObject go = Make.Child(parent, "Hint");
 			go.transform.localPosition = new Vector3(0f, 2f);
 			go.AddComponent<Canvas>();
 			go.AddComponent<Image>().rectTransform.sizeDelta = Vector2.one;
@@ -137,12 +137,12 @@ namespace CalveNor.Scenes
 			hint.button.ActivateInteraction();
 			hint.label = Text(go, "Label", Vector3.zero);
 			hint.numberValue = Text(go, "Number", Vector3.zero);
-			hint.add = Child(go, "Add");
-			hint.addNoVideo = Child(go, "AddNoVideo");
-			hint.value = Child(go, "Value");
-			hint.inactive = Child(go, "Inactive");
-			Make.Set(hint, "powerIncreaseAnimation", Child(go, "IncreaseAnimation"));
-			Make.Set(hint, "processing", Child(go, "Processing").AddComponent<JTransition>());
+			hint.add = Make.Child(go, "Add");
+			hint.addNoVideo = Make.Child(go, "AddNoVideo");
+			hint.value = Make.Child(go, "Value");
+			hint.inactive = Make.Child(go, "Inactive");
+			Make.Set(hint, "powerIncreaseAnimation", Make.Child(go, "IncreaseAnimation"));
+			Make.Set(hint, "processing", Make.Child(go, "Processing").AddComponent<JTransition>());
 			return hint;
 		}
 
@@ -164,12 +164,5 @@ namespace CalveNor.Scenes
 			}
 		}
 
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go;
-		}
 	}
 }

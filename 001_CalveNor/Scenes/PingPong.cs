@@ -24,14 +24,14 @@ namespace CalveNor.Scenes
 			root.AddComponent<AtmosRef>();
 			ControllerPingPong c = root.AddComponent<ControllerPingPong>();
 			c.scoreToWin = 5;
-			Camera camera = Child(root, "Camera", new Vector3(0f, 3f, -4f)).AddComponent<Camera>();
+			Camera camera = Make.LocalChild(root, "Camera", new Vector3(0f, 3f, -4f)).AddComponent<Camera>();
 			c.NORD = Voce(root, "VoceNord");
 			c.SUD = Voce(root, "VoceSud");
-			c.vincoloDX = Child(root, "VincoloDX", new Vector3(1f, 0f, 0f)).transform;
-			c.vincoloSX = Child(root, "VincoloSX", new Vector3(-1f, 0f, 0f)).transform;
-			Child(root, "Tavolo", Vector3.zero);
+			c.vincoloDX = Make.LocalChild(root, "VincoloDX", new Vector3(1f, 0f, 0f)).transform;
+			c.vincoloSX = Make.LocalChild(root, "VincoloSX", new Vector3(-1f, 0f, 0f)).transform;
+			Make.LocalChild(root, "Tavolo", Vector3.zero);
 
-			GameObject ball = Child(root, "Pallina", Vector3.zero);
+			GameObject ball = Make.LocalChild(root, "Pallina", Vector3.zero);
 			Pallina p = ball.AddComponent<Pallina>();
 			Rigidbody body = ball.AddComponent<Rigidbody>();
 			body.isKinematic = true;
@@ -50,16 +50,16 @@ namespace CalveNor.Scenes
 			p.modificatorePotenza = 0.3f;
 			p.coordinataPavimento = -0.76f;
 			p.layerMaskCollisori = LayerMask.GetMask("Barriera", "Pavimento");
-			p.bezierPuntoIniziale = Child(root, "BezierInizio", new Vector3(0f, 0.2f, -1.8f)).transform;
-			p.bezierManigliaPuntoIniziale = Child(root, "BezierManiglia1", new Vector3(0f, 0.9f, -0.6f)).transform;
-			p.bezierManigliaPuntoFinale = Child(root, "BezierManiglia2", new Vector3(0f, 0.7f, 1.2f)).transform;
-			p.bezierPuntoFinale = Child(root, "BezierFine", new Vector3(0f, -0.7f, 3.5f)).transform;
-			p.puntoCentraleCampoNord = Child(root, "CentroNord", new Vector3(0f, 0f, 0.7f)).transform;
-			p.puntoCentraleCampoSud = Child(root, "CentroSud", new Vector3(0f, 0f, -0.7f)).transform;
-			p.posizioneServizioNord = Child(root, "ServizioNord", new Vector3(0f, 0.2f, 1.5f)).transform;
-			p.posizioneServizioSud = Child(root, "ServizioSud", new Vector3(0f, 0.2f, -1.5f)).transform;
+			p.bezierPuntoIniziale = Make.LocalChild(root, "BezierInizio", new Vector3(0f, 0.2f, -1.8f)).transform;
+			p.bezierManigliaPuntoIniziale = Make.LocalChild(root, "BezierManiglia1", new Vector3(0f, 0.9f, -0.6f)).transform;
+			p.bezierManigliaPuntoFinale = Make.LocalChild(root, "BezierManiglia2", new Vector3(0f, 0.7f, 1.2f)).transform;
+			p.bezierPuntoFinale = Make.LocalChild(root, "BezierFine", new Vector3(0f, -0.7f, 3.5f)).transform;
+			p.puntoCentraleCampoNord = Make.LocalChild(root, "CentroNord", new Vector3(0f, 0f, 0.7f)).transform;
+			p.puntoCentraleCampoSud = Make.LocalChild(root, "CentroSud", new Vector3(0f, 0f, -0.7f)).transform;
+			p.posizioneServizioNord = Make.LocalChild(root, "ServizioNord", new Vector3(0f, 0.2f, 1.5f)).transform;
+			p.posizioneServizioSud = Make.LocalChild(root, "ServizioSud", new Vector3(0f, 0.2f, -1.5f)).transform;
 			p.suoniPallina = new[] { Clip("ball0"), Clip("ball1") };
-			OmbraPallina shadow = Child(root, "Ombra", new Vector3(0f, 0f, 0f)).AddComponent<OmbraPallina>();
+			OmbraPallina shadow = Make.LocalChild(root, "Ombra", new Vector3(0f, 0f, 0f)).AddComponent<OmbraPallina>();
 			shadow.target = ball.transform;
 			shadow.modificatoreAltezza = 1f;
 			shadow.riduzioneScala = 1f;
@@ -69,9 +69,9 @@ namespace CalveNor.Scenes
 			Zone(root, "CampoCentroSud", new Vector3(0f, 0f, -2.6f), new Vector3(1.8f, 2f, 1f), TipoCollisore.CampoCentroSud);
 			Zone(root, "CampoCentroNord", new Vector3(0f, 0f, 2.6f), new Vector3(1.8f, 2f, 1f), TipoCollisore.CampoCentroNord);
 			// Where a swipe starts, in screen pixels, on each half of the screen.
-			Child(root, "SwipeSud", new Vector3(540f, 480f, 0f));
-			Child(root, "SwipeNord", new Vector3(540f, 1440f, 0f));
-			GameObject floor = Child(root, "Pavimento", new Vector3(0f, -0.8f, 0f));
+			Make.LocalChild(root, "SwipeSud", new Vector3(540f, 480f, 0f));
+			Make.LocalChild(root, "SwipeNord", new Vector3(540f, 1440f, 0f));
+			GameObject floor = Make.LocalChild(root, "Pavimento", new Vector3(0f, -0.8f, 0f));
 			floor.layer = LayerMask.NameToLayer("Pavimento");
 			floor.AddComponent<BoxCollider>().size = new Vector3(20f, 0.08f, 20f);
 			return root;
@@ -102,7 +102,7 @@ namespace CalveNor.Scenes
 
 		static GameObject Zone(GameObject root, string name, Vector3 at, Vector3 size, TipoCollisore tipo)
 		{
-			GameObject go = Child(root, name, at);
+			GameObject go = Make.LocalChild(root, name, at);
 			BoxCollider box = go.AddComponent<BoxCollider>();
 			box.size = size;
 			box.isTrigger = true;
@@ -112,15 +112,7 @@ namespace CalveNor.Scenes
 
 		static ControllerPingPong.Voce Voce(GameObject root, string name)
 		{
-			return new ControllerPingPong.Voce { suoneria = Child(root, name, Vector3.zero).AddComponent<AudioSource>(), suoniG = new[] { Clip(name + "0"), Clip(name + "1") } };
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 at)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.localPosition = at;
-			return go;
+			return new ControllerPingPong.Voce { suoneria = Make.LocalChild(root, name, Vector3.zero).AddComponent<AudioSource>(), suoniG = new[] { Clip(name + "0"), Clip(name + "1") } };
 		}
 
 		static AudioClip Clip(string name)

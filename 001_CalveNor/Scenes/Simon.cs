@@ -30,10 +30,10 @@ namespace CalveNor.Scenes
 			simon.playbackSpeedMul = 1f;
 			simon.dualTapTimeThreshold = 500f;
 
-			GameObject layout = Child(root, "Layout");
+			GameObject layout = Make.Child(root, "Layout");
 			for (int i = 0; i < Notes.Length; i++)
 			{
-				GameObject tile = Child(layout, "Tile" + i);
+				GameObject tile = Make.Child(layout, "Tile" + i);
 				Image image = tile.AddComponent<Image>();
 				image.color = Colors[i];
 				image.rectTransform.sizeDelta = new Vector2(400f, 400f);
@@ -45,17 +45,17 @@ namespace CalveNor.Scenes
 				button.ActivateInteraction();
 			}
 
-			AudioGenerators audio = Child(root, "Audio").AddComponent<AudioGenerators>();
+			AudioGenerators audio = Make.Child(root, "Audio").AddComponent<AudioGenerators>();
 			audio.gameObject.AddComponent<AudioSource>();
 			audio.adsrFrequencies = Notes;
 			audio.oneShotCount = 1;
 			simon.oscillators = audio;
 
-			simon.scoreText = Child(root, "Score").AddComponent<TextMeshProUGUI>();
+			simon.scoreText = Make.Child(root, "Score").AddComponent<TextMeshProUGUI>();
 			simon.scoreText.transform.position = new Vector3(540f, 1750f);
-			simon.scoreTextHeading = Child(root, "ScoreHeading").AddComponent<TextMeshProUGUI>();
+			simon.scoreTextHeading = Make.Child(root, "ScoreHeading").AddComponent<TextMeshProUGUI>();
 			simon.scoreTextHeading.transform.position = new Vector3(540f, 1850f);
-			Child(root, "LevelComplete").AddComponent<LevelCompleteController>();
+			Make.Child(root, "LevelComplete").AddComponent<LevelCompleteController>();
 
 			SetSettings(simon, "easySettings", 0f);
 			SetSettings(simon, "mediumSettings", 0f);
@@ -68,13 +68,6 @@ namespace CalveNor.Scenes
 		{
 			typeof(SimonGame).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.SetValue(simon, new SimonGame.Settings { probOfSecondTile = probOfSecondTile });
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go;
 		}
 	}
 }

@@ -35,19 +35,19 @@ namespace CalveNor.Scenes
 			controller.winSFX = Clip("win");
 			controller.moveSpeed = 3000f;
 
-			Child(root, "GameHolder", new Vector3(540f, 960f));
-			Child(root, "ImageContainer", new Vector3(540f, 900f));
-			controller.ImageReference = Child(root, "ImageReference", new Vector3(540f, 1500f)).AddComponent<SpriteRenderer>();
-			GameObject winImage = Child(root, "WinImage", new Vector3(540f, 900f));
+			Make.Child(root, "GameHolder", new Vector3(540f, 960f));
+			Make.Child(root, "ImageContainer", new Vector3(540f, 900f));
+			controller.ImageReference = Make.Child(root, "ImageReference", new Vector3(540f, 1500f)).AddComponent<SpriteRenderer>();
+			GameObject winImage = Make.Child(root, "WinImage", new Vector3(540f, 900f));
 			controller.winImage = winImage.AddComponent<SpriteRenderer>();
 			controller.winImage.color = new Color(1f, 1f, 1f, 0f);
 			winImage.SetActive(false);
-			controller.InvisibleBarrier = Child(root, "InvisibleBarrier", new Vector3(540f, 900f));
-			controller.finalImage = Child(root, "FinalImage", new Vector3(540f, 900f));
+			controller.InvisibleBarrier = Make.Child(root, "InvisibleBarrier", new Vector3(540f, 900f));
+			controller.finalImage = Make.Child(root, "FinalImage", new Vector3(540f, 900f));
 			controller.finalImage.AddComponent<Image>();
-			controller.winParticles = new[] { Child(root, "WinParticles", new Vector3(540f, 900f)).AddComponent<ParticleSystem>() };
-			GameUI gameUI = Child(root, "GameUI", Vector3.zero).AddComponent<GameUI>();
-			gameUI.WinEffects = Child(gameUI.gameObject, "WinEffects", Vector3.zero).AddComponent<WinEffects>();
+			controller.winParticles = new[] { Make.Child(root, "WinParticles", new Vector3(540f, 900f)).AddComponent<ParticleSystem>() };
+			GameUI gameUI = Make.Child(root, "GameUI", Vector3.zero).AddComponent<GameUI>();
+			gameUI.WinEffects = Make.Child(gameUI.gameObject, "WinEffects", Vector3.zero).AddComponent<WinEffects>();
 			gameUI.WinEffects.particles = new[] { gameUI.WinEffects.gameObject.AddComponent<ParticleSystem>() };
 
 			controller.Sprites = new List<Sprite>();
@@ -104,14 +104,6 @@ namespace CalveNor.Scenes
 		static AudioClip Clip(string name)
 		{
 			return AudioClip.Create("slidingPuzzle_" + name, 4410, 1, 44100, false);
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
 		}
 
 	}

@@ -34,28 +34,28 @@ namespace CalveNor.Scenes
 			Make.Set(game, "turnSoundPitch", 1f);
 			Make.Set(game, "turnSoundVolume", 0.5f);
 			Make.Set(game, "soundAscenderTimeThreshold", 1000);
-			Child(root, "Audio").AddComponent<AudioManager>().numeroCanali = 2;
+			Make.Child(root, "Audio").AddComponent<AudioManager>().numeroCanali = 2;
 
-			game.camera = Child(root, "Camera").AddComponent<Camera>();
+			game.camera = Make.Child(root, "Camera").AddComponent<Camera>();
 			game.camera.orthographic = true;
 			game.camera.transform.localPosition = new Vector3(0f, 0f, -10f);
 
-			SwipeDetector swipe = Child(root, "Swipe").AddComponent<SwipeDetector>();
+			SwipeDetector swipe = Make.Child(root, "Swipe").AddComponent<SwipeDetector>();
 			swipe.transform.localPosition = new Vector3(540f, 960f);
 			swipe.detectSwipeOnlyAfterRelease = true;
 			Make.Set(swipe, "swipeTimeThreshold", 1f);
 			Make.Set(swipe, "increaseThresholdAsNotTouchUpAmount", 60f);
 			game.swipeDetector = swipe;
 
-			game.snakeParent = Child(root, "Grid");
-			GameObject area = Child(game.snakeParent, "Area");
+			game.snakeParent = Make.Child(root, "Grid");
+			GameObject area = Make.Child(game.snakeParent, "Area");
 			area.layer = IgnoreRaycast;
 			BoxCollider2D areaCollider = area.AddComponent<BoxCollider2D>();
 			areaCollider.isTrigger = true;
 			Make.Set(game, "gridArea", area);
 			Make.Set(game, "gridAreaCollider", areaCollider);
 
-			GameObject head = Child(game.snakeParent, "Head");
+			GameObject head = Make.Child(game.snakeParent, "Head");
 			game.snakeHeadSegment = Segment(head);
 			head.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 			game.snakeHeadCollider = game.snake = head.AddComponent<Snake>();
@@ -69,19 +69,19 @@ namespace CalveNor.Scenes
 			game.food = food.AddComponent<Food>();
 			Make.Set(game, "eatEffect", new GameObject("EatEffect").AddComponent<ParticleSystem>());
 
-			GameObject boards = Child(root, "Board");
+			GameObject boards = Make.Child(root, "Board");
 			Make.Set(game, "lightModeBoard", Board(boards, "Light"));
 			Make.Set(game, "darkModeBoard", Board(boards, "Dark"));
 
-			GameObject crash = Child(root, "Crash");
+			GameObject crash = Make.Child(root, "Crash");
 			crash.AddComponent<ParticleSystem>();
 			crash.SetActive(false);
 			Make.Set(game, "crashEffect", crash);
-			GameObject walls = Child(root, "Walls");
+			GameObject walls = Make.Child(root, "Walls");
 			GameObject[] wallEffects = new GameObject[3];
 			for (int i = 0; i < wallEffects.Length; i++)
 			{
-				wallEffects[i] = Child(walls, "Wall" + i);
+				wallEffects[i] = Make.Child(walls, "Wall" + i);
 				wallEffects[i].AddComponent<ParticleSystem>();
 				wallEffects[i].SetActive(false);
 			}
@@ -103,26 +103,19 @@ namespace CalveNor.Scenes
 		// A board's cover and enough lines for the largest grid.
 		static SnakeGame.Board Board(GameObject parent, string name)
 		{
-			GameObject board = Child(parent, name);
+			GameObject board = Make.Child(parent, name);
 			SnakeGame.Board b = new SnakeGame.Board
 			{
-				cover = Child(board, "Cover").AddComponent<SpriteRenderer>(),
+				cover = Make.Child(board, "Cover").AddComponent<SpriteRenderer>(),
 				verticalLines = new List<SpriteRenderer>(),
 				horizontalLines = new List<SpriteRenderer>(),
 			};
 			for (int i = 0; i <= 15; i++)
-				b.verticalLines.Add(Child(board, "V" + i).AddComponent<SpriteRenderer>());
+				b.verticalLines.Add(Make.Child(board, "V" + i).AddComponent<SpriteRenderer>());
 			for (int i = 0; i <= 21; i++)
-				b.horizontalLines.Add(Child(board, "H" + i).AddComponent<SpriteRenderer>());
+				b.horizontalLines.Add(Make.Child(board, "H" + i).AddComponent<SpriteRenderer>());
 			return b;
 		}
 
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go;
-		}
 	}
 }

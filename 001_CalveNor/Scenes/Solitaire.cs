@@ -27,7 +27,7 @@ namespace CalveNor.Scenes
 		{
 			GameObject root = new GameObject("solitaire");
 			SolitaireController controller = root.AddComponent<SolitaireController>();
-			Camera cam = Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
+			Camera cam = Make.Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
 			cam.orthographic = true;
 			cam.orthographicSize = 960f;
 			controller.myCamera = cam;
@@ -38,17 +38,17 @@ namespace CalveNor.Scenes
 
 			controller.cardPrefab = CardPrefab<Card>(CardSize);
 			controller.cardPrefabAsCard = controller.cardPrefab.GetComponent<Card>();
-			controller.layoutParent = Child(root, "Layout", Vector3.zero);
+			controller.layoutParent = Make.Child(root, "Layout", Vector3.zero);
 			Transform layout = controller.layoutParent.transform;
 
 			BigPile bigPile = PileObject<BigPile>(layout, "BigPile", new Vector3(90f, 1650f), Card.BIGPILE);
 			bigPile.gameObject.AddComponent<BoxCollider2D>().size = CardSize;
 			Transform[] window = new Transform[3];
 			for (int i = 0; i < window.Length; i++)
-				window[i] = Child(bigPile.gameObject, "Window" + i, new Vector3(250f + 40f * i, 1650f)).transform;
+				window[i] = Make.Child(bigPile.gameObject, "Window" + i, new Vector3(250f + 40f * i, 1650f)).transform;
 			Set(bigPile, "cardPositions", window);
-			Set(bigPile, "normalSprite", Child(bigPile.gameObject, "Normal", new Vector3(90f, 1650f)));
-			Set(bigPile, "restartSprite", Child(bigPile.gameObject, "Restart", new Vector3(90f, 1650f)));
+			Set(bigPile, "normalSprite", Make.Child(bigPile.gameObject, "Normal", new Vector3(90f, 1650f)));
+			Set(bigPile, "restartSprite", Make.Child(bigPile.gameObject, "Restart", new Vector3(90f, 1650f)));
 			Set(controller, "bigPile", bigPile);
 
 			controller.targetPiles = new TargetPile[4];
@@ -60,8 +60,8 @@ namespace CalveNor.Scenes
 			controller.gamePiles = new GamePile[7];
 			for (int i = 0; i < 7; i++)
 				controller.gamePiles[i] = PileObject<GamePile>(layout, "Pile" + i, new Vector3(90f + 150f * i, 1400f), Card.GAMEPILE);
-			controller.winParticle = Child(root, "WinParticle", new Vector3(540f, 960f));
-			GameObject ui = Child(root, "UI", Vector3.zero);
+			controller.winParticle = Make.Child(root, "WinParticle", new Vector3(540f, 960f));
+			GameObject ui = Make.Child(root, "UI", Vector3.zero);
 			ui.AddComponent<Canvas>();
 			controller.undoButton = UndoButton(ui, controller);
 
@@ -86,7 +86,7 @@ namespace CalveNor.Scenes
 
 		internal static PowerButton UndoButton(GameObject ui, MonoBehaviour controller)
 		{
-			GameObject go = Child(ui, "Undo", new Vector3(540f, 150f));
+			GameObject go = Make.Child(ui, "Undo", new Vector3(540f, 150f));
 			go.AddComponent<Image>();
 			PowerButton undo = go.AddComponent<PowerButton>();
 			undo.button = go.AddComponent<JButton>();
@@ -96,20 +96,20 @@ namespace CalveNor.Scenes
 			undo.button.Activate(true);
 			undo.button.ActivateInteraction();
 			Vector3 at = go.transform.position;
-			undo.label = Child(go, "Label", at).AddComponent<TextMeshProUGUI>();
-			undo.numberValue = Child(go, "Number", at).AddComponent<TextMeshProUGUI>();
-			undo.add = Child(go, "Add", at);
-			undo.addNoVideo = Child(go, "AddNoVideo", at);
-			undo.value = Child(go, "Value", at);
-			undo.inactive = Child(go, "Inactive", at);
-			Set(undo, "powerIncreaseAnimation", Child(go, "IncreaseAnimation", at));
-			Set(undo, "processing", Child(go, "Processing", at).AddComponent<JTransition>());
+			undo.label = Make.Child(go, "Label", at).AddComponent<TextMeshProUGUI>();
+			undo.numberValue = Make.Child(go, "Number", at).AddComponent<TextMeshProUGUI>();
+			undo.add = Make.Child(go, "Add", at);
+			undo.addNoVideo = Make.Child(go, "AddNoVideo", at);
+			undo.value = Make.Child(go, "Value", at);
+			undo.inactive = Make.Child(go, "Inactive", at);
+			Set(undo, "powerIncreaseAnimation", Make.Child(go, "IncreaseAnimation", at));
+			Set(undo, "processing", Make.Child(go, "Processing", at).AddComponent<JTransition>());
 			return undo;
 		}
 
 		static T PileObject<T>(Transform parent, string name, Vector3 position, int sortingBand) where T : Pile
 		{
-			GameObject go = Child(parent.gameObject, name, position);
+			GameObject go = Make.Child(parent.gameObject, name, position);
 			T pile = go.AddComponent<T>();
 			pile.position = sortingBand;
 			pile.background = Renderer(go, "Background", Vector3.zero, "solitaire_pile");
@@ -129,18 +129,18 @@ namespace CalveNor.Scenes
 			card.properties = p;
 			p.boxCollider2D = go.AddComponent<BoxCollider2D>();
 			p.boxCollider2D.size = size;
-			p.back = Child(go, "Back", Vector3.zero);
+			p.back = Make.Child(go, "Back", Vector3.zero);
 			p.back.AddComponent<SortingLayerEditor>();
 			p.backSprite = p.back.AddComponent<SpriteRenderer>();
 			p.backSprite.sprite = Sprite("solitaire_card_back");
-			p.front = Child(go, "Front", Vector3.zero);
+			p.front = Make.Child(go, "Front", Vector3.zero);
 			p.front.AddComponent<SortingLayerEditor>();
 			p.frontSprite = p.front.AddComponent<SpriteRenderer>();
 			p.numberSprite = Renderer(p.front, "Number", new Vector3(-45f, 75f), null);
 			p.suitSmall = Renderer(p.front, "SuitSmall", new Vector3(45f, 75f), null);
 			p.suitCenter = Renderer(p.front, "SuitCenter", Vector3.zero, null);
 			p.border = Renderer(p.front, "Border", Vector3.zero, "solitaire_card_border");
-			p.suitCharacter = Child(p.front, "Character", Vector3.zero);
+			p.suitCharacter = Make.Child(p.front, "Character", Vector3.zero);
 			p.suitCharacterSprite = p.suitCharacter.AddComponent<SpriteRenderer>();
 			p.numberSprites = Sprites("solitaire_number_", 13);
 			p.suitSprites = Sprites("solitaire_suit_", 4);
@@ -169,14 +169,6 @@ namespace CalveNor.Scenes
 			if (sprite != null)
 				renderer.sprite = Sprite(sprite);
 			return renderer;
-		}
-
-		internal static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
 		}
 	}
 }

@@ -33,12 +33,12 @@ namespace CalveNor.Scenes
 			controller.differenceOfScoreForExtremeDifficulty = 3;
 			controller.tempoAttesa = 0.5f;
 			controller.botStartAtCenterPercentage = 0.5f;
-			controller.telecamera = Child(root, "Camera").AddComponent<Camera>();
-			controller.trisTransform = Child(root, "Griglia").transform;
-			controller.containerSegni = Child(root, "Segni").transform;
+			controller.telecamera = Make.Child(root, "Camera").AddComponent<Camera>();
+			controller.trisTransform = Make.Child(root, "Griglia").transform;
+			controller.containerSegni = Make.Child(root, "Segni").transform;
 			controller.pool_X = Pool(root, "PoolX", "X", controller.containerSegni);
 			controller.pool_O = Pool(root, "PoolO", "O", controller.containerSegni);
-			Child(root, "Audio").AddComponent<AudioManager>().numeroCanali = 2;
+			Make.Child(root, "Audio").AddComponent<AudioManager>().numeroCanali = 2;
 			controller.suonoSegno = AudioClip.Create("Segno", 0, 1, 44100, false);
 			controller.suonoRigaBianca = AudioClip.Create("RigaBianca", 0, 1, 44100, false);
 
@@ -46,7 +46,7 @@ namespace CalveNor.Scenes
 			controller.griglia = new ControllerTris.Cella[9];
 			for (int i = 0; i < 9; i++)
 			{
-				GameObject cella = Child(controller.trisTransform.gameObject, "Cella" + i);
+				GameObject cella = Make.Child(controller.trisTransform.gameObject, "Cella" + i);
 				cella.transform.position = new Vector3(540f + (i % 3 - 1) * Passo, 960f - (i / 3 - 1) * Passo);
 				cella.AddComponent<SpriteRenderer>();
 				TrisTrigger trigger = cella.AddComponent<TrisTrigger>();
@@ -57,12 +57,12 @@ namespace CalveNor.Scenes
 				controller.griglia[i] = new ControllerTris.Cella { indiceCella = i };
 			}
 
-			GameObject righe = Child(root, "Righe");
+			GameObject righe = Make.Child(root, "Righe");
 			controller.righeBianche = new GameObject[Triplette.Length];
 			controller.tripletteDaControllare = new ControllerTris.Tripletta[Triplette.Length];
 			for (int t = 0; t < Triplette.Length; t++)
 			{
-				controller.righeBianche[t] = Child(righe, "Riga" + t);
+				controller.righeBianche[t] = Make.Child(righe, "Riga" + t);
 				controller.righeBianche[t].AddComponent<SpriteRenderer>();
 				controller.righeBianche[t].SetActive(false);
 				ControllerTris.Cella[] celle = new ControllerTris.Cella[3];
@@ -73,17 +73,10 @@ namespace CalveNor.Scenes
 			return root;
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go;
-		}
-
 		static PoolSystem Pool(GameObject root, string name, string segno, Transform container)
 		{
-			PoolSystem pool = Child(root, name).AddComponent<PoolSystem>();
-			pool.prefab = Child(pool.gameObject, segno);
+			PoolSystem pool = Make.Child(root, name).AddComponent<PoolSystem>();
+			pool.prefab = Make.Child(pool.gameObject, segno);
 			pool.prefab.AddComponent<SpriteRenderer>();
 			pool.prefab.SetActive(false);
 			pool.numeroOggetti = 5;

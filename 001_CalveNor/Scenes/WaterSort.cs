@@ -22,19 +22,11 @@ namespace CalveNor.Scenes
 			Resources.AddPrefab("Games/waterSort/Bottle", BuildBottle);
 		}
 
-		static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.localPosition = localPosition;
-			return go;
-		}
-
 		static GameObject Build()
 		{
 			GameObject root = new GameObject("waterSort");
 			WaterSortController controller = root.AddComponent<WaterSortController>();
-			controller.cam = Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
+			controller.cam = Make.LocalChild(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
 			controller.cam.orthographic = true;
 			// Four layers fill a bottle; the tilt that pours it down to each, and the fill left at each tilt.
 			controller.settingsForNumSegments = new WaterSortController.SettingsForNumSegments
@@ -44,10 +36,10 @@ namespace CalveNor.Scenes
 				fillAmountCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(55f, 0.75f), new Keyframe(70f, 0.5f), new Keyframe(85f, 0.25f), new Keyframe(100f, 0f)),
 			};
 			controller.bottlePrefab = Resources.Load<GameObject>("Games/waterSort/Bottle").GetComponent<BottleController>();
-			GameObject spots = Child(root, "Spots", Vector3.zero);
+			GameObject spots = Make.LocalChild(root, "Spots", Vector3.zero);
 			controller.spots = new BottleSpot[Spots];
 			for (int i = 0; i < Spots; i++)
-				controller.spots[i] = Child(spots, "Spot" + i, new Vector3(140f + 200f * (i % 5), 1250f - 600f * (i / 5))).AddComponent<BottleSpot>();
+				controller.spots[i] = Make.LocalChild(spots, "Spot" + i, new Vector3(140f + 200f * (i % 5), 1250f - 600f * (i / 5))).AddComponent<BottleSpot>();
 			controller.undoButton = Ui("Undo", root.transform, 200f, 100f).AddComponent<Button>();
 			controller.undoButton.transform.localPosition = new Vector3(540f, 200f);
 			Text("Label", controller.undoButton.transform, "Undo");
@@ -59,30 +51,30 @@ namespace CalveNor.Scenes
 			GameObject root = new GameObject("Bottle");
 			root.AddComponent<BoxCollider2D>().size = new Vector2(120f, 400f);
 			BottleController bottle = root.AddComponent<BottleController>();
-			GameObject moving = Child(root, "Moving", Vector3.zero);
+			GameObject moving = Make.LocalChild(root, "Moving", Vector3.zero);
 			Set(bottle, "thingsThatMove", moving);
-			SpriteRenderer glass = Child(moving, "Glass", Vector3.zero).AddComponent<SpriteRenderer>();
+			SpriteRenderer glass = Make.LocalChild(moving, "Glass", Vector3.zero).AddComponent<SpriteRenderer>();
 			glass.sprite = Sprite("watersort_bottle");
 			Set(bottle, "bottleSR", glass);
-			bottle.bottleMaskSR = Child(moving, "Liquid", Vector3.zero).AddComponent<SpriteRenderer>();
+			bottle.bottleMaskSR = Make.LocalChild(moving, "Liquid", Vector3.zero).AddComponent<SpriteRenderer>();
 			bottle.bottleMaskSR.sprite = Sprite("watersort_bottle_mask");
 			SpriteRenderer[] layers = new SpriteRenderer[Layers];
 			for (int i = 0; i < Layers; i++)
 			{
-				layers[i] = Child(bottle.bottleMaskSR.gameObject, "Layer" + i, new Vector3(0f, -150f + 100f * i)).AddComponent<SpriteRenderer>();
+				layers[i] = Make.LocalChild(bottle.bottleMaskSR.gameObject, "Layer" + i, new Vector3(0f, -150f + 100f * i)).AddComponent<SpriteRenderer>();
 				layers[i].sprite = Sprite("watersort_layer");
 			}
 			Set(bottle, "layers", layers);
-			Set(bottle, "leftRotationPoint", Child(moving, "LeftPoint", new Vector3(-60f, 200f)).transform);
-			Set(bottle, "rightRotationPoint", Child(moving, "RightPoint", new Vector3(60f, 200f)).transform);
-			GameObject locked = Child(root, "Lock", Vector3.zero);
+			Set(bottle, "leftRotationPoint", Make.LocalChild(moving, "LeftPoint", new Vector3(-60f, 200f)).transform);
+			Set(bottle, "rightRotationPoint", Make.LocalChild(moving, "RightPoint", new Vector3(60f, 200f)).transform);
+			GameObject locked = Make.LocalChild(root, "Lock", Vector3.zero);
 			GameObject[] segments = new GameObject[Layers];
 			for (int i = 0; i < Layers; i++)
-				segments[i] = Child(locked, "Segment" + i, new Vector3(0f, -150f + 100f * i));
+				segments[i] = Make.LocalChild(locked, "Segment" + i, new Vector3(0f, -150f + 100f * i));
 			Set(bottle, "lockedContentSegmentsParent", locked);
 			Set(bottle, "lockedContentSegments", segments);
 			foreach (string effect in new[] { "solvedEffect", "undoEffectEmptied", "undoEffectFilled", "fillingEffectOnPour" })
-				Set(bottle, effect, Child(root, effect, Vector3.zero).AddComponent<ParticleSystem>());
+				Set(bottle, effect, Make.LocalChild(root, effect, Vector3.zero).AddComponent<ParticleSystem>());
 			Set(bottle, "onlyPlayNonEmptyBottlesForSolvedEffect", true);
 			Set(bottle, "setColorForSolvedEffect", true);
 			bottle.hideElements = new List<HideElement>();

@@ -29,15 +29,6 @@ namespace CalveNor.Scenes
 		}
 
 
-		static GameObject Child(GameObject parent, string name, Vector2 at, bool active = true)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.localPosition = at;
-			go.SetActive(active);
-			return go;
-		}
-
 		static GameObject BuildFruit(int index)
 		{
 			GameObject go = new GameObject(Names[index]);
@@ -45,23 +36,23 @@ namespace CalveNor.Scenes
 			fruit.rigidBody = go.AddComponent<Rigidbody2D>();
 			fruit.rigidBody.bodyType = RigidbodyType2D.Kinematic;
 			Make.Set(fruit, "collider", go.AddComponent<CircleCollider2D>());
-			fruit.spriteRenderer = Child(go, "Sprite", Vector2.zero).AddComponent<SpriteRenderer>();
+			fruit.spriteRenderer = Make.LocalChild(go, "Sprite", Vector2.zero).AddComponent<SpriteRenderer>();
 			fruit.spriteRenderer.color = Color.HSVToRGB(index / 11f, 0.7f, 0.9f);
-			fruit.shadowSpriteRenderer = Child(go, "Shadow", Vector2.zero, false).AddComponent<SpriteRenderer>();
+			fruit.shadowSpriteRenderer = Make.LocalChild(go, "Shadow", Vector2.zero, false).AddComponent<SpriteRenderer>();
 			fruit.dotColor = fruit.spriteRenderer.color;
 			return go;
 		}
 
 		static BoxCollider2D Wall(GameObject root, string name, Vector2 at, Vector2 size)
 		{
-			BoxCollider2D wall = Child(root, name, at).AddComponent<BoxCollider2D>();
+			BoxCollider2D wall = Make.LocalChild(root, name, at).AddComponent<BoxCollider2D>();
 			wall.size = size;
 			return wall;
 		}
 
 		static PowerButton Power(GameObject root, string name, Vector2 at, WatermelonGame game, string onClick)
 		{
-			GameObject go = Child(root, name, at);
+			GameObject go = Make.LocalChild(root, name, at);
 			go.AddComponent<Canvas>();
 			PowerButton button = go.AddComponent<PowerButton>();
 			button.button = go.AddComponent<JButton>();
@@ -69,19 +60,19 @@ namespace CalveNor.Scenes
 			button.button.callback.onTap.evento.AddPersistentListener(game, onClick);
 			button.button.Activate(true);
 			button.button.ActivateInteraction();
-			button.numberValue = Child(go, "Number", Vector2.zero).AddComponent<TextMeshProUGUI>();
-			button.label = Child(go, "Label", Vector2.zero).AddComponent<TextMeshProUGUI>();
+			button.numberValue = Make.LocalChild(go, "Number", Vector2.zero).AddComponent<TextMeshProUGUI>();
+			button.label = Make.LocalChild(go, "Label", Vector2.zero).AddComponent<TextMeshProUGUI>();
 			button.label.text = name;
-			button.add = Child(go, "Add", Vector2.zero);
-			button.addNoVideo = Child(go, "AddNoVideo", Vector2.zero, false);
-			button.value = Child(go, "Value", Vector2.zero);
-			button.inactive = Child(go, "Inactive", Vector2.zero, false);
-			Make.Set(button, "powerIncreaseAnimation", Child(go, "IncreaseAnimation", Vector2.zero));
-			Make.Set(button, "processing", Child(go, "Processing", Vector2.zero).AddComponent<JTransition>());
+			button.add = Make.LocalChild(go, "Add", Vector2.zero);
+			button.addNoVideo = Make.LocalChild(go, "AddNoVideo", Vector2.zero, false);
+			button.value = Make.LocalChild(go, "Value", Vector2.zero);
+			button.inactive = Make.LocalChild(go, "Inactive", Vector2.zero, false);
+			Make.Set(button, "powerIncreaseAnimation", Make.LocalChild(go, "IncreaseAnimation", Vector2.zero));
+			Make.Set(button, "processing", Make.LocalChild(go, "Processing", Vector2.zero).AddComponent<JTransition>());
 			return button;
 		}
 
-		static SpriteRenderer Sprite(GameObject root, string name, Vector2 at, bool active = true) => Child(root, name, at, active).AddComponent<SpriteRenderer>();
+		static SpriteRenderer Sprite(GameObject root, string name, Vector2 at, bool active = true) => Make.LocalChild(root, name, at, active).AddComponent<SpriteRenderer>();
 
 		static GameObject Build()
 		{
@@ -91,11 +82,11 @@ namespace CalveNor.Scenes
 			area.size = new Vector2(1000f, 1400f);
 			area.isTrigger = true;
 			WatermelonGame game = root.AddComponent<WatermelonGame>();
-			Child(root, "Audio", Vector2.zero).AddComponent<AudioManager>().numeroCanali = 2;
-			Camera camera = Child(root, "Camera", Vector2.zero).AddComponent<Camera>();
+			Make.LocalChild(root, "Audio", Vector2.zero).AddComponent<AudioManager>().numeroCanali = 2;
+			Camera camera = Make.LocalChild(root, "Camera", Vector2.zero).AddComponent<Camera>();
 			camera.gameObject.tag = "MainCamera";
 			for (int i = 0; i < 7; i++)
-				Child(root, "Drop" + i, new Vector2(-340f + i * 340f / 3f, 540f));
+				Make.LocalChild(root, "Drop" + i, new Vector2(-340f + i * 340f / 3f, 540f));
 
 			Make.Set(game, "easySettings", new WatermelonGame.Settings { outOfBoundsTopY = 1150f, numPreviewFruits = 3 });
 			Make.Set(game, "mediumSettings", new WatermelonGame.Settings { outOfBoundsTopY = 1100f, numPreviewFruits = 2 });
@@ -103,28 +94,28 @@ namespace CalveNor.Scenes
 			for (int i = 0; i < 3; i++)
 			{
 				string suffix = i == 0 ? "" : (i + 1).ToString();
-				GameObject slot = Child(root, "NextPreview" + (i + 1), new Vector2(-300f + i * 150f, 680f));
+				GameObject slot = Make.LocalChild(root, "NextPreview" + (i + 1), new Vector2(-300f + i * 150f, 680f));
 				Make.Set(game, "nextPreviewFruitParent" + suffix, slot);
 				Make.Set(game, "nextPreviewFruitParentSpriteRenderer" + suffix, slot.AddComponent<SpriteRenderer>());
 			}
 			Make.Set(game, "sweepButton", Power(root, "Sweep", new Vector2(-300f, -790f), game, nameof(WatermelonGame.OnSweepSmallFruitsClick)));
 			Make.Set(game, "undoButton", Power(root, "Undo", new Vector2(0f, -790f), game, nameof(WatermelonGame.OnUndoButtonClick)));
 			Make.Set(game, "redoButton", Power(root, "Redo", new Vector2(300f, -790f), game, nameof(WatermelonGame.OnRedoButtonClick)));
-			Make.Set(game, "reportIssueButton", Child(root, "ReportIssue", new Vector2(450f, -790f)).AddComponent<JButton>());
-			Make.Set(game, "watermelonCreated", Child(root, "WatermelonCreated", new Vector2(0f, 300f)).AddComponent<JTransition>());
+			Make.Set(game, "reportIssueButton", Make.LocalChild(root, "ReportIssue", new Vector2(450f, -790f)).AddComponent<JButton>());
+			Make.Set(game, "watermelonCreated", Make.LocalChild(root, "WatermelonCreated", new Vector2(0f, 300f)).AddComponent<JTransition>());
 
-			GameObject fruitParent = Child(root, "Fruits", Vector2.zero);
+			GameObject fruitParent = Make.LocalChild(root, "Fruits", Vector2.zero);
 			Make.Set(game, "mainCamera", camera);
 			Make.Set(game, "mainParent", fruitParent);
 			Make.Set(game, "linePreviewingDrop", Sprite(root, "DropLine", new Vector2(0f, 100f)));
 			Make.Set(game, "leftWall", Wall(root, "LeftWall", new Vector2(-510f, -100f), new Vector2(200f, 1000f)));
 			Make.Set(game, "rightWall", Wall(root, "RightWall", new Vector2(510f, -100f), new Vector2(200f, 1000f)));
 			Make.Set(game, "bottomWall", Wall(root, "BottomWall", new Vector2(0f, -690f), new Vector2(1220f, 200f)));
-			Make.Set(game, "lineShowingTop", Child(root, "TopLine", Vector2.zero));
+			Make.Set(game, "lineShowingTop", Make.LocalChild(root, "TopLine", Vector2.zero));
 			Make.Set(game, "outOfBoundsWarningCircle", Sprite(root, "Warning", Vector2.zero, false));
-			Make.Set(game, "boardFull", Child(root, "BoardFull", Vector2.zero, false));
+			Make.Set(game, "boardFull", Make.LocalChild(root, "BoardFull", Vector2.zero, false));
 			Make.Set(game, "bottomEvolutionBar", Sprite(root, "EvolutionBar", new Vector2(0f, -680f)));
-			VerticalDottedLine dotted = Child(root, "DottedLine", Vector2.zero).AddComponent<VerticalDottedLine>();
+			VerticalDottedLine dotted = Make.LocalChild(root, "DottedLine", Vector2.zero).AddComponent<VerticalDottedLine>();
 			Make.Set(dotted, "dotPrefab", Resources.Load<GameObject>("Games/watermelon/Dot").GetComponent<SpriteRenderer>());
 			Make.Set(dotted, "ySpacing", 100f);
 			Make.Set(dotted, "maxStartY", 2000f);
@@ -138,7 +129,7 @@ namespace CalveNor.Scenes
 				fruits.Add(Resources.Load<GameObject>("Games/watermelon/" + name).GetComponent<Fruit>());
 			Make.Set(game, "fruits", fruits);
 			Make.Set(game, "modelFruitSizes", new List<float>(Sizes));
-			Make.Set(game, "mergeEffects", new List<ParticleSystem> { Child(root, "MergeEffect", Vector2.zero).AddComponent<ParticleSystem>() });
+			Make.Set(game, "mergeEffects", new List<ParticleSystem> { Make.LocalChild(root, "MergeEffect", Vector2.zero).AddComponent<ParticleSystem>() });
 			Make.Set(game, "mergeSequenceEffects", new List<ParticleSystem>());
 			Make.Set(game, "fruitPhysicsMaterial", new PhysicsMaterial2D { bounciness = 0.1f });
 			Make.Set(game, "wallPhysicsMaterial", new PhysicsMaterial2D { bounciness = 0.1f });

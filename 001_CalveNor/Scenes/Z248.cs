@@ -20,14 +20,6 @@ namespace CalveNor.Scenes
 		}
 
 
-		static GameObject Child(GameObject parent, string name, bool active = true)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.SetActive(active);
-			return go;
-		}
-
 		// Every value from 2 up, doubling; a join of a higher value scores more.
 		static List<BlockType> Types()
 		{
@@ -42,22 +34,22 @@ namespace CalveNor.Scenes
 			GameObject block = new GameObject("Block");
 			Block b = block.AddComponent<Block>();
 			block.AddComponent<BoxCollider2D>().size = new Vector2(330, 330);
-			Make.Set(b, "_renderer", Child(block, "Body").AddComponent<SpriteRenderer>());
-			Make.Set(b, "_text", Child(block, "Value").AddComponent<TextMeshPro>());
-			Make.Set(b, "border", Child(block, "Border", false));
+			Make.Set(b, "_renderer", Make.Child(block, "Body").AddComponent<SpriteRenderer>());
+			Make.Set(b, "_text", Make.Child(block, "Value").AddComponent<TextMeshPro>());
+			Make.Set(b, "border", Make.Child(block, "Border", false));
 			b.types = Types();
 			return block;
 		}
 
 		static Z248Controller.Scheme Scheme(GameObject root, string name)
 		{
-			GameObject scheme = Child(root, name);
+			GameObject scheme = Make.Child(root, name);
 			return new Z248Controller.Scheme
 			{
-				newHighNumber = Child(scheme, "NewHighNumber", false),
-				eliminationEffect = Child(scheme, "EliminationEffect", false),
-				mergedBlockEffect = Child(scheme, "MergedBlockEffect", false).AddComponent<ParticleSystem>(),
-				clearEffect = Child(scheme, "ClearEffect", false).AddComponent<ParticleSystem>(),
+				newHighNumber = Make.Child(scheme, "NewHighNumber", false),
+				eliminationEffect = Make.Child(scheme, "EliminationEffect", false),
+				mergedBlockEffect = Make.Child(scheme, "MergedBlockEffect", false).AddComponent<ParticleSystem>(),
+				clearEffect = Make.Child(scheme, "ClearEffect", false).AddComponent<ParticleSystem>(),
 			};
 		}
 
@@ -68,18 +60,18 @@ namespace CalveNor.Scenes
 			root.AddComponent<GameController>();
 			root.AddComponent<MessagesController>();
 			root.AddComponent<SoundController>().profile.Add(AudioClip.Create("bubble_salida", 4410, 1, 44100, false));
-			Child(root, "Pool").AddComponent<ObjectPool>();
-			Child(root, "Audio").AddComponent<AudioManager>().numeroCanali = 2;
-			Camera camera = Child(root, "Camera").AddComponent<Camera>();
+			Make.Child(root, "Pool").AddComponent<ObjectPool>();
+			Make.Child(root, "Audio").AddComponent<AudioManager>().numeroCanali = 2;
+			Camera camera = Make.Child(root, "Camera").AddComponent<Camera>();
 			camera.gameObject.tag = "MainCamera";
 
-			GameObject gridObject = Child(root, "Grid");
+			GameObject gridObject = Make.Child(root, "Grid");
 			Z248Grid grid = gridObject.AddComponent<Z248Grid>();
 			grid.cellSize = 140f;
 			BlockSequencer sequencer = gridObject.AddComponent<BlockSequencer>();
 			sequencer.grid = grid;
 
-			GameObject undo = Child(root, "Undo");
+			GameObject undo = Make.Child(root, "Undo");
 			undo.transform.localPosition = new Vector3(0f, -760f);
 			undo.AddComponent<Canvas>();
 			PowerButton undoButton = undo.AddComponent<PowerButton>();
@@ -87,16 +79,16 @@ namespace CalveNor.Scenes
 			undoButton.button.callback.onTap.evento = new UnityEngine.Events.UnityEvent();
 			undoButton.button.Activate(true);
 			undoButton.button.ActivateInteraction();
-			undoButton.numberValue = Child(undo, "Number").AddComponent<TextMeshProUGUI>();
-			undoButton.label = Child(undo, "Label").AddComponent<TextMeshProUGUI>();
+			undoButton.numberValue = Make.Child(undo, "Number").AddComponent<TextMeshProUGUI>();
+			undoButton.label = Make.Child(undo, "Label").AddComponent<TextMeshProUGUI>();
 			undoButton.label.text = "Undo";
-			undoButton.tip = Child(undo, "Tip", false).AddComponent<TextMeshProUGUI>();
-			undoButton.add = Child(undo, "Add");
-			undoButton.addNoVideo = Child(undo, "AddNoVideo", false);
-			undoButton.value = Child(undo, "Value");
-			undoButton.inactive = Child(undo, "Inactive", false);
-			Make.Set(undoButton, "powerIncreaseAnimation", Child(undo, "IncreaseAnimation"));
-			Make.Set(undoButton, "processing", Child(undo, "Processing").AddComponent<JTransition>());
+			undoButton.tip = Make.Child(undo, "Tip", false).AddComponent<TextMeshProUGUI>();
+			undoButton.add = Make.Child(undo, "Add");
+			undoButton.addNoVideo = Make.Child(undo, "AddNoVideo", false);
+			undoButton.value = Make.Child(undo, "Value");
+			undoButton.inactive = Make.Child(undo, "Inactive", false);
+			Make.Set(undoButton, "powerIncreaseAnimation", Make.Child(undo, "IncreaseAnimation"));
+			Make.Set(undoButton, "processing", Make.Child(undo, "Processing").AddComponent<JTransition>());
 
 			Z248Controller controller = root.AddComponent<Z248Controller>();
 			Make.Set(controller, "_types", Types());
