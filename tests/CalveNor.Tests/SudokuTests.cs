@@ -32,6 +32,9 @@ namespace CalveNor.Tests
 		// The holes to fill; the solution (GetNumericValue) is the game's own, unseen by the player.
 		Cell[] Holes => sudoku.Cells.Where(c => !c.exists).ToArray();
 
+		// A wrong digit that is still offered: a digit whose nine cells are all given can't be chosen.
+		int Wrong(Cell cell) => Holes.Select(h => h.GetNumericValue).First(d => d != cell.GetNumericValue);
+
 		[Fact]
 		public void StartedFromTheMenuAMistakeErasedNotesUndoneAHintAndTheRestFilledWinsTheGame()
 		{
@@ -39,7 +42,7 @@ namespace CalveNor.Tests
 			PlayerLoop.Run(1f);
 			Cell cell = Holes[0];
 			Tap(cell);
-			Number(cell.GetNumericValue % 9 + 1);
+			Number(Wrong(cell));
 			Assert.Equal(CellState.WrongCell, cell.state);
 			Assert.Equal(4, sudoku.lives);
 			Tap("Buttons/Erase");
@@ -75,7 +78,7 @@ namespace CalveNor.Tests
 			Tap(holes[0]);
 			Number(holes[0].GetNumericValue);
 			Tap(holes[1]);
-			Number(holes[1].GetNumericValue % 9 + 1);
+			Number(Wrong(holes[1]));
 			Tap(holes[2]);
 			Tap("Buttons/Notes");
 			Number(7);
@@ -157,7 +160,7 @@ namespace CalveNor.Tests
 			foreach (Cell cell in Holes.Take(3))
 			{
 				Tap(cell);
-				Number(cell.GetNumericValue % 9 + 1);
+				Number(Wrong(cell));
 			}
 			Assert.Equal(0, sudoku.lives);
 			Assert.True(sudoku.ended);
