@@ -1,7 +1,9 @@
 using CalveNor.OfflineGames.Loader;
+using CalveNor.OfflineGames.Loader.WebViewPopup;
 using CalveNor.OfflineGames.Popups;
 using CalveNor.Shared.Views;
 using CalveNor.SyviRex;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -46,6 +48,19 @@ namespace CalveNor.Scenes
 			Make.Text("Title", Make.Window(terms), "Welcome!");
 			Make.Text("Body", Make.Window(terms), "Please accept the terms of use and the privacy policy to play. You confirm you are over 16.");
 			Make.Button("Accept", Make.Window(terms), terms, nameof(TermsPopupView.AcceptPressed)).transform.localPosition = new Vector3(0f, -600f);
+			// The links of the terms text, and the popup they open.
+			foreach ((string name, string link) in new[] { ("Gdpr", TermsUtils.LINKID_GDPR), ("California", TermsUtils.LINKID_CALIFORNIA_INFORMATION) })
+			{
+				TMP_Text text = Make.Text(name, Make.Window(terms), "<link=\"" + link + "\">" + name + "</link>");
+				text.rectTransform.sizeDelta = new Vector2(name.Length * text.fontSize * 0.5f, text.fontSize * 1.2f);
+				text.transform.localPosition = new Vector3(0f, link == TermsUtils.LINKID_GDPR ? -300f : -400f);
+				text.gameObject.AddComponent<TermsHyperlinkHandler>();
+			}
+			WebViewPopupView webView = Make.Popup<WebViewPopupView>("WebView", popups.transform);
+			webView.titleL10nUI = Make.Text("Title", Make.Window(webView), "").gameObject.AddComponent<Traduzione_UI>();
+			webView.contentRectTransform = (RectTransform)Make.Ui("Content", Make.Window(webView), 1000f, 1500f).transform;
+			webView.bodyText = Make.Text("Body", webView.contentRectTransform, "");
+			Make.Button("Close", Make.Window(webView), webView, nameof(PopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
 
 			root.AddComponent<CoroutineQueueComponent>();
 			OfflineGamesLoaderView loader = root.AddComponent<OfflineGamesLoaderView>();

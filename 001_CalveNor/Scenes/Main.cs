@@ -3,6 +3,7 @@ using CalveNor.OfflineGames.Game;
 using CalveNor.OfflineGames.Main;
 using CalveNor.OfflineGames.Popups;
 using CalveNor.Shared.NPlayers;
+using CalveNor.Shared.Popups;
 using CalveNor.Shared.Views;
 using CalveNor.SyviRex;
 using QuaroZo.SerializableDictionary;
@@ -39,6 +40,7 @@ namespace CalveNor.Scenes
 			GameModeAndDifficultyPopupView mode = Make.Popup<GameModeAndDifficultyPopupView>("GameMode", popups.transform);
 			DifficultyPopup(mode, true);
 			HouseAd(popups.transform);
+			RateApp(popups.transform);
 			Statistics(popups.transform);
 			ReportWord(popups.transform);
 			RemoveAds(popups.transform, canvas.transform.Find("GamesList/Window/RemoveAds").GetComponent<Button>());
@@ -53,6 +55,7 @@ namespace CalveNor.Scenes
 			Button removeAds = Make.Ui("RemoveAds", window).AddComponent<Button>();
 			Make.Set(list, "removeAdsButton", removeAds.gameObject);
 			Make.Set(list, "settingsButton", (RectTransform)Make.Ui("Settings", window).transform);
+			Make.Button("Share", window, list, nameof(GamesListPopupView.Share)).transform.localPosition = new Vector3(-450f, 900f);
 			Make.Button("Top", window, list, nameof(GamesListPopupView.MoveToTop)).transform.localPosition = new Vector3(0f, 900f);
 			ScrollRect scroll = Make.Ui("List", window, 1080f, 1600f).AddComponent<ScrollRect>();
 			RectTransform content = (RectTransform)Make.Ui("Content", scroll.transform, 1080f, 4000f, typeof(VerticalLayoutGroup)).transform;
@@ -150,6 +153,28 @@ namespace CalveNor.Scenes
 			houseAd.secondsText = Make.Text("Text", houseAd.secondsTextWrapper.transform, "");
 			houseAd.closeButton = Make.Button("Close", window, houseAd, nameof(HouseAdPopupView.ClosePressed)).gameObject;
 			Make.Button("Store", window, houseAd, nameof(HouseAdPopupView.OpenStorePage)).transform.localPosition = new Vector3(0f, -400f);
+		}
+
+		/// <summary>The rating: five stars (each a button with its full star, hidden until shown) and Later.</summary>
+		static void RateApp(Transform parent)
+		{
+			RateAppPopupView rate = Make.Popup<RateAppPopupView>("RateApp", parent);
+			Transform window = Make.Window(rate);
+			rate.stars = new GameObject[5];
+			for (int i = 0; i < 5; i++)
+			{
+				Button star = Make.Ui("Star" + (i + 1), window, 150f, 150f).AddComponent<Button>();
+				star.transform.localPosition = new Vector3(-360f + i * 180f, 0f);
+				star.onClick.AddPersistentListener(rate, nameof(RateAppPopupView.StarPressed), i + 1);
+				rate.stars[i] = Make.Ui("Full", star.transform, 150f, 150f);
+				rate.stars[i].SetActive(false);
+			}
+			rate.closeDelay = 0.5f;
+			rate.starAppearAnimationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			rate.starAppearDuration = 0.2f;
+			rate.starDelay = 0.1f;
+			rate.starDisappearDuration = 0.1f;
+			Make.Button("Later", window, rate, nameof(RateAppPopupView.LaterPressed)).transform.localPosition = new Vector3(0f, -400f);
 		}
 
 		/// <summary>The statistics of a game: four tiles of titles on the left, a tile per player on the right.</summary>
@@ -287,6 +312,7 @@ namespace CalveNor.Scenes
 			GameObject adBreak = Make.Ui("AdBreak", ui.transform);
 			adBreak.SetActive(false);
 			Make.Set(view, "adBreakPopup", adBreak);
+			Make.Set(view, "exitButtonBehaviour", ExitButtonBehaviour.ShowToast);
 
 			// The names of the difficulties the score shows.
 			G.L10n.Trad_UIBE = DifficultyName("Easy", ui.transform);

@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using CalveNor.Shared.Views;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -18,6 +21,99 @@ namespace CalveNor.Tests
 		{
 			HostInput.Tap(Find(path));
 			PlayerLoop.Run(0.5f);
+		}
+
+		// The menu, reached as a new user reaches it.
+		static void Menu()
+		{
+			SceneManager.LoadScene("Loader");
+			PlayerLoop.Run(2f);
+			Tap("Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept");
+		}
+
+		// What the taps print (the pages the stand-in would open).
+		static string Printed(Action taps)
+		{
+			TextWriter console = Console.Out;
+			StringWriter printed = new StringWriter();
+			Console.SetOut(printed);
+			try
+			{
+				taps();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return printed.ToString();
+		}
+
+		[Fact]
+		public void TheTwoPlayerBannerShowsItsHouseAdWhoseStoreButtonOpensTheAppsPage()
+		{
+			Menu();
+			Tap("Main/Canvas/GamesList/Window/List/Content/TwoPlayers");
+			string houseAd = Popups + "HouseAdPopupView";
+			Assert.Equal(1f, Find(houseAd).GetComponent<CanvasGroup>().alpha);
+			Assert.True(Find(houseAd + "/Window/TwoPlayers").activeSelf);
+			Assert.Equal("open market://details?id=com.calvenor.twoplayers", Printed(() => Tap(houseAd + "/Window/Store")).Trim());
+			Tap(houseAd + "/Window/Close");
+			Assert.Equal(0f, Find("Main/Canvas/SafeArea/Popups/[Closing] HouseAdPopupView").GetComponent<CanvasGroup>().alpha);
+		}
+
+		[Fact]
+		public void ShareFromTheMenuSharesTheAppsStorePage()
+		{
+			Menu();
+			Assert.Equal("open market://details?id=com.calvenor.offlinegames", Printed(() => Tap("Main/Canvas/GamesList/Window/Share")).Trim());
+		}
+
+		[Fact]
+		public void ATermsLinkOpensItsGuidanceAndClosingItReturnsToTheTerms()
+		{
+			SceneManager.LoadScene("Loader");
+			PlayerLoop.Run(2f);
+			const string terms = "Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView";
+			Tap(terms + "/Window/California");
+			const string webView = "Loader/Canvas/SafeArea/Popups/[Spawned] WebViewPopupView";
+			Assert.Equal(1f, Find(webView).GetComponent<CanvasGroup>().alpha);
+			Assert.Equal("ccpa_guidance", GamesFromMenu.Text(webView + "/Window/Content/Body"));
+			Tap(webView + "/Window/Close");
+			Tap(terms + "/Window/Accept");
+			Assert.True(CalveNor.OfflineGames.Main.GamesListPopupView.instance.isOpen);
+		}
+
+		[Fact]
+		public void TheBackKeyInAGameAsksToLeave()
+		{
+			Menu();
+			Tap("Main/Canvas/GamesList/Window/List/Content/connect4");
+			Tap(Popups + "GameModeAndDifficultyPopupView/Window/VsFriend");
+			Tap("Main/Game/Container/connect4(Clone)/InputBoard/Column3");
+			HostInput.Key(KeyCode.Escape);
+			PlayerLoop.Run(0.5f);
+			Assert.Equal(1f, Find("Main/Game/UI/ConfirmClose").GetComponent<CanvasGroup>().alpha);
+		}
+
+		[Fact]
+		public void TheBackKeyInTheMenuWarnsFirstThenQuits()
+		{
+			Menu();
+			HostInput.Key(KeyCode.Escape);
+			PlayerLoop.Run(0.5f);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>(), t => t.text == "Press back again to quit");
+			Assert.Equal("quit", Printed(() => HostInput.Key(KeyCode.Escape)).Trim());
+		}
+
+		// Nothing in this app asks for a rating (OfflineGamesRateApp never does); the popup opens as a caller would open it.
+		[Fact]
+		public void FiveStarsOpenTheAppsStorePage()
+		{
+			Menu();
+			PopupManager.instance.OpenPopup<CalveNor.Shared.Popups.RateAppPopupView>();
+			PlayerLoop.Run(0.5f);
+			Assert.Equal("open market://details?id=com.calvenor.offlinegames", Printed(() => { Tap(Popups + "RateAppPopupView/Window/Star5"); PlayerLoop.Run(1f); }).Trim());
+			Assert.Equal(0f, Find("Main/Canvas/SafeArea/Popups/[Closing] RateAppPopupView").GetComponent<CanvasGroup>().alpha);
 		}
 
 		[Fact]

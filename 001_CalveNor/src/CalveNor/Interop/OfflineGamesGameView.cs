@@ -9,6 +9,7 @@ using CalveNor.OfflineGames.Popups;
 using CalveNor.OfflineGames.Trackings;
 using CalveNor.Shared.Models;
 using CalveNor.Shared.NPlayers;
+using CalveNor.Shared.Utils;
 using UnityEngine;
 
 namespace CalveNor.Interop {
@@ -69,6 +70,7 @@ namespace CalveNor.Interop {
         [SerializeField] GameOverExtraLife gameOverExtraLife;
         [SerializeField] ToastHint toastHint;
         [SerializeField] GameObject adBreakPopup;
+        [SerializeField] ExitButtonBehaviour exitButtonBehaviour;
 
         TemporalHighscores temporalHighScores;
 
@@ -146,8 +148,8 @@ namespace CalveNor.Interop {
         /// Readonly only pins the window object itself; its contents can still change after
         /// construction.
         /// </summary>
-        readonly RollingWindow<Timer> recentExitTapsD;
-        readonly RollingWindow<Timer> recentExitTapsT;
+        readonly RollingWindow<Timer> recentExitTapsD = new RollingWindow<Timer>(2);
+        readonly RollingWindow<Timer> recentExitTapsT = new RollingWindow<Timer>(3);
 
         public void ResetToastCounts() {
             needToHoldToQuit?.ResetCount();
@@ -220,6 +222,48 @@ namespace CalveNor.Interop {
             timeSinceLastExitButtonTap = new TimerExcludingAppPauses();
             darkModeReapplier = new DarkModeReapplier();
             darkModeReapplier.OnAwake();
+            needToHoldToQuit = new SmartToast("Press back again to quit");
+        }
+
+        /// <summary>
+        /// The back key leaves a game as its close button does; in the menu it quits the app as
+        /// exitButtonBehaviour says.
+        /// </summary>
+        void Update() {
+            if (!Input.GetKeyDown(KeyCode.Escape)) {
+                return;
+            }
+            if (game != null) {
+                Exit();
+                return;
+            }
+            switch (exitButtonBehaviour) {
+                case ExitButtonBehaviour.ShowToast:
+                    if (!needToHoldToQuit.IsShown) {
+                        needToHoldToQuit.Show();
+                        return;
+                    }
+                    break;
+                case ExitButtonBehaviour.AcceptDoubleTap:
+                    if (!TappedQuickly(recentExitTapsD)) {
+                        return;
+                    }
+                    break;
+                case ExitButtonBehaviour.AcceptTripleTap:
+                    if (!TappedQuickly(recentExitTapsT)) {
+                        return;
+                    }
+                    break;
+            }
+            ApplicationUtil.SafeQuit();
+        }
+
+        /// <summary>
+        /// True when this tap fills the window with taps all within a second.
+        /// </summary>
+        static bool TappedQuickly(RollingWindow<Timer> recentTaps) {
+            recentTaps.Add(new Timer());
+            return recentTaps.Count == recentTaps.WindowSize && recentTaps.queue.Peek().Seconds < 1f;
         }
 
 

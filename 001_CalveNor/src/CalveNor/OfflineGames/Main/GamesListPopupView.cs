@@ -188,9 +188,13 @@ namespace CalveNor.OfflineGames.Main
             removeAdsButton.SetActive(show);
         }
 
+        /// <summary>
+        /// Shares the app's store page.
+        /// </summary>
         public void Share()
         {
-            
+            Shared.Trackings.SharedTracking.instance?.TrackShare();
+            Application.OpenURL(Shared.Dict.STORE_REVIEW_URL + Shared.AssetSettings.AppId);
         }
 
         /// <summary>

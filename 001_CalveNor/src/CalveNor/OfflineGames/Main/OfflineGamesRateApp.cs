@@ -1,5 +1,4 @@
 using CalveNor.Shared.Models;
-using CalveNor.Shared.Realtime.Authentication;
 using CalveNor.Shared.Views;
 using UnityEngine;
 

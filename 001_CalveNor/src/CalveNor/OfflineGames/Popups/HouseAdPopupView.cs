@@ -72,6 +72,7 @@ namespace CalveNor.OfflineGames.Popups
 
         internal override void Open()
         {
+            base.Open();
             blocked = false;
             // product picks both the cross-promotion game object and the video, so it must be set
             // before Open runs, as both Open helpers do.
@@ -84,7 +85,9 @@ namespace CalveNor.OfflineGames.Popups
             videoPlayer = startVideo(product);
             videoPlayer.frame = 0;
             videoPlayer.Play();
-            StartCoroutine(CountDownCo());
+            // Only an ad given a counter closes by itself; the menu's stays until closed.
+            if (counter > 0)
+                StartCoroutine(CountDownCo());
         }
 
         private IEnumerator CountDownCo()

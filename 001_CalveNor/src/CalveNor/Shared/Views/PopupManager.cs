@@ -355,6 +355,10 @@ namespace CalveNor.Shared.Views {
             closingPopupViews.Add(popupView);
             if (openPopupViews.Contains(popupView)) {
                 openPopupViews.Remove(popupView);
+                // The pop-up it covered shows again.
+                if (openPopupViews.Count > 0) {
+                    topmostPopupView.gameObject.SetActive(true);
+                }
             }
 
             OnBeforeClosePopup?.Invoke(popupView);

@@ -1,6 +1,8 @@
-using CalveNor.Shared.DataTypes;
+using System;
+using I2.Loc;
 using CalveNor.Shared.Views;
 using CalveNor.Shared.ObvaLix;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
@@ -20,6 +22,7 @@ namespace CalveNor.OfflineGames.Loader.WebViewPopup
         public StringaTradotta privacyPolicyL10n;
         [FormerlySerializedAs("TermsL10n")]
         public StringaTradotta termsL10n;
+        public TMP_Text bodyText;
 
         private string url;
 
@@ -57,6 +60,19 @@ namespace CalveNor.OfflineGames.Loader.WebViewPopup
         #endregion
 
         #region Other functions
+
+        internal static void OpenPopup(Action<WebViewPopupView> onOpen)
+        {
+            PopupManager.instance.OpenPopup(onOpen);
+        }
+
+        /// <summary>
+        /// The popup shows the text of the term in the player's language.
+        /// </summary>
+        internal void SetBodyTextTranslated(string term)
+        {
+            bodyText.text = ScriptLocalization.Get(term);
+        }
 
         internal void InitializePrivacyPolicy()
         {
