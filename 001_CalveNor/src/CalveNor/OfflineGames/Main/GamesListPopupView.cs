@@ -193,7 +193,6 @@ namespace CalveNor.OfflineGames.Main
         /// </summary>
         public void Share()
         {
-            Shared.Trackings.SharedTracking.instance?.TrackShare();
             Application.OpenURL(Shared.Dict.STORE_REVIEW_URL + Shared.AssetSettings.AppId);
         }
 
