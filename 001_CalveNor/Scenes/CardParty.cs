@@ -35,22 +35,22 @@ namespace CalveNor.Scenes
 			CardPartyOfflineController offline = root.AddComponent<CardPartyOfflineController>();
 
 			// The cards come first, so their hands are awake when the game controller turns them off
-			GameObject cards = Child(root, "Cards", Vector3.zero);
+			GameObject cards = Child(root, "Cards");
 			cards.AddComponent<AudioSource>();
 			Set(cards.AddComponent<CardSoundFx>(), "cardMoveSfx", new JTransition.SoundParameters { sound = new[] { AudioClip.Create("cardParty_move", 4410, 1, 44100, false) }, volume = 1f });
 			CardPartyCardAnimator animator = cards.AddComponent<CardPartyCardAnimator>();
 			animator.CardSettings = ScriptableObject.CreateInstance<CardSettings>();
 			CardPartyCardController cardController = cards.AddComponent<CardPartyCardController>();
-			CardPartyDrawPile drawPile = Child(cards, "DrawPile", new Vector3(400f, 960f)).AddComponent<CardPartyDrawPile>();
+			CardPartyDrawPile drawPile = LocalChild(cards, "DrawPile", new Vector3(400f, 960f)).AddComponent<CardPartyDrawPile>();
 			drawPile.gameObject.AddComponent<CardPartyCardLayout>();
 			drawPile.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(80f, 120f);
 			GameObject[] pileCards = new GameObject[3];
 			for (int i = 0; i < pileCards.Length; i++)
-				pileCards[i] = Child(drawPile.gameObject, "PileCard" + i, Vector3.zero);
+				pileCards[i] = Child(drawPile.gameObject, "PileCard" + i);
 			Set(drawPile, "_pileCards", pileCards);
 			Set(cardController, "_drawPile", drawPile);
-			Set(cardController, "_discardPile", Child(cards, "DiscardPile", new Vector3(680f, 960f)).AddComponent<CardPartyDiscardPile>());
-			GameObject userHand = Child(cards, "UserHand", new Vector3(540f, 300f));
+			Set(cardController, "_discardPile", LocalChild(cards, "DiscardPile", new Vector3(680f, 960f)).AddComponent<CardPartyDiscardPile>());
+			GameObject userHand = LocalChild(cards, "UserHand", new Vector3(540f, 300f));
 			userHand.AddComponent<CardPartyCardLayout>().revealed = true;
 			Set(cardController, "_userHand", userHand.AddComponent<CardPartyUserHand>());
 			CardPartyPlayerHand[] hands = new CardPartyPlayerHand[Seats];
@@ -80,9 +80,9 @@ namespace CalveNor.Scenes
 			Set(hudController, "_cardController", cardController);
 
 			// The game
-			GameObject controllerObject = Child(root, "Controller", Vector3.zero);
+			GameObject controllerObject = Child(root, "Controller");
 			CardPartyGameController game = controllerObject.AddComponent<CardPartyGameController>();
-			Camera cam = Child(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
+			Camera cam = LocalChild(root, "Camera", new Vector3(540f, 960f, -10f)).AddComponent<Camera>();
 			cam.orthographic = true;
 			Set(game, "_camera", cam);
 			HeartsPlayerProfiles profiles = ScriptableObject.CreateInstance<HeartsPlayerProfiles>();
@@ -102,7 +102,7 @@ namespace CalveNor.Scenes
 
 		static CardPartyPlayerHand Hand(GameObject parent, string name, Vector3 position)
 		{
-			GameObject go = Child(parent, name, position);
+			GameObject go = LocalChild(parent, name, position);
 			go.AddComponent<CardPartyCardLayout>();
 			return go.AddComponent<CardPartyPlayerHand>();
 		}
@@ -116,52 +116,40 @@ namespace CalveNor.Scenes
 			card.cardCollider = go.AddComponent<BoxCollider2D>();
 			card.cardCollider.size = new Vector2(80f, 120f);
 			Set(card, "baseScale", 1f);
-			card.front = Child(go, "Front", Vector3.zero);
-			card.back = Child(go, "Back", Vector3.zero);
+			card.front = Child(go, "Front");
+			card.back = Child(go, "Back");
 			card.back.AddComponent<SpriteRenderer>().sprite = Sprite("cardParty_back");
-			GameObject cover = Child(go, "Cover", Vector3.zero);
-			card.coverTransition = cover.AddComponent<JTransition>();
-			cover.SetActive(false);
+			card.coverTransition = Child(go, "Cover", false).AddComponent<JTransition>();
 			// One text or picture per face stands for each of its parts
 			card.SuitColor = Renderer(card.front, "Suit");
-			TextMeshPro rank = Child(card.front, "Rank", Vector3.zero).AddComponent<TextMeshPro>();
+			TextMeshPro rank = Child(card.front, "Rank").AddComponent<TextMeshPro>();
 			card.RankRoot = rank.gameObject;
 			card.RankTop = card.RankBottom = card.RankCenter = rank;
 			card.ReverseCenter = Renderer(card.front, "Reverse");
 			card.ReverseRoot = card.ReverseCenter.gameObject;
 			card.SkipCenter = card.SkipSlash = card.SkipTopBackground = card.SkipBottomBackground = Renderer(card.front, "Skip");
 			card.SkipRoot = card.SkipCenter.gameObject;
-			card.Take2Center = Child(card.front, "Take2", Vector3.zero).AddComponent<TextMeshPro>();
+			card.Take2Center = Child(card.front, "Take2").AddComponent<TextMeshPro>();
 			card.Take2Center.text = "+2";
 			card.Take2Root = card.Take2Center.gameObject;
-			card.Take4Center = Child(card.front, "Take4", Vector3.zero).AddComponent<TextMeshPro>();
+			card.Take4Center = Child(card.front, "Take4").AddComponent<TextMeshPro>();
 			card.Take4Center.text = "+4";
 			card.Take4Root = card.Take4Center.gameObject;
 			SpriteRenderer wild = Renderer(card.front, "Wild");
 			card.WildRoot = wild.gameObject;
 			card.WildRedRenderer = card.WildYellowRenderer = card.WildGreenRenderer = card.WildBlueRenderer = wild;
 			card.WildBackgrounds = new[] { wild };
-			card.LastCardFx = Child(go, "LastCardFx", Vector3.zero);
-			card.LastCardFx.SetActive(false);
-			card.SelectColorFx = Child(go, "SelectColorFx", Vector3.zero);
-			card.SelectColorFx.SetActive(false);
+			card.LastCardFx = Child(go, "LastCardFx", false);
+			card.SelectColorFx = Child(go, "SelectColorFx", false);
 			card.Settings = ScriptableObject.CreateInstance<CardPartyCardSettings>();
 			return go;
 		}
 
 		static SpriteRenderer Renderer(GameObject parent, string name)
 		{
-			SpriteRenderer renderer = Child(parent, name, Vector3.zero).AddComponent<SpriteRenderer>();
+			SpriteRenderer renderer = Child(parent, name).AddComponent<SpriteRenderer>();
 			renderer.sprite = Sprite("cardParty_" + name);
 			return renderer;
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.localPosition = position;
-			return go;
 		}
 	}
 }
