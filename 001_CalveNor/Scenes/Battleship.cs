@@ -4,6 +4,7 @@ using CalveNor.NPlayers.Battleship.Placement;
 using CalveNor.Shared.NPlayers;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Rendering;
 using UnityEngine.UI;
 using static CalveNor.Scenes.Make;
 
@@ -12,7 +13,8 @@ namespace CalveNor.Scenes
 	/// <summary>
 	/// The Battleship prefab, Games/battleship: the controller with its camera, Red's board (BoardRed, below) and
 	/// Blue's (BoardBlue, above), 8 x 8 cells of 100 px ("Cell X-Y" once built), a fleet of four ships (4, 3, 3, 2),
-	/// the placement UI (Canvas/Placement/Player1|Player2 with OK, Random, Clear) and the game UI's ship icons.
+	/// the placement UI (Canvas/Placement/Player1|Player2 with OK, Random, Clear and Ships/Ship0-3 to drag onto the board)
+	/// and the game UI's ship icons.
 	/// </summary>
 	static class Battleship
 	{
@@ -39,13 +41,19 @@ namespace CalveNor.Scenes
 			templates.SetActive(false);
 			Set(controller, "_cellPrefab", Cell(templates));
 			List<BattleshipShip> ships = new List<BattleshipShip>();
+			BattleshipBoardSetup setup = new BattleshipBoardSetup();
 			foreach (int size in new[] { 4, 3, 3, 2 })
+			{
+				// The ships to drag wait in a row between the two boards (in cells).
+				setup.ships.Add(new BattleshipBoardSetup.ShipProps { id = ships.Count, start = new Vector3(2.5f + 2f * ships.Count, 9.25f) });
 				ships.Add(Ship(templates, ships.Count, size));
+			}
 			Set(controller, "_ships", ships);
+			Set(controller, "_boardSetup", setup);
 			Set(controller, "_canons", new List<BattleshipCanon>());
 
 			GameObject canvas = Ui("Canvas", root.transform, 1080f, 1920f, typeof(Canvas));
-			Set(controller, "_placementUI", PlacementUI(canvas.transform));
+			Set(controller, "_placementUI", PlacementUI(canvas.transform, ships));
 			Set(controller, "_gameUI", GameUI(canvas.transform));
 			return root;
 		}
@@ -100,25 +108,28 @@ namespace CalveNor.Scenes
 			return ship;
 		}
 
-		static BattleshipPlacementUI PlacementUI(Transform canvas)
+		static BattleshipPlacementUI PlacementUI(Transform canvas, List<BattleshipShip> ships)
 		{
 			GameObject go = Ui("Placement", canvas, 1080f, 1920f);
 			BattleshipPlacementUI ui = go.AddComponent<BattleshipPlacementUI>();
-			Set(ui, "_player1Container", PlayerContainer(go.transform, "Player1"));
-			Set(ui, "_player2Container", PlayerContainer(go.transform, "Player2"));
+			Set(ui, "_player1Container", PlayerContainer(go.transform, "Player1", ships));
+			Set(ui, "_player2Container", PlayerContainer(go.transform, "Player2", ships));
 			Set(ui, "_timeOutMessageTime", 1f);
 			Set(ui, "_allSetMessageTime", 1f);
 			return ui;
 		}
 
-		static BattleshipPlayerContainer PlayerContainer(Transform parent, string name)
+		static BattleshipPlayerContainer PlayerContainer(Transform parent, string name, List<BattleshipShip> ships)
 		{
 			GameObject go = Ui(name, parent, 1080f, 300f);
 			BattleshipPlayerContainer container = go.AddComponent<BattleshipPlayerContainer>();
 			foreach (string button in new[] { "OK", "Random", "Clear" })
 				Set(container, "_" + button.ToLower() + "Button", Ui(button, go.transform, 200f, 100f, typeof(Image), typeof(Button)).GetComponent<Button>());
 			Set(container, "_timerText", Text("Timer", go.transform, ""));
-			Set(container, "_shipsContainer", Ui("Ships", go.transform, 1080f, 200f, typeof(Transizione)).GetComponent<Transizione>());
+			GameObject shipsContainer = Ui("Ships", go.transform, 1080f, 200f, typeof(Transizione));
+			Set(container, "_shipsContainer", shipsContainer.GetComponent<Transizione>());
+			foreach (BattleshipShip ship in ships)
+				Piece(shipsContainer, ship);
 			Set(container, "_shipSlots", new List<RectTransform>());
 			foreach (string message in new[] { "_timeOutMessage", "_allSetMessage" })
 				Set(container, message, Ui(message.Trim('_'), go.transform, 600f, 200f, typeof(Transizione)).GetComponent<Transizione>());
@@ -131,6 +142,26 @@ namespace CalveNor.Scenes
 			Set(container, "_1stPlayerMessageTimeText", Text("1stPlayerMessageTime", go.transform, ""));
 			Set(container, "_2ndPlayerMessageTimeText", Text("2ndPlayerMessageTime", go.transform, ""));
 			return container;
+		}
+
+		/// <summary>A ship waiting to be dragged onto the board ("ShipN" under the player's Ships).</summary>
+		static void Piece(GameObject parent, BattleshipShip ship)
+		{
+			GameObject go = Child(parent, "Ship" + ship.Id, parent.transform.position);
+			// The touch first: its press and moves reach the ship before the ship's own Update follows them.
+			Touchable touchable = go.AddComponent<Touchable>();
+			touchable.layerMask = ~0;
+			BattleshipPlacementShip piece = go.AddComponent<BattleshipPlacementShip>();
+			Set(piece, "_referenceShip", ship);
+			Set(piece, "_touchable", touchable);
+			BoxCollider2D collider = go.AddComponent<BoxCollider2D>();
+			collider.size = ship.GetSizeWithRotation(0) * CellSize;
+			Set(piece, "_collider", collider);
+			Set(piece, "_transition", go.AddComponent<Transizione>());
+			Set(piece, "_standbySize", 0.5f);
+			GameObject graphics = Child(go, "Graphics", go.transform.position);
+			Renderer(graphics, "battleship_ship" + ship.Size);
+			graphics.AddComponent<SortingGroup>();
 		}
 
 		static BattleshipGameUI GameUI(Transform canvas)

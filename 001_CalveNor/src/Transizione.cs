@@ -187,7 +187,8 @@ public class Transizione : MonoBehaviour
     public void HideNoFade() { gameObject.SetActive(false); }
     public void SetActive(bool active) { gameObject.SetActive(active); }
     public void Transition(int stato) { if (stato > 0) Appari(); else Scompari(false); }
-    public void InterpretaTransizione(Transform bersaglio, Vector3 posizione, float tempo) { bersaglio.DOMove(posizione, tempo); }
+    // A new move replaces the one this transition still plays.
+    public void InterpretaTransizione(Transform bersaglio, Vector3 posizione, float tempo) { DOTween.Kill(this); bersaglio.DOMove(posizione, tempo).SetId(this); }
     public void Appari() { Appari(null); }
     public void Appari(Action callbackAppariRuntime = null)
     {

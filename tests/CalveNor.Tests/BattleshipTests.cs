@@ -54,6 +54,41 @@ namespace CalveNor.Tests
 			Assert.Equal(1, UserInterface_Abstract.singolo.vittorie[Player.Red]);
 		}
 
+		// A waiting ship dragged until its centre is on the cell (screen points equal world points here).
+		void Drag(int id, BattleshipCell cell) => HostInput.Drag(root.Find("Canvas/Placement/Player1/Ships/Ship" + id).gameObject, cell.transform.position);
+
+		[Fact]
+		public void ShipsDraggedOntoTheBoardLieOnTheCellsUnderThemAndThePlacementIsConfirmed()
+		{
+			StartGame();
+			BattleshipBoard red = game.GetBoard(Player.Red);
+			for (int id = 0; id < 4; id++)
+				Drag(id, red.Cells[4][1 + 2 * id]);
+
+			// Lengths 4, 3, 3, 2 centred on row 4: an even length reaches one row further down than up.
+			Assert.Equal(new[] { "Cell 1-2", "Cell 1-3", "Cell 1-4", "Cell 1-5" }, red.PlacedShips[0].Cells.Select(c => c.name));
+			Assert.Equal(new[] { "Cell 3-3", "Cell 3-4", "Cell 3-5" }, red.PlacedShips[1].Cells.Select(c => c.name));
+			Assert.Equal(new[] { "Cell 7-3", "Cell 7-4" }, red.PlacedShips[3].Cells.Select(c => c.name));
+			Tap("Canvas/Placement/Player1/OK");
+			Assert.Equal(BoardControllerState.GameOn, game.State);
+			Assert.Equal(12, red.AllCells.Count(c => !c.IsEmpty));
+		}
+
+		[Fact]
+		public void AShipDroppedOffTheGridIsNotLaidAndOneDroppedOnAnotherSnapsToFreeCells()
+		{
+			StartGame();
+			BattleshipBoard red = game.GetBoard(Player.Red);
+			HostInput.Drag(root.Find("Canvas/Placement/Player1/Ships/Ship1").gameObject, new Vector3(1000f, 1000f));
+			Assert.Empty(red.PlacedShips);
+
+			Drag(0, red.Cells[4][3]);
+			Drag(1, red.Cells[4][3]);
+			Assert.Equal(2, red.PlacedShips.Count);
+			Assert.Equal(7, red.AllCells.Count(c => !c.IsEmpty));
+			Assert.False(root.Find("Canvas/Placement/Player1/OK").GetComponent<UnityEngine.UI.Button>().interactable);
+		}
+
 		[Fact]
 		public void AShipFitsOnlyInsideTheGridOnFreeCells()
 		{

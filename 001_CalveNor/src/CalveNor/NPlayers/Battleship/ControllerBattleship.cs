@@ -98,9 +98,12 @@ namespace CalveNor.NPlayers.Battleship
 		private void StartPlacement(Player player)
 		{
 			PlacingPlayer = player;
-			CellAnalyzer.Instance = new CellAnalyzer { Board = _boards[player] };
+			CellAnalyzer.Instance = new CellAnalyzer { Board = _boards[player], CellSize = (int)CellSize };
 			bool isBot = gameView.IsPlayerBot(player);
 			_placementUI.ChangePlayer(player, isBot);
+			// The placing player's ships to drag: those under its (now the only active) placement container.
+			foreach (BattleshipPlacementShip piece in _placementUI.GetComponentsInChildren<BattleshipPlacementShip>())
+				piece.Init(this, Color.white);
 			if (isBot)
 			{
 				RandomPlacement();
@@ -142,6 +145,8 @@ namespace CalveNor.NPlayers.Battleship
 				board.RemoveShip(ship);
 				Destroy(ship.gameObject);
 			}
+			foreach (BattleshipPlacementShip piece in _placementUI.GetComponentsInChildren<BattleshipPlacementShip>())
+				piece.ResetStartPosition();
 			_placementUI.SetOkButtonEnabled(PlacingPlayer, false);
 		}
 
@@ -275,8 +280,33 @@ namespace CalveNor.NPlayers.Battleship
 				cell.SetAvailability(!predicate(cell));
 		}
 
+		/// <summary>
+		/// A ship dragged onto the board: the board ship with its id is laid centred on the cell at the position (an
+		/// even length on that cell's lower edge) if it fits there on free cells, else it stays off the board.
+		/// </summary>
 		public void OnShipMoved(Vector3 position, int id)
 		{
+			BattleshipBoard board = _boards[PlacingPlayer];
+			BattleshipShip ship = board.PlacedShips.Find(s => s.Id == id);
+			if (ship != null)
+			{
+				foreach (BattleshipCell cell in ship.BattleShipCells)
+					cell.ShipRef = null;
+				board.RemoveShip(ship);
+				Destroy(ship.gameObject);
+			}
+			BattleshipShip template = _ships.Find(s => s.Id == id);
+			Vector2 size = template.GetSizeWithRotation(0);
+			int index = board.AllCells.IndexOf(board.GetCellAtWorldPosition(position));
+			int x = index % (int)_boardSize.x + (int)size.x % 2, y = index / (int)_boardSize.x + (int)size.y % 2;
+			if (index >= 0 && board.ValidateShip(size, x, y))
+			{
+				ship = Instantiate(template, board.Cells[0][0].transform.parent);
+				ship.Init(this, 0);
+				ship.Board = board;
+				ship.BoardCoordinate = new Vector2(x, y);
+				ship.AddPlacedCells();
+			}
 			_placementUI.SetOkButtonEnabled(PlacingPlayer, _boards[PlacingPlayer].PlacedShips.Count == _ships.Count);
 		}
 	}

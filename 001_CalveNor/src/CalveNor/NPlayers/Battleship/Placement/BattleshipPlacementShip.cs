@@ -253,11 +253,12 @@ namespace CalveNor.NPlayers.Battleship.Placement
             if(cell == null)
                 return;
 
-            var position = cell.transform.position + PositionOffset;
+            var position = cell.transform.position - PositionOffset;
 
             if(transform.position != position)
             {
-                var distance = (position - transform.position).magnitude;
+                // In cells, as the speeds below are.
+                var distance = (position - transform.position).magnitude / _controller.BoardAnalatyzer.CellSize;
                 // Duration = distance / (speed * 10). For example, a distance of 10 gives 0.01 s
                 // at speed 100 but 0.2 s at speed 5, so fallback snapping is visibly slower.
                 var duration = distance / (speed * 10);
@@ -666,7 +667,7 @@ namespace CalveNor.NPlayers.Battleship.Placement
 
             // If the ship's footprint overlaps the cell under it, the code probes in four
             // directions for a spot free of ships.
-            if (GetCellAtPosition(position).Collider.bounds.CeilIntersects(bounds))
+            if (GetCellAtPosition(position)?.Collider.bounds.CeilIntersects(bounds) == true)
             {
                 var lastPosition = transform.position;
             
@@ -832,20 +833,14 @@ namespace CalveNor.NPlayers.Battleship.Placement
             {
                 var position = transform.position;
 
-                var worldTouchPosition = touch.position;
+                // touch.position is in screen pixels: the ship goes to the world point under the finger.
+                var worldTouchPosition = _controller.GetWorldPosition(touch.position);
+                position = new Vector3(worldTouchPosition.x, worldTouchPosition.y, position.z);
 
-                var worlBoardPositionX = CellAnalyzer.Instance.GridOrigin.x + CellAnalyzer.Instance.Grid.RowsTotal;
-                var worlBoardPositionY = CellAnalyzer.Instance.Grid.ColumnsTotal;
-            
-                // touch.position is multiplied by the grid extents and floored to whole units. The
-                // values are treated as a normalised fraction.
-                var newWorldBoardPositionX = Mathf.FloorToInt(worldTouchPosition.x * worlBoardPositionX);
-                var newWorldBoardPositionY = Mathf.FloorToInt(worldTouchPosition.y * worlBoardPositionY);
-                position = new Vector3(newWorldBoardPositionX, newWorldBoardPositionY, position.z);
-
-                transform.transform.localPosition = position;
+                transform.position = position;
             }
 
+            _isInsideBoard = _controller.BoardAnalatyzer.IsInsideBoard(this);
             // The returned position is discarded because the method starts its own movement.
             _ = TryToPlaceInsideBoard();
             SetColorValidation();
