@@ -44,7 +44,7 @@ namespace CalveNor.Scenes
 			BattleshipBoardSetup setup = new BattleshipBoardSetup();
 			foreach (int size in new[] { 4, 3, 3, 2 })
 			{
-				// The ships to drag wait in a row between the two boards (in cells).
+				// The ships to drag wait in a row (in cells from their player's Ships).
 				setup.ships.Add(new BattleshipBoardSetup.ShipProps { id = ships.Count, start = new Vector3(2.5f + 2f * ships.Count, 9.25f) });
 				ships.Add(Ship(templates, ships.Count, size));
 			}
@@ -112,14 +112,15 @@ namespace CalveNor.Scenes
 		{
 			GameObject go = Ui("Placement", canvas, 1080f, 1920f);
 			BattleshipPlacementUI ui = go.AddComponent<BattleshipPlacementUI>();
-			Set(ui, "_player1Container", PlayerContainer(go.transform, "Player1", ships));
-			Set(ui, "_player2Container", PlayerContainer(go.transform, "Player2", ships));
+			// Red's ships wait between the boards, Blue's above its board (off the boards' cells, where a drag starts).
+			Set(ui, "_player1Container", PlayerContainer(go.transform, "Player1", ships, 0f));
+			Set(ui, "_player2Container", PlayerContainer(go.transform, "Player2", ships, 955f));
 			Set(ui, "_timeOutMessageTime", 1f);
 			Set(ui, "_allSetMessageTime", 1f);
 			return ui;
 		}
 
-		static BattleshipPlayerContainer PlayerContainer(Transform parent, string name, List<BattleshipShip> ships)
+		static BattleshipPlayerContainer PlayerContainer(Transform parent, string name, List<BattleshipShip> ships, float shipsY)
 		{
 			GameObject go = Ui(name, parent, 1080f, 300f);
 			BattleshipPlayerContainer container = go.AddComponent<BattleshipPlayerContainer>();
@@ -127,6 +128,7 @@ namespace CalveNor.Scenes
 				Set(container, "_" + button.ToLower() + "Button", Ui(button, go.transform, 200f, 100f, typeof(Image), typeof(Button)).GetComponent<Button>());
 			Set(container, "_timerText", Text("Timer", go.transform, ""));
 			GameObject shipsContainer = Ui("Ships", go.transform, 1080f, 200f, typeof(Transizione));
+			shipsContainer.transform.position = new Vector3(0f, shipsY);
 			Set(container, "_shipsContainer", shipsContainer.GetComponent<Transizione>());
 			foreach (BattleshipShip ship in ships)
 				Piece(shipsContainer, ship);
