@@ -61,6 +61,7 @@ namespace CalveNor.Scenes
 			info.includeInRelease = true;
 			info.title = Text(row.title);
 			info.description = Text(row.title);
+			info.graphicIconsSingle = new[] { Scenes.Make.Sprite(id) };
 			row.set(info);
 			return info;
 		}

@@ -29,6 +29,7 @@ namespace CalveNor.Scenes
 		{
 			GameObject root = new GameObject("Main");
 			root.AddComponent<EventSystem>();
+			Settings.Manager(root.transform);
 			Canvas canvas = Make.Ui("Canvas", root.transform, 1080f, 1920f).AddComponent<Canvas>();
 			canvas.gameObject.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080f, 1920f);
 			GamesList(canvas.transform);
@@ -42,6 +43,7 @@ namespace CalveNor.Scenes
 			Statistics(popups.transform);
 			ReportWord(popups.transform);
 			RemoveAds(popups.transform, canvas.transform.Find("GamesList/Window/RemoveAds").GetComponent<Button>());
+			Settings.Build(popups.transform, canvas.transform.Find("GamesList/Window/Settings").gameObject.AddComponent<Button>());
 			Game(root.transform);
 		}
 
@@ -107,6 +109,7 @@ namespace CalveNor.Scenes
 			Make.Button("Play", window, popup, nameof(GameDifficultyPopupView.OnPlayButtonClicked)).transform.localPosition = new Vector3(0f, -400f);
 			if (vsFriend)
 				Make.Button("VsFriend", window, popup, nameof(GameModeAndDifficultyPopupView.OnPlayVsFriendButtonClicked)).transform.localPosition = new Vector3(0f, -600f);
+			Make.Button("Settings", window, popup, nameof(GameDifficultyPopupView.OnSettingsButtonClicked)).transform.localPosition = new Vector3(-450f, 850f);
 			Make.Button("Close", window, popup, nameof(PopupView.ClosePressed)).transform.localPosition = new Vector3(450f, 850f);
 		}
 

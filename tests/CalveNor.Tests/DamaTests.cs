@@ -14,7 +14,7 @@ namespace CalveNor.Tests
 
 		void Start(bool againstBot, bool takesForced = true)
 		{
-			PlayerPrefs.SetInt("checkers_takesForced", takesForced ? 1 : 0);
+			CalveNor.OfflineGames.Main.MinigameSettings.Instance.CheckersTakesForced = takesForced;
 			view = TwoPlayersView.Create(againstBot);
 			game = Object.Instantiate(Resources.Load<GameObject>("Games/dama"));
 			controller = game.GetComponent<ControllerDama>();

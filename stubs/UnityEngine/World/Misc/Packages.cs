@@ -86,6 +86,7 @@ namespace UnityEngine.Rendering.Universal
 {
 	public partial class UniversalRenderPipelineAsset : RenderPipelineAsset
 	{
+		public float renderScale { get; set; } = 1f;
 	}
 }
 

@@ -17,6 +17,11 @@ namespace CalveNor.OfflineGames.Game
         public StringaTradotta title;
         public StringaTradotta description;
         public Sprite gameIcon;
+        /// <summary>
+        /// The settings popup's picture: its mask and the icons it picks one of at random (at least one).
+        /// </summary>
+        public Sprite graphicMaskSingle;
+        public Sprite[] graphicIconsSingle;
         public Color gameColor;
         public bool isTwoPlayer;
         public bool hasLanguage;

@@ -83,6 +83,14 @@ namespace CalveNor.OfflineGames.Popups
             GamesListPopupView.instance.StartGame(gameInfo);
         }
 
+        /// <summary>
+        /// The game's own settings, over this popup.
+        /// </summary>
+        public void OnSettingsButtonClicked()
+        {
+            SettingsMiniGamePopupView.Open(gameInfo, null);
+        }
+
         public override void ClosePressed()
         {
             if (CloseAlwaysGoesHome)

@@ -1,9 +1,8 @@
 using System;
 using I2.Loc;
 using CalveNor.SyviRex;
-using CalveNor.OfflineGames.Audio;
 using CalveNor.OfflineGames.Game;
-using CalveNor.OfflineGames.UseOnceEvent;
+using CalveNor.OfflineGames.Main;
 using NaughtyAttributes;
 using TMPro;
 using UnityEngine;
@@ -70,13 +69,13 @@ namespace CalveNor.OfflineGames.Popups {
 			this.gameInfo = gameInfo;
 			// The description key is the title key with "_DESC" appended, e.g. "X" becomes
 			// "X_DESC".
-			gameTitle.text = I2.Loc.ScriptLocalization.Get(gameInfo.meta.titleTid);
-			gameDescription.text = I2.Loc.ScriptLocalization.Get(gameInfo.meta.titleTid + "_DESC");
-			gameIcon.sprite = gameInfo.meta.icon;
-			gameGraphicMask.sprite = gameInfo.meta.graphicMaskSingle;
+			gameTitle.text = gameInfo.title.GetValutaAppropriata();
+			gameDescription.text = gameInfo.description.GetValutaAppropriata();
+			gameIcon.sprite = gameInfo.gameIcon;
+			gameGraphicMask.sprite = gameInfo.graphicMaskSingle;
 			// Picks one icon at random each time; Range with ints excludes the upper bound, so
 			// indexes run 0 to Length - 1. An empty array makes the index invalid.
-			gameGraphicIcon.sprite = gameInfo.meta.graphicIconsSingle[UnityEngine.Random.Range(0, gameInfo.meta.graphicIconsSingle.Length)];
+			gameGraphicIcon.sprite = gameInfo.graphicIconsSingle[UnityEngine.Random.Range(0, gameInfo.graphicIconsSingle.Length)];
 			
 			// All sections are hidden first so only the one for this game stays visible when the
 			// popup is reused.
@@ -88,40 +87,36 @@ namespace CalveNor.OfflineGames.Popups {
 			// Cleared so a game without a section does not keep the previous one; with no matching
 			// case it stays null and the parent layout step below throws.
 			currentContent = null;
-			switch(gameInfo.meta.gameId) {
-				case ((int)GameType.CardLook):
+			switch(gameInfo.id) {
+				case "solitaire":
 					currentContent = cardLookContent;
 					cardLookContent.SetActive(true);
-					cardLookOption1Selected.SetActive(GeneralSettings.Manager.CardLookGameSettings ==
-						CardLookGameSettings.OnlyShowWordsWithTranslations);
-					cardLookOption2Selected.SetActive(GeneralSettings.Manager.CardLookGameSettings ==
-						CardLookGameSettings.ShowAllWords);
+					cardLookOption1Selected.SetActive(!MinigameSettings.Instance.SolitaireUseModernLook);
+					cardLookOption2Selected.SetActive(MinigameSettings.Instance.SolitaireUseModernLook);
 					break;
-				case ((int)GameType.DotsOneWord):
+				case "dotsBoxes":
 					currentContent = dotsBoxesContent;
 					dotsBoxesContent.SetActive(true);
 					// The toggles are set without the extra effects the two false arguments turn
 					// off, so they only reflect stored values.
-					dotsBoxesToggle.SetStatus(GeneralSettings.Manager.EnableDotsBoxesWordBuilding, false, false);
+					dotsBoxesToggle.SetStatus(MinigameSettings.Instance.DotsBoxesAutocomplete, false, false);
 					break;
-				case ((int)GameType.FreeCell):
+				case "freecell":
 					currentContent = freecellContent;
 					freecellContent.SetActive(true);
-					freecellAutoMoveToggle.SetStatus(GeneralSettings.Manager.FreecellAutoMove, false, false);
-					freecellCardLookOption1Selected.SetActive(GeneralSettings.Manager.FreeCellGameSettings ==
-						CardLookGameSettings.OnlyShowWordsWithTranslations);
-					freecellCardLookOption2Selected.SetActive(GeneralSettings.Manager.FreeCellGameSettings ==
-						CardLookGameSettings.ShowAllWords);
+					freecellAutoMoveToggle.SetStatus(MinigameSettings.Instance.FreecellAutoMove, false, false);
+					freecellCardLookOption1Selected.SetActive(!MinigameSettings.Instance.FreecellUseModernLook);
+					freecellCardLookOption2Selected.SetActive(MinigameSettings.Instance.FreecellUseModernLook);
 					break;
-				case ((int)GameType.Checkers):
+				case "dama":
 					currentContent = checkersContent;
 					checkersContent.SetActive(true);
-					checkersToggle.SetStatus(Checkers.Settings.Manager.ShowTranslation, false, false);
+					checkersToggle.SetStatus(MinigameSettings.Instance.CheckersTakesForced, false, false);
 					break;
-				case ((int)GameType.Ludo):
+				case "ludo":
 					currentContent = ludoContent;
 					ludoContent.SetActive(true);
-					ludoToggle.SetStatus(Ludo.Settings.Manager.BasicAutocomplete, false, false);
+					ludoToggle.SetStatus(MinigameSettings.Instance.LudoFourToWin, false, false);
 					break;
 			}
 
@@ -165,27 +160,46 @@ namespace CalveNor.OfflineGames.Popups {
 		/// them shown.
 		/// </summary>
 		public void OnCardLookOption1Selected() {
-			GeneralSettings.Manager.CardLookGameSettings = CardLookGameSettings.OnlyShowWordsWithTranslations;
+			MinigameSettings.Instance.SolitaireUseModernLook = false;
 			cardLookOption1Selected.SetActive(true);
 			cardLookOption2Selected.SetActive(false);
 		}
 		
 		public void OnCardLookOption2Selected() {
-			GeneralSettings.Manager.CardLookGameSettings = CardLookGameSettings.ShowAllWords;
+			MinigameSettings.Instance.SolitaireUseModernLook = true;
 			cardLookOption1Selected.SetActive(false);
 			cardLookOption2Selected.SetActive(true);
 		}
 
 		public void OnFreecellCardLookOption1Selected() {
-			GeneralSettings.Manager.FreeCellGameSettings = CardLookGameSettings.OnlyShowWordsWithTranslations;
+			MinigameSettings.Instance.FreecellUseModernLook = false;
 			freecellCardLookOption1Selected.SetActive(true);
 			freecellCardLookOption2Selected.SetActive(false);
 		}
 		
 		public void OnFreecellCardLookOption2Selected() {
-			GeneralSettings.Manager.FreeCellGameSettings = CardLookGameSettings.ShowAllWords;
+			MinigameSettings.Instance.FreecellUseModernLook = true;
 			freecellCardLookOption1Selected.SetActive(false);
 			freecellCardLookOption2Selected.SetActive(true);
+		}
+	
+		/// <summary>
+		/// Each switch's change is saved where its game reads it.
+		/// </summary>
+		public void OnCheckersToggled(bool takesForced) {
+			MinigameSettings.Instance.CheckersTakesForced = takesForced;
+		}
+
+		public void OnDotsBoxesToggled(bool autocomplete) {
+			MinigameSettings.Instance.DotsBoxesAutocomplete = autocomplete;
+		}
+
+		public void OnFreecellAutoMoveToggled(bool autoMove) {
+			MinigameSettings.Instance.FreecellAutoMove = autoMove;
+		}
+
+		public void OnLudoToggled(bool fourToWin) {
+			MinigameSettings.Instance.LudoFourToWin = fourToWin;
 		}
 	}
 }

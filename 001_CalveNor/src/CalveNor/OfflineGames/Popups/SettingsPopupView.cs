@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using I2.Loc;
 using CalveNor.SyviRex;
-using CalveNor.OfflineGames.Audio;
-using CalveNor.OfflineGames.WordNavigation;
-using CalveNor.Shared.Haptics;
+using CalveNor.OfflineGames.Main;
+using CalveNor.Shared.Models;
+using CalveNor.Shared.Models.PluginProviders.Firebase.PrivacyOptions;
 using CalveNor.Shared.ObvaLix;
+using CalveNor.Shared.Store;
 using NaughtyAttributes;
 using TMPro;
 using UnityEngine;
@@ -47,45 +48,26 @@ namespace CalveNor.OfflineGames.Popups
             base.Awake();           
             
             // The toggle shows music on, which is the inverse of the stored mute flag.
-            musicToggle.SetStatus(!GeneralSettings.Manager.MusicMute, false, false);
-            hapticsToggle.SetStatus(HapticService.HapticsAllowed.Value, false, false);
+            musicToggle.SetStatus(SettingsManager.Instance.musicEnabled, false, false);
+            hapticsToggle.SetStatus(OfflineGamesUser.instance.hapticFeedbackEnabled, false, false);
             
+            // The frame rate, volume and render scale sliders run over SettingsManager's steps,
+            // from 0 (lowest) to 1 (highest).
             _fpsSlider.minValue = 0.00f;
-            // One slider step per entry in fpsVariations, so the maximum is the last index.
-            _fpsSlider.maxValue = RenderManager.Instance.fpsVariations.Length - 1;
-            // Maps the stored cap to a step: 30 or less is 0, up to 60 is 1, up to 120 is 2,
-            // anything higher is 3. This assumes fpsVariations has at least four entries in that
-            // order.
-            if (GeneralSettings.Manager.MaximumFPS <= 30)
-            {
-                _fpsSlider.value = 0.00f;
-            }
-            else if (GeneralSettings.Manager.MaximumFPS <= 60)
-            {
-                _fpsSlider.value = 1.00f;
-            }
-            else if (GeneralSettings.Manager.MaximumFPS <= 120)
-            {
-                _fpsSlider.value = 2.00f;
-            }
-            else
-            {
-                _fpsSlider.value = 3.00f;
-            }
+            _fpsSlider.maxValue = 1.00f;
+            _fpsSlider.value = SettingsManager.Instance.frameRateStep;
 
             _volumeSlider.minValue = 0;
-            _volumeSlider.maxValue = AudioService.Instance.maxUserVolume;
-            // The setting is stored in decibels and the slider works in linear units, so it is
-            // converted here and back in OnVolumeUpdate.
-            _volumeSlider.value = AudioService.Instance.ConvertDecibelToLinear(GeneralSettings.Manager.MusicVolume);
+            _volumeSlider.maxValue = 1;
+            _volumeSlider.value = SettingsManager.Instance.volume;
 
             _renderSlider.minValue = 0.00f;
-            _renderSlider.maxValue = RenderManager.Instance.renderVariations.Length - 1;
+            _renderSlider.maxValue = 1.00f;
             // The render slider always starts at the last step and does not read the stored
             // RenderScale.
-            _renderSlider.value = RenderManager.Instance.renderVariations.Length - 1;
+            _renderSlider.value = 1.00f;
 
-            darkModeToggle.value = GeneralSettings.Manager.UseDarkMode;
+            darkModeToggle.value = SyviRexUserSettings.Instance.DarkModeEnabled;
             // Subscribed in Awake and removed in CloseStarted.
             darkModeToggle.OnValueChanged += darkModeToggleValueChanged;
         }
@@ -99,25 +81,25 @@ namespace CalveNor.OfflineGames.Popups
         internal override void Open() {
             // Without IAP configured, both the restore button and the targeted ads option are
             // hidden.
-            if (IAPService.IsConfigured() == false) {
+            if (IapStore.instance.initialized == false) {
                 targetedAdsWrapper.SetActive(false);
                 restorePurchasesButton.SetActive(false);
             } else {
-                bool isIAPSubscribed = IAPService.Instance.IsSubscribedTo(GameProducts.REMOVE_ADS);
+                bool isIAPSubscribed = RemoveAds.instance.purchased;
                 // Subscribers to remove-ads do not see the targeted ads option.
                 targetedAdsWrapper.SetActive(false == isIAPSubscribed);
                 
                 if (isIAPSubscribed) {
                     restorePurchasesButton.SetActive(false);
                 } else {
-                    bool isIAPConfigured = IAPService.Instance.IsReady;
+                    bool isIAPConfigured = IapStore.instance.initialized;
                     restorePurchasesButton.SetActive(false == isIAPSubscribed && isIAPConfigured);
                 }
             }
 
             // When no consent form is available, the consent controls are hidden, overriding the
             // IAP choice made above.
-            if(!RemoteConfigManager.Instance.GetRemoteFlagsGDPR().IsFormAvailable())
+            if(!AdsRemoteConfigSingleton.instance.showUMP)
             {
                 umpButtonWrapper.SetActive(false);
                 targetedAdsWrapper.SetActive(false);
@@ -136,43 +118,38 @@ namespace CalveNor.OfflineGames.Popups
             // final layout.
             base.Open();
 
-            base.changeTextInWholeContainer(this._container, OpenAnimDuration, true);
-
-            base.changeTextColours(this._container, OpenAnimDuration, true);
-
-            dynamicReplacement.Init();
+            // The texts and colours under the popup follow the dark mode setting.
+            darkModeTogglers.ForEach(toggler => toggler.Apply());
         }
         
         public void OnVolumeUpdate(float volume) {
-            GeneralSettings.Manager.MusicVolume = AudioService.Instance.ConvertLinearToDecibel(volume);
+            SettingsManager.Instance.SetVolume(volume);
         }
 
         public void OnResolutionUpdated(float renderScaleStep)
         {
-            GeneralSettings.Manager.RenderScale = renderScaleStep;        
-            RenderManager.Instance.UpdateRenderScale(renderScaleStep);
+            SettingsManager.Instance.SetRenderScaleStep(renderScaleStep);
         }
 
         public void OnMaximumFPSUpdated(float fpsStep) {
-            // The slider step is used as an index into fpsVariations; the same value is saved and
-            // also applied as the target frame rate.
-            GeneralSettings.Manager.MaximumFPS = (int)RenderManager.Instance.fpsVariations[(int)fpsStep];
-            Application.targetFrameRate = (int)RenderManager.Instance.fpsVariations[(int) fpsStep];
+            // The step is saved and applied as the target frame rate.
+            SettingsManager.Instance.SetFrameRateStep(fpsStep);
         }
 
         
         public void RestorePurchases() {
-            if (IAPService.IsConfigured() == false) {
+            if (IapStore.instance.initialized == false) {
                 return;
             }
 
-            IAPService.Instance.RestoreTransactions(productIds => {
-                // Hides the targeted ads option once a restore returns the remove-ads product;
-                // restore failures are ignored.
-                if (productIds.Contains(GameProducts.REMOVE_ADS)) {
+            // Hides the targeted ads option once a restore returns the remove-ads product;
+            // restore failures are ignored.
+            IapStore.instance.OnPurchase += (iapProduct, reason) => {
+                if (iapProduct.id == GameProducts.REMOVE_ADS) {
                     targetedAdsWrapper.SetActive(false);
                 }
-            }, () => {});
+            };
+            IapStore.instance.RestorePurchases();
         }
 
         public void ResetConsent()
@@ -187,9 +164,18 @@ namespace CalveNor.OfflineGames.Popups
         }
 
         private void darkModeToggleValueChanged(bool newValue) {
-            // The scene is switched to the new mode before the setting is saved.
-            ScenesManager.Instance.SetDarkMode(newValue);
-            GeneralSettings.Manager.UseDarkMode = newValue;
+            // The setting is saved, then the popup's togglers switch to the new mode.
+            SyviRexUserSettings.Instance.DarkModeEnabled = newValue;
+            darkModeTogglers.ForEach(toggler => toggler.Apply());
+        }
+
+        public void OnMusicToggled(bool musicEnabled) {
+            SettingsManager.Instance.SetMusicEnabled(musicEnabled);
+        }
+
+        public void OnHapticsToggled(bool hapticsEnabled) {
+            OfflineGamesUser.instance.hapticFeedbackEnabled = hapticsEnabled;
+            OfflineGamesUser.instance.Save();
         }
     }
 }

@@ -1,6 +1,7 @@
-using CalveNor.Shared.Audio;
+using CalveNor.SyviRex;
 using DG.Tweening;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static DG.Tweening.DOTween;
 
@@ -12,19 +13,31 @@ namespace CalveNor.OfflineGames.Popups
     /// </summary>
     public class ToggleButton : MonoBehaviour
     {
-        private Transform onChild;
-        private Transform offChild;
-        private Image onBackgroundImage;
-        private Transform onCheckIconChild;
-        private Color[] backgroundColors;
-        private Color[] checkIconColors;
-        private Image onCheckIconImage;
+        [SerializeField] private Transform onChild;
+        [SerializeField] private Transform offChild;
+        [SerializeField] private Image onBackgroundImage;
+        [SerializeField] private Transform onCheckIconChild;
+        [SerializeField] private Color[] backgroundColors;
+        [SerializeField] private Color[] checkIconColors;
+        [SerializeField] private Image onCheckIconImage;
         public System.Func<bool> getValue;
         public System.Action<bool> setValue;
         public bool playHapticOnValueChange;
 
+        /// <summary>
+        /// Raised on every change of the value (the inspector's listeners and the code's).
+        /// </summary>
+        public UnityEvent<bool> ActionOnToggle = new UnityEvent<bool>();
+        public event System.Action<bool> OnValueChanged;
+        private bool status;
+
+        public bool value { get { return status; } set { SetStatus(value, false); } }
+
         public void Awake()
         {
+            // Without delegates of its own the switch keeps its value itself.
+            getValue ??= () => status;
+            setValue ??= newValue => status = newValue;
             // Only the off state is applied here; the on state relies on how the children are laid
             // out.
             if (!getValue())
@@ -34,6 +47,21 @@ namespace CalveNor.OfflineGames.Popups
                 onBackgroundImage.color = backgroundColors[1];
                 onCheckIconChild.gameObject.SetActive(false);
                 onCheckIconImage.color = checkIconColors[1];
+            }
+        }
+
+        /// <summary>
+        /// Shows the given value, animated or at once, and tells the listeners unless notify is
+        /// false.
+        /// </summary>
+        public void SetStatus(bool status, bool animate, bool notify = true)
+        {
+            this.status = status;
+            AnimateTo(status, animate ? 0.5f : 0f);
+            if (notify)
+            {
+                ActionOnToggle.Invoke(status);
+                OnValueChanged?.Invoke(status);
             }
         }
 
@@ -75,11 +103,13 @@ namespace CalveNor.OfflineGames.Popups
             var newValue = !getValue();
             setValue(newValue);
             AnimateTo(newValue, 0.5f);
+            ActionOnToggle.Invoke(newValue);
+            OnValueChanged?.Invoke(newValue);
 
             // Vibrates only when switching on, never when switching off.
             if (playHapticOnValueChange && newValue)
             {
-                VibrationManager.Vibrate(VibrationTypes.Toggle);
+                Haptic.LightFeedback();
             }
         }
     }

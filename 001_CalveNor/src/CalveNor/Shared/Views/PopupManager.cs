@@ -387,6 +387,11 @@ namespace CalveNor.Shared.Views {
 
             closingPopupViews.Remove(popupView);
 
+            // The pop-up below, deactivated when this one opened over it, shows again.
+            if (openPopupViews.Any()) {
+                openPopupViews[openPopupViews.Count - 1].gameObject.SetActive(true);
+            }
+
             // The scene-changed flag is cleared only once nothing is closing and nothing is open.
             if (closingPopupViews.Count is 0) {
                 if (!openPopupViews.Any()) {

@@ -84,14 +84,14 @@ namespace CalveNor.TwoPlayers.Dama
 namespace CalveNor.SyviRex
 {
 	/// <summary>
-	/// Rule settings kept between runs: checkers' forced takes (on unless turned off) and moving
-	/// on after a crowning (off unless turned on).
+	/// Rule settings kept between runs: checkers' forced takes (kept in MinigameSettings, which the
+	/// settings popup writes) and moving on after a crowning (off unless turned on).
 	/// </summary>
 	public class GameSettingsPersist
 	{
 		public static readonly GameSettingsPersist Instance = new GameSettingsPersist();
 
-		public bool GetCheckerTake() => PlayerPrefs.GetInt("checkers_takesForced", 1) == 1;
+		public bool GetCheckerTake() => CalveNor.OfflineGames.Main.MinigameSettings.Instance.CheckersTakesForced;
 
 		public bool GetCheckerPromote() => PlayerPrefs.GetInt("checkers_promote", 0) == 1;
 	}

@@ -90,7 +90,7 @@ namespace CalveNor.TwoPlayers.Freecell
 	}
 
 	/// <summary>
-	/// The player's FreeCell settings, kept in PlayerPrefs.
+	/// The player's FreeCell settings, kept in MinigameSettings.
 	/// </summary>
 	public class SolitaireManager
 	{
@@ -98,7 +98,7 @@ namespace CalveNor.TwoPlayers.Freecell
 
 		public Solitaire.AutoPlace GetAutoPlaceAfterMove()
 		{
-			return PlayerPrefs.GetInt("freecell_automove", 0) == 1 ? Solitaire.AutoPlace.Automatic : Solitaire.AutoPlace.Manual;
+			return CalveNor.OfflineGames.Main.MinigameSettings.Instance.FreecellAutoMove ? Solitaire.AutoPlace.Automatic : Solitaire.AutoPlace.Manual;
 		}
 	}
 
