@@ -34,6 +34,8 @@ namespace CalveNor.TwoPlayers.Freecell
             base.Awake();
             instance = this;
             model = new Model("freecell");
+            // The card look chosen in the game's settings.
+            CalveNor.TwoPlayers.Solitaire.CardBaseProperties.useModernLook = CalveNor.OfflineGames.Main.MinigameSettings.Instance.FreecellUseModernLook;
             lastMoves = new List<Move>();
             onlyAcesToast = new SmartToast(() => Loc["Only an ace can start a foundation"]);
             onlyOneCardInFreePileToast = new SmartToast(() => Loc["A free cell holds one card"]);

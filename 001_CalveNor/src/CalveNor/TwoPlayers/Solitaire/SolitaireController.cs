@@ -100,6 +100,8 @@ namespace CalveNor.TwoPlayers.Solitaire {
 			base.Awake();
 			instance = this;
 			model = new CalveNor.SyviRex.Model("solitaire");
+			// The card look chosen in the game's settings.
+			CardBaseProperties.useModernLook = CalveNor.OfflineGames.Main.MinigameSettings.Instance.SolitaireUseModernLook;
 			cardObjects = new System.Collections.Generic.Dictionary<CardInfo, Card>();
 			onlyAcesToast = new CalveNor.SyviRex.SmartToast(() => Loc["Only an ace can start a foundation"]);
 			onlyKingsToast = new CalveNor.SyviRex.SmartToast(() => Loc["Only a king can go on an empty column"]);
