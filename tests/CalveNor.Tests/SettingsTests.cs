@@ -67,13 +67,16 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
-		public void WithoutAStoreRestoreIsHiddenAndResetConsentForgetsTheAnswer()
+		public void RestoreAsksTheStoreWhichOwnsNothingAndResetConsentHidesItsButton()
 		{
+			CalveNor.Shared.Store.IapStore.instance.Initialize(new[] { new CalveNor.Shared.Store.IapProduct { id = "remove_ads", title = "Remove ads" } });
 			Menu();
 			Tap("Main/Canvas/GamesList/Window/Settings");
 			string window = Popups + "SettingsPopupView/Window/";
-			Assert.False(GamesFromMenu.Find(window + "RestorePurchases").activeSelf);
 			Assert.False(GamesFromMenu.Find(window + "Ump").activeSelf);
+			Assert.True(GamesFromMenu.Find(window + "RestorePurchases").activeSelf);
+			Tap(window + "RestorePurchases");
+			Assert.False(CalveNor.Shared.Models.RemoveAds.instance.purchased);
 			Tap(window + "ResetConsent");
 			Assert.False(GamesFromMenu.Find(window + "ResetConsent").activeSelf);
 		}
