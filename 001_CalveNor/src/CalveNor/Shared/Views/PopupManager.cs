@@ -355,6 +355,10 @@ namespace CalveNor.Shared.Views {
             closingPopupViews.Add(popupView);
             if (openPopupViews.Contains(popupView)) {
                 openPopupViews.Remove(popupView);
+                // The pop-up it covered shows again.
+                if (openPopupViews.Count > 0) {
+                    topmostPopupView.gameObject.SetActive(true);
+                }
             }
 
             OnBeforeClosePopup?.Invoke(popupView);
@@ -386,11 +390,6 @@ namespace CalveNor.Shared.Views {
             }
 
             closingPopupViews.Remove(popupView);
-
-            // The pop-up below, deactivated when this one opened over it, shows again.
-            if (openPopupViews.Any()) {
-                openPopupViews[openPopupViews.Count - 1].gameObject.SetActive(true);
-            }
 
             // The scene-changed flag is cleared only once nothing is closing and nothing is open.
             if (closingPopupViews.Count is 0) {
