@@ -29,8 +29,11 @@ namespace CalveNor.Tests
 		public void TheMenusSettingsStoreDarkModeVolumeAndFrameRate()
 		{
 			Menu();
-			Tap("Main/Canvas/GamesList/Window/Settings");
 			string window = Popups + "SettingsPopupView/Window/";
+			// Opened a second time, it still listens to its switches.
+			Tap("Main/Canvas/GamesList/Window/Settings");
+			Tap(window + "Close");
+			Tap("Main/Canvas/GamesList/Window/Settings");
 			try
 			{
 				Tap(window + "DarkMode");

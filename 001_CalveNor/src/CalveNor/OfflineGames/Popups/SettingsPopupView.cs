@@ -68,8 +68,6 @@ namespace CalveNor.OfflineGames.Popups
             _renderSlider.value = 1.00f;
 
             darkModeToggle.value = SyviRexUserSettings.Instance.DarkModeEnabled;
-            // Subscribed in Awake and removed in CloseStarted.
-            darkModeToggle.OnValueChanged += darkModeToggleValueChanged;
         }
 
         internal override void CloseStarted()
@@ -113,6 +111,9 @@ namespace CalveNor.OfflineGames.Popups
                 // stack listeners.
                 targetedAdsToggle.ActionOnToggle.AddListener(toggled => GoogleUmpManager.UserHasGrantedTargetedAds = toggled);
             }
+
+            // Subscribed on every open and removed in CloseStarted, so each open listens once.
+            darkModeToggle.OnValueChanged += darkModeToggleValueChanged;
 
             // Visibility is settled before base.Open so the opening animation starts from the
             // final layout.
