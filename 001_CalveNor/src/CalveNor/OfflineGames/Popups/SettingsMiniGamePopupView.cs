@@ -182,7 +182,7 @@ namespace CalveNor.OfflineGames.Popups {
 			freecellCardLookOption1Selected.SetActive(false);
 			freecellCardLookOption2Selected.SetActive(true);
 		}
-	
+
 		/// <summary>
 		/// Each switch's change is saved where its game reads it.
 		/// </summary>
