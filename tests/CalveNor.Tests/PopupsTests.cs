@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using CalveNor.Shared.Views;
+using CalveNor.TwoPlayers.Sudoku;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -114,6 +115,22 @@ namespace CalveNor.Tests
 			PlayerLoop.Run(0.5f);
 			Assert.Equal("open market://details?id=com.calvenor.offlinegames", Printed(() => { Tap(Popups + "RateAppPopupView/Window/Star5"); PlayerLoop.Run(1f); }).Trim());
 			Assert.Equal(0f, Find("Main/Canvas/SafeArea/Popups/[Closing] RateAppPopupView").GetComponent<CanvasGroup>().alpha);
+		}
+
+		[Fact]
+		public void RestartAsksFirstThenStartsTheGameAgain()
+		{
+			SudokuController sudoku = GamesFromMenu.Start("sudoku").GetComponent<SudokuController>();
+			PlayerLoop.Run(1f);
+			Cell cell = sudoku.Cells.First(c => !c.exists);
+			HostInput.Tap(sudoku.transform.Find("Board/" + cell.name).gameObject);
+			HostInput.Tap(sudoku.transform.Find("Numbers/" + cell.GetNumericValue).gameObject);
+			Tap("Main/Game/UI/TopBar/Restart");
+			Assert.Equal(1f, Find("Main/Game/UI/Restart").GetComponent<CanvasGroup>().alpha);
+			Tap("Main/Game/UI/Restart/Window/Yes");
+			Assert.Equal(0f, Find("Main/Game/UI/Restart").GetComponent<CanvasGroup>().alpha);
+			Assert.Empty(sudoku.moves);
+			Assert.Equal(0, sudoku.Cells.Count(c => c.exists && !c.fixedSkin));
 		}
 
 		[Fact]
