@@ -164,6 +164,26 @@ namespace CalveNor.Scenes
 			GameObject graphics = Child(go, "Graphics", go.transform.position);
 			Renderer(graphics, "battleship_ship" + ship.Size);
 			graphics.AddComponent<SortingGroup>();
+
+			// The handles shown on a ship lying on the board: a tap on Rotate (beyond the ship's end) turns it. Rotate has
+			// its own touch, on a layer the ship's touch leaves out, so the tap does not lift the ship.
+			int handles = LayerMask.NameToLayer("InputTrigger");
+			touchable.layerMask = ~(1 << handles);
+			GameObject edit = LocalChild(go, "EditElements", Vector3.zero, false);
+			BattleshipShipEditElements elements = edit.AddComponent<BattleshipShipEditElements>();
+			GameObject rotate = LocalChild(edit, "Rotate", new Vector3(0f, -(ship.Size + 1f) * CellSize / 2f));
+			rotate.layer = handles;
+			rotate.AddComponent<BoxCollider2D>().size = Vector2.one * CellSize * 0.4f;
+			Touchable handle = rotate.AddComponent<Touchable>();
+			handle.layerMask = 1 << handles;
+			handle.tapTimeThreshold = 0.3f;
+			Set(elements, "_rotateElement", rotate);
+			Renderer(rotate, "battleship_rotate");
+			GameObject move = LocalChild(edit, "Move", Vector3.zero);
+			Renderer(move, "battleship_move");
+			Set(elements, "_moveElement", move);
+			Set(elements, "_rotateArrowUp", Renderer(LocalChild(rotate, "ArrowUp", Vector3.zero), "battleship_arrowUp"));
+			Set(elements, "_rotateArrowDown", Renderer(LocalChild(rotate, "ArrowDown", Vector3.zero), "battleship_arrowDown"));
 		}
 
 		static BattleshipGameUI GameUI(Transform canvas)

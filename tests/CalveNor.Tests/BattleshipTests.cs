@@ -89,6 +89,28 @@ namespace CalveNor.Tests
 			Assert.False(root.Find("Canvas/Placement/Player1/OK").GetComponent<UnityEngine.UI.Button>().interactable);
 		}
 
+		void Rotate(int id)
+		{
+			HostInput.Tap(root.Find("Canvas/Placement/Player1/Ships/Ship" + id + "/EditElements/Rotate").gameObject);
+			PlayerLoop.Run(1f);
+		}
+
+		[Fact]
+		public void ATapOnTheRotateHandleTurnsAShipOnTheBoardAndOneThatWouldLieOnAnotherIsNotLaid()
+		{
+			StartGame();
+			BattleshipBoard red = game.GetBoard(Player.Red);
+			Drag(1, red.Cells[4][3]);
+			Rotate(1);
+			Assert.Equal(new[] { "Cell 2-4", "Cell 3-4", "Cell 4-4" }, red.PlacedShips[0].Cells.Select(c => c.name));
+
+			// Length 2 on 3-2 and 3-3 turns onto 3-4 and 4-4.
+			Drag(3, red.Cells[3][3]);
+			Assert.Equal(2, red.PlacedShips.Count);
+			Rotate(3);
+			Assert.Equal(new[] { 1 }, red.PlacedShips.Select(s => s.Id));
+		}
+
 		[Fact]
 		public void AShipFitsOnlyInsideTheGridOnFreeCells()
 		{

@@ -281,8 +281,9 @@ namespace CalveNor.NPlayers.Battleship
 		}
 
 		/// <summary>
-		/// A ship dragged onto the board: the board ship with its id is laid centred on the cell at the position (an
-		/// even length on that cell's lower edge) if it fits there on free cells, else it stays off the board.
+		/// A ship dragged onto the board (or turned there): the board ship with its id is laid centred on the cell at the
+		/// position (an even length on that cell's lower edge), along the piece's turn, if it fits there on free cells, else
+		/// it stays off the board.
 		/// </summary>
 		public void OnShipMoved(Vector3 position, int id)
 		{
@@ -296,13 +297,15 @@ namespace CalveNor.NPlayers.Battleship
 				Destroy(ship.gameObject);
 			}
 			BattleshipShip template = _ships.Find(s => s.Id == id);
-			Vector2 size = template.GetSizeWithRotation(0);
+			// A turned piece lays its ship along the other axis.
+			int rotation = System.Array.Find(_placementUI.GetComponentsInChildren<BattleshipPlacementShip>(), p => p.ReferenceShip.Id == id).Rotation;
+			Vector2 size = template.GetSizeWithRotation(rotation);
 			int index = board.AllCells.IndexOf(board.GetCellAtWorldPosition(position));
 			int x = index % (int)_boardSize.x + (int)size.x % 2, y = index / (int)_boardSize.x + (int)size.y % 2;
 			if (index >= 0 && board.ValidateShip(size, x, y))
 			{
 				ship = Instantiate(template, board.Cells[0][0].transform.parent);
-				ship.Init(this, 0);
+				ship.Init(this, rotation / 90);
 				ship.Board = board;
 				ship.BoardCoordinate = new Vector2(x, y);
 				ship.AddPlacedCells();

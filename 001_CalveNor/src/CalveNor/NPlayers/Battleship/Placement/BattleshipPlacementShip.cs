@@ -152,6 +152,9 @@ namespace CalveNor.NPlayers.Battleship.Placement
             _touchable.onPress.AddListener(OnPress);
             _touchable.onKeep.AddListener(OnKeep);
             _touchable.onRelease.AddListener(OnRelease);
+            // A tap on the rotate handle (shown on a ship lying on the board) turns the ship a quarter.
+            if (_editElements)
+                _editElements.GetComponentInChildren<Touchable>(true).eventiTocco.onTap.AddListener(OnRotate);
             _controller = controller;
 
             _sortingGroup = GetComponentInChildren<SortingGroup>(true);
@@ -473,8 +476,9 @@ namespace CalveNor.NPlayers.Battleship.Placement
             var lastPosition = _lastPosition + LastCellPositionOffset;
             var ignoreList = new List<BattleshipCell>();
 
-            Bounds bounds = new Bounds(position, RotatedSize);
-            Bounds boundsLast = new Bounds(lastPosition, RotatedSize);
+            // In cells of the board's size, as IsInsideBoard measures the ship.
+            Bounds bounds = new Bounds(position, RotatedSize * _controller.BoardAnalatyzer.CellSize);
+            Bounds boundsLast = new Bounds(lastPosition, RotatedSize * _controller.BoardAnalatyzer.CellSize);
             for (int i = 0; i < _controller.BoardAnalatyzer.Cells.Count; i++)
             {
                 var cell = _controller.BoardAnalatyzer.Cells[i];
@@ -484,7 +488,8 @@ namespace CalveNor.NPlayers.Battleship.Placement
                     continue;
                 }
 
-                if (cell.ship != null && cell.ship != this)
+                // The cell's ship is a board ship: this piece's own (same id) is not another.
+                if (cell.ship != null && cell.ship.Id != _referenceShip.Id)
                 {
                     return false;
                 }
@@ -893,6 +898,17 @@ namespace CalveNor.NPlayers.Battleship.Placement
 
             // This is reported after PlaceInCell, so it uses the cell under the final pose.
             ControllerBattleship.ShipManager.OnShipMoved(GetCellAtPosition().transform.position, _referenceShip.Id);
+        }
+
+        // The ship turns a quarter (Rotate re-snaps it around the cell it then covers) and its board ship is laid
+        // anew there; where it does not fit (off the grid, over another ship) none is laid and the piece shows red.
+        private void OnRotate(Tocco touch)
+        {
+            Rotate();
+            var cell = GetCellAtPosition();
+            ControllerBattleship.ShipManager.OnShipMoved(cell ? cell.transform.position : PositionWithOffset, _referenceShip.Id);
+            _isInsideBoard = _controller.BoardAnalatyzer.IsInsideBoard(this);
+            SetColorValidation();
         }
 
         private void StopDragging()
