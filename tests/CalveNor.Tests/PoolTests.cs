@@ -44,6 +44,22 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void FromTheMenuTheBlackSunkTooEarlyShowsTheOtherPlayerAsWinner()
+		{
+			Shell.Start("pool", "VsFriend");
+			string pool = Shell.Game + "Container/pool(Clone)";
+			game = Shell.Find(pool);
+			c = game.GetComponent<ControllerPool>();
+			Shoot(new Vector3(0f, -3f), new Vector3(1f, -4f));
+			Shoot(new Vector3(0f, -3f), new Vector3(-1f, -4f));
+			Shoot(new Vector3(-0.7f, 1.3f), new Vector3(-1.7f, 0.3f));
+			PlayerLoop.Run(3f);
+			Assert.True(c.playersList[0].currentScore > c.playersList[1].currentScore);
+			Assert.True(Shell.Find(Shell.Game + "UI/VictoryBlue").activeSelf);
+			Assert.False(Shell.Find(Shell.Game + "UI/VictoryRed").activeSelf);
+		}
+
+		[Fact]
 		public void AShotThatPotsNothingPassesTheTurn()
 		{
 			Start(false);

@@ -287,6 +287,7 @@ namespace CalveNor.Interop {
             foreach (Player player in Enum.GetValues(typeof(Player))) {
                 scores[player] = 0;
             }
+            namedWinner = null;
             Show(true);
 
             // The game's prefab is named by its id; a tutorial prefab comes with it when it has one.
@@ -399,7 +400,7 @@ namespace CalveNor.Interop {
         }
 
         internal override void ShowVictoryScreen() {
-            // The winner has the best score; two best scores alike are a draw.
+            // The winner the game named, else the best score; two best scores alike are a draw.
             Player? winner = null;
             double best = double.MinValue;
             bool tie = false;
@@ -413,7 +414,7 @@ namespace CalveNor.Interop {
                     tie = true;
                 }
             }
-            Victory(tie ? null : winner);
+            Victory(namedWinner ?? (tie ? null : winner));
         }
 
         void Victory(Player? player) {

@@ -192,6 +192,11 @@ namespace CalveNor.Shared.NPlayers
             LogNotImplemented(MethodBase.GetCurrentMethod());
         }
 
+        /// <summary>
+        /// The winner the game named when it finished (GameFinished with a player).
+        /// </summary>
+        internal Player? namedWinner;
+
         internal virtual void ShowVictoryScreen()
         {
             LogNotImplemented(MethodBase.GetCurrentMethod());

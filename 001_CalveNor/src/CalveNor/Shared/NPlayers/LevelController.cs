@@ -358,6 +358,7 @@ namespace CalveNor.Shared.NPlayers
         public virtual void GameFinished(Player winner, float victoryScreenDelay = 0.0f)
         {
             gameWon = true;
+            gameView.namedWinner = winner;
 
 #pragma warning disable CS0168 // The variable 'e' is declared but never used
             switch (winner)
