@@ -79,6 +79,26 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void UndoAfterAMergeRestoresTheBoardAndScore()
+		{
+			Z048Controller c = Start(out GameObject game);
+			Z048GameModel model = SetBoard(c, Board(new[] { 2, 2, 0, 4 }, new[] { 0, 2, 2, 0 }, new[] { 2, 2, 2, 2 }, new[] { 0, 4, 0, 4 }));
+			HostInput.Key(KeyCode.UpArrow);
+			PlayerLoop.Run(5f);
+			int[,] before = (int[,])model.field.Clone();
+			long score = model.Score;
+			HostInput.Key(KeyCode.LeftArrow);
+			PlayerLoop.Run(5f);
+			Assert.True(model.Score > score);
+
+			HostInput.Tap(game.transform.Find("Undo").gameObject);
+			PlayerLoop.Run(1f);
+			Assert.Equal(before, model.field);
+			Assert.Equal(before, Shown(game));
+			Assert.Equal(score, model.Score);
+		}
+
+		[Fact]
 		public void ReachingTheGoalWins()
 		{
 			Z048Controller c = Start(out GameObject game);

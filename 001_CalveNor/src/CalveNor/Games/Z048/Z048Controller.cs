@@ -569,6 +569,9 @@ namespace CalveNor.Games.Z048 {
                     totalDiff = Mathf.Max(totalDiff, diffN);
 
                     lastMoveAnimations.Add(animation);
+                    // The two blocks take one id below, so their records no longer find their own block on
+                    // undo; the snapshot DoUndo applies last puts a merge back.
+                    lastMoveAnimations.RemoveAll(a => a.block == block || a.block == mergingBlock);
 
                     int blockId = block.id.Value;
                     SeqOnComplete(animationRunner, () => {
