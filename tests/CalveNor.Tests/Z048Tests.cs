@@ -99,6 +99,28 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void AGameLeftComesBackWithItsScoreAndUndos()
+		{
+			Z048Controller c = Start(out GameObject game);
+			Z048GameModel model = SetBoard(c, Board(new[] { 2, 2, 0, 4 }, new int[4], new int[4], new int[4]));
+			HostInput.Key(KeyCode.LeftArrow);
+			PlayerLoop.Run(5f);
+			HostInput.Tap(game.transform.Find("Undo").gameObject);
+			PlayerLoop.Run(1f);
+			HostInput.Key(KeyCode.LeftArrow);
+			PlayerLoop.Run(5f);
+			int[,] left = (int[,])model.field.Clone();
+			Object.Destroy(game);
+			c.OnAboutToExit();
+
+			Z048Controller again = Start(out GameObject game2);
+			Assert.Equal(left, Model(again).field);
+			Assert.Equal(left, Shown(game2));
+			Assert.Equal(4, Model(again).Score);
+			Assert.Equal(2, again.numUndosRemaining);
+		}
+
+		[Fact]
 		public void ReachingTheGoalWins()
 		{
 			Z048Controller c = Start(out GameObject game);

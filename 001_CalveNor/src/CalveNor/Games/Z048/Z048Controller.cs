@@ -878,6 +878,8 @@ namespace CalveNor.Games.Z048 {
             gameState.field = (int[,])previousBoardState.Clone();
 
             gameState.SetScore(previousScore);
+            // The next move builds its animations on a fresh sequence, not on this one that ends in DoUndo.
+            animationRunner = CreateSequence();
 
             Debug.Log($"saved={SaveGame.Load<int>("undo", 0)} " +
                       $"=> {int.Parse(Resources.Load<TextAsset>("Undos").text)}");
@@ -1056,21 +1058,25 @@ namespace CalveNor.Games.Z048 {
 
         /// <summary>
         /// The model for a new game: two tiles of 2 or 4 on an empty board, with the undo allowance
-        /// of the difficulty; its score and its end reach the level.
+        /// of the difficulty. When the level opens, the game SaveState kept ("grid", "undo") comes
+        /// back instead while it has a move left; its score comes back through previousScore. Its
+        /// score and its end reach the level.
         /// </summary>
         private Z048GameModel GetGameState() {
-            int[,] field = new int[4, 4];
-            for (int i = 0; i < 2; i++) {
+            int[,] saved = null;
+            bool resume = nodes == null && SaveGame.TryLoad("grid", out saved) && Z048GameLogic.IsAnyMovePossible(saved);
+            int[,] field = resume ? saved : new int[4, 4];
+            for (int i = 0; i < 2 && !resume; i++) {
                 List<int> free = Enumerable.Range(0, 16).Where(c => field[c % 4, c / 4] == 0).ToList();
                 int cell = free[Random.Range(0, free.Count)];
                 field[cell % 4, cell / 4] = Random.value <= 0.7f ? 2 : 4;
             }
-            Z048GameModel model = new Z048GameModel(field) { AB1XP = GetSettings().numUndos };
+            Z048GameModel model = new Z048GameModel(field) { AB1XP = resume ? SaveGame.Load("undo", GetSettings().numUndos) : GetSettings().numUndos };
             model.onScore = s => score = (int)s;
             model.onEnd = won => {
                 ApplyGameState(gameState.field);
-                SaveCurrentState();
                 Ended(won);
+                SaveCurrentState();
             };
             return model;
         }
