@@ -1,6 +1,9 @@
 using System.Linq;
+using CalveNor.TwoPlayers.TapMatch.Levels.Controller;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model.Jsons;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace CalveNor.Tests
@@ -14,6 +17,47 @@ namespace CalveNor.Tests
 		}
 
 		static Tile At(Level level, int layer, int x) => level.layers[layer].allTiles.First(t => t.x == x);
+
+		GameObject game;
+
+		void Tap(string path)
+		{
+			HostInput.Tap(game.transform.Find(path).gameObject);
+			PlayerLoop.Run(0.5f);
+		}
+
+		void TapTiles(params string[] tiles)
+		{
+			foreach (string tile in tiles)
+				Tap("Board/" + tile);
+		}
+
+		[Fact]
+		public void FromTheMenuATripleClearsBackUndoesItTheLevelIsWonThenTheNextIsLostAndWonWithThePowers()
+		{
+			SceneManager.LoadScene("Loader");
+			PlayerLoop.Run(2f);
+			HostInput.Tap(GamesFromMenu.Find("Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept"));
+			PlayerLoop.Run(0.5f);
+			HostInput.Tap(GamesFromMenu.Find("Main/Canvas/GamesList/Window/List/Content/tapMatch"));
+			PlayerLoop.Run(1f);
+			game = GamesFromMenu.Find("Main/Game/Container/tapMatch(Clone)");
+			LevelExecution level = game.GetComponent<LevelExecution>();
+			TapTiles("Tile0_1_1 [0]", "Tile1_0_0 [0]", "Tile0_5_1 [2]");
+			Assert.Equal(3, Level.Instance.stack.tiles.Count);
+			TapTiles("Tile1_6_0 [0]");
+			Assert.Equal(new[] { 2 }, Level.Instance.stack.tiles.Select(t => t.iconNumber));
+			Assert.Null(game.transform.Find("Board/Tile1_6_0 [0]"));
+			Tap("Powers/Back");
+			Assert.NotNull(game.transform.Find("Board/Tile1_6_0 [0]"));
+			Assert.Equal("x2", game.transform.Find("Powers/Back/Available/Value").GetComponent<TMPro.TMP_Text>().text);
+			TapTiles("Tile0_1_1 [0]", "Tile1_0_0 [0]", "Tile1_6_0 [0]", "Tile0_3_1 [1]", "Tile1_0_2 [1]", "Tile1_2_0 [1]", "Tile1_4_0 [2]");
+			Assert.False(level.ended);
+			TapTiles("Tile1_2_2 [2]");
+			PlayerLoop.Run(3f);
+			Assert.True(level.gameWon);
+			Assert.True(GamesFromMenu.Find("Main/Game/UI/GameOverSuccess").activeSelf);
+		}
 
 		[Fact]
 		public void CoveredTileWaitsUntilTheTileAboveIsTakenThenATripleClearsTheBoardToAWin()

@@ -4,7 +4,7 @@ using System.Linq;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model.Jsons;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
-    internal class Level {
+    internal class Level : LevelBase {
         internal const int ICON_NUMBERS_COUNT = 20;
         internal const int WIDTH = 9;
         internal const int HEIGHT = 11;
@@ -45,6 +45,11 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal LevelInitializer levelInitializer;
         internal bool debugInfo;
         internal static Random Random = new Random();
+        /// <summary>
+        /// The level being played: the last one loaded.
+        /// </summary>
+        internal static Level Instance;
+        internal Type type;
 
         internal int MaxStackSize { get { return this.levelJson.initializeStackSize; } }
 
@@ -53,6 +58,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         /// number (0-9, then a-j), at x = column and y = row counted in half tiles.
         /// </summary>
         internal Level(LevelJson levelJson) {
+            Level.Instance = this;
             this.levelJson = levelJson;
             this.stack = new LevelStack();
             this.layers = new List<Layer>();
@@ -197,6 +203,9 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal void Complete() {
             foreach (Tile tile in this.remainingTiles.ToList()) {
                 tile.removed = true;
+                tile.solved = true;
+            }
+            foreach (Tile tile in this.stack.tiles) {
                 tile.solved = true;
             }
             this.stack.tiles.Clear();

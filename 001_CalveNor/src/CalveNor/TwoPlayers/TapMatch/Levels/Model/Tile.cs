@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 {
-	internal class Tile
+	internal partial class Tile
 	{
 		internal int iconNumber;
 

@@ -9,13 +9,13 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.View
     internal class TileSetView : MonoBehaviour
     {
         Dictionary<int, StandardTileView> standardTileViewsByIconNumber;
-        internal TileSet tileSet { get; private set; }
+        // The tile set is found from the GameObject name with "TileSet" removed, so renaming
+        // the object changes which tile set is bound. Read each time: the tile sets view asks
+        // in its own Awake, which may run before this one's.
+        internal TileSet tileSet { get { return TileSet.FindByInitialLevelPosition(transform.name.Replace("TileSet", "")); } }
 
         internal void Awake()
         {
-            // The tile set is found from the GameObject name with "TileSet" removed, so renaming
-            // the object changes which tile set is bound.
-            this.tileSet = TileSet.FindByInitialLevelPosition(transform.name.Replace("TileSet", ""));
             standardTileViewsByIconNumber = new Dictionary<int, StandardTileView>(TileSet.AMOUNT_OF_ICON_NUMBERS);
         }
 

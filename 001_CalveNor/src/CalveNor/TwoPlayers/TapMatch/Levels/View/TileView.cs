@@ -101,10 +101,14 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.View
 
         internal virtual void UpdatePosition()
         {
+            this.CalculateTargetPosition();
+            this.transform.position = this.targetPosition;
         }
 
         internal virtual void CalculateTargetPosition()
         {
+            // x and y count half tiles from the board's corner, y downward; lower layers lie further back.
+            this.targetPosition = this.levelView.board.position + new Vector3(this.tile.x * this.levelView.tileHalfSize, -this.tile.y * this.levelView.tileHalfSize, this.tile.layer.index);
         }
 
         internal virtual void Initialize(LevelViewBase levelView, Tile tile)

@@ -3,11 +3,9 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using CalveNor.TwoPlayers.TapMatch.Shared.Model.Powers;
-using CalveNor.TwoPlayers.TapMatch.Shared.Controller;
 using CalveNor.TwoPlayers.TapMatch.Shared.View;
 using CalveNor.TwoPlayers.TapMatch.Shared.View.UI;
 using CalveNor.TwoPlayers.TapMatch.Levels.Controller;
-using CalveNor.TwoPlayers.TapMatch.Levels.View.UI.Powers;
 using TMPro;
 using CalveNor.TwoPlayers.TapMatch.Effect.View;
 

@@ -3,13 +3,10 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using CalveNor.TwoPlayers.TapMatch.Shared.Model.Powers;
-using CalveNor.TwoPlayers.TapMatch.Shared.Controller;
 using CalveNor.TwoPlayers.TapMatch.Shared.View;
 using CalveNor.TwoPlayers.TapMatch.Shared.View.UI;
 using TMPro;
 using System.Collections;
-using CalveNor.Shared.Controller;
-using CalveNor.Shared.Model;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.View.Powers
@@ -55,6 +52,8 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.View.Powers
             // The registry is static and shared across scenes; a later view with the same short
             // type replaces the earlier one.
             PowerView.powerViewsByShortType = PowerView.powerViewsByShortType ?? new Dictionary<string, PowerView>();
+            // Each view holds the power its class is named after (BackPowerView: Back).
+            this.power = Power.FindByShortType(this.GetType().Name.Replace("PowerView", ""));
             // Reads power in Awake, so power must already be set by then.
             PowerView.powerViewsByShortType[this.power.GetShortType()] = this;
 
@@ -87,6 +86,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.View.Powers
 
         internal void Update()
         {
+            this.RealtimeUpdate();
         }
 
         private protected virtual bool GetButtonIsInteractable()
@@ -122,6 +122,9 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.View.Powers
 
         private void RealtimeUpdate()
         {
+            // The count and the button follow the plays left and the board.
+            this.ShowValue(this.power.availablePlays);
+            this.button.interactable = this.GetButtonIsInteractable();
         }
 
         internal void ShowValue(int value)

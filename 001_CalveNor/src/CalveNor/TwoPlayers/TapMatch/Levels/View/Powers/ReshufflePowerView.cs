@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using CalveNor.TwoPlayers.TapMatch.Levels.Controller;
-using CalveNor.TwoPlayers.TapMatch.Shared.Controller;
 using CalveNor.TwoPlayers.TapMatch.Shared.View;
 using CalveNor.TwoPlayers.TapMatch.Shared.Model;
 

@@ -1,0 +1,237 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using CalveNor.TwoPlayers.TapMatch.Levels.Model;
+using CalveNor.TwoPlayers.TapMatch.Levels.Model.Jsons;
+using CalveNor.TwoPlayers.TapMatch.Levels.View;
+using CalveNor.TwoPlayers.TapMatch.Levels.View.Powers;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace CalveNor.TwoPlayers.TapMatch.Levels.Controller
+{
+	/// <summary>
+	/// The Tap Match level: it loads the player's level from its json, shows a view per tile, moves a tapped free tile
+	/// to the tray, removes solved triples, runs the powers, and ends the level when the board is cleared (won; the
+	/// next level follows) or the tray is full (lost).
+	/// </summary>
+	internal class LevelExecution : LevelViewBase, LevelViewHandler
+	{
+		internal const string LEVEL_KEY = "tapMatch_level";
+
+		private static LevelExecution instance;
+
+		// Found on first use: the power views ask in their Awake, which may run before this one's.
+		internal static LevelExecution Instance
+		{
+			get
+			{
+				return instance ?? (instance = FindObjectOfType<LevelExecution>());
+			}
+		}
+
+		// Where the tile set view puts its tile view of each icon (inactive): the tiles are copies of them.
+		[SerializeField]
+		private Transform templates;
+
+		// The tray's places, left to right.
+		[SerializeField]
+		private Transform[] slots;
+
+		private readonly Dictionary<Tile, TileView> tileViews = new Dictionary<Tile, TileView>();
+
+		private Level currentLevel;
+
+		private TileSetView tileSetView;
+
+		/// <summary>
+		/// The tiles taken so far, the last taken first.
+		/// </summary>
+		internal SortedDictionary<int, Tile> selectedTiles
+		{
+			get
+			{
+				SortedDictionary<int, Tile> tiles = new SortedDictionary<int, Tile>(Comparer<int>.Create((int a, int b) => b.CompareTo(a)));
+				for (int i = 0; this.currentLevel != null && i < this.currentLevel.stack.entries.Count; i++)
+				{
+					tiles.Add(i, this.currentLevel.stack.entries[i].stackedTile);
+				}
+				return tiles;
+			}
+		}
+
+		protected override void Awake()
+		{
+			base.Awake();
+			LevelExecution.instance = this;
+		}
+
+		public override void Start()
+		{
+			base.Start();
+			Level.OnFinished += this.OnLevelFinished;
+			this.LoadLevel();
+		}
+
+		public override void OnDestroy()
+		{
+			base.OnDestroy();
+			Level.OnFinished -= this.OnLevelFinished;
+		}
+
+		/// <summary>
+		/// The levels follow their chapters and positions; after the last the first comes again.
+		/// </summary>
+		private void LoadLevel()
+		{
+			this.level = PlayerPrefs.GetInt(LEVEL_KEY, 1);
+			LevelsLevelJson[] levels = JsonConvert.DeserializeObject<LevelsJson>(Resources.Load<TextAsset>("TapMatch/LevelsV4").text).levels
+				.OrderBy((LevelsLevelJson l) => l.chapter).ThenBy((LevelsLevelJson l) => l.position).ToArray();
+			string path = levels[(this.level - 1) % levels.Length].path;
+			this.currentLevel = new Level(JsonConvert.DeserializeObject<LevelJson>(Resources.Load<TextAsset>("TapMatch/" + path).text));
+			this.currentLevel.path = path;
+			this.tileSetView = TileSetsView.instance.GetTileSetView(path);
+			this.ShowTiles();
+		}
+
+		protected override void Restart()
+		{
+			base.Restart();
+			foreach (TileView tileView in this.tileViews.Values)
+			{
+				tileView.Destroy();
+			}
+			this.tileViews.Clear();
+			this.LoadLevel();
+		}
+
+		/// <summary>
+		/// Puts each tile's view where the tile is: on the board, or in the tray in the order the tiles came. Views of
+		/// solved tiles go; tiles back on the board get a view again.
+		/// </summary>
+		private void ShowTiles()
+		{
+			foreach (Tile tile in this.currentLevel.allTiles)
+			{
+				this.tileViews.TryGetValue(tile, out TileView tileView);
+				if (tile.destroyed)
+				{
+					if (tileView != null)
+					{
+						this.tileViews.Remove(tile);
+						tileView.Destroy();
+					}
+					continue;
+				}
+				if (tileView == null)
+				{
+					tileView = Instantiate(this.tileSetView.InstantiateTileView(tile.iconNumber, this.templates), this.board);
+					tileView.name = tile.name + " [" + tile.iconNumber + "]";
+					tileView.Initialize(this, tile);
+					tileView.gameObject.SetActive(true);
+					this.tileViews[tile] = tileView;
+				}
+				int slot = this.currentLevel.stack.tiles.IndexOf(tile);
+				if (slot >= 0)
+				{
+					tileView.MoveToSlotPosition(this.slots[slot].position);
+				}
+				else
+				{
+					tileView.UpdatePosition();
+					tileView.SetAccessibleState(tile.isAccessible);
+				}
+			}
+		}
+
+		internal override void TileTapped(TileView tileView)
+		{
+			if (!this.canTap || this.inputBlocked || !this.currentLevel.Stack(tileView.tile))
+			{
+				return;
+			}
+			bool solved = tileView.tile.destroyed;
+			this.ShowTiles();
+			if (solved)
+			{
+				this.TilesSolved();
+			}
+		}
+
+		/// <summary>
+		/// The Back power: only the last tile taken can go back.
+		/// </summary>
+		internal void RemoveFromSelectedTilesList(Tile tile)
+		{
+			if (this.ended || this.currentLevel.stack.entries.Last().stackedTile != tile)
+			{
+				return;
+			}
+			this.currentLevel.Back();
+			this.ShowTiles();
+		}
+
+		internal bool ReshuffleTiles()
+		{
+			if (this.ended || this.currentLevel.remainingTiles.Count < 2)
+			{
+				return false;
+			}
+			foreach (Tile tile in this.currentLevel.remainingTiles)
+			{
+				this.tileViews[tile].Destroy();
+				this.tileViews.Remove(tile);
+			}
+			this.currentLevel.Reshuffle();
+			this.ShowTiles();
+			return true;
+		}
+
+		internal bool CompleteTiles()
+		{
+			if (this.ended)
+			{
+				return false;
+			}
+			this.currentLevel.Complete();
+			this.ShowTiles();
+			return true;
+		}
+
+		public void HapticFeedback()
+		{
+			Handheld.Vibrate();
+		}
+
+		public void OnLevelFinished(Level level)
+		{
+			if (level != this.currentLevel)
+			{
+				return;
+			}
+			if (level.finishReason == Level.FinishReason.Success)
+			{
+				PlayerPrefs.SetInt(LEVEL_KEY, this.level + 1);
+				this.Victory();
+			}
+			else
+			{
+				this.Loser();
+			}
+		}
+
+		public void TilesSolved()
+		{
+			this.HapticFeedback();
+		}
+
+		/// <summary>
+		/// A power used for the player (as a tutorial does) runs as a press of its button, once the board has settled.
+		/// </summary>
+		public IEnumerator UsePowerCo(PowerView powerView)
+		{
+			yield return new WaitWhile(() => this.tileIsBeingDestroyed || this.destroyingPowerImpactedTiles);
+			powerView.button.onClick.Invoke();
+		}
+	}
+}

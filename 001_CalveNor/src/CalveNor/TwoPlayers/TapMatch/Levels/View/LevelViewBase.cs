@@ -1,0 +1,24 @@
+using CalveNor.SyviRex;
+using UnityEngine;
+
+namespace CalveNor.TwoPlayers.TapMatch.Levels.View
+{
+	/// <summary>
+	/// The level's view as its tile views see it: where the board lies and whether tiles are on their way out.
+	/// </summary>
+	internal abstract class LevelViewBase : LevelControllerExt
+	{
+		internal bool tileIsBeingDestroyed;
+
+		internal bool destroyingPowerImpactedTiles;
+
+		// The board's top left corner; a tile's x and y count half tiles from it, y downward.
+		[SerializeField]
+		internal Transform board;
+
+		[SerializeField]
+		internal float tileHalfSize;
+
+		internal abstract void TileTapped(TileView tileView);
+	}
+}
