@@ -57,6 +57,29 @@ namespace CalveNor.Tests
 			PlayerLoop.Run(3f);
 			Assert.True(level.gameWon);
 			Assert.True(GamesFromMenu.Find("Main/Game/UI/GameOverSuccess").activeSelf);
+
+			HostInput.Tap(GamesFromMenu.Find("Main/Game/UI/GameOverSuccess/PlayAgain"));
+			PlayerLoop.Run(2f);
+			game = GamesFromMenu.Find("Main/Game/Container/tapMatch(Clone)");
+			level = game.GetComponent<LevelExecution>();
+			Assert.Equal(2, level.level);
+			TapTiles("Tile0_0_0 [0]", "Tile0_2_0 [1]", "Tile0_4_0 [2]", "Tile0_6_0 [3]", "Tile0_8_0 [4]", "Tile0_10_0 [5]", "Tile0_12_0 [6]");
+			PlayerLoop.Run(3f);
+			Assert.True(level.ended);
+			Assert.False(level.gameWon);
+			Assert.True(GamesFromMenu.Find("Main/Game/UI/GameOverFail").activeSelf);
+
+			HostInput.Tap(GamesFromMenu.Find("Main/Game/UI/GameOverFail/PlayAgain"));
+			PlayerLoop.Run(2f);
+			game = GamesFromMenu.Find("Main/Game/Container/tapMatch(Clone)");
+			level = game.GetComponent<LevelExecution>();
+			Assert.Equal(2, level.level);
+			Tap("Powers/Reshuffle");
+			Assert.Equal(1, Level.Instance.reshufflesCount);
+			Assert.Equal(21, game.transform.Find("Board").Cast<Transform>().Count(t => t.name.StartsWith("Tile")));
+			Tap("Powers/Complete");
+			Assert.True(level.gameWon);
+			Assert.Equal("x2", game.transform.Find("Powers/Complete/Available/Value").GetComponent<TMPro.TMP_Text>().text);
 		}
 
 		[Fact]
