@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Whether the framework's prints (Logga) are shown.
 /// </summary>
-public static class Shortcuts
+public static partial class Shortcuts
 {
 	public static bool settaPrintAttivo;
 }
