@@ -42,6 +42,14 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controller
 
 		private Level currentLevel;
 
+		internal Level Level
+		{
+			get
+			{
+				return this.currentLevel;
+			}
+		}
+
 		private TileSetView tileSetView;
 
 		/// <summary>
@@ -128,6 +136,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controller
 					tileView = Instantiate(this.tileSetView.InstantiateTileView(tile.iconNumber, this.templates), this.board);
 					tileView.name = tile.name + " [" + tile.iconNumber + "]";
 					tileView.Initialize(this, tile);
+					tile.transform = tileView.transform;
 					tileView.gameObject.SetActive(true);
 					this.tileViews[tile] = tileView;
 				}

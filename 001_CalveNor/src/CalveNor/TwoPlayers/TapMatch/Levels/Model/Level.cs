@@ -52,6 +52,8 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal Type type;
 
         internal int MaxStackSize { get { return this.levelJson.initializeStackSize; } }
+        internal IEnumerable<Tile> TilesMatrix { get { return this.allTiles; } }
+        internal int TilesFullCount { get { return this.initialRemainingTilesCount; } }
 
         /// <summary>
         /// Layer 0 lies on top. In a row '.' is no tile and any other character is the tile's icon

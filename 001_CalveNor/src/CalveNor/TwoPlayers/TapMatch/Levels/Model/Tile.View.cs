@@ -7,9 +7,45 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 		FULL
 	}
 
-	// What a tile's view reads of it.
+	internal struct TilePosition
+	{
+		internal int m_X;
+
+		internal int m_Y;
+	}
+
+	// What a tile's view and the tutorials read of it.
 	internal partial class Tile
 	{
+		// The tile's view, set by the level when it makes it.
+		internal UnityEngine.Transform transform;
+
+		internal TilePosition Position
+		{
+			get
+			{
+				return new TilePosition { m_X = this.x, m_Y = this.y };
+			}
+		}
+
+		internal bool IsActive
+		{
+			get
+			{
+				return !this.removed;
+			}
+		}
+
+		internal bool IsTileUsable()
+		{
+			return this.isAccessible;
+		}
+
+		internal bool IsHole()
+		{
+			return this is TileHole;
+		}
+
 		// Set while the view of a solved tile still plays its way out.
 		internal bool markedForBeingDestroyed;
 
