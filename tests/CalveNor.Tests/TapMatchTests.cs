@@ -83,6 +83,19 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void APowerWithNoPlaysLeftOpensThePopupInsteadOfActing()
+		{
+			PlayerPrefs.SetInt("tapMatch_power_Reshuffle", 0);
+			game = Object.Instantiate(Resources.Load<GameObject>("Games/tapMatch"));
+			PlayerLoop.Run(0.5f);
+			Tap("Powers/Reshuffle");
+			Assert.Equal(0, Level.Instance.reshufflesCount);
+			Assert.Equal("Reshuffle", game.transform.Find("PowerPopup/Window/Power").GetComponent<TMPro.TMP_Text>().text);
+			Tap("PowerPopup/Window/Close");
+			Assert.False(game.transform.Find("PowerPopup/Window").gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void CoveredTileWaitsUntilTheTileAboveIsTakenThenATripleClearsTheBoardToAWin()
 		{
 			Level level = NewLevel(7, new[] { ".0" }, new[] { "0.0" });
