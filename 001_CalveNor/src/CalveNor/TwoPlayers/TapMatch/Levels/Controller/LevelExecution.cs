@@ -2,10 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model;
-using CalveNor.TwoPlayers.TapMatch.Levels.Model.Jsons;
 using CalveNor.TwoPlayers.TapMatch.Levels.View;
 using CalveNor.TwoPlayers.TapMatch.Levels.View.Powers;
-using Newtonsoft.Json;
 using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Controller
@@ -87,18 +85,11 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controller
 			Level.OnFinished -= this.OnLevelFinished;
 		}
 
-		/// <summary>
-		/// The levels follow their chapters and positions; after the last the first comes again.
-		/// </summary>
 		private void LoadLevel()
 		{
 			this.level = PlayerPrefs.GetInt(LEVEL_KEY, 1);
-			LevelsLevelJson[] levels = JsonConvert.DeserializeObject<LevelsJson>(Resources.Load<TextAsset>("TapMatch/LevelsV4").text).levels
-				.OrderBy((LevelsLevelJson l) => l.chapter).ThenBy((LevelsLevelJson l) => l.position).ToArray();
-			string path = levels[(this.level - 1) % levels.Length].path;
-			this.currentLevel = new Level(JsonConvert.DeserializeObject<LevelJson>(Resources.Load<TextAsset>("TapMatch/" + path).text));
-			this.currentLevel.path = path;
-			this.tileSetView = TileSetsView.instance.GetTileSetView(path);
+			this.currentLevel = Level.FindByNumber(LevelBase.Type.STANDARD, this.level);
+			this.tileSetView = TileSetsView.instance.GetTileSetView(this.currentLevel.path);
 			this.ShowTiles();
 		}
 

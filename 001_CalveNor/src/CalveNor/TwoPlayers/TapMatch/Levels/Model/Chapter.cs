@@ -6,7 +6,8 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 {
     internal class Chapter
     {
-        internal static readonly int CHAPTERS_COUNT;
+        // One tile set per chapter.
+        internal static readonly int CHAPTERS_COUNT = TileSet.AMOUNT_OF_LEVEL_TILE_SETS;
         internal int number { get; private set; }
         internal int levelsCount
         {
@@ -43,7 +44,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
             }
         }
 
-        static Dictionary<int, Chapter> chaptersByNumber;
+        internal static Dictionary<int, Chapter> chaptersByNumber = Enumerable.Range(1, CHAPTERS_COUNT).ToDictionary((int n) => n, (int n) => new Chapter { number = n });
         static int _totalLevelsCount;
         internal static int totalLevelsCount
         {

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model.Jsons;
+using Newtonsoft.Json;
+using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
     internal class Level : LevelBase {
@@ -44,7 +46,14 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal int initialTriplesCount;
         internal LevelInitializer levelInitializer;
         internal bool debugInfo;
-        internal static Random Random = new Random();
+        internal static System.Random Random = new System.Random();
+        internal const int AMOUNT_OF_STARS = 3;
+        /// <summary>
+        /// The levels of LevelsV4.json by their chapter and position: level number n is entry n - 1.
+        /// </summary>
+        static LevelsLevelJson[] levelsLevelJsons;
+        internal static int AMOUNT { get { return Level.GetLevelsLevelJsons().Length; } }
+        internal Chapter chapter;
         /// <summary>
         /// The level being played: the last one loaded.
         /// </summary>
@@ -97,6 +106,23 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
             this.initialRemainingTilesCount = this.remainingTiles.Count;
             this.UpdateAllTilesIsAccessible();
             this.state = State.Running;
+        }
+
+        static LevelsLevelJson[] GetLevelsLevelJsons() {
+            return levelsLevelJsons = levelsLevelJsons ?? JsonConvert.DeserializeObject<LevelsJson>(Resources.Load<TextAsset>("TapMatch/LevelsV4").text).levels
+                .OrderBy(l => l.chapter).ThenBy(l => l.position).ToArray();
+        }
+
+        /// <summary>
+        /// Reads the level of the given number from its json; after the last level the first comes again.
+        /// </summary>
+        internal static Level FindByNumber(Type type, int number) {
+            LevelsLevelJson levelsLevelJson = Level.GetLevelsLevelJsons()[(number - 1) % Level.AMOUNT];
+            Level level = new Level(JsonConvert.DeserializeObject<LevelJson>(Resources.Load<TextAsset>("TapMatch/" + levelsLevelJson.path).text));
+            level.type = type;
+            level.path = levelsLevelJson.path;
+            level.chapter = Chapter.chaptersByNumber[int.Parse(levelsLevelJson.chapter.Replace("CHAPTER_", ""))];
+            return level;
         }
 
         /// <summary>
