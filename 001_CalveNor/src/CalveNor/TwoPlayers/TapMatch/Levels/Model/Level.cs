@@ -61,6 +61,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal Type type;
 
         internal int MaxStackSize { get { return this.levelJson.initializeStackSize; } }
+        internal List<Tile> Tiles { get { return this.allTiles.ToList(); } }
         internal IEnumerable<Tile> TilesMatrix { get { return this.allTiles; } }
         internal int TilesFullCount { get { return this.initialRemainingTilesCount; } }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 {
 	internal enum CoveringDegreeType
@@ -39,6 +41,44 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 		internal bool IsTileUsable()
 		{
 			return this.isAccessible;
+		}
+
+		internal int IconNumber
+		{
+			get
+			{
+				return this.iconNumber;
+			}
+		}
+
+		// The tile's place in the tray, -1 while it is not there.
+		internal int StackIndex
+		{
+			get
+			{
+				return this.level.stack.tiles.IndexOf(this);
+			}
+		}
+
+		// The half-tile cells the tile covers.
+		internal IEnumerable<UnityEngine.Vector2Int> Cells
+		{
+			get
+			{
+				for (int dy = 0; dy < Level.TILE_SIZE; dy++)
+				{
+					for (int dx = 0; dx < Level.TILE_SIZE; dx++)
+					{
+						yield return new UnityEngine.Vector2Int(this.x + dx, this.y + dy);
+					}
+				}
+			}
+		}
+
+		// Back to the first state, as a new level has it.
+		internal void Initialize()
+		{
+			this.Reset();
 		}
 
 		internal bool IsHole()

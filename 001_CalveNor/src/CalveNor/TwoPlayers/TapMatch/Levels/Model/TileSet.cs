@@ -18,6 +18,31 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 
 		internal string initialLevelPosition;
 
+		// Counts are kept per icon number, over the icons of every set.
+		internal int Count
+		{
+			get
+			{
+				return AMOUNT_OF_ICON_NUMBERS;
+			}
+		}
+
+		internal int TileTypesCount
+		{
+			get
+			{
+				return this.totalIconsCount;
+			}
+		}
+
+		internal IEnumerable<int> IconNumbers
+		{
+			get
+			{
+				return this.mandatoryIconNumbers.Concat(this.otherIconNumbers);
+			}
+		}
+
 		internal static IEnumerable<TileSet> GetAll()
 		{
 			return all;

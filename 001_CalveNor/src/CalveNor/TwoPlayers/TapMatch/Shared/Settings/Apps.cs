@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using CalveNor.TwoPlayers.TapMatch.Levels.Model;
+using UnityEngine;
+
+namespace CalveNor.TwoPlayers.TapMatch
+{
+	// The app and its settings, as the level code reads them.
+	internal class Apps
+	{
+		internal static readonly Apps CurrentApp = new Apps();
+
+		internal readonly AppSettings Settings = new AppSettings();
+
+		internal class AppSettings
+		{
+			internal LevelManagerSettings levelManager
+			{
+				get
+				{
+					return MonoBehaviorSingleton<LevelManagerSettings>.Instance;
+				}
+			}
+		}
+	}
+
+	// The one component of its type, made on first use when no scene holds one.
+	internal static class MonoBehaviorSingleton<T> where T : MonoBehaviour
+	{
+		private static T instance;
+
+		internal static T Instance
+		{
+			get
+			{
+				if (instance == null)
+				{
+					instance = UnityEngine.Object.FindObjectOfType<T>() ?? new GameObject(typeof(T).Name).AddComponent<T>();
+				}
+				return instance;
+			}
+		}
+	}
+
+	/// <summary>
+	/// How levels are made and found: how often an icon may be placed while some icons are capped, and the levels'
+	/// configs and numbers by path.
+	/// </summary>
+	internal class LevelManagerSettings : MonoBehaviour
+	{
+		// The placements allowed per icon, by the number of icons already capped.
+		[SerializeField]
+		private int[] cappedAmounts = { 6, 9, 12 };
+
+		[SerializeField]
+		private int maxCappedIcons = 2;
+
+		internal readonly Dictionary<string, LevelConfig> levelConfigsMap = new Dictionary<string, LevelConfig>();
+
+		internal readonly Dictionary<string, int> levelNumbersMap = new Dictionary<string, int>();
+
+		internal int GetCappedAmount(int cappedIconsCount)
+		{
+			return this.cappedAmounts[Math.Min(cappedIconsCount, this.cappedAmounts.Length - 1)];
+		}
+
+		internal int GetMaxCappedIcons()
+		{
+			return this.maxCappedIcons;
+		}
+	}
+}
