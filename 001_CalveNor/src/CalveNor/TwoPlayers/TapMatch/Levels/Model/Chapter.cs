@@ -9,6 +9,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
         // One tile set per chapter.
         internal static readonly int CHAPTERS_COUNT = TileSet.AMOUNT_OF_LEVEL_TILE_SETS;
         internal int number { get; private set; }
+        internal int Number { get { return this.number; } }
         internal int levelsCount
         {
             get

@@ -54,6 +54,15 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 
         void Validate()
         {
+            // Each chapter's positions run from 1 with no gap or repeat.
+            foreach (var chapterConfigs in levelConfigsByChapter)
+            {
+                var positions = chapterConfigs.Value.Select(x => x.PositionInChapter).OrderBy(x => x).ToList();
+                if (!positions.SequenceEqual(Enumerable.Range(1, positions.Count)))
+                {
+                    UnityDiagnostics.LogErrorOnce($"Positions in chapter {chapterConfigs.Key.Number} are {string.Join(",", positions)}");
+                }
+            }
         }
 
         void InitializeLinearLevelConfigs()

@@ -69,4 +69,17 @@ namespace CalveNor.TwoPlayers.TapMatch
 			return this.maxCappedIcons;
 		}
 	}
+
+	internal static class UnityDiagnostics
+	{
+		private static readonly HashSet<string> loggedMessages = new HashSet<string>();
+
+		internal static void LogErrorOnce(string message)
+		{
+			if (loggedMessages.Add(message))
+			{
+				Debug.LogError(message);
+			}
+		}
+	}
 }

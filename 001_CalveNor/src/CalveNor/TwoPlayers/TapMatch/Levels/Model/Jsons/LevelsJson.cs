@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model.Jsons
 {
@@ -15,5 +16,8 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model.Jsons
         [Il2CppDummyDll.FieldOffset(Offset = "0x10")]
         [Il2CppDummyDll.Token(Token = "0x4001B78")]
         public LevelsLevelJson[] levels;
+
+        // The export's form: one entry per chapter (LevelConfigs.ToJson).
+        public List<LevelsChapterJson> Chapters;
     }
 }
