@@ -83,6 +83,10 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controller
 		{
 			base.OnDestroy();
 			Level.OnFinished -= this.OnLevelFinished;
+			if (LevelExecution.instance == this)
+			{
+				LevelExecution.instance = null;
+			}
 		}
 
 		private void LoadLevel()
