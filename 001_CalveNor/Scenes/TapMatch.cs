@@ -1,6 +1,7 @@
 using CalveNor.Shared.NPlayers;
 using CalveNor.TwoPlayers.TapMatch.Effect.View;
 using CalveNor.TwoPlayers.TapMatch.Levels.Controller;
+using CalveNor.TwoPlayers.TapMatch.Levels.Controllers;
 using CalveNor.TwoPlayers.TapMatch.Levels.View;
 using CalveNor.TwoPlayers.TapMatch.Levels.View.Powers;
 using CalveNor.TwoPlayers.TapMatch.Levels.View.RankingMenu;
@@ -15,7 +16,7 @@ namespace CalveNor.Scenes
 	/// <summary>
 	/// The Tap Match prefab, Games/tapMatch: the level (LevelExecution) with its Board (tile views named
 	/// "Tile{layer}_{x}_{y} [icon]"), the tile sets with their tile view per icon, the Tray's 7 slots, the powers Back,
-	/// Reshuffle and Complete, the no-plays-left popup. Positions are screen pixels; a half tile is 70.
+	/// Reshuffle (with its effect) and Complete, the no-plays-left popup. Positions are screen pixels; a half tile is 70.
 	/// </summary>
 	static class TapMatch
 	{
@@ -64,6 +65,17 @@ namespace CalveNor.Scenes
 			window.SetActive(false);
 
 			Child(root.transform, "CompleteLevelMenu", Vector3.zero).AddComponent<CompleteLevelMenuView>();
+			ReshufflePowerController reshuffle = Child(root.transform, "ReshuffleEffect", new Vector3(540f, 1200f)).AddComponent<ReshufflePowerController>();
+			Set(reshuffle, "reshuffleAudioClip", AudioClip.Create("tapMatch_reshuffle", 4410, 1, 44100, false));
+			Set(reshuffle, "reshuffleVolume", 1f);
+			Set(reshuffle, "reshuffleEffectContainer", reshuffle.transform);
+			Set(reshuffle, "effectEmitter", Child(reshuffle.transform, "Emitter", new Vector3(540f, 1200f)).AddComponent<ParticleSystem>());
+			Set(reshuffle, "tileEffectListFactor", 0.5f);
+			Set(reshuffle, "effectWaitDuration", 0.3f);
+			ParticleSystem particle = Child(reshuffle.transform, "Particle", new Vector3(540f, 1200f)).AddComponent<ParticleSystem>();
+			ParticleSystem.MainModule main = particle.main;
+			main.duration = 0.5f;
+			Set(reshuffle, "reshuffleParticle", particle);
 			GameObject fadeSprites = Child(root.transform, "FadeSprites", Vector3.zero);
 			GameObject fadeSprite = Child(fadeSprites.transform, "FadeSprite", Vector3.zero);
 			fadeSprite.SetActive(false);

@@ -75,6 +75,7 @@ namespace CalveNor.Tests
 			level = game.GetComponent<LevelExecution>();
 			Assert.Equal(2, level.level);
 			Tap("Powers/Reshuffle");
+			Assert.True(level.inputBlocked);
 			Assert.Equal(1, Level.Instance.reshufflesCount);
 			Assert.Equal(21, game.transform.Find("Board").Cast<Transform>().Count(t => t.name.StartsWith("Tile")));
 			Tap("Powers/Complete");

@@ -7,18 +7,6 @@ using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch
 {
-	// The level controller as the tutorials name it: the level being played.
-	internal static class LevelController
-	{
-		internal static LevelExecution Instance
-		{
-			get
-			{
-				return LevelExecution.Instance;
-			}
-		}
-	}
-
 	/// <summary>
 	/// The level's interface (the power buttons, the tray) that a tutorial hides and brings back.
 	/// </summary>

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using CalveNor.TwoPlayers.TapMatch.Levels.Controllers;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model;
 using CalveNor.TwoPlayers.TapMatch.Levels.View;
 using CalveNor.TwoPlayers.TapMatch.Levels.View.Powers;
@@ -40,7 +41,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controller
 
 		private Level currentLevel;
 
-		internal Level Level
+		internal override Level Level
 		{
 			get
 			{
@@ -188,6 +189,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controller
 			}
 			this.currentLevel.Reshuffle();
 			this.ShowTiles();
+			ReshufflePowerController.instance.PerformReshuffle();
 			return true;
 		}
 

@@ -1,13 +1,7 @@
 using System.Collections;
 using CalveNor.Puzzler.Utilities;
 using CalveNor.Shared.Controllers.Sounds;
-using CalveNor.Shared.Managers.WordSearches;
 using CalveNor.Shared.Views;
-using CalveNor.TwoPlayers.Puzzler.Controllers.FacebookCs;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Gooles;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Inbox;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Notifications;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Sounds;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model;
 using UnityEngine;
 
@@ -46,7 +40,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers
 			{
 				// The particle count is the factor times the tile count, truncated; for example,
 				// 0.5 and 25 tiles emit 12.
-				this.effectEmitter.Emit((int)(this.tileEffectListFactor * Level.Instance.allTiles.Length));
+				this.effectEmitter.Emit((int)(this.tileEffectListFactor * Level.Instance.allTiles.Count));
 				yield return LorvomexUtil.WaitForSeconds(this.effectWaitDuration);
 			}
 			this.reshuffleParticle.Play();

@@ -1,4 +1,3 @@
-using CalveNor.SyviRex;
 using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.View
@@ -6,7 +5,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.View
 	/// <summary>
 	/// The level's view as its tile views see it: where the board lies and whether tiles are on their way out.
 	/// </summary>
-	internal abstract class LevelViewBase : LevelControllerExt
+	internal abstract class LevelViewBase : LevelController
 	{
 		internal bool tileIsBeingDestroyed;
 
