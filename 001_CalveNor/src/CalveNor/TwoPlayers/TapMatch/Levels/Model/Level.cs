@@ -154,6 +154,29 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
             this.UpdateAllTilesIsAccessible();
         }
 
+        // The tiles' views take their places again.
+        internal void UpdateTilePositions() {
+            foreach (Tile tile in this.allTiles) {
+                tile.TriggerUpdated();
+            }
+        }
+
+        /// <summary>
+        /// Accessibility worked out again for the tiles of the given layer, or of every layer (-1).
+        /// </summary>
+        internal void ResetAccessibleState(int layerIndex = -1) {
+            foreach (Tile tile in this.allTiles.Where(t => layerIndex == -1 || t.layer.index == layerIndex)) {
+                tile.ComputeIsAccessible();
+            }
+            this.accessibleTiles = this.remainingTiles.Where(t => t.isAccessible).ToList();
+        }
+
+        internal void ComputeBlockedIconNumbers() {
+            foreach (Tile tile in this.remainingTiles) {
+                tile.ComputeBlockedIconNumbers();
+            }
+        }
+
         internal void UpdateAllTilesIsAccessible() {
             foreach (Tile tile in this.allTiles) {
                 tile.ComputeIsAccessible();

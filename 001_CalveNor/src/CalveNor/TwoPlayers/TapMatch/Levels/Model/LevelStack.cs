@@ -20,6 +20,18 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 
 			internal List<TileState> solvedStates = new List<TileState>();
 
+			// The layer the tray stood on when the tile came; the particles its coming and its undoing played.
+			internal int layerIndex;
+
+			internal UnityEngine.ParticleSystem stackedParticle;
+
+			internal UnityEngine.ParticleSystem stackRedoneParticle;
+
+			// Locks the step opened and tiles nested in the taken one that it freed.
+			internal List<TileState> lockStates = new List<TileState>();
+
+			internal List<TileState> nestedStates = new List<TileState>();
+
 			internal class TileState
 			{
 				internal Tile tile;

@@ -14,7 +14,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 
 		internal int requiredSolveCount;
 
-		private HashSet<int> _blockedIconNumbers;
+		private HashSet<int> _blockedIconNumbers = new HashSet<int>();
 
 		internal int initialzeIndex;
 

@@ -5,6 +5,33 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 	/// </summary>
 	internal class Tile_Variety : Tile
 	{
+		// A tile that changed its icon (isTypeChange) goes back to its rest kind; -1: it has none.
+		internal Variety variety = new Variety { restKind = -1 };
+
+		internal bool isTypeChange;
+
+		// The icon's renderer on the tile's view.
+		internal UnityEngine.SpriteRenderer spriteRenderer
+		{
+			get
+			{
+				return this.transform != null ? this.transform.GetComponentInChildren<UnityEngine.SpriteRenderer>() : null;
+			}
+		}
+
+		internal void ResetColor()
+		{
+			if (this.spriteRenderer != null)
+			{
+				this.spriteRenderer.color = UnityEngine.Color.white;
+			}
+		}
+
+		internal class Variety
+		{
+			internal int restKind;
+		}
+
 		internal override void ComputeIsAccessible()
 		{
 			int layerIndex = this.level.GetLayerIndex(this.layer);
@@ -21,5 +48,14 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 			base.ComputeIsAccessible();
 			this.isAccessible = this.isAccessible && !this.isLocked;
 		}
+	}
+
+	// Icon tiles told apart by their colour, or by their shape.
+	internal class Tile_Color : Tile_Variety
+	{
+	}
+
+	internal class Tile_Polygon : Tile_Variety
+	{
 	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using CalveNor.Shared.Views;
 using UnityEngine;
 
@@ -22,6 +24,28 @@ namespace CalveNor.Puzzler.Utilities
 		internal static WaitForSeconds WaitForSeconds(float seconds)
 		{
 			return new WaitForSeconds(seconds);
+		}
+	}
+
+	internal static class DictionaryExtensions
+	{
+		internal static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> map, TKey key, TValue fallback)
+		{
+			return map.TryGetValue(key, out TValue value) ? value : fallback;
+		}
+	}
+
+	internal static class EaseCurve
+	{
+		// Calls back with the eased time, 0 to 1, each frame over the duration.
+		internal static IEnumerator CallBack(Action<float> callBack, float duration)
+		{
+			for (float time = 0f; time < duration; time += Time.deltaTime)
+			{
+				callBack(Mathf.SmoothStep(0f, 1f, time / duration));
+				yield return null;
+			}
+			callBack(1f);
 		}
 	}
 }
