@@ -46,5 +46,68 @@ namespace CalveNor.TwoPlayers.TapMatch
 				return LevelController.Instance;
 			}
 		}
+
+		internal int CurrentLevel
+		{
+			get
+			{
+				return LevelController.Instance.level;
+			}
+		}
+
+		internal int Chapter
+		{
+			get
+			{
+				return LevelController.Instance.Level.chapter.Number;
+			}
+		}
+	}
+}
+
+namespace CalveNor.TwoPlayers.TapMatch
+{
+	// Analytics events: logged, nothing is sent.
+	internal class Analytics
+	{
+		internal static readonly Analytics Instance = new Analytics();
+
+		internal void LogStackTile(int level, int chapter, string mode)
+		{
+			UnityEngine.Debug.Log("Analytics stack tile: level " + level + ", chapter " + chapter + ", " + mode);
+		}
+
+		internal void LogUseStackTileByPower(int level, int chapter)
+		{
+			UnityEngine.Debug.Log("Analytics stack tile by power: level " + level + ", chapter " + chapter);
+		}
+	}
+
+	internal class RetentionManager
+	{
+		internal static readonly RetentionManager Instance = new RetentionManager();
+
+		// This app has no challenge mode.
+		internal bool InChallengeMode()
+		{
+			return false;
+		}
+	}
+
+	/// <summary>
+	/// A loading shown while a step plays: the level takes no input until it is disposed.
+	/// </summary>
+	internal class LightLoadingController : System.IDisposable
+	{
+		internal static LightLoadingController CreateFake()
+		{
+			LevelController.Instance.BlockInput(true);
+			return new LightLoadingController();
+		}
+
+		public void Dispose()
+		{
+			LevelController.Instance.BlockInput(false);
+		}
 	}
 }

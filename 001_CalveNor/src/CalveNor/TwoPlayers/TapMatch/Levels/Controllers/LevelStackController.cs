@@ -3,21 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using CalveNor.Puzzler.Utilities;
-using CalveNor.Shared.Controllers.Memories;
 using CalveNor.Shared.Controllers.Sounds;
-using CalveNor.Shared.Controllers.Toasts;
-using CalveNor.Shared.Controllers.Transitions;
 using CalveNor.Shared.Managers.Particles;
-using CalveNor.Shared.Managers.Translations;
 using CalveNor.Shared.Views;
-using CalveNor.TwoPlayers.Puzzler.Controllers.FacebookCs;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Gooles;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Inbox;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Notifications;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Sounds;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model;
-using CalveNor.TwoPlayers.TapMatch.Menus.Controllers.Binders;
-using CalveNor.TwoPlayers.TapMatch.Screens.FriendBattle.Messages;
 using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers

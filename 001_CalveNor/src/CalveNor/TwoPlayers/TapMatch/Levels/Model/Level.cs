@@ -54,6 +54,12 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         static LevelsLevelJson[] levelsLevelJsons;
         internal static int AMOUNT { get { return Level.GetLevelsLevelJsons().Length; } }
         internal Chapter chapter;
+        // -1 outside the Complete power's run; isCompleteBlockGameMode while it runs.
+        internal int completeBlockSteps = -1;
+        internal bool isCompleteBlockGameMode;
+        internal Level level { get { return this; } }
+        internal HashSet<Tile> tiles { get { return this.allTiles; } }
+        internal HashSet<Tile> accessibleTileSet { get { return new HashSet<Tile>(this.accessibleTiles); } }
         /// <summary>
         /// The level being played: the last one loaded.
         /// </summary>
@@ -175,6 +181,10 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
             foreach (Tile tile in this.remainingTiles) {
                 tile.ComputeBlockedIconNumbers();
             }
+        }
+
+        internal void UpdateAccessibleState() {
+            this.UpdateAllTilesIsAccessible();
         }
 
         internal void UpdateAllTilesIsAccessible() {

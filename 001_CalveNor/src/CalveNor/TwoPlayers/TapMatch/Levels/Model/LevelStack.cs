@@ -12,6 +12,26 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 
 		internal readonly List<Entry> entries = new List<Entry>();
 
+		// The layer the tray stands on.
+		internal int layerIndex;
+
+		/// <summary>
+		/// Records a step for the Back power: where the tile came from, what it solved, opened and freed.
+		/// </summary>
+		internal Entry Push(int layerIndex, int stackLayerIndex, Tile stackedTile, List<Entry.TileState> solvedStates, List<Entry.TileState> lockStates, List<Entry.TileState> nestedStates, Tile solvedTile, UnityEngine.ParticleSystem stackedParticle, UnityEngine.ParticleSystem stackRedoneParticle, Entry previous)
+		{
+			Entry entry = new Entry { layerIndex = layerIndex, stackLayerIndex = stackLayerIndex, stackedTile = stackedTile, stackedParticle = stackedParticle, stackRedoneParticle = stackRedoneParticle };
+			entry.solvedStates = solvedStates ?? entry.solvedStates;
+			entry.lockStates = lockStates ?? entry.lockStates;
+			entry.nestedStates = nestedStates ?? entry.nestedStates;
+			if (solvedTile != null)
+			{
+				entry.solvedStates.Add(new Entry.TileState { tile = solvedTile, layerIndex = solvedTile.layer.index });
+			}
+			this.entries.Add(entry);
+			return entry;
+		}
+
 		internal class Entry
 		{
 			internal Tile stackedTile;

@@ -35,6 +35,23 @@ namespace CalveNor.Puzzler.Utilities
 		}
 	}
 
+	internal static class EnumerableExtensions
+	{
+		// The first of these, or else the first of the others; default when both are empty.
+		internal static T OrElse<T>(this IEnumerable<T> items, IEnumerable<T> others)
+		{
+			foreach (T item in items)
+			{
+				return item;
+			}
+			foreach (T item in others)
+			{
+				return item;
+			}
+			return default(T);
+		}
+	}
+
 	internal static class EaseCurve
 	{
 		// Calls back with the eased time, 0 to 1, each frame over the duration.
@@ -69,6 +86,22 @@ namespace CalveNor.Shared.Controllers.Sounds
 		internal void SpawnShotOneBasicSoundEffect(AudioClip clip, float volume)
 		{
 			this.audioSource.PlayOneShot(clip, volume);
+		}
+	}
+}
+
+namespace CalveNor.Shared.Managers.Particles
+{
+	// The particles' shared parameters; the "show" value is read by the particles spawned after it is set.
+	internal class ParticleController
+	{
+		internal static readonly ParticleController Instance = new ParticleController();
+
+		internal string showParamValue;
+
+		internal void SetShowParamValue(string value)
+		{
+			this.showParamValue = value;
 		}
 	}
 }
