@@ -24,20 +24,14 @@ namespace CalveNor.TwoPlayers.TapMatch
 		}
 	}
 
-	// The one component of its type, made on first use when no scene holds one.
-	internal static class MonoBehaviorSingleton<T> where T : MonoBehaviour
+	// The one component of its type, as Singleton finds or makes it.
+	internal static class MonoBehaviorSingleton<T> where T : Component
 	{
-		private static T instance;
-
 		internal static T Instance
 		{
 			get
 			{
-				if (instance == null)
-				{
-					instance = UnityEngine.Object.FindObjectOfType<T>() ?? new GameObject(typeof(T).Name).AddComponent<T>();
-				}
-				return instance;
+				return Singleton<T>.Instance;
 			}
 		}
 	}
