@@ -26,11 +26,31 @@ namespace CalveNor.TwoPlayers.TapMatch
 
 		internal GameType gameType;
 
+		internal readonly LevelTransition transition = new LevelTransition();
+
+		// Tiles still on their way somewhere.
+		internal virtual bool isAnimating
+		{
+			get
+			{
+				return false;
+			}
+		}
+
 		internal abstract Level Level { get; }
 
 		internal void BlockInput(bool block)
 		{
 			this.inputBlocked = block;
+		}
+
+		// Ends the level won, unless it has ended already.
+		internal void FinishLevel()
+		{
+			if (!this.ended)
+			{
+				this.Victory();
+			}
 		}
 	}
 
@@ -53,6 +73,12 @@ namespace CalveNor.TwoPlayers.TapMatch
 			{
 				return LevelController.Instance.level;
 			}
+		}
+
+		// rated: the rate-app request was shown first.
+		internal void FinishLevel(bool rated)
+		{
+			LevelController.Instance.FinishLevel();
 		}
 
 		internal int Chapter

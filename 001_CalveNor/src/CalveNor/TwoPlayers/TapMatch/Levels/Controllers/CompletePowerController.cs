@@ -4,21 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using CalveNor.Puzzler.Achievement;
 using CalveNor.Puzzler.Utilities;
-using CalveNor.Shared.Controllers.Languages;
-using CalveNor.Shared.Controllers.Memories;
 using CalveNor.Shared.Controllers.Sounds;
-using CalveNor.Shared.Controllers.Transitions;
-using CalveNor.Shared.Managers.Languages;
-using CalveNor.Shared.Managers.WordSearches;
 using CalveNor.Shared.Views;
-using CalveNor.TwoPlayers.Puzzler.Controllers.FacebookCs;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Gooles;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Inbox;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Notifications;
-using CalveNor.TwoPlayers.Puzzler.Controllers.Sounds;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model;
-using CalveNor.TwoPlayers.TapMatch.Menus.Controllers.Levels;
-using CalveNor.TwoPlayers.TapMatch.Screens.Levels;
 using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers

@@ -78,7 +78,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal Level(LevelJson levelJson) {
             Level.Instance = this;
             this.levelJson = levelJson;
-            this.stack = new LevelStack();
+            this.stack = new LevelStack { level = this };
             this.layers = new List<Layer>();
             this.allTiles = new HashSet<Tile>();
             this.remainingTiles = new List<Tile>();
@@ -181,6 +181,22 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
             foreach (Tile tile in this.remainingTiles) {
                 tile.ComputeBlockedIconNumbers();
             }
+        }
+
+        /// <summary>
+        /// A new tile on top of the board like the given level's first one: its icon, at its place.
+        /// </summary>
+        internal Tile GenerateTile(Level source) {
+            Tile model = source.allTiles.First();
+            Tile tile = new Tile_Variety { level = this, iconNumber = model.iconNumber, name = "Tile0_" + model.x + "_" + model.y + "_" + this.allTiles.Count, initialzeIndex = model.x };
+            this.layers[0].allTiles.Add(tile);
+            this.allTiles.Add(tile);
+            this.remainingTiles.Add(tile);
+            tile.layer = this.layers[0];
+            tile.y = model.y;
+            tile.Reset();
+            this.UpdateAllTilesIsAccessible();
+            return tile;
         }
 
         internal void UpdateAccessibleState() {

@@ -15,6 +15,8 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 		// The layer the tray stands on.
 		internal int layerIndex;
 
+		internal Level level;
+
 		/// <summary>
 		/// Records a step for the Back power: where the tile came from, what it solved, opened and freed.
 		/// </summary>

@@ -81,6 +81,12 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 			this.Reset();
 		}
 
+		// The tag the tile's sounds are found by.
+		internal string SoundTag()
+		{
+			return "icon" + this.iconNumber;
+		}
+
 		internal bool IsHole()
 		{
 			return this is TileHole;

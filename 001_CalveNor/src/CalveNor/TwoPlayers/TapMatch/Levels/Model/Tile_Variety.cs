@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 {
 	/// <summary>
@@ -9,6 +12,18 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 		internal Variety variety = new Variety { restKind = -1 };
 
 		internal bool isTypeChange;
+
+		// The lock tile holding this one, if any.
+		internal Tile parent;
+
+		// Taken off the board without being solved.
+		internal void ForceRemove()
+		{
+			if (!this.removed)
+			{
+				this.removed = true;
+			}
+		}
 
 		// The icon's renderer on the tile's view.
 		internal UnityEngine.SpriteRenderer spriteRenderer
@@ -57,5 +72,25 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 
 	internal class Tile_Polygon : Tile_Variety
 	{
+	}
+
+	// A block: solved first by the Complete power.
+	internal class Tile_Block : Tile_Variety
+	{
+	}
+
+	// A lock: it holds the tiles whose parent it is until it opens.
+	internal class Tile_Lock : Tile_Variety
+	{
+		internal void listSurroundingTilesByLockTileId(ref List<Tile_Variety> tiles)
+		{
+			foreach (Tile_Variety tile in this.level.allTiles.OfType<Tile_Variety>())
+			{
+				if (tile.parent == this && !tiles.Contains(tile))
+				{
+					tiles.Add(tile);
+				}
+			}
+		}
 	}
 }

@@ -18,6 +18,14 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.View
 		[SerializeField]
 		internal float tileHalfSize;
 
+		internal override bool isAnimating
+		{
+			get
+			{
+				return this.tileIsBeingDestroyed || this.destroyingPowerImpactedTiles;
+			}
+		}
+
 		internal abstract void TileTapped(TileView tileView);
 	}
 }

@@ -87,6 +87,14 @@ namespace CalveNor.Shared.Controllers.Sounds
 		{
 			this.audioSource.PlayOneShot(clip, volume);
 		}
+
+		internal void PlayVictorySoundEffect(List<AudioClip> clips)
+		{
+			if (clips.Count > 0)
+			{
+				this.audioSource.PlayOneShot(clips[UnityEngine.Random.Range(0, clips.Count)]);
+			}
+		}
 	}
 }
 
