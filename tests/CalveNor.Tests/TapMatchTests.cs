@@ -97,6 +97,16 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void LevelsFollowTheirChaptersAndStartAgainAfterTheLast()
+		{
+			Level third = Level.FindByNumber(LevelBase.Type.STANDARD, 3);
+			Assert.Equal("2-01", third.path);
+			Assert.Equal(2, third.chapter.Number);
+			Assert.Equal(10, third.remainingTiles.Min(t => t.iconNumber));
+			Assert.Equal("1-01", Level.FindByNumber(LevelBase.Type.STANDARD, 4).path);
+		}
+
+		[Fact]
 		public void CoveredTileWaitsUntilTheTileAboveIsTakenThenATripleClearsTheBoardToAWin()
 		{
 			Level level = NewLevel(7, new[] { ".0" }, new[] { "0.0" });
