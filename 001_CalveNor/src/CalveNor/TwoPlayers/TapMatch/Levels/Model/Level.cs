@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CalveNor.TwoPlayers.TapMatch.Levels.Model.Jsons;
+using Newtonsoft.Json;
+using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
-    internal class Level {
+    internal class Level : LevelBase {
         internal const int ICON_NUMBERS_COUNT = 20;
         internal const int WIDTH = 9;
         internal const int HEIGHT = 11;
@@ -44,17 +46,39 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal int initialTriplesCount;
         internal LevelInitializer levelInitializer;
         internal bool debugInfo;
-        internal static Random Random = new Random();
+        internal static System.Random Random = new System.Random();
+        internal const int AMOUNT_OF_STARS = 3;
+        /// <summary>
+        /// The levels of LevelsV4.json by their chapter and position: level number n is entry n - 1.
+        /// </summary>
+        static LevelsLevelJson[] levelsLevelJsons;
+        internal static int AMOUNT { get { return Level.GetLevelsLevelJsons().Length; } }
+        internal Chapter chapter;
+        // -1 outside the Complete power's run; isCompleteBlockGameMode while it runs.
+        internal int completeBlockSteps = -1;
+        internal bool isCompleteBlockGameMode;
+        internal Level level { get { return this; } }
+        internal HashSet<Tile> tiles { get { return this.allTiles; } }
+        internal HashSet<Tile> accessibleTileSet { get { return new HashSet<Tile>(this.accessibleTiles); } }
+        /// <summary>
+        /// The level being played: the last one loaded.
+        /// </summary>
+        internal static Level Instance;
+        internal Type type;
 
         internal int MaxStackSize { get { return this.levelJson.initializeStackSize; } }
+        internal List<Tile> Tiles { get { return this.allTiles.ToList(); } }
+        internal IEnumerable<Tile> TilesMatrix { get { return this.allTiles; } }
+        internal int TilesFullCount { get { return this.initialRemainingTilesCount; } }
 
         /// <summary>
         /// Layer 0 lies on top. In a row '.' is no tile and any other character is the tile's icon
         /// number (0-9, then a-j), at x = column and y = row counted in half tiles.
         /// </summary>
         internal Level(LevelJson levelJson) {
+            Level.Instance = this;
             this.levelJson = levelJson;
-            this.stack = new LevelStack();
+            this.stack = new LevelStack { level = this };
             this.layers = new List<Layer>();
             this.allTiles = new HashSet<Tile>();
             this.remainingTiles = new List<Tile>();
@@ -91,6 +115,23 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
             this.state = State.Running;
         }
 
+        static LevelsLevelJson[] GetLevelsLevelJsons() {
+            return levelsLevelJsons = levelsLevelJsons ?? JsonConvert.DeserializeObject<LevelsJson>(Resources.Load<TextAsset>("TapMatch/LevelsV4").text).levels
+                .OrderBy(l => l.chapter).ThenBy(l => l.position).ToArray();
+        }
+
+        /// <summary>
+        /// Reads the level of the given number from its json; after the last level the first comes again.
+        /// </summary>
+        internal static Level FindByNumber(Type type, int number) {
+            LevelsLevelJson levelsLevelJson = Level.GetLevelsLevelJsons()[(number - 1) % Level.AMOUNT];
+            Level level = new Level(JsonConvert.DeserializeObject<LevelJson>(Resources.Load<TextAsset>("TapMatch/" + levelsLevelJson.path).text));
+            level.type = type;
+            level.path = levelsLevelJson.path;
+            level.chapter = Chapter.chaptersByNumber[int.Parse(levelsLevelJson.chapter.Replace("CHAPTER_", ""))];
+            return level;
+        }
+
         /// <summary>
         /// The tiles of the given layer and of all layers above it, top layer first.
         /// </summary>
@@ -116,6 +157,49 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
             } else if (!this.remainingTiles.Contains(tile)) {
                 this.remainingTiles.Add(tile);
             }
+            this.UpdateAllTilesIsAccessible();
+        }
+
+        // The tiles' views take their places again.
+        internal void UpdateTilePositions() {
+            foreach (Tile tile in this.allTiles) {
+                tile.TriggerUpdated();
+            }
+        }
+
+        /// <summary>
+        /// Accessibility worked out again for the tiles of the given layer, or of every layer (-1).
+        /// </summary>
+        internal void ResetAccessibleState(int layerIndex = -1) {
+            foreach (Tile tile in this.allTiles.Where(t => layerIndex == -1 || t.layer.index == layerIndex)) {
+                tile.ComputeIsAccessible();
+            }
+            this.accessibleTiles = this.remainingTiles.Where(t => t.isAccessible).ToList();
+        }
+
+        internal void ComputeBlockedIconNumbers() {
+            foreach (Tile tile in this.remainingTiles) {
+                tile.ComputeBlockedIconNumbers();
+            }
+        }
+
+        /// <summary>
+        /// A new tile on top of the board like the given level's first one: its icon, at its place.
+        /// </summary>
+        internal Tile GenerateTile(Level source) {
+            Tile model = source.allTiles.First();
+            Tile tile = new Tile_Variety { level = this, iconNumber = model.iconNumber, name = "Tile0_" + model.x + "_" + model.y + "_" + this.allTiles.Count, initialzeIndex = model.x };
+            this.layers[0].allTiles.Add(tile);
+            this.allTiles.Add(tile);
+            this.remainingTiles.Add(tile);
+            tile.layer = this.layers[0];
+            tile.y = model.y;
+            tile.Reset();
+            this.UpdateAllTilesIsAccessible();
+            return tile;
+        }
+
+        internal void UpdateAccessibleState() {
             this.UpdateAllTilesIsAccessible();
         }
 
@@ -197,6 +281,9 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
         internal void Complete() {
             foreach (Tile tile in this.remainingTiles.ToList()) {
                 tile.removed = true;
+                tile.solved = true;
+            }
+            foreach (Tile tile in this.stack.tiles) {
                 tile.solved = true;
             }
             this.stack.tiles.Clear();

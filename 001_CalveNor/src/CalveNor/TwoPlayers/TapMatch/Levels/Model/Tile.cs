@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 {
-	internal class Tile
+	internal partial class Tile
 	{
 		internal int iconNumber;
 
@@ -14,7 +14,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
 
 		internal int requiredSolveCount;
 
-		private HashSet<int> _blockedIconNumbers;
+		private HashSet<int> _blockedIconNumbers = new HashSet<int>();
 
 		internal int initialzeIndex;
 
