@@ -30,14 +30,14 @@ namespace CalveNor.Scenes
 			GameObject root = new GameObject("battleship");
 			root.AddComponent<AtmosRef>();
 			ControllerBattleship controller = root.AddComponent<ControllerBattleship>();
-			GameObject camera = Child(root, "Camera", new Vector3(540f, 960f, -10f));
+			GameObject camera = Make.Child(root, "Camera", new Vector3(540f, 960f, -10f));
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>().orthographic = true;
 			Set(controller, "_difficultySettings", new BattleshipDifficultySettings { CellSize = CellSize });
 			Set(controller, "_boardContainers", new List<Transform> { Board(root, "BoardRed", 500f), Board(root, "BoardBlue", 1450f) });
-			Set(controller, "_music", Child(root, "Music", Vector3.zero));
+			Set(controller, "_music", Make.Child(root, "Music", Vector3.zero));
 
-			GameObject templates = Child(root, "Templates", Vector3.zero);
+			GameObject templates = Make.Child(root, "Templates", Vector3.zero);
 			templates.SetActive(false);
 			Set(controller, "_cellPrefab", Cell(templates));
 			List<BattleshipShip> ships = new List<BattleshipShip>();
@@ -60,15 +60,15 @@ namespace CalveNor.Scenes
 
 		static Transform Board(GameObject root, string name, float y)
 		{
-			GameObject board = Child(root, name, new Vector3(540f + CellSize / 2f, y));
+			GameObject board = Make.Child(root, name, new Vector3(540f + CellSize / 2f, y));
 			foreach (string part in new[] { "Board", "Mask" })
-				Child(board, part, Vector3.zero).AddComponent<SpriteRenderer>().sprite = Sprite("battleship_" + part);
+				Make.Child(board, part, Vector3.zero).AddComponent<SpriteRenderer>().sprite = Sprite("battleship_" + part);
 			return board.transform;
 		}
 
 		static BattleshipCell Cell(GameObject templates)
 		{
-			GameObject go = Child(templates, "Cell", Vector3.zero);
+			GameObject go = Make.Child(templates, "Cell", Vector3.zero);
 			BattleshipCell cell = go.AddComponent<BattleshipCell>();
 			Set(cell, "_spriteRenderer", Renderer(go, "battleship_cell"));
 			go.GetComponent<SpriteRenderer>().sprite = UnityEngine.Sprite.Create(null, new Rect(0f, 0f, CellSize, CellSize), new Vector2(0.5f, 0.5f), 1f);
@@ -83,13 +83,13 @@ namespace CalveNor.Scenes
 			touchable.dragDistanceThreshold = 0.005f;
 			touchable.onRelease.AddPersistentListener(cell, "OnTouch");
 			Set(cell, "_touchable", touchable);
-			GameObject mark = Child(go, "HitMark", Vector3.zero);
+			GameObject mark = Make.Child(go, "HitMark", Vector3.zero);
 			Set(cell, "_hitMark", Renderer(mark, "battleship_hitMark"));
 			mark.GetComponent<SpriteRenderer>().enabled = false;
 			Set(cell, "_hitMarkTransition", mark.AddComponent<Transizione>());
-			Set(cell, "_hitMarkFire", Child(go, "Fire", Vector3.zero).AddComponent<ParticleSystem>());
-			Set(cell, "_hitMarkSmoke", Child(go, "Smoke", Vector3.zero).AddComponent<ParticleSystem>());
-			GameObject sink = Child(go, "Sink", Vector3.zero);
+			Set(cell, "_hitMarkFire", Make.Child(go, "Fire", Vector3.zero).AddComponent<ParticleSystem>());
+			Set(cell, "_hitMarkSmoke", Make.Child(go, "Smoke", Vector3.zero).AddComponent<ParticleSystem>());
+			GameObject sink = Make.Child(go, "Sink", Vector3.zero);
 			sink.SetActive(false);
 			Set(cell, "_shipSinkEffect", sink);
 			return cell;
@@ -97,11 +97,11 @@ namespace CalveNor.Scenes
 
 		static BattleshipShip Ship(GameObject templates, int id, int size)
 		{
-			GameObject go = Child(templates, "Ship" + id, Vector3.zero);
+			GameObject go = Make.Child(templates, "Ship" + id, Vector3.zero);
 			BattleshipShip ship = go.AddComponent<BattleshipShip>();
 			Set(ship, "_size", (float)size);
 			Set(ship, "_id", id);
-			GameObject graphics = Child(go, "Graphics", Vector3.zero);
+			GameObject graphics = Make.Child(go, "Graphics", Vector3.zero);
 			Set(ship, "_graphicsContainer", graphics.transform);
 			Set(ship, "_graphics", Renderer(graphics, "battleship_ship" + size));
 			Set(ship, "_transition", go.AddComponent<Transizione>());
@@ -149,7 +149,7 @@ namespace CalveNor.Scenes
 		/// <summary>A ship waiting to be dragged onto the board ("ShipN" under the player's Ships).</summary>
 		static void Piece(GameObject parent, BattleshipShip ship)
 		{
-			GameObject go = Child(parent, "Ship" + ship.Id, parent.transform.position);
+			GameObject go = Make.Child(parent, "Ship" + ship.Id, parent.transform.position);
 			// The touch first: its press and moves reach the ship before the ship's own Update follows them.
 			Touchable touchable = go.AddComponent<Touchable>();
 			touchable.layerMask = ~0;
@@ -161,7 +161,7 @@ namespace CalveNor.Scenes
 			Set(piece, "_collider", collider);
 			Set(piece, "_transition", go.AddComponent<Transizione>());
 			Set(piece, "_standbySize", 0.5f);
-			GameObject graphics = Child(go, "Graphics", go.transform.position);
+			GameObject graphics = Make.Child(go, "Graphics", go.transform.position);
 			Renderer(graphics, "battleship_ship" + ship.Size);
 			graphics.AddComponent<SortingGroup>();
 
@@ -217,12 +217,5 @@ namespace CalveNor.Scenes
 			return renderer;
 		}
 
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
-		}
 	}
 }

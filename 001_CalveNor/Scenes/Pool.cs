@@ -30,11 +30,11 @@ namespace CalveNor.Scenes
 			root.AddComponent<AtmosRef>();
 			ControllerPool c = root.AddComponent<ControllerPool>();
 			c.differenceOfScoreForExtremeDifficulty = 3;
-			c.mainCamera = Child(root, "Camera", new Vector3(0f, 0f, -10f)).AddComponent<Camera>();
+			c.mainCamera = Make.Child(root, "Camera", new Vector3(0f, 0f, -10f)).AddComponent<Camera>();
 			c.suonoPallaInBuca = Clip("pool_pocket");
 			c.layerMaskTraiettoria = ~0;
 
-			GameObject table = Child(root, "Tavolo", Vector3.zero);
+			GameObject table = Make.Child(root, "Tavolo", Vector3.zero);
 			c.containerTavollo = table.transform;
 			BoxCollider2D felt = table.AddComponent<BoxCollider2D>();
 			felt.size = new Vector2(6f, 10f);
@@ -52,12 +52,12 @@ namespace CalveNor.Scenes
 			Cushion(table, "SpondaOvest", new Vector3(-3.5f, 0f), new Vector2(1f, 12f), bounce);
 			Cushion(table, "SpondaEst", new Vector3(3.5f, 0f), new Vector2(1f, 12f), bounce);
 
-			GameObject pockets = Child(root, "Buche", Vector3.zero);
+			GameObject pockets = Make.Child(root, "Buche", Vector3.zero);
 			c.pockets = new List<BilliardPocket>();
 			Vector3[] spots = { new Vector3(-3f, -5f), new Vector3(3f, -5f), new Vector3(-3f, 0f), new Vector3(3f, 0f), new Vector3(-3f, 5f), new Vector3(3f, 5f) };
 			for (int i = 0; i < spots.Length; i++)
 			{
-				GameObject go = Child(pockets, "Buca" + i, spots[i]);
+				GameObject go = Make.Child(pockets, "Buca" + i, spots[i]);
 				CircleCollider2D hole = go.AddComponent<CircleCollider2D>();
 				hole.radius = 0.35f;
 				hole.isTrigger = true;
@@ -67,7 +67,7 @@ namespace CalveNor.Scenes
 			}
 			c.currentPocket = c.pockets[0];
 
-			GameObject balls = Child(root, "Palline", Vector3.zero);
+			GameObject balls = Make.Child(root, "Palline", Vector3.zero);
 			c.containerPalline = balls.transform;
 			Ball<BilliardWhite>(balls, "White", BilliardType.White, new Vector3(0f, -3f), bounce);
 			Ball<Billiard>(balls, "Black", BilliardType.Black, new Vector3(0f, 2f), bounce);
@@ -78,24 +78,24 @@ namespace CalveNor.Scenes
 				Ball<Billiard>(balls, "Red" + i, BilliardType.Red, reds[i], bounce);
 				Ball<Billiard>(balls, "Blue" + i, BilliardType.Blue, blues[i], bounce);
 			}
-			c.triggerPallaBianca = Child(root, "TriggerPallaBianca", new Vector3(0f, -3f)).transform;
-			GameObject ghost = Child(root, "Previsualizzazione", new Vector3(0f, -3f));
+			c.triggerPallaBianca = Make.Child(root, "TriggerPallaBianca", new Vector3(0f, -3f)).transform;
+			GameObject ghost = Make.Child(root, "Previsualizzazione", new Vector3(0f, -3f));
 			ghost.transform.localScale = Vector3.one * 0.5f;
 			c.billiardPrevisualization = ghost.AddComponent<Billiard>();
 			c.billiardPrevisualization.billiardType = BilliardType.White;
 			c.inputLine = Line(root, "InputLine");
 			c.trajectoryLine = Line(root, "TrajectoryLine");
 
-			GameObject ui = Child(root, "UI", Vector3.zero);
+			GameObject ui = Make.Child(root, "UI", Vector3.zero);
 			c.pocketOutcome = Text(ui, "PocketOutcome", "");
 			c.pocketResultText = Text(ui, "PocketResult", "");
-			c.currentInputFeedback = Child(ui, "InputFeedback", new Vector3(0f, -3f)).AddComponent<InputFeedback>();
-			AdvancedNotificationsManager notifications = Child(ui, "Notification", Vector3.zero).AddComponent<AdvancedNotificationsManager>();
+			c.currentInputFeedback = Make.Child(ui, "InputFeedback", new Vector3(0f, -3f)).AddComponent<InputFeedback>();
+			AdvancedNotificationsManager notifications = Make.Child(ui, "Notification", Vector3.zero).AddComponent<AdvancedNotificationsManager>();
 			notifications.text = Text(notifications.gameObject, "Text", "");
 			notifications.messages.Add(new AdvancedNotificationsMessage { description = "Tornerai giocherai alla roulette." });
 			notifications.gameObject.SetActive(false);
 			c.advancedNotificationsManager = notifications;
-			PointManager points = Child(ui, "Points2v2", Vector3.zero).AddComponent<PointManager>();
+			PointManager points = Make.Child(ui, "Points2v2", Vector3.zero).AddComponent<PointManager>();
 			points.pointsA = Text(points.gameObject, "A", "");
 			points.pointsB = Text(points.gameObject, "B", "");
 			points.pointsA.gameObject.SetActive(false);
@@ -115,14 +115,14 @@ namespace CalveNor.Scenes
 
 		static void Cushion(GameObject table, string name, Vector3 at, Vector2 size, PhysicsMaterial2D material)
 		{
-			BoxCollider2D box = Child(table, name, at).AddComponent<BoxCollider2D>();
+			BoxCollider2D box = Make.Child(table, name, at).AddComponent<BoxCollider2D>();
 			box.size = size;
 			box.sharedMaterial = material;
 		}
 
 		static T Ball<T>(GameObject balls, string name, BilliardType type, Vector3 at, PhysicsMaterial2D material) where T : Billiard
 		{
-			GameObject go = Child(balls, name, at);
+			GameObject go = Make.Child(balls, name, at);
 			go.transform.localScale = Vector3.one * 0.5f;
 			Rigidbody2D body = go.AddComponent<Rigidbody2D>();
 			body.gravityScale = 0f;
@@ -131,30 +131,30 @@ namespace CalveNor.Scenes
 			go.AddComponent<CircleCollider2D>().radius = 0.5f;
 			T ball = go.AddComponent<T>();
 			ball.billiardType = type;
-			ball.shadow = Child(go, "Shadow", at);
-			ball.highlight = Child(go, "Highlight", at);
+			ball.shadow = Make.Child(go, "Shadow", at);
+			ball.highlight = Make.Child(go, "Highlight", at);
 			ball.highlight.SetActive(false);
 			return ball;
 		}
 
 		static T Seat<T>(GameObject root, string name, Player player, PlayerState state) where T : PoolPlayer
 		{
-			GameObject go = Child(root, name, Vector3.zero);
+			GameObject go = Make.Child(root, name, Vector3.zero);
 			T seat = go.AddComponent<T>();
 			seat.player = player;
 			seat.playerState = state;
 			seat.scoreText = Text(go, "Score", "");
-			seat.UI_Score = Child(go, "ScoreBar", Vector3.zero).AddComponent<Slider>();
-			seat.UI_PowerBar = Child(go, "PowerBar", Vector3.zero).AddComponent<Slider>();
+			seat.UI_Score = Make.Child(go, "ScoreBar", Vector3.zero).AddComponent<Slider>();
+			seat.UI_PowerBar = Make.Child(go, "PowerBar", Vector3.zero).AddComponent<Slider>();
 			seat.UI_PowerBar.value = 0.8f;
-			seat.Indicator = Child(go, "Indicator", Vector3.zero).AddComponent<PlayerIndicator>();
+			seat.Indicator = Make.Child(go, "Indicator", Vector3.zero).AddComponent<PlayerIndicator>();
 			seat.Indicator.player = player;
 			return seat;
 		}
 
 		static LineRenderer Line(GameObject root, string name)
 		{
-			LineRenderer line = Child(root, name, Vector3.zero).AddComponent<LineRenderer>();
+			LineRenderer line = Make.Child(root, name, Vector3.zero).AddComponent<LineRenderer>();
 			line.positionCount = 2;
 			line.gameObject.SetActive(false);
 			return line;
@@ -162,18 +162,11 @@ namespace CalveNor.Scenes
 
 		static TMP_Text Text(GameObject parent, string name, string text)
 		{
-			TextMeshProUGUI t = Child(parent, name, Vector3.zero).AddComponent<TextMeshProUGUI>();
+			TextMeshProUGUI t = Make.Child(parent, name, Vector3.zero).AddComponent<TextMeshProUGUI>();
 			t.text = text;
 			return t;
 		}
 
-		static GameObject Child(GameObject parent, string name, Vector3 at)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = at;
-			return go;
-		}
 
 		static AudioClip Clip(string name)
 		{

@@ -21,13 +21,6 @@ namespace CalveNor.Scenes
 		}
 
 
-		static GameObject Child(GameObject parent, string name, bool active = true)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.SetActive(active);
-			return go;
-		}
 
 		static GameObject BuildNode()
 		{
@@ -44,7 +37,7 @@ namespace CalveNor.Scenes
 			block.AddComponent<Canvas>();
 			Block b = block.AddComponent<Block>();
 			b.image = block.AddComponent<Image>();
-			b.text = Child(block, "Value").AddComponent<TextMeshProUGUI>();
+			b.text = Make.Child(block, "Value").AddComponent<TextMeshProUGUI>();
 			return block;
 		}
 
@@ -55,29 +48,29 @@ namespace CalveNor.Scenes
 
 			GameManager manager = root.AddComponent<GameManager>();
 			manager.soundSource = root.AddComponent<AudioSource>();
-			manager.uiPool = Child(root, "UI").transform;
+			manager.uiPool = Make.Child(root, "UI").transform;
 
 			Node nodePrefab = Resources.Load<GameObject>("Games/z048/Node").GetComponent<Node>();
 			Block blockPrefab = Resources.Load<GameObject>("Games/z048/Block").GetComponent<Block>();
 
-			GameObject undo = Child(root, "Undo");
+			GameObject undo = Make.Child(root, "Undo");
 			undo.AddComponent<Canvas>();
 			PowerButton undoButton = undo.AddComponent<PowerButton>();
 			undoButton.button = undo.AddComponent<JButton>();
 			undoButton.button.callback.onTap.evento = new UnityEngine.Events.UnityEvent();
 			undoButton.button.Activate(true);
 			undoButton.button.ActivateInteraction();
-			undoButton.numberValue = Child(undo, "Number").AddComponent<TextMeshProUGUI>();
-			undoButton.label = Child(undo, "Label").AddComponent<TextMeshProUGUI>();
+			undoButton.numberValue = Make.Child(undo, "Number").AddComponent<TextMeshProUGUI>();
+			undoButton.label = Make.Child(undo, "Label").AddComponent<TextMeshProUGUI>();
 			undoButton.label.text = "Undo";
-			undoButton.add = Child(undo, "Add");
-			undoButton.addNoVideo = Child(undo, "AddNoVideo", false);
-			undoButton.value = Child(undo, "Value");
-			undoButton.inactive = Child(undo, "Inactive", false);
-			Make.Set(undoButton, "powerIncreaseAnimation", Child(undo, "IncreaseAnimation"));
-			Make.Set(undoButton, "processing", Child(undo, "Processing").AddComponent<JTransition>());
+			undoButton.add = Make.Child(undo, "Add");
+			undoButton.addNoVideo = Make.Child(undo, "AddNoVideo", false);
+			undoButton.value = Make.Child(undo, "Value");
+			undoButton.inactive = Make.Child(undo, "Inactive", false);
+			Make.Set(undoButton, "powerIncreaseAnimation", Make.Child(undo, "IncreaseAnimation"));
+			Make.Set(undoButton, "processing", Make.Child(undo, "Processing").AddComponent<JTransition>());
 
-			GameObject particles = Child(root, "NewHighNumber");
+			GameObject particles = Make.Child(root, "NewHighNumber");
 			ParticleSystem newHigh = particles.AddComponent<ParticleSystem>();
 			particles.SetActive(false);
 
@@ -97,8 +90,8 @@ namespace CalveNor.Scenes
 			Make.Set(controller, "hardSettings", new Z048Controller.Settings { numUndos = 1, winScore = 10000 });
 			Make.Set(controller, "_nodePrefab", nodePrefab);
 			Make.Set(controller, "_blockPrefab", blockPrefab);
-			Make.Set(controller, "_winScreen", Child(root, "WinScreen", false));
-			Make.Set(controller, "_loseScreen", Child(root, "LoseScreen", false));
+			Make.Set(controller, "_winScreen", Make.Child(root, "WinScreen", false));
+			Make.Set(controller, "_loseScreen", Make.Child(root, "LoseScreen", false));
 			Make.Set(controller, "_undoButton", undoButton);
 			Make.Set(controller, "_travelTime", 0.05f);
 			Make.Set(controller, "_newPiecePopInTime", 0.05f);
