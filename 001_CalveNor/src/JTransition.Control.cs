@@ -23,12 +23,14 @@ public partial class JTransition
 			Disappear(true, beforeComplete);
 	}
 
-	public void Show(Action callback = null, ControlOptions options = ControlOptions.None)
+	// Returns the time the entry takes.
+	public float Show(Action callback = null, ControlOptions options = ControlOptions.None)
 	{
 		gameObject.SetActive(true);
 		if (options == ControlOptions.Instant)
 			callback?.Invoke();
 		else
 			Appear(callback);
+		return AppearingTime;
 	}
 }

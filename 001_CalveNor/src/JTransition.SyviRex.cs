@@ -44,13 +44,19 @@ public partial class JTransition
 	/// </summary>
 	public SmartButton SmartBtn;
 
-	// The transition as SyviRex code names it: Play takes it away; IsShown while it is up.
+	// The transition as SyviRex code names it: Play takes it away when it is up, else brings it in; IsShown while it is up.
 	public JTransition transition => this;
 	public bool IsShown => gameObject.activeSelf && !isDisappearing;
 
 	public void Play()
 	{
-		Disappear();
+		if (IsShown)
+		{
+			Disappear();
+			return;
+		}
+		gameObject.SetActive(true);
+		Appear(() => _events?.Invoke());
 	}
 
 	[System.Serializable]

@@ -1,4 +1,5 @@
 using CalveNor.NPlayers.Hearts.Core;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Rendering;
 
@@ -15,6 +16,10 @@ namespace CalveNor.NPlayers.Hearts
 		public HsCardId cellId => CardId;
 
 		public bool Revealed => face != null && face.activeSelf;
+
+		public Tween DoTransform(Vector3 position, float seconds) => transform.DOMove(position, seconds);
+
+		public Tween DoColor(Color color, float seconds) => GetComponentInChildren<SpriteRenderer>(true)?.DOColor(color, seconds);
 
 		public void FlipFace(bool revealed)
 		{

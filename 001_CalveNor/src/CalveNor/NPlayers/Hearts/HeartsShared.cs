@@ -339,7 +339,7 @@ namespace CalveNor.NPlayers.Hearts
             CardManager.Demolish();
         }
 
-        public void StartGame(Difficulty difficulty, HeartsAbHardConfig hardConfig, Action<HsGame> onRoundComplete = null)
+        public void StartGame(Difficulty difficulty, HeartsAbHardConfig? hardConfig, Action<HsGame> onRoundComplete = null)
         {
             // Hard with a config reports a level mapped by GameAnalyticsHelpers; every other case
             // reports the difficulty name.

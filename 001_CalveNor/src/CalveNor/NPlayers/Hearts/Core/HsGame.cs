@@ -42,6 +42,7 @@ namespace CalveNor.NPlayers.Hearts.Core
 		public HsCardId LastWinningCard => Round.CurrentTrick.CardId;
 		public HsPlayerId? MoonShotPlayerId => Round.MoonShotPlayer;
 		public bool GameOver => Players.Any(p => p.Score.Total >= Meta.TargetScore);
+		public HsScoreTable ScoreTable => new HsScoreTable(this);
 		public HsPlayerId Winner => Players.OrderBy(p => p.Score.Total).First().Identifier;
 		// The table's hands by seat; played cards name their hand from it.
 		public Func<HsPlayerId, Placements.HeartsPlayerHand> HandOf { get; set; }
@@ -86,7 +87,7 @@ namespace CalveNor.NPlayers.Hearts.Core
 		}
 
 		// The user's tap only chooses a legal card; playing that chosen card puts it in the trick.
-		public bool Play(HsCardId id, bool byUser, UnityEngine.MonoBehaviour hs)
+		public bool Play(HsCardId id, bool byUser, HeartsShared hs)
 		{
 			HsPlayerState player = Player(CurrentPlayer);
 			if (!CanPlay(player, id))
@@ -106,9 +107,9 @@ namespace CalveNor.NPlayers.Hearts.Core
 			return true;
 		}
 
-		public void UserSelectsCard(UnityEngine.MonoBehaviour hs, HsCardId id) => _userSelection = id;
+		public void UserSelectsCard(HeartsShared hs, HsCardId id) => _userSelection = id;
 
-		public HsCardId UserTakesTurn(UnityEngine.MonoBehaviour hs) => _userSelection;
+		public HsCardId UserTakesTurn(HeartsShared hs) => _userSelection;
 
 		public HsAiTurnResult AiTakeTurn()
 		{
@@ -126,7 +127,7 @@ namespace CalveNor.NPlayers.Hearts.Core
 			}
 		}
 
-		public void BeginCompletingRound(UnityEngine.MonoBehaviour hs) => StartNextTrick();
+		public void BeginCompletingRound(HeartsShared hs) => StartNextTrick();
 
 		// Adds the round's points to the totals (a moon shot gives the other three 26 each) and
 		// deals the next round unless a total reached the target; true when a round was dealt.
@@ -146,7 +147,7 @@ namespace CalveNor.NPlayers.Hearts.Core
 			return true;
 		}
 
-		public void UserPassingCards(UnityEngine.MonoBehaviour hs, HsPassCards selected)
+		public void UserPassingCards(HeartsShared hs, HsPassCards selected)
 		{
 			int shift = Round.PassRule == HsPassRule.PassLeft ? 1 : Round.PassRule == HsPassRule.PassRight ? 3 : 2;
 			List<HsCardId>[] passes = Players.Select(p => (p.Identifier == UserPlayerId ? selected : AIPlayer.PickPassCards(p, Round.PassRule)).Ids().ToList()).ToArray();

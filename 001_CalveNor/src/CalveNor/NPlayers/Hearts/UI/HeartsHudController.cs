@@ -15,7 +15,7 @@ namespace CalveNor.NPlayers.Hearts.UI
     /// Frames are looked up by seat, so every player id passed in has to be South, West, North or
     /// East.
     /// </summary>
-    public class HeartsHudController : MonoBehaviour
+    public partial class HeartsHudController : MonoBehaviour
     {
         /// <summary>
         /// Holds the heart-collect effects a player gathered during the round, which the tally
@@ -136,7 +136,7 @@ namespace CalveNor.NPlayers.Hearts.UI
             // The count is reset here, so TotalTrickResolutionTime reflects only the most recent
             // trick.
             _currentTrickCollectCount = 0;
-            var playerId = trick.Winner;
+            var playerId = trick.Winner.Value;
             foreach (var card in trick.Cards)
             {
                 if (card.CardId is HsCardId.Spade3 or HsCardId.Heart1)
@@ -291,7 +291,7 @@ namespace CalveNor.NPlayers.Hearts.UI
         /// of those run after the method returns, so the value returned holds only the time added
         /// synchronously.
         /// </summary>
-        public float FinishRoundPoints(HeartsScoreTable table, HsPlayerId? moonShotPlayer)
+        public float FinishRoundPoints(HsScoreTable table, HsPlayerId? moonShotPlayer)
         {
             var totalTime = 0f;
             Vector3[] smallScatter = {
@@ -490,7 +490,7 @@ namespace CalveNor.NPlayers.Hearts.UI
                 
                 var heart = HeartsCardPerimeter.Instance.GetCardAt(cardPos);
                 
-                var hsCard = heart.GetComponent<HsCard>();
+                var hsCard = heart.GetComponent<HeartsCard>();
                 var tween = hsCard.DoTransform(cardPos + Vector3.down * _scatterDistance, _delayBetweenRoundPoints);
                 var delay = 0.6f;
                 heart.transform.InvokeAfterDelay(delay, () => hsCard.DoColor(Color.white, delay));

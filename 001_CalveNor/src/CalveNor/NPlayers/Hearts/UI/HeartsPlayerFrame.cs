@@ -178,6 +178,8 @@ namespace CalveNor.NPlayers.Hearts.UI
 
 		private void Awake()
 		{
+			HeartTransform = heartsFrame.transform;
+			SpadeTransform = spadesFrame.transform;
 		}
 
 		/// <summary>

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace CalveNor.NPlayers.Hearts.UI
 {
 	using CalveNor.Shared.NPlayers;
-	public class HeartsPopup : MonoBehaviour
+	public partial class HeartsPopup : MonoBehaviour
 	{
 		[SerializeField]
 		private TMP_Text titleLabel;

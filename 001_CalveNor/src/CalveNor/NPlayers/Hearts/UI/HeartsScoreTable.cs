@@ -14,7 +14,7 @@ namespace CalveNor.NPlayers.Hearts.UI
     /// <summary>
     /// Score table content. Each row shows one player's round points and total.
     /// </summary>
-    public class HeartsScoreTable : HeartsPopupContent
+    public partial class HeartsScoreTable : HeartsPopupContent
     {
         [SerializeField] private HeartsScoreRow[] _rows;
         [SerializeField] private float _rankMoveDuration = 0.35f;
@@ -31,11 +31,16 @@ namespace CalveNor.NPlayers.Hearts.UI
 
         private void Awake()
         {
+            // Rows stand in seat order until a round's results rank them.
+            for (var i = 0; i < _rows.Length; i++) _rows[i].SetPlayer((HsPlayerId)i);
         }
 
         public void AnimateRowsToFinalRank()
         {
-            
+            foreach (var row in _rows)
+            {
+                row.transform.SetSiblingIndex(_results.First(r => r.PlayerId == row.PlayerId).NextRank);
+            }
         }
 
         // ── content hooks ──────────────────────────────────────────────────
@@ -74,10 +79,11 @@ namespace CalveNor.NPlayers.Hearts.UI
             }
         }
 
-        public float MoonshotResultsDuration => 0f;
+        public float MoonshotResultsDuration => _rows[0].ShowPointsForMoonshotDuration + _rows[0].HidePointsForMoonshotDuration;
 
         public void ShowMoonshotResults(HsPlayerId moonshotPlayer)
         {
+            RowFor(moonshotPlayer).ShowPointsForMoonshot();
         }
 
         /// <summary>
