@@ -28,6 +28,13 @@ public partial class JTransition
 	public HideType hideType;
 	private Action _events;
 
+	// One that starts hidden switches its object off once it has woken.
+	private void Start()
+	{
+		if (startHiden)
+			gameObject.SetActive(false);
+	}
+
 	public RectTransform rectTransform => transform as RectTransform;
 
 	public JTransitionEvent[] TransitionEvents => GetComponentsInChildren<JTransitionEvent>(true);

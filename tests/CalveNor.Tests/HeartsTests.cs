@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using CalveNor.NPlayers.Hearts;
 using CalveNor.NPlayers.Hearts.Core;
+using CalveNor.Shared.NPlayers;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -72,9 +75,9 @@ namespace CalveNor.Tests
 			HsGame game = new HsGame();
 			game.Players[2].Score.Total = 42;
 			HeartsSaveModel save = new HeartsSaveModel();
-			save.Save(CalveNor.Shared.NPlayers.Difficulty.Hard, game.Deflate());
-			Assert.Null(save.Load(CalveNor.Shared.NPlayers.Difficulty.Easy));
-			HsGame loaded = HsGame.CreateFrom(save.Load(CalveNor.Shared.NPlayers.Difficulty.Hard));
+			save.Save(Difficulty.Hard, game.Deflate());
+			Assert.Null(save.Load(Difficulty.Easy));
+			HsGame loaded = HsGame.CreateFrom(save.Load(Difficulty.Hard));
 			Assert.Equal(42, loaded.Players[2].Score.Total);
 			Assert.Equal(game.Players[0].Hand, loaded.Players[0].Hand);
 			Assert.Equal(game.CurrentPlayer, loaded.CurrentPlayer);
@@ -83,8 +86,7 @@ namespace CalveNor.Tests
 		[Fact]
 		public void ComputersPlayRoundsUntilATotalReachesTheTargetAndTheLowestWins()
 		{
-			Random.InitState(18);
-			HsGame game = new HsGame(AIPlayer.WithDifficulty(CalveNor.Shared.NPlayers.Difficulty.Medium, null));
+			HsGame game = new HsGame(AIPlayer.WithDifficulty(Difficulty.Medium, null));
 			do
 			{
 				if (game.PassingRequired)
@@ -101,6 +103,51 @@ namespace CalveNor.Tests
 			while (game.FinishRound());
 			Assert.Contains(game.Players, p => p.Score.Total >= 100);
 			Assert.Equal(game.Players.Min(p => p.Score.Total), game.Player(game.Winner).Score.Total);
+		}
+
+		[Fact]
+		public void TheLastRoundOfASavedGameIsPlayedByTapsFromTheMenuToTheWinner()
+		{
+			// A saved game near its end: any round's 26 points take a total to 100.
+			HsGame.FlatGame saved = new HsGame().Deflate();
+			saved.Totals = new[] { 90, 95, 97, 99 };
+			foreach (Difficulty difficulty in new[] { Difficulty.Easy, Difficulty.Medium, Difficulty.Hard })
+				new HeartsSaveModel().Save(difficulty, saved);
+			GameObject go = GamesFromMenu.Start("hearts");
+			HeartsShared table = go.GetComponent<HeartsShared>();
+			PlayerLoop.Run(4f);
+			HsPlayerState user = table.Game.Player(HsPlayerId.South);
+			Assert.Equal(GameState.PassSelection, table.GameState);
+			List<HsCardId> passed = user.Hand.Take(3).ToList();
+			foreach (HsCardId id in passed)
+				HostInput.Tap(table.CardManager.CardFromId(id).gameObject);
+			HostInput.Tap(go.transform.Find("Canvas/PassUi/Confirm").gameObject);
+			PlayerLoop.Run(3f);
+			Assert.DoesNotContain(passed, user.Hand.Contains);
+			Assert.Equal(13, user.Hand.Count);
+			for (int i = 0; i < 200 && table.GameState != GameState.RoundPointsAnimation; i++)
+			{
+				if (table.GameState == GameState.SelectingCardToLead)
+				{
+					HsCardId card = user.Hand.First(c => table.Game.CanPlay(user, c));
+					HostInput.Tap(table.CardManager.CardFromId(card).gameObject);
+				}
+				PlayerLoop.Run(0.5f);
+			}
+			Assert.Empty(user.Hand);
+			PlayerLoop.Run(3f);
+			HostInput.Tap(go.transform.Find("Canvas/StatisticsPopup/Next").gameObject);
+			PlayerLoop.Run(2f);
+
+			HsPlayerState winner = table.Game.Players.OrderBy(p => p.Score.Total).First();
+			Assert.True(table.GameCompletePopup.IsOpen);
+			Assert.Equal("Game over: " + winner.Name.Value + " wins", go.transform.Find("Canvas/GamePopup/Title").GetComponent<TMP_Text>().text);
+			Assert.Contains(table.Game.Players, p => p.Score.Total >= 100);
+			Assert.Contains("TOTAL: " + winner.Score.Total, go.transform.Find("Canvas/GamePopup/Rows").GetComponentsInChildren<TMP_Text>().Select(t => t.text));
+			HostInput.Tap(go.transform.Find("Canvas/GamePopup/Next").gameObject);
+			HeartsGameManager manager = go.GetComponent<HeartsGameManager>();
+			Assert.True(manager.ended);
+			Assert.Equal(winner.Identifier == HsPlayerId.South, manager.gameWon);
 		}
 	}
 }

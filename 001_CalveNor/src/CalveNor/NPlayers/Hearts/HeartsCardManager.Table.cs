@@ -15,6 +15,7 @@ namespace CalveNor.NPlayers.Hearts
         {
             _hands = hands;
             _table = hs;
+            baseCardScale = cardPrefab.transform.localScale.x;
             deck = new HeartsCard[52];
             sfxSubsystem = hs.gameObject.GetComponent<HeartsSfxSubsystem>() ?? hs.gameObject.AddComponent<HeartsSfxSubsystem>();
             sfxSubsystem.Initialize(fxSettings);

@@ -118,7 +118,7 @@ namespace CalveNor.NPlayers.Hearts
             if (deck[(int)cardId] == null)
             {
                 deck[(int)cardId] = Instantiate(cardPrefab);
-                deck[(int)cardId].name = cardId.ToString();
+                deck[(int)cardId].name = cardId.ToHsCard().suit + " " + cardId.ToHsCard().rank;
                 deck[(int)cardId].CardId = cardId;
             }
             deck[(int)cardId].gameObject.SetActive(true);

@@ -24,8 +24,10 @@ namespace CalveNor.NPlayers.Hearts
 			Instance = this;
 		}
 
-		private void Start()
+		// A frame after the table's Start, which hands the card manager its hands.
+		private IEnumerator Start()
 		{
+			yield return null;
 			HsGame.FlatGame saved = _save.Load(difficultySetting);
 			if (saved == null || !table.StartGameFrom(saved, OnRoundComplete))
 			{

@@ -473,7 +473,7 @@ namespace CalveNor.NPlayers.Hearts
             foreach (var hand in _allHands)
             {
                 hand.Clear();
-                hand.AddCardsTeleported(_game.Players[(int)hand.GetPlayerId()].Hand.ToList());
+                hand.AddCardsAnimated(_game.Players[(int)hand.GetPlayerId()].Hand.ToList(), 0f);
             }
             SetGameState(GameState.FollowingFirstRoundTrick, passedCardsPresentationTime);
         }

@@ -112,6 +112,8 @@ namespace CalveNor.NPlayers.Hearts.Placements
             // Every sorting step lifts the arc by 20 units, so cards that sit higher in order pass
             // over the lower ones.
             int depth = sortingOrder * 20;
+            card.transform.SetParent(transform, true);
+            position = transform.InverseTransformPoint(position);
             cardManager.SetSortingOrder(card, sortingOrder);
             // Running tweens are killed without completing, so a new move takes over from where
             // the card is right now.
@@ -156,6 +158,8 @@ namespace CalveNor.NPlayers.Hearts.Placements
 
         protected float AnimateCardTo(HeartsCard card, Vector3 position, Quaternion rotation, float delay, AnimationCurve curve = default)
         {
+            card.transform.SetParent(transform, true);
+            position = transform.InverseTransformPoint(position);
             card.transform.DOKill(false);
             card.transform
                 .DOLocalMove(position, 1.2f)
