@@ -52,6 +52,27 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void HeartsAreNotLedBeforeTheyAreBrokenUnlessTheHandHoldsNothingElse()
+		{
+			HsGame game = Game(HsPlayerId.North,
+				new[] { C(HsSuit.Clubs, HsRank.Ace), C(HsSuit.Hearts, HsRank.R5), C(HsSuit.Diamonds, HsRank.R3) },
+				new[] { C(HsSuit.Clubs, HsRank.R3), C(HsSuit.Diamonds, HsRank.R4), C(HsSuit.Hearts, HsRank.R6) },
+				new[] { HsCardId.Clubs2, C(HsSuit.Hearts, HsRank.R9), C(HsSuit.Diamonds, HsRank.R5) },
+				new[] { C(HsSuit.Clubs, HsRank.R5), C(HsSuit.Diamonds, HsRank.R6), C(HsSuit.Hearts, HsRank.R7) });
+			foreach (HsCardId card in new[] { HsCardId.Clubs2, C(HsSuit.Clubs, HsRank.R5), C(HsSuit.Clubs, HsRank.Ace), C(HsSuit.Clubs, HsRank.R3) })
+				Assert.True(game.Play(card, false, null));
+			game.StartNextTrick();
+			Assert.Equal(HsPlayerId.South, game.CurrentPlayer);
+			Assert.False(game.Play(C(HsSuit.Hearts, HsRank.R5), false, null));
+			foreach (HsRank rank in new[] { HsRank.R3, HsRank.R4, HsRank.R5, HsRank.R6 })
+				Assert.True(game.Play(C(HsSuit.Diamonds, rank), false, null));
+			game.StartNextTrick();
+			Assert.Equal(HsPlayerId.East, game.CurrentPlayer);
+			Assert.False(game.Round.AreHeartsBroken);
+			Assert.True(game.Play(C(HsSuit.Hearts, HsRank.R7), false, null));
+		}
+
+		[Fact]
 		public void TakingAllHeartsAndTheQueenShootsTheMoon()
 		{
 			// South holds the hearts, West the diamonds, North the clubs and East the spades.
