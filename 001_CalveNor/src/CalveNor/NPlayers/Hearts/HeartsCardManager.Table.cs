@@ -16,6 +16,7 @@ namespace CalveNor.NPlayers.Hearts
             _hands = hands;
             _table = hs;
             baseCardScale = cardPrefab.transform.localScale.x;
+            CardWidth = cardPrefab.GetComponent<BoxCollider>().size.x * baseCardScale;
             deck = new HeartsCard[52];
             sfxSubsystem = hs.gameObject.GetComponent<HeartsSfxSubsystem>() ?? hs.gameObject.AddComponent<HeartsSfxSubsystem>();
             sfxSubsystem.Initialize(fxSettings);
@@ -28,7 +29,9 @@ namespace CalveNor.NPlayers.Hearts
             HeartsCard card = CardFromId(played.CardId);
             hand.Cards.Remove(played.CardId);
             KeepInPlay.Add(card);
-            Transform trick = hs.GetComponentInChildren<HeartsTrickPlacement>().transform;
+            HeartsTrickPlacement trickPlacement = hs.GetComponentInChildren<HeartsTrickPlacement>();
+            trickPlacement.Cards.Add(played.CardId);
+            Transform trick = trickPlacement.transform;
             Vector3 spot = trick.position + (hand.transform.position - trick.position).normalized * CardWidth;
             float seconds = MoveRotateScaleReveal(card, spot, trick.rotation, 1f, true);
             hand.AdjustCardsAnimated();

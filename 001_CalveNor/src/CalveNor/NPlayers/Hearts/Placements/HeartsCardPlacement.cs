@@ -134,7 +134,8 @@ namespace CalveNor.NPlayers.Hearts.Placements
             .SetAutoKill(false)
             .SetEase(Ease.OutQuad)
             .SetDelay(delay)
-            .SetLoops(2, LoopType.Yoyo);
+            .SetLoops(2, LoopType.Yoyo)
+            .OnComplete(() => card.transform.DOLocalMoveY(position.y, 0.4f));
             
             card.transform.DOLocalMoveZ(position.z, 0.8f)
             .SetAutoKill(false)

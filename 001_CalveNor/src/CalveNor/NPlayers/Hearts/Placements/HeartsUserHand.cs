@@ -24,5 +24,14 @@ namespace CalveNor.NPlayers.Hearts.Placements
 	// The middle of the table where the four cards of a trick land.
 	public class HeartsTrickPlacement : HeartsCardPlacement
 	{
+		// The closed trick's cards leave the table.
+		public override void Clear()
+		{
+			foreach (HsCardId id in Cards)
+			{
+				cardManager.StashCard(cardManager.CardFromId(id));
+			}
+			base.Clear();
+		}
 	}
 }

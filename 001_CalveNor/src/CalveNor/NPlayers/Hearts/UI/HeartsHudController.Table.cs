@@ -55,7 +55,7 @@ namespace CalveNor.NPlayers.Hearts.UI
 
 		public void Show(HsPlayerId player, HsCardId winningCard, HsCard card, float seconds)
 		{
-			label.text = winningCard == HsCardId.Invalid ? player.ToString() : $"{player}: {card.rank} of {card.suit} wins";
+			label.text = winningCard == HsCardId.Invalid ? $"{player} leads" : $"{player} plays, {card.rank} of {card.suit} was winning";
 			gameObject.SetActive(true);
 		}
 	}
