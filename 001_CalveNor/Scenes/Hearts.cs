@@ -193,9 +193,9 @@ namespace CalveNor.Scenes
 
 		static HeartsScoreRow Row(Transform parent, string name)
 		{
-			GameObject go = Ui(name, parent, 900f, 150f, typeof(Image));
+			GameObject go = Ui(name, parent, 900f, 150f);
 			HeartsScoreRow row = go.AddComponent<HeartsScoreRow>();
-			Set(row, "_background", go.GetComponent<Image>());
+			Set(row, "_background", Ui("Background", go.transform, 900f, 150f, typeof(Image)).GetComponent<Image>());
 			Set(row, "_playerNameText", Text("Name", go.transform, ""));
 			Set(row, "_totalPointsText", Text("Total", go.transform, ""));
 			foreach (string frame in new[] { "_heartsPointFrame", "_qosPointFrame" })

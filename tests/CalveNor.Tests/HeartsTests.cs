@@ -169,6 +169,8 @@ namespace CalveNor.Tests
 			HeartsGameManager manager = go.GetComponent<HeartsGameManager>();
 			Assert.True(manager.ended);
 			Assert.Equal(winner.Identifier == HsPlayerId.South, manager.gameWon);
+			PlayerLoop.Run(2f);
+			Assert.True(GamesFromMenu.Find(manager.gameWon ? "Main/Game/UI/GameOverSuccess" : "Main/Game/UI/GameOverFail").activeSelf);
 		}
 	}
 }
