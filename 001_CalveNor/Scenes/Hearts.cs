@@ -218,13 +218,5 @@ namespace CalveNor.Scenes
 			transition.exitAnimation = new JTransition.FullAnimation { SCALE = true, scale = new JTransition.ScaleAnimation { parameters = new AnimationParameters { duration = 0.2f } } };
 			return transition;
 		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 position)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.position = position;
-			return go;
-		}
 	}
 }
