@@ -112,6 +112,8 @@ namespace CalveNor.NPlayers.Hearts.Placements
             // Every sorting step lifts the arc by 20 units, so cards that sit higher in order pass
             // over the lower ones.
             int depth = sortingOrder * 20;
+            card.transform.SetParent(transform, true);
+            position = transform.InverseTransformPoint(position);
             cardManager.SetSortingOrder(card, sortingOrder);
             // Running tweens are killed without completing, so a new move takes over from where
             // the card is right now.
@@ -132,7 +134,8 @@ namespace CalveNor.NPlayers.Hearts.Placements
             .SetAutoKill(false)
             .SetEase(Ease.OutQuad)
             .SetDelay(delay)
-            .SetLoops(2, LoopType.Yoyo);
+            .SetLoops(2, LoopType.Yoyo)
+            .OnComplete(() => card.transform.DOLocalMoveY(position.y, 0.4f));
             
             card.transform.DOLocalMoveZ(position.z, 0.8f)
             .SetAutoKill(false)
@@ -156,6 +159,8 @@ namespace CalveNor.NPlayers.Hearts.Placements
 
         protected float AnimateCardTo(HeartsCard card, Vector3 position, Quaternion rotation, float delay, AnimationCurve curve = default)
         {
+            card.transform.SetParent(transform, true);
+            position = transform.InverseTransformPoint(position);
             card.transform.DOKill(false);
             card.transform
                 .DOLocalMove(position, 1.2f)
