@@ -72,7 +72,7 @@ namespace CalveNor.Tests
 			{
 				UntilUsersTurn(g);
 				if (g.IsGameOver) break;
-				CardPartyCard card = UserCards().FirstOrDefault(c => g.CanDiscard(c.HandledCard));
+				CardPartyCard card = UserCards().FirstOrDefault(c => g.ExpectedMove == CpMove.Declare || g.CanDiscard(c.HandledCard));
 				if (card != null) HostInput.Tap(card.gameObject);
 				else Tap("Cards/DrawPile");
 			}
@@ -104,6 +104,39 @@ namespace CalveNor.Tests
 			Assert.Equal(hand, g.Players[0].Hand);
 			Assert.Equal(CpMove.Discard, g.ExpectedMove);
 			Assert.Equal(hand.OrderBy(c => c.Order), UserCards().Select(c => c.HandledCard).OrderBy(c => c.Order));
+		}
+
+		[Fact]
+		public void TheUserDeclaresTheLastCardByTappingIt()
+		{
+			table = Object.Instantiate(Resources.Load<GameObject>("Games/cardParty"));
+			PlayerLoop.Frame();
+			CpGame g = table.GetComponentInChildren<CardPartyGameController>().Game;
+			CpPlayer you = g.Players[0];
+			UntilUsersTurn(g);
+			you.Hand.RemoveRange(1, you.Hand.Count - 1);
+			Assert.Equal(CpMove.Declare, g.ExpectedMove);
+			HostInput.Tap(UserCards().First(c => c.HandledCard.Equals(you.Hand[0])).gameObject);
+			PlayerLoop.Run(0.5f);
+			Assert.Same(you, g.VulnerablePlayer);
+			Assert.Contains(g.EventLog.OfType<CpDeclaredLastCard>(), e => e.Player == you);
+			Assert.Single(you.Hand);
+			Assert.Equal(CpMove.Draw, g.ExpectedMove);
+		}
+
+		[Fact]
+		public void TheComputerDeclaresItsLastCard()
+		{
+			table = Object.Instantiate(Resources.Load<GameObject>("Games/cardParty"));
+			PlayerLoop.Frame();
+			CpGame g = table.GetComponentInChildren<CardPartyGameController>().Game;
+			UntilUsersTurn(g);
+			Tap("Cards/DrawPile");
+			CpPlayer next = g.NextPlayer;
+			next.Hand.RemoveRange(1, next.Hand.Count - 1);
+			Tap("Cards/DrawPile");
+			PlayerLoop.Run(5f);
+			Assert.Contains(g.EventLog.OfType<CpDeclaredLastCard>(), e => e.Player == next);
 		}
 
 		[Fact]

@@ -317,11 +317,20 @@ namespace CalveNor.NPlayers.CardParty
                 
                 switch (move)
                 {
+                    // A tap on a card of the hand declares; a computer that does not declare plays on
+                    case CpMove.Declare:
                     case CpMove.Draw:
                         if (player.IsCpuPlayer)
                         {
                             yield return new WaitForSeconds(RandomEx.BetweenInclusive(_cpuPlayerTurnPauseMin, _cpuPlayerTurnPauseMax));
-                            CpuPlayerDiscardOrDraw();
+                            if (move == CpMove.Declare && _ai.ShouldDeclareLastCard(_game))
+                            {
+                                _game.DeclareLastCard(player.Id, _game.EventLog);
+                            }
+                            else
+                            {
+                                CpuPlayerDiscardOrDraw();
+                            }
                         }
                         else
                         {

@@ -34,6 +34,8 @@ namespace CalveNor.NPlayers.CardParty.Core
 
 		public CpMove ExpectedMove => IsGameOver ? CpMove.GameOver
 			: TopDiscard is { IsAce: true } && _currentWildSuit == null ? CpMove.Suit
+			// A turn begun with one card opens with its declaration, once
+			: State == CpGameState.MakingDecision && CurrentPlayer.IsVulnerable && VulnerablePlayer != CurrentPlayer ? CpMove.Declare
 			: State == CpGameState.OutcomeAvailable ? CpMove.Discard : CpMove.Draw;
 
 		// Every card on the table: in the hands and the two piles
