@@ -90,15 +90,7 @@ namespace CalveNor.Scenes
 		static PowerButton HintButton(Transform canvas, FlowGame game)
 		{
 			GameObject go = At(Make.Button("Hint", canvas, game, nameof(FlowGame.OnHintButtonTapped)).gameObject, new Vector3(940f, 200f));
-			PowerButton hint = go.AddComponent<PowerButton>();
-			hint.label = Make.Text("Label", go.transform, "Hint");
-			hint.numberValue = Make.Text("Number", go.transform, "");
-			hint.add = Make.Ui("Add", go.transform);
-			hint.addNoVideo = Make.Ui("AddNoVideo", go.transform);
-			hint.value = Make.Ui("Value", go.transform);
-			hint.inactive = Make.Ui("Inactive", go.transform);
-			Make.Set(hint, "powerIncreaseAnimation", Make.Ui("IncreaseAnimation", go.transform));
-			Make.Set(hint, "processing", Make.Ui("Processing", go.transform).AddComponent<JTransition>());
+			PowerButton hint = Make.PowerButton(go, "Hint");
 			return hint;
 		}
 	}

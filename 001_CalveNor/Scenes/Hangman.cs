@@ -1,7 +1,6 @@
 using CalveNor.Games.Hangman;
 using CalveNor.SyviRex;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using HangmanGame = CalveNor.Games.Hangman.Hangman;
 using HangmanKey = CalveNor.Games.Hangman.Key;
@@ -97,7 +96,7 @@ namespace CalveNor.Scenes
 		{
 			GameObject go = Make.Ui(letter.ToString(), parent, 90f, 110f, typeof(Image), typeof(Button));
 			go.transform.localPosition = position;
-			JButton button = Button(go);
+			JButton button = Make.TapButton(go);
 			HangmanKey key = go.AddComponent<HangmanKey>();
 			Make.Set(key, "fill", go.GetComponent<Image>());
 			Make.Set(key, "text", Make.Text("Text", go.transform, letter.ToString()));
@@ -105,17 +104,6 @@ namespace CalveNor.Scenes
 			key.strike.AddComponent<Strike>();
 			key.strike.SetActive(false);
 			key.SetKey((KeyCode)((int)KeyCode.A + letter - 'A'), letter.ToString());
-		}
-
-		static JButton Button(GameObject go)
-		{
-			JButton button = go.AddComponent<JButton>();
-			button.callback.onTap.evento = new UnityEvent();
-			button.callback.onPress.evento = new UnityEvent();
-			button.callback.onRelease.evento = new UnityEvent();
-			button.Activate(true);
-			button.ActivateInteraction();
-			return button;
 		}
 
 		static JTransition Popup(GameObject root, string name)
@@ -131,16 +119,8 @@ namespace CalveNor.Scenes
 		{
 			GameObject go = Make.Ui("Hint", root.transform, 200f, 120f, typeof(Canvas), typeof(Image));
 			go.transform.localPosition = new Vector3(400f, 850f);
-			PowerButton hint = go.AddComponent<PowerButton>();
-			hint.button = Button(go);
-			hint.label = Make.Text("Label", go.transform, "Hint");
-			hint.numberValue = Make.Text("Number", go.transform, "");
-			hint.add = Make.Ui("Add", go.transform);
-			hint.addNoVideo = Make.Ui("AddNoVideo", go.transform);
-			hint.value = Make.Ui("Value", go.transform);
-			hint.inactive = Make.Ui("Inactive", go.transform);
-			Make.Set(hint, "powerIncreaseAnimation", Make.Ui("IncreaseAnimation", go.transform));
-			Make.Set(hint, "processing", Make.Ui("Processing", go.transform).AddComponent<JTransition>());
+			PowerButton hint = Make.PowerButton(go, "Hint");
+			hint.button = Make.TapButton(go);
 			return hint;
 		}
 	}

@@ -2,7 +2,6 @@ using CalveNor.Games.Wordle;
 using CalveNor.SyviRex;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using WordleGame = CalveNor.Games.Wordle.Wordle;
 using Keyboard = CalveNor.SyviRex.Keyboard;
@@ -99,7 +98,7 @@ namespace CalveNor.Scenes
 		{
 			GameObject go = Make.Ui(name, parent, 90f, 110f, typeof(Image));
 			go.transform.localPosition = position;
-			JButton button = Button(go);
+			JButton button = Make.TapButton(go);
 			Games.Wordle.Key key = go.AddComponent<Games.Wordle.Key>();
 			Make.Set(key, "fill", go.GetComponent<Image>());
 			Make.Set(key, "text", Make.Text("Text", go.transform, text ?? name));
@@ -107,31 +106,12 @@ namespace CalveNor.Scenes
 			return key;
 		}
 
-		static JButton Button(GameObject go)
-		{
-			JButton button = go.AddComponent<JButton>();
-			button.callback.onTap.evento = new UnityEvent();
-			button.callback.onPress.evento = new UnityEvent();
-			button.callback.onRelease.evento = new UnityEvent();
-			button.Activate(true);
-			button.ActivateInteraction();
-			return button;
-		}
-
 		static PowerButton HintButton(GameObject root)
 		{
 			GameObject go = Make.Ui("Hint", root.transform, 200f, 120f, typeof(Canvas), typeof(Image));
 			go.transform.localPosition = new Vector3(400f, 850f);
-			PowerButton hint = go.AddComponent<PowerButton>();
-			hint.button = Button(go);
-			hint.label = Make.Text("Label", go.transform, "");
-			hint.numberValue = Make.Text("Number", go.transform, "");
-			hint.add = Make.Ui("Add", go.transform);
-			hint.addNoVideo = Make.Ui("AddNoVideo", go.transform);
-			hint.value = Make.Ui("Value", go.transform);
-			hint.inactive = Make.Ui("Inactive", go.transform);
-			Make.Set(hint, "powerIncreaseAnimation", Make.Ui("IncreaseAnimation", go.transform));
-			Make.Set(hint, "processing", Make.Ui("Processing", go.transform).AddComponent<JTransition>());
+			PowerButton hint = Make.PowerButton(go, "");
+			hint.button = Make.TapButton(go);
 			return hint;
 		}
 
