@@ -216,6 +216,5 @@ namespace CalveNor.Scenes
 			renderer.sprite = Sprite(sprite);
 			return renderer;
 		}
-
 	}
 }

@@ -111,6 +111,5 @@ namespace CalveNor.Scenes
 		{
 			return AudioClip.Create(name, 4410, 1, 44100, false);
 		}
-
 	}
 }

@@ -138,6 +138,5 @@ namespace CalveNor.Scenes
 		{
 			return AudioClip.Create("flappyDunk_" + name, 4410, 1, 44100, false);
 		}
-
 	}
 }

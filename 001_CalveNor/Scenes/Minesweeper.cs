@@ -163,6 +163,5 @@ namespace CalveNor.Scenes
 						texts[ci.x * MaxHeight + ci.y].text = ci.data.digged ? ci.data.type == CellType.MINE ? "*" : ci.data.type == CellType.EMPTY ? "." : ((int)ci.data.type).ToString() : ci.data.flagged ? "F" : "";
 			}
 		}
-
 	}
 }

@@ -167,7 +167,6 @@ namespace CalveNor.Scenes
 			return t;
 		}
 
-
 		static AudioClip Clip(string name)
 		{
 			return AudioClip.Create(name, 4410, 1, 44100, false);

@@ -105,6 +105,5 @@ namespace CalveNor.Scenes
 		{
 			return AudioClip.Create("slidingPuzzle_" + name, 4410, 1, 44100, false);
 		}
-
 	}
 }

@@ -116,6 +116,5 @@ namespace CalveNor.Scenes
 				b.horizontalLines.Add(Make.Child(board, "H" + i).AddComponent<SpriteRenderer>());
 			return b;
 		}
-
 	}
 }

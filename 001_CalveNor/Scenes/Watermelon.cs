@@ -28,7 +28,6 @@ namespace CalveNor.Scenes
 			}
 		}
 
-
 		static GameObject BuildFruit(int index)
 		{
 			GameObject go = new GameObject(Names[index]);

@@ -20,8 +20,6 @@ namespace CalveNor.Scenes
 			Resources.AddPrefab("Games/z048/Block", BuildBlock);
 		}
 
-
-
 		static GameObject BuildNode()
 		{
 			GameObject node = new GameObject("Node");

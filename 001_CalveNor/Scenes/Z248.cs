@@ -19,7 +19,6 @@ namespace CalveNor.Scenes
 			Resources.AddPrefab("Games/z248/Block", BuildBlock);
 		}
 
-
 		// Every value from 2 up, doubling; a join of a higher value scores more.
 		static List<BlockType> Types()
 		{
