@@ -370,8 +370,12 @@ namespace CalveNor.Scenes
 			Make.Text("Text", word.transform, "");
 			word.SetActive(false);
 			Make.Set(gameOver, "correctWord", word);
-			Make.Set(gameOver, "buttonReport", Make.Button("Report", t, gameOver, nameof(OfflineGames.Main.GameOver.OnReportBadWordButtonClicked)).gameObject);
-			Make.Set(gameOver, "reportDone", Make.Ui("ReportDone", t));
+			GameObject report = Make.Button("Report", t, gameOver, nameof(OfflineGames.Main.GameOver.OnReportBadWordButtonClicked)).gameObject;
+			report.SetActive(false);
+			Make.Set(gameOver, "buttonReport", report);
+			GameObject reportDone = Make.Ui("ReportDone", t);
+			reportDone.SetActive(false);
+			Make.Set(gameOver, "reportDone", reportDone);
 			Make.Set(gameOver, "statsButton", Make.Button("Statistics", t, gameOver, nameof(OfflineGames.Main.GameOver.OnStatisticsButtonClicked)).gameObject);
 			Button playAgain = Make.Button("PlayAgain", t, gameOver, nameof(OfflineGames.Main.GameOver.OnPlayAgainClick));
 			playAgain.transform.localPosition = new Vector3(0f, -400f);
