@@ -161,13 +161,13 @@ namespace CalveNor.Tests
 		[Fact]
 		public void RemoveAdsFromTheMenuAnswersUnpaidSoAdsStayAndThePopupSaysWhy()
 		{
-			SceneManager.LoadScene("Loader");
-			PlayerLoop.Run(2f);
-			Tap("Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept");
+			// A store no one has started yet: the app starts it.
+			CalveNor.Shared.Store.IapStore._instance = null;
+			Menu();
 			Tap("Main/Canvas/GamesList/Window/RemoveAds");
 			Tap(Popups + "RemoveAdsPopupView/Window/Buy");
-			// The store stand-in answers unpaid: not started yet, or (once another test started it) cancelled.
-			Assert.Contains(GamesFromMenu.Text(Popups + "RemoveAdsPopupView/Window/Price"), new[] { "NOT_INITIALIZED", "UserCancelled" });
+			// The store stand-in answers unpaid.
+			Assert.Equal("UserCancelled", GamesFromMenu.Text(Popups + "RemoveAdsPopupView/Window/Price"));
 			Assert.Equal(1f, Find(Popups + "RemoveAdsPopupView").GetComponent<CanvasGroup>().alpha);
 			Assert.False(CalveNor.Shared.Models.RemoveAds.instance.purchased);
 		}

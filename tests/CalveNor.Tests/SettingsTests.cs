@@ -72,7 +72,6 @@ namespace CalveNor.Tests
 		[Fact]
 		public void RestoreAsksTheStoreWhichOwnsNothingAndResetConsentHidesItsButton()
 		{
-			CalveNor.Shared.Store.IapStore.instance.Initialize(new[] { new CalveNor.Shared.Store.IapProduct { id = "remove_ads", title = "Remove ads" } });
 			Menu();
 			Tap("Main/Canvas/GamesList/Window/Settings");
 			string window = Popups + "SettingsPopupView/Window/";

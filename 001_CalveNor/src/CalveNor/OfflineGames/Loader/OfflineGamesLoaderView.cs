@@ -9,6 +9,7 @@ using CalveNor.Shared;
 using CalveNor.Shared.ObvaLix;
 using CalveNor.Shared.Models;
 using CalveNor.Shared.Popups;
+using CalveNor.Shared.Store;
 using CalveNor.Shared.Views;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -45,6 +46,8 @@ namespace CalveNor.OfflineGames.Loader
 
         private protected override IEnumerator InitializeBeforeConsentCo()
         {
+            // The store starts with the app's products, so that a purchase and a restore can reach it.
+            IapStore.instance.Initialize(new[] { new IapProduct { id = GameProducts.REMOVE_ADS } });
             yield break;
         }
         private protected override IEnumerator OpenAndWaitForConsentPopupCo()
