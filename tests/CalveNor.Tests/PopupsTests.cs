@@ -6,7 +6,6 @@ using CalveNor.TwoPlayers.Sudoku;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CalveNor.Tests
@@ -134,26 +133,42 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
-		public void AfterAGameOverTheStatisticsButtonShowsTheGamesStatistics()
+		public void TheStatisticsShowEachPlayersTimeRoundsAndGamesLeftAndKeepThemAcrossStarts()
 		{
-			// Simon lost at once: a tile other than the one that lit up.
-			GameObject game = GamesFromMenu.Start("simon");
-			Image[] tiles = Enumerable.Range(0, 6).Select(i => game.transform.Find("Layout/Tile" + i).GetComponent<Image>()).ToArray();
-			int lit = -1;
-			for (int frame = 0; lit < 0 && frame < 3600; frame++)
+			// Tic Tac Toe between friends, Red taking three rounds in a row.
+			void Play()
 			{
-				PlayerLoop.Frame();
-				lit = System.Array.FindIndex(tiles, t => t.color == Color.white);
+				Tap("Main/Canvas/GamesList/Window/List/Content/tris");
+				Tap(Popups + "GameModeAndDifficultyPopupView/Window/VsFriend");
+				foreach (int cell in new[] { 0, 3, 1, 4, 2, 3, 0, 4, 1, 8, 2, 3, 0, 4, 1, 8, 2 })
+				{
+					HostInput.Tap(Find("Main/Game/Container/tris(Clone)/Griglia/Cella" + cell));
+					PlayerLoop.Run(1f);
+				}
+				PlayerLoop.Run(3f);
 			}
-			PlayerLoop.Run(3f);
-			HostInput.Tap(tiles[(lit + 1) % 6].gameObject);
+			Menu();
+			Play();
+			// A game left before its end.
+			Tap("Main/Game/UI/GameOverSuccess/PlayAgain");
+			Tap("Main/Game/Container/tris(Clone)/Griglia/Cella4");
+			Tap("Main/Game/UI/TopBar/Close");
+			Tap("Main/Game/UI/ConfirmClose/Window/Yes");
+			// The app started again on the same data.
+			PlayerLoop.Reset();
+			Application.persistentDataPath = Application.persistentDataPath;
+			SceneManager.LoadScene("Loader");
 			PlayerLoop.Run(2f);
+			Play();
 
-			Tap("Main/Game/UI/GameOverWithScore/Statistics");
+			// No word was set, so no Report shows.
+			Assert.False(Find("Main/Game/UI/GameOverSuccess/Report").activeSelf);
+			Tap("Main/Game/UI/GameOverSuccess/Statistics");
 			CanvasGroup popup = Find(Popups + "StatisticsPopupView").GetComponent<CanvasGroup>();
 			Assert.Equal(1f, popup.alpha);
 			Assert.Equal("TIME", GamesFromMenu.Text(Popups + "StatisticsPopupView/Window/Left/Time/Text"));
-			Assert.Equal("title_1\nstreak: 0", GamesFromMenu.Text(Popups + "StatisticsPopupView/Window/Right/Player1/Text"));
+			Assert.Equal("title_1\n00:00:35\n6\n0\n1", GamesFromMenu.Text(Popups + "StatisticsPopupView/Window/Right/Player1/Text"));
+			Assert.Equal("title_2\n00:00:35\n0\n6\n1", GamesFromMenu.Text(Popups + "StatisticsPopupView/Window/Right/Player2/Text"));
 			Tap(Popups + "StatisticsPopupView/Window/Ok");
 			Assert.Equal(0f, popup.alpha);
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using CalveNor.SyviRex;
 using CalveNor.OfflineGames.Game;
@@ -551,6 +552,20 @@ namespace CalveNor.Interop {
             }
         }
 
+        /// <summary>
+        /// Each player's time, rounds won and rounds lost (those another player won) and, for a game left before its end,
+        /// one game left. A game of one player is one round.
+        /// </summary>
+        void PutGameInStats(bool left) {
+            List<Player> players = GetPlayersPlaying();
+            double rounds = players.Sum(player => scores[player]);
+            for (int i = 0; i < players.Count; i++) {
+                int won = gameInfo.isTwoPlayer ? (int)scores[players[i]] : !left && lastGameWon ? 1 : 0;
+                int lost = gameInfo.isTwoPlayer ? (int)(rounds - scores[players[i]]) : !left && !lastGameWon ? 1 : 0;
+                StatisticsTracker.AddGame(gameInfo.id, difficulty, $"title_{i + 1}", Mathf.RoundToInt(Time.time - gameStartedAt), won, lost, left ? 1 : 0);
+            }
+        }
+
         public void SetGameOverFailWord(string word, string lang, bool showReportButton) {
             gameOverFail.SetCorrectWord(word, lang, showReportButton);
         }
@@ -656,6 +671,7 @@ namespace CalveNor.Interop {
             // A restart quits this game and begins the next.
             NoteCloseForTracking();
             alreadyTrackedGameEnd = false;
+            gameStartedAt = Time.time;
             TrackGameStart();
         }
 
@@ -680,6 +696,7 @@ namespace CalveNor.Interop {
                 return;
             }
             alreadyTrackedGameEnd = true;
+            PutGameInStats(false);
             lastExtraTrackingInf = extraTrackingInf;
             Tracking.instance.TrackLevelFinished(gameId, difficulty.ToString(), levelNumberOnGameStart, Time.time - gameStartedAt, gameTimeSinceLastReported.Seconds, extraTrackingInf);
         }
@@ -927,6 +944,7 @@ namespace CalveNor.Interop {
                 return;
             }
             alreadyTrackedGameEnd = true;
+            PutGameInStats(true);
             Tracking.instance.TrackLevelQuit(gameId, difficulty.ToString(), levelNumberOnGameStart, Time.time - gameStartedAt, gameTimeSinceLastReported.Seconds, extraTrackingInf);
         }
 

@@ -46,12 +46,6 @@ namespace CalveNor.SyviRex
             SetStatistics(gameId, difficulty, stored);
         }
 
-        /// <summary>A column of the statistics popup: its title, then the statistics kept, one a line.</summary>
-        public static string GetText(string gameId, Difficulty difficulty, string title)
-        {
-            return I2.Loc.ScriptLocalization.Get(title) + "\n" + string.Join("\n", GetStatistics(gameId, difficulty));
-        }
-
         public static void UpdateStatistics(string gameId, Difficulty difficulty, Statistic statistic, bool goOnTop)
         {
             UpdateStatistics(gameId, difficulty, new List<Statistic> { statistic }, goOnTop);

@@ -60,7 +60,7 @@ namespace CalveNor.OfflineGames.Popups
             for (var i = 0; i < rightTilesCount; ++i)
             {
                 var rightColumnTile = rightColumn.transform.GetChild(i).GetComponentInChildren<StatisticsTile>();
-                rightColumnTile.SetText(Statistics.GetText(gameInfo.id, difficulty, $"title_{i + 1}"));
+                rightColumnTile.SetText(StatisticsTracker.GetText(gameInfo.id, difficulty, $"title_{i + 1}"));
             }
 
             base.Open();
