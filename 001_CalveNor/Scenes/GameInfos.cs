@@ -30,7 +30,7 @@ namespace CalveNor.Scenes
 			("mancala", "Mancala", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; }),
 			("pingPong", "Ping Pong", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("pool", "Pool", g => { g.isTwoPlayer = true; g.hasTwoPlayerScore = true; g.difficultyKey = g.id + "_difficulty"; }),
-			("slidingPuzzle", "Sliding Puzzle", g => { g.isLevelBased = true; }),
+			("slidingPuzzle", "Sliding Puzzle", g => { g.isLevelBased = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("chessPuzzles", "Chess Puzzles", g => { g.isLevelBased = true; }),
 			("flow", "Flow", g => { g.isLevelBased = true; g.difficultyKey = g.id + "_difficulty"; }),
 			("hangman", "Hangman", g => { g.hasLanguage = true; g.hasStreakAsScore = true; g.difficultyKey = g.id + "_difficulty"; }),

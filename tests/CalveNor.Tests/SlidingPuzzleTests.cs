@@ -3,6 +3,7 @@ using System.Linq;
 using CalveNor.FourPlayers.SlidingPuzzle;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace CalveNor.Tests
@@ -31,6 +32,11 @@ namespace CalveNor.Tests
 			PlayerLoop.Frame();
 			view.InitializeGame();
 			PlayerLoop.Run(3f);
+			Found(go);
+		}
+
+		void Found(GameObject go)
+		{
 			game = SlidingPuzzleGameController.Instance;
 			pieces = go.transform.Find("ImageContainer/Puzzle(Clone)").GetComponentsInChildren<SlidingPuzzleButton>(true).ToDictionary(piece => piece.name);
 		}
@@ -41,12 +47,39 @@ namespace CalveNor.Tests
 			PlayerLoop.Run(0.5f);
 		}
 
-		/// <summary>Every piece home, then piece 7 and the Blank change places.</summary>
-		void NearlySolve()
+		/// <summary>Every piece home, then the piece (7 above the Blank on 3 x 3) and the Blank change places.</summary>
+		void NearlySolve(string last = "7")
 		{
 			foreach (SlidingPuzzleButton piece in pieces.Values)
 				piece.target = piece.transform.localPosition = piece.home;
-			pieces["7"].Move(false);
+			pieces[last].Move(false);
+		}
+
+		[Fact]
+		public void HardChosenInTheDifficultyPopupPlaysTheFiveByFivePuzzleToItsEnd()
+		{
+			SceneManager.LoadScene("Loader");
+			PlayerLoop.Run(2f);
+			HostInput.Tap(GamesFromMenu.Find("Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept"));
+			PlayerLoop.Run(0.5f);
+			HostInput.Tap(GamesFromMenu.Find("Main/Canvas/GamesList/Window/List/Content/slidingPuzzle"));
+			PlayerLoop.Run(0.5f);
+			string popup = "Main/Canvas/SafeArea/Popups/[Spawned] GameDifficultyPopupView/Window/";
+			GameObject slider = GamesFromMenu.Find(popup + "Difficulty/Slider");
+			HostInput.Drag(slider, slider.transform.position + Vector3.right * 300f);
+			HostInput.Tap(GamesFromMenu.Find(popup + "Play"));
+			PlayerLoop.Run(3f);
+			Found(GamesFromMenu.Find("Main/Game/Container/slidingPuzzle(Clone)"));
+			Assert.Equal(25, pieces.Count);
+			Assert.Contains(pieces.Values, piece => piece.target != piece.home);
+
+			NearlySolve("23");
+			Tap("23");
+			PlayerLoop.Run(3f);
+
+			Assert.True(game.gameWon);
+			Assert.True(GamesFromMenu.Find("Main/Game/UI/GameOverSuccess").activeSelf);
+			Assert.True(GamesFromMenu.Find("Main/Game/UI/GameOverSuccess/Hard").activeSelf);
 		}
 
 		[Fact]
