@@ -31,6 +31,7 @@ namespace CalveNor.Scenes
 			Set(controller, "rows", 4);
 			Set(controller, "columns", 4);
 			Set(controller, "spacing", Spacing);
+			Set(controller, "botDelay", 0.5f);
 
 			GameObject templates = Make.Child(root, "Templates", Vector3.zero);
 			templates.SetActive(false);

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using CalveNor.Interop;
 using CalveNor.NPlayers.DotsBoxes;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
@@ -30,6 +32,67 @@ namespace CalveNor.Tests
 		}
 
 		(long red, long blue) Scores => (game.GetPlayerScore(Player.Red), game.GetPlayerScore(Player.Blue));
+
+		const string Board = Shell.Game + "Container/dotsBoxes(Clone)/Board/";
+
+		static bool Sides(BoardLine line, int count) => line.BoxConnections.Exists(box => box.NumberOfLinesCompleted == count);
+
+		static int Score(string player) => int.Parse(Shell.Find(Shell.Game + "UI/TopBar/" + player).GetComponent<TMPro.TMP_Text>().text);
+
+		[Fact]
+		public void AgainstTheComputerItDrawsBluesLinesTakesTheBoxesGivenAwayAndTheBoxesAreCounted()
+		{
+			Shell.Start("dotsBoxes", "Play");
+			game = DotsBoxesController.instance;
+			BoardLine[] lines = Shell.Find(Board + "H0_0").transform.parent.GetComponentsInChildren<BoardLine>();
+			int taps = 0;
+			while (!game.gameWon)
+			{
+				// The user gives a box away (its third side, closing none) when they can, else draws the first line left;
+				// then the computer plays its turn.
+				List<BoardLine> left = lines.Where(line => !line.IsCompleted).ToList();
+				BoardLine giving = left.FirstOrDefault(line => Sides(line, 2) && !Sides(line, 3));
+				List<BoardBox> given = giving?.BoxConnections.FindAll(box => box.NumberOfLinesCompleted == 2) ?? new List<BoardBox>();
+				Shell.Tap(Board + (giving ?? left[0]).name, 0f);
+				taps++;
+				for (int i = 0; i < 40 && !game.canTap && !game.gameWon; i++)
+					PlayerLoop.Run(0.5f);
+				Assert.All(given, box => Assert.True(box.IsCompleted));
+			}
+			PlayerLoop.Run(3f);
+
+			OfflineGamesGameView shell = OfflineGamesGameView.instance;
+			Assert.Equal(40 - taps, lines.Count(line => line.GetComponent<SpriteRenderer>().color == shell.blueColor));
+			int you = Score("ScorePvE/You"), other = Score("ScorePvE/Other");
+			Assert.Equal(16, you + other);
+			Assert.Equal(other, lines[0].transform.parent.GetComponentsInChildren<BoardBox>().Count(box => box.GetComponent<SpriteRenderer>().color == shell.blueBackgroundColor));
+			Assert.True(Shell.Find(Shell.Game + "UI/" + (you > other ? "Victory" : you < other ? "Defeat" : "Draw")).activeSelf);
+		}
+
+		[Fact]
+		public void WithAutocompleteTheGameDrawsTheLastLinesThatEachCloseABox()
+		{
+			Shell.Start("dotsBoxes", "Settings");
+			Shell.Tap("Main/Canvas/SafeArea/Popups/[Spawned] SettingsMiniGamePopupView/Window/DotsBoxes/Autocomplete", 0.5f);
+			Shell.Tap("Main/Canvas/SafeArea/Popups/[Spawned] SettingsMiniGamePopupView/Window/Close", 1f);
+			Shell.Tap("Main/Canvas/SafeArea/Popups/[Spawned] GameModeAndDifficultyPopupView/Window/VsFriend", 2f);
+			game = DotsBoxesController.instance;
+
+			// Every horizontal line and every other vertical one: each box has three sides, and no line closed one.
+			for (int row = 0; row <= 4; row++)
+				for (int column = 0; column < 4; column++)
+					Shell.Tap(Board + "H" + row + "_" + column, 0f);
+			for (int row = 0; row < 4; row++)
+				foreach (int column in new[] { 0, 2, 4 })
+					Shell.Tap(Board + "V" + row + "_" + column, 0f);
+			Assert.Equal((0L, 0L), Scores);
+			PlayerLoop.Run(5f);
+
+			// Red, to move, was given the eight lines left, each closing two boxes.
+			Assert.Equal((16L, 0L), Scores);
+			Assert.True(game.gameWon);
+			Assert.True(Shell.Find(Shell.Game + "UI/VictoryRed").activeSelf);
+		}
 
 		[Fact]
 		public void AGameAgainstAFriendIsPlayedByTapsToItsWinner()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CalveNor.OfflineGames.Main;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
 
@@ -7,7 +8,8 @@ namespace CalveNor.NPlayers.DotsBoxes
     /// <summary>
     /// Runs a dots and boxes game: builds the board of dots, lines and boxes, passes touches on to the lines and keeps
     /// turns and scores. A player who closes a box takes it and plays again; once every box is taken the one with more
-    /// boxes wins.
+    /// boxes wins. The computer plays Blue's lines, and with Autocomplete the game draws the last lines that each close a
+    /// box.
     /// </summary>
     public class DotsBoxesController : LevelController
     {
@@ -22,12 +24,14 @@ namespace CalveNor.NPlayers.DotsBoxes
         [SerializeField] BoardLine linePrefab;
         [SerializeField] BoardBox boxPrefab;
         [SerializeField] Camera cam;
+        [SerializeField] float botDelay;
 
         [Header("Audio")]
         public AudioClip boxCompletedSFX;
         [SerializeField] DotsBoxesAudio dotsBoxesAudio;
 
         List<BoardBox> boxes = new List<BoardBox>();
+        List<BoardLine> linesLeft = new List<BoardLine>();
         Player turn;
         bool boxCompleted;
         ITouchable touched;
@@ -49,6 +53,7 @@ namespace CalveNor.NPlayers.DotsBoxes
             BuildBoard();
             turn = gameView.GetNextStartingPlayer();
             gameView.ChangeTurn(turn);
+            PlayNext();
         }
 
         /// <summary>
@@ -93,6 +98,7 @@ namespace CalveNor.NPlayers.DotsBoxes
             line.name = direction + row + "_" + column;
             line.SetBoardID(row, column);
             line.OnLineTouched += OnLineTouched;
+            linesLeft.Add(line);
             return line;
         }
 
@@ -118,6 +124,7 @@ namespace CalveNor.NPlayers.DotsBoxes
         void OnLineTouched(BoardLine line)
         {
             line.LineIsCompleted(turn == Player.Red ? gameView.redColor : gameView.blueColor);
+            linesLeft.Remove(line);
             dotsBoxesAudio.PlayLineSFX(turn);
             boxCompleted = false;
             line.OnLineCompleted?.Invoke(line);
@@ -135,6 +142,41 @@ namespace CalveNor.NPlayers.DotsBoxes
                 turn = turn == Player.Red ? Player.Blue : Player.Red;
                 gameView.ChangeTurn(turn);
             }
+            if (!gameWon)
+                PlayNext();
+        }
+
+        /// <summary>
+        /// On the computer's turn, or with Autocomplete once every line left closes a box, the game draws the next line
+        /// after a short delay, and touches wait.
+        /// </summary>
+        void PlayNext()
+        {
+            canTap = !(isVsComputer && turn == Player.Blue || MinigameSettings.Instance.DotsBoxesAutocomplete && linesLeft.TrueForAll(line => Sides(line, 3)));
+            if (!canTap)
+                Invoke(nameof(DrawLine), botDelay);
+        }
+
+        /// <summary>
+        /// A line that closes a box, else one that gives no box away (makes no box's third side), else any line; drawn
+        /// as a touch draws it.
+        /// </summary>
+        void DrawLine()
+        {
+            List<BoardLine> choice = linesLeft.FindAll(line => Sides(line, 3));
+            if (choice.Count == 0)
+                choice = linesLeft.FindAll(line => !Sides(line, 2));
+            if (choice.Count == 0)
+                choice = linesLeft;
+            choice[Random.Range(0, choice.Count)].LineIsTouched();
+        }
+
+        /// <summary>
+        /// Whether one of the line's boxes has that many sides drawn.
+        /// </summary>
+        bool Sides(BoardLine line, int count)
+        {
+            return line.BoxConnections.Exists(box => box.NumberOfLinesCompleted == count);
         }
 
         void OnBoxCompleted(BoardBox box)
