@@ -56,6 +56,21 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void AGameRestartedFromTheTopBarTakesAMove()
+		{
+			Shell.Start("mancala", "VsFriend");
+			string holes = Shell.Game + "Container/mancala(Clone)/Board/Hole";
+			Shell.Tap(holes + "2", 3f);
+			Shell.Tap(Shell.Game + "UI/TopBar/Restart", 1f);
+			Shell.Tap(Shell.Game + "UI/Restart/Window/Yes", 2f);
+			game = MancalaController.instance;
+
+			Shell.Tap(holes + "1", 3f);
+
+			Assert.Equal(new[] { 4, 0, 5, 5, 5, 5, 0, 4, 4, 4, 4, 4, 4, 0 }, Board);
+		}
+
+		[Fact]
 		public void ALastSeedInTheOwnMancalaPlaysAgain()
 		{
 			StartGame(false);

@@ -38,7 +38,7 @@ namespace UnityEngine
 		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml", ".yml", ".fnt" };
 		static readonly Dictionary<string, Func<Object>> builders = new Dictionary<string, Func<Object>>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly List<ResourceRequest> loading = new List<ResourceRequest>();
+		static readonly List<AsyncOperation> loading = new List<AsyncOperation>();
 		static bool hooked;
 
 		internal static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -107,24 +107,26 @@ namespace UnityEngine
 		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
 
-		public static ResourceRequest LoadAsync(string path, Type type)
+		// The operation completes at the start of the next frame: Unity finishes it in a later frame, not at once.
+		static T Pending<T>(T op) where T : AsyncOperation
 		{
 			if (!hooked)
 			{
 				hooked = true;
 				PlayerLoop.FrameStart += () =>
 				{
-					foreach (ResourceRequest r in loading.ToArray())
+					foreach (AsyncOperation r in loading.ToArray())
 					{
 						loading.Remove(r);
 						r.Complete();
 					}
 				};
 			}
-			ResourceRequest request = new ResourceRequest { asset = As(Find(path), type) };
-			loading.Add(request);
-			return request;
+			loading.Add(op);
+			return op;
 		}
+
+		public static ResourceRequest LoadAsync(string path, Type type) => Pending(new ResourceRequest { asset = As(Find(path), type) });
 
 		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
@@ -135,11 +137,6 @@ namespace UnityEngine
 				cache.Remove(key);
 		}
 
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			AsyncOperation op = new AsyncOperation();
-			op.Complete();
-			return op;
-		}
+		public static AsyncOperation UnloadUnusedAssets() => Pending(new AsyncOperation());
 	}
 }
