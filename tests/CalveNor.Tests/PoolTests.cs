@@ -60,6 +60,18 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void AgainstTheComputerAPersonsTurnShowsAndAwaitsTheShot()
+		{
+			Shell.Start("pool", "Play");
+			game = Shell.Find(Shell.Game + "Container/pool(Clone)");
+			c = game.GetComponent<ControllerPool>();
+			Shoot(new Vector3(0f, -3f), new Vector3(1f, -4f));
+			Assert.Equal((Player)0, c.currentPlayerTurn);
+			Assert.Equal(1f, Shell.Find(Shell.Game + "UI/TurnRed").GetComponent<CanvasGroup>().alpha);
+			Assert.IsType<BilliardGameController.InputEvent>(c.fsm.currentState);
+		}
+
+		[Fact]
 		public void AShotThatPotsNothingPassesTheTurn()
 		{
 			Start(false);

@@ -99,7 +99,15 @@ namespace UnityEngine
 				return true;
 			if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>) || f.FieldType.IsArray && f.FieldType.GetArrayRank() > 1)
 				return false;
-			return f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true);
+			return f.IsDefined(typeof(SerializeReference), true) || (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && IsSerializedType(f.FieldType);
+		}
+
+		// Unity serializes Unity objects and classes marked [Serializable] (and arrays and lists of them); other classes stay as their initialiser made them.
+		static bool IsSerializedType(Type t)
+		{
+			if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				t = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+			return !t.IsClass || t == typeof(string) || t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == engine || typeof(Object).IsAssignableFrom(t);
 		}
 
 		static FieldInfo[] Fields(Type type)
