@@ -107,7 +107,7 @@ static class Program
 			sb.Append(" [image ").Append(image.sprite != null ? image.sprite.name : "none").Append(" #").Append(ColorUtility.ToHtmlStringRGBA(image.color)).Append(']');
 		// A world sprite shows only where it would be drawn.
 		SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();
-		if (sprite != null && t.gameObject.activeInHierarchy)
+		if (sprite != null && sprite.enabled && t.gameObject.activeInHierarchy)
 			sb.Append(" [sprite ").Append(sprite.sprite != null ? sprite.sprite.name : "none").Append(" #").Append(ColorUtility.ToHtmlStringRGBA(sprite.color)).Append(']');
 		sb.Append('\n');
 		foreach (Transform child in t)
