@@ -68,6 +68,26 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void AGameClosedOnLevelTwoOpensAgainOnLevelTwo()
+		{
+			game = GamesFromMenu.Start("flow");
+			PlayerLoop.Run(1f);
+			for (int y = 0; y < 5; y++)
+				Drag(0, y, (4, y));
+			Tap("Canvas/NextLevel/Next");
+			foreach (string path in new[] { "Main/Game/UI/TopBar/Close", "Main/Game/UI/ConfirmClose/Window/Yes", "Main/Canvas/GamesList/Window/List/Content/flow", "Main/Canvas/SafeArea/Popups/[Spawned] GameDifficultyPopupView/Window/Play" })
+			{
+				HostInput.Tap(GamesFromMenu.Find(path));
+				PlayerLoop.Run(1f);
+			}
+
+			game = GamesFromMenu.Find("Main/Game/Container/flow(Clone)");
+			Assert.Equal(2, game.GetComponent<CalveNor.Games.Flow.Flow>().level);
+			Assert.True(Grid.GetTile(1, 1).IsDot);
+			Assert.Equal("002", GamesFromMenu.Text("Main/Game/UI/TopBar/Level/Text"));
+		}
+
+		[Fact]
 		public void APipeStopsAtItsPartnerAndAnotherColoursDotBlocksIt()
 		{
 			Prefab();

@@ -64,6 +64,7 @@ namespace CalveNor.Games.Flow {
             ResetProgress();
             UpdateLines();
             SaveState();
+            stateLoader.Save();
 
             UpdateRestartButton();
         }

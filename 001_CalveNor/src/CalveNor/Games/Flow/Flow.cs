@@ -115,6 +115,7 @@ namespace CalveNor.Games.Flow {
         /// <summary>
         /// Hooks are installed before Init so they are in place for anything Init triggers. Each
         /// time the level loader finishes, the state loader is given the loaded level number.
+        /// The game counts as loaded when Init restored a saved state.
         /// </summary>
         void InitStateLoader() {
             stateLoader.SetSerialize(SerializeState, isModifiable: true);
@@ -122,7 +123,7 @@ namespace CalveNor.Games.Flow {
             stateLoader.SerializedPartTokensHandler = OnSerializedPartTokens;
             levelLoader.onLoaded = s => stateLoader.OnLoadLevel(s.level);
 
-            stateLoader.Init();
+            GameManager.IsNowLoaded = stateLoader.Init();
         }
 
         /// <summary>
@@ -329,20 +330,23 @@ namespace CalveNor.Games.Flow {
             LoadLevelLoader(!GameManager.IsNowLoaded);
 
             stateLoader = new LevelControllerExtStateLoader(stateManager);
+            InitStateLoader();
 
-            // The state loader is told the current level before any state is restored.
+            // The state loader is told the current level, the restored one if any.
             stateLoader.OnLoadLevel(Level);
 
             scoreEffectPool = new Pool<ScoreEffect>(scoreEffect);
 
             UpdateHintButton();
 
-            // A fresh game goes through IncHintsAndGiveHint. Otherwise the saved state is applied
-            // and a resume event is tracked.
+            // A fresh game goes through IncHintsAndGiveHint. Otherwise the saved state is applied,
+            // its level is laid out again and a resume event is tracked.
             if (!GameManager.IsNowOrLoaded) {
                 IncHintsAndGiveHint();
             } else {
                 LoadState();
+                levelLoader.level = level = Level;
+                LoadLevel(needToGetNext: false);
 
                 Track(LevelEventType.LevelResume);
             }

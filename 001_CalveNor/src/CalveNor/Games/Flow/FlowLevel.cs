@@ -5,6 +5,7 @@ using System.Text;
 
 using CalveNor.SyviRex;
 using CalveNor.Shared.NPlayers;
+using Newtonsoft.Json;
 using UnityEngine;
 
 using Vector2Int = UnityEngine.Vector2Int;
@@ -27,6 +28,8 @@ public class FlowLevel {
     }
 
 
+    // Not saved: a Grid2D does not read back from JSON, and a resumed level is loaded again.
+    [JsonIgnore]
     public Grid2D<int> grid;
 
     /// <summary>
