@@ -99,7 +99,7 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
-		public void AGameLeftComesBackWithItsScoreAndUndos()
+		public void AGameLeftComesBackWithItsScoreAndUndosAndKeepsItsScoreAfterAQuit()
 		{
 			Z048Controller c = Start(out GameObject game);
 			Z048GameModel model = SetBoard(c, Board(new[] { 2, 2, 0, 4 }, new int[4], new int[4], new int[4]));
@@ -118,6 +118,10 @@ namespace CalveNor.Tests
 			Assert.Equal(left, Shown(game2));
 			Assert.Equal(4, Model(again).Score);
 			Assert.Equal(2, again.numUndosRemaining);
+
+			// Quit while in the game: nothing is saved on the way out, so what opening it saved comes back.
+			PlayerLoop.Reset();
+			Assert.Equal(4, Model(Start(out _)).Score);
 		}
 
 		[Fact]

@@ -1058,9 +1058,9 @@ namespace CalveNor.Games.Z048 {
 
         /// <summary>
         /// The model for a new game: two tiles of 2 or 4 on an empty board, with the undo allowance
-        /// of the difficulty. When the level opens, the game SaveState kept ("grid", "undo") comes
-        /// back instead while it has a move left; its score comes back through previousScore. Its
-        /// score and its end reach the level.
+        /// of the difficulty. When the level opens, the game SaveState kept ("grid", "undo", "score")
+        /// comes back instead while it has a move left, so saving it again at once keeps its score.
+        /// Its score and its end reach the level.
         /// </summary>
         private Z048GameModel GetGameState() {
             int[,] saved = null;
@@ -1071,7 +1071,7 @@ namespace CalveNor.Games.Z048 {
                 int cell = free[Random.Range(0, free.Count)];
                 field[cell % 4, cell / 4] = Random.value <= 0.7f ? 2 : 4;
             }
-            Z048GameModel model = new Z048GameModel(field) { AB1XP = resume ? SaveGame.Load("undo", GetSettings().numUndos) : GetSettings().numUndos };
+            Z048GameModel model = new Z048GameModel(field) { AB1XP = resume ? SaveGame.Load("undo", GetSettings().numUndos) : GetSettings().numUndos, score = resume ? SaveGame.Load<long>("score", 0) : 0 };
             model.onScore = s => score = (int)s;
             model.onEnd = won => {
                 ApplyGameState(gameState.field);
