@@ -132,6 +132,33 @@ namespace CalveNor.Tests
 			Assert.Equal((3, 0), (hint.x, hint.y));
 		}
 
+		// What the board shows, cell by cell.
+		static string Shown(GameObject g) => string.Join(",", Enumerable.Range(0, 81).Select(i => g.transform.Find("Cells/" + i / 9 + "_" + i % 9).GetComponent<TextMeshPro>().text));
+
+		[Fact]
+		public void AGameClosedComesBackWithItsDugAndFlaggedCells()
+		{
+			// Two cells with no mine: the flagged one can't be dug by the flood, so the game goes on.
+			(int x, int y)[] safe = Enumerable.Range(0, 81).Select(i => (x: i / 9, y: i % 9)).Where(c => !IsMine(c.x, c.y)).Take(2).ToArray();
+			TapButton("Flag");
+			Tap(safe[0].x, safe[0].y);
+			TapButton("Shovel");
+			Tap(safe[1].x, safe[1].y);
+			PlayerLoop.Run(2f);
+			Assert.False(minesweeper.ended);
+			string shown = Shown(game);
+			minesweeper.OnAboutToExit();
+			Object.Destroy(game);
+			PlayerLoop.Frame();
+
+			GameObject again = Object.Instantiate(Resources.Load<GameObject>("Games/minesweeper"));
+			PlayerLoop.Run(0.5f);
+			Assert.Equal(shown, Shown(again));
+			Assert.Equal("F", again.transform.Find("Cells/" + safe[0].x + "_" + safe[0].y).GetComponent<TextMeshPro>().text);
+			Assert.NotEqual("", again.transform.Find("Cells/" + safe[1].x + "_" + safe[1].y).GetComponent<TextMeshPro>().text);
+			Assert.Equal("9/10", again.transform.Find("UI/MinesRemaining").GetComponent<TextMeshProUGUI>().text);
+		}
+
 		[Fact]
 		public void SavedStateKeepsTheBoard()
 		{

@@ -26,6 +26,16 @@ namespace CalveNor.Games.Minesweeper
 			}
 		}
 
+		/// <summary>
+		/// The mines of a saved board: the cells it holds as mines.
+		/// </summary>
+		public Board(CalveNor.SyviRex.Grid2D<Cell> saved)
+		{
+			cells = new Cell[saved.width, saved.height];
+			foreach (var ci in saved.All)
+				cells[ci.x, ci.y] = new Cell(ci.x, ci.y) { type = ci.data.type == CellType.MINE ? CellType.MINE : CellType.EMPTY };
+		}
+
 		public Cell CellAt(int x, int y) => cells[x, y];
 	}
 }

@@ -334,20 +334,24 @@ namespace CalveNor.Games.Minesweeper
 			width = settings.width;
 			height = settings.height;
 			mineCount = settings.mineCount;
+			transform.localScale = new Vector3(settings.tilemapScale, settings.tilemapScale, 1);
 			
 			// A saved slot resumes the existing board state and keeps its hints and move count
-			// instead of starting over.
+			// instead of starting over. The slot is used once, so a restart starts over.
 			if (State.gameSaveSlot != null)
 			{
 				LogNotice("Resuming on saved board");
+				State.gameSaveSlot = null;
+				board = new Board(BoardState);
 				
 				InitBoardState(false);
+				puzzleTimer = new TimerExcludingAppPauses();
+				UpdateMinesRemainingText();
+				SaveState();
 				
 				return;
 			}
 			LogNotice("Starting new board");
-
-			transform.localScale = new Vector3(settings.tilemapScale, settings.tilemapScale, 1);
 
 			NewGame();
 		}
@@ -546,6 +550,7 @@ namespace CalveNor.Games.Minesweeper
 		private void SaveState()
 		{
 			State.boardState = BoardState;
+			stateForDiff.Save();
 		}
 
 		private void Update()
@@ -1129,8 +1134,11 @@ namespace CalveNor.Games.Minesweeper
 			SetFlagging(false);
 		}
 
+		/// A game left unfinished gets a slot, so it is resumed when it opens again.
 		protected override void GameIsAboutToExit()
 		{
+			State.gameSaveSlot = gameover ? null : diff.ToString();
+			SaveState();
 		}
 		
 		protected override void GameIsAboutToPause()
