@@ -97,6 +97,27 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void BackAfterAClearingTapReturnsTheTripleThenUndoesTheEarlierTapsAndTheLevelCanStillBeWon()
+		{
+			game = Object.Instantiate(Resources.Load<GameObject>("Games/tapMatch"));
+			PlayerLoop.Run(0.5f);
+			string[] taps = { "Tile0_5_1 [2]", "Tile0_1_1 [0]", "Tile1_0_0 [0]", "Tile1_6_0 [0]", "Tile0_3_1 [1]", "Tile1_0_2 [1]", "Tile1_2_0 [1]", "Tile1_4_0 [2]", "Tile1_2_2 [2]" };
+			TapTiles(taps.Take(4).ToArray());
+			Tap("Powers/Back");
+			Assert.Equal(8, Level.Instance.remainingTiles.Count);
+			Assert.Equal(new[] { "Tile0_5_1" }, Level.Instance.stack.tiles.Select(t => t.name));
+			Assert.Equal(new[] { "Tile0_5_1" }, Level.Instance.stack.entries.Select(e => e.stackedTile.name));
+			Tap("Powers/Back");
+			Tap("Powers/Back");
+			Assert.Equal(9, Level.Instance.remainingTiles.Count);
+			Assert.Empty(Level.Instance.stack.entries);
+			Assert.Equal("x1", game.transform.Find("Powers/Back/Available/Value").GetComponent<TMPro.TMP_Text>().text);
+			TapTiles(taps);
+			PlayerLoop.Run(3f);
+			Assert.True(game.GetComponent<LevelExecution>().gameWon);
+		}
+
+		[Fact]
 		public void LevelsFollowTheirChaptersAndStartAgainAfterTheLast()
 		{
 			Level third = Level.FindByNumber(LevelBase.Type.STANDARD, 3);

@@ -229,6 +229,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model {
                     this.stack.tiles.Remove(solved);
                     if (solved != tile) {
                         entry.solvedStates.Add(new LevelStack.Entry.TileState { tile = solved, layerIndex = solved.layer.index });
+                        this.stack.entries.RemoveAll(e => e.stackedTile == solved);
                     }
                 }
             }
