@@ -126,6 +126,51 @@ namespace CalveNor.Tests
 			Assert.Equal(game.Players.Min(p => p.Score.Total), game.Player(game.Winner).Score.Total);
 		}
 
+		// The user's turns played by taps on the first card the rules allow, until the round's points are counted.
+		static void PlayTheRoundByTaps(HeartsShared table)
+		{
+			HsPlayerState user = table.Game.Player(HsPlayerId.South);
+			for (int i = 0; i < 200 && table.GameState != GameState.RoundPointsAnimation; i++)
+			{
+				if (table.GameState == GameState.SelectingCardToLead)
+				{
+					HsCardId card = user.Hand.First(c => table.Game.CanPlay(user, c));
+					HostInput.Tap(table.CardManager.CardFromId(card).gameObject);
+				}
+				PlayerLoop.Run(0.5f);
+			}
+		}
+
+		[Fact]
+		public void EveryPassOpensWithConfirmHiddenUntilThreeCardsAreChosen()
+		{
+			GameObject go = GamesFromMenu.Start("hearts");
+			HeartsShared table = go.GetComponent<HeartsShared>();
+			GameObject confirm = go.transform.Find("Canvas/PassUi/Confirm").gameObject;
+			void Pass()
+			{
+				PlayerLoop.Run(4f);
+				Assert.Equal(GameState.PassSelection, table.GameState);
+				HsPlayerState user = table.Game.Player(HsPlayerId.South);
+				List<HsCardId> passed = user.Hand.Take(3).ToList();
+				foreach (HsCardId id in passed)
+				{
+					Assert.False(confirm.activeSelf);
+					HostInput.Tap(table.CardManager.CardFromId(id).gameObject);
+				}
+				Assert.True(confirm.activeSelf);
+				HostInput.Tap(confirm);
+				PlayerLoop.Run(3f);
+				Assert.DoesNotContain(passed, user.Hand.Contains);
+				Assert.Equal(13, user.Hand.Count);
+			}
+			Pass();
+			PlayTheRoundByTaps(table);
+			PlayerLoop.Run(3f);
+			HostInput.Tap(go.transform.Find("Canvas/StatisticsPopup/Next").gameObject);
+			Pass();
+		}
+
 		[Fact]
 		public void TheLastRoundOfASavedGameIsPlayedByTapsFromTheMenuToTheWinner()
 		{
@@ -146,15 +191,7 @@ namespace CalveNor.Tests
 			PlayerLoop.Run(3f);
 			Assert.DoesNotContain(passed, user.Hand.Contains);
 			Assert.Equal(13, user.Hand.Count);
-			for (int i = 0; i < 200 && table.GameState != GameState.RoundPointsAnimation; i++)
-			{
-				if (table.GameState == GameState.SelectingCardToLead)
-				{
-					HsCardId card = user.Hand.First(c => table.Game.CanPlay(user, c));
-					HostInput.Tap(table.CardManager.CardFromId(card).gameObject);
-				}
-				PlayerLoop.Run(0.5f);
-			}
+			PlayTheRoundByTaps(table);
 			Assert.Empty(user.Hand);
 			PlayerLoop.Run(3f);
 			HostInput.Tap(go.transform.Find("Canvas/StatisticsPopup/Next").gameObject);

@@ -28,6 +28,12 @@ namespace CalveNor.NPlayers.Hearts.Placements
 
         public void HideConfirmationButton() => confirmationButton.SetActive(false);
 
+        public override void Clear()
+        {
+            base.Clear();
+            HideConfirmationButton();
+        }
+
         public HsPassCards GetPassCards()
         {
             var list = Cards;
