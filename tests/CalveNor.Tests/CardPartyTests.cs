@@ -114,9 +114,10 @@ namespace CalveNor.Tests
 			CpGame g = table.GetComponentInChildren<CardPartyGameController>().Game;
 			CpPlayer you = g.Players[0];
 			UntilUsersTurn(g);
-			you.Hand.RemoveRange(1, you.Hand.Count - 1);
+			// The last card is kept: it lies on top of the others, so its middle is tapped however many cards were drawn
+			you.Hand.RemoveRange(0, you.Hand.Count - 1);
 			Assert.Equal(CpMove.Declare, g.ExpectedMove);
-			HostInput.Tap(UserCards().First(c => c.HandledCard.Equals(you.Hand[0])).gameObject);
+			HostInput.Tap(UserCards().Last(c => c.HandledCard.Equals(you.Hand[0])).gameObject);
 			PlayerLoop.Run(0.5f);
 			Assert.Same(you, g.VulnerablePlayer);
 			Assert.Contains(g.EventLog.OfType<CpDeclaredLastCard>(), e => e.Player == you);
