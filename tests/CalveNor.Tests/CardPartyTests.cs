@@ -55,8 +55,8 @@ namespace CalveNor.Tests
 			PlayerLoop.Frame();
 			CpGame g = table.GetComponentInChildren<CardPartyGameController>().Game;
 			CpPlayer you = g.Players[0];
-			// Three cards each keep the game short; the user's first is a wild
-			foreach (CpPlayer player in g.Players) player.Hand.RemoveRange(3, player.Hand.Count - 3);
+			// Three cards keep the game short (the computers keep theirs, so none can win before the user's first turn); the user's first is a wild
+			you.Hand.RemoveRange(3, you.Hand.Count - 3);
 			you.Hand[0] = Card(CpRank.Wild, CpSuit.Wild);
 			UntilUsersTurn(g);
 			Tap("Cards/DrawPile");

@@ -66,6 +66,7 @@ namespace CalveNor.Tests
 			game = Shell.Find(Shell.Game + "Container/pool(Clone)");
 			c = game.GetComponent<ControllerPool>();
 			Shoot(new Vector3(0f, -3f), new Vector3(1f, -4f));
+			PlayerLoop.Run(8f);
 			Assert.Equal((Player)0, c.currentPlayerTurn);
 			Assert.Equal(1f, Shell.Find(Shell.Game + "UI/TurnRed").GetComponent<CanvasGroup>().alpha);
 			Assert.IsType<BilliardGameController.InputEvent>(c.fsm.currentState);

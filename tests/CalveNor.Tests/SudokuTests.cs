@@ -48,11 +48,12 @@ namespace CalveNor.Tests
 			Tap("Buttons/Erase");
 			Assert.False(cell.exists);
 			Tap("Buttons/Notes");
-			Number(3);
-			Number(5);
-			Assert.Equal(new[] { 3, 5 }, cell.GetCurrentNotes());
+			int[] notes = Holes.Select(h => h.GetNumericValue).Distinct().OrderBy(d => d).Take(2).ToArray();
+			Number(notes[0]);
+			Number(notes[1]);
+			Assert.Equal(notes, cell.GetCurrentNotes());
 			Tap("Buttons/Undo");
-			Assert.Equal(new[] { 3 }, cell.GetCurrentNotes());
+			Assert.Equal(new[] { notes[0] }, cell.GetCurrentNotes());
 			Tap("Buttons/Notes");
 			Tap("Buttons/Hint");
 			Assert.Equal(cell.GetNumericValue, cell.number);
@@ -81,7 +82,7 @@ namespace CalveNor.Tests
 			Number(Wrong(holes[1]));
 			Tap(holes[2]);
 			Tap("Buttons/Notes");
-			Number(7);
+			Number(holes[2].GetNumericValue);
 			string[] board = sudoku.Cells.Select(c => c.number + ":" + c.GetNumericValue).ToArray();
 			GamesFromMenu.Find("Main/Game/UI/TopBar/Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 			PlayerLoop.Run(1f);
@@ -96,7 +97,7 @@ namespace CalveNor.Tests
 			Assert.Equal(board, sudoku.Cells.Select(c => c.number + ":" + c.GetNumericValue));
 			Assert.Equal(4, sudoku.lives);
 			Assert.Equal(CellState.WrongCell, sudoku.board[holes[1].y, holes[1].x].state);
-			Assert.Equal(new[] { 7 }, sudoku.board[holes[2].y, holes[2].x].GetCurrentNotes());
+			Assert.Equal(new[] { holes[2].GetNumericValue }, sudoku.board[holes[2].y, holes[2].x].GetCurrentNotes());
 			Assert.True(sudoku.isInNotesMode);
 		}
 
