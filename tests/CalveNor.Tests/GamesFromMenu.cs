@@ -23,8 +23,9 @@ namespace CalveNor.Tests
 
 		internal static string Text(string path) => Find(path).GetComponent<TMPro.TMP_Text>().text;
 
-		// Returns the game's object under Main/Game/Container, right after the tap on Play.
-		internal static GameObject Start(string id)
+		// Returns the game's object under Main/Game/Container, right after the tap on Play; a slider offset other than
+		// zero first drags the popup's difficulty slider by that much (left for easier, right for harder).
+		internal static GameObject Start(string id, float slider = 0f)
 		{
 			SceneManager.LoadScene("Loader");
 			PlayerLoop.Run(2f);
@@ -33,7 +34,11 @@ namespace CalveNor.Tests
 				HostInput.Tap(Find(path));
 				PlayerLoop.Run(0.5f);
 			}
-			HostInput.Tap(Find("Main/Canvas/SafeArea/Popups/[Spawned] GameDifficultyPopupView/Window/Play"));
+			string popup = "Main/Canvas/SafeArea/Popups/[Spawned] GameDifficultyPopupView/Window/";
+			GameObject handle = Find(popup + "Difficulty/Slider");
+			if (slider != 0f)
+				HostInput.Drag(handle, handle.transform.position + Vector3.right * slider);
+			HostInput.Tap(Find(popup + "Play"));
 			return Find("Main/Game/Container/" + id + "(Clone)");
 		}
 	}

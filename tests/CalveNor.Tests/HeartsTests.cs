@@ -126,6 +126,26 @@ namespace CalveNor.Tests
 			Assert.Equal(game.Players.Min(p => p.Score.Total), game.Player(game.Winner).Score.Total);
 		}
 
+		// The pass: the user's first three cards tapped (Confirm shows only after the third), then Confirm.
+		static void PassThreeCards(GameObject go, HeartsShared table)
+		{
+			GameObject confirm = go.transform.Find("Canvas/PassUi/Confirm").gameObject;
+			PlayerLoop.Run(4f);
+			Assert.Equal(GameState.PassSelection, table.GameState);
+			HsPlayerState user = table.Game.Player(HsPlayerId.South);
+			List<HsCardId> passed = user.Hand.Take(3).ToList();
+			foreach (HsCardId id in passed)
+			{
+				Assert.False(confirm.activeSelf);
+				HostInput.Tap(table.CardManager.CardFromId(id).gameObject);
+			}
+			Assert.True(confirm.activeSelf);
+			HostInput.Tap(confirm);
+			PlayerLoop.Run(3f);
+			Assert.DoesNotContain(passed, user.Hand.Contains);
+			Assert.Equal(13, user.Hand.Count);
+		}
+
 		// The user's turns played by taps on the first card the rules allow, until the round's points are counted.
 		static void PlayTheRoundByTaps(HeartsShared table)
 		{
@@ -146,29 +166,11 @@ namespace CalveNor.Tests
 		{
 			GameObject go = GamesFromMenu.Start("hearts");
 			HeartsShared table = go.GetComponent<HeartsShared>();
-			GameObject confirm = go.transform.Find("Canvas/PassUi/Confirm").gameObject;
-			void Pass()
-			{
-				PlayerLoop.Run(4f);
-				Assert.Equal(GameState.PassSelection, table.GameState);
-				HsPlayerState user = table.Game.Player(HsPlayerId.South);
-				List<HsCardId> passed = user.Hand.Take(3).ToList();
-				foreach (HsCardId id in passed)
-				{
-					Assert.False(confirm.activeSelf);
-					HostInput.Tap(table.CardManager.CardFromId(id).gameObject);
-				}
-				Assert.True(confirm.activeSelf);
-				HostInput.Tap(confirm);
-				PlayerLoop.Run(3f);
-				Assert.DoesNotContain(passed, user.Hand.Contains);
-				Assert.Equal(13, user.Hand.Count);
-			}
-			Pass();
+			PassThreeCards(go, table);
 			PlayTheRoundByTaps(table);
 			PlayerLoop.Run(3f);
 			HostInput.Tap(go.transform.Find("Canvas/StatisticsPopup/Next").gameObject);
-			Pass();
+			PassThreeCards(go, table);
 		}
 
 		[Fact]
@@ -181,16 +183,8 @@ namespace CalveNor.Tests
 				new HeartsSaveModel().Save(difficulty, saved);
 			GameObject go = GamesFromMenu.Start("hearts");
 			HeartsShared table = go.GetComponent<HeartsShared>();
-			PlayerLoop.Run(4f);
 			HsPlayerState user = table.Game.Player(HsPlayerId.South);
-			Assert.Equal(GameState.PassSelection, table.GameState);
-			List<HsCardId> passed = user.Hand.Take(3).ToList();
-			foreach (HsCardId id in passed)
-				HostInput.Tap(table.CardManager.CardFromId(id).gameObject);
-			HostInput.Tap(go.transform.Find("Canvas/PassUi/Confirm").gameObject);
-			PlayerLoop.Run(3f);
-			Assert.DoesNotContain(passed, user.Hand.Contains);
-			Assert.Equal(13, user.Hand.Count);
+			PassThreeCards(go, table);
 			PlayTheRoundByTaps(table);
 			Assert.Empty(user.Hand);
 			PlayerLoop.Run(3f);

@@ -3,7 +3,6 @@ using System.Linq;
 using CalveNor.FourPlayers.SlidingPuzzle;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace CalveNor.Tests
@@ -58,18 +57,9 @@ namespace CalveNor.Tests
 		[Fact]
 		public void HardChosenInTheDifficultyPopupPlaysTheFiveByFivePuzzleToItsEnd()
 		{
-			SceneManager.LoadScene("Loader");
-			PlayerLoop.Run(2f);
-			HostInput.Tap(GamesFromMenu.Find("Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept"));
-			PlayerLoop.Run(0.5f);
-			HostInput.Tap(GamesFromMenu.Find("Main/Canvas/GamesList/Window/List/Content/slidingPuzzle"));
-			PlayerLoop.Run(0.5f);
-			string popup = "Main/Canvas/SafeArea/Popups/[Spawned] GameDifficultyPopupView/Window/";
-			GameObject slider = GamesFromMenu.Find(popup + "Difficulty/Slider");
-			HostInput.Drag(slider, slider.transform.position + Vector3.right * 300f);
-			HostInput.Tap(GamesFromMenu.Find(popup + "Play"));
+			GameObject go = GamesFromMenu.Start("slidingPuzzle", 300f);
 			PlayerLoop.Run(3f);
-			Found(GamesFromMenu.Find("Main/Game/Container/slidingPuzzle(Clone)"));
+			Found(go);
 			Assert.Equal(25, pieces.Count);
 			Assert.Contains(pieces.Values, piece => piece.target != piece.home);
 

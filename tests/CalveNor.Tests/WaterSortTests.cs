@@ -1,7 +1,6 @@
 using System.Linq;
 using CalveNor.Games.WaterSort;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace CalveNor.Tests
@@ -33,18 +32,8 @@ namespace CalveNor.Tests
 		[Fact]
 		public void LevelSolvedFromTheMenuWithARefusedPourAndAnUndoThenTheNextLevel()
 		{
-			SceneManager.LoadScene("Loader");
-			PlayerLoop.Run(2f);
-			HostInput.Tap(GamesFromMenu.Find("Loader/Canvas/SafeArea/Popups/[Spawned] TermsPopupView/Window/Accept"));
-			PlayerLoop.Run(0.5f);
-			HostInput.Tap(GamesFromMenu.Find("Main/Canvas/GamesList/Window/List/Content/waterSort"));
-			PlayerLoop.Run(0.5f);
-			string popup = "Main/Canvas/SafeArea/Popups/[Spawned] GameDifficultyPopupView/Window/";
-			GameObject slider = GamesFromMenu.Find(popup + "Difficulty/Slider");
-			HostInput.Drag(slider, slider.transform.position + Vector3.left * 300f);
-			HostInput.Tap(GamesFromMenu.Find(popup + "Play"));
+			game = GamesFromMenu.Start("waterSort", -300f);
 			PlayerLoop.Run(1f);
-			game = GamesFromMenu.Find("Main/Game/Container/waterSort(Clone)");
 			Assert.Equal("001", GamesFromMenu.Text("Main/Game/UI/TopBar/Level/Text"));
 			Pour(0, 1);
 			Assert.Equal("0001 1112 2220  ", Board);
