@@ -57,13 +57,17 @@ static class Program
 					settle = float.Parse(words[1], CultureInfo.InvariantCulture);
 					continue;
 				case "quit":
-					return;
+					Application.Quit();
+					continue;
 				default:
 					Console.WriteLine("unknown command: " + words[0]);
 					continue;
 			}
 			RunUntilIdle();
 		}
+		// The end of input quits as `quit` does.
+		if (!Application.isQuitting)
+			Application.Quit();
 	}
 
 	/// <summary>Runs frames so that animations and waits settle (the step's game time, at least one frame).</summary>

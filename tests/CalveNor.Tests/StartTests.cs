@@ -63,6 +63,31 @@ namespace CalveNor.Tests
 			Assert.True(GamesListPopupView.instance.isOpen);
 		}
 
+		// What Minesweeper's board shows, cell by cell, and its mine counter.
+		static string Shown(GameObject game) => string.Join(",", game.transform.Find("Cells").Cast<Transform>().Select(c => c.name + " " + c.GetComponent<TMPro.TextMeshPro>().text))
+			+ " " + game.transform.Find("UI/MinesRemaining").GetComponent<TMPro.TMP_Text>().text;
+
+		[Fact]
+		public void AGameInPlayWhenTheAppEndsComesBackAsItWasLeft()
+		{
+			GameObject game = GamesFromMenu.Start("minesweeper");
+			PlayerLoop.Run(1f);
+			HostInput.Tap(game.transform.Find("Cells/4_4").gameObject);
+			HostInput.Tap(game.transform.Find("UI/Flag").gameObject);
+			HostInput.Tap(game.transform.Find("Cells").Cast<Transform>().First(c => c.GetComponent<TMPro.TextMeshPro>().text == "").gameObject);
+			PlayerLoop.Run(2f);
+			string shown = Shown(game);
+			Assert.EndsWith(" 39/40", shown);
+
+			// The app's end reaches the game view as a pause, which the game keeps its board on.
+			Application.Quit();
+			PlayerLoop.Reset();
+			Launch();
+			Tap(Banners + "minesweeper");
+			Tap("Main/Canvas/SafeArea/Popups/[Spawned] GameDifficultyPopupView/Window/Play");
+			Assert.Equal(shown, Shown(Find("Main/Game/Container/minesweeper(Clone)")));
+		}
+
 		[Fact]
 		public void ASecondRunStartsWithConsentGivenAndFavouritesFirst()
 		{

@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
-		public static bool isQuitting { get; private set; }
+		public static bool isQuitting { get; internal set; }
 
 		public static event Action quitting;
 		public static event Action<bool> focusChanged;
@@ -55,6 +55,8 @@ namespace UnityEngine
 		public static void Quit(int exitCode = 0)
 		{
 			isQuitting = true;
+			// Unity sends OnApplicationQuit to every active behaviour before it quits.
+			PlayerLoop.Send("OnApplicationQuit");
 			quitting?.Invoke();
 			Console.Out.WriteLine("quit");
 		}

@@ -136,6 +136,8 @@ namespace UnityEngine
 					mb.CallMessage(message, null);
 		}
 
+		internal static void Send(string message) => Call(message, LiveBehaviours().ToArray());
+
 		static void ResumeCoroutines(Type kind)
 		{
 			foreach (GameObject go in GameObject.AllInScenes().ToArray())
@@ -224,6 +226,7 @@ namespace UnityEngine
 			pending.Clear();
 			SceneManager.ResetAll();
 			Time.ResetAll();
+			Application.isQuitting = false;
 			Resetting?.Invoke();
 		}
 	}

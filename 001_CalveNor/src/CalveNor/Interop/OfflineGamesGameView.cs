@@ -594,6 +594,8 @@ namespace CalveNor.Interop {
                 SetPendingLevelFailed(paused);
             }
             if (paused) {
+                // The game may keep its state before the app goes.
+                GetLevelControllerExt(true)?.OnAboutToPause();
                 TrackGameSuspend();
             }
         }

@@ -1141,8 +1141,10 @@ namespace CalveNor.Games.Minesweeper
 			SaveState();
 		}
 		
+		// A game paused or ended with the app comes back as one left.
 		protected override void GameIsAboutToPause()
 		{
+			GameIsAboutToExit();
 		}
 		
 		// ========================= AB testing:
