@@ -108,6 +108,7 @@ namespace CalveNor.Tests
 			Assert.Equal(new[] { "Tile0_5_1" }, Level.Instance.stack.tiles.Select(t => t.name));
 			Assert.Equal(new[] { "Tile0_5_1" }, Level.Instance.stack.entries.Select(e => e.stackedTile.name));
 			Tap("Powers/Back");
+			Assert.Equal(Color.gray, game.transform.Find("Board/Tile1_6_0 [0]/VisibleChildren/Icon").GetComponent<SpriteRenderer>().color);
 			Tap("Powers/Back");
 			Assert.Equal(9, Level.Instance.remainingTiles.Count);
 			Assert.Empty(Level.Instance.stack.entries);

@@ -41,6 +41,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.View
         internal void Start()
         {
             this.started = true;
+            this.wasAccessible = this.tile.isAccessible;
             this.PerformUpdateAfterStarted();
         }
 
