@@ -26,12 +26,13 @@ namespace CalveNor.Tests
 			return model;
 		}
 
+		// The number each node shows, -1 where two blocks stand on it.
 		static int[,] Shown(GameObject game)
 		{
 			int[,] shown = new int[4, 4];
 			foreach (Block b in game.GetComponentsInChildren<Block>())
 				if (b.node != null)
-					shown[b.node.boardXY.x, b.node.boardXY.y] = b.value;
+					shown[b.node.boardXY.x, b.node.boardXY.y] = shown[b.node.boardXY.x, b.node.boardXY.y] == 0 ? int.Parse(b.text.text) : -1;
 			return shown;
 		}
 
@@ -166,6 +167,30 @@ namespace CalveNor.Tests
 			Assert.Equal((false, 0), Z048GameLogic.DoMove(Vector2Int.left, f));
 			int[,] g = Board(new[] { 2, 0, 0, 0 }, new int[4], new int[4], new int[4]);
 			Assert.Equal((false, 0), Z048GameLogic.DoMove(Vector2Int.left, g));
+		}
+
+		[Fact]
+		public void AMergeAfterAMoveThatChangesNothingShowsTheMergedTileAlone()
+		{
+			Z048Controller c = Start(out GameObject game);
+			Z048GameModel model = SetBoard(c, Board(new[] { 2, 0, 0, 0 }, new[] { 2, 0, 0, 0 }, new int[4], new int[4]));
+			HostInput.Key(KeyCode.LeftArrow);
+			PlayerLoop.Run(1f);
+			HostInput.Key(KeyCode.DownArrow);
+			PlayerLoop.Run(5f);
+			Assert.Equal(4, model.field[0, 0]);
+			Assert.Equal(model.field, Shown(game));
+		}
+
+		[Fact]
+		public void ThreeEqualTilesInALineShowOneTileEach()
+		{
+			Z048Controller c = Start(out GameObject game);
+			Z048GameModel model = SetBoard(c, Board(new[] { 2, 0, 0, 0 }, new[] { 2, 0, 0, 0 }, new[] { 2, 0, 0, 0 }, new int[4]));
+			HostInput.Key(KeyCode.DownArrow);
+			PlayerLoop.Run(5f);
+			Assert.Equal(new[] { 4, 2 }, new[] { model.field[0, 0], model.field[0, 1] });
+			Assert.Equal(model.field, Shown(game));
 		}
 
 		[Fact]

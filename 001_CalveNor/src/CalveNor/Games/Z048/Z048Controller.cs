@@ -417,6 +417,7 @@ namespace CalveNor.Games.Z048 {
             switch (res) {
                 case 0:
                     ChangeState(GameState.WaitingInput);
+                    animationRunner = CreateSequence();
                     // A swipe that changes nothing sets up the hint toasts instead of taking a
                     // turn. Key presses that do nothing get no hint.
                     if (swipeDetector.Swiped) {
@@ -583,6 +584,7 @@ namespace CalveNor.Games.Z048 {
                     // the original moving block.
                     block.id = mergingBlock.id = blockId; 
                     mergingBlock.value = block.value * 2;
+                    block.node = mergingBlockNode;
                 }
                 else {
                     log.Log("dest: no match");
