@@ -133,7 +133,7 @@ namespace CalveNor.Tests
 		}
 
 		// What the board shows, cell by cell.
-		static string Shown(GameObject g) => string.Join(",", Enumerable.Range(0, 81).Select(i => g.transform.Find("Cells/" + i / 9 + "_" + i % 9).GetComponent<TextMeshPro>().text));
+		internal static string Shown(GameObject g) => string.Join(",", g.transform.Find("Cells").Cast<Transform>().Select(c => c.name + " " + c.GetComponent<TextMeshPro>().text));
 
 		[Fact]
 		public void AGameClosedComesBackWithItsDugAndFlaggedCells()

@@ -64,8 +64,7 @@ namespace CalveNor.Tests
 		}
 
 		// What Minesweeper's board shows, cell by cell, and its mine counter.
-		static string Shown(GameObject game) => string.Join(",", game.transform.Find("Cells").Cast<Transform>().Select(c => c.name + " " + c.GetComponent<TMPro.TextMeshPro>().text))
-			+ " " + game.transform.Find("UI/MinesRemaining").GetComponent<TMPro.TMP_Text>().text;
+		static string Shown(GameObject game) => MinesweeperTests.Shown(game) + " " + game.transform.Find("UI/MinesRemaining").GetComponent<TMPro.TMP_Text>().text;
 
 		[Fact]
 		public void AGameInPlayWhenTheAppEndsComesBackAsItWasLeft()
