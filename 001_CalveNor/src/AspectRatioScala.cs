@@ -57,6 +57,7 @@ public class AspectRatioScala : MonoBehaviour
 	{
 		float x = this.telecamera.transform.localPosition.x;
 		float x2 = this.telecamera.transform.localPosition.y;
+		this.aspectRatio = this.telecamera.aspect;
 		// In square mode the aspect is clamped to at least 1, so the width never drops below the
 		// height.
 		bool flag = this.aspectRatio < 1f && this.rapportoQuadrato;
