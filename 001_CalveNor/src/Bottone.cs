@@ -105,12 +105,12 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
         if (touchable == null)
             this.touchable = this.gameObject.GetComponent<Touchable>(); // così puofare il bottone dove vuoi e non solo nella ui
 
-        // GetComponentInChildren searches this object and its children, so a ScrollRect must be on
-        // the button or below it to be found.
-        if (this.gameObject.GetComponentInChildren<ScrollRect>() == null) //così fa vedere se il bottonr è o meno in  uno scroll
+        // GetComponentInParent searches this object and its parents, so a ScrollRect must be on
+        // the button or above it to be found.
+        if (this.gameObject.GetComponentInParent<ScrollRect>() == null) //così fa vedere se il bottonr è o meno in  uno scroll
             this.isInsideScrollRect = false;
         else {
-            this.scrollRect = this.gameObject.GetComponentInChildren<ScrollRect>();
+            this.scrollRect = this.gameObject.GetComponentInParent<ScrollRect>();
             this.isInsideScrollRect = true;
         }
     }
@@ -120,7 +120,7 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
         this.hasPressed = false;
         this.hasLongPressed = false; //niente long press nel base
         this.hasExit = true;
-        this.OnCancel(); //cancellazione evento
+        this.Anima(TipoAnimazione.Cancella, istantaneo: true); //cancellazione evento
 
         // Instant, so the button appears directly in its activated or deactivated state with no
         // tween on load.
@@ -204,6 +204,7 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
         
             this.premuto = true;
             this.hasPressed = true;
+            this.timerPremuto = 0f;
         } 
     }
 
@@ -292,14 +293,13 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
                         this.OnPress();
             } else if (!this.premuto && touchable.isTouching) { //quando mi sono alzato dal bottone, o sono uscito dalla grafica di esso
                 if (hasTapped) { //se non è premuto ma è touchable mentre hopremuto allora sto sollevando il dito e ho fatto un tap
-                    // When an onLongPress callback exists, OnLongPress runs on every release,
-                    // before the tap check.
-                    if(this.HasLongPress())
+                    // When an onLongPress callback exists and the hold passed the threshold,
+                    // OnLongPress runs on release, before the tap check.
+                    if(hasLongPressed && this.HasLongPress())
                         this.OnLongPress();
 
-                    // hasLongPressed is set by the block below on any frame the touch is held with
-                    // premuto true, so a press that lasts into at least one Update suppresses
-                    // OnTap; sogliaLongPress is not consulted here.
+                    // hasLongPressed is set by the block below once the touch has been held with
+                    // premuto true for at least sogliaLongPress, so such a press suppresses OnTap.
                     if (!hasLongPressed) { 
                         this.OnTap(); //tolgo la possibilità di OnTap se vado nel longpress
                     }
@@ -341,10 +341,13 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
             }
 
             // Checked after the release branch, so a release and a new hold seen in the same frame
-            // mark the new hold as a long press.
+            // already time the new hold toward a long press.
             if (this.touchable.isHolding) {
-                if (this.premuto)
-                    hasLongPressed = true;
+                if (this.premuto && this.HasLongPress()) {
+                    this.timerPremuto += Time.deltaTime;
+                    if (this.timerPremuto >= this.sogliaLongPress)
+                        hasLongPressed = true;
+                }
             }
         }
     }
@@ -466,8 +469,7 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
     }
 
     /// <summary>
-    /// Also called from Start, so every button runs the onExit callback and plays the OnCancel
-    /// sound once on startup if SUONO is on.
+    /// Runs the onExit callback and plays the OnCancel sound if SUONO is on.
     /// </summary>
     private void OnCancel() { //se ho cancellato
 
