@@ -135,6 +135,7 @@ namespace CalveNor.Games.Flow {
                 return null;
             }
 
+            State.timeSoFarOnThisPuzzleMs = TimeSoFarOnThisPuzzle;
             State.lines_base64 = JsonUtils.DefaultSerialize(Lines, false, out string serializedLines);
             State.currentLevel_base64 = JsonUtils.DefaultSerialize(CurrentLevel, false, out string serializedCurrentLevel);
 
