@@ -207,7 +207,7 @@ public class FlowLevel {
         foreach (var direction in nextDirections) {
             var nextPos = pos + direction;
             if (nextPos.x >= 0 && nextPos.x < width && nextPos.y >= 0 && nextPos.y < height) {
-                if (grid[nextPos] == c) {
+                if (grid[nextPos] == c && !prevPoses.Contains(nextPos)) {
                     return 1 + CalcZig(c, nextPos, direction, prevPoses);
                 }
             }
