@@ -31,6 +31,7 @@ namespace CalveNor.Games.Hangman
         public void SetState(LetterState state)
         {
             this.state = state;
+            if(!startStateSaved) { startStateSaved = true; startColor = fill.color; startTextColor = text.color; textColor = text.color; }
 
             // Present only changes the fill, so the text keeps whatever colour an earlier state
             // gave it.
