@@ -91,7 +91,7 @@ namespace CalveNor.Games.WaterSort
                 Debug.Assert(text.Length == allLevels.Length);
                 for (int i = 0; i < text.Length; i++)
                 {
-                    var invC = System.Globalization.CultureInfo.CurrentCulture;
+                    var invC = System.Globalization.CultureInfo.InvariantCulture;
                     var x = text[i].Split(' ');
                     try
                     {
