@@ -174,6 +174,7 @@ namespace CalveNor.Games.WaterSort
                     // Queuing keeps a reference to stateNew, so the next candidate must get a new
                     // buffer or it would overwrite this queued state.
                     states[tu.Item1][tu.Item2].Add(new StatePlusStuff() { state = stateNew, from = (sbyte)x, to = (sbyte)y });
+                    stateNew = new StateP2(sps.state.vals);
                     needNewArr = true;
                 }
                 catch
@@ -219,7 +220,7 @@ namespace CalveNor.Games.WaterSort
             needNewArr = false;
             for (int L = 2; L <= N + 1; L++)
             {
-                for (int B = L - 3; B < 5; B++)
+                for (int B = Math.Max(0, L - 3); B < 5; B++)
                 {
                     if (needsAbort)
                     {
@@ -234,7 +235,7 @@ namespace CalveNor.Games.WaterSort
                             {
                                 return new SolutionInf(2);
                             }
-                            break;
+                            continue;
 
                         }
                         if (needNewArr)
