@@ -247,15 +247,19 @@ namespace CalveNor.Games.Wordfinder
             foreach (char c in word) {
                 char existingChar = grid[pos];
                 // Empty and '_' cells accept any letter; an occupied cell only accepts the same
-                // letter and only when dir equals crossDir.
+                // letter, only when dir equals crossDir, and only when no word there runs along dir.
                 if (existingChar != 0 && // Occupied?
                     existingChar != '_' && // Placeholder?
-                    (c != existingChar || dir != crossDir)) // Conflicting char, not ok.
+                    (c != existingChar || dir != crossDir || RunsAlong(pos, dir))) // Conflicting char, not ok.
                     return false; // Doesn't fit.
                 pos += dir;
             }
             return true; // All seems ok.
         }
+
+        // Whether a placed word covering {pos} runs along the same axis as {dir}.
+        bool RunsAlong(Vector2Int pos, Vector2Int dir) =>
+            words.Any(wp => (wp.dir == dir || wp.dir == -dir) && wp.AllLetters.Any(l => l.pos == pos));
 
         /// <summary>
         /// Finds a place for the specified word.
@@ -294,8 +298,8 @@ namespace CalveNor.Games.Wordfinder
                     // Shifts the start back by c so the word's c-th letter falls on the chosen
                     // cell, e.g. c=2 with orient right starts two cells to its left.
                     Vector2Int start = cellInf.pos - c * orient;
-                    // TryToPlace passes orient as both dir and crossDir, so any matching letter in
-                    // an occupied cell counts as a fit.
+                    // TryToPlace passes orient as both dir and crossDir, so a matching letter in
+                    // an occupied cell counts as a fit unless a word there runs the same way.
                     if (CheckFits(word, start, orient, orient)) {
                         AddWord(word, start, orient); // Seems fine.
                         return true;
