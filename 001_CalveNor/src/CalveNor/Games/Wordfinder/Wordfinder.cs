@@ -523,6 +523,7 @@ namespace CalveNor.Games.Wordfinder
 				foreach (var hint in PlacedHints)
 					PlaceLetter(hint.letter, new Vector2Int(hint.x, hint.y));
 				TrackLevelResume();
+				CheckForCompletion();
 			}
 			else
 			{
