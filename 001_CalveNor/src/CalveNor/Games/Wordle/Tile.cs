@@ -22,11 +22,13 @@ namespace CalveNor.Games.Wordle
         private void Awake()
         {
             // trick to pre-compile shaders
+            Color textColor = text.color;
             text.color = Color.clear;
             // The letter starts as default, so SetLetter(default) alone would return early.
             // Setting 'A' first forces a real text change.
             SetLetter('A');
             SetLetter(default);
+            text.color = textColor;
         }
 
         public void SetLetter(char letter)
