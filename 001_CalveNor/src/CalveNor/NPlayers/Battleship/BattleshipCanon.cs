@@ -123,6 +123,8 @@ namespace CalveNor.NPlayers.Battleship
 			Transform endPoint = transform2;
 			// Reparenting the ball to the cannon's parent keeps its flight from following the
 			// cannon's own movement.
+			Transform ballParent = this._canonball.transform.parent;
+			Vector3 ballLocalPosition = this._canonball.transform.localPosition;
 			this._canonball.transform.SetParent(this.transform.parent);
 			DG.Tweening.Tween tween = null;
 			tween = this._canonball.transform.DOMove(endPoint.position, this._canonballAirTime, false).OnUpdate(delegate()
@@ -145,6 +147,8 @@ namespace CalveNor.NPlayers.Battleship
 				ObjectUtils.Destroy(true, endPoint.gameObject);
 				ObjectUtils.Destroy(true, startPoint.gameObject);
 				this._canonball.SetActive(false);
+				this._canonball.transform.SetParent(ballParent);
+				this._canonball.transform.localPosition = ballLocalPosition;
 				callback();
 			});
 		}
