@@ -132,7 +132,14 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			if (ControllerBattleship.Settings.Players < 3)
 			{
-				_1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex].SetColor(color);
+				if (player == Player.Blue && shipIndex >= _1v1uiShipsContainer[0].uiShips.Count)
+				{
+					_1v1uiShipsContainer[1].uiShips[shipIndex - _1v1uiShipsContainer[0].uiShips.Count].SetColor(color);
+				}
+				else
+				{
+					_1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex].SetColor(color);
+				}
 				return;
 			}
 			_playerPanels[(int)player].GetComponent<UIGameplayPlayerContainer>().uiShips[shipIndex].SetColor(color);
@@ -151,7 +158,14 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			if (ControllerBattleship.Settings.Players < 3)
 			{
-				_1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex].PlaySinkEffect();
+				if (player == Player.Blue && shipIndex >= _1v1uiShipsContainer[0].uiShips.Count)
+				{
+					_1v1uiShipsContainer[1].uiShips[shipIndex - _1v1uiShipsContainer[0].uiShips.Count].PlaySinkEffect();
+				}
+				else
+				{
+					_1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex].PlaySinkEffect();
+				}
 				return;
 			}
 			_playerPanels[(int)player].GetComponent<UIGameplayPlayerContainer>().uiShips[shipIndex].PlaySinkEffect();
