@@ -144,7 +144,8 @@ namespace CalveNor.NPlayers.CardParty
             // This renames the shared Player3Profile itself to a random app profile name, so the
             // name can match another registered player.
             var playerNameWithoutYou = _playerProfiles.Player3Profile;
-            playerNameWithoutYou.DisplayName = GeneratePlayerNames(1).Single();
+            var appProfiles = _playerProfiles.AllAppProfiles;
+            playerNameWithoutYou.DisplayName = appProfiles[1 + CalveNor.Shared.RandomEx.Random(appProfiles.Count - 1)].DisplayName;
 
             _hudController.ResetPlayers();
             
