@@ -190,7 +190,7 @@ namespace CalveNor.NPlayers.CardParty.Cards
             .SetEase(Ease.Linear)
             .OnComplete(() =>
             {
-               curRenderer.color = solidWildBg;
+               selectedCloneFx.color = solidWildBg;
                DOVirtual.Color(solidWildBg, solidWildBg.WithA(0), 1f, SetColor)
                   .SetEase(Ease.InQuad)
                   .SetDelay(0.5f);
@@ -201,7 +201,7 @@ namespace CalveNor.NPlayers.CardParty.Cards
 
          void SetColor(Color c)
          {
-            curRenderer.SetAlpha(c.a);
+            selectedCloneFx.SetAlpha(c.a);
          }
       }
 
