@@ -120,7 +120,7 @@ namespace CalveNor.NPlayers.CardParty.Core
             {
                 // A player whose only remaining card is a discard number draws one card; otherwise
                 // they draw one card per discard number.
-                var draws = VulnerablePlayer.OnlyRemainingDiscardNumber ? new CpCard[] { DrawOne(eventLog) } : DrawTop(CpDeck.NDiscardNumbers);
+                var draws = VulnerablePlayer.OnlyRemainingDiscardNumber ? new CpCard[] { DrawOne(eventLog) } : Enumerable.Range(1, CpDeck.NDiscardNumbers).Select((i) => DrawOne(eventLog)).ToArray();
                 var cardsDrawn = draws.Append(VulnerablePlayer.DrawFor(challenger, -1)).ToArray();
 
                 // VulnerablePlayer is copied to a local before being cleared, so the event can
