@@ -24,7 +24,7 @@ namespace CalveNor.NPlayers.CardParty.Hud
             // target angle.
             transform.DOKill(TweenId);
             // Rotation is additive, so the wheel keeps turning one way; e.g. Bot1 (-45) to Bot2
-            // (-135) clockwise gives (-90+360)%360 = 270, times -1 = -270.
+            // (-135) clockwise gives (90+360)%360 = 90, times -1 = -90.
             transform.DOLocalRotate(Vector3.forward * deltaRotation, _moveDuration, RotateMode.LocalAxisAdd)
                 .SetId(TweenId);
         }
@@ -85,7 +85,7 @@ namespace CalveNor.NPlayers.CardParty.Hud
 
         /// Delta angle between two players
         static float DeltaRotationFor(CpPlayerId fromId, CpPlayerId toId, CpPlayDirection direction) =>
-            (RotationFor(toId) - RotationFor(fromId) + 360f) % 360f * RotationDirectionFor(direction);
+            (RotationDirectionFor(direction) * (RotationFor(toId) - RotationFor(fromId)) + 360f) % 360f * RotationDirectionFor(direction);
 
 #pragma warning disable CS0649
 
