@@ -13,6 +13,8 @@ namespace CalveNor.NPlayers.CardParty.Hud
         /// Display it and allow user interaction.
         public void Show() => _transition.TweenIn();
 
+        private void Awake() => Initialize();
+
         /// Make it go away and return its exit animation duration.
         /// <paramref name="selectedSuit"/> is the current suit
         public float Hide(CpSuit? selectedSuit = null, CpPlayDirection playDirection = CpPlayDirection.Forwards)
@@ -22,7 +24,7 @@ namespace CalveNor.NPlayers.CardParty.Hud
         }
 
         /// <summary>
-        /// Nothing here calls Initialize, so the colour and image arrays stay null until it is run;
+        /// Awake calls Initialize, so the transition, colour and image arrays are set before use;
         /// the tween helpers below need it first.
         /// </summary>
         void Initialize()
