@@ -40,7 +40,7 @@ namespace CalveNor.NPlayers.CardParty.StagingShared.Cards
          shuffleDelayRoutine += _drawPile.SortOutWithShuffler(game.DiscardPile.AsArray(), _shufflerHand);
          // Each step adds its duration, so the reclaim starts only after both shuffles and the
          // sort have had their time.
-         shuffleDelayRoutine += ReclaimDiscards(game.DiscardPile.AsArray(), shuffleDelayRoutine);
+         shuffleDelayRoutine = ReclaimDiscards(game.DiscardPile.AsArray(), shuffleDelayRoutine);
          shuffleDelayRoutine += _drawPile.Shuffle(_discardPile.RestingPosition);
 
          // Player hands are summoned so that their transfer ends when the shuffle routine ends.
@@ -67,12 +67,11 @@ namespace CalveNor.NPlayers.CardParty.StagingShared.Cards
             totalTimeLeftForSummon += Discard(null, game.DiscardPile.Peek());
          }
 
-         // The returned time below ignores this running total and only adds the presentation
-         // transfer to the shuffle time.
-         totalTimeLeftForSummon += DealPlayerCards(default, game.DrawPile.Peek().AsArray(), totalTimeLeftForSummon);
+         // The returned time below adds the presentation transfer to this running total.
+         totalTimeLeftForSummon = DealPlayerCards(default, game.DrawPile.Peek().AsArray(), totalTimeLeftForSummon);
          totalTimeLeftForSummon += ReclaimDiscards(game.DiscardPile.AsArray(), 0f);
 
-         return shuffleDelayRoutine + _presentationHand.TransferToSceneHand(_userHand);
+         return totalTimeLeftForSummon + _presentationHand.TransferToSceneHand(_userHand);
       }
 
       public float HandleGameEvent(CpEvent ev)
@@ -285,7 +284,7 @@ namespace CalveNor.NPlayers.CardParty.StagingShared.Cards
          sceneCard.SetSortingOrder(_discardPile.TemporaryIndex);
          sceneCard.transform.position = _discardPile.transform.position;
 
-         return playerId.HasValue ? SceneHandByPlayerId(playerId.Value).Discard(topCard) : _userHand.DiscardPlayedCard(topCard);
+         return playerId.HasValue ? SceneHandByPlayerId(playerId.Value).Discard(sceneCard) : _userHand.DiscardPlayedCard(sceneCard);
       }
 
       private PlayerHand<CpCard> SceneHandByPlayerId(CpPlayerId playerId)
