@@ -300,7 +300,7 @@ namespace CalveNor.NPlayers.Connect4 {
 				return true;
 			}
 			
-			foreach (KeyValuePair<int, int> pair in Profile.Loaded.DifficultyLineLevel) if (pair.Key == (int)currentDifficulty) Profile.Loaded.DifficultyLineLevel[pair.Key]++;
+			foreach (KeyValuePair<int, int> pair in Profile.Loaded.DifficultyLineLevel.ToList()) if (pair.Key == (int)currentDifficulty) Profile.Loaded.DifficultyLineLevel[pair.Key]++;
 
 			return false;
 		}
