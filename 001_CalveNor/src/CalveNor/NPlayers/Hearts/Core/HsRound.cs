@@ -78,21 +78,20 @@ namespace CalveNor.NPlayers.Hearts.Core
 					int heartsTaken = this.PlayerStats[(int)value].HeartsTaken;
 					bool flag3 = this.CurrentTrick.PlayedCards.Any((HsPlayedCard pc) => pc.CardId == HsCardId.ClubsQueen && pc.PlayerId == value);
 					int num4 = heartsTaken - num2;
-					// Adding int.MaxValue to a non-negative difference wraps to a negative number,
-					// so the queen holder's value compares as smaller here.
-					num4 += (flag3 ? int.MaxValue : 0);
+					// The queen holder's value is set to int.MaxValue, so it never compares as
+					// smaller here.
+					num4 = (flag3 ? int.MaxValue : num4);
 					bool flag4 = num4 < num3;
 					if (flag4)
 					{
 						num3 = num4;
 					}
 				}
-				// Selection matches HeartsTaken itself against num3, which is a difference, so
-				// First throws when no player's count equals it.
+				// Selection matches each player's difference from the threshold against num3.
 				return new HsPlayerId[]
 				{
 					(from playerId in array
-					where this.PlayerStats[(int)playerId].HeartsTaken == num3
+					where this.PlayerStats[(int)playerId].HeartsTaken - num2 == num3
 					select playerId).First<HsPlayerId>()
 				};
 			}
