@@ -49,7 +49,7 @@ namespace CalveNor.NPlayers.Hearts
         public float secondsToWaitForCardLift = 0.25f;
         public float secondsForAnnouncerDisplay = 1f;
 
-        public float DelayBetweenCardDeal { get; }
+        public float DelayBetweenCardDeal => dealDuration;
 
         [System.Serializable]
         public struct MultiSfxSettings
