@@ -147,7 +147,7 @@ namespace CalveNor.NPlayers.Hearts.Placements
             .SetEase(Ease.InOutCubic)
             .SetDelay(delay);
 
-            card.transform.DOScale(transform.localScale * 15, 0.8f)
+            card.transform.DOScale(transform.localScale * cardScale, 0.8f)
                 .SetAutoKill(false)
                 .SetEase(Ease.InOutCubic)
                 .SetDelay(delay);
