@@ -127,9 +127,10 @@ namespace CalveNor.NPlayers.Hearts.Placements
             }
 
             float maxDelay = discardDelays.Count > 0 ? discardDelays.Max() : delay;
-            // Cards are stashed when the last discard starts, not when it lands, and then the
+            float lastEnd = discardDelays.Count > 0 ? discardDelays.Select((d, i) => d + moveDurations[i]).Max() : delay;
+            // Cards are stashed when the last discard lands, and then the
             // remaining hand closes the gap.
-            DOTween.Sequence().InsertCallback(maxDelay, () =>
+            DOTween.Sequence().InsertCallback(lastEnd, () =>
             {
                 foreach (var card in tempCards)
                     cardManager.StashCard(card);
