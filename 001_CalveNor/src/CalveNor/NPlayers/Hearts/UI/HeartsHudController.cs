@@ -322,6 +322,8 @@ namespace CalveNor.NPlayers.Hearts.UI
                             MonoUtil.PerformAfterDelay(this, _delayBetweenRoundPoints, () => heartFx.Play());
                             totalTime += _delayBetweenRoundPoints;
                         }
+
+                        playerFx.Hearts.Clear();
                     });
                 }
                 else
@@ -332,8 +334,8 @@ namespace CalveNor.NPlayers.Hearts.UI
                         totalTime += _delayBetweenRoundPoints;
                     }
 
-                    // This list is cleared only for players who did not shoot the moon. The
-                    // moonshot player's hearts carry over.
+                    // This list is cleared here for players who did not shoot the moon. The
+                    // moonshot player's list is cleared after its replay.
                     playerFx.Hearts.Clear();
                 }
                 
@@ -438,8 +440,8 @@ namespace CalveNor.NPlayers.Hearts.UI
         {
             var frame = GetPlayerFrame(playerId);
             var playerFx = _playerRoundPointFx[(int)playerId];
-            // Pooled effects are released at the end of the animation. They are deactivated one
-            // second later, so a reused instance could still be hidden by the earlier timer.
+            // Pooled effects are released at the end of the animation. The release deactivates
+            // them, which also stops the timer that would deactivate them one second later.
             var heartFx = _heartCollectPool.Get(frame.HeartCollectArea);
             var playPointTransition = frame.BlinkPointTransition(immediate: false);
             void DoPlayPointTransition() => playPointTransition.Play();
