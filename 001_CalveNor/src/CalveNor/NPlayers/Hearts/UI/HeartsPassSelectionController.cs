@@ -44,6 +44,7 @@ namespace CalveNor.NPlayers.Hearts.UI
         private JTransition noPassingUi;
         
         private int _activeSelectionCount;
+        private string _noPassingBaseTitle;
 
 
         public void StartSelection(HsPassRule passRule, int roundNumber)
@@ -102,9 +103,12 @@ namespace CalveNor.NPlayers.Hearts.UI
 
         public void ShowNoPassingPopup(int roundNumber)
         {
-            // Appends to the label's current text, so calling this again within one session
-            // repeats the round number.
-            noPassingTitleLabel.text = $"{noPassingTitleLabel.text} {roundNumber}";
+            // Appends the round number to the label's original text.
+            if (_noPassingBaseTitle == null)
+            {
+                _noPassingBaseTitle = noPassingTitleLabel.text;
+            }
+            noPassingTitleLabel.text = $"{_noPassingBaseTitle} {roundNumber}";
             
             noPassingUi.Play();
         }
