@@ -111,7 +111,7 @@ namespace CalveNor.NPlayers.Hearts.UI
 			}
 			// originalNameWidth is captured before the extra is added, so PrepareFor and CardTaken
 			// can rebuild the width from it.
-			originalNameWidth = playerNameText.rectTransform.sizeDelta.x;
+			originalNameWidth = num;
 			playerNameText.rectTransform.sizeDelta = new Vector2(originalNameWidth + nameWidthExtra, playerNameText.rectTransform.sizeDelta.y);
 			Resize(resizeImmediate);
 			return true;
@@ -205,9 +205,8 @@ namespace CalveNor.NPlayers.Hearts.UI
 			}
 			else
 			{
-				// When vertical, func reads x, the same as when horizontal, so the measurements
-				// below always use widths.
-				func = (Vector2 v) => v.x;
+				// When vertical, func reads y, so the measurements below use heights.
+				func = (Vector2 v) => v.y;
 			}
 			Vector2 position = new Vector2(num + frameProfilePadding, num2 + frameProfilePadding);
 			TweenTo(profile, position);
