@@ -83,6 +83,7 @@ namespace CalveNor.NPlayers.Hearts.UI
 			// the new one.
 			_displayedTotalPoints = player.PreviousTotalPoints;
 			_targetTotal = game.Meta.TargetScore;
+			_displayedRoundHeartPoints = 0;
 			UpdateTotalDisplayPoints();
 			// Both point frames go back to a width of 64 and are hidden with their first child,
 			// ready for the next round's reveal.
