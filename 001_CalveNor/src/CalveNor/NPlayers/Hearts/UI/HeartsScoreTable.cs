@@ -49,7 +49,7 @@ namespace CalveNor.NPlayers.Hearts.UI
         {
             var stats = GetPlayerRoundStats(game);
             // Ranks are built from copies of this round's data; NextPoints is the new total and
-            // PrevPoints the round's stat value, both keyed by seat order in game.Players.
+            // PrevPoints the total before this round, both keyed by seat order in game.Players.
             _results = game.Players.Select((p, i) => new RankInfo
             {
                 PlayerId = p.Id,
@@ -92,9 +92,9 @@ namespace CalveNor.NPlayers.Hearts.UI
         /// </summary>
         public float AnimateRoundToTotal(float delay)
         {
-            // Only the first row's previous total is checked; when it is zero the whole animation
+            // When every row's previous total is zero the whole animation
             // is skipped and zero time is returned.
-            var isFirstRound = _rows[0].PrevTotal == 0;
+            var isFirstRound = _rows.All(row => row.PrevTotal == 0);
             if (isFirstRound) return 0;
             var maxDuration = 0f;
             foreach (var row in _rows)
