@@ -224,10 +224,10 @@ namespace CalveNor.NPlayers.Mancala
 
             yield return enumerator;
 
-            // Iterates a snapshot because AddBall appends to the same list inside the loop. Every
+            // Iterates a snapshot of the opposite hole's balls. Every
             // ball is re-parented to this hole and frozen, and any running tweens are killed so
             // they cannot fight the new 0.2 second move.
-            foreach (var ball in balls.ToList())
+            foreach (var ball in oppositeHole.balls.ToList())
             {
                 ball.transform.DOKill();
                 ball.transform.DOMove(transform.position, 0.2f).SetEase(Ease.OutQuad);
