@@ -93,6 +93,7 @@ namespace CalveNor.Shared.Ads
             bool shallLoad = LoadingAllowed();
             if (shallLoad)
             {
+                bool pollAgain = false;
                 foreach (string placement in worker.placements)
                 {
                     // Background loading skips every scene, focus and timing condition; otherwise
@@ -126,12 +127,14 @@ namespace CalveNor.Shared.Ads
                     }
                     else
                     {
-                        // Schedules one poll for each placement that can't load, so several
-                        // pending placements queue several polls.
-                        SchedulePollLoad(loadInterval);
+                        // Marks that a placement can't load yet, so a single poll is scheduled
+                        // after the loop.
+                        pollAgain = true;
                     }
                 }
 
+                if (pollAgain)
+                    SchedulePollLoad(loadInterval);
                 return;
             }
 
