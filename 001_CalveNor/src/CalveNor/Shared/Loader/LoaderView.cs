@@ -243,18 +243,18 @@ namespace CalveNor.Shared.Loader {
 				if (canRequestPhaseFourSplashScreen) {
 					PhaseFourSplashScreenHandler.instance.WaitForRequestedFourthSplashScreenCo(remoteConfig.splashAdLoadTimeout);
 				} else {
-					AdsManager.instance.WaitForRequestedAppOpenAdCo((success) => {
+					StartCoroutine(AdsManager.instance.WaitForRequestedAppOpenAdCo((success) => {
 						if (success && ExitSplashViewController.instance.phase >= remoteConfig.googleOpenSplashAdPhaseAppearance) {
 							ExitSplashViewController.cachedLooseSplashAdUnitId = remoteConfig.googleOpenIdForSplashScreen;
 						}
 						else {
-							AdsManager.instance.WaitForRequestedAmazonAppOpenAdCo((success) => {
+							StartCoroutine(AdsManager.instance.WaitForRequestedAmazonAppOpenAdCo((success) => {
 								if (success) {
 									ExitSplashViewController.cachedLooseSplashAdUnitId = remoteConfig.amazonIdForSplashScreen;
 								}
-							});
+							}));
 						}
-					});
+					}));
 				}
 
 			} else {
@@ -264,7 +264,7 @@ namespace CalveNor.Shared.Loader {
 						yield return StartCoroutine(OpenAndWaitForTargetedAdsPopupCo());
 						if (TargetedAdsChoice.choice) {
 							TargetedAds.instance.RequestForPhasedExitSplashScreen(TargetedAds.SceneName.AtMainMenu);
-							TargetedAds.instance.RequestFourthSplashScreenCo(TargetedAds.SceneName.AtMainMenu);
+							StartCoroutine(TargetedAds.instance.RequestFourthSplashScreenCo(TargetedAds.SceneName.AtMainMenu));
 						}
 					}
 				}
