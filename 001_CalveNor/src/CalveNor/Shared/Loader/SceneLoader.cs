@@ -23,8 +23,8 @@ namespace CalveNor.Shared.Loader {
 		private bool initialized = false;
 
 		/// <summary>
-		/// True while a load or unload coroutine is in progress. LoadNextSceneCo never clears the
-		/// name, so the flag stays true after a bulk load.
+		/// True while a load or unload coroutine is in progress. LoadNextSceneCo clears the
+		/// name once every scene in the chain has been handled.
 		/// </summary>
 		internal bool isLoading { get { return sceneNameCurrentlyLoading != null; } }
 
@@ -47,6 +47,7 @@ namespace CalveNor.Shared.Loader {
 
 			int n = scenesToLoad.Count;
 			if (n == 0) {
+				sceneNameCurrentlyLoading = null;
 				AllScenesLoaded();
 				yield break;
 			}
