@@ -27,8 +27,8 @@ namespace CalveNor.Shared.ObvaLix {
 			isPlaying = true;
 
 			if (Parameters.coloriGelatine.ContainsKey(tipoImpatto)) {
-				// The colour argument is looked up through GetImpattoTarget, but CambiaColore
-				// applies the colour mapped to tipoImpatto itself.
+				// The colour argument is looked up through GetImpattoTarget and applied by
+				// CambiaColore.
 				CambiaColore(Parameters.coloriGelatine[GameManager.GetImpattoTarget(tipoImpatto)]);
 			}
 
@@ -45,7 +45,7 @@ namespace CalveNor.Shared.ObvaLix {
 			}
 
 			if (Parameters.coloriGelatine.ContainsKey(tipoImpatto)) {
-				Color color = Parameters.coloriGelatine[tipoImpatto];
+				Color color = colore;
 
 				foreach (var spicco in spicchi) {
 					spicco.color = color;
