@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -45,21 +46,21 @@ namespace CalveNor.Shared.ObvaLix
 
         private void Compari()
         {
-            // Starts a reveal only from Visibile or StoScomparendo; a bar in Nascosto or already
+            // Starts a reveal from Visibile, StoScomparendo or Nascosto; a bar already
             // StoComparendo is left as is.
-            if (stato != Stato.Nascosto && stato != Stato.StoComparendo)
+            if (stato != Stato.StoComparendo)
             {
                 ImpostaPosizioneComparsa(-120f);
                 stato = Stato.StoComparendo;
                 StopCoroutine("Scompari");
-                Scompari();
+                StartCoroutine("Scompari");
             }
         }
 
         /// <summary>
-        /// Runs as a plain method, so the whole delay and slide finish inside one frame.
+        /// Runs as a coroutine, so the delay and slide advance one step per frame.
         /// </summary>
-        private void Scompari()
+        private IEnumerator Scompari()
         {
             if (stato == Stato.Visibile || stato == Stato.StoComparendo)
             {
@@ -80,6 +81,7 @@ namespace CalveNor.Shared.ObvaLix
                     // Compares whole units, so the slide ends once currPos truncates to the
                     // target: with distanzaNascosto 200, reaching 200.4 is enough.
                     if ((int)currPos == (int)distanzaNascosto) break;
+                    yield return null;
                 }
                 // Marks the bar hidden only if no other state was set during the slide.
                 if (stato == Stato.StoScomparendo) stato = Stato.Nascosto;
