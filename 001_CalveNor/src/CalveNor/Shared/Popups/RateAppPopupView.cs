@@ -60,27 +60,27 @@ namespace CalveNor.Shared.Popups
                 switch (number)
                 {
                     case 1:
-                        HideStar(1);
+                        ShowStar(1);
                         HideStar(2);
                         HideStar(3);
                         HideStar(4);
-                        ShowStar(5);
+                        HideStar(5);
                         break;
 
                     case 2:
-                        HideStar(1);
-                        HideStar(2);
+                        ShowStar(1);
+                        ShowStar(2);
                         HideStar(3);
-                        ShowStar(4);
-                        ShowStar(5);
+                        HideStar(4);
+                        HideStar(5);
                         break;
 
                     case 3:
-                        HideStar(1);
-                        HideStar(2);
+                        ShowStar(1);
+                        ShowStar(2);
                         ShowStar(3);
-                        ShowStar(4);
-                        ShowStar(5);
+                        HideStar(4);
+                        HideStar(5);
                         break;
                 }
 
