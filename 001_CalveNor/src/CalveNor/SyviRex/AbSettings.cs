@@ -92,7 +92,8 @@ namespace CalveNor.SyviRex
                 // If applying fails while an earlier string is stored, that earlier string is kept
                 // rather than being replaced by the new one.
                 if (!ServerOverridesSucceededOnInit && !string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString(str))) return false;
-                UnityEngine.PlayerPrefs.SetString(str, newServerOverrides);
+                if (!string.IsNullOrEmpty(newServerOverrides))
+                    UnityEngine.PlayerPrefs.SetString(str, newServerOverrides);
 
                 // Settings are written back only when the override text actually changed.
                 if (anyChanged) SaveAnyChanges();
@@ -210,7 +211,7 @@ namespace CalveNor.SyviRex
 
                             if (idx == 2000)
                             {
-                                this.Values = this.oldValues;
+                                this.oldValues = new List<int>(this.Values);
                                 this.ranges = list2;
                             }
                         }
@@ -251,19 +252,17 @@ namespace CalveNor.SyviRex
                         }
 
                         Debug.Log("Applying new server override for ab setting: " + ss[0] + " where range/value equals " + ss[1]);
-                        // This parse fails on a "P_" value, which throws and aborts all remaining
-                        // entries.
-                        var newRange = int.Parse(ss[1]);
+                        // A "P_" prefix is removed before parsing.
+                        var newRange = int.Parse(ss[1].StartsWith("P_") ? ss[1].Substring(2) : ss[1]);
 
-                        ranges[idx] = newRange;
+                        ranges[idx] = newRange + 1;
 
                         // A negative value leaves the new range in place but keeps the existing
                         // value.
                         if (parseUpper < 0) continue;
                         Values[idx] = parseUpper;
-                        // Runs the rest only the first time an index is added to the deprecated
-                        // set.
-                        if (!deprecated.Add(idx)) continue;
+                        // Runs the rest only when the index is not deprecated.
+                        if (deprecated.Contains(idx)) continue;
 
                         if (trackOldValues)
                         {
@@ -307,16 +306,15 @@ namespace CalveNor.SyviRex
         }
 
         /// <summary>
-        /// Loads saved indices 0 to 199. An index counts as saved only if its range key exists, and
-        /// the loaded entries are appended in order, so gaps between saved indices shift later
-        /// entries to lower list positions. Random ranges are created only when nothing was loaded
+        /// Loads saved indices from 0 up to the first index without a range key, appending the
+        /// loaded entries in order. Random ranges are created only when nothing was loaded
         /// or loading threw.
         /// </summary>
         private void Init(bool randomizeIfNothingSaved)
         {
             try
             {
-                for (var j = 0; j < 200; j++)
+                for (var j = 0; UnityEngine.PlayerPrefs.HasKey("_ab_range_" + j); j++)
                 {
                     var num = UnityEngine.PlayerPrefs.GetInt("_ab_" + j);
                 
@@ -640,19 +638,20 @@ namespace CalveNor.SyviRex
 
             ReduceRange(index, newRangeMaxExclusive - newRangeMin, users);
             Values[index] += newRangeMin;
+            ranges[index] = newRangeMaxExclusive;
 
             return true;
         }
 
         /// <summary>
-        /// A binary setting is flipped instead of shrunk. Otherwise the range drops by one and
-        /// values at or above the excluded one shift up by one.
+        /// A binary setting is set to the other value instead of shrunk. Otherwise the range drops
+        /// by one and values above the excluded one, or left outside the range, shift down by one.
         /// </summary>
         public bool ExcludeValue(int index, int valueToExclude, UserSet users)
         {
             if (ranges[index] == 2)
             {
-                Values[index] = Values[index] == valueToExclude ? 1 - valueToExclude : valueToExclude;
+                Values[index] = 1 - valueToExclude;
                 return true;
             }
 
@@ -666,16 +665,16 @@ namespace CalveNor.SyviRex
 
             ranges[index]--;
 
-            if (Values[index] >= valueToExclude)
-                Values[index]++;
+            if (Values[index] > valueToExclude || Values[index] >= ranges[index])
+                Values[index]--;
 
             return true;
         }
 
         /// <summary>
         /// With AllUsers or AllUsersWithValueSet, the value is set to the first candidate below the
-        /// reduced range that passes the check below. With OnlyNewUsers, the current value is
-        /// shifted past each excluded value instead.
+        /// reduced range that passes the check below. With OnlyNewUsers, the current value instead
+        /// shifts down by one for each excluded value below it, staying inside the reduced range.
         /// </summary>
         public bool ExcludeValues(int index, int[] valuesToExclude, UserSet users)
         {
@@ -714,9 +713,8 @@ namespace CalveNor.SyviRex
                     {
                         var valueToExclude = eArrayChecker[j];
 
-                        // Candidate plus loop position is compared, not the candidate alone, so
-                        // the order of valuesToExclude affects which value is chosen.
-                        if (valueToCheck + j != valueToExclude) continue;
+                        // Only the candidate itself is compared against each excluded value.
+                        if (valueToCheck != valueToExclude) continue;
 
                         foundOneExclusion = true;
                         break;
@@ -743,8 +741,8 @@ namespace CalveNor.SyviRex
             {
                 var valueToExclude = eIEnumerator2[k];
 
-                if (val >= valueToExclude)
-                    val++;
+                if (Values[index] > valueToExclude || val >= ranges[index])
+                    val--;
             }
 
             Values[index] = val;
@@ -793,9 +791,9 @@ namespace CalveNor.SyviRex
 
             if (users == UserSet.AllUsers || users == UserSet.OnlyNewUsers)
             {
-                // The middle element of valuesToInclude is chosen, and the range is forced to 2
-                // however many values are passed. An empty array throws here.
-                Values[index] = valuesToInclude[valuesToInclude.Length / 2];
+                // The middle element of valuesToInclude, modulo 2, is chosen, and the range is forced
+                // to 2 however many values are passed. An empty array throws here.
+                Values[index] = valuesToInclude[valuesToInclude.Length / 2] % 2;
                 ranges[index] = 2;
                 return true;
             }
@@ -803,7 +801,7 @@ namespace CalveNor.SyviRex
             if (users != UserSet.AllUsersWithValueSet) throw new Exception("Not supported for this user set");
             if (includesSetValue) return false;
 
-            Values[index] = valuesToInclude[valuesToInclude.Length / 2];
+            Values[index] = valuesToInclude[valuesToInclude.Length / 2] % 2;
             ranges[index] = 2;
             return true;
         }
