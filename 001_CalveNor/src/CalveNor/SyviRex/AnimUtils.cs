@@ -20,11 +20,11 @@ namespace CalveNor.SyviRex
         /// <summary>
         /// The sequence sets the scale to 1, waits for the delay, grows over 0.45×timeMultiplier
         /// seconds, pauses for 0.3×pauseTimeMultiplier seconds, then settles over timeMultiplier
-        /// seconds. During growth the tweened value is divided by 0.45, so the default 1.44 reaches
-        /// 3.2.
+        /// seconds. Growth goes from 1 to bulgeAmount and the settle goes from bulgeAmount back to
+        /// 1.
         /// </summary>
-        public static Sequence Bulge(Action<float> applyBulge, float delay = 0f, float timeMultiplier = 1f, float bulgeAmount = 1.44f, float pauseTimeMultiplier = 1f, bool easeGrowPart = false) { return DOTween.Sequence().AppendCallback(() => applyBulge(1f)).AppendInterval(delay).Append(DOTween.To(value => applyBulge(value / 0.45f), 1f, bulgeAmount, UtilityBase.axf(0.45f * timeMultiplier)))
-            .AppendInterval(0.3f * pauseTimeMultiplier).Append(easeGrowPart ? DOTween.To(value => applyBulge(0.555f + value / 2.2222223f), 0.45f, 1f, UtilityBase.axf(timeMultiplier)).SetEase(Ease.OutSine) : DOTween.To(value => applyBulge(0.5f + value / 2f), 0.5f, 1f, UtilityBase.axf(timeMultiplier))); }
+        public static Sequence Bulge(Action<float> applyBulge, float delay = 0f, float timeMultiplier = 1f, float bulgeAmount = 1.44f, float pauseTimeMultiplier = 1f, bool easeGrowPart = false) { return DOTween.Sequence().AppendCallback(() => applyBulge(1f)).AppendInterval(delay).Append(DOTween.To(value => applyBulge(value), 1f, bulgeAmount, UtilityBase.axf(0.45f * timeMultiplier)))
+            .AppendInterval(0.3f * pauseTimeMultiplier).Append(easeGrowPart ? DOTween.To(value => applyBulge(value), bulgeAmount, 1f, UtilityBase.axf(timeMultiplier)).SetEase(Ease.OutSine) : DOTween.To(value => applyBulge(value), bulgeAmount, 1f, UtilityBase.axf(timeMultiplier))); }
         public static Sequence QuickBulge(ObjWithTransform obj, [Optional] [DefaultParameterValue(0f)] float delay, [Optional] [DefaultParameterValue(1f)] float timeMultiplier, [Optional] [DefaultParameterValue(1f)] float initialScale, [Optional] Vector2? initialScaleV, float bulgeAmount = 1.44f, float pauseTimeMultiplier = 1f) { return Bulge(obj, delay, timeMultiplier, initialScale, initialScaleV, bulgeAmount, pauseTimeMultiplier); }
 
         public static Vector2 GetScale(ObjWithTransform transformObj, ref Vector2? origScale, bool verboseDebug = false)
