@@ -83,7 +83,7 @@ namespace CalveNor.SyviRex.Cards
                 var diff = Vector3.Distance(cur.To.Position, cur.From.Position);
 
                 return diff;
-            }).Max();
+            }).DefaultIfEmpty(0f).Max();
 
             var deferredRender = this.FindMoveDistanceOnCurve(.5f);
             var initialRender = this.moveDuration - deferredRender;
