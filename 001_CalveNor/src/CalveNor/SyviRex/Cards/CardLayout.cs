@@ -188,7 +188,7 @@ namespace CalveNor.SyviRex.Cards
 
 				sceneCard.transform.SetParent(transform, worldPositionStays: false);
 				if (sort)
-					sceneCard.SortingOrder = -1 - currCardIdx;
+					sceneCard.SortingOrder = baseSortingOrder - 1 - currCardIdx;
 			}
 			
 			// scatter the rest of the cards
