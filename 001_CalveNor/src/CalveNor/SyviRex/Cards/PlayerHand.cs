@@ -76,7 +76,7 @@ namespace CalveNor.SyviRex.Cards
 		{
 			SceneCards.AddRange(placedCards);
 			ArrangeSceneCards(delay, null);
-			return PlaceSceneCardsAnimationDuration(placedCards.Count, delay);
+			return PlaceSceneCardsAnimationDuration(SceneCards.Count, delay);
 		}
 
 		public virtual float PlaceSceneCardsAnimationDuration(int nCards, float delay)
