@@ -34,9 +34,14 @@ namespace CalveNor.SyviRex
 
             Color c = (Color)value;
 
-            // The array text is written raw, so each component and the separator between them go
-            // out exactly as interpolated here; Globals.decSep sits between components.
-            writer.WriteRawValue($"[{c.r}{Globals.decSep} {c.g}{Globals.decSep} {c.b}{Globals.decSep} {c.a}]");
+            // The array is written through the JSON writer, so each component goes out in the
+            // writer's culture-independent number format.
+            writer.WriteStartArray();
+            writer.WriteValue(c.r);
+            writer.WriteValue(c.g);
+            writer.WriteValue(c.b);
+            writer.WriteValue(c.a);
+            writer.WriteEndArray();
         }
     }
 
