@@ -290,7 +290,8 @@ namespace CalveNor.SyviRex {
         T LoadChunk(string filename, int key) {
             // if we're at key 0, then prior to 88, chunk 0's save file is en.asset, while following saves used different naming scheme.
             if (key == 0) {
-                return Save.FromAsset<T>(applyOldNamingSchemeForEnLang: filename == "en" ? "FileStore-Chunk0 Fallback Load" : null)
+                return Save.FromAssetOrDefault<T>($"{filename}_{key}")
+                       ?? Save.FromAsset<T>(applyOldNamingSchemeForEnLang: filename == "en" ? "FileStore-Chunk0 Fallback Load" : null)
                            ?? ScriptableObject.CreateInstance<T>();
             }
 
