@@ -187,7 +187,7 @@ namespace CalveNor.SyviRex
                 }
             }
 
-            for (int y = 0; y < height; y++)
+            for (int y = 0; y < height && y < Height; y++)
             {
                 // Take clamps to the row length, so a width larger than the row just enables every
                 // tile in it.
@@ -212,7 +212,7 @@ namespace CalveNor.SyviRex
                     this.tiles.RemoveAt(this.tiles.Count - 1);
                 }
 
-                while(width < Width)
+                while(this.tiles.Count > 0 && width < Width)
                 {
                     for (int i = 0; i < this.tiles.Count; i++)
                     {
