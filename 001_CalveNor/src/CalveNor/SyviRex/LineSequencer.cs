@@ -100,7 +100,7 @@ namespace CalveNor.SyviRex {
                 // Only a change of item adds a point, so holding over the same item adds nothing,
                 // while returning to an earlier non-adjacent item appends it again. The cap
                 // maxSelectedObjs stops new points without ending the drag.
-                if (selectedObjs.Count < maxSelectedObjs && (selectedObjs.Count == 0 || selectedObjs.Last() != obj)) {
+                if (selectedObjs.Count < maxSelectedObjs && (selectedObjs.Count == 0 || selectedObjs.Last() != obj) && (canJumpBackToAnyPoint || selectedObjs.Count < 2 || selectedObjs[selectedObjs.Count - 2] != obj)) {
                     AddObjectToLine(obj, getCenterPos);
                     onSelected(obj);
                 }
@@ -109,6 +109,8 @@ namespace CalveNor.SyviRex {
                 selectedObjs.ForEach(c => onDeselected(c, true));
                 Reset();
             }
+            // On the release frame no button is held any more, so that release is handled here.
+            if (!Input.anyKey && Input.GetMouseButtonUp(0)) onTouchEnded();
             // Input.anyKey is also true while a mouse button is held, which is what this mouse
             // branch relies on.
             if (Input.anyKey) {
@@ -124,9 +126,9 @@ namespace CalveNor.SyviRex {
                     if (Input.GetMouseButtonDown(0) || Input.GetMouseButton(0))
                         addIfNotLast(t);
                     // Undo only triggers on an item already in the sequence other than the start.
-                    // By default only the last one counts, which is the item the finger has just
+                    // By default only the one before the last counts, which is the item the finger has just
                     // moved back onto. With canJumpBackToAnyPoint, any earlier item counts.
-                    if (selectedObjs.Count > 1 && selectedObjs.Contains(t) && (!canJumpBackToAnyPoint ? selectedObjs.Last() == t : t != selectedObjs[0])) {
+                    if (selectedObjs.Count > 1 && selectedObjs.Contains(t) && (!canJumpBackToAnyPoint ? selectedObjs[selectedObjs.Count - 2] == t : t != selectedObjs[0])) {
                         
                         var prevObjs = new List<T>(selectedObjs);
                         int iter = 0;
@@ -144,7 +146,7 @@ namespace CalveNor.SyviRex {
                             }
                             // Points and selectedObjs must stay the same length, so both lose
                             // their last entry together.
-                            selectedObjs.Remove(selectedObjs.Last());
+                            selectedObjs.RemoveAt(selectedObjs.Count - 1);
                             lineRenderer.Points = lineRenderer.Points[0..^1];
                             iter++;
                             if (canJumpBackToAnyPoint)
@@ -178,18 +180,19 @@ namespace CalveNor.SyviRex {
                 }
                 // Unlike the mouse branch, this runs even when t is null. Contains(null) is false
                 // in that case, so nothing is undone.
-                if (selectedObjs.Count > 1 && selectedObjs.Contains(t) && (!canJumpBackToAnyPoint ? selectedObjs.Last() == t : t != selectedObjs[0])) {
+                if (selectedObjs.Count > 1 && selectedObjs.Contains(t) && (!canJumpBackToAnyPoint ? selectedObjs[selectedObjs.Count - 2] == t : t != selectedObjs[0])) {
                     var current = new List<T>(selectedObjs);
                     while (selectedObjs.Last() != t) {
                         try {
                             onDeselectedMultiple?.Invoke(selectedObjs, true);
                             var deleted = selectedObjs.Last();
-                            selectedObjs.Remove(deleted);
+                            selectedObjs.RemoveAt(selectedObjs.Count - 1);
                             lineRenderer.Points = lineRenderer.Points[0..^1];
                             // Throws if the circle image is being destroyed. In that case the
                             // catch skips the pooling and onDeselected, but the point has already
                             // been removed.
                             circles.Last().destroyCancellationToken.ThrowIfCancellationRequested();
+                            circles.Last().gameObject.SetActive(false);
                             circlesCache.Add(circles.Last());
                             circles.Remove(circles.Last());
                             onDeselected(deleted, true);
@@ -219,6 +222,7 @@ namespace CalveNor.SyviRex {
             if (circlesCache.Count > 0) {
                 circle = circlesCache.Last();
                 circlesCache.Remove(circle);
+                circle.gameObject.SetActive(true);
                 circle.transform.parent = parent.transform;
             } else {
                 var (wanted, wantedParent) = (circlePrefab, parent.transform);
@@ -239,6 +243,7 @@ namespace CalveNor.SyviRex {
             // Throws on the first circle being destroyed, before anything is pooled. circlesList
             // is then not cleared.
             circlesList.ForEach(image => image.destroyCancellationToken.ThrowIfCancellationRequested());
+            circlesList.ForEach(image => image.gameObject.SetActive(false));
             circlesCache.AddRange(circlesList);
             circlesList.Clear();
         }
