@@ -34,7 +34,7 @@ namespace CalveNor.SyviRex {
             for (int i = 0; i < data.Length; i += channels) {
                 // Volume eases toward targetVolume each sample, so Stop fades out instead of
                 // clicking.
-                volume = Mathf.Lerp(volume, targetVolume, Time.deltaTime * 5);
+                volume = Mathf.Lerp(volume, targetVolume, (float)(5 / samplingFreq));
 
                 // Adds into the buffer rather than overwriting, so several generators can mix; the
                 // sum for this generator stays within plus or minus clip.
