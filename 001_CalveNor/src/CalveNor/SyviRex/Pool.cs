@@ -104,12 +104,17 @@ namespace CalveNor.SyviRex {
         }
 
         public T Instantiate(Vector3 pos, float autoDestroyAfter = -1, Action<T> doIfReusing = null, Transform parent = null) {
-            // Position is applied only through the reuse callback, so a newly instantiated object
-            // keeps the prefab's placement.
-            return Instantiate(autoDestroyAfter, t => {
+            // Position is applied through the reuse callback, or directly for a newly instantiated
+            // object.
+            bool reused = false;
+            var result = Instantiate(autoDestroyAfter, t => {
+                reused = true;
                 t.transform.position = pos;
                 doIfReusing?.Invoke(t);
             }, parent);
+            if (!reused)
+                result.transform.position = pos;
+            return result;
         }
 
         public T Instantiate(Vector3 pos, Quaternion rotation, float autoDestroyAfter = -1, Action<T> doIfReusing = null, Transform parent = null) {
@@ -175,8 +180,8 @@ namespace CalveNor.SyviRex {
         /// </summary>
         public void TrulyDestroyAll() {
             foreach (var freeObject in freeObjects) {
-                // This destroys the component, not its GameObject.
-                MonoBehaviour.Destroy(freeObject);
+                // This destroys the component's GameObject.
+                MonoBehaviour.Destroy(freeObject.gameObject);
             }
             freeObjects.Clear();
         }
