@@ -97,11 +97,11 @@ namespace CalveNor.SyviRex {
 
     public static class RollingAverageListExtensions {
         /// <summary>
-        /// rollingAverageWindowSize is not passed to the RollingAverage it creates.
+        /// rollingAverageWindowSize is passed to the RollingAverage it creates.
         /// </summary>
         public static List<double> RollingAverage(this IEnumerable<double> sequence, int rollingAverageWindowSize) {
             var averageDifficultyByWindow = new List<double>();
-            var rollingAverageCalc = new RollingAverage();
+            var rollingAverageCalc = new RollingAverage(rollingAverageWindowSize);
             foreach (var d in sequence) {
                 rollingAverageCalc.Add(d);
                 var avg = rollingAverageCalc.Average;
