@@ -257,13 +257,12 @@ namespace CalveNor.SyviRex
         }
 
         /// <summary>
-        /// Reads Brotli-compressed JSON text; both readers are disposed at the end of the method.
+        /// Reads plain JSON text as written by SaveToBinaryFile; the reader is disposed at the end of the method.
         /// </summary>
         public static void LoadFromBinaryFile<T>(string filename, out T data)
         where T : class
         {
-            using var reader = LoadFromBrotliFileToBinaryReader(filename);
-            using var textReader = new StreamReader(reader.BaseStream);
+            using var textReader = new StreamReader(filename);
 
             data = (T)JsonSerializer.CreateDefault().Deserialize(textReader, typeof(T));
         }
@@ -282,9 +281,9 @@ namespace CalveNor.SyviRex
             {
               
                 // Resources.Load takes paths without extension, so a ".json" suffix (5 characters)
-                // is cut off, for example "levels/a.json" becomes "levels/a". A non-resource path
-                // is also trimmed by 5 characters without a check.
-                var isJson = !isResourceFile || filename.ToLower().EndsWith(".json");
+                // is cut off, for example "levels/a.json" becomes "levels/a". Other paths are used
+                // as given.
+                var isJson = filename.ToLower().EndsWith(".json");
                 var resource = filename; 
                 if (isJson) resource = filename.Substring(0, filename.Length - 5);
                 var file = LoadResource(resource, isCompressed);
