@@ -47,7 +47,8 @@ namespace CalveNor.SyviRex
             // The word is chosen before being queued, so the current pick is checked against the
             // earlier history only.
             string word = SelectWord(solutions, diff, wordIsOk, extraEasiness, recentWords.Snapshot);
-            recentWords.Enqueue(word);
+            if (word != null)
+                recentWords.Enqueue(word);
             // Persisted after every pick so the history survives restarts.
             PlayerPrefs.SetString(RECENT_WORDS_PREF, string.Join(",", recentWords.Snapshot));
             return word;
@@ -62,17 +63,19 @@ namespace CalveNor.SyviRex
             // look-back falls back to at least 3.
             var ct = solutions.Length - recentWords.Length;
             // A random start in 0..14999 taken modulo the array length picks the first candidate,
-            // then candidates are walked in order. There is no exit condition, so if no word ever
-            // passes every filter this never returns.
-            for (var potentialSolution = UnityEngine.Random.Range(0, 15000); ; potentialSolution++)
+            // then candidates are walked in order. After one full pass without a pick, only
+            // wordIsOk is applied; after a second pass with no acceptable word, null is returned.
+            var start = UnityEngine.Random.Range(0, 15000);
+            for (var potentialSolution = start; potentialSolution - start < 2 * solutions.Length; potentialSolution++)
             {
+                var relaxed = potentialSolution - start >= solutions.Length;
                 var i = potentialSolution % solutions.Length;
                 var word = solutions[i];
 
                 if (!wordIsOk(word))
                     continue;
 
-                if (i >= upToRow && UnityEngine.Random.Range(0f, 1f) > (.5f + extraEasiness * .1f))
+                if (!relaxed && i >= upToRow && UnityEngine.Random.Range(0f, 1f) > (.5f + extraEasiness * .1f))
                     continue;
 
                 // Half the time look-back is the minimum; otherwise it scales by a random
@@ -85,12 +88,13 @@ namespace CalveNor.SyviRex
                 }
                 // Only the first look-back entries of the snapshot are checked; order is whatever
                 // RollingWindow.Snapshot returns.
-                if (recentWords.Take((int)Mathf.Max((ct / 2) * level, 3f)).Contains(word))
+                if (!relaxed && recentWords.Take((int)Mathf.Max((ct / 2) * level, 3f)).Contains(word))
                     continue;
 
                 Logger.Log(() => $"Selected word {word}");
                 return word;
             }
+            return null;
         }
     }
 }
