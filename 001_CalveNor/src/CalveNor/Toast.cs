@@ -56,13 +56,12 @@ namespace CalveNor
                 // one is put back, so a message with a single asterisk ends up with none.
                 int numAsterisks = message.Count(c => c == '*');
                 string msg = string.Concat(message.Where(c => c != '*'));
-                // With two or more asterisks, " *" goes two characters before the end. For
-                // example, "Tap *here*" strips to "Tap here" (length 8), the insert goes at index
-                // 6, and the result is "Tap he *re". If the stripped text is shorter than 2
-                // characters the index is negative and Insert throws.
+                // With two or more asterisks, " *" goes at the end. For example, "Tap *here*"
+                // strips to "Tap here" (length 8), the insert goes at index 8, and the result
+                // is "Tap here *".
                 if (numAsterisks >= 2)
                 {
-                    int indexToInsert = msg.Length - 2;
+                    int indexToInsert = msg.Length;
                     msg = msg.Insert(indexToInsert," *");
                 }
 
