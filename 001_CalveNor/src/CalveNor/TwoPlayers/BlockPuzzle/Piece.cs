@@ -38,6 +38,8 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 
 		private bool isTapped;
 
+		private bool wrongTurnReported;
+
 		/// <summary>
 		/// Builds one tile per grid position under this piece, centres a pivot on the bounding box
 		/// and scales the whole piece by scale. An empty positions list leaves min and max at their
@@ -384,13 +386,16 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 
 					// Play sound
 					AudioController.PlaySound(12, 3, 1);
-					// The wrong-turn sound, trophies and analytics event fire once per tile on
-					// every frame this branch is taken, not once per drag.
-					GooglePlayController.instance.IncrementTrophy("rotateRaimix");
-					GooglePlayController.instance.IncrementTrophy("wrongTurningSwitch20");
+					// The wrong-turn sound plays for every tile on every frame this branch is
+					// taken; trophies and the analytics event fire once per drag.
+					if (!wrongTurnReported)
+					{
+						wrongTurnReported = true;
+						GooglePlayController.instance.IncrementTrophy("rotateRaimix");
+						GooglePlayController.instance.IncrementTrophy("wrongTurningSwitch20");
+						AnalyticsManager.WrongTurningSwitch();
+					}
 					tile.GetComponent<OffScreenIndicator>().enabled = true;
-
-					AnalyticsManager.WrongTurningSwitch();
 
 					if (SlotContainer.IsPositionRotated(this))
 					{
@@ -518,9 +523,12 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 
 			if (LocalizationManager.IsRightToLeft())
 			{
-				// Right-to-left layouts mirror X only while a slot is hovered or the board scale
-				// is applied; otherwise the scale is left unchanged.
+				// Right-to-left layouts mirror X; left-to-right ones take the board scale as is.
 				transform.localScale = new Vector2(-scale, scale);
+			}
+			else
+			{
+				transform.localScale = new Vector2(scale, scale);
 			}
 
 			if (slotChanged)
@@ -539,6 +547,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 		public bool EndDrag()
 		{
 			isDragging = false;
+			wrongTurnReported = false;
 
 			List<Slot> highlightedSlots = new();
 
@@ -699,6 +708,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 					{
 						if (this.closestSlot && SlotContainer.IsPositionRotated(this)
 							&& (rotation == Vector2Int.down || rotation == Vector2Int.up || rotation == Vector2Int.zero)
+							&& collider
 							&& this.closestSlot.column - 1 != collider.column
 							&& this.closestSlot.row - 1 != collider.row
 							&& this.closestSlot.column + 1 != collider.column
