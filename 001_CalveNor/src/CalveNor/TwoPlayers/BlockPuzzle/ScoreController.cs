@@ -263,6 +263,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 			while (elapsedTime < scoreChangeDuration)
 			{
 				var textPercentage = scoreChangeCurve.Evaluate(elapsedTime / scoreChangeDuration);
+				scoreTextCurrent.text = Mathf.RoundToInt(Mathf.Lerp(oldScore, newScore, textPercentage)).ToString();
 
 				// Curve values from 0 to below 1 cast to index 0, so tiers 0 and 1 blend; a curve
 				// above the settings count would overrun settings0.
@@ -292,7 +293,6 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 				// Switches tier when the blended tier changes, but never to NEWRECORD.
 				if (currentSettings.scoreType != settings0.scoreType && settings0.scoreType != ScoreType.NEWRECORD)
 				{
-					currentSettings.enterStateAudio = settings0.enterStateAudio;
 					currentSettings = settings0;
 					AudioController.PlaySound(currentSettings.enterStateAudio);
 				}
@@ -303,6 +303,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 				elapsedTime += Time.deltaTime;
 			}
 
+			scoreTextCurrent.text = newScore.ToString();
 			backgroundImage.color = currentSettings.backgroundColor;
 			scoreHidden.localPosition = new Vector2(0, -200);
 		}
