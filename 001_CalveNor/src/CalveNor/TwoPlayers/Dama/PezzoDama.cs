@@ -55,13 +55,14 @@ namespace CalveNor.TwoPlayers.Dama
 		//spegni la pedina obbligatoria
 		public void RimuoviSelezioneObbligatoria()
 		{
-			corona.SetActive(false);
+			corona.SetActive(isKing);
 		}
 
 		//diventa re
 		public void Promuovi()
 		{
 			isKing = true;
+			corona.SetActive(true);
 		}
 
 		//lascia la sua casella
