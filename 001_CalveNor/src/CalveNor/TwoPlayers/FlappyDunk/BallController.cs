@@ -54,13 +54,13 @@ namespace CalveNor.TwoPlayers.FlappyDunk
 
             float angle = 0.0f;
 
-            // Tilt follows whichever velocity axis dominates. Dividing by a zero vx or vy can
-            // produce NaN when the ball is at rest.
+            // Tilt follows whichever velocity axis dominates. A ball at rest keeps an angle
+            // of 0.
             if (Mathf.Abs(_rigidbody.velocity.x) > Mathf.Abs(_rigidbody.velocity.y))
             {
                 angle = Mathf.Sin(0.75f * Mathf.PI * (_rigidbody.velocity.y.Segno() * (1 - Mathf.Abs(_rigidbody.velocity.y) / 4f) / _rigidbody.velocity.x)) * -90.0f;
             }
-            else
+            else if (_rigidbody.velocity.y != 0f)
             {
                 angle = Mathf.Cos(0.75f * Mathf.PI * (_rigidbody.velocity.x / _rigidbody.velocity.y)) * 90.0f;
             }
