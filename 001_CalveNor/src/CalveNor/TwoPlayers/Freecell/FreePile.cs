@@ -33,6 +33,14 @@ namespace CalveNor.TwoPlayers.Freecell
             FreecellController.instance.AddScore(4);
             yield return new WaitForSeconds(0.8f);
 
+            if (lockIconDisappearEffect == null)
+            {
+                SetLockedRequiringRV(newValue, false);
+                lockIcon.enabled = newValue;
+                isAnimatingUnlockAlready = false;
+                yield break;
+            }
+
             lockIconDisappearEffect.onBegin.AddListener(() => SetLockedRequiringRV(newValue, false));
             lockIconDisappearEffect.StartTransition();
             // Clears the begin listener right after starting, so a later use of this transition
