@@ -61,7 +61,12 @@ namespace CalveNor.TwoPlayers.Freecell
         }
         public override void Return(List<Card> cards, bool checkAutoMoveAfter)
         {
-            StartCoroutine(InsertRoutine(cards, checkAutoMoveAfter));
+            StartCoroutine(ReturnRoutine(cards));
+        }
+        private IEnumerator ReturnRoutine(List<Card> cards)
+        {
+            yield return StartCoroutine(MoveCardsToStackPosition(cards));
+            CheckWin();
         }
         public override bool CanPlaceHere(CalveNor.TwoPlayers.Solitaire.CardInfo info)
         {
