@@ -86,12 +86,20 @@ namespace CalveNor.TwoPlayers.Solitaire
         /// <param name="state"></param>
         public void Highlight(bool state)
         {
-            // The false state sets every child sprite to RedColor, including backs and black-suit
-            // cards, not each one's original color.
-            SetSpriteColors(state ? highlightColor : RedColor);
+            // The false state resets every child sprite to its untinted color, and the card's look
+            // then gives the number and suits their red or black again.
+            if (state)
+            {
+                SetSpriteColors(highlightColor);
+            }
+            else
+            {
+                ResetSpriteColors();
+                GetComponent<CardBase>().UpdateLook();
+            }
 
-            // The border gets the highlight color even when state is false.
-            border.color = borderHighlightColor;
+            // The border follows the state.
+            HighlightBorder(state);
         }
         
         public void HighlightBorder(bool state)
