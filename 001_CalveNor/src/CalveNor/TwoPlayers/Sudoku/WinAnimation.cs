@@ -95,13 +95,13 @@ namespace CalveNor.TwoPlayers.Sudoku
                     counter++;
                     // -1 for each time we should go around the grid
                     int cyi = Mathf.CeilToInt(counter / 81f) * -1;
-                    // get the new index from the new x and y
-                    int newIndex = (cyi + cy) * 9 + cx + counter;
+                    // get the new index by stepping on from the start index, wrapping around the grid
+                    int newIndex = ((index + counter - 1) % 81 + 81) % 81;
                     // if we found someone that isn't animated then it's the one we animate
                     if (!sudoku[newIndex / 9, newIndex % 9].animated)
                     {
-                        x = newIndex % 9;
-                        y = newIndex / 9;
+                        x = newIndex / 9;
+                        y = newIndex % 9;
                         found = true;
                     }
                     // sadly this should never happen BUT if it does then we need to do something
