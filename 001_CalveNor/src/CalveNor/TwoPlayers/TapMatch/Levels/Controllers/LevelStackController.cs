@@ -110,7 +110,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers
 					yield return LorvomexUtil.WaitForSeconds(this.tilesSolvedAnimationPrefab.GetComponent<ParticleSystem>().main.duration);
 				}
 				int step = 0;
-				while (step < stepSpan / stepDelay)
+				while (step < stepSpan / stepDelay && step < Level.Instance.layers.Count)
 				{
 					// Each step moves the tile one layer lower in index, starting from the last
 					// layer; the step count must stay below the layer count or the index goes out
