@@ -25,8 +25,8 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
             {
                 int totalLevelsCount = Chapter.totalLevelsCount;
                 // With 10 tile sets, 100 levels and 10 chapters, chapter 1 starts at 1 and chapter
-                // 2 at 10*1+1-9 = 2.
-                return (this.number - 1) * (totalLevelsCount / Chapter.CHAPTERS_COUNT) + (1 - (this.number - 1) * (TileSet.AMOUNT_OF_LEVEL_TILE_SETS - 1));
+                // 2 at 10+1 = 11, right after the ten levels of chapter 1.
+                return this.number == 1 ? 1 : TileSet.AMOUNT_OF_LEVEL_TILE_SETS + 1 + (this.number - 2) * (TileSet.AMOUNT_OF_LEVEL_TILE_SETS - 1);
             }
         }
 
