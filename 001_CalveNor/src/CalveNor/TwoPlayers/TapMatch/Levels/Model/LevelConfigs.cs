@@ -267,9 +267,10 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
                             {
                                 throw new ArgumentException($"There should be only one level config per level {lc.Path} but there are 2 at:\n- chapter {found.Chapter}: {found.PositionInChapter}/{GetLevelConfigsByChapter((Chapter)found.Chapter).Count}\n- chapter {lc.Chapter}: {lc.PositionInChapter}/{GetLevelConfigsByChapter((Chapter)lc.Chapter).Count}");
                             }
+                            continue;
                         }
-                        // Dictionary.Add throws on a duplicate path, so a second entry for a path
-                        // still fails here even after the marking above.
+                        // After the marking above, a second entry for a path is skipped, so the
+                        // first entry seen stays in the maps.
                         levelConfigsByPath.Add(lc.Path, lc);
                         // The local map stores 1-based numbers, while the settings map stores the
                         // raw 0-based index.
