@@ -57,7 +57,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
                 stackIconNumbers.Add(tileToInitialize.IconNumber);
                 // When an icon fills a stack to its adjusted maximum, that icon is taken out of
                 // use and the stack starts empty again.
-                if (stackIconNumbers.Count(i => i == tileToInitialize.IconNumber) == GetAdjustedMaxStackSize(maxStackSize))
+                if (stackIconNumbers.Count(i => i == tileToInitialize.IconNumber) >= GetAdjustedMaxStackSize(maxStackSize))
                 {
                     var key = stackIconNumbers.First(x => x == tileToInitialize.IconNumber);
                     iconNumbersToUse.RemoveAll(x => x == key);
@@ -80,6 +80,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
         private void ResetState()
         {
             initializeIndex = 0;
+            InitializeIconNumbersPlaceOrder();
             cappedIconsCount = 0;
             iconNumberCounts = new int[tileSet.Count];
             tilesToSolve = new List<Tile>(level.Tiles);
