@@ -114,10 +114,10 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.View.Powers
             }
 
             this.button.interactable = this.GetButtonIsInteractable();
-            // After any update the available child shows and the locked child hides, whatever the
-            // counts.
-            this.availableChild.gameObject.SetActive(true);
-            this.lockedChild.gameObject.SetActive(false);
+            // After any update the available child shows only while plays remain and the power is
+            // unused; otherwise the locked child shows.
+            this.availableChild.gameObject.SetActive(this.available);
+            this.lockedChild.gameObject.SetActive(this.available == false);
         }
 
         private void RealtimeUpdate()
