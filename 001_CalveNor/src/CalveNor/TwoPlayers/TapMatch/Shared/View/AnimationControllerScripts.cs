@@ -9,7 +9,11 @@ namespace CalveNor.TwoPlayers.TapMatch.Shared.View
 			// A child named like the prefab is reused and re-enabled.
 			transform.Find(gameObject.name)?.gameObject.SetActive(true);
 			// Otherwise a new copy is made under this transform.
-			return transform.Find(gameObject.name)?.gameObject ?? Instantiate(gameObject, transform);
+			var existing = transform.Find(gameObject.name)?.gameObject;
+			if (existing != null) return existing;
+			var copy = Instantiate(gameObject, transform);
+			copy.name = gameObject.name;
+			return copy;
 		}
 
 		internal GameObject PlayPrefabDetached(GameObject gameObject)
