@@ -71,6 +71,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Tutorials
 				step1HoleChild.GetComponent<ButtonClickInterceptor>();
 			// Turned off first, so more taps can't start the step change again while steps fade.
 			callbackInterceptor.raycastTarget = false;
+			callbackInterceptor.OnClicked.RemoveListener(CloseButtonPressed);
 
 			PointTo(2, step1HoleChild.position);
 			
