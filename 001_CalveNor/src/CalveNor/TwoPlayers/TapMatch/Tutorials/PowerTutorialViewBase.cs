@@ -26,7 +26,7 @@ namespace CalveNor.TwoPlayers.TapMatch.Tutorials
 			
 			var level = LevelController.Instance.Level;
 			Tile tile = default;
-			// Repeats until some tile type has at least three active, usable tiles.
+			// Picks a tile type with at least three active, usable tiles, or stops if there is none.
 			while (tile == null)
 			{
 				var stack = level.TilesMatrix
@@ -35,6 +35,10 @@ namespace CalveNor.TwoPlayers.TapMatch.Tutorials
 					.GroupBy(t => t.GetType())
 					.Select(g => g.OrderBy(t => t.Position.m_X).ToList())
 					.FirstOrDefault(g => g.Count > 2);
+				if (stack == null)
+				{
+					return;
+				}
 				if (stack != null)
 				{
 					// The upper bound is exclusive. With 5 tiles the skip is 0..2, so at least
