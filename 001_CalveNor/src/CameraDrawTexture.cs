@@ -196,7 +196,9 @@ public partial class CameraDrawTexture : MonoBehaviour {
 	public float PercentualeColore(Color colore, float tolleranza = .1f, bool ancheAlfa = false)
 	{
 		// The share of pixels within tolleranza of colore on each channel (and alpha, if asked).
-		Color[] pixel = CopiaRenderTextureInTextureControllo().GetPixels();
+		Texture2D copia = CopiaRenderTextureInTextureControllo();
+		Color[] pixel = copia.GetPixels();
+		Destroy(copia);
 		if (pixel.Length == 0)
 			return 0;
 		int uguali = 0;
@@ -212,7 +214,9 @@ public partial class CameraDrawTexture : MonoBehaviour {
 	public Color PercentualeCanaleRGBA()
 	{
 		// The mean of each channel over the image.
-		Color[] pixel = CopiaRenderTextureInTextureControllo().GetPixels();
+		Texture2D copia = CopiaRenderTextureInTextureControllo();
+		Color[] pixel = copia.GetPixels();
+		Destroy(copia);
 		Color somma = Color.clear;
 		foreach (Color p in pixel)
 			somma += p;
@@ -229,13 +233,14 @@ public partial class CameraDrawTexture : MonoBehaviour {
 		Texture2D myText = CopiaRenderTextureInTextureControllo();
 		Color32[] colors = myText.GetPixels32();
 		float percentuale = AverageColor(colors) / 255;
+		Destroy(myText);
 
 		return (1 - percentuale);
     }
 
 	/// <summary>
-	/// Allocates two Texture2D objects and a RenderTexture on every call, plus a temporary one that
-	/// is not released here.
+	/// Allocates a Texture2D on every call that the caller owns; the working textures are released
+	/// here.
 	/// </summary>
 	public Texture2D CopiaRenderTextureInTextureControllo()
     {
@@ -243,11 +248,11 @@ public partial class CameraDrawTexture : MonoBehaviour {
 
 		Texture2D targetTexture = new Texture2D(myText.width, myText.height);
 
-		RenderTexture.active = renderTextureOutput;
+		RenderTexture renderTexture = new RenderTexture(myText.width, myText.height, 0, RenderTextureFormat.ARGBFloat, RenderTextureReadWrite.Linear);
+
+		RenderTexture.active = renderTexture;
 
 		GL.Clear(true, true, Color.black);
-
-		RenderTexture renderTexture = new RenderTexture(myText.width, myText.height, 0, RenderTextureFormat.ARGBFloat, RenderTextureReadWrite.Linear);
 		RenderTexture old = RenderTexture.GetTemporary(myText.width, myText.height, 0, RenderTextureFormat.ARGBFloat, RenderTextureReadWrite.Linear);
 
 		Graphics.Blit(renderTextureOutput, renderTexture);
@@ -258,10 +263,16 @@ public partial class CameraDrawTexture : MonoBehaviour {
 		targetTexture.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
 		targetTexture.Apply();
 
+		RenderTexture.active = null;
+		RenderTexture.ReleaseTemporary(old);
+		renderTexture.Release();
+		Destroy(renderTexture);
+
 		//Ridimensioniamo per non far spaccare tutto...
 		TextureScaleUtils.Bilinear(targetTexture, myText.width, myText.height);
 
 		myText.SetPixels(targetTexture.GetPixels());
+		Destroy(targetTexture);
 
 		return myText;
     }

@@ -101,6 +101,10 @@ namespace UnityEngine
 		{
 			return new RenderTexture(width, height, depthBuffer, format, readWrite);
 		}
+
+		public static void ReleaseTemporary(RenderTexture temp)
+		{
+		}
 	}
 
 	public partial class CustomRenderTexture : RenderTexture
