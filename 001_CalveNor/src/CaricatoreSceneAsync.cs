@@ -28,10 +28,12 @@ public class CaricatoreSceneAsync
 	}
 
 	/// <summary>
-	/// Only clears the loaded flag; both callbacks are ignored.
+	/// Allows the loaded scene to activate and clears the loaded flag; both callbacks are ignored.
 	/// </summary>
 	public void AttivaScena(Action callbackSuccesso = null, Action callbackFallimento = null)
 	{
+		if (operazioneAsincrona != null)
+			operazioneAsincrona.allowSceneActivation = true;
 		scenaCaricata = false;
 	}
 
@@ -43,6 +45,7 @@ public class CaricatoreSceneAsync
 		// and isDone only turns true, after allowSceneActivation is set.
 		operazioneAsincrona = SceneManager.LoadSceneAsync(nomeScena, modalitaCaricamento);
 		operazioneAsincrona.allowSceneActivation = attivaScenaAlCompletamento; // Evita l'attivazione automatica della scena
+		bool callbackChiamata = false;
 
 		while(!operazioneAsincrona.isDone)
 		{
@@ -53,12 +56,11 @@ public class CaricatoreSceneAsync
 				callbackOnUpdate(operazioneAsincrona.progress);
 
 			// Controlla se il caricamento è completo
-			if (progresso >= 0.9f && !attivaScenaAlCompletamento)
+			if (progresso >= 0.9f && !attivaScenaAlCompletamento && !callbackChiamata)
 			{
-				// When activation was not asked for up front, it is released here once loading
-				// reaches 0.9, so the loop can end; the loaded callback may fire on more than one
-				// frame before isDone.
-				operazioneAsincrona.allowSceneActivation = true; // Permetti all'utente di attivare la scena
+				// When activation was not asked for up front, the scene waits at 0.9 until
+				// AttivaScena is called; the loaded callback fires only once.
+				callbackChiamata = true; // Permetti all'utente di attivare la scena
 				scenaCaricata = true;
 
 				// Chiama onComplete se specificato
