@@ -70,6 +70,7 @@ public class Corda : MonoBehaviour {
     {
 		lunghezzaCorda = ((puntoFinale.position - puntoIniziale.position).magnitude);
 		lunghezzaCordaNormalizzata = Mathf.InverseLerp(estensioneMinima, estensioneMassima, lunghezzaCorda);
+		if (lineRenderer.positionCount != risoluzione + 1) InizializzaCorda();
 		
 		for(int i = 0; i <= risoluzione; i++)
         {
