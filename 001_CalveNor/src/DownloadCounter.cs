@@ -19,8 +19,8 @@ public class DownloadCounter : MonoBehaviour {
         WWWForm postForm = new WWWForm();
         postForm.AddField("header", "Downloaded!");
 
-        // urlFilePHP is not used, and this fixed address is posted to instead.
-        string urlGetDownload = "https://cdn.example/games/download.php";
+        // urlFilePHP is posted to; this fixed address is used only when it is empty.
+        string urlGetDownload = string.IsNullOrEmpty(urlFilePHP) ? "https://cdn.example/games/download.php" : urlFilePHP;
 
         networkManager = new NetworkManager();
         networkManager.SendWWW(urlGetDownload, postForm, NuovoUtente);
