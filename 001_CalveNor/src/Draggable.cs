@@ -400,7 +400,7 @@ public partial class Draggable : MonoBehaviour
     {
         if (usaPianoOrthographic)
         {
-            return Vector3.Distance(PuntoProiettatoSulPianoDellaCamera(myTransform.position), tocco.posizioneDelCursore);
+            return Vector3.Distance(PuntoProiettatoSulPianoDellaCamera(myTransform.position), myTransform.position);
         }
         else
         {
@@ -497,8 +497,9 @@ public partial class Draggable : MonoBehaviour
 
         if (vincolo != null)
         {
-            // Reset before the 3D throw, so the ScreenToWorldPoint below uses depth 0.
-            distanzaDallOggetto = 0;
+            // Reset on the last release, before the 3D throw, so the ScreenToWorldPoint below uses depth 0.
+            if (listaVincoli.Count == 1)
+                distanzaDallOggetto = 0;
 
             if (vincolo.transform != null)
             {
@@ -522,10 +523,12 @@ public partial class Draggable : MonoBehaviour
 
                 if (dimensione == Dimensioni.me3D)
                 {
+                    direzioneT -= usaPianoOrthographic ? PuntoProiettatoSulPianoDellaCamera(myTransform.position) : myTransform.position;
+
                     if (limitaDistanzaMassimaVincolo)
                     {
-                        // ClampMagnitude here limits the anchored world position itself, measured
-                        // from the world origin.
+                        // ClampMagnitude here limits the offset from the object to the anchored
+                        // position.
                         direzioneT = Vector3.ClampMagnitude(direzioneT, opzioniDistanzaMassima.distanzaMassimaVincolo);
                     }
 
@@ -542,7 +545,8 @@ public partial class Draggable : MonoBehaviour
                         Debug.LogWarning("forza: " + forza2 + ". " + direzioneT);
                     }
 
-                    myRigid.AddForceAtPosition(forza2 * (modificatoreForzaRaggiungiTocco + potenza), vincolo.transform.position, tipoForza);
+                    if (myRigid != null)
+                        myRigid.AddForceAtPosition(forza2 * (modificatoreForzaRaggiungiTocco + potenza), vincolo.transform.position, tipoForza);
                 }
                 else
                 {
@@ -556,7 +560,7 @@ public partial class Draggable : MonoBehaviour
             // event; others only refresh the remaining anchors.
             if (listaVincoli.Count == 0)
             {
-                if (Is3D())
+                if (Is3D() && myRigid != null)
                 {
                     myRigid.velocity = Vector3.ClampMagnitude(myRigid.velocity, velocitaMassimaDropOggetto);
 
@@ -579,7 +583,7 @@ public partial class Draggable : MonoBehaviour
                     myRigid.angularDrag = opzioniRigidbodyIniziali.angularDrag;
 
                 }
-                else
+                else if (!Is3D())
                 {
                     myRigid2D.velocity = Vector2.ClampMagnitude(myRigid2D.velocity, velocitaMassimaDropOggetto);
 
