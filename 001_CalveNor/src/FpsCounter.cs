@@ -54,7 +54,7 @@ public class FpsCounter : MonoBehaviour {
 
         //Normalizzo per la stringa il valore
         //assumo che sia più informativo se il numero è 60 rispetto a 59
-        if (normalizzaFPS && fps <= Application.targetFrameRate)
+        if (normalizzaFPS && fps <= Application.targetFrameRate && fps >= Application.targetFrameRate - 1)
         {
             fpsNormalizzati = Application.targetFrameRate;
         }
