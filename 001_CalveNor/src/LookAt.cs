@@ -29,20 +29,17 @@ public class LookAt : MonoBehaviour
 
 	public void Look()
 	{
-		// Nothing happens without a target, even when guardaCamera is set.
-		if (this.target == null)
+		// Nothing happens without a target, unless guardaCamera is set.
+		if (this.target == null && !this.guardaCamera)
 		{
 			return;
 		}
 		Vector3 desiredRotationEuler;
 		if (this.guardaCamera)
 		{
-			// With an identity local rotation the world rotation equals the parent's, so this
-			// reads the parent's angles; the real local rotation is then restored.
-			Quaternion localRotation = this.myTrans.localRotation;
-			this.myTrans.localRotation = Quaternion.identity;
-			desiredRotationEuler = this.myTrans.rotation.eulerAngles;
-			this.myTrans.localRotation = localRotation;
+			// Points the up axis along the direction to the main camera.
+			Camera camera = Camera.main;
+			desiredRotationEuler = (camera != null) ? (camera.transform.position - this.myTrans.position).normalized : Vector3.zero;
 		}
 		else if (this.allineaAsseTarget)
 		{
@@ -51,11 +48,11 @@ public class LookAt : MonoBehaviour
 				desiredRotationEuler = this.myTrans.rotation.eulerAngles;
 				if (this.invertiAsse)
 				{
-					desiredRotationEuler = -this.target.eulerAngles;
+					desiredRotationEuler = -this.target.up;
 				}
 				else
 				{
-					desiredRotationEuler = this.target.eulerAngles;
+					desiredRotationEuler = this.target.up;
 				}
 			}
 			else if (this.asseLocalUp == Asse.Right)
