@@ -926,7 +926,8 @@ public static partial class LorrariaFramework
     #endregion
     /// <summary>
     /// Draws six axis lines of length lunghezzaAssi through a Gizmos call, so it should be called
-    /// from OnDrawGizmos. Each call creates a temporary GameObject that is destroyed 0.2 s later.
+    /// from OnDrawGizmos. Each call creates a temporary GameObject that is destroyed 0.2 s later in
+    /// play mode, and at once in edit mode.
     /// </summary>
     public static void DrawPoint(Vector3 posizione, Color colore, float lunghezzaAssi = 0.3f)
     {
@@ -952,7 +953,10 @@ public static partial class LorrariaFramework
         Gizmos.DrawLine(trasformPosizioneOrigine.position, (Vector3.right * lunghezzaFinale) + trasformPosizioneOrigine.position);
 
         // DISTRUGGE IL TRASFORMZ
-        UnityEngine.Object.Destroy(trasformPosizioneOrigine.gameObject, 0.2f);
+        if (Application.isPlaying)
+            UnityEngine.Object.Destroy(trasformPosizioneOrigine.gameObject, 0.2f);
+        else
+            UnityEngine.Object.DestroyImmediate(trasformPosizioneOrigine.gameObject);
         // Restores the previous Gizmos colour so that later gizmo drawing is not tinted.
         Gizmos.color = colorePrecedenteGizmos;
     }
@@ -1381,7 +1385,7 @@ public static partial class LorrariaFramework
     #endregion
 
     #region BOX / SPHERE EXTENSION METHODS
-    public static Vector3 ClampBox(this Vector3 vettoreDaClampare, Box boxContainer) => vettoreDaClampare.Snap(boxContainer.valoreMaxMinX, boxContainer.valoreMaxMinY, 0);
+    public static Vector3 ClampBox(this Vector3 vettoreDaClampare, Box boxContainer) => vettoreDaClampare.LimitaX(boxContainer.valoreMinimoX, boxContainer.valoreMassimoX).LimitaY(boxContainer.valoreMinimoY, boxContainer.valoreMassimoY).LimitaZ(boxContainer.valoreMinimoZ, boxContainer.valoreMassimoZ);
     /// <summary>
     /// Iterates from the last child to the first. In edit mode, DestroyImmediate removes children
     /// at once, and a forward loop would then skip every other child.
@@ -2022,7 +2026,7 @@ public static partial class LorrariaFramework
                     break;
 
                 container.nomeValoreSinistra = parolaDaScorrere.Substring(0, i);
-                parolaDaScorrere = parolaDaScorrere.Substring(i, parolaDaScorrere.Length - 1);
+                parolaDaScorrere = parolaDaScorrere.Substring(i);
                 break;
             }
         }
