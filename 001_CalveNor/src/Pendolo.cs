@@ -195,6 +195,7 @@ public class Pendolo : MonoBehaviour
 	/// One trigger point in the animation with the objects and components to switch and the event
 	/// to invoke.
 	/// </summary>
+	[Serializable]
 	public struct EventoAnimazione
 	{
 		public float posizioneNellAnimazione;
