@@ -150,11 +150,16 @@ public class Rotazione : MonoBehaviour
             animazioneOneShotConclusa = true;
         }
 
-        timerPausaTraAnimazioni = pausaTraAnimazioni;
+        if (oldKeyframe > currentKeyframe)
+            timerPausaTraAnimazioni = pausaTraAnimazioni;
 
 
         if (eventiAnimazione == null || eventiAnimazione.Length == 0)
+        {
+            oldKeyframe = currentKeyframe;
+            oldPercentualeProgresso = percentualeProgresso;
             return;
+        }
 
 
 
