@@ -183,7 +183,7 @@ public static class SaveManager
     #region Percorsi
     public static string GetDataPath()
     {
-        return percorso + estensione;
+        return PrendiPercorsoSalvataggio();
     }
     #endregion
 }
