@@ -63,8 +63,8 @@ public class ScalaInBaseAdAltezza : MonoBehaviour
                     && coordinata<=intervalli[i].coordinataB)
             {
                 // Normalised position inside the interval: coordinata 5 in [0,10] gives 0.5 to the
-                // curve. If coordinataA equals coordinataB the divisor is zero.
-                float percentualeProgresso = intervalli[i].curvaScala.Evaluate( (coordinata-intervalli[i].coordinataA)/(intervalli[i].coordinataB-intervalli[i].coordinataA) );
+                // curve. If coordinataA equals coordinataB the curve receives 0.
+                float percentualeProgresso = intervalli[i].curvaScala.Evaluate( Mathf.InverseLerp(intervalli[i].coordinataA, intervalli[i].coordinataB, coordinata) );
 
                 intervalli[i].eventoOnUpdate.VariabileEvento=coordinata;
 
