@@ -24,6 +24,11 @@ public class ScaricaValoreInternet : MonoBehaviour
 
 
     #region EVENTI
+    void Start()
+    {
+        OnStart();
+    }
+
     void OnStart()
     {
         if(onStart)
