@@ -147,15 +147,16 @@ public class Segui : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Calls SetActive only when the requested state differs from the cached one. It toggles the
-    /// whole GameObject, not just a renderer.
+    /// Applies the state only when the requested state differs from the cached one. It toggles the
+    /// renderers of this object and its children, leaving the GameObject active.
     /// </summary>
     void SetRendererAttivo(bool val)
     {
-        if(rendererDisattivato != val)
+        if(rendererDisattivato == val)
         {
-            myTrans.gameObject.SetActive(val);
-            rendererDisattivato=val;
+            foreach(Renderer r in myTrans.GetComponentsInChildren<Renderer>(true))
+                r.enabled=val;
+            rendererDisattivato=!val;
         }
 
     }
