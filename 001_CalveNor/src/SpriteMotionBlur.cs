@@ -64,10 +64,10 @@ public class SpriteMotionBlur : MonoBehaviour
         spriteContainer = Instantiate(new GameObject("spriteContainer"), myTransform);
         spriteContainer.transform.localPosition = Vector3.zero;
     
-        // When the trail is drawn behind, the container is scaled by 8; sample sprites keep a
-        // local scale of 1, so they appear eight times larger.
+        // The container keeps a unit scale whether the trail is drawn above or behind, so the
+        // samples match the sprite size.
         if (disegnaSopra) spriteContainer.transform.localScale = Vector3.one;
-        else spriteContainer.transform.localScale = Vector3.one * 8f;
+        else spriteContainer.transform.localScale = Vector3.one;
         
         // Istanzio
         for (int i = 0; i < numeroSamples; i++)
@@ -103,7 +103,7 @@ public class SpriteMotionBlur : MonoBehaviour
         if (inizializzato == false) return;
     
         // Sampling
-        if (timerSampling <= 0)
+        if (timerSampling <= 0 && !shouldImpostarePosizione && !shouldImpostareRotazione)
         {
             // Ogni tot di secondi controllo la posizione, rotazione e scala per vedere cosa è cambiato
             if (this.rotazione)
@@ -165,7 +165,7 @@ public class SpriteMotionBlur : MonoBehaviour
         if (disegnaSopraOld != disegnaSopra) AggiornaSortingOrder();
 
         // The timer goes negative before the next sample, so a frequency shorter than a frame
-        // samples every frame.
+        // samples every other frame, with the catch-up branch in between.
         this.timerSampling -= Time.deltaTime;
     }
 
@@ -212,13 +212,9 @@ public class SpriteMotionBlur : MonoBehaviour
         if (inizializzato == false) return;
         if (spriteContainer == null)
         {
-            // The container is rebuilt if it was destroyed, for example by DistruggiSamples, so
-            // the samples have a parent again.
-            spriteContainer = Instantiate(new GameObject("spriteContainer"), transform);
-            spriteContainer.transform.localPosition = Vector3.zero;
-
-            if (disegnaSopra) spriteContainer.transform.localScale = Vector3.one;
-            else spriteContainer.transform.localScale = Vector3.one * 8f;
+            // The container and its samples are rebuilt if they were destroyed, for example by
+            // DistruggiSamples.
+            IstanziaOggettiSample();
         }
     
         for (int i = 0; i < numeroSamples; i++)
@@ -245,7 +241,7 @@ public class SpriteMotionBlur : MonoBehaviour
                     }
                 });
 
-                int indice = i;
+                int indice = i + 1;
                 tweenScomparsa[i + 1] = temp.transform.DOBlendableScaleBy(Vector3.one, numeroSamples * frequenzaSampling * 4).OnUpdate(() =>
                 {
                     if (samplesObj[indice] != null)
@@ -274,9 +270,8 @@ public class SpriteMotionBlur : MonoBehaviour
         ImpostaScalaSamples(Vector3.one);
         ImpostaRotazioneSamples(myTransform.rotation);
 
-        // After a disable, sample 0 shows as opaque white and the rest are hidden until
-        // AggiornaColori runs on a colour change.
-        samplesSpriteRenderer[0].color = Color.white;
+        // After a disable, all samples are hidden until the fade tweens set their alpha again.
+        samplesSpriteRenderer[0].color = new Color(1, 1, 1, 0);
         for (int i = 1; i < numeroSamples; i++)
         {
             samplesSpriteRenderer[i].color = new Color(1, 1, 1, 0);
