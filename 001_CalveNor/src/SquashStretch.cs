@@ -69,6 +69,7 @@ public class SquashStretch : MonoBehaviour
 
 	private float deltaSpeed;
 	private float wantedStretch;
+	private Vector3 offsetPivot;
 
 	#endregion
 	#endregion
@@ -76,6 +77,7 @@ public class SquashStretch : MonoBehaviour
 	private void Start()
 	{
 		trans = this.transform;
+		valoreParametro = offsetAnimazione;
 	}
 
 	void AggiungiEvento()
@@ -105,8 +107,8 @@ public class SquashStretch : MonoBehaviour
 			return;
 		}
 
-		// Aggiungo offset al timestretch
-		valoreParametro += deltaTime * velocita + offsetAnimazione;
+		// Avanzo il timestretch (l'offset è applicato una volta in Start)
+		valoreParametro += deltaTime * velocita;
 
 		// Sistemo la percentuale rimanente dell'offset
 		if (valoreParametro >= 1.0f)
@@ -152,7 +154,7 @@ public class SquashStretch : MonoBehaviour
 		Aggiorna();
 
 		//Aggiorno i vecchi valori
-		oldPercentualeProgresso = percentualeProgresso;
+		oldPercentualeProgresso = stretch;
 
 	}
 
@@ -169,18 +171,21 @@ public class SquashStretch : MonoBehaviour
 		if (mantieniPivotAllaBase)
 		{
 			wantedStretch = 1.0f -  Mathf.Abs(stretch);
-			// Shifts the object along its up axis each call, so the move accumulates frame after
-			// frame while stretch is non-zero.
-			this.transform.position = transform.position - transform.up * transform.localScale.y * direzioneAsse * (1 - Mathf.Abs(stretch)) / 2.0f;
+			// Shifts the object along its up axis by the offset for the current stretch, replacing
+			// the offset applied on the previous call.
+			Vector3 nuovoOffsetPivot = -transform.up * transform.localScale.y * direzioneAsse * (1 - Mathf.Abs(stretch)) / 2.0f;
+			this.transform.position = transform.position - offsetPivot + nuovoOffsetPivot;
+			offsetPivot = nuovoOffsetPivot;
 		}
 		else
 			wantedStretch = 1.0f +  Mathf.Abs(stretch);
 		
 
+		float fattore = stretch >= 0 ? stretch * modificatore + 1 : 1.0f / (1 - stretch * modificatore);
 		if (asse == Asse.Y)
-			trans.localScale = new Vector3(1.0f / (stretch * modificatore + 1), stretch * modificatore + 1, 1);
+			trans.localScale = new Vector3(1.0f / fattore, fattore, 1);
 		else if (asse == Asse.X)
-			trans.localScale = new Vector3(stretch * modificatore + 1, 1.0f / (stretch * modificatore + 1), 1);
+			trans.localScale = new Vector3(fattore, 1.0f / fattore, 1);
 	}
 
 
@@ -208,10 +213,11 @@ public class SquashStretch : MonoBehaviour
 	IEnumerator PlayOneShotCoroutine()
 	{
 		isPlaying = true;
-		// Waits until the parameter reaches 1, but Update wraps it back below 1, so the loop ends
-		// only if a frame leaves it at 1 or more.
-		while (valoreParametro < 1.0f)
+		// Waits until Update wraps the parameter back, which marks the end of the cycle.
+		float valorePrecedente = valoreParametro;
+		while (valoreParametro >= valorePrecedente)
 		{
+			valorePrecedente = valoreParametro;
 			yield return null;
 		}
 		isPlaying = false;
