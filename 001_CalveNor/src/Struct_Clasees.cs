@@ -160,12 +160,17 @@ public class Box
 			verticeBasso.z = posDue.z;
 			verticeAlto.z = posUno.z;
 		}
+
+		xMinima = verticeBasso.x;
+		xMassima = verticeAlto.x;
+		yMinima = verticeBasso.y;
+		yMassima = verticeAlto.y;
+		zMinima = verticeBasso.z;
+		zMassima = verticeAlto.z;
 	}
 
 	/// <summary>
-	/// The first call, with both vertices still at zero, copies the coordinates in; later calls
-	/// copy the stored vertices back over the coordinates, so edits to the fields after that are
-	/// undone.
+	/// Every call copies the coordinates into the vertices, so later edits to the fields are kept.
 	/// </summary>
 	private void CalcolaCoordinate()
 	{
@@ -180,19 +185,19 @@ public class Box
 			verticeAlto.y = yMassima;
 			verticeAlto.z = zMassima;
 		}
-		else//ristabilisce i parametri delle coordinate nella classe Box
+		else//aggiorna i vertici con i parametri delle coordinate della classe Box
 		{
 			//x | coordinate sull'asse X
-			xMinima = verticeBasso.x;
-			xMassima = verticeAlto.x;
+			verticeBasso.x = xMinima;
+			verticeAlto.x = xMassima;
 
 			//y | coordinate sull'asse Y
-			yMinima = verticeBasso.y;
-			yMassima = verticeAlto.y;
+			verticeBasso.y = yMinima;
+			verticeAlto.y = yMassima;
 
 			//z | coordinate sull'asse Z
-			zMinima = verticeBasso.z;
-			zMassima = verticeAlto.z;
+			verticeBasso.z = zMinima;
+			verticeAlto.z = zMassima;
 		}
 	}
 
@@ -447,7 +452,7 @@ public partial class ElementoGrafico
 	{
 		// The Image colour is read from the CanvasGroup's own object, with the alpha taken from
 		// GetAlpha.
-		if(componenti.canvasGroup != null)
+		if(componenti.canvasGroup != null && componenti.canvasGroup.GetComponent<Image>() != null)
 			return new Color(
 							  componenti.canvasGroup.GetComponent<Image>().color.r,
 							  componenti.canvasGroup.GetComponent<Image>().color.g,
@@ -477,7 +482,7 @@ public partial class ElementoGrafico
 		return new Color(0, 0, 0, alfa);
 	}
 
-	public Color[] GetColori(string nomeProprietaColore = "")
+	public Color[] GetColori(string nomeProprietaColore = "_Color")
 	{
 		if(componenti.renderer != null)
 		{
@@ -545,10 +550,9 @@ public partial class ElementoGrafico
 		if(componenti.textMesh != null)
 			return componenti.textMesh.color.a;
 
-		// A missing property or an alpha of exactly 0 both give 1, so a fully transparent material
-		// reads as opaque.
+		// A missing property gives 1.
 		if(componenti.renderer != null)
-			if(componenti.renderer.material.HasProperty(nomeProprietaColore) && componenti.renderer.material.GetColor(nomeProprietaColore).a != 0)
+			if(componenti.renderer.material.HasProperty(nomeProprietaColore))
 				return componenti.renderer.material.GetColor(nomeProprietaColore).a;
 			else
 				return 1;
