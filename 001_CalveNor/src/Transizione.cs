@@ -111,6 +111,8 @@ public class Transizione : MonoBehaviour
 
     [HideInInspector] public bool inizializzato = false;
     bool isApplicationQuitting;
+    float? pitchIniziale = null;
+    int tracceUscitaRimanenti = 0;
     #endregion
 
 
@@ -211,6 +213,7 @@ public class Transizione : MonoBehaviour
             tempiAnimazioni.Add(animScala.parametri.ritardo + animScala.parametri.durata);
             Vector3 destinazione = animScala.parametri.CalcolaDestinazione(myTransform.localScale);
 
+            Vector3 scalaIniziale = myTransform.localScale;
             if (timeIndipendent) myTransform.localScale = destinazione;
             DOTween.Kill(myTransform, true);
 
@@ -218,7 +221,7 @@ public class Transizione : MonoBehaviour
             {
                 DOVirtual.DelayedCall(animScala.parametri.ritardo, () => 
                 { 
-                    myTransform.DOScale(destinazione, animScala.parametri.durata).SetUpdate(true).SetDelay(animScala.parametri.ritardo).SetEase(animScala.parametri.curva).OnComplete(()=> { CallbackApparsa(callbackAppariRuntime); }); 
+                    myTransform.DOScale(scalaIniziale, animScala.parametri.durata).SetUpdate(true).SetEase(animScala.parametri.curva).OnComplete(()=> { CallbackApparsa(callbackAppariRuntime); }); 
                 }).SetUpdate(true);
             }
             else myTransform.DOScale(destinazione, animScala.parametri.durata).SetUpdate(false).SetDelay(animScala.parametri.ritardo).SetEase(animScala.parametri.curva).OnComplete(()=> { CallbackApparsa(callbackAppariRuntime); });
@@ -233,22 +236,23 @@ public class Transizione : MonoBehaviour
             switch (animMovimento.tipoMovimento)
             {
                 case AnimazioneMovimento.TipoMovimento.Posizione:
-                    posizioneDestinazione = animMovimento.coordinateLocali ? animMovimento.posizioneMovimento.localPosition : animMovimento.posizioneMovimento.position;
+                    posizioneDestinazione = animMovimento.coordinateLocali ? animMovimento.posizioneMovimento.localPosition : (myTransform.parent != null ? myTransform.parent.InverseTransformPoint(animMovimento.posizioneMovimento.position) : animMovimento.posizioneMovimento.position);
                     break;
                 case AnimazioneMovimento.TipoMovimento.Vettore:
                     posizioneDestinazione = animMovimento.parametri.CalcolaDestinazione(myTransform.localPosition);
                     break;
             }
 
+            Vector3 posizioneIniziale = myTransform.localPosition;
             if (timeIndipendent) myTransform.localPosition = posizioneDestinazione;
-            DOTween.Kill(myTransform, true);
+            if (!animazioneEntrata.SCALA) DOTween.Kill(myTransform, true);
 
             if (isUI || (elementoGrafico != null && !statico)) elementoGrafico.IncrementaAnimazioniUI(1);
             tempiAnimazioni.Add(animMovimento.parametri.ritardo + animMovimento.parametri.durata);
 
             if (timeIndipendent)
             {
-                DOVirtual.DelayedCall(animMovimento.parametri.ritardo, () => { myTransform.DOLocalMove(posizioneDestinazione, animMovimento.parametri.durata).SetUpdate(true).SetDelay(animMovimento.parametri.ritardo).SetEase(animMovimento.parametri.curva).OnComplete(() => { CallbackApparsa(callbackAppariRuntime); }); }).SetUpdate(true);
+                DOVirtual.DelayedCall(animMovimento.parametri.ritardo, () => { myTransform.DOLocalMove(posizioneIniziale, animMovimento.parametri.durata).SetUpdate(true).SetEase(animMovimento.parametri.curva).OnComplete(() => { CallbackApparsa(callbackAppariRuntime); }); }).SetUpdate(true);
 
             }
             else myTransform.DOLocalMove(posizioneDestinazione, animMovimento.parametri.durata).SetUpdate(false).SetDelay(animMovimento.parametri.ritardo).SetEase(animMovimento.parametri.curva).OnComplete(() => { CallbackApparsa(callbackAppariRuntime); });
@@ -262,14 +266,15 @@ public class Transizione : MonoBehaviour
 
             Vector3 rotazioneDestinazione = animRotazione.parametri.CalcolaDestinazione(myTransform.localEulerAngles);
 
+            Vector3 rotazioneIniziale = myTransform.localEulerAngles;
             if(timeIndipendent)myTransform.localEulerAngles = rotazioneDestinazione;
-            DOTween.Kill(myTransform, true);
+            if (!animazioneEntrata.SCALA && !animazioneEntrata.MOVIMENTO) DOTween.Kill(myTransform, true);
 
             if (isUI || (elementoGrafico != null && !statico)) elementoGrafico.IncrementaAnimazioniUI(1);
             tempiAnimazioni.Add(animRotazione.parametri.ritardo + animRotazione.parametri.durata);
 
             if (timeIndipendent) {
-                DOVirtual.DelayedCall(animRotazione.parametri.ritardo, () => { myTransform.DOLocalRotate(rotazioneDestinazione, animRotazione.parametri.durata).SetUpdate(true).SetDelay(animRotazione.parametri.ritardo).SetEase(animRotazione.parametri.curva).OnComplete(() => { CallbackApparsa(callbackAppariRuntime); }); }).SetUpdate(true);
+                DOVirtual.DelayedCall(animRotazione.parametri.ritardo, () => { myTransform.DOLocalRotate(rotazioneIniziale, animRotazione.parametri.durata).SetUpdate(true).SetEase(animRotazione.parametri.curva).OnComplete(() => { CallbackApparsa(callbackAppariRuntime); }); }).SetUpdate(true);
             }
             else myTransform.DOLocalRotate(rotazioneDestinazione, animRotazione.parametri.durata).SetUpdate(false).SetDelay(animRotazione.parametri.ritardo).SetEase(animRotazione.parametri.curva).OnComplete(() => { CallbackApparsa(callbackAppariRuntime); });
         }
@@ -318,7 +323,7 @@ public class Transizione : MonoBehaviour
                 float tempoSuono = 0;
                 for (int i = 0; i < suono.suono.Length; i++)
                 {
-                    if (source != null) source.DOPitch(source.pitch + suono.pitch + UnityEngine.Random.Range(-source.pitch * suono.randomPitch, source.pitch * suono.randomPitch), 0.1f);
+                    if (source != null) { if (pitchIniziale == null) pitchIniziale = source.pitch; source.DOPitch(pitchIniziale.Value + suono.pitch + UnityEngine.Random.Range(-pitchIniziale.Value * suono.randomPitch, pitchIniziale.Value * suono.randomPitch), 0.1f); source.PlayOneShot(suono.suono[i], suono.volume); }
                     else AudioManager.I.CreaSuono(suono.suono[i], suono.volume + UnityEngine.Random.Range(-0.0001f, 0.0001f), suono.pitch + UnityEngine.Random.Range(-1f, 1f) * suono.randomPitch);
 
                     tempoSuono += suono.suono[i].length;
@@ -358,7 +363,7 @@ public class Transizione : MonoBehaviour
             if (timeIndipendent)
             {
                 DOVirtual.DelayedCall(animScala.parametri.ritardo, () => {
-                    myTransform.DOScale(destinazione, animScala.parametri.durata).SetUpdate(true).SetDelay(animScala.parametri.ritardo).SetEase(animScala.parametri.curva).OnComplete(() => { ScomparsaFinita(disattiva, callbackScompariRuntime); });
+                    myTransform.DOScale(destinazione, animScala.parametri.durata).SetUpdate(true).SetEase(animScala.parametri.curva).OnComplete(() => { ScomparsaFinita(disattiva, callbackScompariRuntime); });
                 }).SetUpdate(true);
 
             }
@@ -375,21 +380,21 @@ public class Transizione : MonoBehaviour
             switch (animMovimento.tipoMovimento)
             {
                 case AnimazioneMovimento.TipoMovimento.Posizione:
-                    posizioneDestinazione = animMovimento.coordinateLocali ? animMovimento.posizioneMovimento.localPosition : animMovimento.posizioneMovimento.position;
+                    posizioneDestinazione = animMovimento.coordinateLocali ? animMovimento.posizioneMovimento.localPosition : (myTransform.parent != null ? myTransform.parent.InverseTransformPoint(animMovimento.posizioneMovimento.position) : animMovimento.posizioneMovimento.position);
                     break;
                 case AnimazioneMovimento.TipoMovimento.Vettore:
                     posizioneDestinazione = animMovimento.parametri.CalcolaDestinazione(myTransform.localPosition);
                     break;
             }
 
-            DOTween.Kill(myTransform, true);
+            if (!animazioneUscita.SCALA) DOTween.Kill(myTransform, true);
 
             if (isUI || (elementoGrafico != null && !statico)) elementoGrafico.IncrementaAnimazioniUI(1);
             tempiAnimazioni.Add(animMovimento.parametri.ritardo + animMovimento.parametri.durata);
 
             if (timeIndipendent)
             {
-                DOVirtual.DelayedCall(animMovimento.parametri.ritardo, () => { myTransform.DOLocalMove(posizioneDestinazione, animMovimento.parametri.durata).SetUpdate(true).SetDelay(animMovimento.parametri.ritardo).SetEase(animMovimento.parametri.curva).OnComplete(() => { ScomparsaFinita(disattiva, callbackScompariRuntime); }); }).SetUpdate(true);
+                DOVirtual.DelayedCall(animMovimento.parametri.ritardo, () => { myTransform.DOLocalMove(posizioneDestinazione, animMovimento.parametri.durata).SetUpdate(true).SetEase(animMovimento.parametri.curva).OnComplete(() => { ScomparsaFinita(disattiva, callbackScompariRuntime); }); }).SetUpdate(true);
 
             }
             else myTransform.DOLocalMove(posizioneDestinazione, animMovimento.parametri.durata).SetUpdate(false).SetDelay(animMovimento.parametri.ritardo).SetEase(animMovimento.parametri.curva).OnComplete(() => { ScomparsaFinita(disattiva, callbackScompariRuntime); });
@@ -403,14 +408,14 @@ public class Transizione : MonoBehaviour
 
             Vector3 rotazioneDestinazione = animRotazione.parametri.CalcolaDestinazione(myTransform.localEulerAngles);
 
-            DOTween.Kill(myTransform, true);
+            if (!animazioneUscita.SCALA && !animazioneUscita.MOVIMENTO) DOTween.Kill(myTransform, true);
 
             if (isUI || (elementoGrafico != null && !statico)) elementoGrafico.IncrementaAnimazioniUI(1);
             tempiAnimazioni.Add(animRotazione.parametri.ritardo + animRotazione.parametri.durata);
 
             if (timeIndipendent)
             {
-                DOVirtual.DelayedCall(animRotazione.parametri.ritardo, () => { myTransform.DOLocalRotate(rotazioneDestinazione, animRotazione.parametri.durata).SetUpdate(true).SetDelay(animRotazione.parametri.ritardo).SetEase(animRotazione.parametri.curva).OnComplete(() => { ScomparsaFinita(disattiva, callbackScompariRuntime); }); }).SetUpdate(true);
+                DOVirtual.DelayedCall(animRotazione.parametri.ritardo, () => { myTransform.DOLocalRotate(rotazioneDestinazione, animRotazione.parametri.durata).SetUpdate(true).SetEase(animRotazione.parametri.curva).OnComplete(() => { ScomparsaFinita(disattiva, callbackScompariRuntime); }); }).SetUpdate(true);
 
             }
             else myTransform.DOLocalRotate(rotazioneDestinazione, animRotazione.parametri.durata).SetUpdate(false).SetDelay(animRotazione.parametri.ritardo).SetEase(animRotazione.parametri.curva).OnComplete(() => { ScomparsaFinita(disattiva, callbackScompariRuntime); });
@@ -461,7 +466,7 @@ public class Transizione : MonoBehaviour
                 float tempoSuono = 0;
                 for (int i = 0; i < suono.suono.Length; i++)
                 {
-                    if (source != null) source.DOPitch(source.pitch + suono.pitch + UnityEngine.Random.Range(-source.pitch * suono.randomPitch, source.pitch * suono.randomPitch), 0.1f);
+                    if (source != null) { if (pitchIniziale == null) pitchIniziale = source.pitch; source.DOPitch(pitchIniziale.Value + suono.pitch + UnityEngine.Random.Range(-pitchIniziale.Value * suono.randomPitch, pitchIniziale.Value * suono.randomPitch), 0.1f); source.PlayOneShot(suono.suono[i], suono.volume); }
                     else AudioManager.I.CreaSuono(suono.suono[i], suono.volume + UnityEngine.Random.Range(-0.0001f, 0.0001f), suono.pitch + UnityEngine.Random.Range(-1f, 1f) * suono.randomPitch);
 
                     tempoSuono += suono.suono[i].length;
@@ -469,12 +474,15 @@ public class Transizione : MonoBehaviour
                 }
 
                 tempiAnimazioni.Add(tempoSuono);
+                DOVirtual.DelayedCall(tempoSuono, () => { ScomparsaFinita(disattiva, callbackScompariRuntime); }).SetUpdate(timeIndipendent);
             }
         }
         #endregion
+        tracceUscitaRimanenti = tempiAnimazioni.Count;
     }
     void ScomparsaFinita(bool disattiva, Action callbackScompariRuntime = null)
     {
+        if (--tracceUscitaRimanenti > 0) return;
         isDisappearing = false;
 
         if (animazioneUscita.eventoAnimazioneFinita != null) animazioneUscita.eventoAnimazioneFinita.Invoke();
