@@ -504,7 +504,7 @@ public partial class Tween
             // event nor any value update happens until the delay has run out.
             if (this.delayTrascorso > 0)
             {
-                delayTrascorso -= deltaTime;
+                delayTrascorso -= GetDeltaTime();
                 return;
             }
         }
@@ -536,7 +536,7 @@ public partial class Tween
 
                 for (int i = 0; i < TweeningManager.instance.listaTween.Count; i++)
                 {
-                    if (TweeningManager.instance.listaTween[i].id == this.id)
+                    if (TweeningManager.instance.listaTween[i] != null && TweeningManager.instance.listaTween[i].id == this.id)
                         TweeningManager.instance.listaTween[i] = null;
                 }
             }
@@ -549,8 +549,8 @@ public partial class Tween
         }
 
 
-        // deltaTime is refreshed only after the delay countdown above, so that countdown always
-        // uses the value from the previous Update; on the first call it is zero.
+        // deltaTime is refreshed only after the delay countdown above, so the Delay and DelayedCall
+        // countdown uses the value from the previous Update; on the first call it is zero.
         deltaTime = GetDeltaTime();
 
         if (gameObject != null)
@@ -828,9 +828,9 @@ public partial class Tween
             eventoOnUpdate();
         }
 
-        // This second countdown only runs when the delay check near the top did not return, which
-        // happens for Delay and DelayedCall.
-        if (delayTrascorso > 0)
+        // This second countdown skips Delay and DelayedCall, which already counted down near the
+        // top.
+        if (delayTrascorso > 0 && lorrariaTween != LorrariaTween.Delay && lorrariaTween != LorrariaTween.Animazione.DelayedCall)
             delayTrascorso -= deltaTime;
 
         ProcessaCurvaAnimazione();
@@ -1007,9 +1007,8 @@ public partial class Tween
                 TweeningManager.instance.NotificaTweenCompletato(this);
 
 
-            // The complete event and the deletion flag are reached only for tweens created with no
-            // delay; a delayed tween is marked completed but not marked for deletion here.
-            if (delay == 0 && percentualeProgresso == 1)
+            // The complete event and the deletion flag are reached when progress is left at 1.
+            if (percentualeProgresso == 1)
                 Cancellato();
         }
     }
@@ -1062,7 +1061,7 @@ public partial class Tween
                     }
                 }
             }
-            else if ((cancellaTweenDelloStessoTipo && tween.gameObject.GetInstanceID() == gameObject.GetInstanceID() && tween.tipoTween == this.tipoTween && tween.id != this.id) || (tween.lorrariaTween == LorrariaTween.Animation && tween.prontoPerEssereEliminato))
+            else if ((cancellaTweenDelloStessoTipo && gameObject != null && tween.gameObject.GetInstanceID() == gameObject.GetInstanceID() && tween.tipoTween == this.tipoTween && tween.id != this.id) || (tween.lorrariaTween == LorrariaTween.Animation && tween.prontoPerEssereEliminato))
             {
                 tween.Cancella();
 
