@@ -120,7 +120,7 @@ public partial class ValutaApp : Singleton<ValutaApp>
     public void ValutaDopo() {
         DebugOverlayController.DebugMessage(SistemaMessWindow.systemMess, 1, 4, "------ ValutaDopo", 1, true);
         accensioni = 1;
-        dataPrimoAccesso = DateTime.Now.ToFileTimeUtc();
+        dataPrimoAccesso = DateTime.Now.AddDays(giorniNecessari).ToFileTimeUtc();
         PlayerPrefs.SetString(KEY_PRIMO_ACCESSO, dataPrimoAccesso.ToString());
         promptMostratoInQuestaSessione = true;
         PlayerPrefs.SetInt(KEY_ACCENSIONI, accensioni);
