@@ -124,6 +124,22 @@ public class VideoStreaming:MonoBehaviour
             ApplicaThumbnail();
     }
 
+    private void OnDisable()
+    {
+        try{
+            NetworkManager networkManager = NetworkManager.instanza;
+            if(networkManager != null)
+                networkManager.eventoConnessioneWIFI.UnregistraRimuoviDaLista(OnConnessioneWIFI);
+        }catch{
+
+        }
+        if(coroutinePlay != null){
+            StopCoroutine(coroutinePlay);
+            coroutinePlay = null;
+        }
+        isInizializzando = false;
+    }
+
     private void Reset()
     {
         rawImage = GetComponent<RawImage>();
