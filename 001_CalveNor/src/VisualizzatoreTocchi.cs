@@ -41,12 +41,13 @@ public class VisualizzatoreTocchi : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Counts only touches that begin or end this frame; held or moving touches are not
-        // counted, so a frame with no change gives 0.
+        // Counts touches that begin, are held or moving, or end this frame; cancelled touches are
+        // not counted.
         int numeroTocchi = 0;
 
         for (int i = 0; i < Input.touches.Length; i++)
-            if (IsToccoDown(Input.touches[i]) || IsToccoUp(Input.touches[i]))
+            if (IsToccoDown(Input.touches[i]) || IsToccoUp(Input.touches[i])
+                || Input.touches[i].phase == TouchPhase.Moved || Input.touches[i].phase == TouchPhase.Stationary)
                 numeroTocchi++;
 
         if (numeroTocchi != oldNumeroTocchi)
@@ -66,7 +67,7 @@ public class VisualizzatoreTocchi : MonoBehaviour
             oldNumeroTocchi = numeroTocchi;
         }
 
-        // Shown again on any frame where exactly one touch began or ended.
+        // Shown again on any frame where exactly one touch is counted.
         if(prefabDito.activeSelf == false && numeroTocchi == 1)
         {
             CompariDito();
