@@ -219,7 +219,7 @@ public class WaterSortLevelLoader : NewLevelLoader<WaterSortLevel>
         }
 
 
-        var dict = levelValueGroups.ToList().Where(d => d.Key.bounds.Contains(meanDif)).OrderBy(g => g.Key.bounds.y).ToDictionary(x => x.Key, x => x.Value);
+        var dict = levelValueGroups == null ? null : levelValueGroups.ToList().Where(d => d.Key.bounds.Contains(meanDif)).OrderBy(g => g.Key.bounds.y).ToDictionary(x => x.Key, x => x.Value);
 
         // Debug.Break pauses only in the Editor; in a player build execution simply continues.
         if (meanDif < 1 || diffVal < 1)
@@ -232,7 +232,7 @@ public class WaterSortLevelLoader : NewLevelLoader<WaterSortLevel>
         List<ushort> diffGroupList = null;
         bool hasDiffGroupList = false;
         // Takes the first non-empty ordered list among at most six candidate groups.
-        if (meanDif != -1)
+        if (meanDif != -1 && dict != null)
         {
             var dictList = dict.Where(d => d.Value != null).SelectMany(d => d.Value.ToList()).ToList();
             hasDiffGroupList = dictList != null && dictList.Count > 0;
