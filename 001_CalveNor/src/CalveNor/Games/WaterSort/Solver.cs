@@ -241,11 +241,11 @@ namespace CalveNor.Games.WaterSort
                 }
             }
 
-            // Levels are read in order from L-2 up to N-1. At L == N+1 only the first state in
-            // each bucket is checked for solved.
+            // Levels are read in order from L-2 up to N-1. At L == N+1 every state in each bucket
+            // is checked for solved.
             for (int L = 2; L <= N + 1; L++)
             {
-                for (int B = L - 3; B < 5; B++)
+                for (int B = Math.Max(0, L - 3); B < 5; B++)
                 {
                     if (needsAbort)
                     {
@@ -265,7 +265,7 @@ namespace CalveNor.Games.WaterSort
                             {
                                 return new SolutionInf(2);
                             }
-                            break;
+                            continue;
 
                         }
 
