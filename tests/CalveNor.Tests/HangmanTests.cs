@@ -80,6 +80,17 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void TheKeysStayVisibleAndARightOneKeepsItsLetter()
+		{
+			Start(Difficulty.Hard);
+			char right = Word[0];
+			Tap(right);
+
+			Assert.NotEqual(0f, game.transform.Find("Keyboard/" + right + "/Text").GetComponent<TextMeshProUGUI>().color.a);
+			Assert.NotEqual(0f, game.transform.Find("Keyboard/" + UnguessedWrongLetter + "/Text").GetComponent<TextMeshProUGUI>().color.a);
+		}
+
+		[Fact]
 		public void TheSameLetterTwiceCountsOnce()
 		{
 			Start(Difficulty.Hard);
