@@ -115,6 +115,21 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void ALevelLeftAtItsEndOffersTheNextOneOnReturn()
+		{
+			Prefab();
+			Spell("CAT");
+			Spell("AT");
+			Spell("ACT");
+			Object.Destroy(game);
+			PlayerLoop.Run(0.5f);
+			Prefab();
+			Assert.True(game.transform.Find("Canvas/NextLevel").gameObject.activeSelf);
+			Tap("Canvas/NextLevel/Next");
+			Assert.Equal("DOG", new string(game.GetComponentsInChildren<Key>().Select(k => k.letter).ToArray()));
+		}
+
+		[Fact]
 		public void ARestartPlaysTheSameLevelAgain()
 		{
 			Prefab();
