@@ -174,6 +174,25 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void TheTableShowsEachSeatsRoundPointsWhenSouthHasNoPointsYet()
+		{
+			HsGame.FlatGame saved = new HsGame().Deflate();
+			saved.Totals = new[] { 0, 10, 20, 30 };
+			foreach (Difficulty difficulty in new[] { Difficulty.Easy, Difficulty.Medium, Difficulty.Hard })
+				new HeartsSaveModel().Save(difficulty, saved);
+			GameObject go = GamesFromMenu.Start("hearts");
+			HeartsShared table = go.GetComponent<HeartsShared>();
+			PassThreeCards(go, table);
+			PlayTheRoundByTaps(table);
+			PlayerLoop.Run(6f);
+			foreach (HsPlayerState p in table.Game.Players)
+			{
+				int round = p.Score.Total - p.PreviousTotalPoints;
+				Assert.Equal("+" + round + " = " + round, go.transform.Find("Canvas/StatisticsPopup/Rows/Row" + (int)p.Id + "/RoundPoints").GetComponent<TMP_Text>().text);
+			}
+		}
+
+		[Fact]
 		public void TheLastRoundOfASavedGameIsPlayedByTapsFromTheMenuToTheWinner()
 		{
 			// A saved game near its end: any round's 26 points take a total to 100.
