@@ -117,6 +117,18 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void TwoStarsFillTheFirstTwoStars()
+		{
+			Menu();
+			PopupManager.instance.OpenPopup<CalveNor.Shared.Popups.RateAppPopupView>();
+			PlayerLoop.Run(0.5f);
+			Transform window = Find(Popups + "RateAppPopupView/Window").transform;
+			Tap(Popups + "RateAppPopupView/Window/Star2");
+			PlayerLoop.Run(1f);
+			Assert.Equal(new[] { true, true, false, false, false }, Enumerable.Range(1, 5).Select(i => window.Find("Star" + i + "/Full").gameObject.activeSelf));
+		}
+
+		[Fact]
 		public void RestartAsksFirstThenStartsTheGameAgain()
 		{
 			SudokuController sudoku = GamesFromMenu.Start("sudoku").GetComponent<SudokuController>();
