@@ -118,10 +118,13 @@ namespace CalveNor.Shared.Ads.Applovin
             {
                 return;
             }
-            // When the last entry was a not-ready record, this loaded event is ignored and the
-            // state and callbacks are left unchanged.
+            // When the last entry was a not-ready record, that record is left untouched, but the
+            // state and callbacks are still updated for the load in progress.
             if (logData.noFill)
             {
+                state = State.Loaded;
+                Callbacks.Fire(true, "Loaded.");
+                Callbacks = null;
                 return;
             }
             state = State.Loaded;
