@@ -250,7 +250,7 @@ namespace CalveNor.Tests
 			Assert.False(toast.Show());
 			PlayerLoop.Frame();
 			Toast.VistaToast vista = UnityEngine.Object.FindObjectOfType<Toast.VistaToast>();
-			Assert.Equal("Tap he <color=#ffefc4>*</color>re", vista.testo.text);
+			Assert.Equal("Tap here <color=#ffefc4>*</color>", vista.testo.text);
 			Assert.Equal(1, toast.GetNumShows());
 
 			PlayerLoop.Run(2.5f);
