@@ -97,6 +97,18 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void APowerWithNoPlaysLeftStillLooksLockedAfterThePopupCloses()
+		{
+			PlayerPrefs.SetInt("tapMatch_power_Reshuffle", 0);
+			game = Object.Instantiate(Resources.Load<GameObject>("Games/tapMatch"));
+			PlayerLoop.Run(0.5f);
+			Tap("Powers/Reshuffle");
+			Tap("PowerPopup/Window/Close");
+			Assert.True(game.transform.Find("Powers/Reshuffle/Locked").gameObject.activeSelf);
+			Assert.False(game.transform.Find("Powers/Reshuffle/Available").gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void BackAfterAClearingTapReturnsTheTripleThenUndoesTheEarlierTapsAndTheLevelCanStillBeWon()
 		{
 			game = Object.Instantiate(Resources.Load<GameObject>("Games/tapMatch"));
