@@ -107,6 +107,16 @@ namespace CalveNor.Tests
 			Assert.Equal(Player.Blue, controller.turno);
 		}
 
+		// The crowned piece never could take, so no forced-take mark lit its crown before.
+		[Fact]
+		public void APieceSteppingOntoTheLastRowShowsItsCrown()
+		{
+			Start(false, takesForced: false);
+			Play("0213 1504 1324 3544 2415 2635 1526 0615 1102 1706 2617");
+			Assert.True(At(1, 7).isKing);
+			Assert.True(At(1, 7).corona.activeSelf);
+		}
+
 		[Fact]
 		public void TheComputerAnswersEachMove()
 		{
