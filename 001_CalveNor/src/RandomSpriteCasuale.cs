@@ -8,7 +8,7 @@ public class RandomSpriteCasuale : MonoBehaviour
 		return this.listaSprite.Length;
 	}
 
-	private void OnStart()
+	private void Start()
 	{
 		if (onStart)
 			Cambia(specificaInizio ? indiceIniziale : Random.Range(0, listaSprite.Length));
