@@ -23,8 +23,7 @@ public class AspectRatioFitter3D : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = this.onUpdate;
-		if (flag)
+		if (this.onUpdate)
 		{
 			this.Regola();
 		}
@@ -32,28 +31,26 @@ public class AspectRatioFitter3D : MonoBehaviour
 
 	public void Regola()
 	{
-		bool flag = this.telecamera == null;
-		if (flag)
+		if (this.telecamera == null)
 		{
 			this.telecamera = Camera.main;
 		}
-		bool flag2 = this.quadratoDaTenereNellaVista == null;
-		if (!flag2)
+		if (this.quadratoDaTenereNellaVista != null)
 		{
 			// Landscape or square screens keep a unit base scale; portrait screens scale by the
 			// aspect, so narrower screens shrink the sprite.
-			bool flag3 = this.telecamera.aspect >= 1f;
+			bool landscapeOrSquare = this.telecamera.aspect >= 1f;
 			Sprite sprite = this.quadratoDaTenereNellaVista.sprite;
 			// Height-to-width ratio of the sprite; above 1 the sprite is taller than wide and the
 			// scale is divided by it so the height fits.
-			float num = sprite.bounds.extents.y / sprite.bounds.extents.x;
+			float heightToWidth = sprite.bounds.extents.y / sprite.bounds.extents.x;
 			// Visible height per unit of distance: 2·tan(fov/2). With a 60° field of view this is
 			// about 1.155.
-			float num2 = 2f * Mathf.Tan(0.5f * (this.telecamera.fieldOfView * 3.1415927f / 180f));
+			float heightPerDistance = 2f * Mathf.Tan(0.5f * (this.telecamera.fieldOfView * 3.1415927f / 180f));
 			float z = this.telecamera.transform.position.z;
 			// Example: fov 60°, camera z 10, near plane 0.3, square sprite, landscape screen gives
 			// a uniform scale of about 1.155 × 9.7 ≈ 11.2.
-			this.quadratoDaTenereNellaVista.transform.localScale = (flag3 ? Vector3.one : new Vector3(this.telecamera.aspect, this.telecamera.aspect, this.telecamera.aspect)) * (num>1 ? (num2 * (z-this.telecamera.nearClipPlane)) / num : (z - this.telecamera.nearClipPlane) * num2);
+			this.quadratoDaTenereNellaVista.transform.localScale = (landscapeOrSquare ? Vector3.one : new Vector3(this.telecamera.aspect, this.telecamera.aspect, this.telecamera.aspect)) * (heightToWidth>1 ? (heightPerDistance * (z-this.telecamera.nearClipPlane)) / heightToWidth : (z - this.telecamera.nearClipPlane) * heightPerDistance);
 		}
 	}
 
