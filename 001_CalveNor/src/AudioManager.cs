@@ -19,17 +19,14 @@ public partial class AudioManager : Singleton<AudioManager>
 
 	public void Play(AudioClip clip, float pitch = 1f, float randomPitch = 0f, float volume = 1f, int channel = 0, bool waitForComplete = false, bool playOnEmptyChannel = true)
 	{
-		bool flag = waitForComplete;
-		if (!flag)
+		if (!waitForComplete)
 		{
-			bool flag2 = playOnEmptyChannel;
-			if (flag2)
+			if (playOnEmptyChannel)
 			{
 				// Takes the first idle channel; if all are busy the requested channel is used.
 				for (int i = 0; i < this.canali.Length; i++)
 				{
-					bool flag3 = !this.canali[i].isPlaying;
-					if (flag3)
+					if (!this.canali[i].isPlaying)
 					{
 						channel = i;
 						break;
@@ -38,11 +35,9 @@ public partial class AudioManager : Singleton<AudioManager>
 			}
 		}
 		// With limiting on, a busy channel drops the sound instead of overlapping it.
-		bool flag4 = this.limitaSuoniContemporanei && this.IsChannelPlaying(channel);
-		if (!flag4)
+		if (!(this.limitaSuoniContemporanei && this.IsChannelPlaying(channel)))
 		{
-			bool flag5 = randomPitch > 0f;
-			if (flag5)
+			if (randomPitch > 0f)
 			{
 				// Pitch is set only when randomized and then persists on that channel for later
 				// sounds. Example: pitch 1, randomPitch 0.1 gives 0.9–1.1.
@@ -55,31 +50,27 @@ public partial class AudioManager : Singleton<AudioManager>
 
 	public void Play(AudioClip[] arrayClip, float pitch = 1f, float randomPitch = 0f, float volume = 1f, int channel = 0, bool waitForComplete = false, bool playOnEmptyChannel = true)
 	{
-		bool flag = !waitForComplete && playOnEmptyChannel;
-		if (flag)
+		if (!waitForComplete && playOnEmptyChannel)
 		{
 			for (int i = 0; i < this.canali.Length; i++)
 			{
-				bool flag2 = !this.canali[i].isPlaying;
-				if (flag2)
+				if (!this.canali[i].isPlaying)
 				{
 					channel = i;
 					break;
 				}
 			}
 		}
-		bool flag3 = !(this.limitaSuoniContemporanei && this.IsChannelPlaying(channel));
-		if (flag3)
+		if (!(this.limitaSuoniContemporanei && this.IsChannelPlaying(channel)))
 		{
-			bool flag4 = randomPitch > 0f;
-			if (flag4)
+			if (randomPitch > 0f)
 			{
 				this.canali[channel].pitch = pitch * UnityEngine.Random.Range(1f - randomPitch, 1f + randomPitch);
 			}
 			this.canali[channel].volume = volume;
 			// Picks one clip at random; an empty array throws here.
-			int num = UnityEngine.Random.Range(0, arrayClip.Length);
-			this.canali[channel].PlayOneShot(arrayClip[num]);
+			int clipIndex = UnityEngine.Random.Range(0, arrayClip.Length);
+			this.canali[channel].PlayOneShot(arrayClip[clipIndex]);
 		}
 	}
 
