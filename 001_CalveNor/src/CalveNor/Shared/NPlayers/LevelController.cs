@@ -368,14 +368,14 @@ namespace CalveNor.Shared.NPlayers
                 case Player.Yellow:
                 case Player.Red2:
                 {
-                    var vector3 = gameView.playerStatus.icons[winner].transform.position;
+                    var winnerIconPosition = gameView.playerStatus.icons[winner].transform.position;
                     StartCoroutine(
                         coordinator.ReplaceGeneric(GameView.instances[winner],
                             0f, winner, () =>
                             {
                                 try
                                 {
-                                    gameView.transitionViewController.RunGameWonTransition(vector3);
+                                    gameView.transitionViewController.RunGameWonTransition(winnerIconPosition);
                                     UserInterface_Abstract.singolo.AggiornaRecordVittorie(null);
                                     UserInterface_Abstract.singolo.AddScore(winner);
                                 } catch (Exception e) { }
@@ -400,7 +400,7 @@ namespace CalveNor.Shared.NPlayers
         public virtual void GameFinishedSingle(GameFinishedState gameFinishedState, float victoryScreenDelay = 0.0f)
         {
             var winner = GetPlayerWithHighestScore();
-            GameFinished((Player) winner, victoryScreenDelay);
+            GameFinished(winner, victoryScreenDelay);
 		}
 
         private void GameFinishedCommon(float victoryScreenDelay, Action callback)
