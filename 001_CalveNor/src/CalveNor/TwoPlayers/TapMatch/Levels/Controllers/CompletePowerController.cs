@@ -30,59 +30,52 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers
 			}
 			// Because block tiles were already solved above, they can be triggered a second time
 			// if they also appear in this list.
-			List<Tile_Variety> list = Level.Instance.tiles.Where((Tile t) => t is Tile_Variety && !t.removed).Cast<Tile_Variety>().OrderBy((Tile_Variety t) => -this.levelCompleteIconNumbers.IndexOf(t.iconNumber))
-				.ToList<Tile_Variety>()
+			List<Tile_Variety> varietyTiles = Level.Instance.tiles.Where((Tile t) => t is Tile_Variety && !t.removed).Cast<Tile_Variety>().OrderBy((Tile_Variety t) => -this.levelCompleteIconNumbers.IndexOf(t.iconNumber))
 				.ToList<Tile_Variety>();
-			foreach (Tile_Lock tile_Lock in Level.Instance.tiles.Where((Tile t) => t is Tile_Lock).Cast<Tile_Lock>())
+			foreach (Tile_Lock lockTile in Level.Instance.tiles.Where((Tile t) => t is Tile_Lock).Cast<Tile_Lock>())
 			{
 				// Lock tiles may add their surrounding tiles to the list only after the tutorial
 				// is done, or when the list is empty.
-				if (Memory.Instance.IsTutorialDone() || list.Count == 0)
+				if (Memory.Instance.IsTutorialDone() || varietyTiles.Count == 0)
 				{
-					tile_Lock.listSurroundingTilesByLockTileId(ref list);
+					lockTile.listSurroundingTilesByLockTileId(ref varietyTiles);
 				}
 			}
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < varietyTiles.Count; i++)
 			{
-				Tile_Variety tile_Variety = list[i];
-				if (tile_Variety == null)
+				Tile_Variety tile = varietyTiles[i];
+				if (tile == null)
 				{
 					// A null entry ends the loop, so no tile after it is solved.
 					break;
 				}
-				if (tile_Variety is Tile_Block)
+				if (tile is Tile_Block)
 				{
-					this.TriggerSolve(tile_Variety, true);
+					this.TriggerSolve(tile, true);
 					if (i == 0)
 					{
-						this.PlayTilesSolvedSound(tile_Variety);
+						this.PlayTilesSolvedSound(tile);
 					}
 				}
-				else if (tile_Variety is Tile_Variety)
+				else if (tile is Tile_Variety)
 				{
-					Tile_Variety varietyTile = tile_Variety;
-					this.PlayTaptapParticle(varietyTile);
-					Memory instance = Memory.Instance;
-					int levelPackNumber = LevelStackController.Instance.levelPackNumber;
-					int levelNumber = LevelStackController.Instance.levelNumber;
-					int stacksUsed = LevelStackController.Instance.stacksUsed;
-					int backsUsed = LevelStackController.Instance.backsUsed;
-					int reshufflesUsed = LevelStackController.Instance.reshufflesUsed;
-					int undosUsed = LevelStackController.Instance.undosUsed;
-					instance.LogUpdateLevel(levelPackNumber, levelNumber, stacksUsed, backsUsed, null, reshufflesUsed, null, undosUsed);
-					Queen.Instance.missionManager.Notify(MissionConditionType.SOLVE, varietyTile.iconNumber, default(Color));
-					Queen.Instance.missionManager.Notify(MissionConditionType.SOLVE_BY_POWER, varietyTile.iconNumber, default(Color));
+					this.PlayTaptapParticle(tile);
+					Memory.Instance.LogUpdateLevel(LevelStackController.Instance.levelPackNumber, LevelStackController.Instance.levelNumber,
+						LevelStackController.Instance.stacksUsed, LevelStackController.Instance.backsUsed, null,
+						LevelStackController.Instance.reshufflesUsed, null, LevelStackController.Instance.undosUsed);
+					Queen.Instance.missionManager.Notify(MissionConditionType.SOLVE, tile.iconNumber, default(Color));
+					Queen.Instance.missionManager.Notify(MissionConditionType.SOLVE_BY_POWER, tile.iconNumber, default(Color));
 					LorvomexUtil.CatchErrorWrapper(delegate
 					{
 						// A tile held by a Tile_Lock is removed by force instead of going through
 						// the normal solve.
-						if (!(varietyTile.parent is Tile_Lock))
+						if (!(tile.parent is Tile_Lock))
 						{
-							this.TriggerSolve(varietyTile, true);
+							this.TriggerSolve(tile, true);
 						}
 						else
 						{
-							varietyTile.ForceRemove();
+							tile.ForceRemove();
 						}
 					});
 					if (SoundController.Instance != null)
@@ -90,9 +83,9 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers
 						SoundController.Instance.SpawnShotOneBasicSoundEffect(this.cpAudioClip, this.cpVolume);
 					}
 				}
-				else if (tile_Variety is Tile_Lock)
+				else if (tile is Tile_Lock)
 				{
-					this.OpenLock(tile_Variety as Tile_Lock);
+					this.OpenLock(tile as Tile_Lock);
 				}
 			}
 			Level.Instance.ComputeBlockedIconNumbers();
@@ -119,12 +112,12 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers
 			}
 			if (Memory.Instance.IsTutorialDone())
 			{
-				bool flag = Singleton<SpecialSkillManager>.Instance.IsOwnedOrActived(SpecialSkillKey.BACK) || Singleton<SpecialSkillManager>.Instance.IsOwnedOrActived(SpecialSkillKey.RESHUFFLE);
+				bool backOrReshuffleOwned = Singleton<SpecialSkillManager>.Instance.IsOwnedOrActived(SpecialSkillKey.BACK) || Singleton<SpecialSkillManager>.Instance.IsOwnedOrActived(SpecialSkillKey.RESHUFFLE);
 				// The loop runs from lockTilesCount down to 0 inclusive, so it generates
 				// lockTilesCount + 1 tiles. A count of 0 still generates one.
 				for (int lockTilesCount = LevelStackController.Instance.lockTilesCount; lockTilesCount >= 0; lockTilesCount--)
 				{
-					if (flag)
+					if (backOrReshuffleOwned)
 					{
 						Level.Instance.GenerateTile(Memory.Instance.GenerateTutorialLevel(true));
 					}
@@ -145,9 +138,9 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers
 			yield return StackPowerController.Instance.RefreshBySkillInventories();
 			// The rate-app path is tried on every fifth completed level, counted after
 			// CompleteLevel above, and only when rating is available.
-			bool flag2 = Memory.Instance.completedLevelsCount % 5 == 0;
-			bool flag3 = Singleton<AdsManager>.Instance.IsRateAppAvailable();
-			if (flag2 && flag3)
+			bool fifthLevel = Memory.Instance.completedLevelsCount % 5 == 0;
+			bool rateAppAvailable = Singleton<AdsManager>.Instance.IsRateAppAvailable();
+			if (fifthLevel && rateAppAvailable)
 			{
 				using (LorvomexLightLoadingController.Create())
 				{
@@ -179,10 +172,10 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers
 					}
 				}
 			}
-			string family2 = Sounds.Class(Level.Instance.allTiles.First<Tile>().SoundTag());
+			string soundFamily = Sounds.Class(Level.Instance.allTiles.First<Tile>().SoundTag());
 			if (SoundController.Instance != null)
 			{
-				SoundController.Instance.PlayVictorySoundEffect(PlayerMaleSoundEffectClipInfo.Family.Get(family2).AnyToList());
+				SoundController.Instance.PlayVictorySoundEffect(PlayerMaleSoundEffectClipInfo.Family.Get(soundFamily).AnyToList());
 			}
 			LevelStackController.Instance.inputMode = InputMode.ONLY_NEXT_BUTTON;
 			Stage.Instance.FinishLevel(false);
