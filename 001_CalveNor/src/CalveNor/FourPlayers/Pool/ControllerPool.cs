@@ -185,57 +185,57 @@ public partial class ControllerPool : LevelController
 			checkPlayOver = false;
 			return;
 		}
-		int num = 0;
+		int stoppedCount = 0;
 		foreach (Billiard billiard in billiards)
 		{
-			Rigidbody2D component = billiard.GetComponent<Rigidbody2D>();
+			Rigidbody2D body = billiard.GetComponent<Rigidbody2D>();
 			// Balls at or below sogliaFermo are snapped to a full stop so slow residual drift
 			// cannot delay the end of the shot.
-			if (!(component == null) && component.linearVelocity.magnitude <= sogliaFermo)
+			if (!(body == null) && body.linearVelocity.magnitude <= sogliaFermo)
 			{
-				component.linearVelocity = Vector2.zero;
-				component.angularVelocity = 0f;
-				num++;
+				body.linearVelocity = Vector2.zero;
+				body.angularVelocity = 0f;
+				stoppedCount++;
 			}
 		}
-		if (num == billiards.Count && !IsBilliardTweening())
+		if (stoppedCount == billiards.Count && !IsBilliardTweening())
 		{
 			checkPlayOver = false;
 			ChangeTurn();
-			int num2;
+			int nextTurn;
 			if (!doneSomething)
 			{
 				// In 3 and 4 player CPU games after the first move, the opponent is taken three
 				// slots ahead, not the next slot.
-				bool flag = numberOfMoves != 0 && cpuCount > 0 && (playerModeFor3 || playerModeFor4);
+				bool opponentThreeAhead = numberOfMoves != 0 && cpuCount > 0 && (playerModeFor3 || playerModeFor4);
 				var player = playersList[(int)currentPlayerTurn];
-				// With flag set, currentPlayerTurn + 3 indexes playersList directly, so the list
-				// needs at least currentPlayerTurn + 4 entries.
-				var player2 = playersList[flag ? (int)(currentPlayerTurn + 3) : NextIndex(numberOfPlayers, (int)currentPlayerTurn)];
-				if (!flag)
+				// With opponentThreeAhead set, currentPlayerTurn + 3 indexes playersList directly, so
+				// the list needs at least currentPlayerTurn + 4 entries.
+				var opponent = playersList[opponentThreeAhead ? (int)(currentPlayerTurn + 3) : NextIndex(numberOfPlayers, (int)currentPlayerTurn)];
+				if (!opponentThreeAhead)
 				{
 					player.isCurrentPlayer = false;
 				}
-				num2 = BilliardGameController.CalculateNextTurn(player.currentScore, player2.currentScore, player.playerState, player2.playerState);
-				currentPlayerTurn = (Player)num2;
-				if (numberOfMoves != 0 && flag)
+				nextTurn = BilliardGameController.CalculateNextTurn(player.currentScore, opponent.currentScore, player.playerState, opponent.playerState);
+				currentPlayerTurn = (Player)nextTurn;
+				if (numberOfMoves != 0 && opponentThreeAhead)
 				{
-					player2.isCurrentPlayer = false;
+					opponent.isCurrentPlayer = false;
 				}
-				int num3 = BilliardGameController.CalculateWinner(player.currentScore, player2.currentScore, player.playerState, player2.playerState);
+				int winnerIndex = BilliardGameController.CalculateWinner(player.currentScore, opponent.currentScore, player.playerState, opponent.playerState);
 				if (hasEnded)
 				{
-					var winnerPlayer = playersList[num3];
+					var winnerPlayer = playersList[winnerIndex];
 					// Takes the highest experience among non-winners; every other entry must be a
 					// CpuPlayer or the cast throws.
 					ConfigureManager.cpuExperience = (from cpuPlayer in playersList
-						where cpuPlayer != playersList[num3]
+						where cpuPlayer != playersList[winnerIndex]
 						select ((CpuPlayer)cpuPlayer).currentExperience).Max();
 					endGameManager.MatchWinner(winnerPlayer);
 					return;
 				}
-				playersList[num2].isCurrentPlayer = true;
-				if (playersList[num2] is CpuPlayer)
+				playersList[nextTurn].isCurrentPlayer = true;
+				if (playersList[nextTurn] is CpuPlayer)
 				{
 					CpuMoveStarted();
 				}
@@ -253,8 +253,8 @@ public partial class ControllerPool : LevelController
 				}
 				// A turn that scored keeps the normal rotation through NextIndex; a turn that did
 				// not score is decided by CalculateNextTurn above.
-				num2 = NextIndex(numberOfPlayers, (int)currentPlayerTurn);
-				currentPlayerTurn = (Player)num2;
+				nextTurn = NextIndex(numberOfPlayers, (int)currentPlayerTurn);
+				currentPlayerTurn = (Player)nextTurn;
 				if ((playerModeFor3 || playerModeFor4) && cpuCount > 0)
 				{
 					// With CPUs in 3 and 4 player games, the slot three ahead of the new turn is
@@ -263,12 +263,12 @@ public partial class ControllerPool : LevelController
 				}
 				pocketOutcome.text = "";
 				// The next move starts right away, as a CPU shot or as the human input state.
-				playersList[num2].isCurrentPlayer = true;
-				if (playersList[num2].Indicator)
+				playersList[nextTurn].isCurrentPlayer = true;
+				if (playersList[nextTurn].Indicator)
 				{
-					playersList[num2].Indicator.ChangeTurn();
+					playersList[nextTurn].Indicator.ChangeTurn();
 				}
-				if (playersList[num2] is CpuPlayer)
+				if (playersList[nextTurn] is CpuPlayer)
 				{
 					CpuMoveStarted();
 				}
@@ -283,11 +283,11 @@ public partial class ControllerPool : LevelController
 		{
 			// While balls are still moving, any ball parented under a pocket whose controller turn
 			// has changed goes back under the ball container.
-			foreach (Billiard billiard2 in billiards)
+			foreach (Billiard billiard in billiards)
 			{
-				if (billiard2.transform.parent && billiard2.transform.parent.TryGetComponent(out BilliardPocket pocket) && pocket.controllerPool.currentPlayerTurn != currentPlayerTurn)
+				if (billiard.transform.parent && billiard.transform.parent.TryGetComponent(out BilliardPocket pocket) && pocket.controllerPool.currentPlayerTurn != currentPlayerTurn)
 				{
-					billiard2.transform.parent = containerPalline;
+					billiard.transform.parent = containerPalline;
 				}
 			}
 		}
@@ -296,9 +296,9 @@ public partial class ControllerPool : LevelController
 	private void ConfigureBilliards()
 	{
 		billiards = new List<Billiard>();
-		foreach (Transform item in containerPalline)
+		foreach (Transform child in containerPalline)
 		{
-			billiards.Add(item.GetComponent<Billiard>());
+			billiards.Add(child.GetComponent<Billiard>());
 		}
 	}
 
@@ -460,7 +460,7 @@ public partial class ControllerPool : LevelController
 	{
 		var player = playersList[(int)currentPlayerTurn];
 		CpuPlayer cpuPlayer = (CpuPlayer)player;
-		Vector2 val = FindBilliardTargetForCPU();
+		Vector2 direction = FindBilliardTargetForCPU();
 		scoredWrongBilliard = false;
 		scoredBilliardWhite = false;
 		BilliardWhite whiteControl = billiardWhite.GetComponent<BilliardWhite>();
@@ -480,8 +480,8 @@ public partial class ControllerPool : LevelController
 		}
 		// In two-player games the stored difficulty is used; otherwise the shot error is random in
 		// [-1, 1].
-		val = ApplyCpuDifficulty(playerModeFor2 ? cpuPlayer.difficultyPercentage : UnityEngine.Random.Range(-1f, 1f), val);
-		ShootBilliardWhite(val);
+		direction = ApplyCpuDifficulty(playerModeFor2 ? cpuPlayer.difficultyPercentage : UnityEngine.Random.Range(-1f, 1f), direction);
+		ShootBilliardWhite(direction);
 	}
 
 	private void PlayerMoveStarted()
@@ -504,13 +504,13 @@ public partial class ControllerPool : LevelController
 		var player = playersList[(int)currentPlayerTurn];
 		// Force scales the power bar up to five sixths of potenzaMassima when UI_Score is exactly
 		// 1, otherwise up to three quarters. For example, at 1500 and a full bar: 1250 or 1125.
-		float num = ((player.UI_Score.value == 1f) ? Mathf.Lerp(0f, potenzaMassima - potenzaMassima / 6f, player.UI_PowerBar.normalizedValue) : Mathf.Lerp(0f, potenzaMassima - potenzaMassima / 4f, player.UI_PowerBar.normalizedValue));
-		Rigidbody2D component = billiardWhite.GetComponent<Rigidbody2D>();
-		component.linearVelocity = Vector2.zero;
-		component.angularVelocity = 0f;
+		float force = ((player.UI_Score.value == 1f) ? Mathf.Lerp(0f, potenzaMassima - potenzaMassima / 6f, player.UI_PowerBar.normalizedValue) : Mathf.Lerp(0f, potenzaMassima - potenzaMassima / 4f, player.UI_PowerBar.normalizedValue));
+		Rigidbody2D body = billiardWhite.GetComponent<Rigidbody2D>();
+		body.linearVelocity = Vector2.zero;
+		body.angularVelocity = 0f;
 		// The cue ball is reparented under the current pocket during the shot.
 		billiardWhite.transform.parent = currentPocket.transform;
-		component.AddForce(direction * num);
+		body.AddForce(direction * force);
 		Invoke(nameof(StartCheckPlayOver), 0.1f);
 	}
 
@@ -672,14 +672,14 @@ public partial class ControllerPool : LevelController
 		}
 		// This arms the FixedUpdate settle check that ends the turn.
 		checkPlayOver = true;
-		BilliardPocket componentInParent = buca.GetComponentInParent<BilliardPocket>();
-		if (componentInParent != null)
+		BilliardPocket pocket = buca.GetComponentInParent<BilliardPocket>();
+		if (pocket != null)
 		{
-			Rigidbody2D component = billiard.GetComponent<Rigidbody2D>();
-			if (component != null)
+			Rigidbody2D body = billiard.GetComponent<Rigidbody2D>();
+			if (body != null)
 			{
-				component.linearVelocity = Vector2.zero;
-				component.angularVelocity = 0f;
+				body.linearVelocity = Vector2.zero;
+				body.angularVelocity = 0f;
 			}
 		}
 		// Once red and blue pocketed balls together reach 7, every goal field rises by 2; this
@@ -713,12 +713,12 @@ public partial class ControllerPool : LevelController
 		{
 			cpuPlayer.CheckCpuForDifficultyTwo();
 		}
-		Vector2 val = Vector2.zero;
+		Vector2 direction = Vector2.zero;
 		trajectoryLine.gameObject.SetActive(false);
 		inputLine.gameObject.SetActive(false);
 		// This uses the same power formula as ShootBilliardWhite, so the preview length matches
 		// the force applied.
-		float num = ((player.UI_Score.value == 1f) ? Mathf.Lerp(0f, potenzaMassima - potenzaMassima / 6f, player.UI_PowerBar.normalizedValue) : Mathf.Lerp(0f, potenzaMassima - potenzaMassima / 4f, player.UI_PowerBar.normalizedValue));
+		float force = ((player.UI_Score.value == 1f) ? Mathf.Lerp(0f, potenzaMassima - potenzaMassima / 6f, player.UI_PowerBar.normalizedValue) : Mathf.Lerp(0f, potenzaMassima - potenzaMassima / 4f, player.UI_PowerBar.normalizedValue));
 		// The trajectory line sits 2 units in front of the table along z so it draws above the
 		// felt.
 		trajectoryLine.SetPosition(0, new Vector3(billiardWhite.transform.position.x, billiardWhite.transform.position.y, containerTavollo.position.z - 2f));
@@ -729,30 +729,30 @@ public partial class ControllerPool : LevelController
 		{
 			if (cpuCount < numberOfPlayers && tocco.inTocco && isDragging)
 			{
-				val = BilliardGameController.CalculateInputDirection(billiardWhite.transform.position, tocco.currentGlobalPosition, billiardWhite.transform.position);
+				direction = BilliardGameController.CalculateInputDirection(billiardWhite.transform.position, tocco.currentGlobalPosition, billiardWhite.transform.position);
 				// 0.001 converts force units to world length; the line also scales by
 				// normalizedValue.
-				inputLine.SetPosition(1, new Vector3(billiardWhite.transform.position.x + num * normalizedValue * val.x * 0.001f, billiardWhite.transform.position.y + num * normalizedValue * val.y * 0.001f, inputLine.GetPosition(1).z));
+				inputLine.SetPosition(1, new Vector3(billiardWhite.transform.position.x + force * normalizedValue * direction.x * 0.001f, billiardWhite.transform.position.y + force * normalizedValue * direction.y * 0.001f, inputLine.GetPosition(1).z));
 				Vector3 inputVector = inputLine.GetPosition(1) - inputLine.GetPosition(0);
 				TrajectoryInfo trajectoryInfo = TrajectoryPreview(inputVector.magnitude * ((Vector2)inputVector).normalized, billiardWhite.transform.position, null, null, true);
-				Vector3 positionPrevisualizationBilliard = trajectoryInfo.PositionPrevisualizationBilliard;
-				Vector3 positionPrevisualizationBilliard2 = inputLine.GetPosition(0);
-				float num2 = Vector3.Distance(positionPrevisualizationBilliard, positionPrevisualizationBilliard2);
-				if (num > 10f)
+				Vector3 ghostPosition = trajectoryInfo.PositionPrevisualizationBilliard;
+				Vector3 cueBallPosition = inputLine.GetPosition(0);
+				float ghostDistance = Vector3.Distance(ghostPosition, cueBallPosition);
+				if (force > 10f)
 				{
 					inputLine.gameObject.SetActive(true);
 				}
 				// The ghost ball is moved only if the predicted contact point is more than 0.25
 				// from the cue ball.
-				if (num2 > 0.25f)
+				if (ghostDistance > 0.25f)
 				{
 					trajectoryLine.gameObject.SetActive(true);
 					Vector3 localScale = billiardWhite.transform.localScale;
 					billiardPrevisualization.transform.position = trajectoryInfo.PositionPrevisualizationBilliard;
 					billiardPrevisualization.transform.localScale = localScale;
 				}
-				trajectoryLine.SetPosition(1, Vector3.Lerp(billiardWhite.transform.position, new Vector3(billiardWhite.transform.position.x + 900f * val.x * 0.001f, billiardWhite.transform.position.y + 900f * val.y * 0.001f, inputLine.GetPosition(1).z), Mathf.Lerp(0f, num / (potenzaMassima - potenzaMassima / 6f), player.UI_PowerBar.normalizedValue)));
-				inputLine.SetPosition(1, Vector3.Lerp(billiardWhite.transform.position, new Vector3(billiardWhite.transform.position.x + num * normalizedValue * val.x * 0.001f, billiardWhite.transform.position.y + num * normalizedValue * val.y * 0.001f, inputLine.GetPosition(1).z), normalizedValue));
+				trajectoryLine.SetPosition(1, Vector3.Lerp(billiardWhite.transform.position, new Vector3(billiardWhite.transform.position.x + 900f * direction.x * 0.001f, billiardWhite.transform.position.y + 900f * direction.y * 0.001f, inputLine.GetPosition(1).z), Mathf.Lerp(0f, force / (potenzaMassima - potenzaMassima / 6f), player.UI_PowerBar.normalizedValue)));
+				inputLine.SetPosition(1, Vector3.Lerp(billiardWhite.transform.position, new Vector3(billiardWhite.transform.position.x + force * normalizedValue * direction.x * 0.001f, billiardWhite.transform.position.y + force * normalizedValue * direction.y * 0.001f, inputLine.GetPosition(1).z), normalizedValue));
 			}
 			else
 			{
@@ -822,9 +822,9 @@ public partial class ControllerPool : LevelController
 		if (isDragging)
 		{
 			// Releasing in the top 35% of the screen cancels the shot rather than firing it.
-			Rect rect = new Rect(0f, (float)Screen.height * 0.65f, (float)Screen.width, (float)Screen.height * 0.35f);
+			Rect cancelArea = new Rect(0f, Screen.height * 0.65f, Screen.width, Screen.height * 0.35f);
 			Vector3 mousePosition = Input.mousePosition;
-			if (rect.Contains(mousePosition))
+			if (cancelArea.Contains(mousePosition))
 			{
 				OnKeep(tocco);
 				pocketOutcome.text = "";
