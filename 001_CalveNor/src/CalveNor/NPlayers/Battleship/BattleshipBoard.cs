@@ -102,18 +102,18 @@ namespace CalveNor.NPlayers.Battleship
 			this._interactable = true;
 			// Builds BoardSize.y rows of BoardSize.x cells; calling Init twice appends a second
 			// grid instead of replacing the first.
-			for (int i = 0; i < this._controller.BoardSize.y; i++)
+			for (int y = 0; y < this._controller.BoardSize.y; y++)
 			{
 				this._cells.Add(new List<BattleshipCell>());
-				for (int i2 = 0; i2 < this._controller.BoardSize.x; i2++)
+				for (int x = 0; x < this._controller.BoardSize.x; x++)
 				{
 					// World offset is centred on the board: with BoardSize 10x10 and CellSize 1,
 					// cell (0,0) sits at (-5,-5) and cell (9,9) at (4,4).
-					BattleshipCell item = this._controller.CreateCell((new Vector2(i2, i) - this._controller.BoardSize / 2f) * this._controller.CellSize, new Vector2(i2, i), this);
-					item.IsEmpty = true;
-					item.Board = this;
-					this._cells[i].Add(item);
-					this._allCells.Add(item);
+					BattleshipCell cell = this._controller.CreateCell((new Vector2(x, y) - this._controller.BoardSize / 2f) * this._controller.CellSize, new Vector2(x, y), this);
+					cell.IsEmpty = true;
+					cell.Board = this;
+					this._cells[y].Add(cell);
+					this._allCells.Add(cell);
 				}
 			}
 		}
@@ -121,9 +121,9 @@ namespace CalveNor.NPlayers.Battleship
 		public void SetActive(bool active)
 		{
 			this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().enabled = active;
-			foreach (BattleshipCell battleshipCell in this._allCells)
+			foreach (BattleshipCell cell in this._allCells)
 			{
-				battleshipCell.SetActive(active);
+				cell.SetActive(active);
 			}
 		}
 
@@ -131,35 +131,35 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			// Fades the board sprite alpha from 1 to 0 over 0.3 seconds, matching the 0.3 second
 			// fade given to each ship renderer below.
-			DG.Tweening.Tween t = DOTween.To((float x) => this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, x), 1f, 0f, 0.3f);
-			for (int num = 0; num < this._controller.BoardSize.y; num++)
+			DG.Tweening.Tween boardFade = DOTween.To((float alpha) => this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, alpha), 1f, 0f, 0.3f);
+			for (int y = 0; y < this._controller.BoardSize.y; y++)
 			{
-				for (int num2 = 0; num2 < this._controller.BoardSize.x; num2++)
+				for (int x = 0; x < this._controller.BoardSize.x; x++)
 				{
-					if (!this._cells[num][num2].IsEmpty)
+					if (!this._cells[y][x].IsEmpty)
 					{
-						this._cells[num][num2].ShipRef.HideRenderer(0.3f);
+						this._cells[y][x].ShipRef.HideRenderer(0.3f);
 					}
 					else
 					{
-						this._cells[num][num2].Render.enabled = false;
+						this._cells[y][x].Render.enabled = false;
 					}
 				}
 			}
 			// Renderers are switched off only after the fade ends, so the fade stays visible;
 			// ships still hidden then lose their renderer too.
-			t.OnComplete(delegate()
+			boardFade.OnComplete(delegate()
 			{
 				this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().enabled = false;
-				foreach (BattleshipCell battleshipCell in this._allCells)
+				foreach (BattleshipCell cell in this._allCells)
 				{
-					if (!battleshipCell.IsEmpty && battleshipCell.ShipRef.IsHidden)
+					if (!cell.IsEmpty && cell.ShipRef.IsHidden)
 					{
-						battleshipCell.ShipRef.Render.enabled = false;
+						cell.ShipRef.Render.enabled = false;
 					}
-					if (battleshipCell.IsEmpty)
+					if (cell.IsEmpty)
 					{
-						battleshipCell.Render.enabled = false;
+						cell.Render.enabled = false;
 					}
 				}
 			});
@@ -171,36 +171,36 @@ namespace CalveNor.NPlayers.Battleship
 			// The board sprite is enabled at alpha 0, so it stays invisible until another step
 			// raises its alpha.
 			this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
-			foreach (BattleshipCell battleshipCell in this._allCells)
+			foreach (BattleshipCell cell in this._allCells)
 			{
 				// Only ships that have been hit are shown again; unhit ships stay hidden from the
 				// other side.
-				if (!battleshipCell.IsEmpty && battleshipCell.ShipRef.IsHit)
+				if (!cell.IsEmpty && cell.ShipRef.IsHit)
 				{
-					battleshipCell.ShipRef.Render.enabled = true;
+					cell.ShipRef.Render.enabled = true;
 				}
-				if (battleshipCell.IsEmpty)
+				if (cell.IsEmpty)
 				{
-					battleshipCell.Render.enabled = true;
+					cell.Render.enabled = true;
 				}
 			}
 		}
 
 		public void SetCellsColor(Color color, Vector2 position, Vector2 size)
 		{
-			for (int num = 0; num < this._controller.BoardSize.y; num++)
+			for (int y = 0; y < this._controller.BoardSize.y; y++)
 			{
-				for (int num2 = 0; num2 < this._controller.BoardSize.x; num2++)
+				for (int x = 0; x < this._controller.BoardSize.x; x++)
 				{
 					// Cells inside the half-open rectangle [position, position+size) on each axis
 					// take the colour, and every other cell is reset to white.
-					if (this._cells[num][num2].Position.x >= position.x && this._cells[num][num2].Position.x < position.x + size.x && this._cells[num][num2].Position.y >= position.y && this._cells[num][num2].Position.y < position.y + size.y)
+					if (this._cells[y][x].Position.x >= position.x && this._cells[y][x].Position.x < position.x + size.x && this._cells[y][x].Position.y >= position.y && this._cells[y][x].Position.y < position.y + size.y)
 					{
-						this._cells[num][num2].SetRenderColor(color);
+						this._cells[y][x].SetRenderColor(color);
 					}
 					else
 					{
-						this._cells[num][num2].SetRenderColor(Color.white);
+						this._cells[y][x].SetRenderColor(Color.white);
 					}
 				}
 			}
@@ -208,9 +208,9 @@ namespace CalveNor.NPlayers.Battleship
 
 		public void ResetCellsColor()
 		{
-			foreach (BattleshipCell battleshipCell in this._allCells)
+			foreach (BattleshipCell cell in this._allCells)
 			{
-				battleshipCell.SetRenderColor(Color.white);
+				cell.SetRenderColor(Color.white);
 			}
 		}
 
@@ -220,12 +220,12 @@ namespace CalveNor.NPlayers.Battleship
 		/// </summary>
 		public void ResetAvailableCellsColor()
 		{
-			foreach (BattleshipCell battleshipCell in this._allCells)
+			foreach (BattleshipCell cell in this._allCells)
 			{
-				battleshipCell.SetRenderColor(Color.white);
-				if (battleshipCell.IsEmpty)
+				cell.SetRenderColor(Color.white);
+				if (cell.IsEmpty)
 				{
-					battleshipCell.SetAvailability(true);
+					cell.SetAvailability(true);
 				}
 			}
 		}
@@ -242,80 +242,80 @@ namespace CalveNor.NPlayers.Battleship
 		public bool ValidateShip(Vector2 size, int x, int y)
 		{
 			bool result = true;
-			float num = 1f;
-			float num2;
-			float num3;
-			float num4;
-			float num5;
-			// Every branch below computes the same bounds; only num differs, and for odd widths it
-			// trims the inclusive upper end by one cell.
+			float upperTrim = 1f;
+			float minX;
+			float maxX;
+			float minY;
+			float maxY;
+			// Every branch below computes the same bounds; only upperTrim differs, and for odd widths
+			// it trims the inclusive upper end by one cell.
 			if (size.x % 2f == 0f)
 			{
-				num2 = (float)x - size.x / 2f;
-				num3 = (float)x + size.x / 2f;
-				num4 = (float)y - size.y / 2f;
-				num5 = (float)y + size.y / 2f;
+				minX = x - size.x / 2f;
+				maxX = x + size.x / 2f;
+				minY = y - size.y / 2f;
+				maxY = y + size.y / 2f;
 			}
 			else
 			{
-				num = 1f;
+				upperTrim = 1f;
 				if (size.x > 1f && size.y > 1f)
 				{
 					if (size.x > 3f)
 					{
 						if (size.x == 5f)
 						{
-							num2 = (float)x - size.x / 2f;
-							num3 = (float)x + size.x / 2f;
-							num4 = (float)y - size.y / 2f;
-							num5 = (float)y + size.y / 2f;
+							minX = x - size.x / 2f;
+							maxX = x + size.x / 2f;
+							minY = y - size.y / 2f;
+							maxY = y + size.y / 2f;
 						}
 						else
 						{
-							num2 = (float)x - size.x / 2f;
-							num3 = (float)x + size.x / 2f;
-							num4 = (float)y - size.y / 2f;
-							num5 = (float)y + size.y / 2f;
+							minX = x - size.x / 2f;
+							maxX = x + size.x / 2f;
+							minY = y - size.y / 2f;
+							maxY = y + size.y / 2f;
 						}
 					}
 					else
 					{
-						num2 = (float)x - size.x / 2f;
-						num3 = (float)x + size.x / 2f;
-						num4 = (float)y - size.y / 2f;
-						num5 = (float)y + size.y / 2f;
+						minX = x - size.x / 2f;
+						maxX = x + size.x / 2f;
+						minY = y - size.y / 2f;
+						maxY = y + size.y / 2f;
 					}
 				}
 				else
 				{
-					num2 = (float)x - size.x / 2f;
-					num3 = (float)x + size.x / 2f;
-					num4 = (float)y - size.y / 2f;
-					num5 = (float)y + size.y / 2f;
+					minX = x - size.x / 2f;
+					maxX = x + size.x / 2f;
+					minY = y - size.y / 2f;
+					maxY = y + size.y / 2f;
 				}
 			}
 			// Flooring turns the half-cell offsets of odd sizes into cell indices: width 3 at x=4
 			// gives 2.5..5.5, floored to 2..5, then trimmed to 2..4.
-			num2 = Mathf.Floor(num2);
-			num3 = Mathf.Floor(num3);
-			num4 = Mathf.Floor(num4);
-			num5 = Mathf.Floor(num5);
+			minX = Mathf.Floor(minX);
+			maxX = Mathf.Floor(maxX);
+			minY = Mathf.Floor(minY);
+			maxY = Mathf.Floor(maxY);
 			if (size.x % 2f == 1f && size.y % 2f != 0f)
 			{
-				num = 1f;
+				upperTrim = 1f;
 			}
-			for (float num6 = num2; num6 <= num3 - num; num6 += 1f)
+			for (float cellX = minX; cellX <= maxX - upperTrim; cellX += 1f)
 			{
-				for (float num7 = num4; num7 <= num5 - num; num7 += 1f)
+				for (float cellY = minY; cellY <= maxY - upperTrim; cellY += 1f)
 				{
-					if ((int)num6 < 0 || (int)num6 >= (int)this._controller.BoardSize.x || (int)num7 < 0 || (int)num7 >= (int)this._controller.BoardSize.y)
+					if ((int)cellX < 0 || (int)cellX >= (int)this._controller.BoardSize.x || (int)cellY < 0 || (int)cellY >= (int)this._controller.BoardSize.y)
 					{
 						result = false;
 						// The break leaves only the inner loop, but result never goes back to
 						// true, so one bad cell is enough to reject.
 						break;
 					}
-					if (!this._cells[(int)num7][(int)num6].IsEmpty)
+					if (!this._cells[(int)cellY][(int)cellX].IsEmpty)
 					{
 						result = false;
 						break;
@@ -344,42 +344,42 @@ namespace CalveNor.NPlayers.Battleship
 		/// </summary>
 		private bool ValidateBotHitInDirection(Vector2 direction, int x, int y)
 		{
-			BattleshipShip battleshipShip = this.FindShipWithCell(this._cells[y][x]);
-			if (battleshipShip != null)
+			BattleshipShip ship = this.FindShipWithCell(this._cells[y][x]);
+			if (ship != null)
 			{
-				BattleshipCell[,] battleShipCells = battleshipShip.BattleShipCells;
-				int length = battleShipCells.GetLength(0);
-				int length2 = battleShipCells.GetLength(1);
-				for (int i = 0; i < length; i++)
+				BattleshipCell[,] battleShipCells = ship.BattleShipCells;
+				int width = battleShipCells.GetLength(0);
+				int height = battleShipCells.GetLength(1);
+				for (int i = 0; i < width; i++)
 				{
-					for (int j = 0; j < length2; j++)
+					for (int j = 0; j < height; j++)
 					{
 						if (battleShipCells[i, j] != null && battleShipCells[i, j].IsHit)
 						{
 							if (direction == Vector2.up)
 							{
-								if ((battleshipShip.Direction == BattleshipShipDirection.VERTICAL && j > 0 && battleShipCells[i, j - 1].IsHit) || (battleshipShip.Direction == BattleshipShipDirection.HORIZONTAL && i < length - 1))
+								if ((ship.Direction == BattleshipShipDirection.VERTICAL && j > 0 && battleShipCells[i, j - 1].IsHit) || (ship.Direction == BattleshipShipDirection.HORIZONTAL && i < width - 1))
 								{
 									return battleShipCells[i + 1, j].IsHit;
 								}
 							}
 							else if (direction == Vector2.down)
 							{
-								if ((battleshipShip.Direction == BattleshipShipDirection.VERTICAL && j < length2 - 1) || (battleshipShip.Direction == BattleshipShipDirection.HORIZONTAL && i > 0))
+								if ((ship.Direction == BattleshipShipDirection.VERTICAL && j < height - 1) || (ship.Direction == BattleshipShipDirection.HORIZONTAL && i > 0))
 								{
 									return battleShipCells[i - 1, j].IsHit;
 								}
 							}
 							else if (direction == Vector2.right)
 							{
-								if ((battleshipShip.Direction == BattleshipShipDirection.VERTICAL && j > 0) || (battleshipShip.Direction == BattleshipShipDirection.HORIZONTAL && i > 0 && battleShipCells[i - 1, j].IsHit))
+								if ((ship.Direction == BattleshipShipDirection.VERTICAL && j > 0) || (ship.Direction == BattleshipShipDirection.HORIZONTAL && i > 0 && battleShipCells[i - 1, j].IsHit))
 								{
 									return battleShipCells[i, j + 1].IsHit;
 								}
 							}
 							else if (direction == Vector2.left)
 							{
-								if ((battleshipShip.Direction == BattleshipShipDirection.VERTICAL && j < length2 - 1) || (battleshipShip.Direction == BattleshipShipDirection.HORIZONTAL && i < length - 1))
+								if ((ship.Direction == BattleshipShipDirection.VERTICAL && j < height - 1) || (ship.Direction == BattleshipShipDirection.HORIZONTAL && i < width - 1))
 								{
 									return battleShipCells[i, j - 1].IsHit;
 								}
@@ -423,31 +423,31 @@ namespace CalveNor.NPlayers.Battleship
 
 		public bool HasAnAdjacentShipInDirection(BattleshipPlacementShip ship, Vector2 direction)
 		{
-			int num = ship.coordinate.X;
-			int num2 = ship.coordinate.Y;
-			while (num >= 0 && num < (int)this._controller.BoardSize.x && num2 >= 0 && num2 < (int)this._controller.BoardSize.y)
+			int x = ship.coordinate.X;
+			int y = ship.coordinate.Y;
+			while (x >= 0 && x < (int)this._controller.BoardSize.x && y >= 0 && y < (int)this._controller.BoardSize.y)
 			{
 				// Stops at the first cell claimed by a different placement ship; the start cell of
 				// the same ship does not count.
-				if (this._cells[num2][num].PlacementShip != null && this._cells[num2][num].PlacementShip != ship)
+				if (this._cells[y][x].PlacementShip != null && this._cells[y][x].PlacementShip != ship)
 				{
 					return true;
 				}
 				if (direction == Vector2.left)
 				{
-					num--;
+					x--;
 				}
 				else if (direction == Vector2.right)
 				{
-					num++;
+					x++;
 				}
 				else if (direction == Vector2.up)
 				{
-					num2--;
+					y--;
 				}
 				else if (direction == Vector2.down)
 				{
-					num2++;
+					y++;
 				}
 			}
 			return false;
@@ -464,17 +464,13 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			// Returns the first cell whose renderer bounds contain the point, or null when the
 			// point lies outside every cell.
-			foreach (List<BattleshipCell> list in this._cells)
+			foreach (List<BattleshipCell> row in this._cells)
 			{
-				using (List<BattleshipCell>.Enumerator enumerator2 = list.GetEnumerator())
+				foreach (BattleshipCell cell in row)
 				{
-					while (enumerator2.MoveNext())
+					if (cell.Render.bounds.Contains(position))
 					{
-						BattleshipCell battleshipCell = enumerator2.Current;
-						if (battleshipCell.Render.bounds.Contains(position))
-						{
-							return battleshipCell;
-						}
+						return cell;
 					}
 				}
 			}
@@ -485,59 +481,59 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			// The loop bounds are truncated toward zero, so both ends of the span are covered;
 			// cells off the board are skipped instead of rejected.
-			for (int num = (int)(position.y - ship.BoardSize.y / 2f); num <= (int)(position.y + ship.BoardSize.y / 2f); num++)
+			for (int y = (int)(position.y - ship.BoardSize.y / 2f); y <= (int)(position.y + ship.BoardSize.y / 2f); y++)
 			{
-				for (int num2 = (int)(position.x - ship.BoardSize.x / 2f); num2 <= (int)(position.x + ship.BoardSize.x / 2f); num2++)
+				for (int x = (int)(position.x - ship.BoardSize.x / 2f); x <= (int)(position.x + ship.BoardSize.x / 2f); x++)
 				{
-					int num3 = (int)(position.x - ship.BoardSize.x / 2f);
-					int num4 = (int)(position.x + ship.BoardSize.x / 2f);
-					int num5 = (int)(position.y - ship.BoardSize.y / 2f);
-					int num6 = (int)(position.y + ship.BoardSize.y / 2f);
+					int firstX = (int)(position.x - ship.BoardSize.x / 2f);
+					int lastX = (int)(position.x + ship.BoardSize.x / 2f);
+					int firstY = (int)(position.y - ship.BoardSize.y / 2f);
+					int lastY = (int)(position.y + ship.BoardSize.y / 2f);
 					// Even-width ships shift their index origin by one cell depending on rotation,
 					// so BattleShipCells indices start at 0 for the chosen alignment.
 					if (ship.BoardSize.x % 2f == 0f)
 					{
 						if (rotation.HasValue)
 						{
-							int num7 = rotation.Value;
-							if (num7 != 90)
+							int angle = rotation.Value;
+							if (angle != 90)
 							{
-								if (num7 == 180)
+								if (angle == 180)
 								{
-									num3 -= 1;
-									num4 -= 1;
-									num5 += 1;
-									num6 += 1;
+									firstX -= 1;
+									lastX -= 1;
+									firstY += 1;
+									lastY += 1;
 								}
 							}
 							else
 							{
-								num3 += 1;
-								num4 += 1;
-								num5 += 1;
-								num6 += 1;
+								firstX += 1;
+								lastX += 1;
+								firstY += 1;
+								lastY += 1;
 							}
 						}
 						else
 						{
-							num3 += 1;
-							num4 += 1;
-							num5 += 1;
-							num6 += 1;
+							firstX += 1;
+							lastX += 1;
+							firstY += 1;
+							lastY += 1;
 						}
 					}
-					if (num2 >= 0 && num2 < (int)this._controller.BoardSize.x && num >= 0 && num < (int)this._controller.BoardSize.y)
+					if (x >= 0 && x < (int)this._controller.BoardSize.x && y >= 0 && y < (int)this._controller.BoardSize.y)
 					{
 						// Only a ship touching column 0 has its Position moved to the cell at that
 						// column, offset by half its height minus half a cell.
-						if (num2 == 0)
+						if (x == 0)
 						{
-							position = this._cells[num][num2].Position;
+							position = this._cells[y][x].Position;
 							ship.Position = new Vector2(position.x, position.y + ship.BoardSize.y / 2f - 0.5f);
 						}
-						ship.BattleShipCells[num2 - num3, num - num5] = this._cells[num][num2];
-						this._cells[num][num2].IsEmpty = false;
-						this._cells[num][num2].ShipRef = ship;
+						ship.BattleShipCells[x - firstX, y - firstY] = this._cells[y][x];
+						this._cells[y][x].IsEmpty = false;
+						this._cells[y][x].ShipRef = ship;
 					}
 				}
 			}
@@ -551,11 +547,11 @@ namespace CalveNor.NPlayers.Battleship
 
 		public void AddShip(BattleshipShip ship, Vector2 position)
 		{
-			int num = (int)(position.x - ship.BoardSize.x / 2f);
-			int num2 = (int)(position.x + ship.BoardSize.x / 2f) - 1;
-			int num3 = (int)(position.y - ship.BoardSize.y / 2f);
-			int num4 = (int)(position.y + ship.BoardSize.y / 2f) - 1;
-			if (num < 0 || num2 >= (int)this._controller.BoardSize.x || num3 < 0 || num4 >= (int)this._controller.BoardSize.y)
+			int firstX = (int)(position.x - ship.BoardSize.x / 2f);
+			int lastX = (int)(position.x + ship.BoardSize.x / 2f) - 1;
+			int firstY = (int)(position.y - ship.BoardSize.y / 2f);
+			int lastY = (int)(position.y + ship.BoardSize.y / 2f) - 1;
+			if (firstX < 0 || lastX >= (int)this._controller.BoardSize.x || firstY < 0 || lastY >= (int)this._controller.BoardSize.y)
 			{
 				return;
 			}
@@ -566,11 +562,11 @@ namespace CalveNor.NPlayers.Battleship
 				this._placedShips.Add(ship);
 			}
 			ship.BattleShipCells = new BattleshipCell[(int)Mathf.Floor(ship.BoardSize.x), (int)Mathf.Floor(ship.BoardSize.y)];
-			for (int i = num; i <= num2; i++)
+			for (int i = firstX; i <= lastX; i++)
 			{
-				for (int j = num3; j <= num4; j++)
+				for (int j = firstY; j <= lastY; j++)
 				{
-					ship.BattleShipCells[i - num, j - num3] = this._cells[j][i];
+					ship.BattleShipCells[i - firstX, j - firstY] = this._cells[j][i];
 					this._cells[j][i].IsEmpty = false;
 					this._cells[j][i].ShipRef = ship;
 					this.ResetCellsColor();
@@ -604,13 +600,13 @@ namespace CalveNor.NPlayers.Battleship
 			{
 				this._emptyPlacedShips.Add(ship);
 			}
-			int num = (int)(ship.coordinate.X - (float)ship.boardSize.X / 2f);
-			int num2 = (int)(ship.coordinate.X - (float)ship.boardSize.X / 2f);
-			int num3 = (int)(ship.coordinate.Y - (float)ship.boardSize.Y / 2f);
-			int num4 = (int)(ship.coordinate.Y - (float)ship.boardSize.Y / 2f);
-			for (int i = num; i <= num2; i++)
+			int firstX = (int)(ship.coordinate.X - ship.boardSize.X / 2f);
+			int lastX = (int)(ship.coordinate.X - ship.boardSize.X / 2f);
+			int firstY = (int)(ship.coordinate.Y - ship.boardSize.Y / 2f);
+			int lastY = (int)(ship.coordinate.Y - ship.boardSize.Y / 2f);
+			for (int i = firstX; i <= lastX; i++)
 			{
-				for (int j = num3; j <= num4; j++)
+				for (int j = firstY; j <= lastY; j++)
 				{
 					this._cells[j][i].PlacementShip = ship;
 					ship.tiles.Add(this._cells[j][i]);
@@ -624,13 +620,13 @@ namespace CalveNor.NPlayers.Battleship
 			{
 				return;
 			}
-			int num = (int)(ship.coordinate.X - (float)ship.boardSize.X / 2f);
-			int num2 = (int)(ship.coordinate.X - (float)ship.boardSize.X / 2f);
-			int num3 = (int)(ship.coordinate.Y - (float)ship.boardSize.Y / 2f);
-			int num4 = (int)(ship.coordinate.Y - (float)ship.boardSize.Y / 2f);
-			for (int i = num; i <= num2; i++)
+			int firstX = (int)(ship.coordinate.X - ship.boardSize.X / 2f);
+			int lastX = (int)(ship.coordinate.X - ship.boardSize.X / 2f);
+			int firstY = (int)(ship.coordinate.Y - ship.boardSize.Y / 2f);
+			int lastY = (int)(ship.coordinate.Y - ship.boardSize.Y / 2f);
+			for (int i = firstX; i <= lastX; i++)
 			{
-				for (int j = num3; j <= num4; j++)
+				for (int j = firstY; j <= lastY; j++)
 				{
 					this._cells[j][i].PlacementShip = null;
 				}
@@ -644,15 +640,15 @@ namespace CalveNor.NPlayers.Battleship
 		/// </summary>
 		public BattleshipShip FindShipWithCell(BattleshipCell cell)
 		{
-			foreach (BattleshipShip battleshipShip in this._placedShips)
+			foreach (BattleshipShip ship in this._placedShips)
 			{
-				for (int i = 0; i < battleshipShip.BattleShipCells.GetLength(0); i++)
+				for (int i = 0; i < ship.BattleShipCells.GetLength(0); i++)
 				{
-					for (int j = 0; j < battleshipShip.BattleShipCells.GetLength(1); j++)
+					for (int j = 0; j < ship.BattleShipCells.GetLength(1); j++)
 					{
-						if (battleshipShip.BattleShipCells[i, j] != null && cell.Position == battleshipShip.BattleShipCells[i, j].Position)
+						if (ship.BattleShipCells[i, j] != null && cell.Position == ship.BattleShipCells[i, j].Position)
 						{
-							return battleshipShip;
+							return ship;
 						}
 					}
 				}
@@ -662,27 +658,27 @@ namespace CalveNor.NPlayers.Battleship
 
 		public BattleshipCell GetRandomCell()
 		{
-			List<BattleshipCell> list = new List<BattleshipCell>();
-			foreach (List<BattleshipCell> list2 in this._cells)
+			List<BattleshipCell> cells = new List<BattleshipCell>();
+			foreach (List<BattleshipCell> row in this._cells)
 			{
-				foreach (BattleshipCell item in list2)
+				foreach (BattleshipCell rowCell in row)
 				{
-					list.Add(item);
+					cells.Add(rowCell);
 				}
 			}
 			// Picks a uniform index among occupied cells of unhit ships, then walks the list to
 			// the cell with that index; null when no cell qualifies.
-			int num = UnityEngine.Random.Range(0, BattleshipUtils.CountTrue<BattleshipCell>(list, (BattleshipCell cell) => !cell.IsEmpty && !cell.ShipRef.IsHit));
-			int num2 = 0;
-			for (int i = 0; i < list.Count; i++)
+			int chosen = UnityEngine.Random.Range(0, BattleshipUtils.CountTrue<BattleshipCell>(cells, (BattleshipCell cell) => !cell.IsEmpty && !cell.ShipRef.IsHit));
+			int matched = 0;
+			for (int i = 0; i < cells.Count; i++)
 			{
-				if (!list[i].IsEmpty && !list[i].ShipRef.IsHit)
+				if (!cells[i].IsEmpty && !cells[i].ShipRef.IsHit)
 				{
-					if (num2 == num)
+					if (matched == chosen)
 					{
-						return list[i];
+						return cells[i];
 					}
-					num2++;
+					matched++;
 				}
 			}
 			return null;
@@ -690,26 +686,26 @@ namespace CalveNor.NPlayers.Battleship
 
 		public BattleshipCell GetRandomEmptyCell()
 		{
-			List<BattleshipCell> list = new List<BattleshipCell>();
-			foreach (List<BattleshipCell> list2 in this._cells)
+			List<BattleshipCell> cells = new List<BattleshipCell>();
+			foreach (List<BattleshipCell> row in this._cells)
 			{
-				foreach (BattleshipCell item in list2)
+				foreach (BattleshipCell rowCell in row)
 				{
-					list.Add(item);
+					cells.Add(rowCell);
 				}
 			}
 			// Same selection as above, restricted to empty cells still marked available.
-			int num = UnityEngine.Random.Range(0, BattleshipUtils.CountTrue<BattleshipCell>(list, (BattleshipCell cell) => cell.IsEmpty && cell.IsAvailable));
-			int num2 = 0;
-			for (int i = 0; i < list.Count; i++)
+			int chosen = UnityEngine.Random.Range(0, BattleshipUtils.CountTrue<BattleshipCell>(cells, (BattleshipCell cell) => cell.IsEmpty && cell.IsAvailable));
+			int matched = 0;
+			for (int i = 0; i < cells.Count; i++)
 			{
-				if (list[i].IsEmpty && list[i].IsAvailable)
+				if (cells[i].IsEmpty && cells[i].IsAvailable)
 				{
-					if (num2 == num)
+					if (matched == chosen)
 					{
-						return list[i];
+						return cells[i];
 					}
-					num2++;
+					matched++;
 				}
 			}
 			return null;
@@ -717,26 +713,26 @@ namespace CalveNor.NPlayers.Battleship
 
 		public BattleshipCell GetRandomEmptyCellBot()
 		{
-			List<BattleshipCell> list = new List<BattleshipCell>();
-			foreach (List<BattleshipCell> list2 in this._cells)
+			List<BattleshipCell> cells = new List<BattleshipCell>();
+			foreach (List<BattleshipCell> row in this._cells)
 			{
-				foreach (BattleshipCell item in list2)
+				foreach (BattleshipCell rowCell in row)
 				{
-					list.Add(item);
+					cells.Add(rowCell);
 				}
 			}
 			// Same selection over every cell not yet hit, empty or not.
-			int num = UnityEngine.Random.Range(0, BattleshipUtils.CountTrue<BattleshipCell>(list, (BattleshipCell cell) => !cell.IsHit));
-			int num2 = 0;
-			for (int i = 0; i < list.Count; i++)
+			int chosen = UnityEngine.Random.Range(0, BattleshipUtils.CountTrue<BattleshipCell>(cells, (BattleshipCell cell) => !cell.IsHit));
+			int matched = 0;
+			for (int i = 0; i < cells.Count; i++)
 			{
-				if (!list[i].IsHit)
+				if (!cells[i].IsHit)
 				{
-					if (num2 == num)
+					if (matched == chosen)
 					{
-						return list[i];
+						return cells[i];
 					}
-					num2++;
+					matched++;
 				}
 			}
 			return null;
@@ -748,13 +744,13 @@ namespace CalveNor.NPlayers.Battleship
 		/// </summary>
 		public BattleshipCell GetRandomShipCell()
 		{
-			foreach (BattleshipShip battleshipShip in this._placedShips)
+			foreach (BattleshipShip ship in this._placedShips)
 			{
-				foreach (BattleshipCell battleshipCell in battleshipShip.BattleShipCells)
+				foreach (BattleshipCell cell in ship.BattleShipCells)
 				{
-					if (battleshipCell != null && !battleshipCell.IsHit)
+					if (cell != null && !cell.IsHit)
 					{
-						return battleshipCell;
+						return cell;
 					}
 				}
 			}
@@ -765,14 +761,14 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			// Relies on _allCells being filled in row order, so index 0 is the lowest corner;
 			// throws on an empty board.
-			BattleshipCell battleshipCell = this._allCells[0];
-			return battleshipCell.Render.bounds.min;
+			BattleshipCell cell = this._allCells[0];
+			return cell.Render.bounds.min;
 		}
 
 		public Vector3 GetCornerMax()
 		{
-			BattleshipCell battleshipCell = this._allCells[this._allCells.Count - 1];
-			return battleshipCell.Render.bounds.max;
+			BattleshipCell cell = this._allCells[this._allCells.Count - 1];
+			return cell.Render.bounds.max;
 		}
 
 		public Vector3 GetCenter()
@@ -786,17 +782,17 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
 			this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().enabled = true;
-			foreach (BattleshipCell battleshipCell in this._allCells)
+			foreach (BattleshipCell cell in this._allCells)
 			{
-				battleshipCell.ShipRef.BattleShipRender.color = new Color(1f, 1f, 1f, opacity);
-				battleshipCell.ShipRef.Render.enabled = true;
-				battleshipCell.Render.enabled = true;
+				cell.ShipRef.BattleShipRender.color = new Color(1f, 1f, 1f, opacity);
+				cell.ShipRef.Render.enabled = true;
+				cell.Render.enabled = true;
 			}
 		}
 
 		public void RevealAllShipsAnimated(float opacity = 1f)
 		{
-			DG.Tweening.Tween t = DOTween.To(delegate(float value)
+			DG.Tweening.Tween boardFade = DOTween.To(delegate(float value)
 			{
 				Color color = this._boardContainer.Find("Board").GetComponent<SpriteRenderer>().color;
 				color.a = value;
@@ -809,21 +805,16 @@ namespace CalveNor.NPlayers.Battleship
 				this._boardMask.GetComponent<SpriteRenderer>().color = color;
 			}, 1f, 0f, 0.5f);
 			Sequence sequence = DOTween.Sequence();
-			using (List<BattleshipCell>.Enumerator enumerator = this._allCells.GetEnumerator())
+			foreach (BattleshipCell cell in this._allCells)
 			{
-				while (enumerator.MoveNext())
+				if (!cell.IsEmpty && !cell.ShipRef.IsHit)
 				{
-					BattleshipCell battleshipCell = enumerator.Current;
-					if (!battleshipCell.IsEmpty && !battleshipCell.ShipRef.IsHit)
-					{
-						battleshipCell.ShipRef.BattleShipRender.color = new Color(1f, 1f, 1f, 0f);
-						battleshipCell.ShipRef.BattleShipRender.enabled = true;
-						battleshipCell.ShipRef.Render.enabled = true;
-						// Each ship fades in after the board fade, delayed by 0.11 seconds per
-						// world unit from the lower corner, so the reveal sweeps outward across
-						// the board.
-						sequence.Insert(t.Duration() + Vector2.Distance(this.GetCornerMin(), battleshipCell.Render.transform.position) * 0.11f, battleshipCell.ShipRef.BattleShipRender.DOFade(opacity, 0.2f));
-					}
+					cell.ShipRef.BattleShipRender.color = new Color(1f, 1f, 1f, 0f);
+					cell.ShipRef.BattleShipRender.enabled = true;
+					cell.ShipRef.Render.enabled = true;
+					// Each ship fades in after the board fade, delayed by 0.11 seconds per world
+					// unit from the lower corner, so the reveal sweeps outward across the board.
+					sequence.Insert(boardFade.Duration() + Vector2.Distance(this.GetCornerMin(), cell.Render.transform.position) * 0.11f, cell.ShipRef.BattleShipRender.DOFade(opacity, 0.2f));
 				}
 			}
 		}
