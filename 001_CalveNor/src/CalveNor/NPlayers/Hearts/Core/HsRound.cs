@@ -48,57 +48,55 @@ namespace CalveNor.NPlayers.Hearts.Core
 		{
 			// Cards of the led suit only, highest first by HiSort on CardId; an off-suit card
 			// never wins, so this throws if the trick has no led-suit card.
-			HsPlayerId[] array = (from p in this.CurrentTrick.PlayedCards.ToArray()
+			HsPlayerId[] rankedPlayers = (from p in this.CurrentTrick.PlayedCards.ToArray()
 			where p.Suit == this.CurrentTrick.Suit
 			select p).ToArray<HsPlayedCard>().HiSort((HsPlayedCard player) => player.CardId).ToArray<HsPlayedCard>().Select((HsPlayedCard p) => p.PlayerId).ToArray<HsPlayerId>();
-			bool flag = this.CurrentTrick.PlayedCards.Any((HsPlayedCard c) => c.Suit == HsSuit.Hearts || c.CardId == HsCardId.ClubsQueen);
-			if (flag)
+			bool hasPointCards = this.CurrentTrick.PlayedCards.Any((HsPlayedCard c) => c.Suit == HsSuit.Hearts || c.CardId == HsCardId.ClubsQueen);
+			if (hasPointCards)
 			{
 				// Only on the twelfth completed trick under SHOOT_THE_MOON with exactly 50 points
 				// in the trick does the moon branch apply.
-				bool flag2 = this.PassRule == HsPassRule.NoPassing && this.NTricksPlayed == 12 && this.CurrentTrick.TotalPoints == 50;
-				int num;
-				if (flag2)
+				bool isMoonTrick = this.PassRule == HsPassRule.NoPassing && this.NTricksPlayed == 12 && this.CurrentTrick.TotalPoints == 50;
+				int totalHeartsTaken;
+				if (isMoonTrick)
 				{
-					num = 0;
+					totalHeartsTaken = 0;
 				}
 				else
 				{
-					IEnumerable<int> enumerable = this.PlayerStats.Select((HsPlayerRoundStats s) => s.HeartsTaken);
-					num = ((enumerable != null) ? enumerable.Sum() : 0);
+					IEnumerable<int> heartsTakenEach = this.PlayerStats.Select((HsPlayerRoundStats s) => s.HeartsTaken);
+					totalHeartsTaken = ((heartsTakenEach != null) ? heartsTakenEach.Sum() : 0);
 				}
-				int b = num;
 				// With no moon shot the threshold is the smaller of hearts taken so far and what
 				// remains of 26; for example 20 taken gives min(20, 6) = 6.
-				int a = flag2 ? int.MaxValue : (26 - b);
-				int num2 = Math.Min(b, a);
-				int num3 = int.MaxValue;
-				foreach (HsPlayerId value in array)
+				int heartsLeft = isMoonTrick ? int.MaxValue : (26 - totalHeartsTaken);
+				int threshold = Math.Min(totalHeartsTaken, heartsLeft);
+				int lowestDifference = int.MaxValue;
+				foreach (HsPlayerId playerId in rankedPlayers)
 				{
-					int heartsTaken = this.PlayerStats[(int)value].HeartsTaken;
-					bool flag3 = this.CurrentTrick.PlayedCards.Any((HsPlayedCard pc) => pc.CardId == HsCardId.ClubsQueen && pc.PlayerId == value);
-					int num4 = heartsTaken - num2;
+					int heartsTaken = this.PlayerStats[(int)playerId].HeartsTaken;
+					bool playedClubsQueen = this.CurrentTrick.PlayedCards.Any((HsPlayedCard pc) => pc.CardId == HsCardId.ClubsQueen && pc.PlayerId == playerId);
+					int difference = heartsTaken - threshold;
 					// The queen holder's value is set to int.MaxValue, so it never compares as
 					// smaller here.
-					num4 = (flag3 ? int.MaxValue : num4);
-					bool flag4 = num4 < num3;
-					if (flag4)
+					difference = (playedClubsQueen ? int.MaxValue : difference);
+					if (difference < lowestDifference)
 					{
-						num3 = num4;
+						lowestDifference = difference;
 					}
 				}
-				// Selection matches each player's difference from the threshold against num3.
+				// Selection matches each player's difference from the threshold against lowestDifference.
 				return new HsPlayerId[]
 				{
-					(from playerId in array
-					where this.PlayerStats[(int)playerId].HeartsTaken - num2 == num3
+					(from playerId in rankedPlayers
+					where this.PlayerStats[(int)playerId].HeartsTaken - threshold == lowestDifference
 					select playerId).First<HsPlayerId>()
 				};
 			}
 			// No hearts and no clubs queen in the trick: the highest led-suit card decides.
 			return new HsPlayerId[]
 			{
-				array.First<HsPlayerId>()
+				rankedPlayers.First<HsPlayerId>()
 			};
 		}
 
@@ -112,20 +110,20 @@ namespace CalveNor.NPlayers.Hearts.Core
 		{
 			// Lowest points of any player, captured before this trick is counted; zero skips the
 			// division below.
-			HsPlayerRoundStats? hsPlayerRoundStats = this.PlayerStats.OrderBy((HsPlayerRoundStats stats) => stats.Points).FirstOrDefault<HsPlayerRoundStats>();
-			int num = ((hsPlayerRoundStats != null) ? hsPlayerRoundStats.GetValueOrDefault().Points : 0);
+			HsPlayerRoundStats? lowestStats = this.PlayerStats.OrderBy((HsPlayerRoundStats stats) => stats.Points).FirstOrDefault<HsPlayerRoundStats>();
+			int lowestPoints = ((lowestStats != null) ? lowestStats.GetValueOrDefault().Points : 0);
 			this.NTricksPlayed++;
 			this.PlayerStats = this.PlayerStats ?? new HsPlayerRoundStats[4];
 			// The led-suit winner receives the hearts, which may differ from the player credited
 			// with the queen below.
-			HsPlayerId hsPlayerId = this.CurrentTrick.PlayedCards.ToArray().Where((HsPlayedCard p) => p.Suit == this.CurrentTrick.Suit).HiSort((HsPlayedCard player) => player.CardId).Select((HsPlayedCard p) => p.PlayerId).First<HsPlayerId>();
+			HsPlayerId leadSuitWinner = this.CurrentTrick.PlayedCards.ToArray().Where((HsPlayedCard p) => p.Suit == this.CurrentTrick.Suit).HiSort((HsPlayedCard player) => player.CardId).Select((HsPlayedCard p) => p.PlayerId).First<HsPlayerId>();
 			HsPlayerRoundStats[] playerStats = this.PlayerStats;
-			int playerId = (int)hsPlayerId;
-			HsPlayerRoundStats hsPlayerRoundStats2 = this.PlayerStats[(int)hsPlayerId];
+			int winnerIndex = (int)leadSuitWinner;
+			HsPlayerRoundStats winnerStats = this.PlayerStats[(int)leadSuitWinner];
 			// The struct is copied out, changed and written back, since indexing a struct array
 			// property alone would not persist the sum.
-			hsPlayerRoundStats2.HeartsTaken += this.CurrentTrick.PlayedCards.Count((HsPlayedCard c) => c.Suit == HsSuit.Hearts);
-			playerStats[playerId] = hsPlayerRoundStats2;
+			winnerStats.HeartsTaken += this.CurrentTrick.PlayedCards.Count((HsPlayedCard c) => c.Suit == HsSuit.Hearts);
+			playerStats[winnerIndex] = winnerStats;
 			// Once set, hearts stay broken for the rest of the round.
 			this.AreHeartsBroken = (this.AreHeartsBroken || (from c in this.CurrentTrick.PlayedCards
 			select c.Suit).Any(delegate(HsSuit suit)
@@ -133,33 +131,30 @@ namespace CalveNor.NPlayers.Hearts.Core
 				return suit == HsSuit.Hearts;
 			}));
 			// Single throws unless exactly one played card matches the trick's CardId.
-			HsPlayerId playerId2 = this.CurrentTrick.PlayedCards.Single(delegate(HsPlayedCard p)
+			HsPlayerId winningPlayer = this.CurrentTrick.PlayedCards.Single(delegate(HsPlayedCard p)
 			{
-				bool flag2 = p.CardId == this.CurrentTrick.CardId;
-				return flag2;
+				return p.CardId == this.CurrentTrick.CardId;
 			}).PlayerId;
-			bool flag = this.CurrentTrick.CardId == HsCardId.Red2ID;
-			HsPlayerId playerId3;
-			if (flag)
+			HsPlayerId queenTaker;
+			if (this.CurrentTrick.CardId == HsCardId.Red2ID)
 			{
-				playerId3 = playerId2;
+				queenTaker = winningPlayer;
 			}
 			else
 			{
-				bool isComplete = this.IsComplete;
-				if (isComplete)
+				if (this.IsComplete)
 				{
-					playerId3 = (from c in this.CurrentTrick.PlayedCards
+					queenTaker = (from c in this.CurrentTrick.PlayedCards
 					where c.Suit == this.CurrentTrick.Suit
 					select c).OrderByDescending((HsPlayedCard c) => c.CardId).Select((HsPlayedCard c) => c.PlayerId).First<HsPlayerId>();
 				}
 				else
 				{
-					playerId3 = playerId2;
+					queenTaker = winningPlayer;
 				}
 			}
 			// The flag only ever turns on; later tricks cannot clear it.
-			this.PlayerStats[(int)playerId3].QueenOfSpadesTaken = (this.PlayerStats[(int)playerId3].QueenOfSpadesTaken || this.CurrentTrick.QueenOfSpadesPlayed);
+			this.PlayerStats[(int)queenTaker].QueenOfSpadesTaken = (this.PlayerStats[(int)queenTaker].QueenOfSpadesTaken || this.CurrentTrick.QueenOfSpadesPlayed);
 			this.Tricks[this.NTricksPlayed - 1] = this.CurrentTrick;
 			this.MoonShotPlayer = this.IsComplete && this.PlayerStats.Any(s => s.Points == 26) ? (HsPlayerId)Array.FindIndex(this.PlayerStats, s => s.Points == 26) : null;
 			// Resetting the trick also clears PassPhaseComplete.
