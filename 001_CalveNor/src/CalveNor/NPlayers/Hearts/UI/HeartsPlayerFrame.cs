@@ -99,19 +99,19 @@ namespace CalveNor.NPlayers.Hearts.UI
 			// Before the text changes, whatever width the rect holds beyond the old name's
 			// preferred width is taken out of nameWidthExtra, so the extra is not counted twice
 			// once it is added back.
-			float num = playerNameText.preferredWidth;
-			nameWidthExtra -= playerNameText.rectTransform.sizeDelta.x - num;
+			float preferredWidth = playerNameText.preferredWidth;
+			nameWidthExtra -= playerNameText.rectTransform.sizeDelta.x - preferredWidth;
 			playerNameText.text = playerName;
-			num = playerNameText.preferredWidth;
+			preferredWidth = playerNameText.preferredWidth;
 			// If the new name already fits the current rect width, nothing is resized and false is
 			// returned to the caller.
-			if (Math.Abs(num - playerNameText.rectTransform.sizeDelta.x) < 0.0001f)
+			if (Math.Abs(preferredWidth - playerNameText.rectTransform.sizeDelta.x) < 0.0001f)
 			{
 				return false;
 			}
 			// originalNameWidth is captured before the extra is added, so PrepareFor and CardTaken
 			// can rebuild the width from it.
-			originalNameWidth = num;
+			originalNameWidth = preferredWidth;
 			playerNameText.rectTransform.sizeDelta = new Vector2(originalNameWidth + nameWidthExtra, playerNameText.rectTransform.sizeDelta.y);
 			Resize(resizeImmediate);
 			return true;
@@ -189,103 +189,94 @@ namespace CalveNor.NPlayers.Hearts.UI
 		/// </summary>
 		private void Resize(bool immediate = false)
 		{
-			float num = 0f;
-			float num2 = 0f;
-			Func<Vector2, float> func = (isVertical ? ((Func<Vector2, float>)((Vector2 v) => v.y)) : ((Func<Vector2, float>)((Vector2 v) => v.x)));
-			AxisSetter action = delegate(ref Vector2 v, float f)
+			float mainExtent = 0f;
+			float crossExtent = 0f;
+			Func<Vector2, float> mainAxis = (isVertical ? ((Func<Vector2, float>)((Vector2 v) => v.y)) : ((Func<Vector2, float>)((Vector2 v) => v.x)));
+			AxisSetter setMainAxis = delegate(ref Vector2 v, float f)
 			{
 				v.y = f;
 			};
 			if (!isVertical)
 			{
-				action = delegate(ref Vector2 v, float f)
+				setMainAxis = delegate(ref Vector2 v, float f)
 				{
 					v.x = f;
 				};
 			}
 			else
 			{
-				// When vertical, func reads y, so the measurements below use heights.
-				func = (Vector2 v) => v.y;
+				// When vertical, mainAxis reads y, so the measurements below use heights.
+				mainAxis = (Vector2 v) => v.y;
 			}
-			Vector2 position = new Vector2(num + frameProfilePadding, num2 + frameProfilePadding);
+			Vector2 position = new Vector2(mainExtent + frameProfilePadding, crossExtent + frameProfilePadding);
 			TweenTo(profile, position);
-			Func<Vector2, float> func3 = func;
-			Vector2 sizeDelta = profile.sizeDelta;
-			num = func3(sizeDelta) + 2f * frameProfilePadding;
+			mainExtent = mainAxis(profile.sizeDelta) + 2f * frameProfilePadding;
 			// The profile slot is never narrower than minProfileWidth.
-			num = Math.Max(num, func(new Vector2(minProfileWidth, minProfileWidth)));
-			num2 = playerNameText.preferredHeight + 2f * profileNamePadding;
+			mainExtent = Math.Max(mainExtent, mainAxis(new Vector2(minProfileWidth, minProfileWidth)));
+			crossExtent = playerNameText.preferredHeight + 2f * profileNamePadding;
 			// Shifts the profile by half the slack between its slot and its own size, which
 			// centres it; order gives the sign of the shift.
-			float num3 = order * (num - func(profile.sizeDelta)) * 0.5f;
-			if (Math.Abs(num3) > 0.0001f)
+			float centringShift = order * (mainExtent - mainAxis(profile.sizeDelta)) * 0.5f;
+			if (Math.Abs(centringShift) > 0.0001f)
 			{
 				position = profile.anchoredPosition;
-				action(ref position, func(position) + num3);
+				setMainAxis(ref position, mainAxis(position) + centringShift);
 				TweenTo(profile, position);
 			}
-			position = new Vector2(num + frameProfilePadding, (isVertical ? 0f : (num2 * 0.5f)) + frameProfilePadding);
-			UnityEngine.Vector2 value = playerNameText.rectTransform.sizeDelta;
-			float f2 = value.x;
-			value = playerNameText.rectTransform.sizeDelta;
-			UnityEngine.Vector2 size = new Vector2(f2, value.y);
+			position = new Vector2(mainExtent + frameProfilePadding, (isVertical ? 0f : (crossExtent * 0.5f)) + frameProfilePadding);
+			Vector2 size = playerNameText.rectTransform.sizeDelta;
 			TweenTo(playerNameText.rectTransform, position, size);
 			heartsFrame.rectTransform.pivot = new Vector2(isVertical ? 1f : 0.5f, isVertical ? 0.5f : 1f);
 			if (isVertical)
 			{
-				position = new Vector2(order * (num + 0.5f * heartsFrame.rectTransform.sizeDelta.x) + frameProfilePadding, 0f);
+				position = new Vector2(order * (mainExtent + 0.5f * heartsFrame.rectTransform.sizeDelta.x) + frameProfilePadding, 0f);
 			}
 			else
 			{
-				float f3 = num2 * 0.5f;
-				value = heartsFrame.rectTransform.sizeDelta;
-				position = new Vector2(0f, f3 + order * 0.5f * value.y) + frameProfilePadding * new Vector2(0f, 1f);
+				position = new Vector2(0f, crossExtent * 0.5f + order * 0.5f * heartsFrame.rectTransform.sizeDelta.y) + frameProfilePadding * new Vector2(0f, 1f);
 			}
 			size = heartsFrame.rectTransform.sizeDelta;
 			TweenTo(heartsFrame.rectTransform, position, size);
-			float num4 = order * 0.5f * func(heartsFrame.rectTransform.sizeDelta);
+			float heartsHalfExtent = order * 0.5f * mainAxis(heartsFrame.rectTransform.sizeDelta);
 			spadesFrame.rectTransform.pivot = new Vector2(isVertical ? 1f : 0.5f, isVertical ? 0.5f : 1f);
 			if (isVertical)
 			{
-				position = new Vector2(order * (num + num4 + spadeHeartIconSpacing + 0.5f * spadesFrame.rectTransform.sizeDelta.x) + frameProfilePadding, 0f);
+				position = new Vector2(order * (mainExtent + heartsHalfExtent + spadeHeartIconSpacing + 0.5f * spadesFrame.rectTransform.sizeDelta.x) + frameProfilePadding, 0f);
 			}
 			else
 			{
-				float num5 = num2 * 0.5f;
-				value = spadesFrame.rectTransform.sizeDelta;
-				position = new Vector2(0f, num5 + order * (0.5f * value.y + num4 + spadeHeartIconSpacing)) + frameProfilePadding * new Vector2(0f, 1f);
+				position = new Vector2(0f, crossExtent * 0.5f + order * (0.5f * spadesFrame.rectTransform.sizeDelta.y + heartsHalfExtent + spadeHeartIconSpacing)) + frameProfilePadding * new Vector2(0f, 1f);
 			}
 			size = spadesFrame.rectTransform.sizeDelta;
 			TweenTo(spadesFrame.rectTransform, position, size);
-			// num6 is zero when neither icon takes space, and the icon spacing is added only when
-			// it is not zero, so a hidden pair leaves no gap.
-			float num6 = Math.Max(order * num4, func(spadesFrame.rectTransform.sizeDelta));
-			if (num6 > 0.0001f)
+			// iconsExtent is zero when neither icon takes space, and the icon spacing is added only
+			// when it is not zero, so a hidden pair leaves no gap.
+			float iconsExtent = Math.Max(order * heartsHalfExtent, mainAxis(spadesFrame.rectTransform.sizeDelta));
+			if (iconsExtent > 0.0001f)
 			{
-				num6 += spadeHeartIconSpacing;
+				iconsExtent += spadeHeartIconSpacing;
 			}
-			RectTransform rectTransform = (isVertical ? heartsPointsText.rectTransform : heartsFrame.rectTransform);
-			float num7 = 0.5f * func(rectTransform.sizeDelta);
-			rectTransform.pivot = new Vector2(isVertical ? 1f : 0.5f, isVertical ? 0.5f : 1f);
-			position = ((!isVertical) ? (new Vector2(0f, num2 - profileNamePadding + num2 * 0.5f) + new Vector2(0f, order * 0.5f * rectTransform.sizeDelta.y) + frameProfilePadding * new Vector2(0f, 1f)) : (new Vector2(2f * order * func(heartsFrame.rectTransform.sizeDelta) + order * (framePointIconPadding + num + num4 + spadeHeartIconSpacing + num6 + num7), 0f) + frameProfilePadding * new Vector2(1f, 0f)));
-			size = rectTransform.sizeDelta;
-			TweenTo(rectTransform, position, size);
-			num = Math.Max(func(playerNameText.rectTransform.sizeDelta), func(profile.sizeDelta));
-			num2 = ((!isVertical) ? (2f * frameProfilePadding + playerNameText.preferredHeight + 2f * profileNamePadding + num4 + num6 + 0.5f * func(rectTransform.sizeDelta)) : (0f + profile.sizeDelta.y + 2f * frameProfilePadding));
-			Vector2 vector = ((!isVertical) ? new Vector2(num, num2) : new Vector2(num2, num));
+			RectTransform trailingRect = (isVertical ? heartsPointsText.rectTransform : heartsFrame.rectTransform);
+			float trailingHalfExtent = 0.5f * mainAxis(trailingRect.sizeDelta);
+			trailingRect.pivot = new Vector2(isVertical ? 1f : 0.5f, isVertical ? 0.5f : 1f);
+			position = ((!isVertical) ? (new Vector2(0f, crossExtent - profileNamePadding + crossExtent * 0.5f) + new Vector2(0f, order * 0.5f * trailingRect.sizeDelta.y) + frameProfilePadding * new Vector2(0f, 1f)) : (new Vector2(2f * order * mainAxis(heartsFrame.rectTransform.sizeDelta) + order * (framePointIconPadding + mainExtent + heartsHalfExtent + spadeHeartIconSpacing + iconsExtent + trailingHalfExtent), 0f) + frameProfilePadding * new Vector2(1f, 0f)));
+			size = trailingRect.sizeDelta;
+			TweenTo(trailingRect, position, size);
+			mainExtent = Math.Max(mainAxis(playerNameText.rectTransform.sizeDelta), mainAxis(profile.sizeDelta));
+			crossExtent = ((!isVertical) ? (2f * frameProfilePadding + playerNameText.preferredHeight + 2f * profileNamePadding + heartsHalfExtent + iconsExtent + 0.5f * mainAxis(trailingRect.sizeDelta)) : (0f + profile.sizeDelta.y + 2f * frameProfilePadding));
+			Vector2 frameSize = ((!isVertical) ? new Vector2(mainExtent, crossExtent) : new Vector2(crossExtent, mainExtent));
 			// immediate sets the final size at once; otherwise the size is tweened over
 			// resizeAnimationDuration along layoutAnimationCurve.
 			if (immediate)
 			{
-				GetComponent<RectTransform>().sizeDelta = vector;
+				GetComponent<RectTransform>().sizeDelta = frameSize;
 			}
 			else
 			{
 				DOTween.To(() => GetComponent<RectTransform>().sizeDelta, delegate(Vector2 x)
 				{
 					GetComponent<RectTransform>().sizeDelta = x;
-				}, vector, resizeAnimationDuration).SetEase(layoutAnimationCurve);
+				}, frameSize, resizeAnimationDuration).SetEase(layoutAnimationCurve);
 			}
 		}
 	}
