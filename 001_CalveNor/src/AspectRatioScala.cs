@@ -24,29 +24,24 @@ public class AspectRatioScala : MonoBehaviour
 	{
 		// Recomputes only when a tracked camera value differs from its stored value; the stored
 		// values are never written here, so any difference triggers every frame.
-		bool flag = this.attivo && !(this.telecamera == null);
-		if (flag)
+		if (this.attivo && !(this.telecamera == null))
 		{
-			bool flag2 = this.nearPlane != this.telecamera.nearClipPlane;
-			if (flag2)
+			if (this.nearPlane != this.telecamera.nearClipPlane)
 			{
 				// Distance is taken from the camera's local z, so it is relative to its parent,
 				// not world space.
 				this.distanzaDaNearClipPlane = this.telecamera.transform.localPosition.z - this.telecamera.nearClipPlane;
 				this.Aggiorna();
 			}
-			bool flag3 = this.oldFov != this.telecamera.fieldOfView;
-			if (flag3)
+			if (this.oldFov != this.telecamera.fieldOfView)
 			{
 				this.Aggiorna();
 			}
-			bool flag4 = this.oldDistanzaDaNearClipPlane != this.distanzaDaNearClipPlane;
-			if (flag4)
+			if (this.oldDistanzaDaNearClipPlane != this.distanzaDaNearClipPlane)
 			{
 				this.Aggiorna();
 			}
-			bool flag5 = this.oldAspectRatio != this.telecamera.aspect;
-			if (flag5)
+			if (this.oldAspectRatio != this.telecamera.aspect)
 			{
 				this.Aggiorna();
 			}
@@ -55,18 +50,17 @@ public class AspectRatioScala : MonoBehaviour
 
 	private void Aggiorna()
 	{
-		float x = this.telecamera.transform.localPosition.x;
-		float x2 = this.telecamera.transform.localPosition.y;
+		float cameraX = this.telecamera.transform.localPosition.x;
+		float cameraY = this.telecamera.transform.localPosition.y;
 		this.aspectRatio = this.telecamera.aspect;
 		// In square mode the aspect is clamped to at least 1, so the width never drops below the
 		// height.
-		bool flag = this.aspectRatio < 1f && this.rapportoQuadrato;
-		if (flag)
+		if (this.aspectRatio < 1f && this.rapportoQuadrato)
 		{
 			this.aspectRatio = Mathf.Max(1f, this.aspectRatio);
 			// Half-height at the given distance: tan(fov/2)·distance. Example: fov 90°, distance 2
 			// gives 2.
-			this.altezza = (float)Math.Tan((double)(this.telecamera.fieldOfView * Mathf.Deg2Rad / 2f)) * this.distanzaDaNearClipPlane;
+			this.altezza = (float)Math.Tan(this.telecamera.fieldOfView * Mathf.Deg2Rad / 2f) * this.distanzaDaNearClipPlane;
 			this.larghezza = this.altezza * this.aspectRatio;
 			this.pianiTelecamera = GeometryUtility.CalculateFrustumPlanes(this.telecamera);
 			// Index 5 is the far plane in Unity's plane order (left, right, bottom, top, near,
@@ -75,48 +69,44 @@ public class AspectRatioScala : MonoBehaviour
 		}
 		else
 		{
-			this.larghezza = (float)Math.Tan((double)(this.telecamera.fieldOfView * Mathf.Deg2Rad / 2f)) * this.distanzaDaNearClipPlane * this.aspectRatio;
+			this.larghezza = (float)Math.Tan(this.telecamera.fieldOfView * Mathf.Deg2Rad / 2f) * this.distanzaDaNearClipPlane * this.aspectRatio;
 			this.altezza = this.larghezza / this.aspectRatio;
 			this.pianiTelecamera = GeometryUtility.CalculateFrustumPlanes(this.telecamera);
 			this.pianiTelecamera[5].distance = this.distanzaDaNearClipPlane- this.telecamera.nearClipPlane;
 		}
 		// Which side the test point lies on sets the sign of the new distance, so the plane ends
 		// up at the camera's x offset plus or minus the half-width.
-		bool flag2 = this.pianiTelecamera[0].GetSide(new Vector3(-this.larghezza, 0f, this.telecamera.transform.localPosition.z + this.distanzaDaNearClipPlane));
-		if (flag2)
+		if (this.pianiTelecamera[0].GetSide(new Vector3(-this.larghezza, 0f, this.telecamera.transform.localPosition.z + this.distanzaDaNearClipPlane)))
 		{
-			this.pianiTelecamera[0].distance = -x - this.larghezza;
+			this.pianiTelecamera[0].distance = -cameraX - this.larghezza;
 		}
 		else
 		{
-			this.pianiTelecamera[0].distance = -(x - this.larghezza);
+			this.pianiTelecamera[0].distance = -(cameraX - this.larghezza);
 		}
-		bool flag3 = this.pianiTelecamera[1].GetSide(new Vector3(this.larghezza, 0f, this.telecamera.transform.localPosition.z + this.distanzaDaNearClipPlane));
-		if (flag3)
+		if (this.pianiTelecamera[1].GetSide(new Vector3(this.larghezza, 0f, this.telecamera.transform.localPosition.z + this.distanzaDaNearClipPlane)))
 		{
-			this.pianiTelecamera[1].distance = x + this.larghezza;
-		}
-		else
-		{
-			this.pianiTelecamera[1].distance = x - this.larghezza;
-		}
-		bool flag4 = this.pianiTelecamera[2].GetSide(new Vector3(0f, -this.altezza, this.telecamera.transform.localPosition.z + this.distanzaDaNearClipPlane));
-		if (flag4)
-		{
-			this.pianiTelecamera[2].distance = -x2 - this.altezza;
+			this.pianiTelecamera[1].distance = cameraX + this.larghezza;
 		}
 		else
 		{
-			this.pianiTelecamera[2].distance = -(x2 - this.altezza);
+			this.pianiTelecamera[1].distance = cameraX - this.larghezza;
 		}
-		bool flag5 = this.pianiTelecamera[3].GetSide(new Vector3(0f, this.altezza, this.telecamera.transform.localPosition.z + this.distanzaDaNearClipPlane));
-		if (flag5)
+		if (this.pianiTelecamera[2].GetSide(new Vector3(0f, -this.altezza, this.telecamera.transform.localPosition.z + this.distanzaDaNearClipPlane)))
 		{
-			this.pianiTelecamera[3].distance = x2 + this.altezza;
+			this.pianiTelecamera[2].distance = -cameraY - this.altezza;
 		}
 		else
 		{
-			this.pianiTelecamera[3].distance = x2 - this.altezza;
+			this.pianiTelecamera[2].distance = -(cameraY - this.altezza);
+		}
+		if (this.pianiTelecamera[3].GetSide(new Vector3(0f, this.altezza, this.telecamera.transform.localPosition.z + this.distanzaDaNearClipPlane)))
+		{
+			this.pianiTelecamera[3].distance = cameraY + this.altezza;
+		}
+		else
+		{
+			this.pianiTelecamera[3].distance = cameraY - this.altezza;
 		}
 	}
 
