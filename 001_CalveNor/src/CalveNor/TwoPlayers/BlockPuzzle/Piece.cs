@@ -178,9 +178,9 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 			// visible above the finger on a tilted camera.
 			var angle = (Mathf.PI / 2) - Camera.main.transform.rotation.eulerAngles.x * Mathf.Deg2Rad;
 
-			var vector = new Vector3(0, -Mathf.Cos(angle), Mathf.Sin(angle)) * radius;
+			var fingerOffset = new Vector3(0, -Mathf.Cos(angle), Mathf.Sin(angle)) * radius;
 			// Z is negated before the offset is added to the raw mouse position.
-			var pos = Board.instance.GetPiecePosition(Input.mousePosition + Vector3.Scale(vector, new Vector3(1, 1, -1)), positions);
+			var pos = Board.instance.GetPiecePosition(Input.mousePosition + Vector3.Scale(fingerOffset, new Vector3(1, 1, -1)), positions);
 			//Center pivot
 			foreach (var tile in tiles)
 			{
@@ -214,9 +214,9 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 				sprite.localPosition = offset;
 
 				// Calculate angle between sprite and mouse position
-				var vector2 = Camera.main.WorldToScreenPoint(this.transform.position + sprite.localPosition) - new Vector3(mousePosition.x, mousePosition.y);
-				var vectorAngle = Vector2.Angle(vector2, Vector2.up);
-				var cross = Vector2.Dot(vector2, Vector2.right);
+				var fingerToSprite = Camera.main.WorldToScreenPoint(this.transform.position + sprite.localPosition) - new Vector3(mousePosition.x, mousePosition.y);
+				var vectorAngle = Vector2.Angle(fingerToSprite, Vector2.up);
+				var cross = Vector2.Dot(fingerToSprite, Vector2.right);
 
 				// Angle gives 0 to 180 degrees; the sign of the right component makes it signed,
 				// so the sprite turns to face the finger from either side.
@@ -226,7 +226,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 
 				// The indicator comes on only when the sprite is more than 600 screen pixels from
 				// the finger.
-				sprite.GetComponent<OffScreenIndicator>().enabled = vector2.magnitude > 600;
+				sprite.GetComponent<OffScreenIndicator>().enabled = fingerToSprite.magnitude > 600;
 			}
 
 			if (SlotContainer.IsPositionRotated(this))
@@ -851,16 +851,16 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 							this.closestSlot.SetHighlight(false);
 							// Mirrors two cells across the board: columns above 1 or rows above 2
 							// step back by 2, the others step forward by 2.
-							var slotIndex = this.closestSlot.column > 1 || this.closestSlot.row > 2 ? this.closestSlot.column - 2 : this.closestSlot.column + 2;
-							var slotIndex2 = this.closestSlot.row > 1 || this.closestSlot.column > 2 ? this.closestSlot.row - 2 : this.closestSlot.row + 2;
+							var mirroredColumn = this.closestSlot.column > 1 || this.closestSlot.row > 2 ? this.closestSlot.column - 2 : this.closestSlot.column + 2;
+							var mirroredRow = this.closestSlot.row > 1 || this.closestSlot.column > 2 ? this.closestSlot.row - 2 : this.closestSlot.row + 2;
 
 							if (!isValid && (this.rotation == Vector2Int.up || this.rotation == Vector2Int.zero))
 							{
-								this.closestSlot = collider.board[slotIndex2, slotIndex];
+								this.closestSlot = collider.board[mirroredRow, mirroredColumn];
 							}
 							else if (this.rotation == Vector2Int.right || this.rotation == Vector2Int.down || isValid)
 							{
-								this.closestSlot = collider.board[slotIndex2, this.closestSlot.column];
+								this.closestSlot = collider.board[mirroredRow, this.closestSlot.column];
 							}
 
 							// Folds min into a single X value by its direction, e.g. min down
@@ -929,15 +929,15 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 					{
 						if (collider)
 						{
-							foreach (var slot1 in slots)
+							foreach (var boardSlot in slots)
 							{
 								// Marks every board slot that lines up with the piece layout
 								// relative to this collider; row grows with y and column shrinks
 								// with x.
-								if (slot1.row + positionsXY.y == collider.row && slot1.column - positionsXY.x == collider.column)
+								if (boardSlot.row + positionsXY.y == collider.row && boardSlot.column - positionsXY.x == collider.column)
 								{
-									slot1.piece = this;
-									highlightedSlots.Add(slot1);
+									boardSlot.piece = this;
+									highlightedSlots.Add(boardSlot);
 								}
 							}
 						}
