@@ -123,11 +123,11 @@ namespace CalveNor.Games.Z048
         /// </summary>
         public static bool IsBoardFull(int[,] values)
         {
-          for (int index1 = 0; index1 < 4; ++index1)
+          for (int x = 0; x < 4; ++x)
           {
-            for (int index2 = 0; index2 < 4; ++index2)
+            for (int y = 0; y < 4; ++y)
             {
-              if (values[index1, index2] <= 0)
+              if (values[x, y] <= 0)
                 return false;
             }
           }
@@ -142,23 +142,23 @@ namespace CalveNor.Games.Z048
         /// </summary>
         public static bool IsAnyMovePossible(int[,] values)
         {
-          for (int index1 = 0; index1 < 4; ++index1)
+          for (int x = 0; x < 4; ++x)
           {
-            for (int index2 = 0; index2 < 4; ++index2)
+            for (int y = 0; y < 4; ++y)
             {
-              int num1 = values[index1, index2];
-              if (num1 == 0)
+              int cell = values[x, y];
+              if (cell == 0)
                 return true;
-              if (index1 < 3)
+              if (x < 3)
               {
-                int num2 = values[index1 + 1, index2];
-                if (num1 == num2 || num1 == 0 || num2 == 0)
+                int xNeighbour = values[x + 1, y];
+                if (cell == xNeighbour || cell == 0 || xNeighbour == 0)
                   return true;
               }
-              if (index2 < 3)
+              if (y < 3)
               {
-                int num3 = values[index1, index2 + 1];
-                if (num1 == num3 || num1 == 0 || num3 == 0)
+                int yNeighbour = values[x, y + 1];
+                if (cell == yNeighbour || cell == 0 || yNeighbour == 0)
                   return true;
               }
             }
@@ -174,12 +174,12 @@ namespace CalveNor.Games.Z048
         /// </summary>
         static Z048GameLogic()
         {
-          List<Vector2Int> vector2IntList = new List<Vector2Int>();
-          vector2IntList.Add(new Vector2Int(0, 1));
-          vector2IntList.Add(new Vector2Int(1, 0));
-          vector2IntList.Add(new Vector2Int(0, -1));
-          vector2IntList.Add(new Vector2Int(-1, 0));
-          Z048GameLogic.allDirections = vector2IntList;
+          List<Vector2Int> directions = new List<Vector2Int>();
+          directions.Add(new Vector2Int(0, 1));
+          directions.Add(new Vector2Int(1, 0));
+          directions.Add(new Vector2Int(0, -1));
+          directions.Add(new Vector2Int(-1, 0));
+          Z048GameLogic.allDirections = directions;
         }
 
         /// <summary>
@@ -208,11 +208,11 @@ namespace CalveNor.Games.Z048
         /// </summary>
         public static bool BoardsMatch(int[,] expected, int[,] actual)
         {
-          for (int index1 = 0; index1 < expected.GetLength(0); ++index1)
+          for (int x = 0; x < expected.GetLength(0); ++x)
           {
-            for (int index2 = 0; index2 < expected.GetLength(1); ++index2)
+            for (int y = 0; y < expected.GetLength(1); ++y)
             {
-              if (expected[index1, index2] != actual[index1, index2])
+              if (expected[x, y] != actual[x, y])
                 return false;
             }
           }
@@ -230,19 +230,19 @@ namespace CalveNor.Games.Z048
         /// </summary>
         public Z048GameLogic.NewTileInf PickNewTile(NewTileSettings opts, bool extraLogging = false)
         {
-          List<int> intList = new List<int>();
-          for (int index1 = 0; index1 < 4; ++index1)
+          List<int> emptyCells = new List<int>();
+          for (int x = 0; x < 4; ++x)
           {
-            for (int index2 = 0; index2 < 4; ++index2)
+            for (int y = 0; y < 4; ++y)
             {
-              if (this._values[index1, index2] == 0)
-                intList.Add(index1 + index2 * 4);
+              if (this._values[x, y] == 0)
+                emptyCells.Add(x + y * 4);
             }
           }
           // The int overload of Range excludes 2, so this picks one of the two lowest-desirability
           // candidates. Each empty cell adds four candidates, so an empty board list throws here.
           // DoMove only calls this when the board is not full.
-          return this.WeightPossibleNewTiles(opts, intList)[UnityEngine.Random.Range(0, 2)];
+          return this.WeightPossibleNewTiles(opts, emptyCells)[UnityEngine.Random.Range(0, 2)];
         }
 
         /// <summary>
@@ -254,28 +254,28 @@ namespace CalveNor.Games.Z048
           List<int> values,
           bool skipWeighting = false)
         {
-          List<Z048GameLogic.NewTileInf> source = new List<Z048GameLogic.NewTileInf>();
+          List<Z048GameLogic.NewTileInf> candidates = new List<Z048GameLogic.NewTileInf>();
           int[,] state = this._values;
           // Scratch copy, so _values is never touched during weighting.
           int[,] forLooks = new int[4, 4];
           Z048GameLogic.CopyBoard(state, ref forLooks);
-          foreach (int val in values)
+          foreach (int cell in values)
           {
-            int index1 = val % 4;
-            int index2 = val / 4;
-            forLooks[index1, index2] = 2;
-            source.Add(new Z048GameLogic.NewTileInf(index1, index2, forLooks[index1, index2], Z048GameLogic.CalcGridQuality(forLooks)));
-            forLooks[index1, index2] = 4;
-            source.Add(new Z048GameLogic.NewTileInf(index1, index2, forLooks[index1, index2], Z048GameLogic.CalcGridQuality(forLooks)));
-            forLooks[index1, index2] = 8;
-            source.Add(new Z048GameLogic.NewTileInf(index1, index2, forLooks[index1, index2], Z048GameLogic.CalcGridQuality(forLooks)));
-            forLooks[index1, index2] = 16;
-            source.Add(new Z048GameLogic.NewTileInf(index1, index2, forLooks[index1, index2], Z048GameLogic.CalcGridQuality(forLooks)));
+            int x = cell % 4;
+            int y = cell / 4;
+            forLooks[x, y] = 2;
+            candidates.Add(new Z048GameLogic.NewTileInf(x, y, forLooks[x, y], Z048GameLogic.CalcGridQuality(forLooks)));
+            forLooks[x, y] = 4;
+            candidates.Add(new Z048GameLogic.NewTileInf(x, y, forLooks[x, y], Z048GameLogic.CalcGridQuality(forLooks)));
+            forLooks[x, y] = 8;
+            candidates.Add(new Z048GameLogic.NewTileInf(x, y, forLooks[x, y], Z048GameLogic.CalcGridQuality(forLooks)));
+            forLooks[x, y] = 16;
+            candidates.Add(new Z048GameLogic.NewTileInf(x, y, forLooks[x, y], Z048GameLogic.CalcGridQuality(forLooks)));
             // Resetting the cell keeps each candidate's score independent of the cells tried
             // earlier.
-            forLooks[index1, index2] = 0;
+            forLooks[x, y] = 0;
           }
-          return source.OrderBy(v => v.Desirability).ToList();
+          return candidates.OrderBy(v => v.Desirability).ToList();
         }
 
         /// <summary>
@@ -295,10 +295,10 @@ namespace CalveNor.Games.Z048
         /// </summary>
         private static void CopyBoard(int[,] from, ref int[,] to)
         {
-          for (int dimension = 0; dimension < from.GetLength(1); ++dimension)
+          for (int y = 0; y < from.GetLength(1); ++y)
           {
-            for (int index = 0; index < from.GetLength(0); ++index)
-              to[index, dimension] = from[index, dimension];
+            for (int x = 0; x < from.GetLength(0); ++x)
+              to[x, y] = from[x, y];
           }
         }
 
@@ -314,15 +314,15 @@ namespace CalveNor.Games.Z048
           float fourProb = 0.15f,
           float eightProb = 0.0f)
         {
-          int num1 = 0;
-          int num2 = 0;
-          int[,] state1 = new int[4, 4];
-          int[,] state2 = new int[4, 4];
+          int qualitySum = 0;
+          int trials = 0;
+          int[,] unseededBoard = new int[4, 4];
+          int[,] seededBoard = new int[4, 4];
           // Results are discarded. Only the side effect on state remains.
-          System.ValueTuple<bool, int> valueTuple1 = Z048GameLogic.DoMove(new Vector2Int(0, 1), state);
-          valueTuple1 = Z048GameLogic.DoMove(new Vector2Int(1, 0), state);
-          valueTuple1 = Z048GameLogic.DoMove(new Vector2Int(0, -1), state);
-          valueTuple1 = Z048GameLogic.DoMove(new Vector2Int(-1, 0), state);
+          Z048GameLogic.DoMove(new Vector2Int(0, 1), state);
+          Z048GameLogic.DoMove(new Vector2Int(1, 0), state);
+          Z048GameLogic.DoMove(new Vector2Int(0, -1), state);
+          Z048GameLogic.DoMove(new Vector2Int(-1, 0), state);
           switch (difficulty)
           {
             case Difficulty.Easy:
@@ -330,215 +330,215 @@ namespace CalveNor.Games.Z048
               // (number of those four moves that succeeded plus the fourth move's merge points).
               // For example, points 8, 0, 4, fourth move 0, two successes and a bonus of 4 give
               // (12 + 4) * (2 + 0) = 32.
-              System.ValueTuple<bool, int> valueTuple2 = Z048GameLogic.DoMove(new Vector2Int(0, 1), state);
-              int num3 = valueTuple2.Item1 ? 1 : 0;
-              int num4 = valueTuple2.Item2;
-              valueTuple2 = Z048GameLogic.DoMove(new Vector2Int(1, 0), state);
-              int num5 = valueTuple2.Item1 ? 1 : 0;
-              num4 += valueTuple2.Item2;
-              valueTuple2 = Z048GameLogic.DoMove(new Vector2Int(-1, 0), state);
-              int num6 = valueTuple2.Item1 ? 1 : 0;
-              num4 += valueTuple2.Item2;
-              valueTuple2 = Z048GameLogic.DoMove(new Vector2Int(0, -1), state);
-              int num7 = valueTuple2.Item1 ? 1 : 0;
-              int num8 = valueTuple2.Item2;
+              System.ValueTuple<bool, int> move = Z048GameLogic.DoMove(new Vector2Int(0, 1), state);
+              int upMoved = move.Item1 ? 1 : 0;
+              int mergePoints = move.Item2;
+              move = Z048GameLogic.DoMove(new Vector2Int(1, 0), state);
+              int rightMoved = move.Item1 ? 1 : 0;
+              mergePoints += move.Item2;
+              move = Z048GameLogic.DoMove(new Vector2Int(-1, 0), state);
+              int leftMoved = move.Item1 ? 1 : 0;
+              mergePoints += move.Item2;
+              move = Z048GameLogic.DoMove(new Vector2Int(0, -1), state);
+              int downMoved = move.Item1 ? 1 : 0;
+              int downPoints = move.Item2;
               // These draws use UnityEngine.Random, not the rand parameter, so Easy results are
               // not reproducible from rand's seed. An 8 draw overrides a 4 draw.
-              int num9 = UnityEngine.Random.Range(0.0f, 1f) <= fourProb ? 4 : 0;
+              int bonus = UnityEngine.Random.Range(0.0f, 1f) <= fourProb ? 4 : 0;
               if (UnityEngine.Random.Range(0.0f, 1f) <= eightProb)
-                num9 = 8;
-              return (num4 + num9) * (num5 + num3 + num8 + num6 + num7);
+                bonus = 8;
+              return (mergePoints + bonus) * (rightMoved + upMoved + downPoints + leftMoved + downMoved);
             case Difficulty.Medium:
-              Z048GameLogic.CopyBoard(state, ref state1);
-              int num11 = 16;
+              Z048GameLogic.CopyBoard(state, ref unseededBoard);
+              int mediumDrawMax = 16;
               for (int index = 0; index < 4; ++index)
               {
-                Z048GameLogic.CopyBoard(state, ref state2);
+                Z048GameLogic.CopyBoard(state, ref seededBoard);
                 // Next(32) % 17 gives 0 to 16. Two of the 32 outcomes map to 0 (tile 2), two to 1
                 // (tile 4), six to 2, 3 or 4 (tile 8), and 22 to 16.
-                int num12 = rand.Next(32) % (num11 + 1);
-                if (num12 <= 0)
+                int draw = rand.Next(32) % (mediumDrawMax + 1);
+                if (draw <= 0)
                 {
                   // Overwrites cell [index, 0] whatever it held. Each of the four trials seeds a
                   // different cell of that edge.
-                  state2[index, 0] = 2;
+                  seededBoard[index, 0] = 2;
                 }
-                else if (num12 == 1)
+                else if (draw == 1)
                 {
-                  state2[index, 0] = 4;
+                  seededBoard[index, 0] = 4;
                 }
-                else if (num12 == 2 || num12 == 3 || num12 == 4)
+                else if (draw == 2 || draw == 3 || draw == 4)
                 {
-                  state2[index, 0] = 8;
+                  seededBoard[index, 0] = 8;
                 }
                 else
                 {
-                  state2[index, 0] = 16;
+                  seededBoard[index, 0] = 16;
                 }
                 // Drawn once per trial. Each step swaps its components with random signs, so from
                 // an axis vector every step moves along the other axis.
-                Vector2Int randomDirNonMt = Z048GameLogic.GetRandomDirNonMT();
-                int num14 = 0;
+                Vector2Int trialDir = Z048GameLogic.GetRandomDirNonMT();
+                int failedMoves = 0;
                 for (int step = 0; step < 4; ++step)
                 {
                   bool success;
-                  System.ValueTuple<bool, int> valueTuple;
+                  System.ValueTuple<bool, int> moveResult;
                   // Each step applies to either the untouched-tile board or the seeded board,
                   // chosen at random.
                   if (rand.NextDouble() >= 0.5)
                   {
-                    valueTuple = Z048GameLogic.DoMove(new Vector2Int(rand.NextDouble() >= 0.5 ? -randomDirNonMt.y : randomDirNonMt.y, rand.NextDouble() >= 0.5 ? -randomDirNonMt.x : randomDirNonMt.x), state1);
-                    success = valueTuple.Item1;
+                    moveResult = Z048GameLogic.DoMove(new Vector2Int(rand.NextDouble() >= 0.5 ? -trialDir.y : trialDir.y, rand.NextDouble() >= 0.5 ? -trialDir.x : trialDir.x), unseededBoard);
+                    success = moveResult.Item1;
                   }
                   else
                   {
-                    valueTuple = Z048GameLogic.DoMove(new Vector2Int(rand.NextDouble() >= 0.5 ? -randomDirNonMt.y : randomDirNonMt.y, rand.NextDouble() >= 0.5 ? -randomDirNonMt.x : randomDirNonMt.x), state2);
-                    success = valueTuple.Item1;
+                    moveResult = Z048GameLogic.DoMove(new Vector2Int(rand.NextDouble() >= 0.5 ? -trialDir.y : trialDir.y, rand.NextDouble() >= 0.5 ? -trialDir.x : trialDir.x), seededBoard);
+                    success = moveResult.Item1;
                   }
                   if (!success)
                   {
-                    ++num14;
+                    ++failedMoves;
                     // Two failed moves in a row end the trial. Any success resets the count.
-                    if (num14 == 2)
+                    if (failedMoves == 2)
                       break;
                   }
                   else
                   {
-                    num14 = 0;
-                    if (Z048GameLogic.IsBoardFull(state1) || Z048GameLogic.IsBoardFull(state2))
+                    failedMoves = 0;
+                    if (Z048GameLogic.IsBoardFull(unseededBoard) || Z048GameLogic.IsBoardFull(seededBoard))
                       break;
                   }
                 }
-                int num15 = Z048GameLogic.CalcGridQuality(state1);
+                int unseededQuality = Z048GameLogic.CalcGridQuality(unseededBoard);
                 // Adds the quality of both boards, so each trial contributes roughly twice a
                 // single board's score.
-                num1 += Z048GameLogic.CalcGridQuality(state2) + num15;
-                ++num2;
-                // state1 is restored after each trial, and state2 is restored at the start of the
-                // next, so trials start from the same board.
-                Z048GameLogic.CopyBoard(state, ref state1);
+                qualitySum += Z048GameLogic.CalcGridQuality(seededBoard) + unseededQuality;
+                ++trials;
+                // unseededBoard is restored after each trial, and seededBoard is restored at the
+                // start of the next, so trials start from the same board.
+                Z048GameLogic.CopyBoard(state, ref unseededBoard);
               }
-              // num2 is always 4 here, so this is the mean over trials, rounded down by integer
+              // trials is always 4 here, so this is the mean over trials, rounded down by integer
               // division.
-              return num1 / num2;
+              return qualitySum / trials;
             case Difficulty.Hard:
-              Z048GameLogic.CopyBoard(state, ref state1);
-              int num17 = 16;
+              Z048GameLogic.CopyBoard(state, ref unseededBoard);
+              int hardDrawMax = 16;
               for (int index = 0; index < 4; ++index)
               {
-                Z048GameLogic.CopyBoard(state, ref state2);
-                int num18 = rand.Next(32) % (num17 + 1);
-                if (num18 <= 0)
+                Z048GameLogic.CopyBoard(state, ref seededBoard);
+                int draw = rand.Next(32) % (hardDrawMax + 1);
+                if (draw <= 0)
                 {
-                  state2[index, 0] = 2;
+                  seededBoard[index, 0] = 2;
                 }
-                else if (num18 == 1)
+                else if (draw == 1)
                 {
-                  state2[index, 0] = 4;
+                  seededBoard[index, 0] = 4;
                 }
-                else if (num18 == 2 || num18 == 3 || num18 == 4)
+                else if (draw == 2 || draw == 3 || draw == 4)
                 {
-                  state2[index, 0] = 8;
+                  seededBoard[index, 0] = 8;
                 }
                 else
                 {
-                  state2[index, 0] = 16;
+                  seededBoard[index, 0] = 16;
                 }
                 // The first step always uses (0, 1); later steps use a Unity-random direction
                 // drawn at the end of each step.
-                Vector2Int vector2Int = new Vector2Int(0, 1);
-                int num20 = 0;
+                Vector2Int stepDir = new Vector2Int(0, 1);
+                int failedMoves = 0;
                 for (int step = 0; step < 4; ++step)
                 {
                   bool success;
-                  System.ValueTuple<bool, int> valueTuple;
+                  System.ValueTuple<bool, int> moveResult;
                   if (rand.NextDouble() >= 0.5)
                   {
-                    valueTuple = Z048GameLogic.DoMove(vector2Int, state1);
-                    success = valueTuple.Item1;
+                    moveResult = Z048GameLogic.DoMove(stepDir, unseededBoard);
+                    success = moveResult.Item1;
                   }
                   else
                   {
-                    valueTuple = Z048GameLogic.DoMove(vector2Int, state2);
-                    success = valueTuple.Item1;
+                    moveResult = Z048GameLogic.DoMove(stepDir, seededBoard);
+                    success = moveResult.Item1;
                   }
                   if (!success)
                   {
-                    ++num20;
-                    if (num20 == 2)
+                    ++failedMoves;
+                    if (failedMoves == 2)
                       break;
                   }
                   else
                   {
-                    num20 = 0;
-                    if (Z048GameLogic.IsBoardFull(state1) || Z048GameLogic.IsBoardFull(state2))
+                    failedMoves = 0;
+                    if (Z048GameLogic.IsBoardFull(unseededBoard) || Z048GameLogic.IsBoardFull(seededBoard))
                       break;
                   }
-                  vector2Int = Z048GameLogic.GetRandomDirNonMT();
+                  stepDir = Z048GameLogic.GetRandomDirNonMT();
                 }
-                int num21 = Z048GameLogic.CalcGridQuality(state1);
-                num1 += Z048GameLogic.CalcGridQuality(state2) + num21;
-                ++num2;
-                Z048GameLogic.CopyBoard(state, ref state1);
+                int unseededQuality = Z048GameLogic.CalcGridQuality(unseededBoard);
+                qualitySum += Z048GameLogic.CalcGridQuality(seededBoard) + unseededQuality;
+                ++trials;
+                Z048GameLogic.CopyBoard(state, ref unseededBoard);
               }
-              return num1 / num2;
+              return qualitySum / trials;
             case Difficulty.ExtraHard:
-              Z048GameLogic.CopyBoard(state, ref state1);
-              Vector2Int vector2Int1 = new Vector2Int(0, 1);
+              Z048GameLogic.CopyBoard(state, ref unseededBoard);
+              Vector2Int carriedDir = new Vector2Int(0, 1);
               for (int index = 0; index < 4; ++index)
               {
-                Z048GameLogic.CopyBoard(state, ref state2);
+                Z048GameLogic.CopyBoard(state, ref seededBoard);
                 // Only 2 or 4 are seeded, chosen by the parity of the draw.
-                int num22 = rand.Next(32) % 2;
-                if (num22 <= 0)
-                  state2[index, 0] = 2;
-                else if (num22 == 1)
-                  state2[index, 0] = 4;
-                int num23 = 0;
+                int draw = rand.Next(32) % 2;
+                if (draw <= 0)
+                  seededBoard[index, 0] = 2;
+                else if (draw == 1)
+                  seededBoard[index, 0] = 4;
+                int failedMoves = 0;
                 for (int step = 0; step < 4; ++step)
                 {
                   bool success;
                   Vector2Int dir;
                   if (rand.NextDouble() >= 0.5)
                   {
-                    System.ValueTuple<bool, int> valueTuple = Z048GameLogic.DoMove(vector2Int1, state1);
+                    System.ValueTuple<bool, int> moveResult = Z048GameLogic.DoMove(carriedDir, unseededBoard);
                     // The next direction is drawn before the result is checked. It is only used if
                     // the loop continues.
                     dir = Env.Instance != null ? Env.Instance.gameLogic.GetRandomDir() : Z048GameLogic.GetRandomDirNonMT();
-                    success = valueTuple.Item1;
+                    success = moveResult.Item1;
                   }
                   else
                   {
-                    System.ValueTuple<bool, int> valueTuple = Z048GameLogic.DoMove(vector2Int1, state2);
+                    System.ValueTuple<bool, int> moveResult = Z048GameLogic.DoMove(carriedDir, seededBoard);
                     dir = Env.Instance != null ? Env.Instance.gameLogic.GetRandomDir() : Z048GameLogic.GetRandomDirNonMT();
-                    success = valueTuple.Item1;
+                    success = moveResult.Item1;
                   }
                   if (!success)
                   {
-                    ++num23;
-                    if (num23 == 2)
+                    ++failedMoves;
+                    if (failedMoves == 2)
                       break;
                   }
                   else
                   {
-                    num23 = 0;
-                    if (Z048GameLogic.IsBoardFull(state1) || Z048GameLogic.IsBoardFull(state2))
+                    failedMoves = 0;
+                    if (Z048GameLogic.IsBoardFull(unseededBoard) || Z048GameLogic.IsBoardFull(seededBoard))
                       break;
                   }
-                  if (Z048GameLogic.IsBoardFull(state1) || Z048GameLogic.IsBoardFull(state2))
+                  if (Z048GameLogic.IsBoardFull(unseededBoard) || Z048GameLogic.IsBoardFull(seededBoard))
                     break;
-                  vector2Int1 = dir;
+                  carriedDir = dir;
                 }
-                float num24 = 1f;
-                int num25 = Z048GameLogic.CalcGridQuality(state1);
-                // num24 is 1, so both boards count equally.
-                num1 += (int) (Z048GameLogic.CalcGridQuality(state2) * num24) + num25;
-                ++num2;
-                Z048GameLogic.CopyBoard(state, ref state1);
+                float seededWeight = 1f;
+                int unseededQuality = Z048GameLogic.CalcGridQuality(unseededBoard);
+                // seededWeight is 1, so both boards count equally.
+                qualitySum += (int) (Z048GameLogic.CalcGridQuality(seededBoard) * seededWeight) + unseededQuality;
+                ++trials;
+                Z048GameLogic.CopyBoard(state, ref unseededBoard);
               }
               // Returns the sum over the four trials, not the mean, so VeryHard values run about
               // four times the Normal and Hard scale.
-              return num1;
+              return qualitySum;
             default:
               // Difficulty values without a case score 0.
               return 0;
@@ -576,22 +576,18 @@ namespace CalveNor.Games.Z048
         /// </summary>
         public static int CalcGridQuality(int[,] state)
         {
-          int num1 = 0;
-          for (int index = state.GetLength(1) - 1; index >= 0; --index)
+          int score = 0;
+          for (int y = state.GetLength(1) - 1; y >= 0; --y)
           {
-            int num2;
-            // num2 is never reassigned, so every cell compares against 16 rather than its
+            // prevV is never reassigned, so every cell compares against 16 rather than its
             // neighbour.
-            int prevV1 = num2 = 16;
-            Z048GameLogic.ScoreCell4(state[3, index], ref num1, ref prevV1);
-            int prevV2 = num2;
-            Z048GameLogic.ScoreCell3(state[2, index], ref num1, ref prevV2);
-            int prevV3 = num2;
-            Z048GameLogic.ScoreCell2(state[1, index], ref num1, ref prevV3);
-            int prevV4 = num2;
-            Z048GameLogic.ScoreCell2(state[0, index], ref num1, ref prevV4);
+            int prevV = 16;
+            Z048GameLogic.ScoreCell4(state[3, y], ref score, ref prevV);
+            Z048GameLogic.ScoreCell3(state[2, y], ref score, ref prevV);
+            Z048GameLogic.ScoreCell2(state[1, y], ref score, ref prevV);
+            Z048GameLogic.ScoreCell2(state[0, y], ref score, ref prevV);
           }
-          return num1;
+          return score;
         }
 
         /// <summary>
@@ -600,10 +596,8 @@ namespace CalveNor.Games.Z048
         /// </summary>
         public (bool, int) DoMove(Vector2Int dir)
         {
-          (bool, int) valueTuple1 = Z048GameLogic.DoMove(dir, this._values);
-          bool flag = valueTuple1.Item1;
-          int num = valueTuple1.Item2;
-          if (flag && !this.IsBoardFull())
+          (bool moved, int mergePoints) = Z048GameLogic.DoMove(dir, this._values);
+          if (moved && !this.IsBoardFull())
           {
             // A pending debug tile replaces the weighted pick and is consumed once.
             Z048GameLogic.NewTileInf newTile = Env.debugNextTile != null ? new Z048GameLogic.NewTileInf(Env.debugNextTile.Value.Item1, Env.debugNextTile.Value.Item2, Env.debugNextTile.Value.Item3, 0) : this.PickNewTile(Env.Instance.ConfigHelper.HighTileSpawns);
@@ -612,7 +606,7 @@ namespace CalveNor.Games.Z048
             if (Env.debugNextTile != null)
                 Env.debugNextTile = null;
           }
-          return (flag, num);
+          return (moved, mergePoints);
         }
 
         /// <summary>
@@ -624,193 +618,192 @@ namespace CalveNor.Games.Z048
         {
           // _values is [x, y]: a move along x runs along the first index.
           dir = new Vector2Int(dir.y, dir.x);
-          int num1 = 0;
+          int mergePoints = 0;
           if (dir.y < 0)
           {
-            int[,] ary = Z048GameLogic.FlipArrXY(state);
-            bool flag = false;
-            for (int index9 = 0; index9 < 4; ++index9)
+            int[,] columns = Z048GameLogic.FlipArrXY(state);
+            bool columnsMoved = false;
+            for (int column = 0; column < 4; ++column)
             {
               // Three passes slide a tile across the whole row.
               for (int pass = 0; pass < 3; ++pass)
               {
-                if (ary[index9, 0] == 0 && ary[index9, 1] != 0)
+                if (columns[column, 0] == 0 && columns[column, 1] != 0)
                 {
-                  ary[index9, 0] = ary[index9, 1];
-                  ary[index9, 1] = 0;
-                  flag = true;
+                  columns[column, 0] = columns[column, 1];
+                  columns[column, 1] = 0;
+                  columnsMoved = true;
                 }
-                if (ary[index9, 1] == 0 && ary[index9, 2] != 0)
+                if (columns[column, 1] == 0 && columns[column, 2] != 0)
                 {
-                  ary[index9, 1] = ary[index9, 2];
-                  ary[index9, 2] = 0;
-                  flag = true;
+                  columns[column, 1] = columns[column, 2];
+                  columns[column, 2] = 0;
+                  columnsMoved = true;
                 }
-                if (ary[index9, 2] == 0 && ary[index9, 3] != 0)
+                if (columns[column, 2] == 0 && columns[column, 3] != 0)
                 {
-                  ary[index9, 2] = ary[index9, 3];
-                  ary[index9, 3] = 0;
-                  flag = true;
+                  columns[column, 2] = columns[column, 3];
+                  columns[column, 3] = 0;
+                  columnsMoved = true;
                 }
               }
               // A merge doubles the lower cell and pulls the rest of the row down one. A later
               // check can then merge again within the same row.
-              if (ary[index9, 0] != 0 && ary[index9, 0] == ary[index9, 1])
+              if (columns[column, 0] != 0 && columns[column, 0] == columns[column, 1])
               {
-                num1 += ary[index9, 0] + ary[index9, 1];
-                ary[index9, 0] *= 2;
-                ary[index9, 1] = ary[index9, 2];
-                ary[index9, 2] = ary[index9, 3];
-                ary[index9, 3] = 0;
-                flag = true;
+                mergePoints += columns[column, 0] + columns[column, 1];
+                columns[column, 0] *= 2;
+                columns[column, 1] = columns[column, 2];
+                columns[column, 2] = columns[column, 3];
+                columns[column, 3] = 0;
+                columnsMoved = true;
               }
-              if (ary[index9, 1] != 0 && ary[index9, 1] == ary[index9, 2])
+              if (columns[column, 1] != 0 && columns[column, 1] == columns[column, 2])
               {
-                num1 += ary[index9, 1] + ary[index9, 2];
-                ary[index9, 1] *= 2;
-                ary[index9, 2] = ary[index9, 3];
-                ary[index9, 3] = 0;
-                flag = true;
+                mergePoints += columns[column, 1] + columns[column, 2];
+                columns[column, 1] *= 2;
+                columns[column, 2] = columns[column, 3];
+                columns[column, 3] = 0;
+                columnsMoved = true;
               }
-              if (ary[index9, 2] != 0 && ary[index9, 2] == ary[index9, 3])
+              if (columns[column, 2] != 0 && columns[column, 2] == columns[column, 3])
               {
-                num1 += ary[index9, 2] + ary[index9, 3];
-                ary[index9, 2] *= 2;
-                ary[index9, 3] = 0;
-                flag = true;
+                mergePoints += columns[column, 2] + columns[column, 3];
+                columns[column, 2] *= 2;
+                columns[column, 3] = 0;
+                columnsMoved = true;
               }
             }
             // Transposes back into the caller's array, so state's reference stays valid for
             // callers holding it.
-            for (int index10 = 0; index10 < 4; ++index10)
+            for (int column = 0; column < 4; ++column)
             {
-              for (int index11 = 0; index11 < 4; ++index11)
-                state[index11, index10] = ary[index10, index11];
+              for (int row = 0; row < 4; ++row)
+                state[row, column] = columns[column, row];
             }
-            return (flag, num1);
+            return (columnsMoved, mergePoints);
           }
           if (dir.y > 0)
           {
-            int[,] ary = Z048GameLogic.ReverseArrX(Z048GameLogic.FlipArrXY(state));
-            bool flag = false;
-            for (int index12 = 0; index12 < 4; ++index12)
+            int[,] columns = Z048GameLogic.ReverseArrX(Z048GameLogic.FlipArrXY(state));
+            bool columnsMoved = false;
+            for (int column = 0; column < 4; ++column)
             {
               // Three passes slide a tile across the whole row.
               for (int pass = 0; pass < 3; ++pass)
               {
-                if (ary[index12, 0] == 0 && ary[index12, 1] != 0)
+                if (columns[column, 0] == 0 && columns[column, 1] != 0)
                 {
-                  ary[index12, 0] = ary[index12, 1];
-                  ary[index12, 1] = 0;
-                  flag = true;
+                  columns[column, 0] = columns[column, 1];
+                  columns[column, 1] = 0;
+                  columnsMoved = true;
                 }
-                if (ary[index12, 1] == 0 && ary[index12, 2] != 0)
+                if (columns[column, 1] == 0 && columns[column, 2] != 0)
                 {
-                  ary[index12, 1] = ary[index12, 2];
-                  ary[index12, 2] = 0;
-                  flag = true;
+                  columns[column, 1] = columns[column, 2];
+                  columns[column, 2] = 0;
+                  columnsMoved = true;
                 }
-                if (ary[index12, 2] == 0 && ary[index12, 3] != 0)
+                if (columns[column, 2] == 0 && columns[column, 3] != 0)
                 {
-                  ary[index12, 2] = ary[index12, 3];
-                  ary[index12, 3] = 0;
-                  flag = true;
+                  columns[column, 2] = columns[column, 3];
+                  columns[column, 3] = 0;
+                  columnsMoved = true;
                 }
               }
-              if (ary[index12, 0] != 0 && ary[index12, 0] == ary[index12, 1])
+              if (columns[column, 0] != 0 && columns[column, 0] == columns[column, 1])
               {
-                num1 += ary[index12, 0] + ary[index12, 1];
-                ary[index12, 0] *= 2;
-                ary[index12, 1] = ary[index12, 2];
-                ary[index12, 2] = ary[index12, 3];
-                ary[index12, 3] = 0;
-                flag = true;
+                mergePoints += columns[column, 0] + columns[column, 1];
+                columns[column, 0] *= 2;
+                columns[column, 1] = columns[column, 2];
+                columns[column, 2] = columns[column, 3];
+                columns[column, 3] = 0;
+                columnsMoved = true;
               }
-              if (ary[index12, 1] != 0 && ary[index12, 1] == ary[index12, 2])
+              if (columns[column, 1] != 0 && columns[column, 1] == columns[column, 2])
               {
-                num1 += ary[index12, 1] + ary[index12, 2];
-                ary[index12, 1] *= 2;
-                ary[index12, 2] = ary[index12, 3];
-                ary[index12, 3] = 0;
-                flag = true;
+                mergePoints += columns[column, 1] + columns[column, 2];
+                columns[column, 1] *= 2;
+                columns[column, 2] = columns[column, 3];
+                columns[column, 3] = 0;
+                columnsMoved = true;
               }
-              if (ary[index12, 2] != 0 && ary[index12, 2] == ary[index12, 3])
+              if (columns[column, 2] != 0 && columns[column, 2] == columns[column, 3])
               {
-                num1 += ary[index12, 2] + ary[index12, 3];
-                ary[index12, 2] *= 2;
-                ary[index12, 3] = 0;
-                flag = true;
+                mergePoints += columns[column, 2] + columns[column, 3];
+                columns[column, 2] *= 2;
+                columns[column, 3] = 0;
+                columnsMoved = true;
               }
             }
-            int[,] arr = Z048GameLogic.ReverseArrX(ary);
-            for (int index13 = 0; index13 < 4; ++index13)
+            int[,] unmirrored = Z048GameLogic.ReverseArrX(columns);
+            for (int column = 0; column < 4; ++column)
             {
-              for (int index14 = 0; index14 < 4; ++index14)
-                state[index14, index13] = arr[index13, index14];
+              for (int row = 0; row < 4; ++row)
+                state[row, column] = unmirrored[column, row];
             }
-            return (flag, num1);
+            return (columnsMoved, mergePoints);
           }
-          // When x <= 0 there is no copy: ary1 is state itself and changes land directly in it.
+          // When x <= 0 there is no copy: rows is state itself and changes land directly in it.
           // When x > 0 a mirrored copy is used and written back.
-          int[,] arr1 = state;
-          int[,] ary1 = dir.x > 0 ? Z048GameLogic.ReverseArrX(arr1) : arr1;
-          bool flag1 = false;
-          for (int index15 = 0; index15 < 4; ++index15)
+          int[,] rows = dir.x > 0 ? Z048GameLogic.ReverseArrX(state) : state;
+          bool rowsMoved = false;
+          for (int row = 0; row < 4; ++row)
           {
             // Three passes slide a tile across the whole row.
             for (int pass = 0; pass < 3; ++pass)
             {
-              if (ary1[index15, 0] == 0 && ary1[index15, 1] != 0)
+              if (rows[row, 0] == 0 && rows[row, 1] != 0)
               {
-                ary1[index15, 0] = ary1[index15, 1];
-                ary1[index15, 1] = 0;
-                flag1 = true;
+                rows[row, 0] = rows[row, 1];
+                rows[row, 1] = 0;
+                rowsMoved = true;
               }
-              if (ary1[index15, 1] == 0 && ary1[index15, 2] != 0)
+              if (rows[row, 1] == 0 && rows[row, 2] != 0)
               {
-                ary1[index15, 1] = ary1[index15, 2];
-                ary1[index15, 2] = 0;
-                flag1 = true;
+                rows[row, 1] = rows[row, 2];
+                rows[row, 2] = 0;
+                rowsMoved = true;
               }
-              if (ary1[index15, 2] == 0 && ary1[index15, 3] != 0)
+              if (rows[row, 2] == 0 && rows[row, 3] != 0)
               {
-                ary1[index15, 2] = ary1[index15, 3];
-                ary1[index15, 3] = 0;
-                flag1 = true;
+                rows[row, 2] = rows[row, 3];
+                rows[row, 3] = 0;
+                rowsMoved = true;
               }
             }
-            if (ary1[index15, 0] != 0 && ary1[index15, 0] == ary1[index15, 1])
+            if (rows[row, 0] != 0 && rows[row, 0] == rows[row, 1])
             {
-              num1 += ary1[index15, 0] + ary1[index15, 1];
-              ary1[index15, 0] *= 2;
-              ary1[index15, 1] = ary1[index15, 2];
-              ary1[index15, 2] = ary1[index15, 3];
-              ary1[index15, 3] = 0;
-              flag1 = true;
+              mergePoints += rows[row, 0] + rows[row, 1];
+              rows[row, 0] *= 2;
+              rows[row, 1] = rows[row, 2];
+              rows[row, 2] = rows[row, 3];
+              rows[row, 3] = 0;
+              rowsMoved = true;
             }
-            if (ary1[index15, 1] != 0 && ary1[index15, 1] == ary1[index15, 2])
+            if (rows[row, 1] != 0 && rows[row, 1] == rows[row, 2])
             {
-              num1 += ary1[index15, 1] + ary1[index15, 2];
-              ary1[index15, 1] *= 2;
-              ary1[index15, 2] = ary1[index15, 3];
-              ary1[index15, 3] = 0;
-              flag1 = true;
+              mergePoints += rows[row, 1] + rows[row, 2];
+              rows[row, 1] *= 2;
+              rows[row, 2] = rows[row, 3];
+              rows[row, 3] = 0;
+              rowsMoved = true;
             }
-            if (ary1[index15, 2] != 0 && ary1[index15, 2] == ary1[index15, 3])
+            if (rows[row, 2] != 0 && rows[row, 2] == rows[row, 3])
             {
-              num1 += ary1[index15, 2] + ary1[index15, 3];
-              ary1[index15, 2] *= 2;
-              ary1[index15, 3] = 0;
-              flag1 = true;
+              mergePoints += rows[row, 2] + rows[row, 3];
+              rows[row, 2] *= 2;
+              rows[row, 3] = 0;
+              rowsMoved = true;
             }
           }
-          int[,] numArray = dir.x > 0 ? Z048GameLogic.ReverseArrX(ary1) : ary1;
-          for (int index16 = 0; index16 < 4; ++index16)
+          int[,] result = dir.x > 0 ? Z048GameLogic.ReverseArrX(rows) : rows;
+          for (int row = 0; row < 4; ++row)
           {
-            for (int index17 = 0; index17 < 4; ++index17)
-              state[index16, index17] = numArray[index16, index17];
+            for (int column = 0; column < 4; ++column)
+              state[row, column] = result[row, column];
           }
-          return (flag1, num1);
+          return (rowsMoved, mergePoints);
         }
 
         /// <summary>
@@ -822,170 +815,169 @@ namespace CalveNor.Games.Z048
           // _values is [x, y]: a move along x runs along the first index.
           dir = new Vector2Int(dir.y, dir.x);
           int[,] state = new int[4, 4];
-          for (int index1 = 0; index1 < 4; ++index1)
+          for (int x = 0; x < 4; ++x)
           {
-            for (int index2 = 0; index2 < 4; ++index2)
-              state[index1, index2] = this._values[index1, index2];
+            for (int y = 0; y < 4; ++y)
+              state[x, y] = this._values[x, y];
           }
-          int num1 = 0;
+          int mergePoints = 0;
           if (dir.y < 0)
           {
-            int[,] ary = Z048GameLogic.FlipArrXY(state);
-            for (int index11 = 0; index11 < 4; ++index11)
+            int[,] columns = Z048GameLogic.FlipArrXY(state);
+            for (int column = 0; column < 4; ++column)
             {
               // Three passes slide a tile across the whole row.
               for (int pass = 0; pass < 3; ++pass)
               {
-                if (ary[index11, 0] == 0 && ary[index11, 1] != 0)
+                if (columns[column, 0] == 0 && columns[column, 1] != 0)
                 {
-                  ary[index11, 0] = ary[index11, 1];
-                  ary[index11, 1] = 0;
+                  columns[column, 0] = columns[column, 1];
+                  columns[column, 1] = 0;
                 }
-                if (ary[index11, 1] == 0 && ary[index11, 2] != 0)
+                if (columns[column, 1] == 0 && columns[column, 2] != 0)
                 {
-                  ary[index11, 1] = ary[index11, 2];
-                  ary[index11, 2] = 0;
+                  columns[column, 1] = columns[column, 2];
+                  columns[column, 2] = 0;
                 }
-                if (ary[index11, 2] == 0 && ary[index11, 3] != 0)
+                if (columns[column, 2] == 0 && columns[column, 3] != 0)
                 {
-                  ary[index11, 2] = ary[index11, 3];
-                  ary[index11, 3] = 0;
+                  columns[column, 2] = columns[column, 3];
+                  columns[column, 3] = 0;
                 }
               }
-              if (ary[index11, 0] != 0 && ary[index11, 0] == ary[index11, 1])
+              if (columns[column, 0] != 0 && columns[column, 0] == columns[column, 1])
               {
-                num1 += ary[index11, 0] + ary[index11, 1];
-                ary[index11, 0] *= 2;
-                ary[index11, 1] = ary[index11, 2];
-                ary[index11, 2] = ary[index11, 3];
-                ary[index11, 3] = 0;
+                mergePoints += columns[column, 0] + columns[column, 1];
+                columns[column, 0] *= 2;
+                columns[column, 1] = columns[column, 2];
+                columns[column, 2] = columns[column, 3];
+                columns[column, 3] = 0;
               }
-              if (ary[index11, 1] != 0 && ary[index11, 1] == ary[index11, 2])
+              if (columns[column, 1] != 0 && columns[column, 1] == columns[column, 2])
               {
-                num1 += ary[index11, 1] + ary[index11, 2];
-                ary[index11, 1] *= 2;
-                ary[index11, 2] = ary[index11, 3];
-                ary[index11, 3] = 0;
+                mergePoints += columns[column, 1] + columns[column, 2];
+                columns[column, 1] *= 2;
+                columns[column, 2] = columns[column, 3];
+                columns[column, 3] = 0;
               }
-              if (ary[index11, 2] != 0 && ary[index11, 2] == ary[index11, 3])
+              if (columns[column, 2] != 0 && columns[column, 2] == columns[column, 3])
               {
-                num1 += ary[index11, 2] + ary[index11, 3];
-                ary[index11, 2] *= 2;
-                ary[index11, 3] = 0;
+                mergePoints += columns[column, 2] + columns[column, 3];
+                columns[column, 2] *= 2;
+                columns[column, 3] = 0;
               }
             }
-            for (int index12 = 0; index12 < 4; ++index12)
+            for (int column = 0; column < 4; ++column)
             {
-              for (int index13 = 0; index13 < 4; ++index13)
-                state[index13, index12] = ary[index12, index13];
+              for (int row = 0; row < 4; ++row)
+                state[row, column] = columns[column, row];
             }
           }
           else if (dir.y > 0)
           {
-            int[,] ary = Z048GameLogic.ReverseArrX(Z048GameLogic.FlipArrXY(state));
-            for (int index14 = 0; index14 < 4; ++index14)
+            int[,] columns = Z048GameLogic.ReverseArrX(Z048GameLogic.FlipArrXY(state));
+            for (int column = 0; column < 4; ++column)
             {
               // Three passes slide a tile across the whole row.
               for (int pass = 0; pass < 3; ++pass)
               {
-                if (ary[index14, 0] == 0 && ary[index14, 1] != 0)
+                if (columns[column, 0] == 0 && columns[column, 1] != 0)
                 {
-                  ary[index14, 0] = ary[index14, 1];
-                  ary[index14, 1] = 0;
+                  columns[column, 0] = columns[column, 1];
+                  columns[column, 1] = 0;
                 }
-                if (ary[index14, 1] == 0 && ary[index14, 2] != 0)
+                if (columns[column, 1] == 0 && columns[column, 2] != 0)
                 {
-                  ary[index14, 1] = ary[index14, 2];
-                  ary[index14, 2] = 0;
+                  columns[column, 1] = columns[column, 2];
+                  columns[column, 2] = 0;
                 }
-                if (ary[index14, 2] == 0 && ary[index14, 3] != 0)
+                if (columns[column, 2] == 0 && columns[column, 3] != 0)
                 {
-                  ary[index14, 2] = ary[index14, 3];
-                  ary[index14, 3] = 0;
+                  columns[column, 2] = columns[column, 3];
+                  columns[column, 3] = 0;
                 }
               }
-              if (ary[index14, 0] != 0 && ary[index14, 0] == ary[index14, 1])
+              if (columns[column, 0] != 0 && columns[column, 0] == columns[column, 1])
               {
-                num1 += ary[index14, 0] + ary[index14, 1];
-                ary[index14, 0] *= 2;
-                ary[index14, 1] = ary[index14, 2];
-                ary[index14, 2] = ary[index14, 3];
-                ary[index14, 3] = 0;
+                mergePoints += columns[column, 0] + columns[column, 1];
+                columns[column, 0] *= 2;
+                columns[column, 1] = columns[column, 2];
+                columns[column, 2] = columns[column, 3];
+                columns[column, 3] = 0;
               }
-              if (ary[index14, 1] != 0 && ary[index14, 1] == ary[index14, 2])
+              if (columns[column, 1] != 0 && columns[column, 1] == columns[column, 2])
               {
-                num1 += ary[index14, 1] + ary[index14, 2];
-                ary[index14, 1] *= 2;
-                ary[index14, 2] = ary[index14, 3];
-                ary[index14, 3] = 0;
+                mergePoints += columns[column, 1] + columns[column, 2];
+                columns[column, 1] *= 2;
+                columns[column, 2] = columns[column, 3];
+                columns[column, 3] = 0;
               }
-              if (ary[index14, 2] != 0 && ary[index14, 2] == ary[index14, 3])
+              if (columns[column, 2] != 0 && columns[column, 2] == columns[column, 3])
               {
-                num1 += ary[index14, 2] + ary[index14, 3];
-                ary[index14, 2] *= 2;
-                ary[index14, 3] = 0;
+                mergePoints += columns[column, 2] + columns[column, 3];
+                columns[column, 2] *= 2;
+                columns[column, 3] = 0;
               }
             }
-            int[,] arr = Z048GameLogic.ReverseArrX(ary);
-            for (int index15 = 0; index15 < 4; ++index15)
+            int[,] unmirrored = Z048GameLogic.ReverseArrX(columns);
+            for (int column = 0; column < 4; ++column)
             {
-              for (int index16 = 0; index16 < 4; ++index16)
-                state[index16, index15] = arr[index15, index16];
+              for (int row = 0; row < 4; ++row)
+                state[row, column] = unmirrored[column, row];
             }
           }
           else
           {
-            // arr aliases the local copy, so working in place does not reach _values.
-            int[,] arr = state;
-            int[,] ary = dir.x > 0 ? Z048GameLogic.ReverseArrX(arr) : arr;
-            for (int index17 = 0; index17 < 4; ++index17)
+            // When x <= 0, rows aliases the local copy, so working in place does not reach _values.
+            int[,] rows = dir.x > 0 ? Z048GameLogic.ReverseArrX(state) : state;
+            for (int row = 0; row < 4; ++row)
             {
               // Three passes slide a tile across the whole row.
               for (int pass = 0; pass < 3; ++pass)
               {
-                if (ary[index17, 0] == 0 && ary[index17, 1] != 0)
+                if (rows[row, 0] == 0 && rows[row, 1] != 0)
                 {
-                  ary[index17, 0] = ary[index17, 1];
-                  ary[index17, 1] = 0;
+                  rows[row, 0] = rows[row, 1];
+                  rows[row, 1] = 0;
                 }
-                if (ary[index17, 1] == 0 && ary[index17, 2] != 0)
+                if (rows[row, 1] == 0 && rows[row, 2] != 0)
                 {
-                  ary[index17, 1] = ary[index17, 2];
-                  ary[index17, 2] = 0;
+                  rows[row, 1] = rows[row, 2];
+                  rows[row, 2] = 0;
                 }
-                if (ary[index17, 2] == 0 && ary[index17, 3] != 0)
+                if (rows[row, 2] == 0 && rows[row, 3] != 0)
                 {
-                  ary[index17, 2] = ary[index17, 3];
-                  ary[index17, 3] = 0;
+                  rows[row, 2] = rows[row, 3];
+                  rows[row, 3] = 0;
                 }
               }
-              if (ary[index17, 0] != 0 && ary[index17, 0] == ary[index17, 1])
+              if (rows[row, 0] != 0 && rows[row, 0] == rows[row, 1])
               {
-                num1 += ary[index17, 0] + ary[index17, 1];
-                ary[index17, 0] *= 2;
-                ary[index17, 1] = ary[index17, 2];
-                ary[index17, 2] = ary[index17, 3];
-                ary[index17, 3] = 0;
+                mergePoints += rows[row, 0] + rows[row, 1];
+                rows[row, 0] *= 2;
+                rows[row, 1] = rows[row, 2];
+                rows[row, 2] = rows[row, 3];
+                rows[row, 3] = 0;
               }
-              if (ary[index17, 1] != 0 && ary[index17, 1] == ary[index17, 2])
+              if (rows[row, 1] != 0 && rows[row, 1] == rows[row, 2])
               {
-                num1 += ary[index17, 1] + ary[index17, 2];
-                ary[index17, 1] *= 2;
-                ary[index17, 2] = ary[index17, 3];
-                ary[index17, 3] = 0;
+                mergePoints += rows[row, 1] + rows[row, 2];
+                rows[row, 1] *= 2;
+                rows[row, 2] = rows[row, 3];
+                rows[row, 3] = 0;
               }
-              if (ary[index17, 2] != 0 && ary[index17, 2] == ary[index17, 3])
+              if (rows[row, 2] != 0 && rows[row, 2] == rows[row, 3])
               {
-                num1 += ary[index17, 2] + ary[index17, 3];
-                ary[index17, 2] *= 2;
-                ary[index17, 3] = 0;
+                mergePoints += rows[row, 2] + rows[row, 3];
+                rows[row, 2] *= 2;
+                rows[row, 3] = 0;
               }
             }
-            int[,] numArray = dir.x > 0 ? Z048GameLogic.ReverseArrX(ary) : ary;
-            for (int index18 = 0; index18 < 4; ++index18)
+            int[,] result = dir.x > 0 ? Z048GameLogic.ReverseArrX(rows) : rows;
+            for (int row = 0; row < 4; ++row)
             {
-              for (int index19 = 0; index19 < 4; ++index19)
-                state[index18, index19] = numArray[index18, index19];
+              for (int column = 0; column < 4; ++column)
+                state[row, column] = result[row, column];
             }
           }
           return state;
