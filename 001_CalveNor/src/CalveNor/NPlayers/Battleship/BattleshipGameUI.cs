@@ -109,20 +109,20 @@ namespace CalveNor.NPlayers.Battleship
 			}
 		}
 
+		// In 1v1, P1 ship indices past the first container's count continue in the second
+		// container, e.g. with 5 ships there, index 6 is entry 1 of container 1.
+		private UnityEngine.UI.Image Ship1v1(Player player, int shipIndex)
+		{
+			if (player == Player.Blue && shipIndex >= _1v1uiShipsContainer[0].uiShips.Count)
+				return _1v1uiShipsContainer[1].uiShips[shipIndex - _1v1uiShipsContainer[0].uiShips.Count];
+			return _1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex];
+		}
+
 		public void SetShipEnabled(Player player, int shipIndex, bool enabled)
 		{
 			if (ControllerBattleship.Settings.Players < 3)
 			{
-				// In 1v1, P1 ship indices past the first container's count continue in the second
-				// container, e.g. with 5 ships there, index 6 is entry 1 of container 1.
-				if (player == Player.Blue && shipIndex >= _1v1uiShipsContainer[0].uiShips.Count)
-				{
-					_1v1uiShipsContainer[1].uiShips[shipIndex - _1v1uiShipsContainer[0].uiShips.Count].SetShipEnabled(enabled);
-				}
-				else
-				{
-					_1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex].SetShipEnabled(enabled);
-				}
+				Ship1v1(player, shipIndex).SetShipEnabled(enabled);
 				return;
 			}
 			_playerPanels[(int)player].GetComponent<UIGameplayPlayerContainer>().uiShips[shipIndex].SetShipEnabled(enabled);
@@ -132,14 +132,7 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			if (ControllerBattleship.Settings.Players < 3)
 			{
-				if (player == Player.Blue && shipIndex >= _1v1uiShipsContainer[0].uiShips.Count)
-				{
-					_1v1uiShipsContainer[1].uiShips[shipIndex - _1v1uiShipsContainer[0].uiShips.Count].SetColor(color);
-				}
-				else
-				{
-					_1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex].SetColor(color);
-				}
+				Ship1v1(player, shipIndex).SetColor(color);
 				return;
 			}
 			_playerPanels[(int)player].GetComponent<UIGameplayPlayerContainer>().uiShips[shipIndex].SetColor(color);
@@ -158,14 +151,7 @@ namespace CalveNor.NPlayers.Battleship
 		{
 			if (ControllerBattleship.Settings.Players < 3)
 			{
-				if (player == Player.Blue && shipIndex >= _1v1uiShipsContainer[0].uiShips.Count)
-				{
-					_1v1uiShipsContainer[1].uiShips[shipIndex - _1v1uiShipsContainer[0].uiShips.Count].PlaySinkEffect();
-				}
-				else
-				{
-					_1v1uiShipsContainer.First(p => p.player == player).uiShips[shipIndex].PlaySinkEffect();
-				}
+				Ship1v1(player, shipIndex).PlaySinkEffect();
 				return;
 			}
 			_playerPanels[(int)player].GetComponent<UIGameplayPlayerContainer>().uiShips[shipIndex].PlaySinkEffect();
