@@ -66,8 +66,7 @@ public class SpriteMotionBlur : MonoBehaviour
     
         // The container keeps a unit scale whether the trail is drawn above or behind, so the
         // samples match the sprite size.
-        if (disegnaSopra) spriteContainer.transform.localScale = Vector3.one;
-        else spriteContainer.transform.localScale = Vector3.one;
+        spriteContainer.transform.localScale = Vector3.one;
         
         // Istanzio
         for (int i = 0; i < numeroSamples; i++)

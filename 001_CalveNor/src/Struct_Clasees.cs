@@ -174,31 +174,18 @@ public class Box
 	/// </summary>
 	private void CalcolaCoordinate()
 	{
-		//inizializza i valori se non sono stati inizializzati da asset
-		if(verticeBasso == Vector3.zero && verticeAlto == Vector3.zero)
-		{
-			verticeBasso.x = xMinima;
-			verticeBasso.y = yMinima;
-			verticeBasso.z = zMinima;
+		//aggiorna i vertici con i parametri delle coordinate della classe Box
+		//x | coordinate sull'asse X
+		verticeBasso.x = xMinima;
+		verticeAlto.x = xMassima;
 
-			verticeAlto.x = xMassima;
-			verticeAlto.y = yMassima;
-			verticeAlto.z = zMassima;
-		}
-		else//aggiorna i vertici con i parametri delle coordinate della classe Box
-		{
-			//x | coordinate sull'asse X
-			verticeBasso.x = xMinima;
-			verticeAlto.x = xMassima;
+		//y | coordinate sull'asse Y
+		verticeBasso.y = yMinima;
+		verticeAlto.y = yMassima;
 
-			//y | coordinate sull'asse Y
-			verticeBasso.y = yMinima;
-			verticeAlto.y = yMassima;
-
-			//z | coordinate sull'asse Z
-			verticeBasso.z = zMinima;
-			verticeAlto.z = zMassima;
-		}
+		//z | coordinate sull'asse Z
+		verticeBasso.z = zMinima;
+		verticeAlto.z = zMassima;
 	}
 
 	/// <summary>
