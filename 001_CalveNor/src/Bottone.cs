@@ -209,8 +209,8 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
     }
 
     /// <summary>
-    /// Clears premuto but fires nothing itself; Update sees premuto false with touchable.isTouching
-    /// and then decides between tap and long press.
+    /// Clears premuto but fires nothing itself; Update sees premuto false while touching (in the UI,
+    /// hasTapped set) and then decides between tap and long press.
     /// </summary>
     public void OnPointerUp() {
         if (this.attivo && this.interactable) {
@@ -285,69 +285,70 @@ public partial class Bottone : MonoBehaviour, IPointerDownHandler, IBeginDragHan
 
     // update degli stati
     private void Update() {
-        if (touchable != null) {
-            // OnPress is called on every frame while the touch is held and premuto is true, so the
-            // press scale effect is reapplied each frame.
-            if (this.premuto && touchable.isHolding) {
-                if (hasPressed)
-                        this.OnPress();
-            } else if (!this.premuto && touchable.isTouching) { //quando mi sono alzato dal bottone, o sono uscito dalla grafica di esso
-                if (hasTapped) { //se non è premuto ma è touchable mentre hopremuto allora sto sollevando il dito e ho fatto un tap
-                    // When an onLongPress callback exists and the hold passed the threshold,
-                    // OnLongPress runs on release, before the tap check.
-                    if(hasLongPressed && this.HasLongPress())
-                        this.OnLongPress();
+        // In the UI, with no Touchable, the pointer events alone tell the hold (premuto) and the release (hasTapped).
+        bool isHolding = touchable != null ? touchable.isHolding : this.premuto;
+        bool isTouching = touchable == null || touchable.isTouching;
+        // OnPress is called on every frame while the touch is held and premuto is true, so the
+        // press scale effect is reapplied each frame.
+        if (this.premuto && isHolding) {
+            if (hasPressed)
+                    this.OnPress();
+        } else if (!this.premuto && isTouching) { //quando mi sono alzato dal bottone, o sono uscito dalla grafica di esso
+            if (hasTapped) { //se non è premuto ma è touchable mentre hopremuto allora sto sollevando il dito e ho fatto un tap
+                // When an onLongPress callback exists and the hold passed the threshold,
+                // OnLongPress runs on release, before the tap check.
+                if(hasLongPressed && this.HasLongPress())
+                    this.OnLongPress();
 
-                    // hasLongPressed is set by the block below once the touch has been held with
-                    // premuto true for at least sogliaLongPress, so such a press suppresses OnTap.
-                    if (!hasLongPressed) { 
-                        this.OnTap(); //tolgo la possibilità di OnTap se vado nel longpress
-                    }
-                    // All three flags are reset together, so the next press starts with no tap or
-                    // long press pending.
-                    hasLongPressed = false; //tolgo l'abilitazione al longpress
-                    this.hasTapped = false; //tolgo hasTap visto che mi sono rialzato
-                    this.hasPressed = false; //disabilito il primo click iniziale perchè mi sono rialzato
+                // hasLongPressed is set by the block below once the touch has been held with
+                // premuto true for at least sogliaLongPress, so such a press suppresses OnTap.
+                if (!hasLongPressed) { 
+                    this.OnTap(); //tolgo la possibilità di OnTap se vado nel longpress
+                }
+                // All three flags are reset together, so the next press starts with no tap or
+                // long press pending.
+                hasLongPressed = false; //tolgo l'abilitazione al longpress
+                this.hasTapped = false; //tolgo hasTap visto che mi sono rialzato
+                this.hasPressed = false; //disabilito il primo click iniziale perchè mi sono rialzato
 
-                } else if(hasExit) {  //questo serve se trascino verso un altro bottone che usano il Touchable (ad esempio ImageTweened e non Bottone)
-                    this.premuto = false;   //reset dopo il pointerExit
+            } else if(hasExit) {  //questo serve se trascino verso un altro bottone che usano il Touchable (ad esempio ImageTweened e non Bottone)
+                this.premuto = false;   //reset dopo il pointerExit
 
-                    // Passed as the completion callback of each element's cancel effect, so
-                    // hasExit drops only after the reset animation has been applied.
-                    void cb(){
-                        this.hasExit = false;
-                    }
+                // Passed as the completion callback of each element's cancel effect, so
+                // hasExit drops only after the reset animation has been applied.
+                void cb(){
+                    this.hasExit = false;
+                }
 
-                    foreach (Elemento elemento in elementi) {
-                        switch (TipoAnimazione.Cancella) { //reset dopo il pointerExit
-                            case TipoAnimazione.Premi:
-                                elemento.scala.onPress.ApplicaEffetto(elemento.scala, cb);
-                                break;
-                            case TipoAnimazione.Rilascia:
-                                elemento.scala.onRelease.ApplicaEffetto(elemento.scala, cb);
-                                break;
-                            case TipoAnimazione.Cancella:
-                                elemento.scala.onCancel.ApplicaEffetto(elemento.scala, cb);
-                                break;
-                            case TipoAnimazione.Attiva:
-                                elemento.scala.onActivate.ApplicaEffetto(elemento.scala, cb);
-                                break;
-                            case TipoAnimazione.Disattiva:
-                                elemento.scala.onDeactivate.ApplicaEffetto(elemento.scala, cb);
-                                break;
-                        }
+                foreach (Elemento elemento in elementi) {
+                    switch (TipoAnimazione.Cancella) { //reset dopo il pointerExit
+                        case TipoAnimazione.Premi:
+                            elemento.scala.onPress.ApplicaEffetto(elemento.scala, cb);
+                            break;
+                        case TipoAnimazione.Rilascia:
+                            elemento.scala.onRelease.ApplicaEffetto(elemento.scala, cb);
+                            break;
+                        case TipoAnimazione.Cancella:
+                            elemento.scala.onCancel.ApplicaEffetto(elemento.scala, cb);
+                            break;
+                        case TipoAnimazione.Attiva:
+                            elemento.scala.onActivate.ApplicaEffetto(elemento.scala, cb);
+                            break;
+                        case TipoAnimazione.Disattiva:
+                            elemento.scala.onDeactivate.ApplicaEffetto(elemento.scala, cb);
+                            break;
                     }
                 }
             }
+        }
 
-            // Checked after the release branch, so a release and a new hold seen in the same frame
-            // already time the new hold toward a long press.
-            if (this.touchable.isHolding) {
-                if (this.premuto && this.HasLongPress()) {
-                    this.timerPremuto += Time.deltaTime;
-                    if (this.timerPremuto >= this.sogliaLongPress)
-                        hasLongPressed = true;
-                }
+        // Checked after the release branch, so a release and a new hold seen in the same frame
+        // already time the new hold toward a long press.
+        if (isHolding) {
+            if (this.premuto && this.HasLongPress()) {
+                this.timerPremuto += Time.deltaTime;
+                if (this.timerPremuto >= this.sogliaLongPress)
+                    hasLongPressed = true;
             }
         }
     }

@@ -91,8 +91,8 @@ public class MusicManager : SingletonIstanziabile<MusicManager>
     ResourceRequest richiestaCaricamentoRisorsa;
     /// <summary>
     /// Guard shared by Play, Pausa, Riprendi and CambiaTraccia: while true, any further call is
-    /// logged and ignored. Each coroutine must clear it when it ends, or every later action stays
-    /// blocked.
+    /// logged and ignored. Each coroutine must clear it when its action is done (Play's once the
+    /// track plays), or every later action stays blocked.
     /// </summary>
     [ReadOnly] public bool isAzioneInCorso;
 
@@ -279,6 +279,8 @@ public class MusicManager : SingletonIstanziabile<MusicManager>
         // Metto il volume
 
         audioSource.Play();
+        // The track is playing: the action is done, as a looping track never reaches its end.
+        SetIsPlaying(true);
         // The source starts playing before the volume is set to 0, so a fade-in begins from
         // silence only from the next frame on.
         if (durataFadeIn > 0) audioSource.volume = 0;

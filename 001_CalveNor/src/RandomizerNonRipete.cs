@@ -80,13 +80,12 @@ public class RandomizerNonRipete
         //aggiorna
         numeroEstrazioniEffettuate++;
 
-        // Checked before marking, so the draw that completes a round clears the marks and is then
-        // marked itself as the first of the new round.
-        ControllaSeTuttiEstratti();
-
         ultimoNumeroEstratto = indiceDaSegnare;
 
         listaNumeriEstratti[ultimoNumeroEstratto] = true;
+
+        // Checked after marking, so the draw that completes a round clears all the marks.
+        ControllaSeTuttiEstratti();
     }
 
     public int Estrai()
@@ -96,15 +95,16 @@ public class RandomizerNonRipete
         {
             // The int overload of Random.Range excludes the upper bound, hence the +1.
             ultimoNumeroEstratto = UnityEngine.Random.Range(minimo, massimo + 1);//+1 perchè il Range max non è compreso nel range ma è esclusivo
-
-            //aggiorna
-            numeroEstrazioniEffettuate++;
-
-            ControllaSeTuttiEstratti();
         }
         while (listaNumeriEstratti[ultimoNumeroEstratto - minimo]);
 
         listaNumeriEstratti[ultimoNumeroEstratto - minimo] = true;
+
+        // Only the value drawn counts, not the attempts that met one already drawn.
+        //aggiorna
+        numeroEstrazioniEffettuate++;
+
+        ControllaSeTuttiEstratti();
 
         return ultimoNumeroEstratto;
     }   
@@ -119,9 +119,9 @@ public class RandomizerNonRipete
         //Se numeroEstrazioniEffettuate == lunghezzaArray ha estratto tutti i numeri
         if (numeroEstrazioniEffettuate >= lunghezzaArray)
         {
-            haEstrattoTuttiAlmenoUnaVolta = true;
-
             ResettaNumeriEstratti();
+
+            haEstrattoTuttiAlmenoUnaVolta = true;
         }
     }
 

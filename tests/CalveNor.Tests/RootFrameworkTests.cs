@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using CalveNor.SyviRex;
 using Lorraria;
 using UnityEngine;
@@ -53,6 +54,26 @@ namespace CalveNor.Tests
 			HostInput.Tap(go);
 
 			Assert.Equal(0, taps);
+		}
+
+		[Fact]
+		public void ATapOnABottoneInTheUiWithNoTouchableReachesItsCallback()
+		{
+			GameObject go = new GameObject("Bottone", typeof(RectTransform));
+			Bottone bottone = go.AddComponent<Bottone>();
+			bottone.elementi = new System.Collections.Generic.List<Bottone.Elemento>();
+			bottone.callback.onTap.evento = new UnityEngine.Events.UnityEvent();
+			bottone.SetDisabledDirectly(false, false);
+			bottone.AttivaInterazione();
+			bottone.sogliaLongPress = 0.5f;
+			int taps = 0;
+			bottone.callback.onTap.AddRuntimeListener(() => taps++);
+			PlayerLoop.Frame();
+
+			HostInput.Tap(go);
+			PlayerLoop.Frame();
+
+			Assert.Equal(1, taps);
 		}
 
 		static Touchable TouchableBox(out GameObject go)
@@ -258,6 +279,38 @@ namespace CalveNor.Tests
 			Assert.Null(UnityEngine.Object.FindObjectOfType<Toast.VistaToast>());
 			Assert.True(toast.Show());
 			Assert.Equal(2, toast.GetNumShows());
+		}
+
+		[Fact]
+		public void ALoopingTrackPlayingCanBePaused()
+		{
+			Resources.AddAsset("Musica/Loop", () => AudioClip.Create("Loop", 44100, 1, 44100, false));
+			MusicManager music = new GameObject("Musica").AddComponent<MusicManager>();
+			music.audioSource = music.GetComponent<AudioSource>();
+			music.audioSource.loop = true;
+			PlayerLoop.Frame();
+
+			music.Play("Musica/Loop");
+			PlayerLoop.Run(1f);
+			music.Pausa();
+			PlayerLoop.Run(0.5f);
+
+			Assert.True(music.isPaused);
+		}
+
+		[Fact]
+		public void ARandomizerDrawsEveryValueOnceARoundThenStartsAnother()
+		{
+			UnityEngine.Random.InitState(7);
+			RandomizerNonRipete randomizer = new RandomizerNonRipete();
+			randomizer.AggiornaLimiti(3, 7);
+
+			for (int round = 0; round < 4; round++)
+			{
+				int[] drawn = Enumerable.Range(0, 5).Select(_ => randomizer.Estrai()).OrderBy(v => v).ToArray();
+				Assert.Equal(new[] { 3, 4, 5, 6, 7 }, drawn);
+				Assert.True(randomizer.HaEstrattoTuttiAlmenoUnaVolta());
+			}
 		}
 
 #pragma warning disable CS0618
