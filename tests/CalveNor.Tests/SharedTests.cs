@@ -144,6 +144,35 @@ namespace CalveNor.Tests
 			Assert.Equal(2f, blue.transform.localScale.x, 3);
 		}
 
+		[Fact]
+		public void ATurnShownAgainBeforeItsAutoHideStaysItsFullTime()
+		{
+			GameTurnView red = null;
+			GameTurnManager turns = null;
+			PlayerLoop.Build(() =>
+			{
+				red = TurnView("RedTurn");
+				Set(red, "_hideTurnMessage", true);
+				Set(red, "_hideTurnMessageAfterSeconds", 1f);
+				turns = new GameObject("Turns").AddComponent<GameTurnManager>();
+				Set(turns, "_playerTurnObjects", new SerializableDictionary<Player, GameTurnView> { [Player.Red] = red });
+			});
+			PlayerLoop.Frame();
+
+			turns.ChangeTurn(Player.Red);
+			PlayerLoop.Run(0.7f);
+			turns.ChangeTurn(Player.Red);
+			PlayerLoop.Run(0.25f);
+			float shown = red.transform.localScale.x;
+			// The first show's hide was due a second after it, 0.3 s after this show.
+			PlayerLoop.Run(0.35f);
+			Assert.Equal(shown, red.transform.localScale.x, 3);
+
+			// A second after it was shown again, its own hide halves the banner.
+			PlayerLoop.Run(0.8f);
+			Assert.Equal(shown / 2, red.transform.localScale.x, 3);
+		}
+
 		enum Step { Start, Load, Ready, Failed }
 
 		[Fact]

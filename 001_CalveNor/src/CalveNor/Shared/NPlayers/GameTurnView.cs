@@ -26,8 +26,8 @@ namespace CalveNor.Shared.NPlayers
 
         public void Show()
         {
-            // A pending auto-hide from an earlier Show is cancelled only once it has already
-            // flagged hiding.
+            // A pending auto-hide from an earlier Show is cancelled, so it cannot hide this banner
+            // early.
             if (_isHiding)
                 StopAllCoroutines();
 
@@ -41,16 +41,19 @@ namespace CalveNor.Shared.NPlayers
 
         public void Hide()
         {
+            // A pending auto-hide has nothing left to hide.
+            if (_isHiding)
+                StopAllCoroutines();
             _turnAnimation.Scompari(false);
             _isHiding = false;
         }
 
         private IEnumerator HideRoutine()
         {
+            // The flag stays set while the hide is pending, and Hide clears it.
+            _isHiding = true;
             yield return new WaitForSeconds(_hideTurnMessageAfterSeconds);
 
-            // The flag is set before Hide runs, and Hide then clears it again.
-            _isHiding = true;
             Hide();
         }
     }
