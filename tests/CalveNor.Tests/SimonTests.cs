@@ -81,6 +81,21 @@ namespace CalveNor.Tests
 			Assert.Equal("3", GamesFromMenu.Text("Main/Game/UI/GameOverWithScore/Score"));
 		}
 
+
+		[Fact]
+		public void ADayBestPassedInPlayShowsInTheDayRowBesideTheWiderBests()
+		{
+			PlayerPrefs.SetString("highscores_simon_Medium", "{\"today\":1,\"thisWeek\":100,\"allTime\":200,\"day\":\"" + System.DateTime.Now.Date.ToString("s") + "\"}");
+			Object.Destroy(game);
+			Load(GamesFromMenu.Start("simon"));
+			for (int round = 1; round <= 2; round++)
+				Repeat(Watch());
+			PlayerLoop.Run(1f);
+
+			Assert.True(GamesFromMenu.Find("Main/Game/UI/TopBar/Score/HighScores/Today").activeSelf);
+			Assert.Equal("2 pts", GamesFromMenu.Text("Main/Game/UI/TopBar/Score/HighScores/Today/Text"));
+		}
+
 		[Fact]
 		public void ACorrectRoundReplaysTheSameStepsWithOneMore()
 		{

@@ -162,7 +162,7 @@ namespace CalveNor.OfflineGames.Game
             if (!scoreHasChanged)
             {
                 newHighAnimationInst.SetActive(false);
-                if (period == Period.Today)
+                if (period == Period.AllTime)
                 {
                     highScoreAllTimeText.text = ScoreToString(highScore);
                     highScoreTodayText.transform.parent.gameObject.SetActive(false);
