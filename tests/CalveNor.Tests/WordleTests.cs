@@ -75,6 +75,23 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
+		public void AKeyFoundInPlaceKeepsItsColourWhenARestoredLaterRowHasItElsewhere()
+		{
+			State.word = "CRANE";
+			Type("SLATE");
+			Type("BEACH");
+			wordle.OnAboutToExit();
+			Object.Destroy(game);
+			PlayerLoop.Frame();
+
+			GameObject again = Object.Instantiate(Resources.Load<GameObject>("Games/wordle"));
+			PlayerLoop.Run(3f);
+
+			Assert.Equal(Style.PartiallyCorrect, again.transform.Find("Rows/Row1/Tile1").GetComponent<Image>().color);
+			Assert.Equal(Style.Correct, again.transform.Find("Keyboard/E").GetComponent<Image>().color);
+		}
+
+		[Fact]
 		public void AnUnknownWordIsRefused()
 		{
 			State.word = "CRANE";

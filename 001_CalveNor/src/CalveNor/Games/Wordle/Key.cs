@@ -26,9 +26,8 @@ namespace CalveNor.Games.Wordle
         public void ReapplyState() => SetState(State);
 
         /// <summary>
-        /// The fill follows the state passed in, but State is only replaced when the new state is
-        /// not worse than the one already held. A key already marked Correct therefore stays
-        /// Correct.
+        /// State and fill are only replaced when the new state is not worse than the one already
+        /// held. A key already marked Correct therefore stays Correct.
         /// </summary>
         public void SetState(LetterState state, bool isDefault = false)
         {
@@ -39,6 +38,9 @@ namespace CalveNor.Games.Wordle
                 startTextColor = text.color;
                 startStateSaved = true;
             }
+
+            if (State.IsBetterThan(state))
+                return;
 
             if (state == LetterState.Correct)
             {
@@ -55,9 +57,6 @@ namespace CalveNor.Games.Wordle
                 fill.color = Style.Incorrect;
                 textColor = Color.white;
             }
-
-            if (State.IsBetterThan(state))
-                return;
 
             this.State = state;
             // A default state is stored without counting as a real hint.
