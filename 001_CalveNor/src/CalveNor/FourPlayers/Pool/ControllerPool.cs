@@ -209,9 +209,8 @@ public partial class ControllerPool : LevelController
 				// slots ahead, not the next slot.
 				bool opponentThreeAhead = numberOfMoves != 0 && cpuCount > 0 && (playerModeFor3 || playerModeFor4);
 				var player = playersList[(int)currentPlayerTurn];
-				// With opponentThreeAhead set, currentPlayerTurn + 3 indexes playersList directly, so
-				// the list needs at least currentPlayerTurn + 4 entries.
-				var opponent = playersList[opponentThreeAhead ? (int)(currentPlayerTurn + 3) : NextIndex(numberOfPlayers, (int)currentPlayerTurn)];
+				// Three slots ahead goes round the table as the next slot does.
+				var opponent = playersList[opponentThreeAhead ? (int)(currentPlayerTurn + 3) % numberOfPlayers : NextIndex(numberOfPlayers, (int)currentPlayerTurn)];
 				if (!opponentThreeAhead)
 				{
 					player.isCurrentPlayer = false;
@@ -259,7 +258,7 @@ public partial class ControllerPool : LevelController
 				{
 					// With CPUs in 3 and 4 player games, the slot three ahead of the new turn is
 					// also cleared.
-					playersList[(int)(currentPlayerTurn + 3)].isCurrentPlayer = false;
+					playersList[(int)(currentPlayerTurn + 3) % numberOfPlayers].isCurrentPlayer = false;
 				}
 				pocketOutcome.text = "";
 				// The next move starts right away, as a CPU shot or as the human input state.

@@ -152,20 +152,13 @@ namespace CalveNor.Games.WaterSort
                 }
                 if (tu.Item1 == -1)
                 {
-                    try
-                    {
-                        visitedAlready2.Add(hash);
-                    }
-                    catch
-                    {
-                        needsAbort = true;
-                        return;
-                    }
+                    // Solve marks the hash as on the path itself (a mark made here first would read as
+                    // a cycle), and caches a solved result, which this one replaces.
                     // The found depth is one pour deeper than the child state; the first move of
                     // the path comes from sps, or is this pour when sps is the root.
                     SolutionInf ans = Solve(hash);
                     ans.solutionMinDepth += 1;
-                    visitedAlready.Add(hash, new SolutionInf(ans.solutionMinDepth));
+                    visitedAlready[hash] = new SolutionInf(ans.solutionMinDepth);
                     if (sps.from == -1)
                     {
                         ans.bestFirstMoveFrom = (sbyte)x;

@@ -12,7 +12,7 @@ namespace CalveNor.Shared.Ads.Applovin
     {
         internal static Dictionary<string, string> adUnitsByPlacement;
 
-        public bool showing { get; }
+        public bool showing => state == State.Shown;
 
         /// <summary>
         /// A display failure resets the state to None so a new load is allowed, and records the

@@ -61,11 +61,11 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Controllers
 				stackRedoneParticle.Stop();
 			}
 			stackTile.stacking = false;
+			// The tile is put back before positions and accessibility are updated, so the coverage
+			// check sees the tile in its restored layer.
+			stackTile.PutBack(entry.stackLayerIndex);
 			stackTile.level.UpdateTilePositions();
 			stackTile.level.UpdateAllTilesIsAccessible();
-			// Positions and accessibility are updated before the tile is put back, so the final
-			// coverage check sees the tile in its restored layer.
-			stackTile.PutBack(entry.stackLayerIndex);
 			this.TriggerStackRemoved(stackTile);
 			// An entry at layer 0 has no layer below it to reset.
 			if (entry.layerIndex > 0)
