@@ -208,20 +208,18 @@ public class JoystickMobile : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     void ApplicaDeadzone()
     {
-        float lunghezza = manopola.anchoredPosition.magnitude;
+        // The knob's offset as a share of its reach, as the 0-1 deadzone is.
+        float lunghezza = manopola.anchoredPosition.magnitude / distanzaMassima;
         if (lunghezza > deadzone && lunghezza < 2)
         {
-            if (!isInDeadzone)
-            {
-                isInDeadzone = true;
-                // hasDragged is set only on the transition into this state. It stays true until
-                // CancellaTocco clears it.
-                hasDragged = true;
-            }
+            isInDeadzone = false;
+            // hasDragged is set once the knob leaves the deadzone. It stays true until
+            // CancellaTocco clears it.
+            hasDragged = true;
         }
         else
         {
-            isInDeadzone = false;
+            isInDeadzone = true;
         }
     }
 
@@ -238,7 +236,7 @@ public class JoystickMobile : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             // se non c'è uso la normale formula
             forzaLampeggiante = manopola.anchoredPosition.magnitude / distanzaMassima;
         }
-        manopola.anchoredPosition = new Vector2(Mathf.Cos(CalcolaDirezione().x) * forzaLampeggiante * distanzaMassima, Mathf.Sin(CalcolaDirezione().y) * forzaLampeggiante * distanzaMassima);
+        manopola.anchoredPosition = CalcolaDirezione().normalized * forzaLampeggiante * distanzaMassima;
     }
 
     Vector2 CalcolaDirezione()

@@ -156,6 +156,8 @@ public class MusicManager : SingletonIstanziabile<MusicManager>
     public void Stop(float durataFadeOut = 0, bool chiamaGarbageCollector = false, Action callbackCompletata = null)
     {
         FermaCoroutineMultimedia();
+        // An action stopped halfway can no longer clear its guard.
+        isAzioneInCorso = false;
 
         coroutineMultimedia = StartCoroutine(StopCoroutine(durataFadeOut, chiamaGarbageCollector, callbackCompletata));
     }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CalveNor.NPlayers.Hearts;
 using CalveNor.NPlayers.Hearts.Core;
+using CalveNor.NPlayers.Hearts.Placements;
 using CalveNor.Shared.NPlayers;
 using TMPro;
 using UnityEngine;
@@ -146,12 +147,15 @@ namespace CalveNor.Tests
 			Assert.Equal(13, user.Hand.Count);
 		}
 
-		// The user's turns played by taps on the first card the rules allow, until the round's points are counted.
+		// The user's turns played by taps on the first card the rules allow, until the round's points are counted; each card
+		// played, the computers' too, goes into the trick once.
 		static void PlayTheRoundByTaps(HeartsShared table)
 		{
 			HsPlayerState user = table.Game.Player(HsPlayerId.South);
 			for (int i = 0; i < 200 && table.GameState != GameState.RoundPointsAnimation; i++)
 			{
+				List<HsCardId> trick = table.GetComponentInChildren<HeartsTrickPlacement>().Cards;
+				Assert.Equal(trick.Distinct().Count(), trick.Count);
 				if (table.GameState == GameState.SelectingCardToLead)
 				{
 					HsCardId card = user.Hand.First(c => table.Game.CanPlay(user, c));

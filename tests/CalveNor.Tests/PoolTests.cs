@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using CalveNor.FourPlayers.Pool;
 using CalveNor.Shared.NPlayers;
 using UnityEngine;
@@ -70,6 +71,18 @@ namespace CalveNor.Tests
 			Assert.Equal((Player)0, c.currentPlayerTurn);
 			Assert.Equal(1f, Shell.Find(Shell.Game + "UI/TurnRed").GetComponent<CanvasGroup>().alpha);
 			Assert.IsType<BilliardGameController.InputEvent>(c.fsm.currentState);
+		}
+
+		[Fact]
+		public void EachShotReportsOnlyTheFirstBallTheCueBallStrikes()
+		{
+			Start(false);
+			List<string> firstHits = new List<string>();
+			game.GetComponentInChildren<BilliardWhite>().OnFirstBilliardHit += billiard => firstHits.Add(billiard.name);
+			Shoot(new Vector3(-1f, -2f), new Vector3(-0.5f, -3f));
+			Assert.Equal(new[] { "Red0" }, firstHits);
+			Shoot(new Vector3(0f, -3f), new Vector3(0f, -4f));
+			Assert.Equal(new[] { "Red0", "Black" }, firstHits);
 		}
 
 		[Fact]

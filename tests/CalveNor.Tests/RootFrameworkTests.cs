@@ -282,7 +282,7 @@ namespace CalveNor.Tests
 		}
 
 		[Fact]
-		public void ALoopingTrackPlayingCanBePaused()
+		public void ALoopingTrackPlayingCanBePausedAndAfterAStopDuringAFadeResumed()
 		{
 			Resources.AddAsset("Musica/Loop", () => AudioClip.Create("Loop", 44100, 1, 44100, false));
 			MusicManager music = new GameObject("Musica").AddComponent<MusicManager>();
@@ -296,6 +296,16 @@ namespace CalveNor.Tests
 			PlayerLoop.Run(0.5f);
 
 			Assert.True(music.isPaused);
+
+			music.Riprendi();
+			PlayerLoop.Run(0.5f);
+			music.Pausa(2f);
+			PlayerLoop.Run(0.5f);
+			music.Stop();
+			PlayerLoop.Run(0.5f);
+			music.Riprendi();
+			PlayerLoop.Run(0.5f);
+			Assert.True(music.audioSource.isPlaying);
 		}
 
 		[Fact]

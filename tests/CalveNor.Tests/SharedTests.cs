@@ -90,8 +90,9 @@ namespace CalveNor.Tests
 			view.difficulty = Difficulty.Hard;
 
 			view.InitializeGame();
-			controller.IncreasePlayerScore(Player.Red, 1L, false);
-			controller.IncreasePlayerScore(Player.Blue, 1L, false);
+			Assert.True(controller.IncreasePlayerScore(Player.Red, 1L, false));
+			Assert.True(controller.UpdatePlayerScore(Player.Blue, 1L, false));
+			Assert.False(controller.UpdatePlayerScore(Player.Blue, 1L, false));
 			controller.IncreasePlayerScore(Player.Red, 1L);
 			PlayerLoop.Run(1f);
 

@@ -17,8 +17,7 @@ public class BilliardWhite : Billiard
 	private float _velocityThreshold;
 
 	/// <summary>
-	/// This is overwritten on every collision, so after a shot it holds the most recent ball
-	/// struck, not the first.
+	/// The first ball struck since ResetFirstHit, which each shot calls.
 	/// </summary>
 	private Billiard _firstBilliardHit;
 
@@ -43,6 +42,8 @@ public class BilliardWhite : Billiard
 
 	private void OnCollisionEnter2D(Collision2D collision)
 	{
+		if (_firstBilliardHit != null)
+			return;
 		_firstBilliardHit = collision.collider.GetComponent<Billiard>();
 		// Collisions with cushions or other non-Billiard colliders are ignored.
 		if (!(_firstBilliardHit == null))

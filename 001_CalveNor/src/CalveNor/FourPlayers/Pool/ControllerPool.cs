@@ -386,9 +386,8 @@ public partial class ControllerPool : LevelController
 
 	private void BilliardBlackLostGame()
 	{
-		// The opponent is chosen modulo 2, so it is always player 0 or 1 whatever the player
-		// count.
-		var player = playersList[((int)currentPlayerTurn + 1) % 2];
+		// The win goes to the next player round the table.
+		var player = playersList[NextIndex(numberOfPlayers, (int)currentPlayerTurn)];
 		hasEnded = true;
 		endGameManager.CompleteLevel(player);
 	}
@@ -507,6 +506,7 @@ public partial class ControllerPool : LevelController
 		Rigidbody2D body = billiardWhite.GetComponent<Rigidbody2D>();
 		body.linearVelocity = Vector2.zero;
 		body.angularVelocity = 0f;
+		billiardWhiteControl.ResetFirstHit();
 		// The cue ball is reparented under the current pocket during the shot.
 		billiardWhite.transform.parent = currentPocket.transform;
 		body.AddForce(direction * force);

@@ -158,7 +158,6 @@ namespace CalveNor.Games.WaterSort
                     // the path comes from sps, or is this pour when sps is the root.
                     SolutionInf ans = Solve(hash);
                     ans.solutionMinDepth += 1;
-                    visitedAlready[hash] = new SolutionInf(ans.solutionMinDepth);
                     if (sps.from == -1)
                     {
                         ans.bestFirstMoveFrom = (sbyte)x;
@@ -169,6 +168,7 @@ namespace CalveNor.Games.WaterSort
                         ans.bestFirstMoveFrom = sps.from;
                         ans.bestFirstMoveTo = sps.to;
                     }
+                    visitedAlready[hash] = ans;
 
                     return;
                 }

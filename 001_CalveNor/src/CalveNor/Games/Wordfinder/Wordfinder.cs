@@ -530,6 +530,7 @@ namespace CalveNor.Games.Wordfinder
 				var settings = GetSettings();
 				for (int i = 0; i < settings.numHintsToPlaceAtStartOfEachLevel; i++)
 					PlaceARandomHint(hintOnStartInitialDelay + hintOnStartStaggering * i, playHintPop: true, popN: i);
+				puzzleTimer.Reset();
 				TrackLevelStart();
 			}
 

@@ -704,8 +704,7 @@ namespace CalveNor.NPlayers.Hearts
             {
                 var waitTime = DoAiTurn();
                 yield return new WaitForSeconds(waitTime);
-                // Onto GameState.PuttingCardIntoTrick
-                CardManager.PutCardIntoTrick(_game.PremiereCard, this);
+                // Onto GameState.PuttingCardIntoTrick, which puts the card into the trick below.
                 premiereCard = _game.PremiereCard;
             }
 

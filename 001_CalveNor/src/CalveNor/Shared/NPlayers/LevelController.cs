@@ -229,6 +229,7 @@ namespace CalveNor.Shared.NPlayers
 
         private bool UpdatePlayerScoreHelper(Player player, Func<double> updateScore, bool callVictoryCallbackAutomatically, Action<Player> victoryCallback, float victoryScreenDelay, DifficultyCalculationType difficultyCalculationType)
         {
+            var previousScore = GetPlayerScoreAsDouble(player);
             var scoreChange = updateScore();
 
             switch (player)
@@ -272,7 +273,7 @@ namespace CalveNor.Shared.NPlayers
             CalculateDifficulty(difficultyCalculationType);
 
 
-            if (Math.Abs(scoreChange - updateScore()) > 0.0001d)
+            if (Math.Abs(scoreChange - previousScore) > 0.0001d)
                 return true; // Score updated, meaning changed
 
             return false; // No score update: meaning no score change. Might imply that victory callback executed or not

@@ -541,8 +541,8 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 
 		/// <summary>
 		/// Tries to place the piece. Returns false at the first tile that fails, which can leave
-		/// tiles already handled snapped to slots and marked as occupied. Returns true once every
-		/// tile is placed.
+		/// tiles already handled snapped to slots; the slots marked for them are freed. Returns
+		/// true once every tile is placed.
 		/// </summary>
 		public bool EndDrag()
 		{
@@ -550,6 +550,14 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 			wrongTurnReported = false;
 
 			List<Slot> highlightedSlots = new();
+
+			// A tile that can't be placed frees the slots marked for the tiles before it.
+			bool NotPlaced()
+			{
+				foreach (var marked in highlightedSlots)
+					marked.piece = null;
+				return false;
+			}
 
 			foreach (var tile in tiles)
 			{
@@ -716,7 +724,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 						{
 							// Rejects a rotated vertical placement whose found slot is not next to
 							// the closest slot in any direction.
-							return false;
+							return NotPlaced();
 						}
 
 						var back = SlotContainer.GetPositionFromSlotByTile(new Vector2(tile.transform.position.x, tile.transform.position.y), this, tile);
@@ -785,7 +793,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 						(new Vector2(Mathf.Abs(this.closestSlot.row - collider.row), Mathf.Abs(this.closestSlot.column - collider.column)) == new Vector2(1, 0) ||
 						new Vector2(Mathf.Abs(this.closestSlot.row - collider.row), Mathf.Abs(this.closestSlot.column - collider.column)) == new Vector2(0, 1)))
 					{
-						return false;
+						return NotPlaced();
 					}
 
 					if (rotation != Vector2.zero && collider != null)
@@ -795,7 +803,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 						// Mathf.Sign(0) returns 1 in Unity, so both axes use the same 0.7 limit.
 						if (Mathf.Abs(dist.x) > 0.7f || Mathf.Abs(dist.y) > 0.7f * Mathf.Sign(0))
 						{
-							return false;
+							return NotPlaced();
 						}
 					}
 				}
@@ -805,7 +813,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 					// Check if position is occupied
 					if (!collider.IsAvailable() && (collider.piece != this && !(this.closestSlot && this.closestSlot.board != collider.board)))
 					{
-						return false;
+						return NotPlaced();
 					}
 
 					// Check for slot rotation
@@ -814,7 +822,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 						if ((!this.closestSlot || this.closestSlot.board.confused != "D")
 							|| !(this.rotation == Vector2Int.down || this.rotation == Vector2Int.up || this.rotation == Vector2Int.zero))
 						{
-							return false;
+							return NotPlaced();
 						}
 					}
 
@@ -828,7 +836,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 							|| (min == Vector2Int.right && rotation == Vector2Int.down)
 							|| (min == Vector2Int.up && rotation == Vector2Int.right)))
 						{
-							return false;
+							return NotPlaced();
 						}
 					}
 
@@ -890,7 +898,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 						// Check available
 						if (!this.isAvailable)
 						{
-							return false;
+							return NotPlaced();
 						}
 					}
 
@@ -957,7 +965,7 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 					// Play sound
 					AudioController.PlaySound(31, 1);
 
-					return false;
+					return NotPlaced();
 				}
 
 				// Hides the sprite child once the tile has been placed.

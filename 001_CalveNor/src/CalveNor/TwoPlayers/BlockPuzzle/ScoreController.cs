@@ -361,12 +361,12 @@ namespace CalveNor.TwoPlayers.BlockPuzzle
 		{
 			yield return new WaitForSeconds(1);
 
-			// Plays the tier that is still current, then switches to the record settings after a
-			// one-second delay.
+			// After a one-second delay the record settings become current, with their sound and
+			// colour.
+			currentSettings = previousSettings;
 			AudioController.PlaySound(currentSettings.enterStateAudio);
 			backgroundImage.color = currentSettings.backgroundColor;
 			scoreParticle.Play();
-			currentSettings = previousSettings;
 		}
 
 		public void SaveScore()

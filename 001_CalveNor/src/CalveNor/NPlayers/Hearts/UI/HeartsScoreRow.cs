@@ -80,11 +80,12 @@ namespace CalveNor.NPlayers.Hearts.UI
 			_playerNameText.color = (isUser ? _userTextColor : _defaultTextColor);
 			_totalPointsText.color = _pointsColor;
 			// The total starts at the previous total; AnimateRoundToTotal later counts it up to
-			// the new one.
+			// the new one, which is kept here.
 			_displayedTotalPoints = player.PreviousTotalPoints;
 			_targetTotal = game.Meta.TargetScore;
 			_displayedRoundHeartPoints = 0;
 			UpdateTotalDisplayPoints();
+			_displayedTotalPoints = player.Score.Total;
 			// Both point frames go back to a width of 64 and are hidden with their first child,
 			// ready for the next round's reveal.
 			_heartsPointFrame.rectTransform.sizeDelta = new Vector2(64f, _heartsPointFrame.rectTransform.sizeDelta.y);

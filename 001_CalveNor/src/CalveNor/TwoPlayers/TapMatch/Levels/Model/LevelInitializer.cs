@@ -217,6 +217,8 @@ namespace CalveNor.TwoPlayers.TapMatch.Levels.Model
             var random = Level.Random;
             var choice = tilePlacementsToChooseFrom[random.Next(tilePlacementsToChooseFrom.Count)];
 
+            // The candidates counted in the stack only while choosing; Reshuffle adds the placed tile's icon.
+            stackIconNumbers.RemoveRange(stackIconNumbers.Count - candidates.Count, candidates.Count);
             tilesToSolve.Remove(choice.tile);
             return choice.tile;
         }
