@@ -72,7 +72,6 @@ namespace CalveNor.NPlayers.Hearts.UI
 		{
 			PrevTotal = prevTotal;
 			InitContent(game, game.Player(PlayerId), nextRank + 1);
-			_displayedTotalPoints = nextTotal;
 			UI = new RowUi
 			{
 				roundResult = new PointsText(_heartsPointText, "", 0, nextTotal - prevTotal),
