@@ -244,6 +244,8 @@ public class JoystickMobile : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         // Priority order: keyboard input first, then the released state, then the deadzone, and
         // only then the touch direction.
         isPressingTastiera = muoviDaTastiera && (Input.GetAxis("Horizontal") != 0 || Input.GetAxis("Vertical") != 0);
+        // The last input pressed, the keyboard or a touch.
+        if (isPressingTastiera || isPremuto) wasPressingTastiera = isPressingTastiera;
         if (isPressingTastiera)
             return new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
         // If the keyboard was the last input, releasing it gives zero. Otherwise the released knob

@@ -303,14 +303,11 @@ public class MusicManager : SingletonIstanziabile<MusicManager>
                 audioSource.volume = Mathf.Lerp(0, volumeMassimo, audioSource.time / durataFadeIn);
             }
 
-            // Metto il volume e riparto
+            // Metto il volume: the track plays on from where it is
             else if (audioSource.volume != volumeMassimo)
             {
                 UnityEngine.Debug.Log($"s2 {audioSource.volume} {volumeMassimo} {audioSource.isPlaying} {audioSource} {audioSource.isActiveAndEnabled} {audioSource.enabled}");
                 audioSource.volume = volumeMassimo;
-                // Restarts the source every time the volume has to be corrected, and this also
-                // happens when volumeMassimo changes while playing.
-                audioSource.Play();
                 yield return new WaitForEndOfFrame();
             }
 
@@ -375,7 +372,7 @@ public class MusicManager : SingletonIstanziabile<MusicManager>
                 tempo += Time.deltaTime;
             }
 
-            // The faded volume is left as it is; resuming does not restore it.
+            // The faded volume is left as it is; resuming sets it back.
             audioSource.Pause();
             SetIsPaused(true);
         }
@@ -403,8 +400,8 @@ public class MusicManager : SingletonIstanziabile<MusicManager>
     }
     IEnumerator RiprendiCoroutine(float durataFade = 0, Action callbackCompletata = null)
     {
-        // Se non è in pausa ritorno
-        if (!audioSource.isPlaying)
+        // Se non è in pausa ritorno (a paused source doesn't report playing either, so only a stopped one restarts here)
+        if (!audioSource.isPlaying && !isPaused)
         {
             SetIsPaused(false);
             audioSource.volume = 0f;
@@ -420,8 +417,7 @@ public class MusicManager : SingletonIstanziabile<MusicManager>
         // Se c'è fadeOut
         if (durataFade > 0)
         {
-            // The loop below lerps from 0 toward the current value, which is 0, so the volume
-            // stays at 0 all the way through the fade.
+            // The volume rises from 0 to volumeMassimo through the fade.
             audioSource.volume = 0;
             yield return new WaitForEndOfFrame();
 
@@ -429,7 +425,7 @@ public class MusicManager : SingletonIstanziabile<MusicManager>
             while (tempo < durataFade)
             {
                 // Imposto il volume
-                audioSource.volume = Mathf.Lerp(0, audioSource.volume, 1 - tempo / durataFade);
+                audioSource.volume = Mathf.Lerp(0, volumeMassimo, tempo / durataFade);
 
                 // Continua lo stop dopo
                 yield return new WaitForSeconds(Time.deltaTime);
@@ -438,6 +434,8 @@ public class MusicManager : SingletonIstanziabile<MusicManager>
                 tempo += Time.deltaTime;
             }
         }
+        // The volume a fading pause left is set back.
+        audioSource.volume = volumeMassimo;
 
         // Confermo la fine
         callbackCompletata?.Invoke();

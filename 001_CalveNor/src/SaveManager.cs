@@ -140,14 +140,14 @@ public static class SaveManager
         }
     }
 
-    public static bool Esiste(string chiave, bool criptato = true)
+    public static bool Esiste(string chiave, bool criptato = false)
     {
         Inizializza();
 
         return File.Exists(Path.Combine(cartellaSalvataggio, (criptato ? Crypto.Encrypt(chiave) : chiave) + estensione));
     }
 
-    public static bool Cancella(string chiave, bool nomeFileCriptato = true)
+    public static bool Cancella(string chiave, bool nomeFileCriptato = false)
     {
         Inizializza();
 

@@ -284,7 +284,7 @@ namespace CalveNor.Tests
 		[Fact]
 		public void ALoopingTrackPlayingCanBePausedAndAfterAStopDuringAFadeResumed()
 		{
-			Resources.AddAsset("Musica/Loop", () => AudioClip.Create("Loop", 44100, 1, 44100, false));
+			Resources.AddAsset("Musica/Loop", () => AudioClip.Create("Loop", 441000, 1, 44100, false));
 			MusicManager music = new GameObject("Musica").AddComponent<MusicManager>();
 			music.audioSource = music.GetComponent<AudioSource>();
 			music.audioSource.loop = true;
@@ -292,13 +292,27 @@ namespace CalveNor.Tests
 
 			music.Play("Musica/Loop");
 			PlayerLoop.Run(1f);
+			music.ImpostaVolumeMassimo(0.5f);
+			PlayerLoop.Run(0.5f);
+			// A new volume doesn't start the track again.
+			Assert.True(music.audioSource.time > 1.2f);
 			music.Pausa();
 			PlayerLoop.Run(0.5f);
 
 			Assert.True(music.isPaused);
 
-			music.Riprendi();
+			bool resumed = false;
+			music.Riprendi(callbackCompletata: () => resumed = true);
 			PlayerLoop.Run(0.5f);
+			// The paused track goes on where it stopped, at its volume.
+			Assert.True(resumed);
+			Assert.Equal(0.5f, music.audioSource.volume);
+			music.Pausa(0.5f);
+			PlayerLoop.Run(1f);
+			music.Riprendi(0.5f);
+			PlayerLoop.Run(1f);
+			// After a fading pause the fading resume brings the volume back.
+			Assert.Equal(0.5f, music.audioSource.volume);
 			music.Pausa(2f);
 			PlayerLoop.Run(0.5f);
 			music.Stop();
@@ -337,14 +351,16 @@ namespace CalveNor.Tests
 			Assert.Equal(42, letto.punti);
 			string file = File.ReadAllText(Path.Combine(SaveManager.PrendiPercorsoSalvataggio(), "record.sav"));
 			Assert.DoesNotContain("Lorraria", file);
-			Assert.True(SaveManager.Esiste("record", false));
+			Assert.True(SaveManager.Esiste("record"));
 			Assert.Null(SaveManager.Carica<Record>("assente"));
 
 			// Under an encrypted file name the key still finds, reads and deletes it.
 			Assert.NotEqual("opzioni", SaveManager.Salva("opzioni", new Record { nome = "audio" }, nomeFileCriptato: true));
 			Assert.Equal("audio", SaveManager.Carica<Record>("opzioni", nomeFileCriptato: true).nome);
-			Assert.True(SaveManager.Cancella("opzioni"));
-			Assert.False(SaveManager.Esiste("opzioni"));
+			Assert.True(SaveManager.Cancella("opzioni", true));
+			Assert.False(SaveManager.Esiste("opzioni", true));
+			Assert.True(SaveManager.Cancella("record"));
+			Assert.False(SaveManager.Esiste("record"));
 		}
 
 #pragma warning restore CS0618

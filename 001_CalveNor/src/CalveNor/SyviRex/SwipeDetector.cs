@@ -202,16 +202,16 @@ namespace CalveNor.SyviRex {
                 }
             }
             // After sorting, points recorded earlier come first. The filter then cuts everything
-            // after the first gap of more than 150 ms.
+            // before the last gap of more than 150 ms, so an earlier gesture's points go.
             touchPositions.Sort((p1, p2) => p1.time.CompareTo(p2.time));
-            // remove points where the time difference between them and the previous is more than x (we only care about max. x ms after a move)
+            // remove points where the time difference between them and the next is more than x (we only care about max. x ms after a move)
             {
-                int i = 0;
+                int i = touchPositions.Count - 1;
                 DateTime? prev = default;
-                for(; i < touchPositions.Count; i++) {
+                for(; i >= 0; i--) {
                     var t = touchPositions[i].time;
-                    if (i > 0 && t - prev > TimeSpan.FromMilliseconds(150)) {
-                        touchPositions.RemoveRange(i, touchPositions.Count-i);
+                    if (i < touchPositions.Count - 1 && prev - t > TimeSpan.FromMilliseconds(150)) {
+                        touchPositions.RemoveRange(0, i + 1);
                         break;
                     }
                     prev = t;
@@ -291,7 +291,7 @@ namespace CalveNor.SyviRex {
                         swipeDirection.x = 0;
                         swipeDirection.y = swipeDirection.y > 0 ? 1 : -1;
                         if (incThreshDir2.HasValue && swipeDirection == (Vector2) incThreshDir2.Value)
-                            onDiagonalSwipe();
+                            onDiagonalSwipe?.Invoke();
                         
                     }
                     var now = DateTime.Now;

@@ -430,9 +430,9 @@ public partial class ControllerPool : LevelController
 		if ((playerModeFor3 || playerModeFor4) && cpuCount > 0)
 		{
 			int side = (playerModeFor4 ? (int)playerPositionTypeList[(int)currentPlayerTurn] : 0) % 2;
-			// Returns 1 or 2, which is then used as a pocket index minus one.
+			// Returns 1 for the first pocket given (the side's) or 2 for the other.
 			int closerPocket = GetBlueBilliardsCloserToWhiteBilliard(pockets[side].transform.position, pockets[1 - side].transform.position);
-			Vector3 pocketPosition = pockets[closerPocket - 1].transform.position;
+			Vector3 pocketPosition = pockets[closerPocket == 1 ? side : 1 - side].transform.position;
 			Billiard target = billiards.FindAll((Billiard t) => t.billiardType == BilliardType.Blue || t.billiardType == BilliardType.Red).Find((Billiard y) => TrajectoryPreview(BilliardGameController.CalculateInputDirection(y.transform.position, pocketPosition, billiardWhite.transform.position), billiardWhite.transform.position, y, billiardWhite, true).targetPosition.x > 0f);
 			if (target != null)
 			{

@@ -4,8 +4,8 @@ using System.Runtime.CompilerServices;
 namespace CalveNor.Games.WaterSort
 {
     /// <summary>
-    /// Each tube is one uint: slot 0 is the low byte and slot 3 the high byte. A zero byte means no
-    /// block there.
+    /// Each tube is one uint: slot 3 is the low byte, the top layer, and slot 0 the high byte. A zero
+    /// byte means no block there.
     /// </summary>
     public struct State
     {
@@ -129,7 +129,7 @@ namespace CalveNor.Games.WaterSort
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public bool IsFull(int idx)
         {
-            // The tube counts as full whenever the top byte, slot 3, is non-zero.
+            // The tube counts as full whenever the high byte, slot 0, is non-zero.
             return vals[idx] >= (1u << 24);
         }
         
@@ -241,8 +241,8 @@ namespace CalveNor.Games.WaterSort
             //if at least one value is not set ie it's partially full
             uint n = vals[idx];
             bool r = false;
-            // Fills the first zero byte from the top, slot 3, downwards, and returns false when
-            // the tube has no free byte.
+            // Fills the first zero byte from the high byte, slot 0, downwards, and returns false
+            // when the tube has no free byte.
             for (int i = 24; i >= 0; i -= 8)
             {
                 byte b = (byte)((n >> i) & 255u);

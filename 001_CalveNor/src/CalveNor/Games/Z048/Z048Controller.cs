@@ -343,6 +343,7 @@ namespace CalveNor.Games.Z048 {
         /// </summary>
         private Block SpawnBlock(Node node, int value, Sequence sequence, bool isMerge) {
             var block = CreateBlock(node, value);
+            blocks.Add(block);
             
             block.size = 20f;
             block.gameObject.SetActive(true);
@@ -905,7 +906,7 @@ namespace CalveNor.Games.Z048 {
                     }
                 }
                 if(shouldRemove)
-                    DestroyBlock(b);
+                    RemoveBlock(b);
             }
             for (int x = 0; x < state.GetLength(0); x++) {
                 for (int y = 0; y < state.GetLength(1); y++) {

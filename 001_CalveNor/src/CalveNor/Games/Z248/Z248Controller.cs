@@ -103,6 +103,8 @@ namespace CalveNor.Games.Z248
         private SmartToast canDoubleNumberToast;
         private float initialBlockScale;
         private int numDiagonalConnectionsMadeThisSession;
+        // The reward ad is shared, so its handlers are added once, at the first new high.
+        private bool rewardHandlersAdded;
 
         public enum GameState
         {
@@ -310,7 +312,8 @@ namespace CalveNor.Games.Z248
                                               || (numDiagonalConnectionsMadeThisSession > 0 &&
                                                   c.connection.GetHeadValue() >= highestBlockNumber));
 
-            if (e.Count > 0) {
+            if (e.Count > 0 && !rewardHandlersAdded) {
+                rewardHandlersAdded = true;
                 string msgId = null;
 
                 if (GameController.instance.levelChecker.doTutorial && canSwipeDiagonallyToast != null)

@@ -528,8 +528,8 @@ namespace CalveNor.NPlayers.Battleship
 						// column, offset by half its height minus half a cell.
 						if (x == 0)
 						{
-							position = this._cells[y][x].Position;
-							ship.Position = new Vector2(position.x, position.y + ship.BoardSize.y / 2f - 0.5f);
+							Vector2 cellPosition = this._cells[y][x].Position;
+							ship.Position = new Vector2(cellPosition.x, cellPosition.y + ship.BoardSize.y / 2f - 0.5f);
 						}
 						ship.BattleShipCells[x - firstX, y - firstY] = this._cells[y][x];
 						this._cells[y][x].IsEmpty = false;

@@ -8,8 +8,8 @@ using static DG.Tweening.DOTween;
 namespace CalveNor.OfflineGames.Popups
 {
     /// <summary>
-    /// Switch that reads and writes its state through the getValue and setValue delegates, which
-    /// must be assigned before Awake and OnEnable run.
+    /// Switch that reads and writes its state through the getValue and setValue delegates; without
+    /// them it keeps its value itself.
     /// </summary>
     public class ToggleButton : MonoBehaviour
     {

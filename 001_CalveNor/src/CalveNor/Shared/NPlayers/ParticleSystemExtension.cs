@@ -5,22 +5,21 @@ namespace CalveNor.Shared.NPlayers
 {
     public static class ParticleSystemExtension
     {
-        public static void PlayWithPlayerColor(this ParticleSystem particle, Player player, float alpha = 0)
+        public static void PlayWithPlayerColor(this ParticleSystem particle, Player player, float alpha = 1)
         {
             particle.SetPlayerColor(player, alpha);
             particle.Play();
         }
         
-        public static void SetPlayerColor(this ParticleSystem particle, Player player, float alpha = 0)
+        public static void SetPlayerColor(this ParticleSystem particle, Player player, float alpha = 1)
         {
             particle.SetStartColor(player.GetColor(), alpha);
         }
 
         /// <summary>
-        /// Alpha defaults to 0, so callers that omit it get a fully transparent start colour unless
-        /// the colour is white.
+        /// Alpha defaults to 1, a fully opaque start colour.
         /// </summary>
-        public static void SetStartColor(this ParticleSystem particle, Color color, float alpha = 0)
+        public static void SetStartColor(this ParticleSystem particle, Color color, float alpha = 1)
         {
             // Single-key gradients hold one colour and alpha across the whole range.
             var newGradient = new Gradient

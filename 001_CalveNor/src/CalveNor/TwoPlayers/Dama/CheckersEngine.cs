@@ -107,8 +107,8 @@ namespace CalveNor.TwoPlayers.Dama
             {
                 if (mustContinueFrom.HasValue)
                 {
-                    // The capture moves from mustContinueFrom are added to the full move list, not
-                    // used in place of it.
+                    // Only the capture moves from mustContinueFrom are left.
+                    moves.Clear();
                     AddMovesForSquare(mustContinueFrom.Value, ref moves, true);
                 }
                 else

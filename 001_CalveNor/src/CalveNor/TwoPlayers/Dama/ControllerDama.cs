@@ -1094,7 +1094,9 @@ namespace CalveNor.TwoPlayers.Dama {
 							Casella destination;
 							destination = TrovaCasella(coordinate: move.to);
 
-							if (SelectPiece(pezzoToccato: piece)) {
+							bool selezionato;
+							selezionato = SelectPiece(pezzoToccato: piece);
+							if (selezionato) {
 								//prima deseleziona vecchio pezzo se c'era
 								if (pezzoSelezionato != null) {
 									pezzoSelezionato.Deseleziona();
@@ -1115,7 +1117,8 @@ namespace CalveNor.TwoPlayers.Dama {
 								CambiaStato(stato: StatoDelGioco.Scelta);
 							}
 							bool toccatoSegno;
-							toccatoSegno = true;
+							// The move is made only if the selection took the piece.
+							toccatoSegno = selezionato;
 							if (toccatoSegno) {
 								Casella origine;
 								origine = GetBoxInMiddle(

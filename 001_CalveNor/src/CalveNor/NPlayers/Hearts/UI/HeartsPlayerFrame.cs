@@ -127,17 +127,12 @@ namespace CalveNor.NPlayers.Hearts.UI
 
 		public void PrepareFor(HsTrick trick)
 		{
-			// The spade icon's width is reserved only while the queen is on the table in this
-			// trick; otherwise a queen held from earlier is hidden and its space is released.
+			// The spade icon's width is reserved while the queen is on the table in this trick, and
+			// while the player holds it from an earlier trick, whose icon stays shown.
 			nameWidthExtra = 0f;
-			if (trick.currentCardId == HsCardId.queenOfSpades || trick.leadCardId == HsCardId.queenOfSpades)
+			if (trick.currentCardId == HsCardId.queenOfSpades || trick.leadCardId == HsCardId.queenOfSpades || hasQueen)
 			{
 				nameWidthExtra = spadesFrame.rectTransform.sizeDelta.x;
-			}
-			else if (hasQueen)
-			{
-				spadesFrame.gameObject.SetActive(value: false);
-				hasQueen = false;
 			}
 			playerNameText.rectTransform.sizeDelta = new Vector2(originalNameWidth + nameWidthExtra, playerNameText.rectTransform.sizeDelta.y);
 			Resize();
