@@ -96,6 +96,7 @@ namespace CalveNor.Tests
 			Load(GamesFromMenu.Find("Main/Game/Container/sudoku(Clone)"));
 			Assert.Equal(board, sudoku.Cells.Select(c => c.number + ":" + c.GetNumericValue));
 			Assert.Equal(4, sudoku.lives);
+			Assert.Equal(4, sudoku.livesObject.Count(life => life.activeSelf));
 			Assert.Equal(CellState.WrongCell, sudoku.board[holes[1].y, holes[1].x].state);
 			Assert.Equal(new[] { holes[2].GetNumericValue }, sudoku.board[holes[2].y, holes[2].x].GetCurrentNotes());
 			Assert.True(sudoku.isInNotesMode);
@@ -158,12 +159,14 @@ namespace CalveNor.Tests
 		public void WrongNumbersLeftOnTheBoardCostALifeEachUntilTheGameIsLost()
 		{
 			FromPrefab();
-			foreach (Cell cell in Holes.Take(3))
+			var lives = new System.Collections.Generic.List<int>();
+			foreach (Cell cell in Holes.Take(5))
 			{
 				Tap(cell);
 				Number(Wrong(cell));
+				lives.Add(sudoku.lives);
 			}
-			Assert.Equal(0, sudoku.lives);
+			Assert.Equal(new[] { 4, 3, 2, 1, 0 }, lives);
 			Assert.True(sudoku.ended);
 			Assert.False(sudoku.gameWon);
 			Assert.True(game.transform.Find("GameOver").gameObject.activeSelf);

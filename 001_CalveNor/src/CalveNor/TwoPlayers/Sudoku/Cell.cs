@@ -230,7 +230,7 @@ namespace CalveNor.TwoPlayers.Sudoku
         }
 
         /// <summary>
-        /// A wrong digit shows as a mistake and costs lives.
+        /// A wrong digit shows as a mistake and costs a life.
         /// </summary>
         public void ChangeToWrongState()
         {

@@ -361,6 +361,8 @@ namespace CalveNor.TwoPlayers.Sudoku
       time = r.GetBlock(32);
 
       lives = r.GetBlock(4);
+      // The life icons show the restored count, as UpdateLives shows it after a mistake.
+      for (int i = 0; i < livesObject.Length; i++) livesObject[i].SetActive(i < lives);
 
       // The undo count is stored in 8 bits. A stack deeper than 255 moves would not survive a
       // round trip.
@@ -666,10 +668,10 @@ namespace CalveNor.TwoPlayers.Sudoku
     {        
         foreach(var obj in livesObject) obj.SetActive(false);
         int incorrectCellCount = GetIncorrectCellCount();
-        // Lives are reduced by the current number of incorrect cells and clamped at zero, so the
-        // loop below never indexes a negative count.
-        if (lives - incorrectCellCount >= 0) lives -= incorrectCellCount;
-        else lives = 0;
+        // Each call comes with one new wrong digit (Rebuild's with none), so it costs one life;
+        // wrong cells already charged are not charged again. Lives stop at zero, so the loop
+        // below never indexes a negative count.
+        if (incorrectCellCount > 0 && lives > 0) lives -= 1;
         for(int i = 0; i < lives; i++) livesObject[i].SetActive(true);
         // The total number of lives is assumed to be 5. liveParticles needs at least 5 entries.
         int abondonedLives = 5 - lives;
